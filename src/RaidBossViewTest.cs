@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component with no behaviour.
+/// </summary>
+public class RaidBossViewTest : MonoBehaviour {
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// None takes 0, so a fresh state reads as no choice made yet.
+/// </summary>
+public enum RandomChoiceState
+{
+    None,
+    Success,
+    Stop,
+    Fail,
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using MONEV;
+using PROTOCOL;
+
+/// <summary>
+/// 플레이어 데이터 관리. 싱글톤.
+/// </summary>
+public sealed class UserData : BaseSortCtrl
+{
+}
