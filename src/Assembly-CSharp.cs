@@ -9,6 +9,8 @@ public enum AICCType
     Stun,
     FearTraite,
     Debuff,
+    // Immune to every crowd control family.
+    All,
 }
 
 public enum AIState
@@ -53,7 +55,9 @@ public enum AIType
     AttackADDealer,
     AttackSupporter,
     AttackAPDealer,
-    AttachMon
+    AttachMon,
+    // Targets the nearest enemy.
+    NearTarget,
 }
 
 public delegate void AchieveBtnClickDel(AchieveTableData _table);
@@ -147,7 +151,9 @@ public enum AniState
     BossCasting,
     Attach,
     NoTouchDie,
-    End
+    End,
+    // The death animation of a no-touch unit.
+    Die2 = NoTouchDie,
 }
 
 /// <summary>
@@ -211,7 +217,9 @@ public enum BattleRound
     Round1,
     Round2,
     Round3,
-    Finish
+    Finish,
+    // Bound after the three rounds.
+    Round4 = Finish,
 }
 
 /// <summary>
@@ -295,7 +303,14 @@ public enum BattleState
     ChallengeTowerBattle,
     ChallengeTowerBattleResult,
     UIBattleInit,
-    UIBattle
+    UIBattle,
+    // States below ClearBattle are still in a battle (leaving from pause counts as giving up).
+    ClearBattle,
+    // Boss-practice and TW state ranges that HeroInfoObjUI skips; no mode here enters them.
+    ColosseumOfBloodBossIn,
+    ColosseumOfBloodBossPracticeEndDelay,
+    InitTW_Attack,
+    TW_Boss_wait
 }
 
 public enum BossRaidBtnState
@@ -497,7 +512,8 @@ public enum ComponentType
     SummonTimeComponent,
     AllDodgeComponent,
     APChargeComponent,
-    Max
+    Max,
+    ComponentMax = Max,
 }
 
 public enum ConType
@@ -567,7 +583,8 @@ public enum Con_Nomal_Idx
     FRECMY_EVT_ICON = 52,
     STORY_DGN_EVT_ICON = 53,
     ACM_DRAWITEM_SALE = 54,
-    ACM_DRAWITEM_PER = 55
+    ACM_DRAWITEM_PER = 55,
+    None = NONE,
 }
 
 public enum DailyDungeonType
@@ -604,6 +621,7 @@ public enum DamageEffType
     End
 }
 
+#if false // one copy is built: TimeManager.cs
 /// <summary>
 /// Bit-flag values, one bit per day, so several days can be combined into one int: Monday |
 /// Wednesday = 2 | 8 = 10. Zero means no day. No [Flags] attribute is declared, so ToString on a
@@ -619,6 +637,7 @@ public enum DayWeek
     Friday = 0x20,
     Saturday = 0x40
 }
+#endif
 
 /// <summary>
 /// Zero-based day positions matching the declaration order of DayWeek. The DayWeek value is 1
@@ -647,7 +666,9 @@ public delegate void Delegate_Int(int _index);
 public delegate void Delegate_Object(UnityEngine.Object _delObj);
 public delegate void Delegate_String(string _string);
 public delegate void DeleteDel(long _userID);
+#if false // one copy is built: MyBroUI.cs
 public delegate void DeleteMyBroListItemDel(MyBroListItem _item);
+#endif
 public delegate void DestroyBuffEventDel(BuffData data);
 
 public enum DiceState
@@ -747,7 +768,9 @@ public enum ElbaBuffType
     Max
 }
 
+#if false // one copy is built: ElbaRoomObj.cs
 public delegate void ElbaRoomClickDel(ElbaRoomObj _data);
+#endif
 
 /// <summary>
 /// Max is fixed explicitly at 3, one past the last type. It must be raised by hand when a type is
@@ -789,7 +812,9 @@ public enum EquipmentGrade
     Epic,
     Unique,
     Legend,
-    Max
+    Max,
+    epic = Epic,
+    legend = Legend,
 }
 
 public enum EquipmentType
@@ -823,7 +848,9 @@ public enum EventLimitType
 
 public delegate void EventListUpdateDel();
 public delegate void EventUISettingDel(EventBtnListItem _Btn, bool _check);
+#if false // one copy is built: UseExpItem_Window.cs
 public delegate void ExpItemRefreshDel(int _tableID);
+#endif
 
 public enum ExtraRewardDir
 {
@@ -895,7 +922,9 @@ public enum GuildTabType
     Max
 }
 
+#if false // one copy is built: GuildUnitIconObj.cs
 public delegate void GuildUnitIconObjDel(GuildUnitIconObj _obj);
+#endif
 
 /// <summary>
 /// Max = 2 counts the hero types that precede it.

@@ -267,7 +267,7 @@ public class AuraComponent : ComponentBase
 			m_bMyTimeAura = false;
 			
 			if(m_EffectObj != null){
-				Destroy(m_EffectObj);
+				Object.Destroy(m_EffectObj);
 				m_EffectObj = null;
 			}
 		}
@@ -280,7 +280,7 @@ public class AuraComponent : ComponentBase
 	public override void destroy () 
 	{
 		if(m_EffectObj != null){
-			Destroy(m_EffectObj);
+			Object.Destroy(m_EffectObj);
 			m_EffectObj = null;
 		}
 		m_State = CompState.End;

@@ -2298,7 +2298,7 @@ public class BattleManager
 					// Units in these dungeon types get a shield lasting int.MaxValue while the
 					// time tower buff is active, with its type chosen by the dungeon's
 					// civilization.
-					makeUnitController.add_Shield((SkillCommandType) (UnitManager.instance.m_timeDgnType == TimeTowerType.MechanicalCivilization ? 33 : 32 ), int.MaxValue,0);
+					makeUnitController.add_Shield((SkillCommandType) (UnitManager.instance.m_timeDgnType == TimeDungeonType.Assassin ? 33 : 32 ), int.MaxValue,0);
 				}
 
 		}

@@ -56,7 +56,7 @@ public class BossEffect : MonoBehaviour
                 
                 CameraManager.instance.LookAtFinish();
             }
-            else if(m_nState == 1 && CameraManager.instance.focusState == CAMERA_FOCUS_STATE.NORMAL)
+            else if(m_nState == 1 && CameraManager.instance.focusState == CameraManager.FocusState.None)
             {
                 m_nState    = 2;
                 release();

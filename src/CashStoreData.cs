@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using MiniJSON;
-using CryptoSpace;
 
 /// <summary>
 /// One shop row for a cash store item. The display name and the packed store index are both derived

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Solrinix.Network;
 
 public class ChangeNickName_Window : UIBase
 {

@@ -122,7 +122,7 @@ public class ClearStarAchievePopControl : PopupControl {
 			getAchieveData.rwdIndex |= 1 << ((m_ReceiveAchieveTable.achieveIndex & 0x7F) & 0x1F);
 		}
 
-		UserMain.instance.Receive_CommonGetItem(data);
+		UserMain.instance.Receive_CommonGetItem(data, null);
 
 		if(data.ContainsKey(JsonKey.MonLst))
 		{

@@ -162,7 +162,7 @@ public class ColosseumOfBloodMonthReward_Obj : MonoBehaviour
         int indexCorrection = borderIndex * 2;
         for (int i = 0; i < tAlchemy.OptionList.Count; i++)
         {
-            if (tAlchemy.OptionList[i].Option == AlchemyOptionType.None)
+            if (tAlchemy.OptionList[i].Option == AlchemyOption.NONE)
             {
                 ImgOptionIcons[i + indexCorrection].SetSprite(TextData.OriUserPointSpriteName[0]);
                 ImgOptionIcons[i + indexCorrection].transform.localScale = Vector3.one * 0.5f;

@@ -1,14 +1,18 @@
 using UnityEngine;
 
+#if false // one copy is built: DotHealComponent.cs
 /// <summary>
 /// Signatures shared by several UI and battle systems; changing one changes every handler bound to
 /// it.
 /// </summary>
 public delegate void OnDotUpdateEvent(DamageData _pData);
+#endif
 
 public delegate void OnSkillEventDel(UnitSkillCmdData cmd, int _nSkIdx, EventLimitType _eventLimitType);
 
+#if false // one copy is built: Unit_IconObj.cs
 public delegate void PartyIcon_ClickDel();
+#endif
 
 public delegate void PaymentClickDel(CashStoreData _pData);
 

@@ -48,20 +48,20 @@ public class SkillComponent : ComponentBase
     public override void init()
     {
         comType = ComponentType.SkillComponent;
-        m_pUnitAtkData = controller.UnitAtkData;
-        m_TeamType = controller.TeamType;
+        m_pUnitAtkData = controller.get_UnitAtkData();
+        m_TeamType = controller.get_TeamType();
 
         // 스킬 추가
-        UnitTableData _pUnitTable = controller.UnitTable;
+        UnitTableData _pUnitTable = controller.get_UnitTable();
         int[] _aSkilList = _pUnitTable.aSkill;  // 유닛 스킬
-        int haveSkillNum = (int)controller.UnitData.haveSkillNum;   //실제 보유 스킬
+        int haveSkillNum = (int)controller.get_UnitData().haveSkillNum;   //실제 보유 스킬
         m_nUnitTableID = _pUnitTable.tableID;
 
 		m_nMainTogetherIdx.Clear();
 		m_nSubTogetherIdx.Clear();
 
 		// CT bosses take their skills from a fixed ID range rather than from the aSkill column.
-		if (controller.UnitTable.monGroupType == MonGroupType.CTBoss)
+		if (controller.get_UnitTable().monGroupType == MonGroupType.CTBoss)
 		{
 			int Length = 8;
 			// Boss skill IDs are derived from the unit table ID shifted left by four bits, plus 1
@@ -106,7 +106,7 @@ public class SkillComponent : ComponentBase
 		}
 
 		// This unit table ID starts with 1000 seconds added to its main skill cooldown.
-		if (controller.UnitTable.tableID == 203)
+		if (controller.get_UnitTable().tableID == 203)
 		{
 			controller.add_SkillCoolTime(1000.0f);
 		}
@@ -116,7 +116,7 @@ public class SkillComponent : ComponentBase
 		ChallengeTowerConceptData TowerConceptData = ChallengeTowerManager.instance.GetSelectConceptData();
 		if(null != TowerConceptData)
 		{
-			if(controller.TeamType == TeamType.Hero || controller.TeamType == TeamType.HeroAI)
+			if(controller.get_TeamType() == TeamType.Hero || controller.get_TeamType() == TeamType.HeroAI)
 			{
 				if(BattleState.initChallengeTowerBattle == BattleManager.instance.battleState)
 				{
@@ -170,7 +170,7 @@ public class SkillComponent : ComponentBase
                 if (m_nMainSkillIdx > 0)
                 {
                     // The unit's skill level for this ID is passed as the rate.
-                    int nRate = controller.UnitData.getSkillLv(_pData.idx);
+                    int nRate = controller.get_UnitData().getSkillLv(_pData.idx);
                     // m_skillIdList, m_skillControlList : indexOf 같은 index임
                     m_skillContList[m_skillIDList.IndexOf(m_nMainSkillIdx)].addSkillID(_pData.idx, nRate);
                 }
@@ -260,7 +260,7 @@ public class SkillComponent : ComponentBase
                 // own.
                 if (0 < m_nMainSkillIdx)
                 {
-                    int nRate = controller.UnitData.getSkillLv(_pData.idx);
+                    int nRate = controller.get_UnitData().getSkillLv(_pData.idx);
                     // m_skillIdList, m_skillControlList : indexOf 같은 index임
                     m_skillContList[m_skillIDList.IndexOf(m_nMainSkillIdx)].upgradeSkillMainSkill(_pData.idx, nRate);
                 }
@@ -357,7 +357,7 @@ public class SkillComponent : ComponentBase
 		{
 			// SPA components are added outside PvP, when the enemy is AI-driven, or for the Hero
 			// team. Other PvP units get none.
-			if ( !BattleManager.instance.isPvpBattle() || ThreeBattleManager.instance.aiEnemy || controller.TeamType == TeamType.Hero)
+			if ( !BattleManager.instance.isPvpBattle() || ThreeBattleManager.instance.aiEnemy || controller.get_TeamType() == TeamType.Hero)
 			{
 				controller.add_ComponentInGame(new SPAComponent( pData.m_pSpaData, controller, controller.get_AniSpeed( pData.m_aniState), m_nRunSkillID));
 			}
@@ -413,7 +413,7 @@ public class SkillComponent : ComponentBase
 
 		//-------------------------------------------------------------------------
         // 액티브 스킬 사용 사운드추가
-        SoundManager.instance.playUnitFxSound(controller.UnitTable.mainSkillAddSnd(pData.skillID));
+        SoundManager.instance.playUnitFxSound(controller.get_UnitTable().mainSkillAddSnd(pData.skillID));
 
     }
 
@@ -496,7 +496,7 @@ public class SkillComponent : ComponentBase
                 // In real-time raids an AI-controlled hero's main skill stays eligible; the early
                 // branch only keeps it from being skipped.
                 if (BattleState.RealRaidBattle == BattleManager.instance.battleState &&
-                    RaidAIType.HeroAI == controller.RaidAIType)
+                    RaidAIType.HeroAI == controller.get_RaidAIType())
                 {
                     // 실시간 레이드 모드이고 AI일때에는 핫스킬이 사용된다.( 실시간 레이드에서 핫스킬은 서버의 요청에 의해 사용된다. )
                 }
@@ -564,12 +564,12 @@ public class SkillComponent : ComponentBase
         {
             // 라운드 시작 버프 스킬을 먼저 사용한다.
             List<UnitSkillData> addskills = new List<UnitSkillData>();
-            addskills.Add(new UnitSkillData(m_nFirstBuffSkillIdx, controller.UnitData.getSkillLv(m_nFirstBuffSkillIdx)));
+            addskills.Add(new UnitSkillData(m_nFirstBuffSkillIdx, controller.get_UnitData().getSkillLv(m_nFirstBuffSkillIdx)));
 
             // The buff command takes normal attack data as its base attack.
             UnitSkillCmdData _BuffSkillData = new UnitSkillCmdData(controller, addskills, m_pUnitAtkData.getNorAtkData, false, false, 0);
             // Only the Hero team flags this as a hero skill.
-            _BuffSkillData.m_bHeroSkill = controller.TeamType == TeamType.Hero;
+            _BuffSkillData.m_bHeroSkill = controller.get_TeamType() == TeamType.Hero;
 
             SkillManager.instance.runRoundStartBuffSkill(_BuffSkillData);
         }
@@ -669,14 +669,14 @@ public class SkillComponent : ComponentBase
                 case SkillTargetCondi.LongRange:
                     // Only condition-based targeting re-picks a target; any other condition keeps
                     // the current one.
-                    TeamType _team = UnitManager.instance.get_SkillSendTeamType(controller.TeamType == TeamType.Hero, _pData.target);
-                    ComponentController _target = UnitManager.instance.get_SkillTypeCondiUnit(_team, _pData.targetCondi, controller.Pos, null);
+                    TeamType _team = UnitManager.instance.get_SkillSendTeamType(controller.get_TeamType() == TeamType.Hero, _pData.target);
+                    ComponentController _target = UnitManager.instance.get_SkillTypeCondiUnit(_team, _pData.targetCondi, controller.get_Pos(), null);
                     if (_target != null)
                     {
                         controller.set_Target(_target, false);
                         // Facing is set even when hidden during the skill, so the next update has
                         // a valid direction.
-                        controller.set_LookAtTarget(_target.Pos);   // 스킬 에서는 보여지지 않으나 업데이트에러 방지
+                        controller.set_LookAtTarget(_target.get_Pos());   // 스킬 에서는 보여지지 않으나 업데이트에러 방지
                     }
                     break;
             }            
@@ -725,7 +725,7 @@ public class SpSkillComponent : ComponentBase
     public override void init()
     {
         comType = ComponentType.SpSkillComponent;
-        m_TeamType = controller.TeamType;
+        m_TeamType = controller.get_TeamType();
 
         m_nFirstBuffSkillIdx.Clear();
         m_nDeathSkillIdx.Clear();
@@ -735,10 +735,10 @@ public class SpSkillComponent : ComponentBase
         if (UNIT_OWNER.User == controller.unitOwnerType)
         {
             // 스킬 세팅
-            int nlength = controller.UnitData.spSkillIdx.Length;
+            int nlength = controller.get_UnitData().spSkillIdx.Length;
             for (int i = 0; i < nlength; i++)
             {
-                int nSkillID = (int)(controller.UnitData.spSkillIdx[i]);
+                int nSkillID = (int)(controller.get_UnitData().spSkillIdx[i]);
                 // Entries below 50000 in spSkillIdx are ignored.
                 if (nSkillID >= 50000)    // 스킬 ID는 5만 이상
                 {
@@ -747,11 +747,11 @@ public class SpSkillComponent : ComponentBase
             }
 
             // 몬스터 기본스킬도 추가 일단 사망스킬만
-            if (null != controller.UnitTable)
+            if (null != controller.get_UnitTable())
             {
                 // 덤의 보유 스킬까지. 합체, 연계스킬 제외
-                int[] _aSkilList = controller.UnitTable.aSkill;  // 유닛 스킬
-                int haveSkillNum = (int)controller.UnitData.haveSkillNum;   //실제 보유 스킬
+                int[] _aSkilList = controller.get_UnitTable().aSkill;  // 유닛 스킬
+                int haveSkillNum = (int)controller.get_UnitData().haveSkillNum;   //실제 보유 스킬
                 for (int i = 0; i < _aSkilList.Length; i++)
                 {
                     if (_aSkilList[i] > 0)
@@ -898,11 +898,11 @@ public class SpSkillComponent : ComponentBase
         if (SkillCommandType.ChargeMagicDmg == addskills[0].cmdType && chargeDmgAttackData != null)
             _chargeData = chargeDmgAttackData;
         UnitSkillCmdData data = new UnitSkillCmdData(controller, addskills, _chargeData, false, false, 0);
-        data.m_bHeroSkill = controller.TeamType == TeamType.Hero;
+        data.m_bHeroSkill = controller.get_TeamType() == TeamType.Hero;
         data.m_target = _target;
         // With no explicit target, the unit's current target is used.
         if (data.m_target == null)
-            data.m_target = controller.TargetUnit;
+            data.m_target = controller.get_TargetUnit();
         if (null != _chargeData)
             SkillManager.instance.makeLinkSkill(_chargeData.attackEffectName, _chargeData.atk_spwanPos.position, data, Quaternion.identity);
         else

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
 
+#if false // one copy is built: RaidEnums.cs
 public enum RaidAIType
 {
     None,
@@ -9,6 +10,7 @@ public enum RaidAIType
     HeroAI,
     RaidBoss,
 }
+#endif
 
 public class ComponentController
 {
@@ -373,7 +375,7 @@ public class ComponentController
                 {
                     // Only the unit matching the local player's index is played locally. Other
                     // raid heroes run as AI.
-                    add_Component(ComponentType.AIComponent, new RaidHeroAIComponent(this, RaidManager.instance.MyUnitIndex == netUnitKey ? RaidAIType.MyCharacter : RaidAIType.HeroAI));
+                    add_Component(ComponentType.AIComponent, new RaidHeroAIComponent(this, RaidManager.instance.MyUnitIndex == netUnitKey ? RaidAIType.My : RaidAIType.HeroAI));
                 }
                 else if (_team == TeamType.HeroAI)
                 {
@@ -3990,7 +3992,7 @@ public class ComponentController
             if (reflectDamage > 0)
             {
                 _pDamage.attaker.set_Damage(new DamageData(this, 0, reflectDamage, false, false, get_SubDamageData(), null, 1,
-                    DamageData.DamageType.ReflectDamage));
+                    DamageData.DamageType.ReflectDamage, 0));
             }        
         }
 

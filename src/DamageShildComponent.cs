@@ -23,7 +23,7 @@ public class DamageShildComponent : ComponentBase
 
 	public override void init()
 	{
-		comType = ComponentBase.ComponentType.DamageShildComponent;
+		comType = ComponentType.DamageShildComponent;
 	}
 
 	public override void destroy()
@@ -79,7 +79,7 @@ public class DamageShildComponent : ComponentBase
 
 		}
 		if (m_dicShildDmg.Count == 0)
-			controller.remove_ComponentInGame(ComponentBase.ComponentType.DamageShildComponent);
+			controller.remove_ComponentInGame(ComponentType.DamageShildComponent);
 	}
 
 	/// <summary>

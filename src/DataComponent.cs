@@ -289,7 +289,7 @@ public class DataComponent : ComponentBase
     //실제 넘어온 회복치에 MaxHp로 제한을 둠
     public int set_AddHp(int _nAdd)
     {
-        if (controller.unitOwnerType == UnitOwnerType.Player)
+        if (controller.unitOwnerType == UNIT_OWNER.Player)
         {
             if (m_nCurrentHp + _nAdd > m_nMaxHp)
                 TotalHeal += m_nMaxHp - m_nCurrentHp;

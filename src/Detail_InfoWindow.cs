@@ -230,7 +230,7 @@ public class Detail_InfoWindow : UIBase
 				for( int l=0; l < growData.heroList.Count; l++ )
 				{
 					// Only PcHero units are listed.
-					if(TableDataManager.instance.get_UnitTable(growData.heroList[l]).monGroupType != UnitMonGroupType.PcHero)
+					if(TableDataManager.instance.get_UnitTable(growData.heroList[l]).monGroupType != MonGroupType.Normal)
 						continue;
 						
 					// The same hero at the same upgrade number can come from several recipes. This

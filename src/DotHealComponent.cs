@@ -136,7 +136,7 @@ public class DotHealComponent : ComponentBase {
         if (_pData == null) return;
         // Each tick heals AD plus AP and shows that same number near the unit, jittered up to 5
         // units so stacked numbers do not overlap.
-        controller.set_Heal(_pData.AD + _pData.AP);
+        controller.set_Heal(_pData.AD + _pData.AP, false, false);
         EffectManager.instance.showHitDamageEffect(controller.get_DamageTextPos() + Random.insideUnitSphere * 5f, false, _pData.AD + _pData.AP);
     }
 }

@@ -107,7 +107,7 @@ public class ElbaRoomInfo : MonoBehaviour
                     if(temp.monsterDataList.Count > i && temp.monsterDataList[i] != null)
                     {
                         UnitData unit = temp.monsterDataList[i];
-                        Create_UnitIcon(unit, EnemyMonParent, i).set_ElbaUnitIcon(unit, ElbaManager.instance.get_MonElbaUnitData(i));
+                        Create_UnitIcon(unit, EnemyMonParent, i).set_ElbaUnitIcon(unit, ElbaManager.instance.get_MonElbaUnitData(i), null);
                     }
                     else
                     {
@@ -124,7 +124,7 @@ public class ElbaRoomInfo : MonoBehaviour
                     if (partyList.Count > i && UserMain.instance.get_UnitData(partyList[i]) != null && ElbaManager.instance.get_HeroElbaUnitData(partyList[i]).hpPer > 0f)
                     {
                         UnitData unit = UserMain.instance.get_UnitDataDic[partyList[i]];
-                        Create_UnitIcon(unit, MyMonParent, i).set_ElbaClickUnitIcon(unit, ElbaManager.instance.get_HeroElbaUnitData(unit.unitTableID));
+                        Create_UnitIcon(unit, MyMonParent, i).set_ElbaClickUnitIcon(unit, ElbaManager.instance.get_HeroElbaUnitData(unit.unitTableID), null);
                     }
                     else
                     {

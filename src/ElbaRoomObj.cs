@@ -1,5 +1,4 @@
 using UnityEngine;
-using ZENNEDEX;
 
 /// <summary>
 /// Callback a room raises when its button is clicked; it receives the clicked room.

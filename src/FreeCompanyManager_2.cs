@@ -395,7 +395,7 @@ public class FreeCompanyManager_2 {
     void set_DropItem() {
         SoundManager.instance.playFxSound(SoundIndex.dropSound);
 
-        itemManager.set_FreeCompanyResultDropItem(m_ResultItemDic, selectFreeCompanyData.getGoldNum, dropStartPos, dropEndPos, 0.5f);
+        itemManager.set_FreeCompanyResultDropItem(m_ResultItemDic, selectFreeCompanyData.getGoldNum, dropStartPos, dropEndPos, 0.5f, 0f);
 
         m_fDropTime = 2f;
     }
@@ -553,7 +553,7 @@ public class FreeCompanyManager_2 {
             if(obj != null)
             {
                 FreeCompanyItemCon itemCon = obj.GetComponent<FreeCompanyItemCon>();
-                itemCon.move_UIIcon();
+                itemCon.move_UIIcon(0);
             }
 
             if (!CameraManager.instance.checkUIEvent(Input.mousePosition)) {

@@ -71,7 +71,7 @@ public class FreeCompanyUI_2 : UIBase
 		// freeCompanyUnitList.
 		freeCompanyManager.make_HeroTeam();
 		freeCompanyManager.reset_StatInfo();
-        NetManager.instance.Send_FreCmyStart(freeCompanyManager.freeCompanyUnitList);
+        NetManager.instance.Send_FreCmyStart(freeCompanyManager.freeCompanyUnitList, null);
     }
 
     public override void backPopUp()

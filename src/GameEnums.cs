@@ -47,6 +47,9 @@ public enum KEventComSta
     Complete,
     RewardCom,
     Closed,
+    // The reward can be received.
+    RewardIn = Complete,
+    Incomplete = Run,
 }
 
 /// <summary>
@@ -60,6 +63,8 @@ public enum KEventType
     ShopEvent,
     TradeEvent,
     BuffEvent,
+    // No event chosen yet.
+    None,
 }
 
 /// <summary>
@@ -97,6 +102,8 @@ public enum LoginMissionType
     NewUserLogin = 1,
     EvenDailyLogin,
     OddDailyLogin,
+    Even = EvenDailyLogin,
+    Odd = OddDailyLogin,
 }
 
 /// <summary>
@@ -133,6 +140,8 @@ public enum MissionSta
     Clear,
     Complete,
     Close,
+    // Not cleared yet.
+    Not = Open,
 }
 
 /// <summary>
@@ -155,6 +164,8 @@ public enum MissionType
     OneTime_3,
     ComeBackUserReward,
     Special_Add,
+    // Weekly event missions; mission types up to it show a go button.
+    WeeklyEvent,
 }
 
 /// <summary>
@@ -173,6 +184,8 @@ public enum MonGroupType
     ServerWorldBoss,
     Breaker,
     CTBoss,
+    // Bound of the groups drawn with the shared monster texture.
+    IceCaveRaid,
 }
 
 /// <summary>
@@ -256,4 +269,33 @@ public enum MoneyType
     PrmSelCnt,
     Birthday1st,
     Max,
+    /// <summary>
+    /// Point types (None to ClrTk) have a default icon in TextData.OriUserPointSpriteName; Count
+    /// and CntPt mark where they end.
+    /// </summary>
+    Count = 27,
+    CntPt = Count,
+    NONE = None,
+    /// <summary>
+    /// Names the screens use for the two unit icon collections (table id up to 121 in Unit_1,
+    /// above it in Unit_2).
+    /// </summary>
+    UnitIcon = Unit_1,
+    IconChar1 = Unit_2,
+    Mon1 = Unit_1,
+    Mon2 = Unit_2,
+    Mon_1 = Unit_1,
+    Mon_3 = Unit_2,
+    MonIcon01 = Unit_1,
+    MonIcon02 = Unit_2,
+    UnitIcon_5 = Unit_1,
+    UnitIcon_6 = Unit_2,
+    GameSkill_Sprite_01 = Unit_1,
+    GameSkill_Sprite_02 = Unit_2,
+    BMsIt1 = Unit_1,
+    BMsIt2 = Unit_2,
+    MonRaidBossIcon = Unit_1,
+    MonFullRaidBossIcon = Unit_2,
+    DEVIL = Unit_1,
+    ANGEL = Unit_2,
 }

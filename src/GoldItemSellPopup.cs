@@ -61,7 +61,7 @@ public class GoldItemSellPopup : PopupControl
 			if(UserMain.instance.get_EtcItemCount(pair.Key) > 0) 
 			{
 				// The upper bits of the key hold the EtcType, so key >> 4 selects the category.
-				if(pair.Key >> 4 == (int)EtcType.EtcGoldStone)
+				if(pair.Key >> 4 == (int)EtcItemType.GoldBar)
 				{
 					m_SellItemIndexList.Add(pair.Key);
 				}

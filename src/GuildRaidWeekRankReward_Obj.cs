@@ -47,7 +47,7 @@ public class GuildRaidWeekRankReward_Obj : MonoBehaviour {
         int nCnt = _data.rewardItemList.Count > 3 ? 3 : _data.rewardItemList.Count;
         for (int i = 0; i < nCnt; i++)
         {
-            if (_data.rewardItemList[i].itemIconType != UserPointIconType.None)
+            if (_data.rewardItemList[i].itemIconType != MoneyType.None)
             {
                 UIManager.set_UserPointIconType(m_ItemIconType[i], _data.rewardItemList[i].itemIconType , _data.rewardItemList[i].itemID);
                 m_ItemCount[i].text = _data.rewardItemList[i].itemCount.ToString();

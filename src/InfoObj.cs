@@ -288,7 +288,7 @@ public class InfoObj : MonoBehaviour
 			// options.
 			for(int i = 0; i < equipData.aOption.Length; i++)
 			{
-				if(equipData.aOption[i].statType != DefineClass.StatType.None && 
+				if(equipData.aOption[i].statType != StatType.None && 
 					equipData.aOption[i].statNum != 0)
 				{
 					m_ItemInfoText[m_nOptionNum].text = string.Format(TextData.StatInfoText[0],

@@ -4,11 +4,13 @@ using DG.Tweening;
 using System;
 using PROTOCOL;
 
+#if false // one copy is built: Item_Icon.cs
 /// <summary>
 /// 아이템 아이콘 클릭시 On
 /// </summary>
 /// <param name="_obj"></param>
 public delegate void ItemIcon_ClickDel(Item_IconObj _obj);
+#endif
 
 public class ItemIcon : BaseCtrl
 {

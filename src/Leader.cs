@@ -1,7 +1,6 @@
 using UnityEngine;
 using PROTOCOL;
 using DG.Tweening;
-using MONEV;
 using System;
 
 /// <summary>

@@ -1464,7 +1464,7 @@ public class LobbyUI3 : UIBase
         m_TouchLockObj.SetActive(_bLock);
 
         // The lock also drives the animation state: locked means opening, and unlocked means idle.
-        m_UIAniState = _bLock ? UIAniState.UI_Open : UIAniState.UI_Idle;
+        m_UIAniState = _bLock ? UIAniState.Run : UIAniState.End;
     }
 
     void RunUIOpenAni()

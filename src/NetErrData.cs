@@ -3,7 +3,6 @@ using System;
 
 using System.Collections.Generic;
 using MiniJSON;
-using SDBR;
 
 /// <summary>
 /// Maps server result codes to localized text loaded from the NetErrCode JSON for the current

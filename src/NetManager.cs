@@ -218,7 +218,7 @@ public class NetManager : MonoBehaviour
             }
 			// Heart Beat.
 			if ( Main.instance != null
-				&& Main.instance.mainState >= Main.MAINSTATE.LOGINED
+				&& Main.instance.mainState >= MainState.Menu
 				&& string.IsNullOrEmpty( URLData.SessionID) == false)
 			{
 				this.m_nHeartBitTime += Time.deltaTime;

@@ -86,7 +86,7 @@ public class NetworkDungeonMain : UIBase
 		this.set_MergeValue();
 		this.m_RealRaid.set_OnOff(this.check_RealRaidOpen());
 		this.m_Pvp.set_OnOff(this.check_PvpOpen());
-		tk2dUITweenItem tk2dUITweenItem = TutoManager.instance.BtnAdd(0x48, this.m_RealRaid.m_Btn.gameObject);
+		TutoBtnClass tk2dUITweenItem = TutoManager.instance.BtnAdd(0x48, this.m_RealRaid.m_Btn.gameObject);
 		tk2dUITweenItem.ChangeArrowPos = new Vector3(0f, 0f, -300f);
 		tk2dUITweenItem = TutoManager.instance.BtnAdd(0x49, this.m_Pvp.m_Btn.gameObject);
 		tk2dUITweenItem.ChangeArrowPos = new Vector3(0f, 0f, -300f);

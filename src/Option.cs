@@ -11,6 +11,8 @@ public enum OptionArrowDir
     UP,
     DOWN,
     HIDE,
+    // The value did not change.
+    EQUAL,
 }
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Solrinix.Network.Velrovo;
 
 public class OptionSetting_Window : UIBase
 {
@@ -400,8 +399,8 @@ public class OptionSetting_Window : UIBase
 		m_pBindingView.SetActive(false);
 
 		int netCode = 0;
-		if( _pData.ContainsKey( Solrinix.Network.JsonKey.ResultCode ) ) {
-			netCode = JsonDecode.toInt( Solrinix.Network.JsonKey.ResultCode, _pData);
+		if( _pData.ContainsKey( JsonKey.ResultCode ) ) {
+			netCode = JsonDecode.toInt( JsonKey.ResultCode, _pData);
 		}
 
 		string showText = string.Empty;

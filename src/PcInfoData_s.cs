@@ -1,4 +1,3 @@
-using PROTOCOL;
 using UnityEngine;
 
 /// <summary>
@@ -10,6 +9,7 @@ public enum IsMat
     Mat,//장비의 재료
 };
 
+#if false // one copy is built: Item_Icon.cs
 /// <summary>
 /// Item_IconObj is a struct, so the setters change only the copy they are called on; a copy taken
 /// from a list or field must be written back.
@@ -52,3 +52,4 @@ public struct Item_IconObj
         iGrow = _id;
     }
 }
+#endif

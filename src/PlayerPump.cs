@@ -1,5 +1,4 @@
 using UnityEngine;
-using PROTOCOL;
 
 /// <summary>
 /// 동력기 상태

@@ -37,7 +37,13 @@ public enum PopResult
 	OK,
 	Yes,
 	No,
+	// The popup was closed without an answer.
+	Close,
 	Max,
+	// Other names the screens use for the OK button of a notice or reward popup.
+	Ok = OK,
+	Confirm = OK,
+	kConfirm = OK,
 }
 
 

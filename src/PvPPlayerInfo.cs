@@ -38,7 +38,7 @@ public class PvPPlayerInfo : MonoBehaviour
 		{
 			// Only NORMAL owner units count toward team HP; a team with none leaves max HP at 0
 			// and the gauge divides by zero.
-			if(m_teamList[i].unitOwnerType == UnitOwnerType.NORMAL)
+			if(m_teamList[i].unitOwnerType == UNIT_OWNER.Player)
 			{
 				m_nMaxHp += m_teamList[i].get_UnitData(StatType.MaxHp);
 				m_nNowHp += m_teamList[i].get_UnitData(StatType.Hp);
@@ -68,7 +68,7 @@ public class PvPPlayerInfo : MonoBehaviour
 		m_nMaxHp = 0f;
 		for(int i = 0; i < m_teamList.Count; i++)
 		{
-			if(m_teamList[i].unitOwnerType == UnitOwnerType.NORMAL)
+			if(m_teamList[i].unitOwnerType == UNIT_OWNER.Player)
 			{
 				m_nMaxHp += m_teamList[i].get_UnitData(StatType.MaxHp);
 			}
@@ -88,7 +88,7 @@ public class PvPPlayerInfo : MonoBehaviour
 		m_nMaxHp = 0f;
 		for(int i = 0; i < m_teamList.Count; i++)
 		{
-			if(m_teamList[i].unitOwnerType == UnitOwnerType.NORMAL)
+			if(m_teamList[i].unitOwnerType == UNIT_OWNER.Player)
 			{
 				m_nMaxHp += m_teamList[i].get_UnitData(StatType.MaxHp);
 			}
@@ -147,7 +147,7 @@ public class PvPPlayerInfo : MonoBehaviour
 		m_nNowHp = 0f;
 		for(int i = 0; i < m_teamList.Count; i++)
 		{
-			if(m_teamList[i].unitOwnerType == UnitOwnerType.NORMAL)
+			if(m_teamList[i].unitOwnerType == UNIT_OWNER.Player)
 			{
 				m_nNowHp += m_teamList[i].get_UnitData(StatType.Hp);
 			}

@@ -117,7 +117,7 @@ public class PvpPacketData : RaidPacketData
                 m_nSummonLv = (byte)m_pUnitCon.get_UnitData().level;
 
                 // Copy fields are only refreshed for copy units; otherwise they keep prior values.
-                if( m_nOwnerType == (byte)UnitOwnerType.Copy )
+                if( m_nOwnerType == (byte)UNIT_OWNER.CopyUnit )
                 {
                     m_nCopyPer = (byte)m_pUnitCon.get_UnitData().CopyUnitAttper;
                     m_nCopySec = m_pUnitCon.PvpCopyUnitSec;

@@ -15,11 +15,11 @@ public class RaidBossPacket  {
 	}
 
 	public RaidBossPacket(ComponentController _unit) {
-		Transform t = _unit.Obj.transform;
+		Transform t = _unit.get_Obj().transform;
 		m_localPosition = t.localPosition;
 		m_localEulerAngles = t.localEulerAngles;
-		m_AniState = _unit.AniState;
-		m_AiState = _unit.AIState;
+		m_AniState = _unit.get_AniState();
+		m_AiState = _unit.get_AIState();
 		// The skill index is cut to ushort for the packet, so values outside 0 to 65535 wrap.
 		m_nSkillIndex = (ushort)_unit.realRaidSkillIndex;
 	}
@@ -70,11 +70,11 @@ public class RaidBossPacket  {
 	}
 
 	public void set_RaidBossPacket(ComponentController _unit) {
-		Transform t = _unit.Obj.transform;
+		Transform t = _unit.get_Obj().transform;
 		m_localPosition = t.localPosition;
 		m_localEulerAngles = t.localEulerAngles;
-		m_AniState = _unit.AniState;
-		m_AiState = _unit.AIState;
+		m_AniState = _unit.get_AniState();
+		m_AiState = _unit.get_AIState();
 		m_nSkillIndex = (ushort)_unit.realRaidSkillIndex;
 	}
  

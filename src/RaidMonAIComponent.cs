@@ -450,7 +450,7 @@ public class RaidMonAIComponent : AIComponent
 	private float get_CastingTime()
 	{
 		//여기서 시전 시간을 리턴 해 준다
-		float castingTime 		= m_UseSkillTable.get_SkillValue(0);
+		float castingTime 		= m_UseSkillTable.get_SkillValue(0, 1);
 		// The table value is in tenths of a second, so 30 becomes 3.0 seconds.
 		castingTime				*= 0.1f;
 

@@ -7,4 +7,7 @@ public enum RandomChoiceState
     Success,
     Stop,
     Fail,
+    // Waiting for the roll.
+    Wait,
+    Null = None,
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using BestHTTP;
 
 /// <summary>
 /// Rank reward list. Each table row covers the ranks from its own rank up to just before the next

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using BestHTTP;
 
 public class RankBattle_BattleHistory : UIBase
 {

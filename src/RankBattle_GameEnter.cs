@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using BestHTTP;
 
 /// <summary>
 /// Party setup screen before a ranked battle. It shows both players, the rival's party, the role

@@ -27,4 +27,6 @@ public enum RankingSmallTabType
 
     WorldBossRealTime,
     WorldBossPreTime,
+    // 1:1 battle ranking by party power.
+    Battle1vs1,
 }

@@ -132,7 +132,7 @@ public class RealRaidEnterListItem : MonoBehaviour
 			Animation _UnitAni = m_UnitObj.GetComponentInChildren<Animation>();
 			if( _UnitAni != null )
 			{
-				_UnitAni.CrossFadeQueued( TextData.Unit_AniName[(int)global::eAniMationIndex.m_cWait] );
+				_UnitAni.CrossFadeQueued( TextData.Unit_AniName[(int)global::AniState.IDLE] );
 			}
 		}
 	}

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using SimpleJSON;
 using System.Collections.Generic;
 
 /// <summary>

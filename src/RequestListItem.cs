@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using TABLE_DATA_TYPE;
 
 public class RequestListItem : MonoBehaviour 
 {

@@ -82,7 +82,7 @@ public class Result_ServerWorldBoss : UIBase
             {
                 // Only user-owned heroes are reported. Tower units and the raid boss are left out.
                 // Each entry is [tableID, damage], with damage truncated to an int.
-                if (!UnitManager.instance.heroUnitList[i].isTowerUnit && !UnitManager.instance.heroUnitList[i].isRaidBoss && UnitManager.instance.heroUnitList[i].unitOwnerType == UnitOwner.User)
+                if (!UnitManager.instance.heroUnitList[i].isTowerUnit && !UnitManager.instance.heroUnitList[i].isRaidBoss && UnitManager.instance.heroUnitList[i].unitOwnerType == UNIT_OWNER.User)
                 {
                     int[] array = new int[] { UnitManager.instance.heroUnitList[i].get_UnitTable().tableID, (int)UnitManager.instance.heroUnitList[i].damageMeter };
                     rmdData.Add(array);

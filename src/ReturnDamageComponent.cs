@@ -20,7 +20,7 @@ public class ReturnDamageComponent : ComponentBase
 
 	public override void init()
 	{
-		comType = ComponentBase.ComponentType.ReturnDmgComponent;
+		comType = ComponentType.ReturnDmgComponent;
 		m_State = CompState.Init;
 	}
 
@@ -69,7 +69,7 @@ public class ReturnDamageComponent : ComponentBase
 
 	public void set_Destroy()
 	{
-		controller.remove_ComponentInGame(ComponentBase.ComponentType.ReturnDmgComponent);
+		controller.remove_ComponentInGame(ComponentType.ReturnDmgComponent);
 		GameObject.Destroy(m_EffectObj);
 		m_State = CompState.End;
 	}

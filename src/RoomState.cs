@@ -13,5 +13,6 @@ public enum RoomState
     LOAD_WAIT,
     GAME_PLAY,
     GAME_END,
-
+    // Asking the server for the room state.
+    CheckRoomState,
 }

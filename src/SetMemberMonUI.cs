@@ -372,7 +372,7 @@ public class SetMemberMonUI : UIBase
 		    Animation anim = m_UnitObj.GetComponentInChildren<Animation>();
 		    if(anim != null)
 		    {
-		        anim.CrossFadeQueued(TextData.Unit_AniName[(int)(anim_index.IDLE)]);
+		        anim.CrossFadeQueued(TextData.Unit_AniName[(int)(AniState.IDLE)]);
 		    }
 
 		    ((CharacterController)m_UnitObj.GetComponent<CharacterController>()).enabled = true;
@@ -570,7 +570,7 @@ public class SetMemberMonUI : UIBase
 					if(anim.GetClip(playName) != null)
 					{
 						anim.Play(playName);
-						anim.PlayQueued(TextData.Unit_AniName[(int)(anim_index.IDLE)]);
+						anim.PlayQueued(TextData.Unit_AniName[(int)(AniState.IDLE)]);
 					}
 				}
 			}

@@ -16,7 +16,7 @@ public class ShareShieldComponent : ComponentBase
 
 	public override void init()
 	{
-		comType = ComponentBase.ComponentType.ShareShieldComponent;
+		comType = ComponentType.ShareShieldComponent;
 		m_State = CompState.Init;
 	}
 
@@ -66,7 +66,7 @@ public class ShareShieldComponent : ComponentBase
 
 	public void set_Destroy()
 	{
-		controller.remove_ComponentInGame(ComponentBase.ComponentType.ShareShieldComponent);
+		controller.remove_ComponentInGame(ComponentType.ShareShieldComponent);
 		GameObject.Destroy(m_EffectObj);
 		m_State = CompState.End;
 	}

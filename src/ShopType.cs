@@ -22,4 +22,6 @@ public enum ShopType
     , RsRk15Cnt = 18    //랭크대전stadium15
     , CaptureDungeonReset = 19
     , ColosseumReset = 20   //콜로세움 
+    , GuildResetEnter = 15  // 길드전 첫 재도전 초기화
+    , GuildReset = GuildBattleResetMoney
 };

@@ -29,7 +29,7 @@ public class SkillCoollTimeSoulControl : MonoBehaviour
             {
     			sendEvent();
             }
-            else if(Main.instance.mainState   <= MAIN_STATE.FINISH )
+            else if(Main.instance.mainState   <= MainState.Menu )
             {
                 Release();
             }

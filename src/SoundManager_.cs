@@ -293,6 +293,39 @@ public enum SoundIndex
 
     FX_MAP_CLOSE,
     FX_SPELL_BOX_ATTACH,
+
+    // Game music: after BGM_BATTLE1, so it loads from the asset bundle by name.
+    BGM_Main,
+    BGM_Map,
+    BGM_Battle,
+    BGM_PVP,
+    BGM_RaidBoss,
+
+    // Game effects: before FX_UNIT_ATTACK, so they load from Resources/Sound/FX.
+    Start_Logo,
+    menu_button_1,
+    Menu_buy,
+    Menu_sell,
+    SoldOut,
+    equip,
+    Hero_upgrade,
+    Skill_levup,
+    Star_result,
+    Stage_G_Start,
+    StgStart1,
+    Gacha_start,
+    Gacha_hero,
+    Gacha_result,
+    In_count,
+    In_ing,
+    in_success,
+    in_fail,
+    Company_Tap,
+    skillGaugeEffectSound,
+    dropSound,
+    levelupSound,
+    successSound,
+    failSound,
     
     FX_UNIT_ATTACK = 99,
     FX_UI_BUTTON_CLICK = 100

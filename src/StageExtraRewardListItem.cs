@@ -22,7 +22,7 @@ public class StageExtraRewardListItem : MonoBehaviour {
 		m_GetBtn.OnClick += GetBtnUI;
 
 		//tutorial
-		TutoManager.instance.BtnAdd(TutoManager.eTutoMode.StarRewardBtn, m_GetBtn.gameObject );
+		TutoManager.instance.BtnAdd(eTutoMode.StarRewardBtn, m_GetBtn.gameObject );
 	}
 
 	public void Release(){

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
+#if false // one copy is built: CompareClass.cs
 /// <summary>
 /// Sorts by delayTime ascending; List.Sort is unstable, so waves with equal delays may end up in
 /// any order.
@@ -13,6 +14,7 @@ public class WaveMonDataDelayCompare : IComparer<WaveMonData>
         return _t1.delayTime.CompareTo( _t2.delayTime );
     }
 }
+#endif
 
 public class StageManager
 {

@@ -1,4 +1,3 @@
-using PROTOCOL;
 
 public struct CARDINFO
 {

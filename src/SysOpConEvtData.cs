@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using MiniJSON;
-using CryptoSpace;
 
 public class SysOpConEvtData
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using LANTEBEX_PROTO;
 
 //TapSkillIconUI
 // 인게임에서 드래그 한 스킬에 대해서 처리하는 객체

@@ -391,6 +391,34 @@ public class TextData {
     public static string LobbyShop = "LobbyShop_{0}";
     public static string StateText = "StateText_{0}";
     public static string Storymode = "Storymode_{0}";
+    /// <summary>
+    /// Storymode_{n} numbers of the stage back images (not cleared, cleared, elite) and outlines
+    /// (plain numbers: 3 and 4 are the boss outlines Item_CtAtkStg names).
+    /// </summary>
+    public static int StoryBGM_S_N = 0;
+    public static int StoryBGM_C_N = 1;
+    public static int StoryBGM_E_N = 2;
+    public static int StoryOutLine_S_S = 5;
+    public static int StoryOutLine_C_S = 6;
+    public static int StoryOutLine_CE_S = 7;
+    public static int StoryOutLine_WB = 8;
+
+    /// <summary>
+    /// ButtonText_{n} numbers: the star reward button text, active and disabled.
+    /// </summary>
+    public enum eButtonText {
+        GetStarReward = 24,
+        GetStarReward_Dis = 25,
+    }
+
+    /// <summary>
+    /// CommonIcon_{n} numbers: rank n is No1 + n - 1 (42 + rank, as the rank lists use).
+    /// </summary>
+    public enum eCommonIcon {
+        No1 = 43,
+        ArrowUp = 160,
+        ArrowDown = 161,
+    }
     public static string RankBattle = "RankBattle_{0}";
 
     public static string CommonBG = "CommonBG_{0}";

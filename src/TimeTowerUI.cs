@@ -17,7 +17,7 @@ public class TimeTowerUI : UIBase
     public override void Save_UI()
     {
         // Saves only the UI type, with no scroll or sort state.
-        m_SaveFormData = new UISaveForm(m_uiInfoType, 0, SortType.Max, null, null);
+        m_SaveFormData = new UISaveForm(m_uiInfoType, 0, SortType.Max, null, null, Vector3.zero);
         GameData.UISaveQueue.Add(m_uiInfoType, m_SaveFormData);
     }
     public override void Load_UI()

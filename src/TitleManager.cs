@@ -412,6 +412,9 @@ public class TitleManager{
 
                     // 자체 통계
                     ThirdPartyManager.instance.login(UserMain.instance.UserID);
+
+                    // The player's data chain follows the login.
+                    setState(TITLESTATE.UserInfo_PmtMtrList);
                     break;
             }
             // Code 105 means there is no account, so one is registered with an empty nickname;
@@ -504,6 +507,20 @@ public class TitleManager{
             default:
                 {
                     PopUpManager.instance.addNetResultCodePopUp(NetManager.instance.ErrText.getResultCodeMsg(rc));
+
+                    // A refused name keeps the name popup open for another try; a refused
+                    // registration without a chosen name asks for one.
+                    if (NickNameCheckResult != null)
+                    {
+                        NickNameCheckResult(false);
+                        NickNameCheckResult = null;
+                    }
+                    else
+                    {
+                        PopupData popData = new PopupData(PopupType.Choise, string.Empty, string.Empty, string.Empty, null);
+                        popData.TextCheckDel = NickNameCheck;
+                        PopUpManager.instance.addPopDialog(PopUpUI.MemberJoinPop, popData);
+                    }
                     break;
                 }
         }
@@ -1124,7 +1141,8 @@ public class TitleManager{
             {
                 bool bGetData = false;
 
-                if (TableDataManager.instance.Check_RefTime(i))
+                // The last id always comes from the server: completion waits for its reply.
+                if (i < GetReferenceCount && TableDataManager.instance.Check_RefTime(i))
                 {
                     Dictionary<string, object> LoadData = TableDataManager.instance.LoadRefData(i);
 

@@ -175,7 +175,7 @@ public class TownBattleUI : UIBase {
 			for(int i=0; i<m_TownRoomObjArr.Length; ++i)
 			{
 				
-				if(m_TownRoomObjArr[i] != null && m_TownRoomObjArr[i].townBattleData.townResult != TownBattleDataResult.None)
+				if(m_TownRoomObjArr[i] != null && m_TownRoomObjArr[i].townBattleData.townResult != TownBattleResult.None)
 				{
 					m_TownRoomObjArr[i].set_BattleData(iStaggerTurn*m_fStartDelay);
 					iStaggerTurn++;
@@ -208,7 +208,7 @@ public class TownBattleUI : UIBase {
 			{
 				// Only rooms that have a result hold the screen in Battle; rooms set to no battle
 				// never block it.
-				if(m_TownRoomObjArr[i] != null && m_TownRoomObjArr[i].townBattleData.townResult != TownBattleDataResult.None && m_TownRoomObjArr[i].get_TownBattleRoomState () != TownBattleRoomState.End)
+				if(m_TownRoomObjArr[i] != null && m_TownRoomObjArr[i].townBattleData.townResult != TownBattleResult.None && m_TownRoomObjArr[i].get_TownBattleRoomState () != TownBattleRoomState.End)
 				{
 					bBattleCheck = false;
 				}

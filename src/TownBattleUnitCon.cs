@@ -488,7 +488,7 @@ public class TownBattleUnitCon : MonoBehaviour
         parent.transform.localScale = Vector3.one;
         parent.transform.localRotation = Quaternion.identity;
         // 유닛을 카메라 밑에 생성
-        GameObject unitObj = UnitManager.instance.make_GUIUnit(_name, get_Pos(TeamType.Hero, heroTownBattleUnitCon.Count), new Vector3(0, 0, 0), parent.transform, TextData.GUILayer);
+        GameObject unitObj = UnitManager.instance.make_GUIUnit(_name, get_Pos(TeamType.Hero, heroTownBattleUnitCon.Count), new Vector3(0, 0, 0), parent.transform, TextData.GUILayer, false);
         unitObj.transform.localScale = unitScale;
 
         UIUnit_TownBattleControl con = parent.AddComponent<UIUnit_TownBattleControl>();
@@ -515,7 +515,7 @@ public class TownBattleUnitCon : MonoBehaviour
         parent.transform.localScale = Vector3.one;
         parent.transform.localRotation = Quaternion.identity;
         // 유닛을 카메라 밑에 생성
-        GameObject unitObj = UnitManager.instance.make_GUIUnit(_name, get_Pos(TeamType.Monster, enemyTownBattleUnitCon.Count), new Vector3(0, 0, 0), parent.transform, TextData.GUILayer);
+        GameObject unitObj = UnitManager.instance.make_GUIUnit(_name, get_Pos(TeamType.Monster, enemyTownBattleUnitCon.Count), new Vector3(0, 0, 0), parent.transform, TextData.GUILayer, false);
 
         unitObj.transform.localScale = unitScale;
 

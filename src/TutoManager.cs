@@ -1174,7 +1174,7 @@ public class TutoManager : MonoBehaviour
         if (SelectUnit == null)
         {
             SelectUnit = UnitManager.instance.get_SkillTypeCondiUnit(TeamType.Hero, SkillTargetCondi.NowHpLow, Vector3.zero);
-            SelectUnit.Reset_Skill();
+            SelectUnit.Reset_Skill(false);
             SelectUnit.set_CleanUnit();
         }
         else if (SelectUnit.get_AIState() == AIState.ControlHero)
@@ -1217,7 +1217,7 @@ public class TutoManager : MonoBehaviour
         if (SelectUnit == null)
         {
             SelectUnit = UnitManager.instance.get_SkillTypeCondiUnit(TeamType.Hero, SkillTargetCondi.HpHigh, Vector3.zero);
-            SelectUnit.Reset_Skill();
+            SelectUnit.Reset_Skill(false);
             SelectUnit.set_CleanUnit();
         }
         else if (SelectUnit.get_AIState() == AIState.ControlHero)

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using DefineType;
 using MiniJSON;
 using CodeStage.AntiCheat.ObscuredTypes;
 

@@ -1,11 +1,10 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using SmartLocalization;
 
 /// <summary>
 /// Popup for one limited-time bundle; the package number comes from this popup's position after
-/// UIInfoType.MonthPackage, so several popup types share this class.
+/// UI_InfoType.MonthPackage, so several popup types share this class.
 /// </summary>
 public class UIMonthPackage : UIBase {
 	public tk2dSprite[]	m_TribeIcon;
@@ -51,7 +50,7 @@ public class UIMonthPackage : UIBase {
 
 			// 테이블 불러오기.
 
-			m_nPackageNum = 11+(uiInfoType-UIInfoType.MonthPackage); 									// 패키지 번호 가져오기.
+			m_nPackageNum = 11+(uiInfoType-UI_InfoType.MonthPackage); 									// 패키지 번호 가져오기.
 
 			m_LevelPackageTable = TableDataManager.instance.get_LevelPackage(m_nPackageNum);			// 패키지 테이블 불러오기.
 			m_CashStoreData = TableDataManager.instance.get_CashStoreData(MoneyType.LevelPackage, m_nPackageNum);
@@ -88,9 +87,9 @@ public class UIMonthPackage : UIBase {
 
 		// Title and period strings come in pairs per package: offset 0 uses entries 34 and 35,
 		// offset 1 uses 36 and 37.
-		TxtTitle.text = TextData.EventUIText[34 + (uiInfoType-UIInfoType.MonthPackage)*2];
+		TxtTitle.text = TextData.EventUIText[34 + (uiInfoType-UI_InfoType.MonthPackage)*2];
 		TxtChance.text = TextData.EventUIText[26];
-		TxtPackagePeriod.text = TextData.EventUIText[34 + (uiInfoType-UIInfoType.MonthPackage)*2 + 1];
+		TxtPackagePeriod.text = TextData.EventUIText[34 + (uiInfoType-UI_InfoType.MonthPackage)*2 + 1];
 
 		// 보상 아이템 표시하기.
 		int i = 0;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using SmartLocalization;
 
 /// <summary>
 /// Popup for the bundle with fixed package number 10; otherwise it behaves like the month package

@@ -82,7 +82,7 @@ public class UIWhitePackage : UIBase
         {
             GetItemData item = m_LevelPackageTable.getItemList[i];
 				
-			if (item.itemIconType == GetIconType.None)
+			if (item.itemIconType == MoneyType.None)
 				continue;
 
 			GameObject obj = Instantiate(Resources.Load("UI_RH/ListItem/LevelPackageListItem")) as GameObject;

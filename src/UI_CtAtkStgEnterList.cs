@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Kakao;
 
 /// <summary>
 /// Special dungeon stage list: choose a stage, start it, or sweep it with clear tickets.

@@ -79,7 +79,7 @@ public class UI_DungeonMain : UIBase {
 	{
 		m_bTouchLock = _bLock;
 		m_TouchLockObj.SetActive(_bLock);
-		m_UIAniState = _bLock ? UIAniState.Battle : UIAniState.None;
+		m_UIAniState = _bLock ? UIAniState.Run : UIAniState.End;
 	}
 
 	/// <summary>

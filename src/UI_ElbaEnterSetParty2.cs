@@ -317,7 +317,7 @@ public class UI_ElbaEnterSetParty2 : UIBase{
 			if(m_pEnemyData.monsterDataList.Count > i && m_pEnemyData.monsterDataList[i] != null){
 				UnitData data = m_pEnemyData.monsterDataList[i];
 				ElbaUnitIconObj obj = Create_UnitIcon(data, m_aRivalPartyTr[i], i);
-				obj.set_ElbaUnitIcon(data, ElbaManager.instance.get_MonElbaUnitData(i));
+				obj.set_ElbaUnitIcon(data, ElbaManager.instance.get_MonElbaUnitData(i), null);
 			}else{
 				Create_UnitIcon(null, m_aRivalPartyTr[i], i);
 			}

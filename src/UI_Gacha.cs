@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using CsProtocol;
 
 public class UI_Gacha : UIBase
 {

@@ -340,7 +340,7 @@ public class UI_GuildBossRaidRH : UIBase
 
             // The Jin stage is requested as the new target, with the current set stage as the
             // previous one.
-            NetManager.instance.Send_GuildRaidTarget(stageDataJinRaid.stageIndex, stageData.stageIndex, receive_BldAlcSetRaidStgJin);
+            NetManager.instance.Send_GuildRaidTarget(stageDataJinRaid.stageIndex, stageData.stageIndex, receive_BldAlcSetRaidStgJin, receive_ResultCode);
         }
     }
 

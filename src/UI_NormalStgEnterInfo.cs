@@ -1138,7 +1138,7 @@ public class UI_NormalStgEnterInfo : UIBase
 
     void Receive_RequestUpload(Dictionary<string, object> _data)
     {
-        UserMain.instance.Receive_CommonGetItem(_data);
+        UserMain.instance.Receive_CommonGetItem(_data, null);
         Dictionary<string, object> _reqInfo = JsonDecode.toDic(JsonKey.UserReqInfos, _data);
 
         UserMain.instance.set_MyRequestData(_reqInfo);

@@ -332,7 +332,7 @@ public class UI_RankBattle15PartySet : UIBase
 				{
 					for(int k=0; k<m_aUnitList.Count; ++k) {
 						if(partyList[j].m_Data.unitTableID == m_aUnitList[k].m_Data.unitTableID) {
-							m_aUnitList[k].set_CheckBattle15Select(false);
+							m_aUnitList[k].set_CheckBattle15Select(false, i);
 						}
 					}
 					partyList[j].Release();
@@ -416,7 +416,7 @@ public class UI_RankBattle15PartySet : UIBase
 
 		for(int i=0; i<m_aUnitList.Count; ++i) {
 			if(m_aUnitList[i].m_bIsSelect == true) {
-				m_aUnitList[i].set_CheckBattle15Select(false);
+				m_aUnitList[i].set_CheckBattle15Select(false, 0);
 			}
 		}
 	}

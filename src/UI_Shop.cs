@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System;
-using DownloadData;
 
 /// <summary>
 /// Shop screen for one ShopType; the item list is rebuilt from the server on open, on each refresh

@@ -1264,7 +1264,7 @@ public class UI_UnitMain : UIBase
 
         foreach (KeyValuePair<int, EtcItemTableData> kv in TableDataManager.instance.Dic_EtcItemTableData)
         {
-            if (kv.Value.type == MoneyType.ItemAddExp)
+            if (kv.Value.type == eEtcItemType.etItP1)
             {
                 int key = kv.Key;
                 int _itemCount = UserMain.instance.get_EtcItemCount(key);

@@ -634,7 +634,7 @@ public class UI_UnitSkillView : UIBase {
 
             if (UnitManager.instance.heroUnitList.Count > 1)
             {
-                UnitManager.instance.heroUnitList[1].addMez(MezType.Fear, 10f);
+                UnitManager.instance.heroUnitList[1].addMez(MezType.Fear, 10f, pTarget);
             }
 
             break;

@@ -60,7 +60,7 @@ public class UnbeatableShildComponent : ComponentBase
 
 	public override void init()
 	{
-		comType = ComponentBase.ComponentType.UnbeatableComponent;
+		comType = ComponentType.UnbeatableComponent;
 		m_State = CompState.Init;
 	}
 
@@ -112,7 +112,7 @@ public class UnbeatableShildComponent : ComponentBase
 	/// </summary>
 	public void set_Destroy()
 	{
-		controller.remove_ComponentInGame(ComponentBase.ComponentType.UnbeatableComponent);
+		controller.remove_ComponentInGame(ComponentType.UnbeatableComponent);
 		m_State = CompState.End;
 	}
 

@@ -131,7 +131,7 @@ public class Unit3DModelPopControl : PopupControl
 	{
 		base.Release();
 		release_UnitAsset();
-		UiBase tNowUi = UIManager.instance.NowUiBase();
+		UIBase tNowUi = UIManager.instance.NowUiBase();
 		// In the skin shop the shop view is refreshed even without a skin change.
 		if(tNowUi!=null && tNowUi.uiInfoType==UI_InfoType.UI_SkinShop)
 		{
@@ -139,7 +139,7 @@ public class Unit3DModelPopControl : PopupControl
 			{
 				// The server is told of a skin change only on close, comparing against the skin
 				// worn at open.
-				NetManager.instance.send_ChangeSkin( m_skinList[m_UnitData.useSkinNo].m_nIDX);
+				NetManager.instance.send_ChangeSkin( m_skinList[m_UnitData.useSkinNo].m_nIDX, null);
 			}
 			tNowUi.refreshValue();
 		}
@@ -148,7 +148,7 @@ public class Unit3DModelPopControl : PopupControl
 			if(m_UnitData!=null && m_nStartSkinNum!=m_UnitData.useSkinNo)
 			{
 				// 스킨보유여부를 데베내에 값이 있을밖에 없기때문에 체크안함
-				NetManager.instance.send_ChangeSkin( m_skinList[m_UnitData.useSkinNo].m_nIDX);
+				NetManager.instance.send_ChangeSkin( m_skinList[m_UnitData.useSkinNo].m_nIDX, null);
 				tNowUi.refreshValue();
 			}
 			else if(m_bBuyStatSkin)

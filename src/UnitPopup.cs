@@ -282,7 +282,7 @@ public class UnitPopup : PopupControl
 
     void unitLoadComDel( string _name )
     {
-        m_UnitObj = UnitManager.instance.make_GUIUnit( _name, Vector3.zero, DefineClass.Rotate180.eulerAngles, m_UnitModelTr, TextData.GUILayer );
+        m_UnitObj = UnitManager.instance.make_GUIUnit( _name, Vector3.zero, DefineClass.Rotate180.eulerAngles, m_UnitModelTr, TextData.GUILayer, false );
     }
 
     void touch_UnitDown()

@@ -45,7 +45,7 @@ public class UpgradeSuccessPopControl : PopupControl
 		objTr.localPosition = new Vector3( 0f, 0f, -10f );
 
 		m_EquipIcon = EquipObject.GetComponent<Equipment_IconObj>();
-		m_EquipIcon.set_EquipData( currData );
+		m_EquipIcon.set_EquipData( currData, 0, 1f, null, false, false );
 
 		int curIndex = 0;
 
@@ -56,7 +56,7 @@ public class UpgradeSuccessPopControl : PopupControl
 		{
 			m_aOption[i].SetActive( false );
 
-			if( currData.aOption[i].statType != OptionType.None && currData.aOption[i].statNum > 0 )
+			if( currData.aOption[i].statType != StatType.None && currData.aOption[i].statNum > 0 )
 			{
 				m_aOption[curIndex].SetActive( true );
 

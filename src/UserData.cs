@@ -1,6 +1,4 @@
 using UnityEngine;
-using MONEV;
-using PROTOCOL;
 
 /// <summary>
 /// 플레이어 데이터 관리. 싱글톤.

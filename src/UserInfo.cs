@@ -1,5 +1,4 @@
 using UnityEngine;
-using PROTOCOL;
 
 /// <summary>
 /// 모지션 요소 구조체.

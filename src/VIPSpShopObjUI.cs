@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using On;
 
 /// <summary>
 /// One VIP special purchase: the reward icons, the price and the buy button, and the reward pop-ups

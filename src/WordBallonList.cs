@@ -1,4 +1,3 @@
-using PROTOCOL;
 using UnityEngine;
 using DG.Tweening;
 using UnityEngine.UI;

@@ -66,7 +66,7 @@ public class WorldBossRankReward_Obj : MonoBehaviour {
 		int MaxCount = _data.getItemData.Count > 3 ? 3 : _data.getItemData.Count;
 		for (int nNo = 0; nNo < MaxCount; nNo++)
 		{
-			if( _data.getItemData[nNo].itemIconType != PointType.None)
+			if( _data.getItemData[nNo].itemIconType != MoneyType.None)
 			{
 				UIManager.set_UserPointIconType(m_ItemIconType[nNo], _data.getItemData[nNo].itemIconType, _data.getItemData[nNo].itemID);
 				m_ItemCount[nNo].text = _data.getItemData[nNo].itemCount.ToString();

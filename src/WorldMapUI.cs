@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using DefineClass;
-using ServerModule;
 
 public class WorldMapUI : UIBase {
 	public Transform WorldTipObj;
@@ -424,9 +422,9 @@ public class WorldMapUI : UIBase {
 		// The left arrow shows only above world 1; the right arrow hides at the cap, which is
 		// lower for tribe dungeons.
 		m_LeftWorldBtn.gameObject.SetActive((_worldNum > 1)? true : false);
-		int MaxWorld = DefineClass.Dungeon.MAX_WORLDNUM;
+		int MaxWorld = DefineClass.MAX_WORLDNUM;
 		if(_dungeonType == DungeonType.TribeDungeon) {
-			MaxWorld = DefineClass.Dungeon.MAX_TRIBEWORLDNUM;
+			MaxWorld = DefineClass.MAX_TRIBEWORLDNUM;
 		}
 		
 		m_RightWorldBtn.gameObject.SetActive((_worldNum < MaxWorld)? true : false);
@@ -595,7 +593,7 @@ public class WorldMapUI : UIBase {
 		GameData.AchieveWorldNum = worldNum;
 		int cnt = UserMain.instance.get_ClearWorldStarAchieveCount(GameData.AchieveDungeonType, GameData.AchieveWorldNum);
 		int maxCnt = TableDataManager.instance.get_MaxClearWorldStar(GameData.AchieveDungeonType, GameData.AchieveWorldNum);
-		m_StarAchieveCountText.text = string.Format(DefineClass.TextData.StatInfoText[11], cnt, maxCnt);
+		m_StarAchieveCountText.text = string.Format(TextData.StatInfoText[11], cnt, maxCnt);
 		
 		if(check_GetAchieve()) {
 			set_AchieveAni(true);
@@ -892,7 +890,7 @@ public class WorldMapUI : UIBase {
 		// The info popup always uses the normal-dungeon world table entry for the current world
 		// number, whatever dungeon type is shown.
 		WorldTableData cTable = TableDataManager.instance.get_WorldTableData(DungeonType.Normal, currentWorldMapUIData.worldNum);
-		PopupData Data = new PopupData(PopupType.Notice, cTable.worldName, DefineClass.TextData.get_worldStory(currentWorldMapUIData.worldNum));
+		PopupData Data = new PopupData(PopupType.Notice, cTable.worldName, TextData.get_worldStory(currentWorldMapUIData.worldNum));
 		PopUpManager.instance.addPopDialog(PopUpUI.WorldStoryPopUp, Data);
 	}
 

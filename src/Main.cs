@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using PROTOCOL;
 
 /// <summary>
 /// Most battle modes pair a loading state with the battle state that follows it; FreeCompany has no
@@ -66,13 +65,23 @@ public enum MainState
 
     //게임 종료.
     EndGame,      //게임종료.
+
+    // Names some callers use for the states above; being aliases they keep the order unchanged.
+    StageIn = LoadGame,
+    CounterAttkBattle = LoadCTBoss,
+    CharactorGet = Menu,
 }
 
-public class MainCtrl : MonoBehaviour
+/// <summary>
+/// The game's root (the rest is in MainFlow.cs).
+/// </summary>
+public partial class Main : MonoBehaviour
 {
+    public static Main instance = null;
+
     public MainState m_state;
 
-    public MainState state
+    public MainState mainState
     {
         get
         {
@@ -84,7 +93,7 @@ public class MainCtrl : MonoBehaviour
     {
         // This setting stays in force until another call changes it.
         Screen.sleepTimeout = SleepTimeout.NeverSleep;
-       
+        instance = this;
         
         // Starts at Init, so None and CheckLang are never the state on wake.
         m_state = MainState.Init;

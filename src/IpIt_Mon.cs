@@ -1,0 +1,6 @@
+/// <summary>
+/// A unit's equipped item slot in the power calculation record (SMonForPower).
+/// </summary>
+public struct IpIt_Mon
+{
+}

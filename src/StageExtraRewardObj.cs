@@ -1,0 +1,50 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker of a stage's unclaimed extra reward on the world map: the reward icon placed on the
+/// side of the stage that the table names, hidden once the reward is taken.
+/// </summary>
+public class StageExtraRewardObj : MonoBehaviour
+{
+	public Transform m_IconTr;
+	public Item_IconObj m_ItemIcon;
+
+	const float IconGap = 60f;
+
+	int m_nStageIndex;
+
+	public void set_IconPos(int _stageIndex)
+	{
+		m_nStageIndex = _stageIndex;
+		StageExtraRewardTable _table = TableDataManager.instance.get_StageExtraReward(_stageIndex);
+		Vector3 _pos = new Vector3(0f, 0f, -5f);
+		if (_table != null)
+		{
+			switch (_table.uiDir)
+			{
+				case ExtraRewardDir.Top: _pos.y = IconGap; break;
+				case ExtraRewardDir.Right: _pos.x = IconGap; break;
+				case ExtraRewardDir.Bottom: _pos.y = -IconGap; break;
+				case ExtraRewardDir.Left: _pos.x = -IconGap; break;
+			}
+			if (m_ItemIcon != null)
+			{
+				m_ItemIcon.set_IconData(_table.moneyType, _table.itemIndex);
+				m_ItemIcon.set_HaveNum(_table.itemCount);
+			}
+		}
+		transform.localPosition = _pos;
+		transform.localScale = Vector3.one;
+		refresh_State();
+	}
+
+	public void refresh_State()
+	{
+		gameObject.SetActive(!UserMain.instance.get_StageExtraReward(m_nStageIndex));
+	}
+
+	public void Release()
+	{
+		Destroy(gameObject);
+	}
+}

@@ -1,0 +1,133 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Inventory screen (Inventory_Main). Tabs: promotion materials, equipment materials, other items
+/// (exp items, boxes), soul stone pieces, alchemy stones; each shows the held kinds as item icons
+/// with their counts. An icon opens its sell window; a sale or use redraws the tab.
+/// </summary>
+public class UI_Inventory : UIBase
+{
+	public enum InvenTab { PmtMtr, UpMtr, EtcItem, SoStn, Alchemy }
+
+	public tk2dUIItem[] m_TabBtns;
+	public Transform m_ListTr;
+	public GameObject m_EmptyObj;
+	public tk2dUIItem m_BackBtn;
+
+	const int LINE_NUM = 6;
+	const float ICON_GAP = 100f;
+
+	InvenTab m_Tab = InvenTab.PmtMtr;
+	List<Item_IconObj> m_IconList = new List<Item_IconObj>();
+
+	public InvenTab nowTab { get { return m_Tab; } }
+	public List<Item_IconObj> iconList { get { return m_IconList; } }
+
+	public override void BringIn()
+	{
+		base.BringIn();
+		UIManager.instance.SetTopUserKind(TopUIType.GoBell_Gold_WtBell);
+		UIManager.instance.hide_BotBtn(true);
+		if (!m_bInit)
+		{
+			m_bInit = true;
+			m_BackBtn.OnClick += UIManager.instance.TouchBackUIBtn;
+			for (int i = 0; i < m_TabBtns.Length; ++i)
+				m_TabBtns[i].OnClickUIItem += TouchTab;
+		}
+		set_Tab(m_Tab);
+	}
+
+	public override void refreshValue()
+	{
+		set_Tab(m_Tab);
+	}
+
+	void TouchTab(tk2dUIItem _item)
+	{
+		int idx = System.Array.IndexOf(m_TabBtns, _item);
+		if (idx >= 0)
+			set_Tab((InvenTab)idx);
+	}
+
+	public void set_Tab(InvenTab _tab)
+	{
+		m_Tab = _tab;
+		release_List();
+		switch (_tab)
+		{
+		case InvenTab.PmtMtr:	add_Icons(MoneyType.PmtMtr, UserMain.instance.get_UpgradeUnitMatDataDic().Keys);	break;
+		case InvenTab.UpMtr:	add_Icons(MoneyType.UpMtr, UserMain.instance.get_EquipmentMatDataDic().Keys);	break;
+		case InvenTab.EtcItem:	add_Icons(MoneyType.EtcIt, UserMain.instance.get_EtcItemDataDic().Keys);		break;
+		case InvenTab.SoStn:	add_Icons(MoneyType.SoStn, UserMain.instance.get_UnitDataDic.Keys);			break;
+		case InvenTab.Alchemy:
+			foreach (KeyValuePair<int, AlchemyData> pair in UserMain.instance.GetBagAlchemyDic())
+				add_Icon(MoneyType.Alchemy, pair.Key, 1);
+			break;
+		}
+		m_EmptyObj.SetActive(m_IconList.Count == 0);
+	}
+
+	void add_Icons(MoneyType _type, IEnumerable<int> _ids)
+	{
+		foreach (int id in _ids)
+		{
+			long cnt = UserMain.instance.get_ItemCount(_type, id);
+			if (cnt > 0)
+				add_Icon(_type, id, cnt);
+		}
+	}
+
+	void add_Icon(MoneyType _type, int _id, long _count)
+	{
+		int n = m_IconList.Count;
+		Item_IconObj icon = UIManager.instance.MakeItemIconObj(m_ListTr, new Vector3((n % LINE_NUM) * ICON_GAP, -(n / LINE_NUM) * ICON_GAP, 0f));
+		icon.set_IconData(_type, _id, TouchIcon);
+		icon.set_HaveNum(_count);
+		m_IconList.Add(icon);
+	}
+
+	void TouchIcon(Item_IconObj _icon)
+	{
+		GameObject obj = Instantiate(Resources.Load("UI_RH/ItemSellWindow")) as GameObject;
+		obj.GetComponent<ItemSellWindow>().set_Data(_icon.tableID, _icon.type, ItemSellReceive);
+	}
+
+	void ItemSellReceive(int _tableID, MoneyType _type, int _haveCount)
+	{
+		set_Tab(m_Tab);
+		UIManager.instance.updatePlayerInfo(TopUIControl.UpdateUserInfo.Money);
+	}
+
+	public void EtcItemRefreshDel(int _tableID)
+	{
+		set_Tab(m_Tab);
+	}
+
+	public void SetOnClickAlchemyTab() { set_Tab(InvenTab.Alchemy); }
+	public void SetOnClickAnystoneTab() { set_Tab(InvenTab.SoStn); }
+
+	/// <summary>
+	/// Exp items to level a unit are on the other-items tab.
+	/// </summary>
+	public void UnitLvUpGuideLink() { set_Tab(InvenTab.EtcItem); }
+
+	public void Set_TutoOri(int _tab) { set_Tab((InvenTab)_tab); }
+
+	void release_List()
+	{
+		for (int i = 0; i < m_IconList.Count; ++i)
+		{
+			m_IconList[i].Release();
+			Destroy(m_IconList[i].gameObject);
+		}
+		m_IconList.Clear();
+	}
+
+	public override void backPopUp()
+	{
+		base.backPopUp();
+		release_List();
+	}
+}

@@ -1,0 +1,399 @@
+// The stand-in game server (not the game's own server): a console program on 127.0.0.1 that serves
+// the control page's server list, the web API at {WebServerURL}/{category}/{request}/ and the
+// real-time socket, with the player records in memory and the data tables from tables/<id>.json.
+//
+// usage: GameServer [port] [socketPort]   (or env GAMESERVER_PORT / GAMESERVER_SOCKET_PORT; 0 = free)
+// env GAMESERVER_NICKNAME_REQUIRED=1: registering without a nickname is refused (rc 103).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.Json;
+using System.Threading;
+
+namespace GameServer
+{
+	public static class Program
+	{
+		public static int Main(string[] args)
+		{
+			int port = setting(args, 0, "GAMESERVER_PORT");
+			int socketPort = setting(args, 1, "GAMESERVER_SOCKET_PORT");
+			if (port == 0) port = freePort();
+			if (socketPort == 0) socketPort = freePort();
+
+			string tableDir = Path.Combine(AppContext.BaseDirectory, "tables");
+			if (!Directory.Exists(tableDir)) tableDir = Path.Combine(Directory.GetCurrentDirectory(), "tables");
+
+			WebServer web = new WebServer(port, socketPort, tableDir);
+			SocketServer sock = new SocketServer(socketPort);
+			sock.Start();
+			web.Start();
+
+			Console.WriteLine("GameServer control: " + web.ControlURL);
+			Console.WriteLine("GameServer web:     " + web.WebURL);
+			Console.WriteLine("GameServer socket:  127.0.0.1:" + socketPort);
+			Console.Out.Flush();
+
+			Thread.Sleep(Timeout.Infinite);
+			return 0;
+		}
+
+		static int setting(string[] args, int index, string env)
+		{
+			string s = args.Length > index ? args[index] : Environment.GetEnvironmentVariable(env);
+			int v;
+			return int.TryParse(s, out v) ? v : 0;
+		}
+
+		static int freePort()
+		{
+			TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+			l.Start();
+			int p = ((IPEndPoint)l.LocalEndpoint).Port;
+			l.Stop();
+			return p;
+		}
+	}
+
+	/// <summary>
+	/// One player on this server, keyed by the platform id (KakaoID) the client signs in with.
+	/// </summary>
+	public class Player
+	{
+		public long UserID;
+		public string KakaoID;
+		public string NickName;
+		public string SessionID = "";
+		public int LgnChn;
+		public int LggCd;
+		public int Level = 1;
+		public long Exp = 0;
+		public long Gold = 10000;
+		public int GoBell = 300;
+		public int WtBell = 30;
+		public int SvBell = 0;
+		public int SkPo = 10;
+		public int RepMonIdx = 0;
+		public int VIPLv = 0;
+		public int VIPP = 0;
+		public DateTime JoinTime = DateTime.Now;
+	}
+
+	public class WebServer
+	{
+		const int ServerIndex = 1;
+		const int GameVersion = 41;
+		const int MaxTableID = 63;
+
+		readonly HttpListener m_listener = new HttpListener();
+		readonly int m_port, m_socketPort;
+		readonly string m_tableDir;
+		readonly object m_lock = new object();
+		readonly Dictionary<string, Player> m_players = new Dictionary<string, Player>();
+		long m_nextUserID = 10001;
+
+		public WebServer(int port, int socketPort, string tableDir)
+		{
+			m_port = port;
+			m_socketPort = socketPort;
+			m_tableDir = tableDir;
+			m_listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+		}
+
+		public string ControlURL { get { return "http://127.0.0.1:" + m_port + "/control_web/GetServerList.php"; } }
+		public string WebURL { get { return "http://127.0.0.1:" + m_port + "/game"; } }
+
+		public void Start()
+		{
+			m_listener.Start();
+			new Thread(() =>
+			{
+				while (true)
+				{
+					HttpListenerContext ctx = m_listener.GetContext();
+					ThreadPool.QueueUserWorkItem(_ => serve(ctx));
+				}
+			}) { IsBackground = true }.Start();
+		}
+
+		void serve(HttpListenerContext ctx)
+		{
+			string reply;
+			try
+			{
+				string body = new StreamReader(ctx.Request.InputStream, Encoding.UTF8).ReadToEnd();
+				Dictionary<string, object> req = readForm(body, ctx.Request.Url.Query);
+				string[] seg = ctx.Request.Url.AbsolutePath.Trim('/').Split('/');
+				if (ctx.Request.Url.AbsolutePath.Contains("GetServerList"))
+				{
+					reply = Json.Write(serverList());
+				}
+				else
+				{
+					string name = seg[seg.Length - 1];
+					object data;
+					lock (m_lock) data = answer(name, req);
+					reply = Json.Write(new Dictionary<string, object> { { "Data", data } });
+				}
+				Console.WriteLine("<- " + ctx.Request.Url.AbsolutePath + " " + Json.Write(req));
+			}
+			catch (Exception e)
+			{
+				Console.WriteLine("error " + ctx.Request.Url + " : " + e);
+				reply = Json.Write(new Dictionary<string, object> { { "ErrCode", 1 }, { "Msg", e.Message } });
+			}
+			byte[] bytes = Encoding.UTF8.GetBytes(reply);
+			ctx.Response.ContentType = "application/json; charset=utf-8";
+			ctx.Response.ContentLength64 = bytes.Length;
+			ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+			ctx.Response.Close();
+		}
+
+		/// <summary>
+		/// PacketForm posts one field "data" holding a JSON object of the request's keys.
+		/// </summary>
+		static Dictionary<string, object> readForm(string body, string query)
+		{
+			Dictionary<string, object> req = new Dictionary<string, object>();
+			foreach (string part in (body + "&" + query.TrimStart('?')).Split('&', StringSplitOptions.RemoveEmptyEntries))
+			{
+				int eq = part.IndexOf('=');
+				string key = WebUtility.UrlDecode(eq < 0 ? part : part.Substring(0, eq));
+				string val = eq < 0 ? "" : WebUtility.UrlDecode(part.Substring(eq + 1));
+				if (key == "data" && val.StartsWith("{"))
+				{
+					foreach (KeyValuePair<string, object> kv in (Dictionary<string, object>)Json.Read(val)) req[kv.Key] = kv.Value;
+				}
+				else req[key] = val;
+			}
+			return req;
+		}
+
+		List<object> serverList()
+		{
+			return new List<object>
+			{
+				new Dictionary<string, object>
+				{
+					{ "Index", ServerIndex }, { "Name", "Local@$Server" }, { "JoinOnOff", 1 }, { "Status", 0 },
+					{ "WebUrl", WebURL }, { "SocketIP", "127.0.0.1" }, { "SocketPort", m_socketPort }, { "SortNum", 1 },
+				}
+			};
+		}
+
+		static string str(Dictionary<string, object> req, string key) { object v; return req.TryGetValue(key, out v) && v != null ? v.ToString() : ""; }
+		static long num(Dictionary<string, object> req, string key) { long l; return long.TryParse(str(req, key), out l) ? l : 0; }
+		static string time(DateTime t) { return t.ToString("yyyy-MM-dd HH:mm:ss"); }
+		static Dictionary<string, object> ok() { return new Dictionary<string, object> { { "ResultCode", 0 } }; }
+		static Dictionary<string, object> rc(int code) { return new Dictionary<string, object> { { "ResultCode", code } }; }
+		static Dictionary<string, object> dataList() { return new Dictionary<string, object> { { "Data", new List<object>() } }; }
+
+		/// <summary>
+		/// The player of a session request (UserID and SessionID), or null.
+		/// </summary>
+		Player sessionPlayer(Dictionary<string, object> req)
+		{
+			long uid = num(req, "UserID");
+			foreach (Player p in m_players.Values)
+				if (p.UserID == uid && p.SessionID == str(req, "SessionID")) return p;
+			return null;
+		}
+
+		object answer(string name, Dictionary<string, object> req)
+		{
+			Dictionary<string, object> r;
+			Player p;
+			switch (name)
+			{
+				case "GetVersion":
+					r = ok(); r["Version"] = GameVersion; r["MktUrl"] = "market://details"; r["TermsUrl"] = null;
+					return r;
+
+				case "GetSerTm":
+					r = ok(); r["ServerTime"] = time(DateTime.Now);
+					return r;
+
+				case "GetReferenceDBTime":
+				{
+					List<object> lst = new List<object>();
+					for (int id = 1; id <= MaxTableID; id++) lst.Add(new List<object> { id, tableStamp(id) });
+					r = ok(); r["RefTmLst"] = lst;
+					return r;
+				}
+
+				case "GetReferenceDB":
+				{
+					// The reply holds only the tables: the client walks every value as a table.
+					Dictionary<string, object> tables = new Dictionary<string, object>();
+					string ids = str(req, "TableLst");
+					if (ids == "") ids = str(req, "TableId");
+					foreach (string s in ids.Split(',', StringSplitOptions.RemoveEmptyEntries))
+						tables[s.Trim()] = table(int.Parse(s));
+					return tables;
+				}
+
+				case "SetMemberCheck":
+				{
+					List<object> lst = new List<object>();
+					if (m_players.TryGetValue(str(req, "KakaoID"), out p))
+						lst.Add(new Dictionary<string, object> { { "ServerID", ServerIndex }, { "NkNm", p.NickName }, { "UserLv", p.Level }, { "RepMonIdx", p.RepMonIdx } });
+					r = ok(); r["UserDataLst"] = lst;
+					return r;
+				}
+
+				case "SetMemberLogin":
+					if (!m_players.TryGetValue(str(req, "KakaoID"), out p)) return rc(105);
+					p.SessionID = Guid.NewGuid().ToString("N");
+					p.LgnChn = (int)num(req, "LgnChn");
+					r = ok(); r["UserID"] = p.UserID; r["SessionID"] = p.SessionID;
+					return r;
+
+				case "SetMemberJoin":
+				{
+					string kakao = str(req, "KakaoID");
+					if (m_players.ContainsKey(kakao)) return rc(104);
+					string nick = str(req, "NickName");
+					// With GAMESERVER_NICKNAME_REQUIRED=1 a player has to choose a name.
+					if (nick == "" && Environment.GetEnvironmentVariable("GAMESERVER_NICKNAME_REQUIRED") == "1") return rc(103);
+					foreach (Player o in m_players.Values)
+						if (nick != "" && o.NickName == nick) return rc(103);
+					p = new Player { UserID = m_nextUserID++, KakaoID = kakao, LgnChn = (int)num(req, "LgnChn"), LggCd = (int)num(req, "LggCd") };
+					p.NickName = nick != "" ? nick : "Guardian" + p.UserID;
+					m_players[kakao] = p;
+					return ok();
+				}
+
+				case "ChgLgnChn":
+				{
+					p = sessionPlayer(req);
+					if (p == null) return rc(1);
+					string kakao = str(req, "KakaoID");
+					if (m_players.ContainsKey(kakao) && m_players[kakao] != p) return rc(104);
+					m_players.Remove(p.KakaoID);
+					p.KakaoID = kakao;
+					p.LgnChn = (int)num(req, "LgnChn");
+					m_players[kakao] = p;
+					return ok();
+				}
+
+				case "GetNotice2":
+					r = ok(); r["NoticeCnt"] = 0; r["NoticeLst"] = new List<object>();
+					return r;
+
+				case "ErrLog":
+				case "HeartBeat":
+					return ok();
+			}
+
+			p = sessionPlayer(req);
+			if (p == null) return rc(1);
+
+			switch (name)
+			{
+				case "GetPmtMtrList": r = ok(); r["PmtMtrLst"] = dataList(); return r;
+				case "GetEtcItLst": r = ok(); r["EtcItLst"] = dataList(); return r;
+				case "GetUpMtrList": r = ok(); r["UpMtrLst"] = dataList(); return r;
+				case "GetMonLst": r = ok(); r["MonLst"] = new List<object>(); return r;
+				case "GetAlchemys": r = ok(); r["Alchemys"] = new List<object>(); r["WearAlchemys"] = new List<object>(); return r;
+				case "GetUserInfo": r = ok(); r["UserInfo"] = userInfo(p); return r;
+				case "SetUserInfo": p.LggCd = (int)num(req, "LggCd"); p.RepMonIdx = (int)num(req, "RepMonIdx"); return ok();
+				case "GetMonParties": r = ok(); r["MonPartLst"] = new Dictionary<string, object>(); return r;
+				case "Adv":
+					r = ok();
+					r["ComStgLst"] = new List<object>(); r["EnterStgLst"] = new List<object>();
+					r["RstStgLst"] = new List<object>(); r["GetBnsLst"] = new List<object>();
+					return r;
+				case "GetAchiLst": r = ok(); r["AchiLst"] = new List<object>(); return r;
+				case "GetOcptGud": r = ok(); r["LastOcptGudLst"] = dataList(); r["OcptRkRwdTm"] = time(DateTime.Today); return r;
+				case "GetAllMsnLst": r = ok(); r["InitMsnLst"] = dataList(); return r;
+				case "GetAllMsnEvLst":
+					r = ok();
+					r["EvTxt"] = dataList(); r["LgnEvLst"] = dataList(); r["FirstBuyRwdLst"] = dataList();
+					r["NumItemLst"] = dataList(); r["ChgItemLst"] = dataList(); r["BuyItemLst"] = new List<object>();
+					return r;
+				case "GetMsnEvLst": r = ok(); r["InitEvMsnLst"] = dataList(); return r;
+				case "GetPkgEvLst": r = ok(); r["PkgEvLst"] = dataList(); return r;
+				case "VIPItemLst": r = ok(); r["ShopTp"] = num(req, "ShopTp"); r["ItemLst"] = new List<object>(); return r;
+				case "GetPostLst": r = ok(); r["PostLst"] = new List<object>(); return r;
+				case "GetChatBlc": r = ok(); r["ChatBlcLst"] = dataList(); return r;
+				case "MyBroLst": r = ok(); r["ApprntInfo"] = dataList(); return r;
+			}
+
+			Console.WriteLine("no answer of its own for " + name + ": ResultCode 0");
+			return ok();
+		}
+
+		Dictionary<string, object> userInfo(Player p)
+		{
+			return new Dictionary<string, object>
+			{
+				{ "NkNm", p.NickName }, { "UserLv", p.Level }, { "UserExp", p.Exp }, { "ActPw", 0 },
+				{ "Gold", p.Gold }, { "GoBell", p.GoBell }, { "WtBell", p.WtBell }, { "SvBell", p.SvBell },
+				{ "SkPo", p.SkPo }, { "RepMonIdx", p.RepMonIdx }, { "BdIdx", 0 }, { "VIPLv", p.VIPLv }, { "VIPP", p.VIPP },
+				{ "StgIdx", 0 }, { "TtlFlg", 0 }, { "WtBellatime", time(DateTime.Now) }, { "SkPoTime", time(DateTime.Now) },
+				{ "JoinTime", time(p.JoinTime) },
+			};
+		}
+
+		string tablePath(int id) { return Path.Combine(m_tableDir, id + ".json"); }
+
+		/// <summary>
+		/// A table file's stamp; a table without a file is empty and stamped "0".
+		/// </summary>
+		string tableStamp(int id)
+		{
+			string path = tablePath(id);
+			if (!File.Exists(path)) return "0";
+			Dictionary<string, object> t = (Dictionary<string, object>)Json.Read(File.ReadAllText(path));
+			return t.ContainsKey("RefTm") ? t["RefTm"].ToString() : File.GetLastWriteTimeUtc(path).Ticks.ToString();
+		}
+
+		Dictionary<string, object> table(int id)
+		{
+			string path = tablePath(id);
+			Dictionary<string, object> t = File.Exists(path)
+				? (Dictionary<string, object>)Json.Read(File.ReadAllText(path))
+				: new Dictionary<string, object> { { "Rows", new List<object>() } };
+			t["TableId"] = id;
+			t["RefTm"] = tableStamp(id);
+			return t;
+		}
+	}
+
+	/// <summary>
+	/// JSON to and from plain objects: Dictionary, List, string, long, double, bool, null.
+	/// </summary>
+	public static class Json
+	{
+		public static object Read(string text) { return toObject(JsonDocument.Parse(text).RootElement); }
+
+		static object toObject(JsonElement e)
+		{
+			switch (e.ValueKind)
+			{
+				case JsonValueKind.Object:
+				{
+					Dictionary<string, object> d = new Dictionary<string, object>();
+					foreach (JsonProperty p in e.EnumerateObject()) d[p.Name] = toObject(p.Value);
+					return d;
+				}
+				case JsonValueKind.Array:
+				{
+					List<object> l = new List<object>();
+					foreach (JsonElement i in e.EnumerateArray()) l.Add(toObject(i));
+					return l;
+				}
+				case JsonValueKind.String: return e.GetString();
+				case JsonValueKind.Number: long v; return e.TryGetInt64(out v) ? v : (object)e.GetDouble();
+				case JsonValueKind.True: return true;
+				case JsonValueKind.False: return false;
+				default: return null;
+			}
+		}
+
+		public static string Write(object o) { return JsonSerializer.Serialize(o); }
+	}
+}

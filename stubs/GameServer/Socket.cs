@@ -1,0 +1,292 @@
+// The stand-in game server's socket part (not the game's own server): chat, lobby moves, raid rooms
+// and live-mode relays for NetSockets, framed as int32 size | int32 kind | fields, little endian.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+
+namespace GameServer
+{
+	/// <summary>
+	/// NETKIND values used here (src/NetDefine.cs order).
+	/// </summary>
+	enum Kind
+	{
+		CON_CHECK = 1, LOGIN = 2, ALLMESSAGESEND = 6, CHANEL_MESSAGE = 7, CHANEL_MOVE = 8, GUILD_MESSAGE = 9,
+		GUILD_JOIN = 10, GUILD_OUT = 11, USER_SECRET_TALK = 12, BUYCARD_MESSAGE = 16, SHOUT_MESSAGE = 21,
+		MATCH_SET_USER = 22, RAID_ROOMJOIN = 23, ROOM_OUT = 24, RAID_LOADEND = 26, GAME_START = 27,
+		ROOM_STATE_RECRUIT = 29, RAID_SCERET_ROOMCREATE = 34, RAID_BOSS_TARGET = 37, RAID_READY = 38,
+		RAID_HEROCHANGE = 39, RAID_ROOM_FORCE_OUT = 40, RAID_ROOM_CHATTING = 41, PVP_MATCH_LOADEND = 44, PVP_MATCH_GAMEDATA = 45, PVP_MATCH_OUT = 47, PVP_MATCH_GIVEUP = 55,
+		GUILD_CONNECT_CHECK = 54, CHAT_NTC_SHOUT = 56, LOBBY_MOVE = 57, LOBBY_CHANEL_MESSAGE = 59,
+		DGN_SUPOORT_REQUEST = 62,
+	}
+
+	class Packet
+	{
+		readonly MemoryStream m = new MemoryStream();
+		readonly BinaryWriter w;
+		public Packet(Kind kind) { w = new BinaryWriter(m); w.Write(0); w.Write((int)kind); }
+		public Packet B(byte v) { w.Write(v); return this; }
+		public Packet Z(bool v) { w.Write(v); return this; }
+		public Packet I(int v) { w.Write(v); return this; }
+		public Packet L(long v) { w.Write(v); return this; }
+		public Packet F(float v) { w.Write(v); return this; }
+		public Packet Raw(byte[] v) { w.Write(v); return this; }
+		public Packet S(string v) { byte[] b = Encoding.UTF8.GetBytes(v ?? ""); w.Write((ushort)b.Length); w.Write(b); return this; }
+		public byte[] Bytes() { byte[] b = m.ToArray(); BitConverter.GetBytes(b.Length).CopyTo(b, 0); return b; }
+	}
+
+	class Reader
+	{
+		readonly BinaryReader r;
+		public Reader(byte[] body) { r = new BinaryReader(new MemoryStream(body)); }
+		public byte B() { return r.ReadByte(); }
+		public bool Z() { return r.ReadBoolean(); }
+		public int I() { return r.ReadInt32(); }
+		public uint U() { return r.ReadUInt32(); }
+		public float F() { return r.ReadSingle(); }
+		public string S() { int n = r.ReadUInt16(); return Encoding.UTF8.GetString(r.ReadBytes(n)); }
+	}
+
+	class Client
+	{
+		public TcpClient tcp;
+		public int userId;
+		public string nick = "";
+		public byte lang;
+		public int channel = 1;
+		public string guild;
+		public bool inLobby;
+		public byte[] lobbyState;
+		public Room room;
+		public bool ready;
+		public int unitTableId;
+		public byte level;
+		public void Send(byte[] b) { try { lock (this) tcp.GetStream().Write(b, 0, b.Length); } catch (Exception) { } }
+	}
+
+	class Room
+	{
+		public int raidIdx;
+		public byte state = 1;		// GAME_RECRUIT
+		public Client[] slots = new Client[5];
+		public int master;
+		public IEnumerable<Client> Members() { foreach (Client c in slots) if (c != null) yield return c; }
+	}
+
+	public class SocketServer
+	{
+		readonly TcpListener m_listener;
+		readonly object m_lock = new object();
+		readonly List<Client> m_clients = new List<Client>();
+		readonly List<Room> m_rooms = new List<Room>();
+
+		public SocketServer(int port) { m_listener = new TcpListener(IPAddress.Loopback, port); }
+
+		public void Start()
+		{
+			m_listener.Start();
+			new Thread(() =>
+			{
+				while (true)
+				{
+					Client c = new Client { tcp = m_listener.AcceptTcpClient() };
+					new Thread(() => run(c)) { IsBackground = true }.Start();
+				}
+			}) { IsBackground = true }.Start();
+		}
+
+		void run(Client c)
+		{
+			lock (m_lock) m_clients.Add(c);
+			try
+			{
+				Stream s = c.tcp.GetStream();
+				byte[] head = new byte[8];
+				while (readAll(s, head, 8))
+				{
+					int size = BitConverter.ToInt32(head, 0), kind = BitConverter.ToInt32(head, 4);
+					byte[] body = new byte[Math.Max(0, size - 8)];
+					if (!readAll(s, body, body.Length)) break;
+					lock (m_lock) handle(c, (Kind)kind, body);
+				}
+			}
+			catch (Exception e) { Console.WriteLine("socket " + c.nick + " : " + e.Message); }
+			lock (m_lock)
+			{
+				leaveRoom(c);
+				m_clients.Remove(c);
+				if (c.inLobby) sendLobby();
+			}
+			c.tcp.Close();
+		}
+
+		static bool readAll(Stream s, byte[] b, int n)
+		{
+			int got = 0;
+			while (got < n) { int k = s.Read(b, got, n - got); if (k <= 0) return false; got += k; }
+			return true;
+		}
+
+		byte[] chat(Kind kind, Client from, string msg)
+		{
+			return new Packet(kind).I(from.userId).B(from.lang).S(from.nick).S(msg).L(DateTime.Now.Ticks).Bytes();
+		}
+
+		void toAll(IEnumerable<Client> to, byte[] b) { foreach (Client c in to) c.Send(b); }
+		IEnumerable<Client> where(Func<Client, bool> f) { foreach (Client c in m_clients) if (f(c)) yield return c; }
+
+		void handle(Client c, Kind kind, byte[] body)
+		{
+			Reader r = new Reader(body);
+			switch (kind)
+			{
+				case Kind.LOGIN:
+					r.U(); c.userId = r.I(); c.nick = r.S(); c.lang = r.B(); c.channel = r.I();
+					Console.WriteLine("socket login " + c.userId + " " + c.nick);
+					c.Send(new Packet(Kind.LOGIN).I(c.channel).Bytes());
+					break;
+				case Kind.CHANEL_MESSAGE: toAll(where(o => o.channel == c.channel), chat(kind, c, r.S())); break;
+				case Kind.LOBBY_CHANEL_MESSAGE: { byte[] b = chat(kind, c, r.S()); toAll(where(o => o.inLobby && o != c), b); c.Send(b); } break;
+				case Kind.GUILD_MESSAGE: toAll(where(o => o.guild != null && o.guild == c.guild || o == c), chat(kind, c, r.S())); break;
+				case Kind.SHOUT_MESSAGE: toAll(m_clients, chat(kind, c, r.S())); break;
+				case Kind.USER_SECRET_TALK:
+				{
+					string toNick = r.S(), msg = r.S();
+					Client to = null;
+					foreach (Client o in m_clients) if (o.nick == toNick) to = o;
+					if (to == null) { c.Send(secret(c.nick, 0, 0, toNick, 0, 0, toNick + " is not connected")); break; }
+					byte[] b = secret(c.nick, c.userId, c.lang, to.nick, to.userId, to.lang, msg);
+					to.Send(b); if (to != c) c.Send(b);
+					break;
+				}
+				case Kind.CHANEL_MOVE: c.channel = r.I(); c.Send(new Packet(kind).I(c.channel).Bytes()); break;
+				case Kind.CHAT_NTC_SHOUT: { byte k = r.B(); int v1 = r.I(), v2 = r.I(); toAll(m_clients, new Packet(kind).S(c.nick).S(k + " " + v1 + " " + v2).Bytes()); } break;
+				case Kind.BUYCARD_MESSAGE: { byte m = r.B(); int t = r.I(), n = r.I(); toAll(m_clients, new Packet(kind).S(c.nick).S(m + " " + t + " " + n).Bytes()); } break;
+				case Kind.DGN_SUPOORT_REQUEST:
+					toAll(where(o => o != c && (c.guild == null || o.guild == c.guild)), new Packet(kind).S(c.nick).S("stage " + r.I()).Bytes());
+					break;
+				case Kind.LOBBY_MOVE: c.inLobby = true; c.lobbyState = body; sendLobby(); break;
+				case Kind.GUILD_JOIN: c.guild = r.S(); break;
+				case Kind.GUILD_OUT: c.guild = null; break;
+				case Kind.GUILD_CONNECT_CHECK:
+				{
+					List<Client> g = new List<Client>(where(o => o.guild != null && o.guild == c.guild));
+					Packet p = new Packet(kind).I(g.Count);
+					foreach (Client o in g) p.I(o.userId);
+					c.Send(p.Bytes());
+					break;
+				}
+				case Kind.RAID_ROOMJOIN:
+				case Kind.RAID_SCERET_ROOMCREATE:
+				{
+					int raidIdx = r.I(); c.level = r.B(); c.nick = r.S(); c.unitTableId = r.I();
+					leaveRoom(c);
+					Room room = null;
+					if (kind == Kind.RAID_ROOMJOIN)
+						foreach (Room o in m_rooms) if (o.raidIdx == raidIdx && o.state == 1 && Array.IndexOf(o.slots, null) >= 0) { room = o; break; }
+					if (room == null) { room = new Room { raidIdx = raidIdx, state = (byte)(kind == Kind.RAID_ROOMJOIN ? 1 : 2) }; m_rooms.Add(room); }
+					join(room, c);
+					sendRoom(room, Kind.MATCH_SET_USER);
+					break;
+				}
+				case Kind.RAID_READY:
+					c.ready = r.Z();
+					if (c.room == null) break;
+					sendRoom(c.room, Kind.MATCH_SET_USER);
+					bool all = true;
+					foreach (Client o in c.room.Members()) all &= o.ready;
+					if (all) { c.room.state = 3; sendRoom(c.room, Kind.MATCH_SET_USER); toAll(c.room.Members(), new Packet(Kind.GAME_START).Bytes()); }
+					break;
+				case Kind.RAID_HEROCHANGE: c.unitTableId = r.I(); if (c.room != null) sendRoom(c.room, Kind.MATCH_SET_USER); break;
+				case Kind.RAID_ROOM_CHATTING: if (c.room != null) toAll(c.room.Members(), new Packet(kind).S(c.nick).S(r.S()).Bytes()); break;
+				case Kind.ROOM_OUT:
+				case Kind.PVP_MATCH_OUT:
+				case Kind.PVP_MATCH_GIVEUP:
+					if (kind == Kind.ROOM_OUT) c.Send(new Packet(Kind.ROOM_OUT).Bytes());
+					leaveRoom(c);
+					break;
+				case Kind.RAID_ROOM_FORCE_OUT:
+				{
+					int uid = r.I();
+					if (c.room == null || c.room.slots[c.room.master] != c) break;
+					foreach (Client o in c.room.Members())
+						if (o.userId == uid && o != c) { Room room = o.room; remove(o); o.Send(new Packet(kind).Bytes()); sendRoom(room, Kind.MATCH_SET_USER); break; }
+					break;
+				}
+				case Kind.ROOM_STATE_RECRUIT: if (c.room != null) { c.room.state = 1; sendRoom(c.room, Kind.MATCH_SET_USER); } break;
+				case Kind.RAID_LOADEND:
+				case Kind.PVP_MATCH_LOADEND:
+				case Kind.RAID_BOSS_TARGET:
+				case Kind.PVP_MATCH_GAMEDATA:
+					if (c.room != null) toAll(where(o => o.room == c.room && o != c), new Packet(kind).Raw(body).Bytes());
+					break;
+			}
+		}
+
+		static byte[] secret(string fromNick, int fromId, byte fromLang, string toNick, int toId, byte toLang, string msg)
+		{
+			Packet p = new Packet(Kind.USER_SECRET_TALK).S(fromNick).I(fromId);
+			if (fromId != 0) p.B(fromLang);
+			p.S(toNick).I(toId);
+			if (toId != 0) p.B(toLang);
+			return p.S(msg).Bytes();
+		}
+
+		/// <summary>
+		/// LOBBY_MOVE body: byte mon, ev, skin, level, string nick, Vector3 start, Vector3 end.
+		/// </summary>
+		void sendLobby()
+		{
+			List<Client> lobby = new List<Client>(where(o => o.inLobby && o.lobbyState != null));
+			Packet p = new Packet(Kind.LOBBY_MOVE).B((byte)lobby.Count);
+			foreach (Client o in lobby) p.I(o.userId).Raw(o.lobbyState);
+			toAll(lobby, p.Bytes());
+		}
+
+		void join(Room room, Client c)
+		{
+			int slot = Array.IndexOf(room.slots, null);
+			room.slots[slot] = c;
+			c.room = room;
+			c.ready = false;
+			if (room.slots[room.master] == null) room.master = slot;
+		}
+
+		void remove(Client c)
+		{
+			Room room = c.room;
+			room.slots[Array.IndexOf(room.slots, c)] = null;
+			c.room = null;
+			if (room.slots[room.master] == null) room.master = Math.Max(0, Array.FindIndex(room.slots, o => o != null));
+			if (Array.FindIndex(room.slots, o => o != null) < 0) m_rooms.Remove(room);
+		}
+
+		void leaveRoom(Client c)
+		{
+			if (c.room == null) return;
+			Room room = c.room;
+			remove(c);
+			sendRoom(room, Kind.ROOM_OUT);
+		}
+
+		void sendRoom(Room room, Kind kind)
+		{
+			for (int i = 0; i < room.slots.Length; i++)
+			{
+				Client to = room.slots[i];
+				if (to == null) continue;
+				Packet p = new Packet(kind).B(room.state).I(room.raidIdx).I(0).I(0).B((byte)room.master).B((byte)i).B((byte)room.slots.Length);
+				foreach (Client o in room.slots)
+				{
+					p.Z(o != null);
+					if (o != null) p.I(o.userId).Z(o.ready).Z(false).B(o.level).S(o.nick).Z(false).I(0);
+				}
+				to.Send(p.Bytes());
+			}
+		}
+	}
+}
