@@ -37,6 +37,7 @@ public partial class Main
         if (ResourceManager.instance == null) make_SceneObject<ResourceManager>("Prefabs/ResourceManager");
         if (AssetManager.instance == null) make_SceneObject<AssetManager>("Prefabs/AssetManager");
         if (CameraManager.instance == null) make_SceneObject<CameraManager>("Prefabs/CameraManager");
+        if (TimeManager.instance == null) gameObject.AddComponent<TimeManager>();
     }
 
     T make_SceneObject<T>(string _path) where T : Component

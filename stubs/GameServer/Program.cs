@@ -103,6 +103,12 @@ namespace GameServer
 			m_listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
 		}
 
+		public Player FindPlayer(long userID)
+		{
+			lock (m_lock) foreach (Player p in m_players.Values) if (p.UserID == userID) return p;
+			return null;
+		}
+
 		public string ControlURL { get { return "http://127.0.0.1:" + m_port + "/control_web/GetServerList.php"; } }
 		public string WebURL { get { return "http://127.0.0.1:" + m_port + "/game"; } }
 
@@ -312,7 +318,7 @@ namespace GameServer
 				case "GetAllMsnEvLst":
 					r = ok();
 					r["EvTxt"] = dataList(); r["LgnEvLst"] = dataList(); r["FirstBuyRwdLst"] = dataList();
-					r["NumItemLst"] = dataList(); r["ChgItemLst"] = dataList(); r["BuyItemLst"] = new List<object>();
+					r["NumItemLst"] = dataList(); r["ChgItemLst"] = dataList(); r["BuyItemLst"] = new List<object>(); r["ItemLst"] = new List<object>();
 					return r;
 				case "GetMsnEvLst": r = ok(); r["InitEvMsnLst"] = dataList(); return r;
 				case "GetPkgEvLst": r = ok(); r["PkgEvLst"] = dataList(); return r;

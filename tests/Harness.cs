@@ -1,0 +1,46 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using UnityEngine;
+
+// Starts the stand-in game server in this process on free loopback ports, points the game at it
+// with a fresh saved-data folder, creates the first scene's root object and runs frames.
+public static class Harness
+{
+	public static GameServer.WebServer s_web;
+
+	public static void StartGame()
+	{
+		EngineHost.Reset();
+		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Directory.CreateTempSubdirectory("game").FullName);
+		if (s_web == null)
+		{
+			int sock = FreePort();
+			new GameServer.SocketServer(sock).Start();
+			s_web = new GameServer.WebServer(FreePort(), sock, Path.Combine(AppContext.BaseDirectory, "tables"));
+			s_web.Start();
+		}
+		URLData.m_BaseURL = s_web.ControlURL;
+		new GameObject("Main").AddComponent<Main>();
+	}
+
+	public static bool RunUntil(Func<bool> done, int maxFrames = 3000)
+	{
+		for (int i = 0; i < maxFrames; i++)
+		{
+			if (done()) return true;
+			EngineHost.Step();
+		}
+		return done();
+	}
+
+	static int FreePort()
+	{
+		var l = new TcpListener(IPAddress.Loopback, 0);
+		l.Start();
+		int p = ((IPEndPoint)l.LocalEndpoint).Port;
+		l.Stop();
+		return p;
+	}
+}
