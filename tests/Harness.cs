@@ -25,6 +25,28 @@ public static class Harness
 		new GameObject("Main").AddComponent<Main>();
 	}
 
+	/// <summary>
+	/// The start as a player plays it: guest sign-in, confirm, Start on the server panel, then the
+	/// login chain up to the lobby.
+	/// </summary>
+	public static void ToLobby()
+	{
+		StartGame();
+		Xunit.Assert.True(RunUntil(() => TitleManager.instance != null && TitleManager.instance.state == TITLESTATE.PlatformLogin, 600));
+		RunUntil(() => false, 5);
+		var title = UnityEngine.Object.FindObjectOfType<TitleUIControl>();
+		title.m_GuestLogin.SimulateClick();
+		PopUpManager.instance.getLastPopUp().TouchYesButton();
+		Xunit.Assert.True(RunUntil(() => TitleManager.instance.state == TITLESTATE.GameLoginWait, 600), "state " + TitleManager.instance.state);
+		title.m_GameStartButton.SimulateClick();
+		Xunit.Assert.True(RunUntil(() => Main.instance.mainState == MainState.Menu), "state " + TitleManager.instance?.state + " " + Main.instance.mainState);
+	}
+
+	/// <summary>
+	/// The signed-in player's record on the stand-in server.
+	/// </summary>
+	public static GameServer.Player Record => s_web.FindPlayer(UserMain.instance.UserID);
+
 	public static bool RunUntil(Func<bool> done, int maxFrames = 3000)
 	{
 		for (int i = 0; i < maxFrames; i++)

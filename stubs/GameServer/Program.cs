@@ -61,7 +61,7 @@ namespace GameServer
 	/// <summary>
 	/// One player on this server, keyed by the platform id (KakaoID) the client signs in with.
 	/// </summary>
-	public class Player
+	public partial class Player
 	{
 		public long UserID;
 		public string KakaoID;
@@ -82,7 +82,7 @@ namespace GameServer
 		public DateTime JoinTime = DateTime.Now;
 	}
 
-	public class WebServer
+	public partial class WebServer
 	{
 		const int ServerIndex = 1;
 		const int GameVersion = 41;
@@ -328,6 +328,10 @@ namespace GameServer
 				case "MyBroLst": r = ok(); r["ApprntInfo"] = dataList(); return r;
 			}
 
+			p = sessionPlayer(req);
+			object job = answerAccount(name, req, p) ?? answerUnits(name, req, p) ?? answerShops(name, req, p)
+				?? answerPvE(name, req, p) ?? answerPvP(name, req, p) ?? answerSocial(name, req, p);
+			if (job != null) return job;
 			Console.WriteLine("no answer of its own for " + name + ": ResultCode 0");
 			return ok();
 		}

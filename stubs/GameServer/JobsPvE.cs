@@ -1,0 +1,17 @@
+// The stand-in game server's answers for the PvE jobs (section 4) and raids and bosses (section 6).
+using System;
+using System.Collections.Generic;
+
+namespace GameServer
+{
+	public partial class WebServer
+	{
+		object answerPvE(string name, Dictionary<string, object> req, Player p)
+		{
+			switch (name)
+			{
+			}
+			return null;
+		}
+	}
+}
