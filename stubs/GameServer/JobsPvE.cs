@@ -1,4 +1,4 @@
-// The stand-in game server's answers for the PvE jobs (section 4) and raids and bosses (section 6).
+// The stand-in game server's answers for the PvE jobs 39-46.
 using System;
 using System.Collections.Generic;
 

@@ -1,4 +1,4 @@
-// The stand-in game server's answers for the PvP jobs (section 5).
+// The stand-in game server's answers for the PvP jobs (section 5) and raids and bosses (section 6).
 using System;
 using System.Collections.Generic;
 

@@ -330,7 +330,7 @@ namespace GameServer
 
 			p = sessionPlayer(req);
 			object job = answerAccount(name, req, p) ?? answerUnits(name, req, p) ?? answerShops(name, req, p)
-				?? answerPvE(name, req, p) ?? answerPvP(name, req, p) ?? answerSocial(name, req, p);
+				?? answerBattle(name, req, p) ?? answerPvE(name, req, p) ?? answerPvP(name, req, p) ?? answerSocial(name, req, p);
 			if (job != null) return job;
 			Console.WriteLine("no answer of its own for " + name + ": ResultCode 0");
 			return ok();
