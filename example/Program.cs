@@ -18,6 +18,24 @@ if (string.IsNullOrEmpty(url))
 
 URLData.m_BaseURL = url;
 new GameObject("Main").AddComponent<global::Main>();
-int ran = EngineHost.Run(frames);
+// The stand-in engine has no touch screen: these are the player's taps on the title (guest
+// sign-in, yes, then Start on the server panel), each made once the title waits for it.
+int ran = 0;
+bool signedIn = false, started = false;
+while (ran < frames && !EngineHost.QuitRequested)
+{
+	EngineHost.Step();
+	ran++;
+	TitleUIControl title = UnityEngine.Object.FindObjectOfType<TitleUIControl>();
+	if (title == null || TitleManager.instance == null) continue;
+	if (!signedIn && TitleManager.instance.state == TITLESTATE.PlatformLogin && title.m_GuestLogin.SimulateClick()
+		&& PopUpManager.instance.getLastPopUp() != null)
+	{
+		PopUpManager.instance.getLastPopUp().TouchYesButton();
+		signedIn = true;
+	}
+	if (!started && TitleManager.instance.state == TITLESTATE.GameLoginWait)
+		started = title.m_GameStartButton.SimulateClick();
+}
 Console.WriteLine("example: " + ran + " frames, state " + global::Main.instance.mainState + (EngineHost.QuitRequested ? ", quit" : ""));
 return 0;

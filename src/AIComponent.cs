@@ -70,7 +70,7 @@ public class AIComponent : ComponentBase
 			}
 			// Dead heroes stay in DIE, which keeps them revivable. Other units go to DESTROY,
 			// which set_AIState never leaves. Updates are switched off either way.
-			m_aiState = (controller.unitOwnerType == UNIT_OWNER.Hero) ? AIState.DIE : AIState.DESTROY;
+			m_aiState = (controller.unitOwnerType == UNIT_OWNER.Player) ? AIState.DIE : AIState.DESTROY;
 			controller.m_bUpdateOn = false;
 			return;
 		}
@@ -437,7 +437,7 @@ public class AIComponent : ComponentBase
 				// enables it.
 				bCharactorController = false;
 				set_TargetUnit(null);
-				controller.play_Ani(controller.bNoTouch ? AniState.Die2 : AniState.DIE);
+				controller.play_Ani(controller.bNoTouch ? AniState.NoTouchDie : AniState.DIE);
 				controller.set_MoveStop();
 				controller.set_HideHpGage(true);
 				controller.set_NavEnabled(false);

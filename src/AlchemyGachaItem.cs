@@ -57,9 +57,9 @@ public class AlchemyGachaItem : MonoBehaviour
 
         OpenCoverObj.SetActive(true);
 
-        GoldOpenCoverEffObj.SetActive( alchemyGrade >= EquipmentGrade.legend ? true : false );
+        GoldOpenCoverEffObj.SetActive( alchemyGrade >= EquipmentGrade.Legend ? true : false );
 
-        if ( alchemyGrade < EquipmentGrade.epic )
+        if ( alchemyGrade < EquipmentGrade.Epic )
         {
             ImgBg.SetSprite( "Gachya_09_1" );
             ImgCover.SetSprite("Gachya_09");
@@ -127,7 +127,7 @@ public class AlchemyGachaItem : MonoBehaviour
     {
         SetClickEnabe(false);
 
-        if (alchemyGrade >= EquipmentGrade.legend)
+        if (alchemyGrade >= EquipmentGrade.Legend)
         {
             GoldOpenEffObj.SetActive(true);
         }

@@ -153,7 +153,6 @@ public enum AniState
     NoTouchDie,
     End,
     // The death animation of a no-touch unit.
-    Die2 = NoTouchDie,
 }
 
 /// <summary>
@@ -219,7 +218,6 @@ public enum BattleRound
     Round3,
     Finish,
     // Bound after the three rounds.
-    Round4 = Finish,
 }
 
 /// <summary>
@@ -513,7 +511,6 @@ public enum ComponentType
     AllDodgeComponent,
     APChargeComponent,
     Max,
-    ComponentMax = Max,
 }
 
 public enum ConType
@@ -584,7 +581,6 @@ public enum Con_Nomal_Idx
     STORY_DGN_EVT_ICON = 53,
     ACM_DRAWITEM_SALE = 54,
     ACM_DRAWITEM_PER = 55,
-    None = NONE,
 }
 
 public enum DailyDungeonType
@@ -813,8 +809,6 @@ public enum EquipmentGrade
     Unique,
     Legend,
     Max,
-    epic = Epic,
-    legend = Legend,
 }
 
 public enum EquipmentType

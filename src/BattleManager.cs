@@ -627,7 +627,7 @@ public class BattleManager
 					List<WaveMonData>	_list = null;
 					// Waves of rounds 1 to 3 are preloaded. Any of them holding a raid boss marks
 					// the stage as a raid boss stage.
-					for( BattleRound i = BattleRound.Round1; i < BattleRound.Round4; ++i )					
+					for( BattleRound i = BattleRound.Round1; i < BattleRound.Finish; ++i )					
 					{
 						_list = StageManager.instance.get_WaveList(i);
 						
@@ -773,7 +773,7 @@ public class BattleManager
 		for(int i = 0; i < UnitManager.instance.heroUnitList.Count; ++i){
 			if(UnitManager.instance.heroUnitList[i] != null){
 				List<object> _unitData = new List<object>();
-				if(UnitManager.instance.heroUnitList[i].unitOwnerType != UNIT_OWNER.Unit)	continue;
+				if(UnitManager.instance.heroUnitList[i].unitOwnerType != UNIT_OWNER.Player)	continue;
 				// Each survivor entry holds, in order: skill cooldown progress (1 minus the gauge
 				// value, times 10000), six zeros, hit points as a fraction of 10000, and the table
 				// id. For example, 30% of hit points left is sent as 3000.
@@ -3920,7 +3920,7 @@ public class BattleManager
 					ComponentController _unitCon = null;
 					for(int i = 0; i < UnitManager.instance.heroUnitList.Count; ++i){
 						_unitCon = UnitManager.instance.heroUnitList[i];
-						if(!_unitCon.isTowerUnit && _unitCon.unitOwnerType == UNIT_OWNER.Unit && _unitCon.check_UnitLive() && _unitCon.check_AvailableMove())
+						if(!_unitCon.isTowerUnit && _unitCon.unitOwnerType == UNIT_OWNER.Player && _unitCon.check_UnitLive() && _unitCon.check_AvailableMove())
 							UnitManager.instance.heroUnitList[i].set_ControlAtk(touchDownSelectMon);			//터치된 몬스터 대상 다른 유닛들 제어 공격
 					}
 				}

@@ -75,7 +75,7 @@ public class BossRaidSelectListItemRH : MonoBehaviour
 				AssetManager.instance.ReleaseAsset(m_sImgName);
 		}
 		// Sprite IDs above 121 come from the full raid boss icon collection.
-		MoneyType _type = (iconSpriteID > 121) ? MoneyType.MonFullRaidBossIcon : MoneyType.MonRaidBossIcon;
+		MoneyType _type = (iconSpriteID > 121) ? MoneyType.Unit_2 : MoneyType.Unit_1;
 		// The icon stays hidden until this load calls back.
 		m_sImgName = AssetManager.instance.LoadSpriteCollection(_type, imageLoadComDel);
 

@@ -64,7 +64,7 @@ public class BossRaidWeekInfoListItem : MonoBehaviour
 				AssetManager.instance.ReleaseAsset(m_sImgName);
 		}
 		// Sprite IDs above 121 come from the full raid boss icon collection.
-		MoneyType _type = (iconSpriteID > 121) ? MoneyType.MonFullRaidBossIcon : MoneyType.MonRaidBossIcon;
+		MoneyType _type = (iconSpriteID > 121) ? MoneyType.Unit_2 : MoneyType.Unit_1;
 		m_sImgName = AssetManager.instance.LoadSpriteCollection(_type, imageLoadComDel);
 
 		m_BossNameText.text = TableDataManager.instance.get_StageTableData(raidTableData.StgIDX).stageName;

@@ -336,7 +336,7 @@ public class ChallengeTowerManager
         UserMain.instance.updateSeverPoint(MoneyType.EternityStone, _ItemCnt);
 
         UIManager.instance.TopUiCont.userInfoUpdate(TopUIControl.UpdateUserInfo.Money);
-        UIManager.instance.addUIMenu(battleWin ? UI_InfoType.ChallengeTowerResultWin : UI_InfoType.ChallengeTowerResultLose, null);
+        UIManager.instance.addUIMenu(battleWin ? UI_InfoType.RankBattle_Win : UI_InfoType.RankBattle_Lose, null);
     }
     #endregion
 }

@@ -412,7 +412,7 @@ public class ColosseumOfBloodManager
             afterLeague = beforeLeague - 1;
         }
 
-        UIManager.instance.addUIMenu(battleWin ? UI_InfoType.BloodResult : UI_InfoType.BloodLooseResult, null);
+        UIManager.instance.addUIMenu(battleWin ? UI_InfoType.RankBattle_Win : UI_InfoType.RankBattle_Lose, null);
 
     }
 

@@ -145,7 +145,7 @@ public class SkillComponent : ComponentBase
 
 		// Copied units get no skill controls unless they are tower units, so every skill lookup on
 		// them finds nothing.
-		if (UNIT_OWNER.UnitCopy == controller.unitOwnerType )
+		if (UNIT_OWNER.CopyUnit == controller.unitOwnerType )
 		{
 			//복사 유닛이고 타워 유닛이 아니면 return 해줘서 클래스 추가 안해준다.
 			if( controller.isTowerUnit == false )
@@ -202,7 +202,7 @@ public class SkillComponent : ComponentBase
 
             case SkillMainType.FirstSkill:
                 // First and round-start skills register only for user-owned units.
-                if (UNIT_OWNER.User == controller.unitOwnerType)
+                if (UNIT_OWNER.Player == controller.unitOwnerType)
                 {
                     m_nFirstSkillIdx = _pData.idx;
                     if (SkillMainType.RoundStartBuff != _pData.mainType)           // 라운드 시작 스킬은 FirstSkill에 포함된다.
@@ -214,7 +214,7 @@ public class SkillComponent : ComponentBase
                 break;
 
             case SkillMainType.RoundStartBuff:
-                if (UNIT_OWNER.User == controller.unitOwnerType)
+                if (UNIT_OWNER.Player == controller.unitOwnerType)
                 {
                     // The round-start buff gets no control; run_FirstSkill fires it directly
                     // through SkillManager.
@@ -732,7 +732,7 @@ public class SpSkillComponent : ComponentBase
         m_nNorAtkSkillIdx.Clear();
 
         // Special skills are set up only for user-owned units.
-        if (UNIT_OWNER.User == controller.unitOwnerType)
+        if (UNIT_OWNER.Player == controller.unitOwnerType)
         {
             // 스킬 세팅
             int nlength = controller.get_UnitData().spSkillIdx.Length;

@@ -493,7 +493,7 @@ public class ComponentController
     {
         // Queues the removal of every in-battle component type. The removal happens on the next
         // Update.
-        for (ComponentType i = ComponentType.InGameComponent; i < ComponentType.ComponentMax; i++)
+        for (ComponentType i = ComponentType.InGameComponent; i < ComponentType.Max; i++)
         {
             remove_ComponentInGame(i);
         }

@@ -68,7 +68,7 @@ public class DailyEvent : PopupControl
 
 		Dictionary<int, MissionTableData> missionTableDic = TableDataManager.instance.get_MissionTableDic(MissionType.LogInMission);
 		// Even months use the Even reward set and odd months the Odd set.
-		LoginMissionType sendType = m_CurrentDay.Month % 2 == 0 ? LoginMissionType.Even : LoginMissionType.Odd; // 짝유형 홀
+		LoginMissionType sendType = m_CurrentDay.Month % 2 == 0 ? LoginMissionType.EvenDailyLogin : LoginMissionType.OddDailyLogin; // 짝유형 홀
 		if (missionTableDic != null && missionTableDic.Count > 0)
 		{
 			var enumerator = missionTableDic.GetEnumerator();
@@ -180,7 +180,7 @@ public class DailyEvent : PopupControl
 		{
 			_backupCurrentSubCategory = 0;
 			Dictionary<int, MissionTableData> missionTableDic = TableDataManager.instance.get_MissionTableDic(MissionType.LogInMission);
-			LoginMissionType sendType = TimeManager.instance.Now.Month % 2 == 0 ? LoginMissionType.Odd : LoginMissionType.Even; // 현재유형의 반대
+			LoginMissionType sendType = TimeManager.instance.Now.Month % 2 == 0 ? LoginMissionType.OddDailyLogin : LoginMissionType.EvenDailyLogin; // 현재유형의 반대
 			if (missionTableDic != null && missionTableDic.Count > 0)
 			{
 				var enumerator = missionTableDic.GetEnumerator();

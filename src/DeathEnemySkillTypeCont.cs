@@ -12,7 +12,7 @@ public class DeathEnemySkillTypeCont : SkillTypeControl
 		
 		skillDelay = TableDataManager.instance.get_SkillTableData (nSkillID).coolTime;
 		// Only the Hero team maps to itself; every other team type is watched as Enemy.
-		m_teamType = (_pCon.get_TeamType() == TeamType.Hero) ? TeamType.Hero : TeamType.Enemy;
+		m_teamType = (_pCon.get_TeamType() == TeamType.Hero) ? TeamType.Hero : TeamType.Monster;
 		reset_Skill(false);
 	}
 

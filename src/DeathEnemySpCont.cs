@@ -14,7 +14,7 @@ public class DeathEnemySpCont : SpSkillTypeControl
 	{
 		m_bTimeCheck = true;
 		skillDelay = TableDataManager.instance.get_SkillTableData(nSkillID).coolTime;
-		m_enemyTeam = (_pCon.get_TeamType() == TeamType.Hero) ? TeamType.Enemy : TeamType.Hero;
+		m_enemyTeam = (_pCon.get_TeamType() == TeamType.Hero) ? TeamType.Monster : TeamType.Hero;
 		reset_Skill();
 	}
 

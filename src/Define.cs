@@ -24,6 +24,6 @@ public static class ComponentConst
 		/// <summary>
 		/// A unit of the player's own party (not a summon or a copy).
 		/// </summary>
-		public const UNIT_OWNER MINE = UNIT_OWNER.User;
+		public const UNIT_OWNER MINE = UNIT_OWNER.Player;
 	}
 }

@@ -417,7 +417,7 @@ public class ElbaRoomInfo : MonoBehaviour
     /// </summary>
     void PopupResultReward(PopResult _result, object _param)
     {
-        if(_result == PopResult.Confirm)
+        if(_result == PopResult.OK)
         {
             ElbaManager.instance.set_ComFloor(elbaData);
 
@@ -657,7 +657,7 @@ public class ElbaRoomInfo : MonoBehaviour
     /// </summary>
     void PopupResultSntmBuff(PopResult _result, object _param)
     {
-        if (_result == PopResult.Confirm)
+        if (_result == PopResult.OK)
         {
             ElbaManager.instance.set_ComFloor(elbaData);
 
@@ -676,7 +676,7 @@ public class ElbaRoomInfo : MonoBehaviour
 
     void PopupResultFreePass(PopResult _result, object _param)
     {
-        if (_result == PopResult.Confirm)
+        if (_result == PopResult.OK)
         {
             ElbaManager.instance.set_ComFloor(elbaData);
 

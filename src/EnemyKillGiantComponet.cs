@@ -27,7 +27,7 @@ public class EnemyKillGiantComponet : ComponentBase
 		m_nMaxCnt = (int)_nMaxCnt;
 
 		// Any team other than Hero counts Hero as its enemy.
-		m_enemyTeam = (_con.get_TeamType() == TeamType.Hero ? TeamType.Enemy : TeamType.Hero);
+		m_enemyTeam = (_con.get_TeamType() == TeamType.Hero ? TeamType.Monster : TeamType.Hero);
 		m_nEnemyNum = BattleManager.instance.get_TeamUnitNum(m_enemyTeam);
 		m_buffStatType = BuffStatType.Fixed;
 		m_buffType = BuffSkillType.Buff_AdUp;

@@ -841,7 +841,7 @@ public class Equipment_InfoWindow : UIBase
 
     void UpgradeSuccessPopResult(PopResult result, object param)
     {
-        if (PopResult.kConfirm == result)
+        if (PopResult.OK == result)
         {
             if (m_bRewardPop)
             {

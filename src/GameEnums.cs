@@ -47,9 +47,6 @@ public enum KEventComSta
     Complete,
     RewardCom,
     Closed,
-    // The reward can be received.
-    RewardIn = Complete,
-    Incomplete = Run,
 }
 
 /// <summary>
@@ -102,8 +99,6 @@ public enum LoginMissionType
     NewUserLogin = 1,
     EvenDailyLogin,
     OddDailyLogin,
-    Even = EvenDailyLogin,
-    Odd = OddDailyLogin,
 }
 
 /// <summary>
@@ -141,7 +136,6 @@ public enum MissionSta
     Complete,
     Close,
     // Not cleared yet.
-    Not = Open,
 }
 
 /// <summary>
@@ -271,31 +265,7 @@ public enum MoneyType
     Max,
     /// <summary>
     /// Point types (None to ClrTk) have a default icon in TextData.OriUserPointSpriteName; Count
-    /// and CntPt mark where they end.
+    /// marks where they end.
     /// </summary>
     Count = 27,
-    CntPt = Count,
-    NONE = None,
-    /// <summary>
-    /// Names the screens use for the two unit icon collections (table id up to 121 in Unit_1,
-    /// above it in Unit_2).
-    /// </summary>
-    UnitIcon = Unit_1,
-    IconChar1 = Unit_2,
-    Mon1 = Unit_1,
-    Mon2 = Unit_2,
-    Mon_1 = Unit_1,
-    Mon_3 = Unit_2,
-    MonIcon01 = Unit_1,
-    MonIcon02 = Unit_2,
-    UnitIcon_5 = Unit_1,
-    UnitIcon_6 = Unit_2,
-    GameSkill_Sprite_01 = Unit_1,
-    GameSkill_Sprite_02 = Unit_2,
-    BMsIt1 = Unit_1,
-    BMsIt2 = Unit_2,
-    MonRaidBossIcon = Unit_1,
-    MonFullRaidBossIcon = Unit_2,
-    DEVIL = Unit_1,
-    ANGEL = Unit_2,
 }

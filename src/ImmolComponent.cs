@@ -101,7 +101,7 @@ public class ImmolComponent : ComponentBase
 			return;
 		}
 		// Enemy-team units burn heroes; every other team burns monsters.
-		List<ComponentController> targetlist = m_teamType == TeamType.Enemy ? UnitManager.instance.heroUnitList : UnitManager.instance.monUnitList;
+		List<ComponentController> targetlist = m_teamType == TeamType.Monster ? UnitManager.instance.heroUnitList : UnitManager.instance.monUnitList;
 		float dist = 0f;
 		for(int i=0; i<targetlist.Count; i++)
 		{

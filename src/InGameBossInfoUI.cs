@@ -142,7 +142,7 @@ public class InGameBossInfoUI : MonoBehaviour
 		int hp = 0;
 		for(int i=0;i< UnitManager.instance.monUnitList.Count;i++)
 		{
-			if(UnitManager.instance.monUnitList[i].unitOwnerType == UNIT_OWNER.Hero)		
+			if(UnitManager.instance.monUnitList[i].unitOwnerType == UNIT_OWNER.Player)		
 			{
 				hp += (int)UnitManager.instance.monUnitList[i].get_UnitData(StatType.Hp);
 			}

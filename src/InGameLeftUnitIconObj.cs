@@ -79,7 +79,7 @@ public class InGameLeftUnitIconObj : MonoBehaviour
 		// Sprite ID is the asset ID divided by 10, e.g. asset 1253 gives sprite 125, and IDs above
 		// 121 come from the second icon atlas.
 		iconSpriteID = con.get_UnitTable().assetID / 10;
-		MoneyType icon_Atlas_Type = iconSpriteID >121 ? MoneyType.MonIcon02 : MoneyType.MonIcon01;
+		MoneyType icon_Atlas_Type = iconSpriteID >121 ? MoneyType.Unit_2 : MoneyType.Unit_1;
 
 		// The icon stays hidden until this load finishes and imageLoadComDel shows it; the
 		// returned name is kept so Release can free the atlas.

@@ -58,7 +58,7 @@ public class InGameRankBattle15UI : InGameUI
 
 		base.update_Hp(_hp, _con);
 
-		if(_con.get_TeamType() == TeamType.Enemy)
+		if(_con.get_TeamType() == TeamType.Monster)
 		{
 			m_EnemyInfoObjUI.update_Hp(_hp, _con);
 		}

@@ -107,7 +107,7 @@ public class InGameBotUnitIconObj : MonoBehaviour {
         // is above 121, so it loads from the UnitIcon_6 collection. An ID of 121 or lower uses
         // UnitIcon_5.
         iconSpriteID = con.get_UnitTable().assetID / 10;
-        var unitResType = iconSpriteID > 121 ? MoneyType.UnitIcon_6 : MoneyType.UnitIcon_5;
+        var unitResType = iconSpriteID > 121 ? MoneyType.Unit_2 : MoneyType.Unit_1;
         // The load is asynchronous, so the icon stays hidden until imageLoadComDel runs.
         // m_sImgName is kept so Release can free the collection later.
         m_sImgName = AssetManager.instance.LoadSpriteCollection(unitResType, new assetLoadCompleteDel(imageLoadComDel));

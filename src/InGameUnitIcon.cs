@@ -27,7 +27,7 @@ public class InGameUnitIcon : MonoBehaviour
 		// Sprite id is assetID / 10 in integer division, e.g. assetID 1225 gives sprite "122",
 		// which falls in the second collection.
 		iconSpriteID = TableDataManager.instance.get_UnitTable(_tableID).assetID / 10;
-		MoneyType imgType = (iconSpriteID > 121) ? MoneyType.GameSkill_Sprite_02 : MoneyType.GameSkill_Sprite_01; 		
+		MoneyType imgType = (iconSpriteID > 121) ? MoneyType.Unit_2 : MoneyType.Unit_1; 		
 		m_sImgName = AssetManager.instance.LoadSpriteCollection(imgType, imageLoadComDel);
 	}
 	

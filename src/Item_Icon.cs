@@ -516,7 +516,7 @@ public class Item_IconObj : MonoBehaviour {
             if ( assetType == MoneyType.Mon || assetType == MoneyType.SoStn ) {
                 // Monster and soul-stone portraits come from one of two sprite collections. IDs
                 // above 121 load Mon_3 and the rest load Mon_1.
-                assetType   = m_nTableID > 121 ? MoneyType.Mon_3 : MoneyType.Mon_1;
+                assetType   = m_nTableID > 121 ? MoneyType.Unit_2 : MoneyType.Unit_1;
             }
 
             m_sIconAssetName = AssetManager.instance.LoadSpriteCollection(assetType, textureCompDel);

@@ -65,11 +65,6 @@ public enum MainState
 
     //게임 종료.
     EndGame,      //게임종료.
-
-    // Names some callers use for the states above; being aliases they keep the order unchanged.
-    StageIn = LoadGame,
-    CounterAttkBattle = LoadCTBoss,
-    CharactorGet = Menu,
 }
 
 /// <summary>

@@ -148,7 +148,7 @@ public class MyBroListItem : MonoBehaviour
 	// 무엇을 하실껀가요?
 	private void WtBellPresentPopResult(PopResult _result, object _param)
 	{
-		if(_result == PopResult.Ok || _result == PopResult.Yes )
+		if(_result == PopResult.OK || _result == PopResult.Yes )
 		{
 			NetManager.instance.Send_BroActPwGift(m_BroData.ConnectionIdx, WtBellPresentReceive);
 		}

@@ -185,7 +185,7 @@ public class PackageEventUI : UIBase {
 	void set_BuyBtnState()
 	{
 		// Only an unbought package can be bought; any other state shows the check mark.
-		if( KEventComSta.Incomplete == m_pPackageEventData.comSta)
+		if( KEventComSta.Run == m_pPackageEventData.comSta)
 		{
 			m_BuyBtn.enabled = true;
 			m_CheckIcon.SetActive(false);

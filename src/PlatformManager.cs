@@ -170,10 +170,21 @@ public class PlatformManager
 	public void payment(string _productID, string _payload, PlatformResultDel _del)
 	{
 		m_bPaymentWait = true;
-		Debug.Log("Store payment " + _productID + " : not paid");
+		Debug.Log("Store payment " + _productID + (TestStorePays ? " : paid (test)" : " : not paid"));
 		m_bPaymentWait = false;
-		_del(false, string.Empty);
+		if (!TestStorePays)
+		{
+			_del(false, string.Empty);
+			return;
+		}
+		Dictionary<string, object> receipt = new Dictionary<string, object> { { "productId", _productID }, { "developerPayload", _payload }, { "orderId", "test." + System.Guid.NewGuid().ToString("N") } };
+		_del(true, MiniJSON.Json.Serialize(new List<object> { MiniJSON.Json.Serialize(receipt), "test-signature" }));
 	}
+
+	/// <summary>
+	/// Only a test sets this, to make the store pay; the game never does, so purchases stay unpaid.
+	/// </summary>
+	public static bool TestStorePays = false;
 
 	public void consumeProduct(string _productID)
 	{

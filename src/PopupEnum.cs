@@ -40,10 +40,6 @@ public enum PopResult
 	// The popup was closed without an answer.
 	Close,
 	Max,
-	// Other names the screens use for the OK button of a notice or reward popup.
-	Ok = OK,
-	Confirm = OK,
-	kConfirm = OK,
 }
 
 

@@ -38,7 +38,7 @@ public class PvpResult_Clear : UIBase
     {
         base.BringIn();
 
-        m_resultSprite.SetSprite(uiInfoType == UI_InfoType.PvPWin ? TextData.WinTextImg : TextData.LoseTextImg);
+        m_resultSprite.SetSprite(uiInfoType == UI_InfoType.RankBattle_Win ? TextData.WinTextImg : TextData.LoseTextImg);
         set_PartyUnitList();
 
         TxtConsecutive.gameObject.SetActive(false);
@@ -152,7 +152,7 @@ public class PvpResult_Clear : UIBase
             }
         }
 
-        if (uiInfoType == UI_InfoType.PvPLose)
+        if (uiInfoType == UI_InfoType.RankBattle_Lose)
         {
             for (int i = 0; i < m_winShowObjs.Length; ++i)
                 m_winShowObjs[i].SetActive(false);

@@ -163,7 +163,7 @@ public class RandomChoiceListItem : MonoBehaviour
         m_MultipleNumText.text = m_nHave.ToString();
         m_MultipleNumText.gameObject.SetActive(false);
 
-        if (_state == RandomChoiceState.Null)
+        if (_state == RandomChoiceState.None)
         {
             m_ResultImg.gameObject.SetActive(false);
         }
@@ -241,7 +241,7 @@ public class RandomChoiceListItem : MonoBehaviour
             default:
                 // Only point types below CntPt have an entry looked up in UserPointSpriteName;
                 // higher types get no icon here.
-                if ((int)m_IconType < (int)MoneyType.CntPt)
+                if ((int)m_IconType < (int)MoneyType.Count)
                 {
                     m_MoneyIcon.gameObject.SetActive(true);
                     m_Icon.gameObject.SetActive(false);
@@ -257,7 +257,7 @@ public class RandomChoiceListItem : MonoBehaviour
             {
                 // Monster sprites are split over two collections, with table ids above 121 in
                 // Mon2.
-                _iconType = m_nTableID > 121 ? MoneyType.Mon2 : MoneyType.Mon1;
+                _iconType = m_nTableID > 121 ? MoneyType.Unit_2 : MoneyType.Unit_1;
             }
             m_sIconAssetName = AssetManager.instance.LoadSpriteCollection(_iconType, textureCompDel);
         }

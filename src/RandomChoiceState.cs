@@ -9,5 +9,4 @@ public enum RandomChoiceState
     Fail,
     // Waiting for the roll.
     Wait,
-    Null = None,
 }

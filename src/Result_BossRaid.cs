@@ -69,7 +69,7 @@ public class Result_BossRaid : UIBase
             m_bossIcon.gameObject.SetActive(false);
 
             iconSpriteID = m_pRaidData.unitTable.assetID / 10;
-            MoneyType _type = (iconSpriteID > 121) ? MoneyType.Mon2 : MoneyType.Mon1;
+            MoneyType _type = (iconSpriteID > 121) ? MoneyType.Unit_2 : MoneyType.Unit_1;
             m_sImgName = AssetManager.instance.LoadSpriteCollection(_type, imageLoadComDel);
 
             int dmg = DefineClass.RaidBossHp - (int)BattleManager.instance.m_pRaidBossCon.get_UnitData(StatType.Hp);

@@ -42,10 +42,10 @@ public class Result_Fail : UIBase
             case UI_InfoType.BattleLose:
                 StageType = GameData.SelectStage.dungeonType;
                 break;
-            case UI_InfoType.ElbaLose:
+            case UI_InfoType.ElbaFailure:
                 StageType = DungeonType.Elba;
                 break;
-            case UI_InfoType.PvPLose:
+            case UI_InfoType.RankBattle_Lose:
                 StageType = DungeonType.Rank;
                 break;
         }

@@ -27,7 +27,7 @@ public class Result_RankBattle15 : UIBase
     {
         base.BringIn();
 
-        m_resultSprite.SetSprite(this.uiInfoType == UI_InfoType.RankBattle15Win ? TextData.WinTextImg : TextData.LoseTextImg);
+        m_resultSprite.SetSprite(this.uiInfoType == UI_InfoType.RankBattle15_Win ? TextData.WinTextImg : TextData.LoseTextImg);
 
         set_RoundResult();
 

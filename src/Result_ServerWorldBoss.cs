@@ -57,7 +57,7 @@ public class Result_ServerWorldBoss : UIBase
             iconSpriteID = TableDataManager.instance.get_UnitTable(worldBossManager.MonIndex).assetID / 10;
             // The sprite collection is chosen by assetID/10. Values above 121 use the second
             // collection.
-            MoneyType type = iconSpriteID > 121 ? MoneyType.BMsIt2 : MoneyType.BMsIt1;
+            MoneyType type = iconSpriteID > 121 ? MoneyType.Unit_2 : MoneyType.Unit_1;
             // The icon stays hidden until imageLoadComDel runs. The returned name is kept so the
             // asset can be released on close.
             m_sImgName = AssetManager.instance.LoadSpriteCollection(type, imageLoadComDel);
@@ -82,7 +82,7 @@ public class Result_ServerWorldBoss : UIBase
             {
                 // Only user-owned heroes are reported. Tower units and the raid boss are left out.
                 // Each entry is [tableID, damage], with damage truncated to an int.
-                if (!UnitManager.instance.heroUnitList[i].isTowerUnit && !UnitManager.instance.heroUnitList[i].isRaidBoss && UnitManager.instance.heroUnitList[i].unitOwnerType == UNIT_OWNER.User)
+                if (!UnitManager.instance.heroUnitList[i].isTowerUnit && !UnitManager.instance.heroUnitList[i].isRaidBoss && UnitManager.instance.heroUnitList[i].unitOwnerType == UNIT_OWNER.Player)
                 {
                     int[] array = new int[] { UnitManager.instance.heroUnitList[i].get_UnitTable().tableID, (int)UnitManager.instance.heroUnitList[i].damageMeter };
                     rmdData.Add(array);

@@ -349,7 +349,7 @@ public class Result_Sweep : UIBase
 
 		// 스테이지 던전 보상용 이벤트 정보를 가져옵니다.
 		Con_Nomal_Idx eventType = EventManager.instance.get_SysOpStgRwdIdx(m_StageData.dungeonType);
-		if(eventType != Con_Nomal_Idx.None)
+		if(eventType != Con_Nomal_Idx.NONE)
 		{
 			evtIconObj = EventManager.instance.set_SysOpEventIcon(eventType, evtIconObj, totalListItem.transform, new Vector3(96f, -3, -7f));
 		}

@@ -91,7 +91,7 @@ public class StageObj : MonoBehaviour
 					// Asset IDs are stored times ten. For example, 1250/10 = 125 > 121 picks the
 					// IconChar1 collection.
 					int nAssetAuxNum = TableDataManager.instance.get_UnitTable(nMonID).assetID/10;
-					MoneyType type =  nAssetAuxNum > 121 ? MoneyType.IconChar1 : MoneyType.UnitIcon;
+					MoneyType type =  nAssetAuxNum > 121 ? MoneyType.Unit_2 : MoneyType.Unit_1;
 
                     // Raid-type bosses skip this load because set_WorldBoss loads their portrait
                     // from the boss collection instead.
@@ -132,7 +132,7 @@ public class StageObj : MonoBehaviour
 				if (nMonID > 0) 
 				{
 					int nAssetAuxNum = TableDataManager.instance.get_UnitTable(nMonID).assetID/10;
-					MoneyType type =  nAssetAuxNum > 121 ? MoneyType.IconChar1 : MoneyType.UnitIcon;
+					MoneyType type =  nAssetAuxNum > 121 ? MoneyType.Unit_2 : MoneyType.Unit_1;
 
                     if (!UtilMain.Check_RaidBossType(TempMonGroupType))
                     {

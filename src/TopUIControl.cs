@@ -278,7 +278,7 @@ public class TopUIControl : MonoBehaviour
 
         // Starting a fresh coroutine each enable is fine because Unity stops a behaviour's
         // coroutines when it is disabled, so only one timer loop runs at a time.
-        if (Main.instance.mainState >= MainState.CharactorGet)
+        if (Main.instance.mainState >= MainState.Menu)
             StartCoroutine(TimerTextUpdate(0.5f));
     }
 

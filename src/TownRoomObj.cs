@@ -415,7 +415,7 @@ public class TownRoomObj : MonoBehaviour {
 
 	void PopupResultReward(PopResult _result, System.Object _param)
 	{
-		if(_result == PopResult.Ok)
+		if(_result == PopResult.OK)
 		{
 			// The room is emptied only when the reward popup is confirmed with Ok.
 			townData.set_EmptyTownData();

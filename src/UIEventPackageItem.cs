@@ -97,7 +97,7 @@ public class UIEventPackageItem : MonoBehaviour
         }
 
         // 버튼 상태 설정
-        if (packageEventData.comSta == KEventComSta.RewardIn)
+        if (packageEventData.comSta == KEventComSta.Complete)
         {
             // 구매가능
             ImgBtnBuy.color = new Color(255.0f, 255.0f, 255.0f);
@@ -110,8 +110,8 @@ public class UIEventPackageItem : MonoBehaviour
             TxtBuyPrice.text = TextData.ShopUIText[19];
         }
 
-        CheckIconObj.SetActive(packageEventData.comSta == KEventComSta.RewardIn ? false : true);
-        IconArrow.SetActive(packageEventData.comSta == KEventComSta.RewardIn ? true : false);
+        CheckIconObj.SetActive(packageEventData.comSta == KEventComSta.Complete ? false : true);
+        IconArrow.SetActive(packageEventData.comSta == KEventComSta.Complete ? true : false);
 
         TxtBuyCnt.text = string.Format(TextData.ShopUIText[11], packageEventData.PossibleBuyCnt());
     }
@@ -119,7 +119,7 @@ public class UIEventPackageItem : MonoBehaviour
     public void OnClick_Buy() //구매
     {
         // Taps are ignored unless the package is in the buyable RewardIn state.
-        if (packageEventData.comSta != KEventComSta.RewardIn) return;
+        if (packageEventData.comSta != KEventComSta.Complete) return;
 
         // Purchase runs through the open event package screen, which owns the payment flow.
         UIBase _uIBase = UIManager.instance.FindUIBase(UI_InfoType.UI_EventPackage);

@@ -89,7 +89,7 @@ public class UILobbyToDoList : MonoBehaviour
 		int num = 99999;
 		for (int i = 0; i < list.Count; i++)
 		{
-			if (list[i].idx < num && (list[i].sta == MissionSta.Not || list[i].sta == MissionSta.Clear))
+			if (list[i].idx < num && (list[i].sta == MissionSta.Open || list[i].sta == MissionSta.Clear))
 			{
 				this.missionData = list[i];
 				num = list[i].idx;
@@ -196,7 +196,7 @@ public class UILobbyToDoList : MonoBehaviour
 		{
 			this.TxtRewardExp.text = string.Format(TextData.StatInfoText[6], this.missionData.table.getExp);
 		}
-		if (this.missionData.sta == MissionSta.Not)
+		if (this.missionData.sta == MissionSta.Open)
 		{
 			// For unfinished missions, the go button shows only for codes 1 to 18 and 324;
 			// claimable missions always show it.
@@ -217,7 +217,7 @@ public class UILobbyToDoList : MonoBehaviour
 		{
 			this.BtnGo.gameObject.SetActive(false);
 		}
-		if (this.missionData.sta == MissionSta.Not)
+		if (this.missionData.sta == MissionSta.Open)
 		{
 			this.ImgBtnGo.SetSprite("ButtonText_96");
 			return;
@@ -252,7 +252,7 @@ public class UILobbyToDoList : MonoBehaviour
 			NetManager.instance.GetMissionReward(this.missionData.idx, new netReceiveDataDel(MissionManager.instance.reciveMissionReward), new netReceiveDataDel(this.netReceiveDataDel));
 			return;
 		}
-		if (this.missionData.sta == MissionSta.Not)
+		if (this.missionData.sta == MissionSta.Open)
 		{
 			MissionManager.instance.moveTermMissionUI(this.missionData.table.code);
 		}

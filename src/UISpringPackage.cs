@@ -87,7 +87,7 @@ public class UISpringPackage : UIBase {
 			GetItemData tempIData = m_LevelPackageTable.getItemList[idx];
 			// Entries with no icon type are skipped without advancing the position index, so shown
 			// items stay evenly spaced.
-			if(tempIData.itemIconType == MoneyType.NONE)	continue;
+			if(tempIData.itemIconType == MoneyType.None)	continue;
 			
 			GameObject _listItem = Instantiate(Resources.Load("UI_RH/ListItem/LevelPackageListItem")) as GameObject;
 			LevelPackageListItem _temp = _listItem.GetComponent<LevelPackageListItem>();

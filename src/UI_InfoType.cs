@@ -2,8 +2,7 @@
 /// Screen ids for UIManager. The number is also the key of the screen's title in
 /// TextData.UIInfoText (RankBattle_Main 52, RankBattle15_Main 57, ChallengeTower 118).
 /// LevelPackage081.. and MonthPackage.., OverlapPackageUI.. run in order because their screens
-/// take the package number from the offset. Names that share a value are one screen opened under
-/// the caller's name and tested under the screen's.
+/// take the package number from the offset.
 /// </summary>
 public enum UI_InfoType
 {
@@ -184,14 +183,6 @@ public enum UI_InfoType
 	OverlapPackageUI = 174,
 	OverlapPackgeUI1 = 175,
 	PackageUI1 = 176,
-	PvPWin = RankBattle_Win,
-	PvPLose = RankBattle_Lose,
-	BloodResult = RankBattle_Win,
-	BloodLooseResult = RankBattle_Lose,
-	ChallengeTowerResultWin = RankBattle_Win,
-	ChallengeTowerResultLose = RankBattle_Lose,
-	RankBattle15Win = RankBattle15_Win,
-	ElbaLose = ElbaFailure,
 	Max = 177,
 }
 

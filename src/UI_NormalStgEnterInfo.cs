@@ -151,7 +151,7 @@ public class UI_NormalStgEnterInfo : UIBase
     {
         Con_Nomal_Idx eventIndex = EventManager.instance.get_SysOpStgRwdIdx(m_StageData.dungeonType);
 
-        if (eventIndex != Con_Nomal_Idx.None)
+        if (eventIndex != Con_Nomal_Idx.NONE)
             evtIconObj = EventManager.instance.set_SysOpEventIcon(eventIndex, evtIconObj, transform, new Vector3(328f, 144f, -100f), 1f);
     }
 

@@ -1119,7 +1119,7 @@ public class UI_NormalStgEnterSetParty : UIBase
         UIManager.instance.hide_BotBtn(true);
         UIManager.instance.release_AllUI();
 
-        Main.instance.set_State(StageManager.instance.bCounterAttackBoss ? MainState.CounterAttkBattle : MainState.StageIn);
+        Main.instance.set_State(StageManager.instance.bCounterAttackBoss ? MainState.LoadCTBoss : MainState.LoadGame);
 
         //! 연속 전투 횟수
         UIManager.instance.set_AutoRetryCount(++GameData.nAutoRetryCount);

@@ -226,7 +226,7 @@ public class Unit3DModelPopControl : PopupControl
 				
 				// Owned skins hide the currency type, but the balance shown is still that of the
 				// skin's buy currency.
-				MoneyType t_eMoneyType = isHave?MoneyType.NONE:m_skinList[m_nSelectSkinNum].m_buyType;
+				MoneyType t_eMoneyType = isHave?MoneyType.None:m_skinList[m_nSelectSkinNum].m_buyType;
 				m_UserPointObj.set_MoneyType(t_eMoneyType,UserMain.instance.playerPoint(m_skinList[m_nSelectSkinNum].m_buyType));
 			}
 		}

@@ -80,7 +80,6 @@ public enum TeamType
 {
 	Hero,
 	Monster,
-	Enemy = Monster,
 	HeroAI,
 	Max,
 }
@@ -106,11 +105,6 @@ public enum UNIT_OWNER
 	Player,
 	SummonUnit,
 	CopyUnit,
-	Master = Player,
-	Unit = Player,
-	User = Player,
-	Hero = Player,
-	UnitCopy = CopyUnit,
 }
 
 /// <summary>

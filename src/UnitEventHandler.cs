@@ -40,7 +40,7 @@ public class UnitEventHandler : MonoBehaviour {
 	{
 		make_HpGauge();
 
-		TeamType nTeam = ( bHero )? TeamType.Hero : TeamType.Enemy;	// 유닛 이벤트 핸들러를 가진 유닛은 무조건 파티원 , 적 둘중 하나
+		TeamType nTeam = ( bHero )? TeamType.Hero : TeamType.Monster;	// 유닛 이벤트 핸들러를 가진 유닛은 무조건 파티원 , 적 둘중 하나
 		
 		if( m_HpGaugeCon != null )
 		{

@@ -556,7 +556,7 @@ public class UnitManager
 			{
 				monUnitList[i].Update();
 				//소환된 몬스터 사망시 삭제 해줌!.
-				if( monUnitList[i].unitOwnerType != UNIT_OWNER.Master && monUnitList[i].get_AIState() == AIState.TombStone )
+				if( monUnitList[i].unitOwnerType != UNIT_OWNER.Player && monUnitList[i].get_AIState() == AIState.TombStone )
 				{
 					monUnitList[i].destroy_Unit();
 					monUnitList.RemoveAt(i);
@@ -571,7 +571,7 @@ public class UnitManager
 			{
 				noTouchMonList[i].Update();
 				//소환된 몬스터 사망시 삭제 해줌!.
-				if( noTouchMonList[i].unitOwnerType != UNIT_OWNER.Master && noTouchMonList[i].get_AIState() == AIState.TombStone)
+				if( noTouchMonList[i].unitOwnerType != UNIT_OWNER.Player && noTouchMonList[i].get_AIState() == AIState.TombStone)
 				{
 					noTouchMonList[i].destroy_Unit();
 					noTouchMonList.RemoveAt(i);
@@ -595,7 +595,7 @@ public class UnitManager
 			{
 				heroUnitList[i].Update();
 				//소환된 유닛 사망시
-				if( heroUnitList[i].unitOwnerType != UNIT_OWNER.Master && heroUnitList[i].get_AIState() == AIState.TombStone )
+				if( heroUnitList[i].unitOwnerType != UNIT_OWNER.Player && heroUnitList[i].get_AIState() == AIState.TombStone )
 				{
 					heroUnitList[i].destroy_Unit();
 					heroUnitList.RemoveAt(i);	
@@ -630,7 +630,7 @@ public class UnitManager
 	{
 		for (int i = 0; i < monUnitList.Count; i++) 
 		{
-			if( monUnitList[i] != null && monUnitList[i].unitOwnerType == UNIT_OWNER.Master)
+			if( monUnitList[i] != null && monUnitList[i].unitOwnerType == UNIT_OWNER.Player)
 			{
 				if( monUnitList[i].get_AIState() == AIState.SPAWN ||
 				   monUnitList[i].get_AIState() == AIState.SPAWNCheck )
@@ -684,7 +684,7 @@ public class UnitManager
 				if( heroUnitList[i].check_UnitLive() == true || heroUnitList[i].get_AIState() == AIState.SPAWN)			
 				{
 					//소환사는 죽이지 말고~
-					if( heroUnitList[i].unitOwnerType != UNIT_OWNER.Master)
+					if( heroUnitList[i].unitOwnerType != UNIT_OWNER.Player)
 					{
 						heroUnitList[i].set_UnitDie();
 					}
@@ -699,7 +699,7 @@ public class UnitManager
 				if( monUnitList[i].check_UnitLive() == true || monUnitList[i].get_AIState() == AIState.SPAWN)			
 				{
 					//소환사는 죽이지 말고~
-					if( monUnitList[i].unitOwnerType != UNIT_OWNER.Master)
+					if( monUnitList[i].unitOwnerType != UNIT_OWNER.Player)
 					{
 						monUnitList[i].set_UnitDie();
 					}
@@ -805,7 +805,7 @@ public class UnitManager
 		{
 
 			// Tower units and unit copies are excluded, so clicking them resolves to null.
-			if( m_HeroUnitList[i].get_CharacterController().gameObject == obj && m_HeroUnitList[i].isTowerUnit == false && m_HeroUnitList[i].unitOwnerType != UNIT_OWNER.UnitCopy )
+			if( m_HeroUnitList[i].get_CharacterController().gameObject == obj && m_HeroUnitList[i].isTowerUnit == false && m_HeroUnitList[i].unitOwnerType != UNIT_OWNER.CopyUnit )
 				return m_HeroUnitList[i];
 		}
 		return null;
@@ -832,7 +832,7 @@ public class UnitManager
 		{
 			// Only Master, non-tower units count as tombstones. Dead summons are removed in
 			// Update_Hero and Update_Monster.
-			if( checkList[i].get_AIState() == AIState.TombStone && checkList[i].isTowerUnit == false && checkList[i].unitOwnerType == UNIT_OWNER.Master)
+			if( checkList[i].get_AIState() == AIState.TombStone && checkList[i].isTowerUnit == false && checkList[i].unitOwnerType == UNIT_OWNER.Player)
 			{
 				return checkList[i];
 			}
@@ -1000,7 +1000,7 @@ public class UnitManager
 		for (int i = 0; i < checkList.Count; i++) 
 		{
 
-			if( checkList[i].get_AIState() != AIState.SPAWN && checkList[i].get_AIState() != AIState.SPAWNCheck && checkList[i].check_UnitLive() == true && checkList[i].unitOwnerType == UNIT_OWNER.Master)
+			if( checkList[i].get_AIState() != AIState.SPAWN && checkList[i].get_AIState() != AIState.SPAWNCheck && checkList[i].check_UnitLive() == true && checkList[i].unitOwnerType == UNIT_OWNER.Player)
 			{
 				if( checkList[i].get_UnitData( _stat ) > stat )
 				{
@@ -1024,7 +1024,7 @@ public class UnitManager
 		for (int i = 0; i < checkList.Count; i++) 
 		{
 
-			if( checkList[i].get_AIState() != AIState.SPAWN && checkList[i].get_AIState() != AIState.SPAWNCheck && checkList[i].check_UnitLive() == true && checkList[i].unitOwnerType == UNIT_OWNER.Master)
+			if( checkList[i].get_AIState() != AIState.SPAWN && checkList[i].get_AIState() != AIState.SPAWNCheck && checkList[i].check_UnitLive() == true && checkList[i].unitOwnerType == UNIT_OWNER.Player)
 			{
 				nowStat = checkList[i].get_UnitData( _stat );
 				if( nowStat < stat  )
@@ -1057,7 +1057,7 @@ public class UnitManager
 		List<ComponentController> checkList =_team == TeamType.Hero ? heroUnitList : monUnitList; 
 		for (int i = 0; i < checkList.Count; i++) 
 		{
-			if( checkList[i].check_NoControl() == true && checkList[i].unitOwnerType == UNIT_OWNER.Master)
+			if( checkList[i].check_NoControl() == true && checkList[i].unitOwnerType == UNIT_OWNER.Player)
 			{
 				return checkList[i];
 			}
@@ -1074,7 +1074,7 @@ public class UnitManager
 		
 		for (int i = 0; i < checkList.Count; i++) 
 		{
-			if( checkList[i]!=null && checkList[i].unitOwnerType == UNIT_OWNER.Master )
+			if( checkList[i]!=null && checkList[i].unitOwnerType == UNIT_OWNER.Player )
 			{
 				if( checkList[i].check_UnitLive() == true && 
 				   checkList[i].get_AIState() != AIState.SPAWN && 

@@ -383,7 +383,7 @@ public class Unit_IconObj : MonoBehaviour
 		{
 			// Asset IDs above 121 load from the ANGEL collection and the rest from DEVIL; the
 			// sprite is set in the load callback.
-			MoneyType typ = (m_AssetID > 121) ? MoneyType.ANGEL : MoneyType.DEVIL;
+			MoneyType typ = (m_AssetID > 121) ? MoneyType.Unit_2 : MoneyType.Unit_1;
 
 			m_sAssetTexName = AssetManager.instance.LoadSpriteCollection( typ, unitTextureCompDel );
 		}

@@ -14,7 +14,7 @@ public class UserPointObj : MonoBehaviour
     /// </summary>
     public void set_MoneyType(MoneyType _type, long _count)
     {
-        if (_type == MoneyType.NONE)
+        if (_type == MoneyType.None)
         {
             gameObject.SetActive(false);
         }

@@ -13,6 +13,8 @@ public static class Harness
 	public static void StartGame()
 	{
 		EngineHost.Reset();
+		ResetStatics(typeof(Main).Assembly);
+		ResetStatics(typeof(tk2dUIItem).Assembly);
 		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Directory.CreateTempSubdirectory("game").FullName);
 		if (s_web == null)
 		{
@@ -55,6 +57,27 @@ public static class Harness
 			EngineHost.Step();
 		}
 		return done();
+	}
+
+	/// <summary>
+	/// A fresh process for each start: every static of the game goes back to its initial value.
+	/// </summary>
+	static void ResetStatics(System.Reflection.Assembly assembly)
+	{
+		const System.Reflection.BindingFlags all = System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly;
+		foreach (Type type in assembly.GetTypes())
+		{
+			if (type.ContainsGenericParameters) continue;
+			foreach (var field in type.GetFields(all))
+				if (!field.IsLiteral && !field.IsInitOnly) field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+			if (type.TypeInitializer == null) continue;
+			// Reflection will not run a type initializer twice; a call in IL does.
+			var rerun = new System.Reflection.Emit.DynamicMethod("cctor", null, Type.EmptyTypes, type.Module, true);
+			var il = rerun.GetILGenerator();
+			il.Emit(System.Reflection.Emit.OpCodes.Call, type.TypeInitializer);
+			il.Emit(System.Reflection.Emit.OpCodes.Ret);
+			((Action)rerun.CreateDelegate(typeof(Action)))();
+		}
 	}
 
 	static int FreePort()

@@ -4,12 +4,97 @@ using System.Collections.Generic;
 
 namespace GameServer
 {
+	public partial class Player
+	{
+		public int TtlFlg;
+		public DateTime NickChangeTime = DateTime.MinValue;
+		public HashSet<string> UsedCoupons = new HashSet<string>();
+		public HashSet<int> UIRewards = new HashSet<int>();
+	}
+
 	public partial class WebServer
 	{
+		const int NickChangeCost = 100, UIClickReward = 50, FirstNickChange = 1 << 9, ChoiceMonLst = 1 << 17, MoneyGoBell = 2;
+
+		/// <summary>
+		/// Coupon codes this server hands out and the gems each one gives.
+		/// </summary>
+		public readonly Dictionary<string, int> Coupons = new Dictionary<string, int> { { "GUARDIANS2026", 300 } };
+
+		/// <summary>
+		/// The ticker: notices posted by the operator and the rare-draw log (kind 27 is a unit draw).
+		/// </summary>
+		public readonly List<string> TickerNotices = new List<string>();
+		public readonly List<object> DrawLog = new List<object>();
+		public readonly HashSet<string> RemovedAccounts = new HashSet<string>();
+
+		public void AddDrawLog(string nick, int kind, int unitIdx, int value)
+		{
+			lock (m_lock) DrawLog.Add(new List<object> { DrawLog.Count + 1, nick, kind, unitIdx, value });
+		}
+
 		object answerAccount(string name, Dictionary<string, object> req, Player p)
 		{
+			Dictionary<string, object> r;
 			switch (name)
 			{
+				case "DrawItemNotice":
+				{
+					List<object> notices = new List<object>();
+					for (int i = 0; i < TickerNotices.Count; i++) notices.Add(new List<object> { i + 1, TickerNotices[i] });
+					r = ok(); r["NoticeLst"] = notices; r["Log"] = new List<object>(DrawLog);
+					return r;
+				}
+			}
+			if (p == null) return null;
+			switch (name)
+			{
+				case "RemoveMember":
+					m_players.Remove(p.KakaoID);
+					RemovedAccounts.Add(p.KakaoID);
+					return ok();
+
+				case "ChgNkNm":
+				{
+					string nick = str(req, "NickName");
+					if (nick == "") return rc(1);
+					if (DateTime.Now < p.NickChangeTime.AddDays(7)) return rc(114);
+					foreach (Player o in m_players.Values) if (o != p && o.NickName == nick) return rc(103);
+					bool free = (p.TtlFlg & FirstNickChange) == 0;
+					if (!free && p.GoBell < NickChangeCost) return rc(1);
+					if (!free) p.GoBell -= NickChangeCost;
+					p.TtlFlg |= FirstNickChange;
+					p.NickName = nick;
+					p.NickChangeTime = DateTime.Now;
+					r = ok(); r["ItTp"] = MoneyGoBell; r["ItNum"] = p.GoBell; r["TtlFlg"] = p.TtlFlg;
+					return r;
+				}
+
+				case "GetCooponReward":
+				{
+					string code = str(req, "CpNum").Trim().ToUpperInvariant();
+					int gems;
+					if (!Coupons.TryGetValue(code, out gems) || !p.UsedCoupons.Add(code)) return rc(1);
+					p.GoBell += gems;
+					r = ok(); r["GoBell"] = p.GoBell;
+					return r;
+				}
+
+				case "SetMemberMon":
+					foreach (string s in str(req, "ChoMonLst").Split(',', StringSplitOptions.RemoveEmptyEntries))
+					{
+						int id = int.Parse(s);
+						if (!p.Units.ContainsKey(id)) p.Units[id] = new OwnedUnit { MonIdx = id };
+					}
+					p.TtlFlg |= ChoiceMonLst;
+					r = ok(); r["MonLst"] = monList(p);
+					return r;
+
+				case "GetUIRwd":
+					if (!p.UIRewards.Add((int)num(req, "MemIdx"))) return rc(1);
+					p.GoBell += UIClickReward;
+					r = ok(); r["GoBell"] = p.GoBell;
+					return r;
 			}
 			return null;
 		}

@@ -1,15 +1,332 @@
-// The stand-in game server's answers for the social, guild and ranking jobs (section 7).
+// The stand-in game server's answers for the social, guild and ranking jobs (section 7): mailbox,
+// chat blocks, friends ("Bro"), guild list/create/join and the guild record.
 using System;
 using System.Collections.Generic;
 
 namespace GameServer
 {
+	/// <summary>
+	/// A letter: header, five (type, index, count) reward slots, date. PasIdx 23 is a friend invite.
+	/// </summary>
+	public class Post
+	{
+		public long Idx;
+		public string From = "GM";
+		public string Text = "";
+		public int PasIdx = 1;
+		public bool Read;
+		public int[] Type = new int[5], Index = new int[5];
+		public long[] Num = new long[5];
+		public DateTime Time = DateTime.Now;
+		public long FromUserID;
+	}
+
+	public class Bro
+	{
+		public int ConIdx;
+		public long UserID;
+		public DateTime GiftDay;
+		public int StartLv;
+		public int RewardLv;
+	}
+
+	public class Guild
+	{
+		public int Idx;
+		public string Name, Intro = "", Notice = "";
+		public long Leader;
+		public int JoinType = 1, MinLv = 1, Points, Lv = 1, Exp;
+		public List<long> Members = new List<long>(), Recruits = new List<long>();
+	}
+
+	public partial class Player
+	{
+		public List<Post> Posts = new List<Post>();
+		public Dictionary<long, string> ChatBlocks = new Dictionary<long, string>();
+		public List<Bro> Bros = new List<Bro>();
+		public List<string> BroHistory = new List<string>();
+		public int GuildIdx;
+
+		static long s_nextPost = 1;
+		public Post AddPost(string from, int pasIdx, params long[] typeIndexNum)
+		{
+			Post post = new Post { Idx = s_nextPost++, From = from, PasIdx = pasIdx };
+			for (int i = 0; i * 3 + 2 < typeIndexNum.Length && i < 5; i++)
+			{
+				post.Type[i] = (int)typeIndexNum[i * 3];
+				post.Index[i] = (int)typeIndexNum[i * 3 + 1];
+				post.Num[i] = typeIndexNum[i * 3 + 2];
+			}
+			Posts.Add(post);
+			return post;
+		}
+	}
+
 	public partial class WebServer
 	{
+		const int GuildCreateCost = 1000;
+		readonly List<Guild> m_guilds = new List<Guild>();
+		int m_nextBroCon = 1;
+
+		public Player FindNick(string nick)
+		{
+			lock (m_lock) foreach (Player o in m_players.Values) if (o.NickName == nick) return o;
+			return null;
+		}
+
+		Player byID(long id) { foreach (Player o in m_players.Values) if (o.UserID == id) return o; return null; }
+		Guild guild(int idx) { return m_guilds.Find(g => g.Idx == idx); }
+
+		/// <summary>Adds to a currency of the record and gives the new total (MoneyType numbers).</summary>
+		static long addGoods(Player p, int type, long n)
+		{
+			switch (type)
+			{
+				case 2: return p.GoBell += (int)n;
+				case 3: return p.Gold += n;
+				case 5: return p.SvBell += (int)n;
+				case 8: return p.WtBell += (int)n;
+			}
+			return n;
+		}
+
+		static List<object> postRow(Post o)
+		{
+			List<object> row = new List<object> { o.Idx.ToString(), o.From, o.Text, o.PasIdx, o.Read ? 1 : 0 };
+			for (int i = 0; i < 5; i++) { row.Add(o.Type[i]); row.Add(o.Index[i]); row.Add(o.Num[i]); }
+			row.Add(time(o.Time));
+			return row;
+		}
+
+		/// <summary>Recommended/search row: UserID, name, level, VIP level, rep. unit, border, last login.</summary>
+		static List<object> userRow(Player o) { return new List<object> { o.UserID, o.NickName, o.Level, o.VIPLv, o.RepMonIdx, 0, time(DateTime.Now) }; }
+
+		List<object> broRow(Player p, Bro b)
+		{
+			Player o = byID(b.UserID);
+			List<object> row = userRow(o);
+			row.AddRange(new object[] { b.ConIdx, b.GiftDay == DateTime.Today ? 1 : 0, b.StartLv, b.RewardLv, 0 });
+			return row;
+		}
+
+		void makeBros(Player a, Player b)
+		{
+			if (a.Bros.Exists(x => x.UserID == b.UserID)) return;
+			int con = m_nextBroCon++;
+			a.Bros.Add(new Bro { ConIdx = con, UserID = b.UserID, StartLv = b.Level });
+			b.Bros.Add(new Bro { ConIdx = con, UserID = a.UserID, StartLv = a.Level });
+		}
+
+		List<object> memberRow(Player o)
+		{
+			return new List<object> { o.UserID, 0, 0, o.NickName, o.RepMonIdx, 1, 0, 0, 1, o.VIPLv, o.Level, 0, time(DateTime.Now), 0, time(DateTime.Now.AddDays(-1)), 0, 0 };
+		}
+
+		/// <summary>List row: idx, rank, points, join flag, name, intro, members, power, level, min level.</summary>
+		static List<object> guildRow(Guild g, bool search)
+		{
+			List<object> row = new List<object> { g.Idx, 0, g.Points, g.JoinType, g.Name, g.Intro, g.Members.Count, 0 };
+			if (!search) row.Add(g.Lv);
+			row.Add(g.MinLv);
+			return row;
+		}
+
 		object answerSocial(string name, Dictionary<string, object> req, Player p)
 		{
+			Dictionary<string, object> r;
+			if (p == null) return null;
 			switch (name)
 			{
+				case "GetPostLst":
+				{
+					List<object> lst = new List<object>();
+					foreach (Post o in p.Posts) lst.Add(postRow(o));
+					r = ok(); r["PostLst"] = lst;
+					return r;
+				}
+				case "GetPostRecv":
+				{
+					// GbPstIdx -1 claims every letter with rewards; GetFlg 1 deletes a letter, or on an
+					// invite (PasIdx 23) accepts it.
+					string idx = str(req, "GbPstIdx");
+					int flag = (int)num(req, "GetFlg");
+					Dictionary<int, long> totals = new Dictionary<int, long>();
+					foreach (Post o in p.Posts.ToArray())
+					{
+						if (idx != "-1" && o.Idx.ToString() != idx) continue;
+						if (o.PasIdx == 23)
+						{
+							if (idx == "-1") continue;
+							Player from = byID(o.FromUserID);
+							if (flag == 1 && from != null) makeBros(p, from);
+						}
+						else if (flag == 0)
+						{
+							if (idx == "-1" && Array.TrueForAll(o.Type, t => t == 0)) continue;
+							for (int i = 0; i < 5; i++) if (o.Type[i] != 0) totals[o.Type[i]] = addGoods(p, o.Type[i], o.Num[i]);
+						}
+						p.Posts.Remove(o);
+					}
+					r = ok();
+					List<object> goods = new List<object>();
+					foreach (KeyValuePair<int, long> kv in totals) goods.Add(new List<object> { kv.Key, kv.Value });
+					if (goods.Count > 0) r["Goods"] = goods;
+					return r;
+				}
+				case "GetChatBlc":
+				{
+					List<object> lst = new List<object>();
+					foreach (KeyValuePair<long, string> kv in p.ChatBlocks) lst.Add(new List<object> { kv.Key, 0, 0, 0, kv.Value });
+					r = ok(); r["ChatBlcLst"] = new Dictionary<string, object> { { "Data", lst } };
+					return r;
+				}
+				case "SetChatBlc":
+				{
+					// BlcClrTp 0 blocks, 1 unblocks.
+					long id = num(req, "BlcClrUserID");
+					Player o = byID(id);
+					if (num(req, "BlcClrTp") == 0) p.ChatBlocks[id] = o != null ? o.NickName : id.ToString();
+					else p.ChatBlocks.Remove(id);
+					return ok();
+				}
+				case "MyBroLst":
+				{
+					List<object> lst = new List<object>();
+					foreach (Bro b in p.Bros) lst.Add(broRow(p, b));
+					r = ok(); r["ApprntInfo"] = new Dictionary<string, object> { { "Data", lst } };
+					return r;
+				}
+				case "BroLstRecm":
+				{
+					List<object> lst = new List<object>();
+					foreach (Player o in m_players.Values)
+						if (o != p && !p.Bros.Exists(b => b.UserID == o.UserID) && lst.Count < 10) lst.Add(userRow(o));
+					r = ok(); r["ApprntLst"] = new Dictionary<string, object> { { "Data", lst } };
+					return r;
+				}
+				case "BroNickFind":
+				{
+					Player o = null;
+					foreach (Player x in m_players.Values) if (x.NickName == str(req, "NickName")) o = x;
+					if (o == null) return rc(842);
+					r = ok(); r["UserInfo"] = new Dictionary<string, object> { { "Data", new List<object> { userRow(o) } } };
+					return r;
+				}
+				case "BroInvite":
+				{
+					Player o = byID(num(req, "SBUserID"));
+					if (o == null) return rc(842);
+					o.AddPost(p.NickName, 23).FromUserID = p.UserID;
+					return ok();
+				}
+				case "BroCut":
+				{
+					int con = (int)num(req, "ConIdx");
+					foreach (Player o in m_players.Values) o.Bros.RemoveAll(b => b.ConIdx == con);
+					return ok();
+				}
+				case "BroActPwGift":
+				{
+					// ConIdx is one index or a comma list; each friend not yet gifted today gets 20 WtBell by mail.
+					List<object> done = new List<object>();
+					foreach (string s in str(req, "ConIdx").Split(',', StringSplitOptions.RemoveEmptyEntries))
+					{
+						Bro b = p.Bros.Find(x => x.ConIdx.ToString() == s.Trim());
+						if (b == null || b.GiftDay == DateTime.Today) continue;
+						b.GiftDay = DateTime.Today;
+						Player o = byID(b.UserID);
+						if (o != null) { o.AddPost(p.NickName, 1, 8, 0, 20); o.BroHistory.Add(p.NickName + " sent a gift"); }
+						p.BroHistory.Add("gift to " + (o != null ? o.NickName : ""));
+						done.Add(b.ConIdx);
+					}
+					r = ok(); r["ApprntInfo"] = done;
+					return r;
+				}
+				case "BroHis":
+				{
+					List<object> lst = new List<object>();
+					foreach (string s in p.BroHistory) lst.Add(new List<object> { s, time(DateTime.Now) });
+					r = ok(); r["ApprntHis"] = new Dictionary<string, object> { { "Data", lst } };
+					return r;
+				}
+				case "BroRewardRecv":
+				{
+					Bro b = p.Bros.Find(x => x.ConIdx == (int)num(req, "ConIdx"));
+					if (b == null) return rc(1);
+					b.RewardLv = (int)num(req, "RwdUserLv");
+					r = ok(); r["SvBell"] = addGoods(p, 5, b.RewardLv * 10);
+					return r;
+				}
+
+				case "FindBldAlcLst":
+				{
+					// Pages of 10 open guilds, page CallCnt (1-based).
+					List<object> lst = new List<object>();
+					int page = Math.Max(1, (int)num(req, "CallCnt"));
+					for (int i = (page - 1) * 10; i < m_guilds.Count && i < page * 10; i++) lst.Add(guildRow(m_guilds[i], false));
+					r = ok(); r["GuildCrtCost"] = GuildCreateCost; r["GudIdx"] = p.GuildIdx;
+					r["GudLst"] = new Dictionary<string, object> { { "Data", lst } };
+					return r;
+				}
+				case "FindBldAlc":
+				{
+					Guild g = m_guilds.Find(x => x.Name == str(req, "GudNm"));
+					if (g == null) return rc(812);
+					r = ok(); r["GudInfo"] = new Dictionary<string, object> { { "Data", new List<object> { guildRow(g, true) } } };
+					return r;
+				}
+				case "BldAlcDetail":
+				{
+					Guild g = guild((int)num(req, "GudIdx"));
+					if (g == null) return rc(812);
+					List<object> vgd = new List<object>();
+					foreach (long id in g.Members) { Player o = byID(id); if (o != null) vgd.Add(new List<object> { o.NickName, o.RepMonIdx, 1, 0, 1 }); }
+					r = ok();
+					r["MatchBldAlcLst"] = new List<object> { new Dictionary<string, object>
+					{
+						{ "PtnNum", 0 }, { "GudIdx", g.Idx }, { "GudRk", 0 }, { "GudMonFP", 0 }, { "GudNm", g.Name },
+						{ "GudMonNum", g.Members.Count }, { "GudP", g.Points }, { "VgdInfo", vgd }, { "GudLv", g.Lv },
+					} };
+					return r;
+				}
+				case "CreateBldAlc":
+				{
+					string gname = str(req, "GudNm");
+					if (p.GuildIdx != 0) return rc(801);
+					if (gname == "" || m_guilds.Exists(x => x.Name == gname)) return rc(803);
+					if (p.Gold < GuildCreateCost) return rc(2);
+					Guild g = new Guild { Idx = m_guilds.Count + 1, Name = gname, Intro = str(req, "GudDec"), Leader = p.UserID };
+					g.Members.Add(p.UserID);
+					m_guilds.Add(g);
+					p.GuildIdx = g.Idx;
+					p.Gold -= GuildCreateCost;
+					r = ok(); r["GudIdx"] = g.Idx; r["Gold"] = p.Gold;
+					return r;
+				}
+				case "BldAlcJoin":
+				{
+					// An open guild (join flag 1) takes the player at once; otherwise the request waits.
+					Guild g = guild((int)num(req, "GudIdx"));
+					if (g == null) return rc(812);
+					if (p.GuildIdx != 0) return rc(801);
+					if (g.JoinType == 1) { g.Members.Add(p.UserID); p.GuildIdx = g.Idx; }
+					else if (!g.Recruits.Contains(p.UserID)) g.Recruits.Add(p.UserID);
+					r = ok(); r["NowJoinFlg"] = g.JoinType;
+					return r;
+				}
+				case "BldAlcLobby":
+				{
+					Guild g = guild(p.GuildIdx);
+					if (g == null) return rc(809);
+					List<object> mem = new List<object>();
+					foreach (long id in g.Members) { Player o = byID(id); if (o != null) mem.Add(memberRow(o)); }
+					r = ok();
+					r["GudNm"] = g.Name; r["GudDec"] = g.Intro; r["GudNoti"] = g.Notice; r["GudRk"] = 0; r["GudP"] = g.Points;
+					r["NowJoinFlg"] = g.JoinType; r["MinUserLv"] = g.MinLv; r["GudUserID"] = g.Leader; r["Sub1UserID"] = 0; r["Sub2UserID"] = 0;
+					r["RefBlkCo"] = 0; r["AllVgdLst"] = 0; r["GudMemLst"] = mem; r["GudWspP"] = 0; r["EncgLst"] = new List<object>();
+					r["GudExp"] = g.Exp; r["GudLv"] = g.Lv; r["IsTodayJoinGuild"] = false;
+					return r;
+				}
 			}
 			return null;
 		}

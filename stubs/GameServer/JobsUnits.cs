@@ -4,14 +4,376 @@ using System.Collections.Generic;
 
 namespace GameServer
 {
+	/// <summary>
+	/// One unit the player holds, in the fields of the client's UnitData server form.
+	/// </summary>
+	public class OwnedUnit
+	{
+		public int MonIdx, MonLv = 1, MonExp, EvIdx = 1, PmtRare = 1, SoStn, TrsCnt, SknBits = 1, ApySknNum;
+		public int[] SkLv = { 1, 1, 1, 1, 1, 1, 1 };
+		public int[] PmtMtr = new int[6];
+		public int[] EquiGrds = { 101, 102, 103, 104, 105, 106 };
+		public long[] EquiRefs = new long[6];
+		public List<int> MonPol = new List<int>();
+		public List<int> SpcLst = new List<int>();
+
+		public Dictionary<string, object> form()
+		{
+			return new Dictionary<string, object>
+			{
+				{ "MonIdx", MonIdx }, { "MonLv", MonLv }, { "MonExp", MonExp }, { "EvIdx", EvIdx }, { "PmtRare", PmtRare },
+				{ "SoStn", SoStn }, { "TrsCnt", TrsCnt }, { "SkLv", SkLv }, { "PmtMtrLst", PmtMtr }, { "EquiGrds", EquiGrds },
+				{ "EquiRefs", EquiRefs }, { "MonPol", MonPol }, { "SknNumLst", SknBits }, { "ApySknNum", ApySknNum },
+				{ "SpcLst", SpcLst }, { "SvSpcLst", new List<int>() },
+			};
+		}
+	}
+
+	/// <summary>
+	/// A new player's units and items: heroes 1 to 3, some pieces of hero 1, a few of each material.
+	/// </summary>
+	public partial class Player
+	{
+		public Dictionary<int, OwnedUnit> Units = new Dictionary<int, OwnedUnit>
+		{
+			{ 1, new OwnedUnit { MonIdx = 1, MonLv = 10, SoStn = 30 } }, { 2, new OwnedUnit { MonIdx = 2 } }, { 3, new OwnedUnit { MonIdx = 3 } },
+		};
+		public Dictionary<int, int> PmtMtr = new Dictionary<int, int> { { 1, 5 }, { 2, 5 }, { 3, 5 }, { 4, 5 }, { 5, 1 }, { 6, 1 } };
+		public Dictionary<int, int> EtcIt = new Dictionary<int, int> { { 1, 5 }, { 2, 5 }, { 3, 3 } };
+		public Dictionary<int, int> UpMtr = new Dictionary<int, int> { { 1, 10 }, { 2, 10 }, { 3, 2 }, { 4, 10 } };
+		public int TrdStn;
+		public Dictionary<int, int> TapLv = new Dictionary<int, int>();
+	}
+
 	public partial class WebServer
 	{
+		const int PieceSvBell = 1;
+
+		/// <summary>
+		/// A count list as the client reads it: { Data: [[tableID, count], ...] }.
+		/// </summary>
+		static Dictionary<string, object> countRows(Dictionary<int, int> counts)
+		{
+			List<object> rows = new List<object>();
+			foreach (KeyValuePair<int, int> kv in counts) rows.Add(new List<object> { kv.Key, kv.Value });
+			return new Dictionary<string, object> { { "Data", rows } };
+		}
+
+		static List<object> monList(Player p)
+		{
+			List<object> lst = new List<object>();
+			foreach (OwnedUnit u in p.Units.Values) lst.Add(u.form());
+			return lst;
+		}
+
+		List<object> rowsOf(int id) { return (List<object>)table(id)["Rows"]; }
+
+		List<object> rowOf(int id, Func<List<object>, bool> match)
+		{
+			foreach (object o in rowsOf(id)) if (match((List<object>)o)) return (List<object>)o;
+			return null;
+		}
+
+		static int I(object o) { return Convert.ToInt32(o); }
+
+		/// <summary>
+		/// A list column: a JSON array or its text.
+		/// </summary>
+		static List<object> L(object o) { return o is string ? (List<object>)Json.Read((string)o) : (List<object>)o; }
+
+		static int count(Dictionary<int, int> d, int id) { int c; return d.TryGetValue(id, out c) ? c : 0; }
+
+		static Dictionary<string, object> pair(string idKey, int id, string cntKey, int cnt) { return new Dictionary<string, object> { { idKey, id }, { cntKey, cnt } }; }
+
+		/// <summary>
+		/// The unit's promotion recipe (table 8) for its grow type and promotion number.
+		/// </summary>
+		List<object> recipe(OwnedUnit u)
+		{
+			List<object> unit = rowOf(1, r => I(r[0]) == u.MonIdx);
+			return unit == null ? null : rowOf(8, r => I(r[1]) == I(unit[9]) && I(r[2]) == u.PmtRare);
+		}
+
+		/// <summary>
+		/// Takes one promotion material, making a missing one from its recipe (table 7) for its
+		/// cost in gold. False when it cannot be had.
+		/// </summary>
+		bool takePmtMtr(Player p, int id, List<object> changed)
+		{
+			if (count(p.PmtMtr, id) > 0)
+			{
+				p.PmtMtr[id]--;
+				changed.Add(pair("PmtMtrIdx", id, "PmtMtrCnt", p.PmtMtr[id]));
+				return true;
+			}
+			List<object> mat = rowOf(7, r => I(r[0]) == id);
+			if (mat == null || I(mat[9]) == 0 || p.Gold < I(mat[10])) return false;
+			foreach (object part in L(mat[14]))
+				for (int n = 0; n < I(((List<object>)part)[1]); n++)
+					if (!takePmtMtr(p, I(((List<object>)part)[0]), changed)) return false;
+			p.Gold -= I(mat[10]);
+			return true;
+		}
+
 		object answerUnits(string name, Dictionary<string, object> req, Player p)
 		{
+			Dictionary<string, object> r;
+			OwnedUnit u;
+			if (p == null || !p.Units.TryGetValue((int)num(req, "MonIdx"), out u)) u = null;
 			switch (name)
 			{
+				case "PmtMtrWr":
+				{
+					// Fills one (1-based) promotion slot with the recipe's material.
+					int slot = (int)num(req, "PmtMtrSlotIdx") - 1;
+					List<object> rcp = u == null ? null : recipe(u);
+					if (rcp == null || slot < 0 || slot >= 6 || u.PmtMtr[slot] == 2) return rc(2);
+					List<object> changed = new List<object>();
+					if (!takePmtMtr(p, I(L(rcp[4])[slot]), changed)) return rc(3);
+					u.PmtMtr[slot] = 2;
+					r = ok(); r["PmtMtrSlotIdx"] = slot + 1; r["Gold"] = p.Gold; r["PmtMtrLst"] = changed;
+					return r;
+				}
+				case "PmtMtrSnts":
+				{
+					int id = (int)num(req, "PmtMtrIdx");
+					List<object> changed = new List<object>();
+					List<object> mat = rowOf(7, row => I(row[0]) == id);
+					if (mat == null || I(mat[9]) == 0 || p.Gold < I(mat[10])) return rc(2);
+					foreach (object part in L(mat[14]))
+					{
+						List<object> pr = (List<object>)part;
+						if (count(p.PmtMtr, I(pr[0])) < I(pr[1])) return rc(3);
+					}
+					foreach (object part in L(mat[14]))
+					{
+						List<object> pr = (List<object>)part;
+						p.PmtMtr[I(pr[0])] -= I(pr[1]);
+						changed.Add(pair("PmtMtrIdx", I(pr[0]), "PmtMtrCnt", p.PmtMtr[I(pr[0])]));
+					}
+					p.Gold -= I(mat[10]);
+					p.PmtMtr[id] = count(p.PmtMtr, id) + 1;
+					r = ok(); r["PmtMtrIdx"] = id; r["PmtMtrCnt"] = p.PmtMtr[id]; r["PmtMtrLst"] = changed; r["Gold"] = p.Gold;
+					return r;
+				}
+				case "MonPmt":
+				{
+					// Promotion: every slot filled, the recipe's gold paid; the slots start empty again.
+					List<object> rcp = u == null ? null : recipe(u);
+					if (rcp == null) return rc(2);
+					foreach (int st in u.PmtMtr) if (st != 2) return rc(3);
+					if (p.Gold < I(rcp[3])) return rc(4);
+					p.Gold -= I(rcp[3]);
+					u.PmtRare++;
+					u.PmtMtr = new int[6];
+					r = ok(); r["Gold"] = p.Gold; r["PmtPare"] = u.PmtRare;
+					return r;
+				}
+				case "MonEv":
+				{
+					// Evolution (table 6): the next star's pieces and gold; any-soul-stones are not kept here.
+					List<object> ev = u == null ? null : rowOf(6, row => I(row[0]) == u.EvIdx + 1);
+					if (ev == null) return rc(2);
+					if (u.SoStn < I(ev[1])) return rc(3);
+					if (p.Gold < I(ev[3])) return rc(4);
+					u.SoStn -= I(ev[1]);
+					p.Gold -= I(ev[3]);
+					u.EvIdx++;
+					r = ok(); r["Gold"] = p.Gold; r["EvIdx"] = u.EvIdx; r["SoStn"] = u.SoStn;
+					return r;
+				}
+				case "GetTrdStnBreakSoStn":
+				{
+					// One transcend stone for each piece given.
+					int n = (int)num(req, "SoStn");
+					if (u == null || n <= 0 || u.SoStn < n) return rc(2);
+					u.SoStn -= n;
+					p.TrdStn += n;
+					r = ok(); r["TrdStn"] = p.TrdStn; r["SoStn"] = u.SoStn;
+					return r;
+				}
+				case "SetMonTrans":
+				{
+					List<object> tr = u == null ? null : rowOf(32, row => I(row[0]) == u.TrsCnt + 1);
+					if (tr == null) return rc(2);
+					if (p.TrdStn < I(tr[1])) return rc(3);
+					if (p.Gold < I(tr[2])) return rc(4);
+					p.TrdStn -= I(tr[1]);
+					p.Gold -= I(tr[2]);
+					u.TrsCnt++;
+					r = ok(); r["TrdCnt"] = u.TrsCnt; r["Gold"] = p.Gold; r["TrdStn"] = p.TrdStn;
+					return r;
+				}
+				case "SaleItem":
+				{
+					// ItTp: promotion materials (29), equipment materials (30), other items (36, or
+					// 3 from the sell-all-gold-stones popup); the price is the table's sellPrice.
+					int tp = (int)num(req, "ItTp"), id = (int)num(req, "ItIdx"), n = (int)num(req, "ItNum");
+					Dictionary<int, int> bag = tp == 29 ? p.PmtMtr : tp == 30 ? p.UpMtr : (tp == 36 || tp == 3) ? p.EtcIt : null;
+					List<object> row = bag == null ? null : rowOf(tp == 29 ? 7 : tp == 30 ? 10 : 12, x => I(x[0]) == id);
+					if (row == null || n <= 0 || count(bag, id) < n) return rc(2);
+					bag[id] -= n;
+					p.Gold += (long)n * I(row[tp == 29 ? 11 : tp == 30 ? 8 : 5]);
+					r = ok(); r["Gold"] = p.Gold; r["ItNum"] = bag[id];
+					return r;
+				}
+				case "ChgSvBell":
+				{
+					// Pieces sold for SvBell at the client's UNIT_PIECE_SELL_PRICE_SVBELL each.
+					int n = (int)num(req, "SoStn");
+					if (u == null || n <= 0 || u.SoStn < n) return rc(2);
+					u.SoStn -= n;
+					p.SvBell += n * PieceSvBell;
+					r = ok(); r["SvBell"] = p.SvBell; r["SoStn"] = u.SoStn;
+					return r;
+				}
+				case "EquiUp":
+				{
+					// Evolves the (1-based) slot's equipment into its next table row for its materials and cost.
+					int slot = (int)num(req, "EquiSlotIdx") - 1;
+					if (u == null || slot < 0 || slot >= 6) return rc(2);
+					List<object> eq = rowOf(9, row => I(row[0]) == u.EquiGrds[slot]);
+					if (eq == null || I(eq[5]) == 0) return rc(2);
+					List<object> mats = L(eq[9]);
+					foreach (object m in mats) if (count(p.UpMtr, I(((List<object>)m)[0])) < I(((List<object>)m)[1])) return rc(3);
+					if (p.Gold < I(eq[6])) return rc(4);
+					List<object> changed = new List<object>();
+					foreach (object m in mats)
+					{
+						int id = I(((List<object>)m)[0]);
+						p.UpMtr[id] -= I(((List<object>)m)[1]);
+						changed.Add(pair("UpMtrIdx", id, "UpMtrCnt", p.UpMtr[id]));
+					}
+					p.Gold -= I(eq[6]);
+					u.EquiGrds[slot] = I(eq[5]);
+					u.EquiRefs[slot] = 0;
+					r = ok(); r["UpMtrLst"] = changed; r["Gold"] = p.Gold; r["EtcItLst"] = new Dictionary<string, object>();
+					return r;
+				}
+				case "BuySkn":
+				{
+					// Skin rows (table 42): idx, unit, number, name, buyType (MoneyType), price.
+					List<object> skin = rowOf(42, row => I(row[0]) == (int)num(req, "SknIdx"));
+					OwnedUnit su;
+					if (skin == null || !p.Units.TryGetValue(I(skin[1]), out su)) return rc(2);
+					int tp = I(skin[4]), price = I(skin[5]);
+					long have = tp == 2 ? p.GoBell : tp == 3 ? p.Gold : -1;
+					if (have < price) return rc(3);
+					if (tp == 2) p.GoBell -= price; else p.Gold -= price;
+					su.SknBits |= 1 << I(skin[2]);
+					r = ok(); r["ItTp"] = tp; r["ItNum"] = tp == 2 ? p.GoBell : p.Gold; r["SknNumLst"] = su.SknBits;
+					return r;
+				}
+				case "ChgSkn":
+				{
+					List<object> skin = rowOf(42, row => I(row[0]) == (int)num(req, "SknIdx"));
+					OwnedUnit su;
+					if (skin == null || !p.Units.TryGetValue(I(skin[1]), out su) || (su.SknBits & (1 << I(skin[2]))) == 0) return rc(2);
+					su.ApySknNum = I(skin[2]);
+					return ok();
+				}
+				case "BrdLst":
+				{
+					// Posts newest first, ten a page after the (In_Date, BrdIdx) cursor; best = three or more likes.
+					int mon = (int)num(req, "MonIdx"), after = (int)num(req, "BrdIdx");
+					List<BoardPost> posts = board(mon);
+					List<object> best = new List<object>(), page = new List<object>(), mine = new List<object>();
+					for (int i = posts.Count - 1; i >= 0; i--)
+					{
+						BoardPost b = posts[i];
+						if (b.Likes.Count >= 3 && best.Count < 3) best.Add(b.row());
+						if (b.UserID == p.UserID) mine.Add(b.row());
+						if ((after == 0 || b.BrdIdx < after) && page.Count < 10) page.Add(b.row());
+					}
+					r = ok();
+					r["BstLst"] = new Dictionary<string, object> { { "Data", best } };
+					r["MyBrd"] = new Dictionary<string, object> { { "Data", mine } };
+					r["BrdLst"] = new Dictionary<string, object> { { "Data", page } };
+					r["MyBrdInfo"] = dataList();
+					r["ItrInfo"] = rating(mon);
+					return r;
+				}
+				case "SetBrd":
+				{
+					// One post per player and unit: a new one replaces the old.
+					int mon = (int)num(req, "MonIdx");
+					List<BoardPost> posts = board(mon);
+					posts.RemoveAll(b => b.UserID == p.UserID);
+					BoardPost post = new BoardPost { BrdIdx = ++m_lastBrdIdx, In_Date = int.Parse(DateTime.Now.ToString("yyyyMMdd")), UserID = p.UserID, UserLv = p.Level, NkNm = p.NickName, BrdTxt = str(req, "BrdTxt"), Lang = (int)num(req, "IdxCd") };
+					posts.Add(post);
+					r = ok(); r["In_Date"] = post.In_Date; r["BrdIdx"] = post.BrdIdx;
+					return r;
+				}
+				case "DelBrd":
+					if (board((int)num(req, "MonIdx")).RemoveAll(b => b.UserID == p.UserID) == 0) return rc(2);
+					return ok();
+				case "ChkBrd":
+				{
+					// BrdFlg 1 likes, else dislikes; once per player and post.
+					BoardPost post = board((int)num(req, "MonIdx")).Find(b => b.BrdIdx == (int)num(req, "BrdIdx"));
+					if (post == null || post.Likes.Contains(p.UserID) || post.Bads.Contains(p.UserID)) return rc(2);
+					(num(req, "BrdFlg") == 1 ? post.Likes : post.Bads).Add(p.UserID);
+					r = ok(); r["NcNum"] = post.Likes.Count; r["BadNum"] = post.Bads.Count; r["InsBstFlg"] = post.Likes.Count >= 3 ? 1 : 0; r["MyBrdInfo"] = dataList();
+					return r;
+				}
+				case "ChkMon":
+				{
+					// A player's star rating of a unit (1 to 5); the answer is the unit's average.
+					int mon = (int)num(req, "MonIdx"), star = (int)num(req, "ItrNum");
+					if (star < 1 || star > 5) return rc(2);
+					if (!m_stars.ContainsKey(mon)) m_stars[mon] = new Dictionary<long, int>();
+					m_stars[mon][p.UserID] = star;
+					r = ok(); r["ItrInfo"] = rating(mon);
+					return r;
+				}
+				case "TapRfnmnt":
+				{
+					// "idx,level|idx,level": the levels set, at most one point a player level in all.
+					Dictionary<int, int> tap = new Dictionary<int, int>(p.TapLv);
+					foreach (string part in str(req, "TapLst").Split('|', StringSplitOptions.RemoveEmptyEntries))
+					{
+						string[] kv = part.Split(',');
+						tap[int.Parse(kv[0])] = int.Parse(kv[1]);
+					}
+					int used = 0;
+					foreach (int lv in tap.Values) { if (lv < 0) return rc(2); used += lv; }
+					if (used > p.Level) return rc(3);
+					p.TapLv = tap;
+					return ok();
+				}
 			}
 			return null;
 		}
+
+		int m_lastBrdIdx;
+		readonly Dictionary<int, List<BoardPost>> m_board = new Dictionary<int, List<BoardPost>>();
+		readonly Dictionary<int, Dictionary<long, int>> m_stars = new Dictionary<int, Dictionary<long, int>>();
+
+		List<BoardPost> board(int mon)
+		{
+			if (!m_board.ContainsKey(mon)) m_board[mon] = new List<BoardPost>();
+			return m_board[mon];
+		}
+
+		double rating(int mon)
+		{
+			if (!m_stars.ContainsKey(mon) || m_stars[mon].Count == 0) return 0;
+			double sum = 0;
+			foreach (int s in m_stars[mon].Values) sum += s;
+			return Math.Round(sum / m_stars[mon].Count, 1);
+		}
+	}
+
+	/// <summary>
+	/// A post on a unit's comment board.
+	/// </summary>
+	public class BoardPost
+	{
+		public int BrdIdx, In_Date, UserLv, Lang;
+		public long UserID;
+		public string NkNm, BrdTxt;
+		public HashSet<long> Likes = new HashSet<long>(), Bads = new HashSet<long>();
+
+		public List<object> row() { return new List<object> { BrdIdx, In_Date, Likes.Count, Bads.Count, UserLv, NkNm, BrdTxt, Lang }; }
 	}
 }

@@ -299,10 +299,10 @@ namespace GameServer
 
 			switch (name)
 			{
-				case "GetPmtMtrList": r = ok(); r["PmtMtrLst"] = dataList(); return r;
-				case "GetEtcItLst": r = ok(); r["EtcItLst"] = dataList(); return r;
-				case "GetUpMtrList": r = ok(); r["UpMtrLst"] = dataList(); return r;
-				case "GetMonLst": r = ok(); r["MonLst"] = new List<object>(); return r;
+				case "GetPmtMtrList": r = ok(); r["PmtMtrLst"] = countRows(p.PmtMtr); return r;
+				case "GetEtcItLst": r = ok(); r["EtcItLst"] = countRows(p.EtcIt); return r;
+				case "GetUpMtrList": r = ok(); r["UpMtrLst"] = countRows(p.UpMtr); return r;
+				case "GetMonLst": r = ok(); r["MonLst"] = monList(p); return r;
 				case "GetAlchemys": r = ok(); r["Alchemys"] = new List<object>(); r["WearAlchemys"] = new List<object>(); return r;
 				case "GetUserInfo": r = ok(); r["UserInfo"] = userInfo(p); return r;
 				case "SetUserInfo": p.LggCd = (int)num(req, "LggCd"); p.RepMonIdx = (int)num(req, "RepMonIdx"); return ok();
@@ -323,9 +323,6 @@ namespace GameServer
 				case "GetMsnEvLst": r = ok(); r["InitEvMsnLst"] = dataList(); return r;
 				case "GetPkgEvLst": r = ok(); r["PkgEvLst"] = dataList(); return r;
 				case "VIPItemLst": r = ok(); r["ShopTp"] = num(req, "ShopTp"); r["ItemLst"] = new List<object>(); return r;
-				case "GetPostLst": r = ok(); r["PostLst"] = new List<object>(); return r;
-				case "GetChatBlc": r = ok(); r["ChatBlcLst"] = dataList(); return r;
-				case "MyBroLst": r = ok(); r["ApprntInfo"] = dataList(); return r;
 			}
 
 			p = sessionPlayer(req);
