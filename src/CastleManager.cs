@@ -80,6 +80,9 @@ public class CastleManager : MonoBehaviour
 		m_MapInfo = _info;
 		if (m_MapObj == null && _info != null)
 			m_MapObj = _info.gameObject;
+		// FreeCompany waits in LoadMap (its update does nothing there) for its map to arrive.
+		if (Main.instance != null && Main.instance.mainState == MainState.FreeCompany && FreeCompanyManager_2.instance.freeCompanyState == FreeCompanyState.LoadMap)
+			FreeCompanyManager_2.instance.set_FreeCompanyState(FreeCompanyState.LoadUnit);
 	}
 
 	public void releaseMap()

@@ -3,6 +3,7 @@ using System;
 /// <summary>
 /// One diamond-to-gold exchange shown in the exchange history.
 /// </summary>
+[Serializable]
 public class ChangeGoldLog
 {
 	public int useDia;

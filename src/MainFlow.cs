@@ -38,6 +38,7 @@ public partial class Main
         if (AssetManager.instance == null) make_SceneObject<AssetManager>("Prefabs/AssetManager");
         if (CameraManager.instance == null) make_SceneObject<CameraManager>("Prefabs/CameraManager");
         if (TimeManager.instance == null) gameObject.AddComponent<TimeManager>();
+        if (SkillManager.instance == null) gameObject.AddComponent<SkillManager>();
     }
 
     T make_SceneObject<T>(string _path) where T : Component
@@ -106,6 +107,12 @@ public partial class Main
                     m_loadBattleState = loadState;
                     m_battleState = get_BattleMainState(_state);
                     BattleManager.instance.set_BattleState(loadState);
+                    // A stage battle is fought on the stage's map; the loading view goes once it is there.
+                    if (_state == MainState.LoadGame)
+                    {
+                        CastleManager.instance.LoadMap(TableDataManager.instance.get_StageTableData(GameData.SelectStage.stageIndex).mapID);
+                        UIManager.instance.showLoading(!CastleManager.instance.isMapInfo());
+                    }
                 }
                 break;
         }

@@ -300,6 +300,7 @@ public class PopUpManager : MonoBehaviour
 		case PopUpUI.GDPR_AgreePop:				return add<GDPR_AgreePop>(_obj);
 		case PopUpUI.GDPR_LeavePop:				return add<GDPR_LeavePop>(_obj);
 		case PopUpUI.TeamSkillSetPop:			return add<TeamSkillSetPop>(_obj);
+		case PopUpUI.RankBestPopUp:				return add<PopupControl>(_obj);
 		default:								return add<NormalPopControl>(_obj);
 		}
 	}

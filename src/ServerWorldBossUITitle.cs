@@ -1,4 +1,6 @@
 using UnityEngine;
+using System.Collections.Generic;
+using System.Linq;
 
 /// <summary>
 /// Title of the server world boss (data from Send_WorldBossEnter, kept by ServerWorldBossManager):
@@ -30,10 +32,22 @@ public class ServerWorldBossUITitle : UIBase
 		m_RankCntText.text = ServerWorldBossManager.instance.RkListCnt.ToString();
 	}
 
+	/// <summary>
+	/// Each hero attacks the boss once a day: the fight takes up to five of the strongest heroes
+	/// that have not attacked today (ServerWorldBossManager.BattleStart).
+	/// </summary>
 	void TouchStart()
 	{
 		GameData.SelectStage = new StageData(ServerWorldBossManager.instance.StageIndex);
-		UIManager.instance.Dismiss_UI();
-		UIManager.instance.addUIMenu(UI_InfoType.NormalStageSetPartyEnter);
+		List<int> party = UserMain.instance.get_UnitDataDic.Values
+			.Where(u => u.upgradeNum != 0 && !ServerWorldBossManager.instance.ExistUserTodayAttackedUnit(u.unitTableID))
+			.OrderByDescending(u => u.power).Take(5).Select(u => u.unitTableID).ToList();
+		if (party.Count == 0)
+		{
+			PopUpManager.instance.addTimePopDialog(TextData.StageUIText[8]);
+			return;
+		}
+		GameData.battlePartyList = party;
+		ServerWorldBossManager.instance.BattleStart(party.ToArray());
 	}
 }

@@ -66,6 +66,16 @@ public class UIManager : MonoBehaviour
 	}
 
 	/// <summary>
+	/// A window that a screen makes from its own prefab (no UI_InfoType): it goes in front like a
+	/// screen, so its release_UI closes it.
+	/// </summary>
+	public void addUIWindow(UIBase _ui)
+	{
+		m_UIList.Add(_ui);
+		_ui.BringIn();
+	}
+
+	/// <summary>
 	/// A bottom-menu entry: everything over the lobby closes, then the menu opens over it.
 	/// </summary>
 	public void addBotUIMenu(UI_InfoType _type)

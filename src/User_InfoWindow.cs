@@ -17,6 +17,7 @@ public class User_InfoWindow : UIBase
 	public tk2dUIItem m_BackBtn;
 
 	User_IconObj m_UserIcon;
+	int m_nRepMonIdx, m_nFrmIdx;
 
 	public override void BringIn()
 	{
@@ -24,10 +25,14 @@ public class User_InfoWindow : UIBase
 		if (!m_bInit)
 		{
 			m_bInit = true;
+			// The windows list the owned portraits and frames; the choice is saved when the profile closes.
+			m_nRepMonIdx = UserMain.instance.RepMonIdx;
+			m_nFrmIdx = UserMain.instance.FrmIdx;
+			NetManager.instance.GetThumbnailList(receive_ThumbnailList);
 			m_BackBtn.OnClick += UIManager.instance.TouchBackUIBtn;
-			m_NickBtn.OnClick += () => open_Window("UI_RH/ChangeNickName_Window");
-			m_CharacterBtn.OnClick += () => open_Window("UI_RH/ChangeCharacter_Window");
-			m_FrameBtn.OnClick += () => open_Window("UI_RH/ChangeFrame_Window");
+			m_NickBtn.OnClick += () => open_Window<ChangeNickName_Window>("UI_RH/ChangeNickName_Window");
+			m_CharacterBtn.OnClick += () => open_Window<ChangeCharacter_Window>("UI_RH/ChangeCharacter_Window");
+			m_FrameBtn.OnClick += () => open_Window<ChangeFrame_Window>("UI_RH/ChangeFrame_Window");
 		}
 		refreshValue();
 	}
@@ -46,10 +51,24 @@ public class User_InfoWindow : UIBase
 		m_PowerText.text = user.get_PartyPower(DungeonType.Normal).ToString();
 	}
 
-	void open_Window(string _path)
+	void receive_ThumbnailList(System.Collections.Generic.Dictionary<string, object> _data)
+	{
+		UserMain.instance.setHaveThumbnailList(_data);
+	}
+
+	public override void backPopUp()
+	{
+		if (UserMain.instance.RepMonIdx != m_nRepMonIdx || UserMain.instance.FrmIdx != m_nFrmIdx)
+			NetManager.instance.SendSetUserInfo();
+		base.backPopUp();
+	}
+
+	void open_Window<T>(string _path) where T : UIBase
 	{
 		GameObject obj = Instantiate(Resources.Load(_path)) as GameObject;
 		obj.transform.parent = transform;
 		obj.transform.localPosition = new Vector3(0f, 0f, -100f);
+		T ui = obj.GetComponent<T>();
+		UIManager.instance.addUIWindow(ui != null ? ui : obj.AddComponent<T>());
 	}
 }

@@ -24,6 +24,7 @@ public static class Harness
 			s_web.Start();
 		}
 		URLData.m_BaseURL = s_web.ControlURL;
+		LobbyPrefabs();
 		new GameObject("Main").AddComponent<Main>();
 	}
 
@@ -42,6 +43,36 @@ public static class Harness
 		Xunit.Assert.True(RunUntil(() => TitleManager.instance.state == TITLESTATE.GameLoginWait, 600), "state " + TitleManager.instance.state);
 		title.m_GameStartButton.SimulateClick();
 		Xunit.Assert.True(RunUntil(() => Main.instance.mainState == MainState.Menu), "state " + TitleManager.instance?.state + " " + Main.instance.mainState);
+	}
+
+	/// <summary>
+	/// The stand-in's placeholder prefabs carry empty arrays; a test supplies the content a prefab
+	/// holds in the game: the prefab's component, to set its arrays on before the screen is made.
+	/// </summary>
+	public static T Prefab<T>(string path) where T : Component => ((GameObject)Resources.Load(path)).GetComponent<T>();
+
+	/// <summary>
+	/// Blank elements for a prefab's array: children of the prefab, so they stay out of the loop.
+	/// </summary>
+	public static E[] Blanks<E>(Component prefab, int count) where E : UnityEngine.Object
+	{
+		var items = new E[count];
+		for (int i = 0; i < count; i++)
+		{
+			var go = new GameObject(typeof(E).Name + i);
+			go.transform.SetParent(prefab.transform);
+			items[i] = typeof(E) == typeof(GameObject) ? (E)(UnityEngine.Object)go
+				: typeof(E) == typeof(Transform) ? (E)(UnityEngine.Object)go.transform : (E)(UnityEngine.Object)go.AddComponent(typeof(E));
+		}
+		return items;
+	}
+
+	// The lobby's bottom menu: five buttons and a badge for each (slots 1 to 4 are used by index).
+	static void LobbyPrefabs()
+	{
+		var bot = Prefab<LobbyBotUIControl>("UI_RH/BotUI");
+		bot.m_aMenu_ListButton = Blanks<tk2dUIItem>(bot, 5);
+		bot.m_AlarmIcons = Blanks<GameObject>(bot, 5);
 	}
 
 	/// <summary>

@@ -10,11 +10,13 @@ namespace GameServer
 		public DateTime NickChangeTime = DateTime.MinValue;
 		public HashSet<string> UsedCoupons = new HashSet<string>();
 		public HashSet<int> UIRewards = new HashSet<int>();
+		public HashSet<int> Frames = new HashSet<int> { 1 };
+		public HashSet<int> SpecialIcons = new HashSet<int>();
 	}
 
 	public partial class WebServer
 	{
-		const int NickChangeCost = 100, UIClickReward = 50, FirstNickChange = 1 << 9, ChoiceMonLst = 1 << 17, MoneyGoBell = 2;
+		const int NickChangeCost = 100, UIClickReward = 50, FirstNickChange = 1 << 9, ChoiceMonLst = 1 << 17, NickCostItTp = 2;
 
 		/// <summary>
 		/// Coupon codes this server hands out and the gems each one gives.
@@ -27,6 +29,19 @@ namespace GameServer
 		public readonly List<string> TickerNotices = new List<string>();
 		public readonly List<object> DrawLog = new List<object>();
 		public readonly HashSet<string> RemovedAccounts = new HashSet<string>();
+
+		/// <summary>
+		/// The web notice pages (GetNotice2): each an id and a page number, shown at login.
+		/// </summary>
+		public readonly List<int[]> NoticePages = new List<int[]>();
+
+		Dictionary<string, object> noticePages()
+		{
+			List<object> lst = new List<object>();
+			foreach (int[] n in NoticePages) lst.Add(new Dictionary<string, object> { { "Idx", n[0] }, { "SubIdx", n[1] } });
+			Dictionary<string, object> r = ok(); r["NoticeCnt"] = lst.Count; r["NoticeLst"] = lst;
+			return r;
+		}
 
 		public void AddDrawLog(string nick, int kind, int unitIdx, int value)
 		{
@@ -66,7 +81,7 @@ namespace GameServer
 					p.TtlFlg |= FirstNickChange;
 					p.NickName = nick;
 					p.NickChangeTime = DateTime.Now;
-					r = ok(); r["ItTp"] = MoneyGoBell; r["ItNum"] = p.GoBell; r["TtlFlg"] = p.TtlFlg;
+					r = ok(); r["ItTp"] = NickCostItTp; r["ItNum"] = p.GoBell; r["TtlFlg"] = p.TtlFlg;
 					return r;
 				}
 
@@ -89,6 +104,23 @@ namespace GameServer
 					p.TtlFlg |= ChoiceMonLst;
 					r = ok(); r["MonLst"] = monList(p);
 					return r;
+
+				case "GetTbnLst":
+				{
+					// Three kinds (unit portraits, special icons counted from 128, frames), each a
+					// bit set of two 64-bit words: bit n is id n.
+					List<int>[] owned = { new List<int>(p.Units.Keys), new List<int>(), new List<int>(p.Frames) };
+					foreach (int id in p.SpecialIcons) owned[1].Add(id - 128);
+					List<object> rows = new List<object>();
+					foreach (List<int> ids in owned)
+					{
+						long[] bits = new long[2];
+						foreach (int id in ids) if (id >= 0 && id < 128) bits[id / 64] |= 1L << (id % 64);
+						rows.Add(new List<object> { bits[0], bits[1] });
+					}
+					r = ok(); r["thumbnails"] = rows;
+					return r;
+				}
 
 				case "GetUIRwd":
 					if (!p.UIRewards.Add((int)num(req, "MemIdx"))) return rc(1);

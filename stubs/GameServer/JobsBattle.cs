@@ -4,14 +4,121 @@ using System.Collections.Generic;
 
 namespace GameServer
 {
+	public partial class Player
+	{
+		public Dictionary<int, int> StageStars = new Dictionary<int, int>();
+		public int StartedStage;
+		public int ClrTk = 10;
+		public int GambleGold;
+	}
+
 	public partial class WebServer
 	{
+		const int StageMoneyGold = 3, StageMoneyWtBell = 8;
+
 		object answerBattle(string name, Dictionary<string, object> req, Player p)
 		{
+			Dictionary<string, object> r;
+			if (p == null) return null;
 			switch (name)
 			{
+				case "StgStart":
+				{
+					List<object> row = stageRow((int)num(req, "StgIdx"));
+					if (row == null) return rc(1);
+					int need = Convert.ToInt32(row[2]);
+					if (p.WtBell < need) return rc(1);
+					p.WtBell -= need;
+					p.StartedStage = Convert.ToInt32(row[0]);
+					r = ok(); r["CnsmGds"] = StageMoneyWtBell; r["CnsmGdsptn"] = p.WtBell; r["WvLst"] = waves(row);
+					return r;
+				}
+				case "StgEnd":
+				{
+					int stg = (int)num(req, "StgIdx");
+					List<object> row = stageRow(stg);
+					if (row == null || stg != p.StartedStage) return rc(1);
+					p.StartedStage = 0;
+					int stars = (int)Math.Clamp(num(req, "StgClr"), 0, 3);
+					r = ok();
+					if (stars > 0)
+					{
+						int old;
+						p.StageStars.TryGetValue(stg, out old);
+						p.StageStars[stg] = Math.Max(old, stars);
+						p.Exp += Convert.ToInt32(row[2]) * 10;
+						p.Gold += 100 * stars;
+						p.GambleGold = 100 * stars;
+						r["Goods"] = new List<object> { new List<object> { StageMoneyGold, p.Gold } };
+						// The double-up card game is offered after a clear (Result_Gamble).
+						r["RdChoCheck"] = true; r["MaxRdCho"] = 3; r["RdChoList"] = "";
+						r["BossDrop"] = new Dictionary<string, object> { { "Goods", new List<object> { new List<object> { StageMoneyGold, 100 * stars } } } };
+					}
+					r["UserInfo"] = new Dictionary<string, object> { { "UserLv", p.Level }, { "UserExp", p.Exp }, { "WtBell", p.WtBell } };
+					return r;
+				}
+				case "ClrTk":
+				{
+					// Sweep: one clear ticket and the stage's stamina per run, on a 3-star stage only.
+					int stg = (int)num(req, "StgIdx"), cnt = (int)Math.Max(1, num(req, "ClkCnt"));
+					List<object> row = stageRow(stg);
+					int stars;
+					if (row == null || !p.StageStars.TryGetValue(stg, out stars) || stars < 3) return rc(1);
+					int need = Convert.ToInt32(row[2]);
+					if (p.ClrTk < cnt || p.WtBell < need * cnt) return rc(1);
+					p.ClrTk -= cnt; p.WtBell -= need * cnt;
+					List<object> runs = new List<object>();
+					for (int i = 0; i < cnt; i++)
+					{
+						p.Exp += need * 10; p.Gold += 100;
+						runs.Add(new Dictionary<string, object> { { "DrGo", 100 } });
+					}
+					r = ok(); r["ClkList"] = runs;
+					r["UserInfo"] = new Dictionary<string, object> { { "UserLv", p.Level }, { "UserExp", p.Exp }, { "WtBell", p.WtBell }, { "Gold", p.Gold }, { "ClrTk", p.ClrTk } };
+					return r;
+				}
+				case "RdCho":
+				{
+					// The cards are drawn on the client; it claims the clear bonus times 2^wins (0 after a loss), once.
+					long mult = Math.Clamp(num(req, "RdChoCnt"), 0, 8);
+					p.Gold += p.GambleGold * mult;
+					p.GambleGold = 0;
+					r = ok(); r["Goods"] = new List<object> { new List<object> { StageMoneyGold, p.Gold } };
+					return r;
+				}
 			}
 			return null;
+		}
+
+		List<object> stageRow(int stg)
+		{
+			foreach (object o in (List<object>)table(3)["Rows"])
+			{
+				List<object> row = (List<object>)o;
+				if (Convert.ToInt32(row[0]) == stg) return row;
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// Three rounds of the stage's monsters (column 8); the boss (column 7) joins the last one.
+		/// </summary>
+		static List<object> waves(List<object> row)
+		{
+			int boss = Convert.ToInt32(row[7]);
+			List<int> mons = new List<int>();
+			foreach (object m in (List<object>)Json.Read(row[8].ToString()))
+				if (Convert.ToInt32(m) != 0) mons.Add(Convert.ToInt32(m));
+			List<object> lst = new List<object>();
+			for (int rnd = 1; rnd <= 3; rnd++)
+			{
+				int pos = 0;
+				foreach (int m in mons)
+					lst.Add(new Dictionary<string, object> { { "Rnd", rnd }, { "MonIdx", m }, { "MonLv", rnd }, { "EvIdx", 1 }, { "MonLoc", pos++ }, { "DlyTm", 0 } });
+				if (rnd == 3 && boss != 0)
+					lst.Add(new Dictionary<string, object> { { "Rnd", rnd }, { "MonIdx", boss }, { "MonLv", 3 }, { "EvIdx", 1 }, { "MonLoc", pos }, { "DlyTm", 0 } });
+			}
+			return lst;
 		}
 	}
 }

@@ -10,6 +10,29 @@ namespace GameServer
 		public int OcptCnt, RsOcptCnt, OcptClrCnt;
 		public Dictionary<long, int> DgnCnt = new Dictionary<long, int>();
 		public Dictionary<int, int> DgnRsTk = new Dictionary<int, int>();
+		public int RedCo, ElbaIdx, ElbaRst = -1;
+		public Dictionary<int, int> ElbaCom = new Dictionary<int, int>();
+		public List<object> ElbaHeroes = new List<object>(), ElbaMons = new List<object>();
+		public DateTime ElbaRsTm = DateTime.Now;
+		public int ChlTwStone, ChlTwRs, ChlTwRot, ChlTwFight, EternityStone;
+		public int[] ChlTwWin = new int[3];
+		public HashSet<int> ChlTwBought = new HashSet<int>();
+		public List<Dictionary<string, object>> FcRounds = new List<Dictionary<string, object>>();
+		public DateTime FcRstTime;
+		public List<object> FcHeroes = new List<object>();
+		public Dictionary<int, TownRoom> Town = new Dictionary<int, TownRoom>();
+		public int PdCnt = 5;
+		public List<object> PdLog = new List<object>();
+	}
+
+	/// <summary>
+	/// One town room: what it makes (TownType), the heroes in it and since when, for how long.
+	/// </summary>
+	public class TownRoom
+	{
+		public int Kind, Hour;
+		public DateTime Start;
+		public List<int> Mons = new List<int>();
 	}
 
 	public partial class WebServer
@@ -67,8 +90,371 @@ namespace GameServer
 					r["StgCnt"] = new List<object> { new List<object> { code, PvEDgnMax } };
 					return r;
 				}
+				case "ElbaEnter":
+					if (p.ElbaRst < 0) p.ElbaRst = pveVIP(p, 9);
+					if (pveBool(req, "Reset"))
+					{
+						if (p.ElbaRst <= 0) return rc(2);
+						p.ElbaRst--; p.ElbaIdx = 0; p.ElbaCom.Clear(); p.ElbaHeroes.Clear(); p.ElbaMons.Clear();
+						p.ElbaRsTm = DateTime.Now;
+					}
+					return pveElba(p);
+				case "ElbaEnd":
+				{
+					int idx = (int)num(req, "ElbaIdx");
+					if (idx != pveElbaNext(p)) return rc(2);
+					p.ElbaHeroes = req.TryGetValue("MonStatus", out object h) && h is List<object> hl ? hl : new List<object>();
+					p.ElbaMons = req.TryGetValue("ElbaMonStatus", out object m) && m is List<object> ml ? ml : new List<object>();
+					if (pveBool(req, "ElbaClr")) { p.ElbaCom[idx] = 1; p.ElbaIdx = idx; p.ElbaMons.Clear(); }
+					return pveElba(p);
+				}
+				case "ElbaReward":
+				{
+					int idx = (int)num(req, "ElbaIdx"), flg;
+					p.ElbaCom.TryGetValue(idx, out flg);
+					if (flg != 1) return rc(2);
+					p.ElbaCom[idx] = 2;
+					p.Gold += PvEElbaGold * idx; p.RedCo += PvEElbaRedCo;
+					r = ok(); r["Gold"] = p.Gold; r["RedCo"] = p.RedCo; r["PmtMtrLst"] = new List<object>(); r["UpMtrLst"] = new List<object>();
+					return r;
+				}
+				case "ElbaSntmBuf":
+				{
+					int idx = (int)num(req, "ElbaIdx"), flg;
+					p.ElbaCom.TryGetValue(idx, out flg);
+					if (flg != 2 || idx % 2 != 0) return rc(2);
+					p.ElbaCom[idx] = 3;
+					// ElbaBuff row: [index, type, value %]; 2 heals living heroes, 3 revives fallen ones.
+					List<object> buf = pveRow(47, idx);
+					int type = Convert.ToInt32(buf[1]), val = Convert.ToInt32(buf[2]) * 100;
+					foreach (object o in p.ElbaHeroes)
+					{
+						List<object> h = (List<object>)o;
+						long hp = Convert.ToInt64(h[7]);
+						if (type == 2 && hp > 0) h[7] = Math.Min(10000, hp + val);
+						if (type == 3 && hp == 0) h[7] = val;
+					}
+					r = ok(); r["ElbaIdx"] = idx; r["MonStatus"] = p.ElbaHeroes; r["MonLst"] = new List<object>();
+					return r;
+				}
+				case "ChlTwGetLst":
+					r = pveChlTw(p); r["ChallengeTowerRsTm"] = time(DateTime.Today.AddDays(1)); r["ChallengeTowerEnterCnt"] = p.ChlTwStone;
+					return r;
+				case "ChlTwReset":
+					if (p.ChlTwRs <= 0) return rc(2);
+					p.ChlTwRs--; p.ChlTwRot++; p.ChlTwWin = new int[3];
+					return pveChlTw(p);
+				case "ChlTwCombatStart":
+				{
+					int idx = (int)num(req, "StgNum");
+					List<object> concept = pveChlTwConcept(p, idx);
+					if (concept == null || p.ChlTwWin[idx - 1] != 0) return rc(2);
+					int need = Convert.ToInt32(concept[6]);
+					if (p.ChlTwStone < need) return rc(3);
+					p.ChlTwStone -= need; p.ChlTwFight = idx;
+					return ok();
+				}
+				case "ChlTwCombatEnd":
+				{
+					int idx = (int)num(req, "StgNum");
+					if (idx != p.ChlTwFight) return rc(2);
+					p.ChlTwFight = 0;
+					if (pveBool(req, "StgClr"))
+					{
+						p.ChlTwWin[idx - 1] = 1;
+						p.EternityStone += Convert.ToInt32(pveChlTwConcept(p, idx)[8]);
+					}
+					r = ok(); r["ChallengeTowerEnterCnt"] = p.ChlTwStone;
+					r["RwdItTp"] = 86; r["RwdItIdx"] = 0; r["RwdItNum"] = p.EternityStone;
+					return r;
+				}
+				case "ChlTwShopBuyLst":
+					r = ok(); r["ChallengeTowerShopBuySlotLst"] = new List<object>(new List<int>(p.ChlTwBought).ConvertAll(x => (object)x));
+					return r;
+				case "ChlTwShopBuyItem":
+				{
+					int slot = (int)num(req, "SlotNum");
+					List<object> item = pveRow(52, slot);
+					if (item == null || p.ChlTwBought.Contains(slot)) return rc(2);
+					int cost = Convert.ToInt32(item[4]), type = Convert.ToInt32(item[1]), n = Convert.ToInt32(item[3]);
+					if (p.EternityStone < cost) return rc(3);
+					p.EternityStone -= cost; p.ChlTwBought.Add(slot);
+					r = ok(); r["ChallengeTowerRubyCnt"] = p.EternityStone;
+					// PmtMtr 29, UpMtr 30, EtcIt 35: the bag's new count of that item.
+					Dictionary<int, int> bag = type == 29 ? p.PmtMtr : type == 30 ? p.UpMtr : type == 35 ? p.EtcIt : null;
+					if (bag != null)
+					{
+						int idx = Convert.ToInt32(item[2]), have;
+						bag.TryGetValue(idx, out have);
+						bag[idx] = have + n;
+						r[type == 29 ? "PmtMtrLst" : type == 30 ? "UpMtrLst" : "EtcItLst"] = new List<object> { new List<object> { idx, have + n } };
+					}
+					return r;
+				}
+				case "FreCmyEnter":
+					if (p.FcRounds.Count == 0) pveFcNew(p);
+					else if (pveBool(req, "Reset"))
+					{
+						if (DateTime.Now < p.FcRstTime || p.FcRounds.Exists(x => (int)x["IDX"] > 0 && (int)x["RwdFlg"] == 0)) return rc(2);
+						pveFcNew(p);
+					}
+					r = ok(); r["FreCmyLst"] = p.FcRounds; r["FreCmyRstTime"] = time(p.FcRstTime);
+					r["MonLst"] = new List<object>(new List<int>(p.Units.Keys).GetRange(0, Math.Min(5, p.Units.Count)).ConvertAll(x => (object)x));
+					return r;
+				case "FreCmyStart":
+					p.FcHeroes = req.TryGetValue("MonLst", out object heroes) && heroes is List<object> hl2 ? hl2 : new List<object>();
+					return ok();
+				case "FreCmyRwd":
+				{
+					int idx = (int)num(req, "LstIdx");
+					if (idx < 1 || idx >= p.FcRounds.Count) return rc(2);
+					Dictionary<string, object> round = p.FcRounds[idx];
+					double dmg; double.TryParse(str(req, "TapDmg"), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out dmg);
+					round["CurHp"] = Math.Max(0, (int)round["CurHp"] - (int)dmg);
+					if (!pveBool(req, "Reward")) return ok();
+					if ((int)round["RwdFlg"] != 0) return rc(3);
+					// The boss falls: its gold and one promotion material of its grade.
+					int gold = (int)round["Gold"], mat = (int)round["Grade"], have;
+					round["CurHp"] = 0; round["RwdFlg"] = 1;
+					p.Gold += gold;
+					p.PmtMtr.TryGetValue(mat, out have); p.PmtMtr[mat] = have + 1;
+					round["ItemLst"] = new List<object> { new List<object> { 3, 0, gold }, new List<object> { 29, mat, 1 } };
+					r = ok();
+					r["UserInfo"] = new Dictionary<string, object> { { "3", new Dictionary<string, object> { { "0", p.Gold } } }, { "29", new Dictionary<string, object> { { mat.ToString(), have + 1 } } } };
+					r["Log"] = new List<object> { new List<object> { 0, 3, 0, gold }, new List<object> { 1, 29, mat, 1 } };
+					return r;
+				}
+				case "FreCmyBossReset":
+				{
+					Dictionary<string, object> cur = p.FcRounds.Find(x => (int)x["IDX"] > 0 && (int)x["RwdFlg"] == 0);
+					if (cur == null) return rc(2);
+					Dictionary<string, object> wait = p.FcRounds[0];
+					if (pveBool(req, "Commit"))
+					{
+						foreach (string k in new[] { "MonIdx", "Grade", "MaxHp", "Gold" }) cur[k] = wait[k];
+						cur["CurHp"] = cur["MaxHp"];
+					}
+					else
+					{
+						// 1 free reroll (DefineClass.FreeCompanyBossFreeResetCount), then 50 gems each up to the VIP allowance.
+						int used = (int)cur["RstCnt"];
+						if (used >= 1 + pveVIP(p, 3)) return rc(3);
+						if (used >= 1 && !pveSpend(p, 2, 50)) return rc(4);
+						cur["RstCnt"] = used + 1;
+						pveFcBoss(wait, 0, ((int)cur["Grade"] + used) % 5 + 1);
+					}
+					r = ok(); r["GoBell"] = p.GoBell; r["FreCmyLst"] = p.FcRounds;
+					return r;
+				}
+				case "AlbaEnter":
+				{
+					Dictionary<string, object> lst = new Dictionary<string, object>();
+					for (int i = 1; i <= PvETownRooms; i++) lst[i.ToString()] = pveRoom(p, i);
+					r = ok(); r["AlbaLst"] = lst;
+					return r;
+				}
+				case "AlbaStart":
+				{
+					int idx = (int)num(req, "AlbaIdx"), kind = (int)num(req, "AlbaKind"), hour = (int)num(req, "AlbaHour");
+					if (pveTownSlots(p, idx) < 1 || kind < 1 || kind > 4 || (hour != 1 && hour != 3 && hour != 6)) return rc(2);
+					if (p.Town.ContainsKey(idx)) return rc(3);
+					TownRoom room = new TownRoom { Kind = kind, Hour = hour, Start = DateTime.Now };
+					if (req.TryGetValue("MonLst", out object mons) && mons is List<object> ml)
+						foreach (object m in ml) room.Mons.Add(Convert.ToInt32(m));
+					if (room.Mons.Count == 0 || room.Mons.Count > pveTownSlots(p, idx)) return rc(4);
+					p.Town[idx] = room;
+					r = ok(); r["AlbaLst"] = new Dictionary<string, object> { { idx.ToString(), pveRoom(p, idx) } };
+					return r;
+				}
+				case "AlbaReward":
+				{
+					int idx = (int)num(req, "AlbaIdx");
+					TownRoom room;
+					if (!p.Town.TryGetValue(idx, out room) || DateTime.Now < room.Start.AddHours(room.Hour)) return rc(2);
+					p.Town.Remove(idx);
+					// Gold mine: 100 gold a hero an hour; exp and enchant mines: item 1 or 2 a hero an hour.
+					int made = room.Hour * room.Mons.Count;
+					r = ok();
+					if (room.Kind == 2) p.Gold += 100 * made;
+					List<object> items = new List<object>();
+					if (room.Kind == 3 || room.Kind == 4)
+					{
+						int it = room.Kind - 2, have;
+						p.EtcIt.TryGetValue(it, out have);
+						p.EtcIt[it] = have + made;
+						items.Add(new List<object> { it, have + made });
+					}
+					r["Gold"] = p.Gold; r["GoBell"] = p.GoBell; r["EtcItLst"] = items;
+					return r;
+				}
+				case "PlunderLst":
+				{
+					List<object> lst = new List<object>();
+					foreach (Player o in m_players.Values)
+					{
+						if (o == p || o.Town.Count == 0) continue;
+						int types = 0;
+						foreach (KeyValuePair<int, TownRoom> kv in o.Town) types |= kv.Value.Kind << 3 * kv.Key;
+						lst.Add(new List<object> { o.UserID, pveTownPower(o), types, 100, 1, 1, o.NickName, o.Level, 0, o.RepMonIdx });
+					}
+					r = ok(); r["PlunderLst"] = lst;
+					return r;
+				}
+				case "PlunderStart":
+				{
+					Player target = FindPlayer(num(req, "Target"));
+					if (target == null || target == p || target.Town.Count == 0) return rc(2);
+					if (p.PdCnt <= 0) return rc(3);
+					p.PdCnt--;
+					// Room by room: the raid's power (the raider's own rooms) against the room's heroes.
+					int power = pveTownPower(p), resultBits = 0, types = 0, lostGold = 0;
+					Dictionary<string, object> rooms = new Dictionary<string, object>();
+					for (int i = 1; i <= PvETownRooms; i++)
+					{
+						TownRoom room;
+						if (!target.Town.TryGetValue(i, out room)) { rooms[i.ToString()] = new Dictionary<string, object> { { "AlbaKind", 0 } }; continue; }
+						int def = 100 * room.Mons.Count * target.Level;
+						bool win = power >= def;
+						List<object> team = monList(target).FindAll(u => room.Mons.Contains(Convert.ToInt32(((Dictionary<string, object>)u)["MonIdx"])));
+						rooms[i.ToString()] = new Dictionary<string, object> { { "AlbaKind", room.Kind }, { "MonLst", team }, { "RivalPower", def }, { "WinLose", win } };
+						resultBits |= (win ? 1 : 2) << 2 * i;
+						types |= room.Kind << 3 * i;
+						// A won gold mine gives up a tenth of its hour's make.
+						if (win && room.Kind == 2) lostGold += 10 * room.Mons.Count;
+					}
+					p.Gold += lostGold; target.Gold = Math.Max(0, target.Gold - lostGold);
+					// Both towns log the raid: the defender's row names the raider (Def), the raider's the defender (Atk).
+					target.PdLog.Add(new List<object> { p.UserID, p.Level, p.NickName, types, lostGold, 0, 0, resultBits, 0, p.RepMonIdx, 0, power, time(DateTime.Now) });
+					p.PdLog.Add(new List<object> { target.UserID, target.Level, target.NickName, types, lostGold, 0, 0, resultBits, 1, target.RepMonIdx, 0, pveTownPower(target), time(DateTime.Now) });
+					r = ok(); r["Gold"] = p.Gold; r["GoBell"] = p.GoBell; r["EtcItLst"] = new List<object>();
+					r["PlunderLst"] = rooms; r["PdCnt"] = p.PdCnt; r["PdTime"] = time(DateTime.Now);
+					return r;
+				}
+				case "PlunderLog":
+					r = ok(); r["Log"] = p.PdLog;
+					return r;
 			}
 			return null;
+		}
+
+		const int PvETownRooms = 3;
+
+		/// <summary>
+		/// Heroes room i can take at the player's level (TownLimit rows: room, slots, level); 0 = locked.
+		/// </summary>
+		int pveTownSlots(Player p, int room)
+		{
+			int slots = 0, lv = -1;
+			if (room < 1 || room > PvETownRooms) return 0;
+			foreach (object o in (List<object>)table(29)["Rows"])
+			{
+				List<object> row = (List<object>)o;
+				int rl = Convert.ToInt32(row[2]);
+				if (Convert.ToInt32(row[0]) == room && rl <= p.Level && rl > lv) { lv = rl; slots = Convert.ToInt32(row[1]); }
+			}
+			return slots;
+		}
+
+		Dictionary<string, object> pveRoom(Player p, int idx)
+		{
+			TownRoom room;
+			if (!p.Town.TryGetValue(idx, out room)) return new Dictionary<string, object> { { "MonLst", new List<object>() } };
+			return new Dictionary<string, object>
+			{
+				{ "MonLst", room.Mons.ConvertAll(x => (object)x) }, { "StartTime", time(room.Start) }, { "AlbaHour", room.Hour },
+				{ "AlbaKind", room.Kind }, { "PdTm", time(room.Start) }, { "DefCnt", 0 },
+			};
+		}
+
+		/// <summary>
+		/// A town's power: 100 a hero at work times the owner's level, averaged over working rooms.
+		/// </summary>
+		static int pveTownPower(Player p)
+		{
+			int sum = 0;
+			foreach (TownRoom room in p.Town.Values) sum += 100 * room.Mons.Count * p.Level;
+			return p.Town.Count == 0 ? 0 : sum / p.Town.Count;
+		}
+
+		/// <summary>
+		/// Entry 0 is the boss waiting to swap in; rounds 1..3 have bosses of grade 1..3, and a new
+		/// set can be asked for a day later once all are beaten.
+		/// </summary>
+		static void pveFcNew(Player p)
+		{
+			p.FcRounds.Clear();
+			for (int i = 0; i <= 3; i++) p.FcRounds.Add(pveFcBoss(new Dictionary<string, object>(), i, Math.Max(1, i)));
+			p.FcRstTime = DateTime.Now.AddDays(1);
+		}
+
+		static Dictionary<string, object> pveFcBoss(Dictionary<string, object> b, int idx, int grade)
+		{
+			b["IDX"] = idx; b["MonIdx"] = (grade % 2 == 1 ? 128 : 129) * 10 + grade; b["Grade"] = grade;
+			b["MaxHp"] = 1000 * grade; b["CurHp"] = 1000 * grade; b["Gold"] = 100 * grade;
+			if (!b.ContainsKey("RstCnt")) { b["RstCnt"] = 0; b["RwdFlg"] = 0; b["ItemLst"] = new List<object>(); }
+			return b;
+		}
+
+		/// <summary>
+		/// Three portals; portal i shows concept stage (i - 1 + resets) of the table, rotating on each reset.
+		/// </summary>
+		List<object> pveChlTwConcept(Player p, int portal)
+		{
+			if (portal < 1 || portal > 3) return null;
+			List<object> rows = (List<object>)table(50)["Rows"];
+			return (List<object>)rows[(portal - 1 + p.ChlTwRot) % rows.Count];
+		}
+
+		Dictionary<string, object> pveChlTw(Player p)
+		{
+			List<object> lst = new List<object>();
+			for (int i = 1; i <= 3; i++) lst.Add(new List<object> { i, pveChlTwConcept(p, i)[0], p.ChlTwWin[i - 1] });
+			Dictionary<string, object> r = ok();
+			r["ChallengeTowerStgLst"] = lst; r["ChallengeTowerRsCnt"] = p.ChlTwRs;
+			return r;
+		}
+
+		static bool pveBool(Dictionary<string, object> req, string key) { string v = str(req, key).ToLower(); return v == "true" || v == "1"; }
+
+		const int PvEElbaFloors = 3, PvEElbaGold = 100, PvEElbaRedCo = 10;
+
+		/// <summary>
+		/// The stage to fight next: the first one not yet beaten, or 0 when all are.
+		/// </summary>
+		static int pveElbaNext(Player p)
+		{
+			for (int i = 1; i <= PvEElbaFloors; i++) if (!p.ElbaCom.ContainsKey(i)) return i;
+			return 0;
+		}
+
+		/// <summary>
+		/// The tower: each stage is a team of another player on this server (oneself when alone), a
+		/// chest of 100 gold a stage index, and on even stages a holy place with that buff.
+		/// </summary>
+		Dictionary<string, object> pveElba(Player p)
+		{
+			List<Player> rivals = new List<Player>();
+			foreach (Player o in m_players.Values) if (o != p) rivals.Add(o);
+			rivals.Sort((a, b) => a.UserID.CompareTo(b.UserID));
+			if (rivals.Count == 0) rivals.Add(p);
+			List<object> lst = new List<object>();
+			for (int i = 1; i <= PvEElbaFloors; i++)
+			{
+				Player rival = rivals[(i - 1) % rivals.Count];
+				List<object> team = monList(rival);
+				if (team.Count > 5) team = team.GetRange(0, 5);
+				int flg;
+				p.ElbaCom.TryGetValue(i, out flg);
+				lst.Add(new Dictionary<string, object>
+				{
+					{ "ElbaIdx", i }, { "DrGo", PvEElbaGold * i }, { "ComFlg", flg }, { "SntmLoc", i % 2 == 0 ? i : 0 },
+					{ "NkNm", rival.NickName }, { "UserLv", rival.Level }, { "RepMonIdx", rival.RepMonIdx }, { "PartMonLst", team },
+				});
+			}
+			Dictionary<string, object> r = ok();
+			r["RelayDgnRst"] = p.ElbaRst; r["ElbaIdx"] = p.ElbaIdx; r["ElbaRsTm"] = time(p.ElbaRsTm);
+			r["ElbaLst"] = lst; r["MonStatus"] = p.ElbaHeroes; r["ElbaMonStatus"] = p.ElbaMons;
+			return r;
 		}
 
 		const int PvEDgnMax = 3;
@@ -97,6 +483,7 @@ namespace GameServer
 			p.PvEDay = DateTime.Today;
 			p.OcptCnt = 5; p.RsOcptCnt = pveVIP(p, 8);
 			p.DgnCnt.Clear();
+			p.ChlTwStone = 5; p.ChlTwRs = 1; p.ChlTwWin = new int[3]; p.ChlTwBought.Clear();
 		}
 
 		List<object> pveRow(int tableId, long key)

@@ -10,6 +10,16 @@ namespace GameServer
 		public int RkNum = 3, DayRkCnt = 5, FreeRsCnt = 1, TopRkIdx = 100, PvpActPw, PtnNum;
 		public long RkPartner;
 		public List<object> RkHis = new List<object>();
+		public int Rk15P = 1000, Rk15Cnt = 5, Rs15RkCnt = 1;
+		public long Rk15Partner;
+		public List<object> Rk15His = new List<object>();
+		public int BldCls = 1, BldP = 1000, BldRkCnt = 10, RsBldRkCnt, CtnWins;
+		public long BldPartner;
+		public List<int> BldClsWin = new List<int>();
+		public List<object> BldHis = new List<object>();
+		public long WbTotalDmg, WbTodayDmg;
+		public List<int> WbAttacked = new List<int>();
+		public int CbrFreCnt = 5, BlkCo;
 		public List<List<int>>[] Parties = new List<List<int>>[8];
 	}
 
@@ -26,7 +36,7 @@ namespace GameServer
 			{
 				m_rivals = new List<Player>();
 				for (int i = 1; i <= 3; i++)
-					m_rivals.Add(new Player { UserID = 90000 + i, NickName = "Rival" + i, Level = 10 * i, RkNum = i, RepMonIdx = i,
+					m_rivals.Add(new Player { UserID = 90000 + i, NickName = "Rival" + i, Level = 10 * i, RkNum = i, Rk15P = 1400 - 100 * i, BldP = 1000 + 50 * i, RepMonIdx = i,
 						Units = new Dictionary<int, OwnedUnit> { { 1, new OwnedUnit { MonIdx = 1, MonLv = i } }, { 2, new OwnedUnit { MonIdx = 2, MonLv = i } } } });
 			}
 			List<Player> lst = new List<Player>();
@@ -57,6 +67,116 @@ namespace GameServer
 			foreach (Player o in rivals(p))
 				rows.Add(new List<object> { o.UserID, o.Level, 0, o.NickName, o.RkNum, power(o), o.RepMonIdx, 0, "" });
 			return rows;
+		}
+
+		/// <summary>
+		/// RankBattle15 rank: 1 + the number of players and rivals with more points.
+		/// </summary>
+		int rank15(Player p)
+		{
+			int rk = 1;
+			foreach (Player o in rivals(p)) if (o.Rk15P > p.Rk15P) rk++;
+			return rk;
+		}
+
+		/// <summary>
+		/// RankBattle15_UserData's list form: UserID, UserLv, NkNm, RkNum, power, point, RepMonIdx, FrmIdx.
+		/// </summary>
+		List<object> rank15Rows(Player p)
+		{
+			List<object> rows = new List<object>();
+			foreach (Player o in rivals(p))
+				rows.Add(new List<object> { o.UserID, o.Level, o.NickName, rank15(o), power(o), o.Rk15P, o.RepMonIdx, 0 });
+			return rows;
+		}
+
+		/// <summary>
+		/// The colosseum ticket reset price: shop row 20's price step for the resets already bought.
+		/// </summary>
+		int bloodResetPrice(Player p)
+		{
+			int[] steps = { 2, 5, 9, 14, 20, 30, 50, 100, 200 };
+			int n = 0;
+			while (n < steps.Length && p.RsBldRkCnt >= steps[n]) n++;
+			foreach (object row in (List<object>)table(13)["Rows"])
+				if (Convert.ToInt32(((List<object>)row)[0]) == 20) return Convert.ToInt32(((List<object>)row)[6 + n]);
+			return 0;
+		}
+
+		Dictionary<string, object> bloodTickets(Player p)
+		{
+			Dictionary<string, object> r = ok();
+			r["BldRkCnt"] = p.BldRkCnt; r["RsBldRkCnt"] = p.RsBldRkCnt; r["BldRkCntaTime"] = time(DateTime.Now.AddHours(1));
+			return r;
+		}
+
+		const long WorldBossHp = 1000000;
+		long m_worldBossDmg;
+
+		/// <summary>
+		/// The world boss rank: 1 + the number of players who dealt more damage in total.
+		/// </summary>
+		Dictionary<string, object> worldBoss(Player p)
+		{
+			int rk = 1, cnt = 0;
+			foreach (Player o in m_players.Values)
+			{
+				if (o.WbTotalDmg > 0) cnt++;
+				if (o.WbTotalDmg > p.WbTotalDmg) rk++;
+			}
+			Dictionary<string, object> r = ok();
+			r["UserRk"] = p.WbTotalDmg > 0 ? rk : 0; r["RkLstCnt"] = cnt; r["UserTotalDmg"] = p.WbTotalDmg; r["UserTodayDmg"] = p.WbTodayDmg;
+			r["UserTodayAttackedMonIdxs"] = p.WbAttacked; r["RewardWorldBossDMG"] = false;
+			r["WorldBossHp"] = WorldBossHp; r["WorldBossDmg"] = m_worldBossDmg; r["WorldBossDmgK"] = m_worldBossDmg / 1000;
+			r["WorldbBossTodayRewardDmg"] = 0; r["WorldBossBuffInfo"] = new List<object> { 0, 0 };
+			r["WorldBossNextApperDay"] = time(DateTime.Today.AddDays(1)); r["StgIdx"] = 65;
+			r["WorldBossInfo"] = new Dictionary<string, object> { { "MonIdx", 128 } };
+			return r;
+		}
+
+		/// <summary>
+		/// A guild's boss raid: the stage set for it, the stage open now, boss HP left and each member's damage.
+		/// </summary>
+		class GuildRaid
+		{
+			public int SetStg, OpenStg, BossHp, EnterCnt;
+			public Dictionary<long, long> Dmg = new Dictionary<long, long>();
+		}
+		readonly Dictionary<int, GuildRaid> m_guildRaids = new Dictionary<int, GuildRaid>();
+
+		/// <summary>
+		/// GuildRaidStage table rows: stage index, black coin reward, boss unit, boss HP, clear power.
+		/// </summary>
+		List<object> guildRaidRow(int stg)
+		{
+			foreach (object row in (List<object>)table(23)["Rows"])
+				if (Convert.ToInt32(((List<object>)row)[0]) == stg) return (List<object>)row;
+			return null;
+		}
+
+		GuildRaid guildRaid(Player p)
+		{
+			if (!m_guildRaids.TryGetValue(p.GuildIdx, out GuildRaid g))
+			{
+				List<object> first = (List<object>)((List<object>)table(23)["Rows"])[0];
+				int stg = Convert.ToInt32(first[0]);
+				g = m_guildRaids[p.GuildIdx] = new GuildRaid { SetStg = stg, OpenStg = stg, BossHp = Convert.ToInt32(first[3]) };
+			}
+			return g;
+		}
+
+		/// <summary>
+		/// The raid runs through the day (00:00 to 24:00).
+		/// </summary>
+		Dictionary<string, object> guildRaidInfo(GuildRaid g)
+		{
+			List<object> dmg = new List<object>();
+			foreach (KeyValuePair<long, long> kv in g.Dmg) dmg.Add(new List<object> { kv.Key.ToString(), kv.Value });
+			Dictionary<string, object> r = ok();
+			r["SetStgIdx"] = g.SetStg; r["OpenStgIdx"] = g.OpenStg; r["BossHp"] = g.BossHp; r["RaidEnterCnt"] = g.EnterCnt;
+			r["RaidEnterMemCnt"] = g.Dmg.Count; r["JinUserID"] = 0; r["StartTm"] = time(DateTime.Today); r["EndTm"] = time(DateTime.Today.AddDays(1));
+			r["DmgLst"] = dmg;
+			return r;
 		}
 
 		object answerPvP(string name, Dictionary<string, object> req, Player p)
@@ -91,7 +211,7 @@ namespace GameServer
 					int gobell = win ? 10 : 2;
 					p.PvpActPw += win ? 10 : 5;
 					p.TopRkIdx = Math.Min(p.TopRkIdx, p.RkNum);
-					p.RkHis.Insert(0, new List<object> { win ? 1 : 0, before - p.RkNum, o.UserID, o.NickName, time(DateTime.Now) });
+					p.RkHis.Insert(0, new List<object> { p.RkHis.Count + 1, win ? 1 : 0, before - p.RkNum, o.UserID, o.NickName, time(DateTime.Now) });
 					p.RkPartner = 0;
 					r = ok(); r["RkNum"] = p.RkNum; r["MaxScvWin"] = win ? 1 : 0; r["GoBell"] = gobell;
 					r["ActPw"] = p.PvpActPw; r["TopRkIdx"] = p.TopRkIdx;
@@ -114,6 +234,204 @@ namespace GameServer
 					p.FreeRsCnt--;
 					p.DayRkCnt = 5;
 					r = ok(); r["RsRkCnt"] = p.FreeRsCnt; r["DayRkCnt"] = p.DayRkCnt; r["ItTp"] = 2; r["ItNum"] = p.GoBell;
+					return r;
+				}
+				case "Rk15_Enter":
+					r = ok();
+					r["User15Rk"] = rank15(p); r["Rk15P"] = p.Rk15P; r["Rk15Cnt"] = p.Rk15Cnt; r["Rs15RkCnt"] = p.Rs15RkCnt;
+					r["Rk15RsTm"] = time(DateTime.Today); r["Ptn15RkInfos"] = rank15Rows(p);
+					return r;
+				case "Rk15MatchPtn":
+					r = ok(); r["Ptn15RkInfos"] = rank15Rows(p);
+					return r;
+				case "Rk15Fight":
+					if (p.Rk15Cnt <= 0 || rival(p, num(req, "PtnID")) == null) return rc(2);
+					p.Rk15Cnt--;
+					p.Rk15Partner = num(req, "PtnID");
+					r = ok(); r["Rk15Cnt"] = p.Rk15Cnt;
+					return r;
+				case "Rk15End":
+				{
+					Player o = rival(p, num(req, "PtnID"));
+					if (o == null || o.UserID != p.Rk15Partner) return rc(2);
+					string lst = str(req, "WinLst");
+					int wins = 0, rounds = 0;
+					foreach (string w in lst.Split(',')) { rounds++; if (w == "1") wins++; }
+					// Each round won takes 10 points from the rival; each round lost gives him 5.
+					int change = 10 * wins - 5 * (rounds - wins);
+					p.Rk15P += change; o.Rk15P -= change;
+					p.Gold += 100 * wins;
+					p.Rk15His.Insert(0, new List<object> { p.Rk15His.Count + 1, lst, change, o.UserID, o.NickName, time(DateTime.Now) });
+					p.Rk15Partner = 0;
+					r = ok(); r["Rk15P"] = p.Rk15P;
+					r["UserInfo"] = new Dictionary<string, object> { { "3", new List<object> { 100 * wins, p.Gold } } };
+					return r;
+				}
+				case "Rk15His":
+					r = ok(); r["Rk15His"] = new Dictionary<string, object> { { "Data", p.Rk15His } };
+					return r;
+				case "RsRk15CTm":
+					if (p.GoBell < 10) return rc(3);
+					p.GoBell -= 10;
+					r = ok(); r["GoBell"] = p.GoBell;
+					return r;
+				case "RsRk15Cnt":
+				{
+					if (p.Rs15RkCnt <= 0 || p.GoBell < 20) return rc(3);
+					p.GoBell -= 20;
+					p.Rs15RkCnt--;
+					p.Rk15Cnt = 5;
+					r = ok(); r["Rs15RkCnt"] = p.Rs15RkCnt; r["Rk15Cnt"] = p.Rk15Cnt; r["ItTp"] = 2; r["ItNum"] = p.GoBell;
+					return r;
+				}
+				case "BloodsEnter":
+				{
+					r = bloodTickets(p);
+					int rk = 1;
+					Dictionary<string, object> counts = new Dictionary<string, object>();
+					List<Player> all = rivals(p);
+					all.Add(p);
+					foreach (Player o in all)
+					{
+						string k = o.BldCls.ToString();
+						counts[k] = (counts.ContainsKey(k) ? (int)counts[k] : 0) + 1;
+						if (o != p && o.BldCls == p.BldCls && o.BldP > p.BldP) rk++;
+					}
+					r["BldCls"] = p.BldCls; r["BldP"] = p.BldP; r["BldRk"] = rk; r["BldClassNumLst"] = counts;
+					r["BldClsUpFlg"] = p.BldClsWin.Count > 0; r["BldClsWin"] = p.BldClsWin; r["CtnWins"] = p.CtnWins;
+					r["BldWeeklyRewardTime"] = time(DateTime.Today.AddDays(7 - (int)DateTime.Today.DayOfWeek));
+					r["BldMonthlyRewardTime"] = time(new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1).AddMonths(1));
+					return r;
+				}
+				case "BloodsGetPartner":
+				{
+					// The rival whose points are nearest the player's.
+					Player best = null;
+					foreach (Player o in rivals(p))
+						if (best == null || Math.Abs(o.BldP - p.BldP) < Math.Abs(best.BldP - p.BldP)) best = o;
+					if (best == null) return rc(707);
+					Dictionary<string, object> part = new Dictionary<string, object>();
+					int slot = 1;
+					foreach (OwnedUnit u in best.Units.Values) part[(slot++).ToString()] = u.form();
+					r = ok();
+					r["PtnID"] = best.UserID; r["PtnNkNm"] = best.NickName; r["PtnRepMonIdx"] = best.RepMonIdx; r["BdIdx"] = 0;
+					r["PtnBldCls"] = best.BldCls; r["PtnBldP"] = best.BldP; r["PtnMonFP"] = 0; r["PtnSerIdx"] = ServerIndex;
+					r["PartMonLst"] = part;
+					return r;
+				}
+				case "BloodsCombatStart":
+					if (p.BldRkCnt <= 0 || rival(p, num(req, "PtnID")) == null) return rc(2);
+					p.BldRkCnt--;
+					p.BldPartner = num(req, "PtnID");
+					return ok();
+				case "BloodsCombatEnd":
+				{
+					Player o = rival(p, num(req, "PtnID"));
+					if (o == null || o.UserID != p.BldPartner) return rc(2);
+					bool win = str(req, "WinFlg").ToLower() == "true" || str(req, "WinFlg") == "1";
+					int before = p.BldP;
+					p.CtnWins = win ? p.CtnWins + 1 : 0;
+					// A win gives 20 points plus 5 for each earlier win in the streak; a loss takes 10.
+					int streak = win ? 5 * (p.CtnWins - 1) : 0;
+					p.BldP = Math.Max(0, p.BldP + (win ? 20 + streak : -10));
+					int wt = win ? 2 : 1, pol = win ? 10 : 2;
+					p.WtBell += wt;
+					p.EtcIt[65] = (p.EtcIt.ContainsKey(65) ? p.EtcIt[65] : 0) + pol;
+					p.BldHis.Insert(0, new Dictionary<string, object> { { "WinLose", win ? 1 : 0 }, { "AddBldP", p.BldP - before },
+						{ "PtnID", o.UserID }, { "PtnNkNm", o.NickName }, { "mTime", time(DateTime.Now) }, { "PtnSerIdx", ServerIndex } });
+					p.BldPartner = 0;
+					// A promotion series fills its first unplayed slot (1 win, 2 loss); two wins move the
+					// player up a league, two losses end the series in the same league.
+					int slotAt = p.BldClsWin.IndexOf(0);
+					if (slotAt >= 0)
+					{
+						p.BldClsWin[slotAt] = win ? 1 : 2;
+						if (p.BldClsWin.FindAll(x => x == 1).Count >= 2) { p.BldCls++; p.BldClsWin.Clear(); }
+						else if (p.BldClsWin.FindAll(x => x == 2).Count >= 2) p.BldClsWin.Clear();
+					}
+					r = ok();
+					r["BldP"] = p.BldP; r["PerBldP"] = before; r["RwdWtBell"] = wt; r["RwdPol"] = pol;
+					r["CtnWins"] = p.CtnWins; r["CtnWinsPoint"] = streak;
+					return r;
+				}
+				case "BloodsCombatRecords":
+					r = ok(); r["BldsHis"] = p.BldHis;
+					return r;
+				case "BloodsCombatTicketReset":
+				{
+					int price = bloodResetPrice(p);
+					if (p.GoBell < price) return rc(3);
+					p.GoBell -= price;
+					p.RsBldRkCnt++;
+					p.BldRkCnt = 10;
+					return bloodTickets(p);
+				}
+				case "WorldBossEnter":
+					return worldBoss(p);
+				case "WorldBossCombatStart":
+				{
+					List<int> ids = new List<int>();
+					if (req.TryGetValue("MonLst", out object v) && v is List<object> l) foreach (object id in l) ids.Add(Convert.ToInt32(id));
+					foreach (int id in ids) if (p.WbAttacked.Contains(id) || !p.Units.ContainsKey(id)) return rc(2);
+					if (ids.Count == 0) return rc(2);
+					p.WbAttacked.AddRange(ids);
+					return ok();
+				}
+				case "WorldBossCombatEnd":
+				{
+					// DmgLst: [unit table id, damage] per hero.
+					long dmg = 0;
+					if (req.TryGetValue("DmgLst", out object v) && v is List<object> l)
+						foreach (object row in l) dmg += Convert.ToInt64(((List<object>)row)[1]);
+					bool last = m_worldBossDmg < WorldBossHp && m_worldBossDmg + dmg >= WorldBossHp;
+					m_worldBossDmg += dmg;
+					p.WbTotalDmg += dmg; p.WbTodayDmg += dmg;
+					r = worldBoss(p);
+					r["WrdBosLstAttacker"] = last;
+					if (last) { p.GoBell += 100; r["GetUserData"] = new List<object> { 2, 0, p.GoBell }; }
+					return r;
+				}
+				case "CbrStart":
+					if (p.CbrFreCnt <= 0) return rc(2);
+					p.CbrFreCnt--;
+					r = ok(); r["CbrFreCnt"] = p.CbrFreCnt;
+					return r;
+				case "CbrEnd":
+				{
+					// A win gives the raid row's team experience (RealRaid table: type, level, world, week, hour, exp).
+					if (num(req, "WinFlg") == 1)
+						foreach (object row in (List<object>)table(27)["Rows"])
+						{
+							List<object> v = (List<object>)row;
+							if (Convert.ToInt64(v[1]) == num(req, "InUserLv") && Convert.ToInt64(v[2]) == num(req, "CbrIdx")) p.Exp += Convert.ToInt64(v[5]);
+						}
+					r = ok(); r["UserLv"] = p.Level; r["UserExp"] = p.Exp;
+					return r;
+				}
+				case "BldAlcRaid":
+					if (p.GuildIdx == 0) return rc(2);
+					return guildRaidInfo(guildRaid(p));
+				case "BldAlcRaidStart":
+				{
+					if (p.GuildIdx == 0) return rc(2);
+					GuildRaid g = guildRaid(p);
+					if (num(req, "StgIdx") != g.OpenStg || g.BossHp <= 0) return rc(2);
+					g.EnterCnt++;
+					List<object> row = guildRaidRow(g.OpenStg);
+					r = ok(); r["RaidEnterCnt"] = g.EnterCnt; r["BossHp"] = g.BossHp;
+					r["RaidBoss"] = new Dictionary<string, object> { { "MonIdx", row[2] }, { "MonLv", 10 }, { "EvIdx", 1 }, { "PmtRare", 1 } };
+					return r;
+				}
+				case "BldAlcRaidResult":
+				{
+					if (p.GuildIdx == 0) return rc(2);
+					GuildRaid g = guildRaid(p);
+					long dmg = Math.Min(num(req, "RaidDmg"), g.BossHp);
+					g.BossHp -= (int)dmg;
+					g.Dmg[p.UserID] = (g.Dmg.ContainsKey(p.UserID) ? g.Dmg[p.UserID] : 0) + dmg;
+					// The boss's black coins go to the one who brings its HP to zero.
+					if (g.BossHp == 0) p.BlkCo += Convert.ToInt32(guildRaidRow(g.OpenStg)[1]);
+					r = guildRaidInfo(g); r.Remove("DmgLst"); r["BlkCo"] = p.BlkCo;
 					return r;
 				}
 				case "GetMonParties":

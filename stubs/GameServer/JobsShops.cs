@@ -15,6 +15,12 @@ namespace GameServer
 		public Dictionary<int, int> ShopResets = new Dictionary<int, int>();
 		public int GoGsCnt, RsWtBellCnt;
 		public HashSet<string> CashOrders = new HashSet<string>();
+		public Dictionary<int, int> MsnCnt = new Dictionary<int, int>();
+		public HashSet<int> MsnDone = new HashSet<int>();
+		public Dictionary<int, int> AchiStars = new Dictionary<int, int>();
+		public Dictionary<int, int> AchiRwd = new Dictionary<int, int>();
+		public Dictionary<string, DateTime> VipBought = new Dictionary<string, DateTime>();
+		public DateTime LoginEventDay = DateTime.MinValue;
 	}
 
 	public partial class WebServer
@@ -57,6 +63,72 @@ namespace GameServer
 					return r;
 				}
 				case "CashBuyItem": return buyCash(req, p);
+				case "GetAllMsnLst": r = ok(); r["InitMsnLst"] = new Dictionary<string, object> { { "Data", missions(p, -1) } }; return r;
+				case "GetMsnLst": r = ok(); r["InitMsnLst"] = new Dictionary<string, object> { { "Data", missions(p, (int)num(req, "MsnTp")) } }; return r;
+				case "GetMissionReward": return missionReward((int)num(req, "MsnIdx"), p);
+				case "GetAchiLst":
+				{
+					List<object> lst = new List<object>();
+					foreach (KeyValuePair<int, int> kv in p.AchiStars)
+						lst.Add(new Dictionary<string, object> { { "AchiIdx", kv.Key }, { "RwdAchiIdx", p.AchiRwd.ContainsKey(kv.Key) ? p.AchiRwd[kv.Key] : 0 }, { "ExeCnt", kv.Value } });
+					r = ok(); r["AchiLst"] = lst;
+					return r;
+				}
+				case "GetAchiReward": return achiReward((int)num(req, "AchiIdx"), p);
+				case "GetAllMsnEvLst":
+				{
+					// One attendance event runs this week: a reward a day, taken once a day.
+					DateTime start = DateTime.Today;
+					r = ok();
+					r["EvTxt"] = new Dictionary<string, object> { { "Data", new List<object> { new List<object> { LoginEventCode, "Attendance", "Log in every day", "" } } } };
+					r["LgnEvLst"] = new Dictionary<string, object> { { "Data", new List<object> { new List<object> {
+						LoginEventIdx, LoginEventCode, time(start), time(start.AddDays(7)), new List<object> { new List<object> { TpGold, 0, LoginEventGold } },
+						p.LoginEventDay == DateTime.Today ? EvRewardCom : EvComplete } } } };
+					r["FirstBuyRwdLst"] = dataList(); r["NumItemLst"] = dataList(); r["ChgItemLst"] = dataList();
+					r["BuyItemLst"] = new List<object>(); r["ItemLst"] = new List<object>();
+					return r;
+				}
+				case "GetLgnEvRwd":
+				{
+					if (num(req, "EvIdx") != LoginEventIdx) return rc(2);
+					if (p.LoginEventDay == DateTime.Today) return rc(3);
+					p.LoginEventDay = DateTime.Today;
+					r = ok(); r["Goods"] = new List<object> { new List<object> { TpGold, grant(p, TpGold, 0, LoginEventGold) } };
+					return r;
+				}
+				case "VIPItemLst":
+				{
+					int tp = (int)num(req, "ShopTp");
+					Dictionary<string, object> items = new Dictionary<string, object>();
+					foreach (object o in (List<object>)table(14)["Rows"])
+					{
+						int lv = Convert.ToInt32(((List<object>)o)[0]);
+						int[] offer = vipOffer(tp, lv);
+						items[lv.ToString()] = new Dictionary<string, object>
+						{
+							{ "ShopIdx", lv }, { "ItTp", offer[0] }, { "ItNum", offer[1] }, { "VwCh", offer[1] * 2 }, { "Buyflg", vipBought(p, tp, lv) ? 0 : 1 },
+							{ "1", new Dictionary<string, object> { { "ItTp", offer[2] }, { "ItIdx", offer[3] }, { "ItNum", offer[4] } } },
+						};
+					}
+					r = ok(); r["ShopTp"] = tp; r["ItemLst"] = items;
+					return r;
+				}
+				case "BuyVIPItem":
+				{
+					int tp = (int)num(req, "ShopTp"), lv = (int)num(req, "ShopIdx");
+					if (tableRow(14, lv) == null) return rc(2);
+					if (p.VIPLv < lv) return rc(4);
+					if (vipBought(p, tp, lv)) return rc(5);
+					int[] offer = vipOffer(tp, lv);
+					if (money(p, offer[0]) < offer[1]) return rc(3);
+					addMoney(p, offer[0], -offer[1]);
+					p.VipBought[tp + ":" + lv] = DateTime.Today;
+					long total = grant(p, offer[2], offer[3], offer[4]);
+					r = ok(); r["ItTp"] = offer[0]; r["ItNum"] = money(p, offer[0]);
+					if (offer[2] == TpPmtMtr) r["PmtMtrLst"] = new List<object> { new List<object> { offer[3], total } };
+					else r["Goods"] = new List<object> { new List<object> { offer[2], total } };
+					return r;
+				}
 			}
 			return null;
 		}
@@ -283,6 +355,111 @@ namespace GameServer
 			if (monLst.Count > 0) r["MonLst"] = monLst;
 			if (mtrLst.Count > 0) r["PmtMtrLst"] = mtrLst;
 			if (stnLst.Count > 0) r["SoStn"] = stnLst;
+			return r;
+		}
+	
+		/// <summary>
+		/// A reward of any kind into the record; the reply gets the new total in the keys that the
+		/// handlers read (ItTp/ItIdx/ItNum, Goods or PmtMtrLst).
+		/// </summary>
+		long grant(Player p, int tp, int idx, long n)
+		{
+			if (tp == TpPmtMtr)
+			{
+				p.PmtMtr[idx] = (p.PmtMtr.ContainsKey(idx) ? p.PmtMtr[idx] : 0) + (int)n;
+				return p.PmtMtr[idx];
+			}
+			addMoney(p, tp, n);
+			return money(p, tp);
+		}
+
+		/// <summary>
+		/// Mission rows of table 18 ([idx, count, state]) of one type (index bits 13 up; -1 all): a
+		/// mission shows once the one before it (column 2) is claimed, until it is claimed itself.
+		/// </summary>
+		List<object> missions(Player p, int type)
+		{
+			List<object> lst = new List<object>();
+			foreach (object o in (List<object>)table(18)["Rows"])
+			{
+				List<object> row = (List<object>)o;
+				int idx = Convert.ToInt32(row[0]), before = Convert.ToInt32(row[2]);
+				if (type >= 0 && (idx >> 13) != type) continue;
+				// Calendar and challenge missions are listed to the players enrolled in them.
+				if (((idx >> 13) == MsnLogin || (idx >> 13) == MsnChallenge7) && !enrolled(p, idx >> 13)) continue;
+				if (p.MsnDone.Contains(idx) || (before != 0 && !p.MsnDone.Contains(before))) continue;
+				int cnt = p.MsnCnt.ContainsKey(idx) ? p.MsnCnt[idx] : 0;
+				lst.Add(new List<object> { idx, cnt, cnt >= Convert.ToInt32(row[3]) ? 1 : 0 });
+			}
+			return lst;
+		}
+
+		const int VipDailyShop = 14;
+		const int LoginEventIdx = 1, LoginEventCode = 1, LoginEventGold = 1000, EvComplete = 1, EvRewardCom = 2;
+
+		/// <summary>
+		/// The bundle of VIP level lv: [pay type, price, gift type, gift id, gift count]. The daily VIP
+		/// shop sells materials for gems, the limited one gems for gold.
+		/// </summary>
+		static int[] vipOffer(int shopTp, int lv)
+		{
+			return shopTp == VipDailyShop ? new[] { TpGoBell, 50 * (lv + 1), TpPmtMtr, lv + 1, 2 * (lv + 1) } : new[] { TpGold, 5000 * (lv + 1), TpGoBell, 0, 20 * (lv + 1) };
+		}
+
+		/// <summary>
+		/// Daily VIP bundles can be bought again the next day; limited ones once.
+		/// </summary>
+		static bool vipBought(Player p, int shopTp, int lv)
+		{
+			DateTime day;
+			return p.VipBought.TryGetValue(shopTp + ":" + lv, out day) && (shopTp != VipDailyShop || day == DateTime.Today);
+		}
+
+		const int MsnLogin = 6, MsnChallenge7 = 9;
+
+		static bool enrolled(Player p, int type)
+		{
+			foreach (int k in p.MsnCnt.Keys) if ((k >> 13) == type) return true;
+			return false;
+		}
+
+		object missionReward(int idx, Player p)
+		{
+			List<object> row = tableRow(18, idx);
+			if (row == null || p.MsnDone.Contains(idx)) return rc(2);
+			int cnt = p.MsnCnt.ContainsKey(idx) ? p.MsnCnt[idx] : 0;
+			if (cnt < Convert.ToInt32(row[3])) return rc(3);
+			p.MsnDone.Add(idx);
+			int tp = Convert.ToInt32(row[4]), it = Convert.ToInt32(row[5]);
+			Dictionary<string, object> r = ok();
+			r["ItTp"] = tp; r["ItIdx"] = it; r["ItNum"] = grant(p, tp, it, Convert.ToInt64(row[6]));
+			r["UserLv"] = p.Level; r["UserExp"] = p.Exp; r["WtBell"] = p.WtBell;
+			foreach (object o in (List<object>)table(18)["Rows"])
+				if (Convert.ToInt32(((List<object>)o)[2]) == idx)
+				{
+					int next = Convert.ToInt32(((List<object>)o)[0]);
+					r["NextMsnIdx"] = next; r["ExeCnt"] = p.MsnCnt.ContainsKey(next) ? p.MsnCnt[next] : 0;
+				}
+			return r;
+		}
+
+		/// <summary>
+		/// A world's star reward (table 20: idx, type, dungeon, world, step, stars, ItTp, ItIdx, ItNum):
+		/// given once the world's stars reach the step's count; its bit (idx & 31) marks it taken.
+		/// </summary>
+		object achiReward(int achiIdx, Player p)
+		{
+			List<object> row = tableRow(20, achiIdx);
+			if (row == null) return rc(2);
+			int key = Convert.ToInt32(row[1]) * 1000 + Convert.ToInt32(row[3]), bit = 1 << (achiIdx & 0x1F);
+			int stars = p.AchiStars.ContainsKey(key) ? p.AchiStars[key] : 0, got = p.AchiRwd.ContainsKey(key) ? p.AchiRwd[key] : 0;
+			if (stars < Convert.ToInt32(row[5]) || (got & bit) != 0) return rc(3);
+			p.AchiRwd[key] = got | bit;
+			int tp = Convert.ToInt32(row[6]), it = Convert.ToInt32(row[7]);
+			long total = grant(p, tp, it, Convert.ToInt64(row[8]));
+			Dictionary<string, object> r = ok();
+			if (tp == TpPmtMtr) r["PmtMtrLst"] = new List<object> { new List<object> { it, total } };
+			else r["Goods"] = new List<object> { new List<object> { tp, total } };
 			return r;
 		}
 	}

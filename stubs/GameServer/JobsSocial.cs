@@ -36,6 +36,7 @@ namespace GameServer
 		public string Name, Intro = "", Notice = "";
 		public long Leader;
 		public int JoinType = 1, MinLv = 1, Points, Lv = 1, Exp;
+		public long[] Subs = new long[2];
 		public List<long> Members = new List<long>(), Recruits = new List<long>();
 	}
 
@@ -46,6 +47,11 @@ namespace GameServer
 		public List<Bro> Bros = new List<Bro>();
 		public List<string> BroHistory = new List<string>();
 		public int GuildIdx;
+		public DateTime GuildJoined;
+		public int CheerPoints;
+		public DateTime CheerDay;
+		public List<long> Cheered = new List<long>();
+		public List<Dictionary<string, object>> CheerHistory = new List<Dictionary<string, object>>();
 
 		static long s_nextPost = 1;
 		public Post AddPost(string from, int pasIdx, params long[] typeIndexNum)
@@ -67,6 +73,11 @@ namespace GameServer
 		const int GuildCreateCost = 1000;
 		readonly List<Guild> m_guilds = new List<Guild>();
 		int m_nextBroCon = 1;
+
+		public Guild FindGuild(string name)
+		{
+			lock (m_lock) return m_guilds.Find(g => g.Name == name);
+		}
 
 		public Player FindNick(string nick)
 		{
@@ -119,7 +130,7 @@ namespace GameServer
 
 		List<object> memberRow(Player o)
 		{
-			return new List<object> { o.UserID, 0, 0, o.NickName, o.RepMonIdx, 1, 0, 0, 1, o.VIPLv, o.Level, 0, time(DateTime.Now), 0, time(DateTime.Now.AddDays(-1)), 0, 0 };
+			return new List<object> { o.UserID, 0, 0, o.NickName, o.RepMonIdx != 0 ? o.RepMonIdx : 1, 1, 0, 0, 1, o.VIPLv, o.Level, 0, time(DateTime.Now), 0, time(DateTime.Now.AddDays(-1)), 0, 0 };
 		}
 
 		/// <summary>List row: idx, rank, points, join flag, name, intro, members, power, level, min level.</summary>
@@ -199,7 +210,10 @@ namespace GameServer
 				case "BroLstRecm":
 				{
 					List<object> lst = new List<object>();
-					foreach (Player o in m_players.Values)
+					// Up to 10 players not yet friends, newest first.
+					List<Player> all = new List<Player>(m_players.Values);
+					all.Reverse();
+					foreach (Player o in all)
 						if (o != p && !p.Bros.Exists(b => b.UserID == o.UserID) && lst.Count < 10) lst.Add(userRow(o));
 					r = ok(); r["ApprntLst"] = new Dictionary<string, object> { { "Data", lst } };
 					return r;
@@ -299,6 +313,7 @@ namespace GameServer
 					g.Members.Add(p.UserID);
 					m_guilds.Add(g);
 					p.GuildIdx = g.Idx;
+					p.GuildJoined = DateTime.Now;
 					p.Gold -= GuildCreateCost;
 					r = ok(); r["GudIdx"] = g.Idx; r["Gold"] = p.Gold;
 					return r;
@@ -309,7 +324,7 @@ namespace GameServer
 					Guild g = guild((int)num(req, "GudIdx"));
 					if (g == null) return rc(812);
 					if (p.GuildIdx != 0) return rc(801);
-					if (g.JoinType == 1) { g.Members.Add(p.UserID); p.GuildIdx = g.Idx; }
+					if (g.JoinType == 1) { g.Members.Add(p.UserID); p.GuildIdx = g.Idx; p.GuildJoined = DateTime.Now; }
 					else if (!g.Recruits.Contains(p.UserID)) g.Recruits.Add(p.UserID);
 					r = ok(); r["NowJoinFlg"] = g.JoinType;
 					return r;
@@ -322,13 +337,128 @@ namespace GameServer
 					foreach (long id in g.Members) { Player o = byID(id); if (o != null) mem.Add(memberRow(o)); }
 					r = ok();
 					r["GudNm"] = g.Name; r["GudDec"] = g.Intro; r["GudNoti"] = g.Notice; r["GudRk"] = 0; r["GudP"] = g.Points;
-					r["NowJoinFlg"] = g.JoinType; r["MinUserLv"] = g.MinLv; r["GudUserID"] = g.Leader; r["Sub1UserID"] = 0; r["Sub2UserID"] = 0;
-					r["RefBlkCo"] = 0; r["AllVgdLst"] = 0; r["GudMemLst"] = mem; r["GudWspP"] = 0; r["EncgLst"] = new List<object>();
-					r["GudExp"] = g.Exp; r["GudLv"] = g.Lv; r["IsTodayJoinGuild"] = false;
+					r["NowJoinFlg"] = g.JoinType; r["MinUserLv"] = g.MinLv; r["GudUserID"] = g.Leader; r["Sub1UserID"] = g.Subs[0]; r["Sub2UserID"] = g.Subs[1];
+					r["RefBlkCo"] = 0; r["AllVgdLst"] = 0; r["GudMemLst"] = mem; r["GudWspP"] = p.CheerPoints; r["EncgLst"] = cheeredToday(p);
+					r["GudExp"] = g.Exp; r["GudLv"] = g.Lv; r["IsTodayJoinGuild"] = p.GuildJoined.Date == DateTime.Today;
 					return r;
 				}
+				case "BldAlcChgOpt":
+				{
+					// Leader or sub-leader only; the reply echoes the stored options.
+					Guild g = guild(p.GuildIdx);
+					if (g == null) return rc(809);
+					if (g.Leader != p.UserID && Array.IndexOf(g.Subs, p.UserID) < 0) return rc(810);
+					string gname = str(req, "GudNm");
+					if (gname != g.Name && m_guilds.Exists(x => x.Name == gname)) return rc(803);
+					g.Name = gname; g.Intro = str(req, "GudDec"); g.Notice = str(req, "GudNoti");
+					g.JoinType = (int)num(req, "NowJoinFlg"); g.MinLv = (int)num(req, "MinUserLv");
+					r = ok(); r["GudNm"] = g.Name; r["GudDec"] = g.Intro; r["GudNoti"] = g.Notice; r["NowJoinFlg"] = g.JoinType; r["MinUserLv"] = g.MinLv;
+					return r;
+				}
+				case "BldAlcJoinLst":
+				{
+					Guild g = guild(p.GuildIdx);
+					if (g == null) return rc(809);
+					List<object> lst = new List<object>();
+					foreach (long id in g.Recruits) { Player o = byID(id); if (o != null) lst.Add(new List<object> { g.Idx, o.UserID, 0, o.Level, o.VIPLv, 0, o.RepMonIdx, o.NickName, time(DateTime.Now) }); }
+					r = ok(); r["GudAppUserLst"] = new Dictionary<string, object> { { "Data", lst } };
+					return r;
+				}
+				case "BldAlcApprvl":
+				case "BldAlcRjctn":
+				{
+					Guild g = guild(p.GuildIdx);
+					long id = num(req, name == "BldAlcApprvl" ? "ApprvlUserID" : "RjctnUserID");
+					Player o = byID(id);
+					if (g == null || !g.Recruits.Remove(id) || o == null) return rc(811);
+					if (name == "BldAlcApprvl" && o.GuildIdx == 0) { g.Members.Add(id); o.GuildIdx = g.Idx; o.GuildJoined = DateTime.Now; }
+					return ok();
+				}
+				case "BldAlcOut":
+				{
+					// Leaving (own id) or expelling (leader/sub-leader); the last member closes the guild.
+					Guild g = guild(p.GuildIdx);
+					long id = num(req, "OutUserID");
+					Player o = byID(id);
+					if (g == null || o == null || !g.Members.Contains(id)) return rc(809);
+					if (id != p.UserID && g.Leader != p.UserID && Array.IndexOf(g.Subs, p.UserID) < 0) return rc(810);
+					if (id == g.Leader && g.Members.Count > 1) return rc(813);
+					g.Members.Remove(id);
+					for (int i = 0; i < 2; i++) if (g.Subs[i] == id) g.Subs[i] = 0;
+					o.GuildIdx = 0;
+					if (g.Members.Count == 0) m_guilds.Remove(g);
+					return ok();
+				}
+				case "ChgSubHeadUser":
+				{
+					Guild g = guild(p.GuildIdx);
+					if (g == null || g.Leader != p.UserID) return rc(810);
+					List<object> subs = req.TryGetValue("SubUserLst", out object l) && l is List<object> x ? x : new List<object>();
+					for (int i = 0; i < 2; i++) g.Subs[i] = i < subs.Count ? Convert.ToInt64(subs[i]) : 0;
+					return ok();
+				}
+				case "ChgBldAlcHead":
+				{
+					Guild g = guild(p.GuildIdx);
+					long id = num(req, "HeadUserID");
+					if (g == null || g.Leader != p.UserID || !g.Members.Contains(id)) return rc(810);
+					g.Leader = id;
+					for (int i = 0; i < 2; i++) if (g.Subs[i] == id) g.Subs[i] = 0;
+					return ok();
+				}
+				case "MonDsp":
+					r = ok(); r["Status"] = 0; r["DspTm"] = time(DateTime.Now);
+					return r;
+				case "BldAlcRank":
+				{
+					// Guild ranking by guild points (GudRkFlg 1): top 100 rows of rank, idx, name, points, level.
+					List<Guild> order = new List<Guild>(m_guilds);
+					order.Sort((x, y) => y.Points != x.Points ? y.Points.CompareTo(x.Points) : x.Idx.CompareTo(y.Idx));
+					List<object> lst = new List<object>();
+					for (int i = 0; i < order.Count && i < 100; i++) lst.Add(new List<object> { i + 1, order[i].Idx, order[i].Name, order[i].Points, order[i].Lv });
+					Guild g = guild(p.GuildIdx);
+					r = ok(); r["GudRkFlg"] = 1; r["GudLst"] = lst;
+					r["GudIdx"] = p.GuildIdx; r["GudRk"] = g != null ? order.IndexOf(g) + 1 : 0; r["GudP"] = g != null ? g.Points : 0; r["GudLv"] = g != null ? g.Lv : 0;
+					return r;
+				}
+				case "BldAlcUserEncg":
+				{
+					// Kind 1 cheers with ENCOURAGE_GOLD gold for 5 WtBell, else 10 gems for 10; each
+					// member once a day, not on the day one joined; the member gets a cheer point.
+					Guild g = guild(p.GuildIdx);
+					if (g == null) return rc(809);
+					if (p.GuildJoined.Date == DateTime.Today) return rc(815);
+					cheeredToday(p);
+					bool gold = num(req, "EncgKind") == 1;
+					foreach (object o in req.TryGetValue("EncgUserIDLst", out object l) && l is List<object> ids ? ids : new List<object>())
+					{
+						long id = Convert.ToInt64(o);
+						Player m = byID(id);
+						if (m == null || id == p.UserID || !g.Members.Contains(id) || p.Cheered.Contains(id)) continue;
+						if (gold ? p.Gold < 10000 : p.GoBell < 10) break;
+						if (gold) { p.Gold -= 10000; p.WtBell += 5; } else { p.GoBell -= 10; p.WtBell += 10; }
+						p.Cheered.Add(id);
+						m.CheerPoints++;
+						m.CheerHistory.Add(new Dictionary<string, object> { { "NkNm", p.NickName }, { "BdIdx", 0 }, { "RepMonIdx", p.RepMonIdx }, { "EncgKind", gold ? 1 : 2 }, { "EncgTm", time(DateTime.Now) } });
+					}
+					r = ok(); r["Gold"] = p.Gold; r["GoBell"] = p.GoBell; r["WtBell"] = p.WtBell; r["EncgLst"] = cheeredToday(p);
+					return r;
+				}
+				case "BldAlcGetEncg":
+					p.WtBell += p.CheerPoints; p.CheerPoints = 0;
+					r = ok(); r["WtBell"] = p.WtBell; r["GudWspP"] = 0;
+					return r;
+				case "BldAlcEncgHis":
+					r = ok(); r["RevWspHis"] = new List<object>(p.CheerHistory);
+					return r;
 			}
 			return null;
+		}
+
+		static List<object> cheeredToday(Player p)
+		{
+			if (p.CheerDay != DateTime.Today) { p.CheerDay = DateTime.Today; p.Cheered.Clear(); }
+			return p.Cheered.ConvertAll(x => (object)x);
 		}
 	}
 }

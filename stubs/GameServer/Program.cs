@@ -7,6 +7,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -77,6 +78,7 @@ namespace GameServer
 		public int SvBell = 0;
 		public int SkPo = 10;
 		public int RepMonIdx = 0;
+		public int BdIdx;
 		public int VIPLv = 0;
 		public int VIPP = 0;
 		public DateTime JoinTime = DateTime.Now;
@@ -251,6 +253,7 @@ namespace GameServer
 				}
 
 				case "SetMemberLogin":
+					if (RemovedAccounts.Contains(str(req, "KakaoID"))) return rc(107);
 					if (!m_players.TryGetValue(str(req, "KakaoID"), out p)) return rc(105);
 					p.SessionID = Guid.NewGuid().ToString("N");
 					p.LgnChn = (int)num(req, "LgnChn");
@@ -286,8 +289,7 @@ namespace GameServer
 				}
 
 				case "GetNotice2":
-					r = ok(); r["NoticeCnt"] = 0; r["NoticeLst"] = new List<object>();
-					return r;
+					return noticePages();
 
 				case "ErrLog":
 				case "HeartBeat":
@@ -304,9 +306,9 @@ namespace GameServer
 				case "GetUpMtrList": r = ok(); r["UpMtrLst"] = countRows(p.UpMtr); return r;
 				case "GetMonLst": r = ok(); r["MonLst"] = monList(p); return r;
 				case "GetAlchemys": r = ok(); r["Alchemys"] = new List<object>(); r["WearAlchemys"] = new List<object>(); return r;
-				case "GetUserInfo": r = ok(); r["UserInfo"] = userInfo(p); return r;
-				case "SetUserInfo": p.LggCd = (int)num(req, "LggCd"); p.RepMonIdx = (int)num(req, "RepMonIdx"); return ok();
-				case "GetMonParties": r = ok(); r["MonPartLst"] = new Dictionary<string, object>(); return r;
+				case "GetUserInfo": r = ok(); r["UserInfo"] = userInfo(p); r["CbrFreCnt"] = p.CbrFreCnt; return r;
+				case "SetUserInfo": p.LggCd = (int)num(req, "LggCd"); p.RepMonIdx = (int)num(req, "RepMonIdx"); p.BdIdx = (int)num(req, "BdIdx"); return ok();
+				case "GetMonParties" when num(req, "PtnID") == 0: r = ok(); r["MonPartLst"] = new Dictionary<string, object>(); return r;
 				case "Adv":
 					r = ok();
 					r["ComStgLst"] = new List<object>(); r["EnterStgLst"] = new List<object>();
@@ -339,9 +341,10 @@ namespace GameServer
 			{
 				{ "NkNm", p.NickName }, { "UserLv", p.Level }, { "UserExp", p.Exp }, { "ActPw", 0 },
 				{ "Gold", p.Gold }, { "GoBell", p.GoBell }, { "WtBell", p.WtBell }, { "SvBell", p.SvBell },
-				{ "SkPo", p.SkPo }, { "RepMonIdx", p.RepMonIdx }, { "BdIdx", 0 }, { "VIPLv", p.VIPLv }, { "VIPP", p.VIPP },
-				{ "StgIdx", 0 }, { "TtlFlg", 0 }, { "WtBellatime", time(DateTime.Now) }, { "SkPoTime", time(DateTime.Now) },
-				{ "JoinTime", time(p.JoinTime) },
+				{ "SkPo", p.SkPo }, { "RepMonIdx", p.RepMonIdx }, { "BdIdx", p.BdIdx }, { "VIPLv", p.VIPLv }, { "VIPP", p.VIPP },
+				{ "StgIdx", 0 }, { "TtlFlg", p.TtlFlg }, { "WtBellatime", time(DateTime.Now) }, { "SkPoTime", time(DateTime.Now) },
+				{ "JoinTime", time(p.JoinTime) }, { "TrdStn", p.TrdStn },
+				{ "TapInfo", p.TapLv.Select(t => (object)new List<object> { t.Key, t.Value }).ToList() },
 			};
 		}
 

@@ -283,7 +283,10 @@ namespace GameServer
 				foreach (Client o in room.slots)
 				{
 					p.Z(o != null);
-					if (o != null) p.I(o.userId).Z(o.ready).Z(false).B(o.level).S(o.nick).Z(false).I(0);
+					if (o == null) continue;
+					// The chosen hero (unit flag 1): table id, the user's level, evolution 1, upgrade 1, transcend 0, 7 skill levels of 1.
+					p.I(o.userId).Z(o.ready).Z(false).B(o.level).S(o.nick).Z(false).I(o.unitTableId != 0 ? 1 : 0);
+					if (o.unitTableId != 0) { p.I(o.unitTableId).I(o.level).I(1).I(1).I(0); for (int k = 0; k < 7; k++) p.I(1); }
 				}
 				to.Send(p.Bytes());
 			}

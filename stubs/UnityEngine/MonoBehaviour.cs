@@ -178,6 +178,7 @@ namespace UnityEngine
 				bool moved;
 				try { moved = top.MoveNext(); }
 				catch (Exception ex) { Debug.LogException(ex, m_Owner); Finish(); return; }
+				if (m_Done) return;	// stopped from inside its own step
 				if (!moved)
 				{
 					m_Stack.Pop();

@@ -66,6 +66,7 @@ namespace UnityEngine
 		string m_Error;
 		Dictionary<string, string> m_ResponseHeaders = new Dictionary<string, string>();
 		Texture2D m_Texture;
+		bool m_Unit;
 
 		public WWW(string url) : this(url, (byte[])null, null) { }
 		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
@@ -81,6 +82,8 @@ namespace UnityEngine
 		{
 			try
 			{
+				// A unit bundle inside the app's OBB archive is not shipped: it loads as a blank placeholder prefab.
+				if (url.StartsWith("jar:", StringComparison.Ordinal) && url.Contains("!/UnitData/")) { m_Unit = true; return; }
 				Uri uri = new Uri(url);
 				if (uri.IsFile)
 				{
@@ -137,7 +140,7 @@ namespace UnityEngine
 			}
 		}
 		public void LoadImageIntoTexture(Texture2D tex) => tex.LoadImage(bytes);
-		public AssetBundle assetBundle => m_Done && m_Error == null ? new AssetBundle { name = url } : null;
+		public AssetBundle assetBundle => m_Done && m_Error == null ? new AssetBundle { name = url, mainAsset = m_Unit ? Placeholders.Asset(Path.GetFileNameWithoutExtension(url), typeof(GameObject)) : null } : null;
 		public void Dispose()
 		{
 			if (!m_Done) { m_Error = "Request aborted"; m_Cancel.Cancel(); }

@@ -1,0 +1,493 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using UnityEngine;
+using Xunit;
+
+public class JobsAccountTests
+{
+	// A start against its own server with its own copy of the tables and a kept saved-data folder,
+	// so a second start finds the first one's cache.
+	static void Launch(GameServer.WebServer web, string dataDir)
+	{
+		// The app quits first (its quit handlers drop the plain singletons), then starts again.
+		EngineHost.QuitRequested = true;
+		EngineHost.Step();
+		EngineHost.Reset();
+		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataDir);
+		URLData.m_BaseURL = web.ControlURL;
+		new GameObject("Main").AddComponent<Main>();
+	}
+
+	static void StartAt(GameServer.WebServer web, string dataDir)
+	{
+		Launch(web, dataDir);
+		Assert.True(Harness.RunUntil(() => TitleManager.instance != null && (TitleManager.instance.state == TITLESTATE.PlatformLogin || TitleManager.instance.state == TITLESTATE.GameLoginWait), 600));
+		Harness.RunUntil(() => false, 5);
+		var title = UnityEngine.Object.FindObjectOfType<TitleUIControl>();
+		if (TitleManager.instance.state == TITLESTATE.PlatformLogin)
+		{
+			title.m_GuestLogin.SimulateClick();
+			PopUpManager.instance.getLastPopUp().TouchYesButton();
+		}
+		Assert.True(Harness.RunUntil(() => TitleManager.instance.state == TITLESTATE.GameLoginWait, 600));
+		title.m_GameStartButton.SimulateClick();
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu), "state " + TitleManager.instance?.state + " " + Main.instance.mainState);
+	}
+
+	// The table lists the client asked the server for, from the stand-in server's request log.
+	static List<string> TableRequests(Action run)
+	{
+		TextWriter console = Console.Out;
+		var log = new StringWriter();
+		Console.SetOut(TextWriter.Synchronized(log));
+		try { run(); }
+		finally { Console.SetOut(console); }
+		var lists = new List<string>();
+		foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(log.ToString(), "GetReferenceDB/ \\{\"TableLst\":\"([0-9,]+)\""))
+			lists.Add(m.Groups[1].Value);
+		return lists;
+	}
+
+	static int FreePort()
+	{
+		var l = new TcpListener(IPAddress.Loopback, 0);
+		l.Start();
+		int p = ((IPEndPoint)l.LocalEndpoint).Port;
+		l.Stop();
+		return p;
+	}
+
+	[Fact]
+	public void SecondStartUsesCachedTablesAndRefetchesOnlyChangedStamp()
+	{
+		string tables = Directory.CreateTempSubdirectory("tables").FullName;
+		foreach (string f in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "tables")))
+			File.Copy(f, Path.Combine(tables, Path.GetFileName(f)));
+		int sock = FreePort();
+		new GameServer.SocketServer(sock).Start();
+		var web = new GameServer.WebServer(FreePort(), sock, tables);
+		web.Start();
+		string data = Directory.CreateTempSubdirectory("game").FullName;
+
+		List<string> batches = TableRequests(() => StartAt(web, data));
+		// Batches of 5, table 39 first; the short last batch goes out when the loop reaches 63.
+		Assert.Equal(13, batches.Count);
+		Assert.Equal("39,1,2,3,4", batches[0]);
+		Assert.Equal("5,6,7,8,9", batches[1]);
+		Assert.Equal("35,36,37,38,40", batches[7]);
+		Assert.Equal("61,62,63", batches[12]);
+		string cache = Path.Combine(data, "RefData");
+		Assert.Equal("Unit 1", TableDataManager.instance.get_UnitTable(1).name);
+		DateTime unitSaved = File.GetLastWriteTimeUtc(Path.Combine(cache, "1.json"));
+		DateTime stageSaved = File.GetLastWriteTimeUtc(Path.Combine(cache, "3.json"));
+
+		// Table 1 gets a new stamp; table 3 changes on the server under its old stamp.
+		string unit = File.ReadAllText(Path.Combine(tables, "1.json"));
+		File.WriteAllText(Path.Combine(tables, "1.json"), System.Text.RegularExpressions.Regex.Replace(unit, "\"RefTm\":\"[^\"]*\"", "\"RefTm\":\"next\"").Replace("\"Unit 1\"", "\"Hero One\""));
+		string stage = File.ReadAllText(Path.Combine(tables, "3.json"));
+		File.WriteAllText(Path.Combine(tables, "3.json"), stage + " ");
+		System.Threading.Thread.Sleep(20);
+
+		batches = TableRequests(() => StartAt(web, data));
+		// Only the changed table, 39 (always) and the last id (always) come from the server.
+		Assert.Equal(new List<string> { "39,1,63" }, batches);
+		Assert.Equal("Hero One", TableDataManager.instance.get_UnitTable(1).name);
+		Assert.True(File.GetLastWriteTimeUtc(Path.Combine(cache, "1.json")) > unitSaved);
+		Assert.Equal(stageSaved, File.GetLastWriteTimeUtc(Path.Combine(cache, "3.json")));
+		Assert.Contains("Hero One", File.ReadAllText(Path.Combine(cache, "1.json")));
+	}
+
+	static void Frames(int n = 3) { Harness.RunUntil(() => false, n); }
+
+	static bool Replied(Func<bool> done) { return Harness.RunUntil(done, 600); }
+
+	[Fact]
+	public void RemovingTheAccountNeedsTheExactPhraseThenQuits()
+	{
+		Harness.ToLobby();
+		long uid = UserMain.instance.UserID;
+		PopUpManager.instance.addPopDialog(PopUpUI.GDPR_OptionPop, new PopupData(string.Empty));
+		Frames();
+		Assert.IsType<GDPR_OptionPop>(PopUpManager.instance.getLastPopUp()).m_DisagreeBtn.SimulateClick();
+		Frames();
+		Assert.IsType<GDPR_AppQuitServer>(PopUpManager.instance.getLastPopUp()).m_YesBtn.SimulateClick();
+		Frames();
+		var remove = Assert.IsType<GDPR_RemoveAccountPop>(PopUpManager.instance.getLastPopUp());
+		Assert.False(remove.m_AccountRemoveBtn.gameObject.activeSelf);
+
+		foreach (string typed in new[] { "remove my account", "Remove my account " })
+		{
+			remove.m_CheckText.text = typed;
+			remove.m_InputText.SubmitKeyboard(typed);
+			Frames();
+			Assert.False(remove.m_AccountRemoveBtn.gameObject.activeSelf);
+		}
+		remove.m_CheckText.text = "Remove my account";
+		remove.m_InputText.SubmitKeyboard("Remove my account");
+		Frames();
+		Assert.True(remove.m_AccountRemoveBtn.gameObject.activeSelf);
+		Assert.NotNull(Harness.Record);
+
+		remove.m_AccountRemoveBtn.SimulateClick();
+		Assert.Equal(0, PlayerPrefs.GetInt(TextData.GDPR_AgreeKey));
+		Assert.True(Replied(() => EngineHost.QuitRequested));
+		Assert.Null(Harness.s_web.FindPlayer(uid));
+	}
+
+	static CouponPopControl OpenCoupon()
+	{
+		// As OptionSetting_Window.TouchCoupon opens it.
+		PopupData data = new PopupData(PopupType.Choise, TextData.PopUpText[57], TextData.PopUpText[58], TextData.PopUpText[59], null);
+		data.InputBoxDefaultText = string.Empty;
+		return Assert.IsType<CouponPopControl>(PopUpManager.instance.addPopDialog(PopUpUI.CouponPop, data));
+	}
+
+	[Fact]
+	public void CouponIsRedeemedOnceForItsGems()
+	{
+		Harness.ToLobby();
+		int gems = Harness.Record.GoBell;
+		CouponPopControl pop = OpenCoupon();
+		pop.m_BtnOK.SimulateClick();
+		Frames(30);
+		Assert.Same(pop, PopUpManager.instance.getLastPopUp());
+
+		pop.m_InputText.text = "guardians2026";
+		pop.m_BtnOK.SimulateClick();
+		Assert.True(Replied(() => pop == null));
+		Assert.Equal(TextData.PopUpText[43], PopUpManager.instance.getLastPopUp().popupData.subtext);
+		Assert.Equal(gems + 300, Harness.Record.GoBell);
+
+		PopUpManager.instance.releaseAllPopUp();
+		pop = OpenCoupon();
+		pop.m_InputText.text = "GUARDIANS2026";
+		pop.m_BtnOK.SimulateClick();
+		Assert.True(Replied(() => PopUpManager.instance.getLastPopUp() != pop));
+		Assert.Equal(NetManager.instance.ErrText.getResultCodeMsg(1), PopUpManager.instance.getLastPopUp().popupData.subtext);
+		Assert.Equal(gems + 300, Harness.Record.GoBell);
+	}
+
+	[Fact]
+	public void NicknameChangeIsFreeOnceThenCostsGemsAndWaitsAWeek()
+	{
+		Harness.ToLobby();
+		Frames();
+		UIManager.instance.TopUiCont.m_UserInfoBtn.SimulateClick();
+		var info = Assert.IsType<User_InfoWindow>(UIManager.instance.NowUiBase());
+		Assert.Equal(UserMain.instance.playerNickName, info.m_NickText.text);
+		int gems = Harness.Record.GoBell;
+
+		info.m_NickBtn.SimulateClick();
+		var nick = Assert.IsType<ChangeNickName_Window>(UIManager.instance.NowUiBase());
+		nick.m_InputText.text = "Ayla";
+		nick.m_OKBtn.SimulateClick();
+		Assert.True(Replied(() => UIManager.instance.NowUiBase() == info));
+		Assert.Equal("Ayla", UserMain.instance.playerNickName);
+		Assert.Equal("Ayla", Harness.Record.NickName);
+		Assert.Equal(gems, Harness.Record.GoBell);
+
+		// A week later the next change costs 100 gems; one within the week is refused (114).
+		Harness.Record.NickChangeTime = DateTime.Now.AddDays(-8);
+		info.m_NickBtn.SimulateClick();
+		nick = Assert.IsType<ChangeNickName_Window>(UIManager.instance.NowUiBase());
+		nick.m_InputText.text = "Brann";
+		nick.m_OKBtn.SimulateClick();
+		Assert.True(Replied(() => UIManager.instance.NowUiBase() == info));
+		Assert.Equal("Brann", Harness.Record.NickName);
+		Assert.Equal(gems - 100, Harness.Record.GoBell);
+		Assert.Equal(gems - 100, UserMain.instance.playerPoint(MoneyType.GoBell));
+
+		info.m_NickBtn.SimulateClick();
+		nick = Assert.IsType<ChangeNickName_Window>(UIManager.instance.NowUiBase());
+		nick.m_InputText.text = "Cyrus";
+		nick.m_OKBtn.SimulateClick();
+		Frames(60);
+		Assert.Equal("Brann", Harness.Record.NickName);
+		Assert.Equal("Brann", UserMain.instance.playerNickName);
+	}
+
+	[Fact]
+	public void TickerShowsServerNoticesAndEachRareDrawOnce()
+	{
+		Harness.ToLobby();
+		Harness.s_web.TickerNotices.Add("Maintenance at 4:00");
+		Harness.s_web.AddDrawLog("Rival", 27, 1, 5);
+		Harness.s_web.AddDrawLog("Rival", 3, 2, 5);
+		NoticeUIControl ticker = UIManager.instance.NoticeUiCont;
+		ticker.GetNoticeList();
+		Assert.True(Replied(() => ticker.m_NoticeText.text == "Maintenance at 4:00"));
+		Assert.True(ticker.m_NoticeObj.activeSelf);
+		// 8 seconds an entry: then the draw of kind 27 (the kind-3 entry is not announced), then hidden.
+		Assert.True(Harness.RunUntil(() => ticker.m_NoticeText.text != "Maintenance at 4:00", 2000));
+		Assert.Contains("Rival", ticker.m_NoticeText.text);
+		Assert.Contains(TableDataManager.instance.get_UnitTable(1).name, ticker.m_NoticeText.text);
+		Assert.True(Harness.RunUntil(() => !ticker.m_NoticeObj.activeSelf, 2000));
+
+		// Asked again: the notice comes back, the draw already announced does not.
+		ticker.GetNoticeList();
+		Assert.True(Replied(() => ticker.m_NoticeText.text == "Maintenance at 4:00"));
+		Assert.True(Harness.RunUntil(() => !ticker.m_NoticeObj.activeSelf, 2000));
+		Assert.Equal("Maintenance at 4:00", ticker.m_NoticeText.text);
+	}
+
+	[Fact]
+	public void NoticePagesOpenInTurnAndSkippedOnesStaySkippedToday()
+	{
+		var list = new List<object>();
+		foreach (string idx in new[] { "7", "8", "9" })
+			list.Add(new Dictionary<string, object> { { "Idx", idx }, { "SubIdx", "1" } });
+		EngineHost.Reset();
+		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Directory.CreateTempSubdirectory("game").FullName);
+		var notices = new NoticeData();
+		notices.setData(list);
+		notices.showNotice();
+		Assert.Equal(new[] { true, false, false }, notices.noticeData.ConvertAll(n => n.m_bshow));
+		notices.noticeViewClose("True");
+		notices.noticeViewClose("true");
+		Assert.False(PlayerPrefs.HasKey("Notice"));
+		notices.noticeViewClose("True");
+		Assert.True(PlayerPrefs.HasKey("Notice"));
+
+		// Same day: 7 and 9 were ticked, so only 8 opens.
+		var again = new NoticeData();
+		again.setData(list);
+		again.showNotice();
+		Assert.Equal(new[] { false, true, false }, again.noticeData.ConvertAll(n => n.m_bshow));
+	}
+
+	[Fact]
+	public void StartingHeroChoiceIsStoredAndUnlocksTheFlag()
+	{
+		// SetMemberMonUI itself indexes its serialized check-mark array (JobCheckImgLst), empty here;
+		// its request and reply run through NetManager and UserMain as the screen sends them.
+		Harness.ToLobby();
+		Assert.True(TutoManager.instance.Get_TutoFlagCheck(TutoBitFlag.TUTO_CHOICE_MONLST));
+		bool done = false;
+		NetManager.instance.Send_SetMemberMon("1,128,129", d => { UserMain.instance.set_UnitData(d); done = true; });
+		Assert.True(Replied(() => done));
+		Assert.True(Harness.Record.Units.ContainsKey(128) && Harness.Record.Units.ContainsKey(129));
+		Assert.True(UserMain.instance.get_UnitDataDic.ContainsKey(128));
+		Assert.True(UserMain.instance.get_UnitDataDic.ContainsKey(129));
+		Assert.NotEqual(0, Harness.Record.TtlFlg & (int)TutoBitFlag.TUTO_CHOICE_MONLST);
+	}
+
+	[Fact]
+	public void LobbyTopBarShowsCurrenciesAndUIRewardIsPaidOnce()
+	{
+		Harness.ToLobby();
+		TopUIControl top = UIManager.instance.TopUiCont;
+		Assert.True(top.gameObject.activeSelf);
+
+		// UIClickObj's 100th tap sends this (taps on 3D objects have no input in the stand-in engine).
+		int gems = Harness.Record.GoBell;
+		Dictionary<string, object> reply = null;
+		NetManager.instance.Send_GetUIRwd((int)ClickUIType.Lobby, d => reply = d);
+		Assert.True(Replied(() => reply != null));
+		Assert.Equal(gems + 50, JsonDecode.toInt(JsonKey.GoBell, reply));
+		UserMain.instance.updateSeverPoint(MoneyType.GoBell, JsonDecode.toInt(JsonKey.GoBell, reply));
+		UIManager.instance.updatePlayerInfo(TopUIControl.UpdateUserInfo.Money);
+		Assert.Equal((gems + 50).ToString(), top.m_GoBell.text);
+		Assert.Equal(Harness.Record.Gold.ToString(), top.m_Gold.text);
+
+		reply = null;
+		NetManager.instance.Send_GetUIRwd((int)ClickUIType.Lobby, d => reply = d);
+		Assert.True(Replied(() => PopUpManager.instance.get_PopNum() > 0));
+		Assert.Null(reply);
+		Assert.Equal(gems + 50, Harness.Record.GoBell);
+	}
+
+	[Fact]
+	public void ProfilePortraitAndFrameComeFromOwnedOnesAndAreSavedOnClose()
+	{
+		Harness.ToLobby();
+		Frames();
+		UIManager.instance.TopUiCont.m_UserInfoBtn.SimulateClick();
+		var info = Assert.IsType<User_InfoWindow>(UIManager.instance.NowUiBase());
+		Assert.True(Replied(() => UserMain.instance.get_haveThumbnailList(2).Count > 0));
+		Assert.Equal(new List<int> { 1, 2, 3 }, UserMain.instance.get_haveThumbnailList(0));
+
+		info.m_FrameBtn.SimulateClick();
+		var frames = Assert.IsType<ChangeFrame_Window>(UIManager.instance.NowUiBase());
+		Frames();
+		FrameListItem[] rows = frames.GetComponentsInChildren<FrameListItem>(true);
+		Assert.Equal(new[] { 1, 2 }, Array.ConvertAll(rows, r => r.tableID));
+		Assert.False(rows[1].m_Button.gameObject.activeSelf);
+		rows[0].m_Button.SimulateClick();
+		Assert.Equal(1, UserMain.instance.FrmIdx);
+		Assert.True(rows[0].m_useDeco.activeSelf);
+		frames.m_OutBtn.SimulateClick();
+		Frames();
+		Assert.Same(info, UIManager.instance.NowUiBase());
+
+		info.m_CharacterBtn.SimulateClick();
+		var portraits = Assert.IsType<ChangeCharacter_Window>(UIManager.instance.NowUiBase());
+		Frames();
+		User_IconObj hero2 = Array.Find(portraits.GetComponentsInChildren<User_IconObj>(true), i => i.tableID == 2);
+		hero2.m_IconBtn.SimulateClick();
+		Assert.Equal(2, UserMain.instance.RepMonIdx);
+		Frames();
+		Assert.Same(info, UIManager.instance.NowUiBase());
+
+		// The lobby shown again stops in its BringIn at LobbyBotUIControl's alarm icons, a serialized
+		// array that is empty without the prefab; as in Unity the tap's exception ends only that handler.
+		try { info.m_BackBtn.SimulateClick(); } catch (IndexOutOfRangeException) { }
+		Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
+		Assert.True(Replied(() => Harness.Record.RepMonIdx == 2));
+	}
+
+	[Fact]
+	public void OptionsBindGuestAccountShowHistoryAndRestartOnLanguageChange()
+	{
+		// OptionSetting_Window itself stops in BringIn at m_aSystemOptionText[i] (a serialized array,
+		// empty without the prefab); its buttons' targets run here as it calls them.
+		Harness.ToLobby();
+		GameServer.Player rec = Harness.Record;
+		Assert.True(PlatformManager.instance.isGuestMode);
+
+		// Link the guest account: Play Games sign-in, then setBinding (platformLoginResultDel).
+		Dictionary<string, object> bound = null;
+		PlatformManager.instance.Login(LgnChnID.GPGS, (ok, msg) => { if (ok) NetManager.instance.setBinding(d => bound = d); });
+		Assert.True(Replied(() => bound != null));
+		Assert.False(PlatformManager.instance.isGuestMode);
+		Assert.Equal(PlatformManager.instance.userID, rec.KakaoID);
+		Assert.Equal((int)LgnChnID.GPGS, rec.LgnChn);
+
+		UIManager.instance.addUIMenu(UI_InfoType.HistoryUI, null);
+		var history = Assert.IsType<HistoryUI>(UIManager.instance.NowUiBase());
+		Frames();
+		Assert.Equal(ResourceManager.instance.LoadLocalText(SupportLanguage.ENGLISH, "History"), history.m_Text.text);
+		Assert.False(string.IsNullOrEmpty(history.m_Text.text));
+		history.m_btn.SimulateClick();
+		Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
+
+		PopResult? chosen = null;
+		var pop = Assert.IsType<LanguagePopControl>(PopUpManager.instance.addPopDialog(PopUpUI.LanguagePop,
+			new PopupData(PopupType.Choise, TextData.LanguageText[0], TextData.LanguageText[1], (r, o) => chosen = r)));
+		pop.m_toggleGroub.SelectedIndex = (int)SupportLanguage.zh_cn;
+		pop.m_BtnOK.SimulateClick();
+		Assert.True(Replied(() => chosen == PopResult.Yes));
+		Assert.Equal((int)SupportLanguage.zh_cn, rec.LggCd);
+		Assert.Equal((int)SupportLanguage.zh_cn, Main.instance.language);
+
+		// The restart notice's answer (restartPopResult): back to the title, signed in as before.
+		Main.instance.restartGame(true);
+		Assert.True(Harness.RunUntil(() => TitleManager.instance.state == TITLESTATE.GameLoginWait, 600), "state " + TitleManager.instance.state);
+		Assert.Equal(MainState.Title, Main.instance.mainState);
+		Assert.Equal((int)SupportLanguage.zh_cn, Main.instance.language);
+	}
+
+	[Fact]
+	public void GrowthGuideListsFlaggedStepsAndUnitLinksWaitForTheUnitMenu()
+	{
+		Harness.ToLobby();
+		// The main party as the party screen saves it; hero 1 holds enough pieces to evolve.
+		UserMain.instance.set_PartyInfo(DungeonType.Normal, 0, new List<int> { 1, 2, 3 });
+		List<bool> flags = UserMain.instance.getGuideNavigationCheckList(DungeonType.Normal, 0);
+		var expected = new List<NavitaionGuideType>();
+		for (int i = 0; i < flags.Count && expected.Count < 4; i++) if (flags[i]) expected.Add((NavitaionGuideType)i);
+		Assert.NotEmpty(expected);
+
+		UIManager.instance.addUIMenu(UI_InfoType.GameGuideUI);
+		var guide = Assert.IsType<GameGuideUI>(UIManager.instance.NowUiBase());
+		ResultNavigationObj[] rows = guide.GetComponentsInChildren<ResultNavigationObj>(true);
+		Assert.Equal(expected, Array.ConvertAll(rows, r => r.type));
+		Assert.Equal(new Vector3(0, 134f - 85f * (rows.Length - 1), 0), rows[rows.Length - 1].transform.localPosition);
+
+		Assert.Equal(NavitaionGuideType.UnitEvolution, expected[0]);
+		// Unit links wait for the unit menu (a star on stage 69): the guide stays, with a notice.
+		guide.m_RecommendedLinkBtn.SimulateClick();
+		Assert.Same(guide, UIManager.instance.NowUiBase());
+		Assert.Equal(string.Format(TextData.PopUpText[92], new StageData(69).stageNum), PopUpManager.instance.getLastPopUp().popupData.subtext);
+
+		// The jump itself (OutBtn brings the lobby in again before the target opens) stops at
+		// LobbyBotUIControl's alarm icons, a serialized array that is empty without the prefab.
+	}
+
+	// The device country is the region of the current culture (RegionInfo caches it until cleared).
+	static void SetCulture(string name)
+	{
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo(name);
+		System.Globalization.CultureInfo.CurrentCulture.ClearCachedData();
+	}
+
+	[Fact]
+	public void ConsentIsAskedInTheEUClosingQuitsAndAStoredYesSkipsTheCheck()
+	{
+		if (Harness.s_web == null) Harness.StartGame();
+		string data = Directory.CreateTempSubdirectory("game").FullName;
+		var culture = System.Globalization.CultureInfo.CurrentCulture;
+		try
+		{
+			SetCulture("en-IE");
+			Launch(Harness.s_web, data);
+			Assert.True(Harness.RunUntil(() => PopUpManager.instance.getLastPopUp() is GDPR_AgreePop, 600));
+			Frames();
+			((GDPR_AgreePop)PopUpManager.instance.getLastPopUp()).m_CloseBtn.SimulateClick();
+			Assert.True(EngineHost.QuitRequested);
+			Assert.False(PlayerPrefs.HasKey(TextData.GDPR_AgreeKey));
+
+			Launch(Harness.s_web, data);
+			Assert.True(Harness.RunUntil(() => PopUpManager.instance.getLastPopUp() is GDPR_AgreePop, 600));
+			Frames();
+			((GDPR_AgreePop)PopUpManager.instance.getLastPopUp()).m_AgreeBtn.SimulateClick();
+			Assert.Equal(1, PlayerPrefs.GetInt(TextData.GDPR_AgreeKey));
+			Assert.True(Harness.RunUntil(() => TitleManager.instance.state == TITLESTATE.PlatformLogin, 60));
+
+			// Outside the EU now, but the stored consent still marks the player as EU, with no popup.
+			SetCulture("en-US");
+			GameData.bEU_Country = false;
+			Launch(Harness.s_web, data);
+			Assert.True(Harness.RunUntil(() => TitleManager.instance != null && TitleManager.instance.state == TITLESTATE.PlatformLogin, 600));
+			Assert.True(GameData.bEU_Country);
+			Assert.False(PopUpManager.instance.getLastPopUp() is GDPR_AgreePop);
+		}
+		finally { SetCulture(culture.Name); }
+	}
+
+	[Fact]
+	public void LobbyMoveShowsThePlayerWithTheUnitTheLobbyPicks()
+	{
+		Harness.ToLobby();
+		LobbyManager.m_instance = null;
+		// RepMonIdx wins when it is a unit (1..127) that is owned and evolved.
+		UserMain.instance.RepMonIdx = 2;
+		Assert.Equal(2, LobbyManager.instance.UnitIdx);
+		// Otherwise nothing until the starting heroes are chosen (TtlFlg bit 17): then the strongest, kept.
+		UserMain.instance.RepMonIdx = 129;
+		Assert.Equal(0, LobbyManager.instance.UnitIdx);
+		UserMain.instance.m_TtlFlg |= (int)TutoBitFlag.TUTO_CHOICE_MONLST;
+		int strongest = 0, power = 0;
+		foreach (var kv in UserMain.instance.get_UnitDataDic) if (kv.Value.power > power) { power = kv.Value.power; strongest = kv.Key; }
+		Assert.NotEqual(0, strongest);
+		Assert.Equal(strongest, LobbyManager.instance.UnitIdx);
+		UserMain.instance.RepMonIdx = 0;
+
+		// A tap on the lobby floor (UserUnitMove) with no unit of one's own yet asks to be placed.
+		NetSockets.instance.Send_LOBBY_MOVE();
+		Assert.True(Replied(() => LobbyManager.instance.lobbyUnitLst.ContainsKey(UserMain.instance.UserID)));
+		LobbyUnitData me = LobbyManager.instance.lobbyUnitLst[UserMain.instance.UserID];
+		Assert.Equal(UserMain.instance.playerNickName, me.NickName);
+		Assert.Equal(strongest, me.MonIdx);
+		Assert.Equal(UserMain.instance.playerLv, me.playerLv);
+	}
+
+	[Fact]
+	public void ReloadRefillsTablesFromTheCacheWithoutLoggingInAgain()
+	{
+		Harness.ToLobby();
+		int units = TableDataManager.instance.get_UnitTableDic().Count;
+		List<string> batches = TableRequests(() =>
+		{
+			TitleManager.instance.ReloadTableData();
+			Assert.Empty(TableDataManager.instance.get_UnitTableDic());
+			Assert.True(Replied(() => TableDataManager.instance.get_UnitTableDic().Count == units));
+			Frames(30);
+		});
+		Assert.Equal(new List<string> { "39,63" }, batches);
+		Assert.Equal(MainState.Menu, Main.instance.mainState);
+		Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
+	}
+}
