@@ -46,6 +46,7 @@ namespace GameServer
 						int old;
 						p.StageStars.TryGetValue(stg, out old);
 						p.StageStars[stg] = Math.Max(old, stars);
+						pveStageCleared(p, stg);
 						p.Exp += Convert.ToInt32(row[2]) * 10;
 						p.Gold += 100 * stars;
 						p.GambleGold = 100 * stars;

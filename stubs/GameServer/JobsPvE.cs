@@ -91,7 +91,8 @@ namespace GameServer
 					return r;
 				}
 				case "ElbaEnter":
-					if (p.ElbaRst < 0) p.ElbaRst = pveVIP(p, 9);
+					// Resets (VIP resetElba) come back a day after the last one was used, as the screen counts down.
+					if (p.ElbaRst < 0 || DateTime.Now >= p.ElbaRsTm.AddHours(24)) { p.ElbaRst = pveVIP(p, 9); p.ElbaRsTm = DateTime.Now; }
 					if (pveBool(req, "Reset"))
 					{
 						if (p.ElbaRst <= 0) return rc(2);
@@ -458,6 +459,18 @@ namespace GameServer
 		}
 
 		const int PvEDgnMax = 3;
+
+		/// <summary>
+		/// A cleared stage uses one daily entry of its dungeon; a capture clear also counts for the
+		/// week's ranking. For the stage battle's StgEnd to call.
+		/// </summary>
+		void pveStageCleared(Player p, int stg)
+		{
+			pveDaily(p);
+			int type = stg >> 12;
+			if (type == 8) { p.OcptCnt = Math.Max(0, p.OcptCnt - 1); p.OcptClrCnt++; }
+			else if (type == 2 || type == 3 || type == 5) p.DgnCnt[pveDgnKey(stg)] = Math.Max(0, pveDgnCnt(p, stg) - 1);
+		}
 
 		/// <summary>
 		/// Daily and equipment dungeons share one count per type; other dungeons count per world.

@@ -344,6 +344,8 @@ namespace GameServer
 				{ "SkPo", p.SkPo }, { "RepMonIdx", p.RepMonIdx }, { "BdIdx", p.BdIdx }, { "VIPLv", p.VIPLv }, { "VIPP", p.VIPP },
 				{ "StgIdx", 0 }, { "TtlFlg", p.TtlFlg }, { "WtBellatime", time(DateTime.Now) }, { "SkPoTime", time(DateTime.Now) },
 				{ "JoinTime", time(p.JoinTime) }, { "TrdStn", p.TrdStn },
+				{ "RsWkDgnCt", p.DgnRsTk.GetValueOrDefault(14) }, { "RsEquiDgnCt", p.DgnRsTk.GetValueOrDefault(15) },
+				{ "PdCnt", p.PdCnt }, { "PdTime", time(DateTime.Now) },
 				{ "TapInfo", p.TapLv.Select(t => (object)new List<object> { t.Key, t.Value }).ToList() },
 			};
 		}
