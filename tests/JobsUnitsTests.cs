@@ -24,35 +24,6 @@ public class JobsUnitsTests
 		Assert.True(Until(() => got));
 	}
 
-	// UI_UnitList's content: three role filters, three sort buttons, the card prefab's six material slots.
-	static void UnitListPrefab()
-	{
-		var ui = Harness.Prefab<UI_UnitList>("UI_RH/UnitUI");
-		ui.m_aBtn_Type = Harness.Blanks<tk2dUIItem>(ui, 3);
-		ui.m_aSp_Type = Harness.Blanks<tk2dSlicedSprite>(ui, 3);
-		ui.m_aSp_TypeText = Harness.Blanks<tk2dSprite>(ui, 3);
-		ui.m_aBtn_Sort = Harness.Blanks<tk2dUIItem>(ui, 3);
-		ui.m_aSp_Sort = Harness.Blanks<tk2dSprite>(ui, 3);
-		ui.m_aSp_SortText = Harness.Blanks<tk2dSprite>(ui, 3);
-		ui.m_aSp_SortArrow = Harness.Blanks<tk2dSprite>(ui, 3);
-		var card = ui.m_UnitPrefab.GetComponent<Unit_CardObj>();
-		card.m_aMat = Harness.Blanks<GameObject>(card, 6);
-		card.m_aSp_MatPlus = Harness.Blanks<tk2dSprite>(card, 6);
-	}
-
-	[Fact]
-	public void Scratch()
-	{
-		Harness.ToLobby();
-		UnitListPrefab();
-		var b = UIManager.instance.BotUiCont.m_aMenu_ListButton[1];
-		System.Console.WriteLine("input " + tk2dUIManager.Instance.InputEnabled + " en " + b.enabled + " act " + b.gameObject.activeInHierarchy + " self " + b.gameObject.activeSelf + " botact " + UIManager.instance.BotUiCont.gameObject.activeInHierarchy+ " " + b.transform.parent?.name);
-		Assert.True(b.SimulateClick());
-		Harness.RunUntil(() => false, 5);
-		var list = Assert.IsType<UI_UnitList>(UIManager.instance.NowUiBase());
-		System.Console.WriteLine("units " + list.Get_UnitList.Count + " unsum " + list.m_aUnsummonedList.Count);
-	}
-
 	[Fact]
 	public void BrowseUnitsAndCatalogue()
 	{
