@@ -49,6 +49,7 @@ namespace GameServer
 		public int GuildIdx;
 		public DateTime GuildJoined;
 		public int CheerPoints;
+		public int GuildExp;
 		public DateTime CheerDay;
 		public List<long> Cheered = new List<long>();
 		public List<Dictionary<string, object>> CheerHistory = new List<Dictionary<string, object>>();
@@ -265,10 +266,21 @@ namespace GameServer
 				}
 				case "BroRewardRecv":
 				{
+					// Bond reward (table 48: level, SvBell) for a friend's level, claimed in level order.
 					Bro b = p.Bros.Find(x => x.ConIdx == (int)num(req, "ConIdx"));
-					if (b == null) return rc(1);
-					b.RewardLv = (int)num(req, "RwdUserLv");
-					r = ok(); r["SvBell"] = addGoods(p, 5, b.RewardLv * 10);
+					Player o = b != null ? byID(b.UserID) : null;
+					int lv = (int)num(req, "RwdUserLv");
+					long reward = -1;
+					bool skipped = false;
+					foreach (object row in (List<object>)table(48)["Rows"])
+					{
+						int l = Convert.ToInt32(((List<object>)row)[0]);
+						if (l == lv) reward = Convert.ToInt64(((List<object>)row)[1]);
+						else if (o != null && l < lv && l > b.StartLv && l > b.RewardLv) skipped = true;
+					}
+					if (o == null || reward < 0 || skipped || lv > o.Level || lv <= b.StartLv || lv <= b.RewardLv) return rc(1);
+					b.RewardLv = lv;
+					r = ok(); r["SvBell"] = addGoods(p, 5, reward);
 					return r;
 				}
 
@@ -439,9 +451,32 @@ namespace GameServer
 						if (gold) { p.Gold -= 10000; p.WtBell += 5; } else { p.GoBell -= 10; p.WtBell += 10; }
 						p.Cheered.Add(id);
 						m.CheerPoints++;
+						p.GuildExp++; g.Exp++;
 						m.CheerHistory.Add(new Dictionary<string, object> { { "NkNm", p.NickName }, { "BdIdx", 0 }, { "RepMonIdx", p.RepMonIdx }, { "EncgKind", gold ? 1 : 2 }, { "EncgTm", time(DateTime.Now) } });
 					}
 					r = ok(); r["Gold"] = p.Gold; r["GoBell"] = p.GoBell; r["WtBell"] = p.WtBell; r["EncgLst"] = cheeredToday(p);
+					return r;
+				}
+				case "BldAclLvContributionLst":
+				{
+					// Members by the guild exp they brought (cheers), most first.
+					Guild g = guild(p.GuildIdx);
+					if (g == null) return rc(809);
+					List<Player> mem = g.Members.ConvertAll(byID).FindAll(o => o != null);
+					mem.Sort((x, y) => y.GuildExp.CompareTo(x.GuildExp));
+					List<object> lst = new List<object>();
+					for (int i = 0; i < mem.Count; i++)
+						lst.Add(new List<object> { i + 1, mem[i].UserID, g.Members.IndexOf(mem[i].UserID), mem[i].NickName, mem[i].RepMonIdx, 1, mem[i].Level, mem[i].GuildExp });
+					r = ok(); r["GudLv"] = g.Lv; r["GudExp"] = g.Exp; r["GudIdx"] = g.Idx; r["GudMemLst"] = lst;
+					return r;
+				}
+				case "BldAclLvContributionView":
+				{
+					Guild g = guild((int)num(req, "GudIdx"));
+					int at = (int)num(req, "GudMemIdx");
+					Player o = g != null && at >= 0 && at < g.Members.Count ? byID(g.Members[at]) : null;
+					if (o == null) return rc(809);
+					r = ok(); r["GudMemExp"] = new List<object> { o.GuildExp, o.GuildExp };
 					return r;
 				}
 				case "BldAlcGetEncg":

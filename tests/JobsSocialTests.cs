@@ -1,0 +1,530 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Text;
+using UnityEngine;
+using Xunit;
+
+// Section 7 (mailbox, friends, chat, guild) and job 63 (session safety), driven from the lobby.
+public class JobsSocialTests
+{
+	static readonly HttpClient s_http = new HttpClient();
+
+	/// <summary>Another player on the stand-in server, signed up and logged in over its web API.</summary>
+	static GameServer.Player NewPlayer(string nick)
+	{
+		string kakao = "T" + Guid.NewGuid().ToString("N");
+		Post("SetMemberJoin", "{\"KakaoID\":\"" + kakao + "\",\"NickName\":\"" + nick + "\"}");
+		Post("SetMemberLogin", "{\"KakaoID\":\"" + kakao + "\"}");
+		return Harness.s_web.FindNick(nick);
+	}
+
+	static string Post(string request, string json)
+	{
+		var form = new FormUrlEncodedContent(new Dictionary<string, string> { { "data", json } });
+		return s_http.PostAsync(Harness.s_web.WebURL + "/Member/" + request + "/", form).Result.Content.ReadAsStringAsync().Result;
+	}
+
+	/// <summary>A request of that player's session.</summary>
+	static string PostAs(GameServer.Player p, string request, string json) =>
+		Post(request, "{\"UserID\":" + p.UserID + ",\"SessionID\":\"" + p.SessionID + "\"," + json + "}");
+
+	static T Open<T>(string path) where T : Component => ((GameObject)UnityEngine.Object.Instantiate(Resources.Load(path))).GetComponent<T>();
+
+	/// <summary>A second chat client on the socket: LOGIN, then frames of int size | int kind | fields.</summary>
+	sealed class SockUser : IDisposable
+	{
+		readonly TcpClient m_tcp = new TcpClient();
+		public SockUser(int userId, string nick)
+		{
+			m_tcp.Connect(SocketData.ServerIp, SocketData.ServerPort);
+			Send(NETKIND.LOGIN, w => { w.Write(3u); w.Write(userId); Str(w, nick); w.Write((byte)10); w.Write(1); });
+		}
+		static void Str(BinaryWriter w, string s) { byte[] b = Encoding.UTF8.GetBytes(s); w.Write((ushort)b.Length); w.Write(b); }
+		void Send(NETKIND kind, Action<BinaryWriter> body)
+		{
+			var m = new MemoryStream();
+			var w = new BinaryWriter(m);
+			w.Write(0); w.Write((int)kind); body(w);
+			byte[] b = m.ToArray();
+			BitConverter.GetBytes(b.Length).CopyTo(b, 0);
+			m_tcp.GetStream().Write(b, 0, b.Length);
+		}
+		public void Say(string msg) => Send(NETKIND.CHANEL_MESSAGE, w => Str(w, msg));
+		public void Dispose() => m_tcp.Close();
+	}
+
+	/// <summary>Runs frames until no request is in flight, so taps are taken.</summary>
+	static void Idle()
+	{
+		for (int i = 0; i < 2; i++)
+		{
+			Assert.True(Harness.RunUntil(() => !NetManager.instance.bConnecting && tk2dUIManager.Instance.InputEnabled, 300));
+			EngineHost.Step();
+		}
+	}
+
+	static void Tap(tk2dUIItem button)
+	{
+		Idle();
+		Assert.True(button.SimulateClick());
+	}
+
+	static bool HasLine(ChattingKind kind, string msg) => NetSockets.instance.GetListData(kind).Exists(c => c.Message == msg);
+
+	[Fact]
+	public void ChatLineSentThroughSocketComesBackToSendersChatList()
+	{
+		Harness.ToLobby();
+		Assert.True(Harness.RunUntil(() => NetSockets.instance.ConnectCheck(), 300));
+		NetSockets.instance.ChattingMessageSend(NETKIND.CHANEL_MESSAGE, "hello channel");
+		Assert.True(Harness.RunUntil(() => HasLine(ChattingKind.Chanel, "hello channel"), 300));
+		ChattingData line = NetSockets.instance.GetListData(ChattingKind.Chanel).Find(c => c.Message == "hello channel");
+		Assert.Equal((int)UserMain.instance.UserID, line.UserID);
+		Assert.Equal(UserMain.instance.playerNickName, line.NickName);
+
+		NetSockets.instance.SendSecretMessage("nobody", "psst");
+		Assert.True(Harness.RunUntil(() => NetSockets.instance.GetListData(ChattingKind.SecretTalk).Count > 0, 300));
+		Assert.Equal(0, NetSockets.instance.GetListData(ChattingKind.SecretTalk)[0].UserID);
+		NetSockets.instance.SendChanelMove(7);
+		Assert.True(Harness.RunUntil(() => NetSockets.instance.ChanelPosSave == 7, 300));
+
+		// The paid shout popup sends to every user; it lands in the channel tab.
+		var shout = Open<Chatting_Shout>("UI_RH/ChattingUI/Chatting_Shout");
+		EngineHost.Step();
+		shout.m_InputText.Text = "hear me";
+		Tap(shout.m_ShoutBtn);
+		Assert.True(Harness.RunUntil(() => NetSockets.instance.GetListData(ChattingKind.Chanel).Exists(c => c.Message == "hear me" && c.NetKind == NETKIND.SHOUT_MESSAGE), 300));
+	}
+
+	[Fact]
+	public void BlockedUsersChannelLinesAreDroppedAfterTheBlockButton()
+	{
+		Harness.ToLobby();
+		Assert.True(Harness.RunUntil(() => NetSockets.instance.ConnectCheck(), 300));
+		var other = NewPlayer("Chatter");
+		using var sock = new SockUser((int)other.UserID, other.NickName);
+		sock.Say("first");
+		Assert.True(Harness.RunUntil(() => HasLine(ChattingKind.Chanel, "first"), 300));
+
+		var pop = Open<Chatting_UserInfoPop>("UI_RH/ChattingUI/Chatting_UserInfoPop");
+		pop.Initialize((int)other.UserID, 1, 0, 0, other.NickName, "0", null);
+		Tap(pop.m_BlockBtn);
+		Assert.True(Harness.RunUntil(() => NetSockets.instance.Check_BlockUser(other.UserID), 300));
+		Assert.Equal(other.NickName, Harness.Record.ChatBlocks[other.UserID]);
+
+		sock.Say("second");
+		NetSockets.instance.ChattingMessageSend(NETKIND.CHANEL_MESSAGE, "mine");
+		Assert.True(Harness.RunUntil(() => HasLine(ChattingKind.Chanel, "mine"), 300));
+		Assert.False(HasLine(ChattingKind.Chanel, "second"));
+	}
+
+	[Fact]
+	public void MailboxClaimAllAddsGoodsAndEmptiesTheList()
+	{
+		Harness.ToLobby();
+		long gold = Harness.Record.Gold;
+		int gems = Harness.Record.GoBell;
+		Harness.Record.AddPost("GM", 1, (int)MoneyType.Gold, 0, 500);
+		Harness.Record.AddPost("GM", 2, (int)MoneyType.GoBell, 0, 30, (int)MoneyType.Gold, 0, 100);
+		Harness.Record.AddPost("GM", 1);
+
+		UIManager.instance.addUIMenu(UI_InfoType.Post_Main, null);
+		var ui = Assert.IsType<UI_Post>(UIManager.instance.NowUiBase());
+		Assert.True(Harness.RunUntil(() => UserMain.instance.get_PostDataList().Count == 3, 300));
+		Assert.False(ui.m_NullText.gameObject.activeSelf);
+
+		Tap(ui.m_AllPostGetItemBtn);
+		Assert.True(Harness.RunUntil(() => UserMain.instance.playerPoint(MoneyType.Gold) == gold + 600, 300));
+		Assert.Equal(gems + 30, UserMain.instance.playerPoint(MoneyType.GoBell));
+		Assert.Equal(gold + 600, Harness.Record.Gold);
+		Assert.Equal(PopUpUI.PostGetItemPop, PopUpManager.instance.getLastPopUp().popupID);
+		// The letter without rewards stays; the list is reloaded after the claim.
+		Assert.True(Harness.RunUntil(() => UserMain.instance.get_PostDataList().Count == 1, 300));
+		Assert.Single(Harness.Record.Posts);
+	}
+
+	[Fact]
+	public void FriendInviteLetterAcceptedMakesBothFriendsAndGiftReachesThem()
+	{
+		Harness.ToLobby();
+		var other = NewPlayer("Inviter");
+		PostAs(other, "BroInvite", "\"SBUserID\":" + UserMain.instance.UserID);
+
+		UIManager.instance.addUIMenu(UI_InfoType.Post_Main, null);
+		var ui = (UI_Post)UIManager.instance.NowUiBase();
+		PostListItem_Obj row = null;
+		Assert.True(Harness.RunUntil(() => (row = Array.Find(UnityEngine.Object.FindObjectsOfType<PostListItem_Obj>(), r => r.postData != null)) != null, 300));
+		Assert.Equal(23, row.postData.pstPasIDX);
+		Tap(row.m_Obj);
+		Assert.True(Harness.RunUntil(() => PopUpManager.instance.getLastPopUp() is Post_BroInviteWindow, 300));
+		Tap(((Post_BroInviteWindow)PopUpManager.instance.getLastPopUp()).m_PermitBtn);
+		Assert.True(Harness.RunUntil(() => Harness.Record.Bros.Count == 1, 300));
+		Assert.Equal(other.UserID, Harness.Record.Bros[0].UserID);
+		Assert.Equal(Harness.Record.UserID, Assert.Single(other.Bros).UserID);
+		Assert.Empty(Harness.Record.Posts);
+
+		// Friends tab: the daily gift to every friend not yet gifted, then the send-all button hides.
+		var my = Open<MyBroUI>("UI_RH/BroUI/MyBroUI");
+		EngineHost.Step();
+		my.Initialize();
+		Assert.True(Harness.RunUntil(() => BroManager.instance.myBroDataList.Count == 1, 300));
+		Assert.True(my.m_AllSendWtBell.gameObject.activeSelf);
+		Tap(my.m_AllSendWtBell);
+		PopUpManager.instance.getLastPopUp().TouchYesButton();
+		Assert.True(Harness.RunUntil(() => BroManager.instance.myBroDataList[0].TodayPresent, 300));
+		Assert.False(my.m_AllSendWtBell.gameObject.activeSelf);
+		Assert.Contains(other.Posts, p => p.Type[0] == (int)MoneyType.WtBell && p.Num[0] == 20);
+	}
+
+	[Fact]
+	public void FriendsTabRecommendsSearchesInvitesAndRemoves()
+	{
+		Harness.ToLobby();
+		var buddy = NewPlayer("Buddy");
+		var list = Open<BroListUI>("UI_RH/BroUI/BroListUI");
+		EngineHost.Step();
+		BroManager.instance.set_RecommendBroList(new List<BroData>());
+		list.Initialize();
+		Assert.True(Harness.RunUntil(() => BroManager.instance.recBroDataList.Exists(b => b.UserID == buddy.UserID), 300));
+		var recommended = new List<BroInviteListItem>(UnityEngine.Object.FindObjectsOfType<BroInviteListItem>());
+		list.m_SearchText.Text = "Buddy";
+		Tap(list.m_SearchBtn);
+		BroInviteListItem row = null;
+		Assert.True(Harness.RunUntil(() => (row = Array.Find(UnityEngine.Object.FindObjectsOfType<BroInviteListItem>(), r => !recommended.Contains(r))) != null, 300));
+		Assert.All(recommended, r => Assert.True(r == null));
+		EngineHost.Step();
+		Tap(row.m_InviteBtn);
+		PopUpManager.instance.getLastPopUp().TouchYesButton();
+		Assert.True(Harness.RunUntil(() => GameData.InviteBroList.Contains(buddy.UserID), 300));
+		Assert.Contains(buddy.Posts, p => p.PasIdx == 23 && p.FromUserID == UserMain.instance.UserID);
+		// One list refresh every 5 seconds.
+		Tap(list.m_RefreshBtn);
+		Assert.Equal(TextData.BroUIText[22], PopUpManager.instance.getLastPopUp().popupData.subtext);
+
+		// Accepted by the buddy (from the mail on his side), then removed from the friends tab.
+		PostAs(buddy, "GetPostRecv", "\"GbPstIdx\":\"" + buddy.Posts[0].Idx + "\",\"Month\":1,\"GetFlg\":1");
+		Assert.Single(Harness.Record.Bros);
+		var my = Open<MyBroUI>("UI_RH/BroUI/MyBroUI");
+		EngineHost.Step();
+		my.Initialize();
+		MyBroListItem item = null;
+		Assert.True(Harness.RunUntil(() => (item = UnityEngine.Object.FindObjectOfType<MyBroListItem>()) != null && item.broData != null, 300));
+		Tap(item.m_BroCutBtn);
+		PopUpManager.instance.getLastPopUp().TouchYesButton();
+		Assert.True(Harness.RunUntil(() => item == null, 300));
+		Assert.Empty(Harness.Record.Bros);
+		Assert.Empty(buddy.Bros);
+	}
+
+	[Fact]
+	public void BondRewardsAreClaimedInLevelOrderForTheFriendsLevel()
+	{
+		Harness.ToLobby();
+		var buddy = NewPlayer("Bond");
+		PostAs(buddy, "BroInvite", "\"SBUserID\":" + UserMain.instance.UserID);
+		foreach (var p in Harness.Record.Posts.ToArray()) PostAs(Harness.Record, "GetPostRecv", "\"GbPstIdx\":\"" + p.Idx + "\",\"GetFlg\":1");
+		buddy.Level = 20;	// bond rewards at 10 (100 SvBell) and 20 (200) are open
+		BroManager.instance.load_BroDataList();
+		Assert.True(Harness.RunUntil(() => BroManager.instance.myBroDataList.Count == 1 && BroManager.instance.myBroDataList[0].UserLv == 20, 300));
+		Assert.True(BroManager.instance.check_BroReward());
+
+		var ui = Open<BroRewardUI>("UI_RH/BroUI/BroRewardUI");
+		EngineHost.Step();
+		ui.Initialize();
+		var rows = UnityEngine.Object.FindObjectsOfType<BroGetRewardListItem>();
+		BroGetRewardListItem Row(int lv) => Array.Find(rows, r => r.m_TableData.level == lv);
+		Assert.Equal(3, rows.Length);
+		Assert.False(Row(30).m_GetRewardBtn.gameObject.activeSelf);
+		long sv = UserMain.instance.playerPoint(MoneyType.SvBell);
+		// Level 20 first is refused: 10 has to be claimed before it.
+		Tap(Row(20).m_GetRewardBtn);
+		Assert.Equal(TextData.PopUpText[36], PopUpManager.instance.getLastPopUp().popupData.subtext);
+		Tap(Row(10).m_GetRewardBtn);
+		Assert.True(Harness.RunUntil(() => UserMain.instance.playerPoint(MoneyType.SvBell) == sv + 100, 300));
+		Tap(Row(20).m_GetRewardBtn);
+		Assert.True(Harness.RunUntil(() => UserMain.instance.playerPoint(MoneyType.SvBell) == sv + 300, 300));
+		Assert.Equal(sv + 300, Harness.Record.SvBell);
+		Assert.Equal(20, Harness.Record.Bros[0].RewardLv);
+	}
+
+	static void JoinThroughList(int guildIdx, int members)
+	{
+		UIManager.instance.addBotUIMenu(UI_InfoType.GuildList);
+		Assert.IsType<UI_GuildList>(UIManager.instance.NowUiBase());
+		GuildListItem item = null;
+		Assert.True(Harness.RunUntil(() => (item = Array.Find(UnityEngine.Object.FindObjectsOfType<GuildListItem>(), g => g.guildIDX == guildIdx)) != null, 300));
+		Assert.Equal(members, item.userCnt);
+		Tap(item.m_JoinBtn);
+		PopUpManager.instance.getLastPopUp().TouchYesButton();
+		Assert.True(Harness.RunUntil(() => UserMain.instance.GuildIdx == guildIdx, 300));
+	}
+
+	[Fact]
+	public void GuildListJoinsAnOpenGuildAndOpensTheGuildScreen()
+	{
+		Harness.ToLobby();
+		var leader = NewPlayer("Leader");
+		PostAs(leader, "CreateBldAlc", "\"GudNm\":\"Wolves\",\"GudDec\":\"hi\"");
+		Assert.NotEqual(0, leader.GuildIdx);
+		JoinThroughList(leader.GuildIdx, 1);
+		Assert.Equal(leader.GuildIdx, Harness.Record.GuildIdx);
+		Assert.IsType<UI_Guild>(UIManager.instance.NowUiBase());
+		Assert.True(Harness.RunUntil(() => GuildManager.instance.myGuildData.guildUserList.Count == 2, 300));
+		Assert.Equal("Wolves", GuildManager.instance.myGuildData.name);
+		// Loading the guild joins its socket room, so guild chat comes back to the guild tab.
+		NetSockets.instance.ChattingMessageSend(NETKIND.GUILD_MESSAGE, "hi wolves");
+		Assert.True(Harness.RunUntil(() => HasLine(ChattingKind.Guild, "hi wolves"), 300));
+	}
+
+	static void CreateGuildThroughList(string name)
+	{
+		UIManager.instance.addBotUIMenu(UI_InfoType.GuildList);
+		var ui = (UI_GuildList)UIManager.instance.NowUiBase();
+		Harness.RunUntil(() => NetManager.instance.bConnecting, 30);
+		Assert.True(Harness.RunUntil(() => !NetManager.instance.bConnecting, 300));
+		long gold = Harness.Record.Gold;
+		ui.m_NameInputText.inputLabel.text = name;
+		Tap(ui.m_GuildMakeBtn);
+		Assert.True(Harness.RunUntil(() => UserMain.instance.GuildIdx != 0, 300));
+		// The cost comes from the list reply (1000 gold).
+		Assert.Equal(gold - 1000, UserMain.instance.playerPoint(MoneyType.Gold));
+		Assert.Equal(gold - 1000, Harness.Record.Gold);
+		Assert.Equal(UserMain.instance.GuildIdx, Harness.Record.GuildIdx);
+		// The reply's own return to the lobby stops in LobbyBotUIControl (empty placeholder array);
+		// the lobby's guild button opens the guild screen for a player in a guild.
+		UIManager.instance.addBotUIMenu(UI_InfoType.GuildMain);
+		Assert.True(Harness.RunUntil(() => GuildManager.instance.myGuildData.name == name, 300));
+	}
+
+	[Fact]
+	public void GuildCreatedThenLeaderSetsApprovalAcceptsAndRejectsApplicantsAndSeesMembersOnline()
+	{
+		Harness.ToLobby();
+		CreateGuildThroughList("Hawks");
+		Assert.IsType<UI_Guild>(UIManager.instance.NowUiBase());
+		Assert.True(GuildManager.instance.myGuildData.isLeader);
+
+		// Options: the join type goes from open (1) to approval (0).
+		var option = Open<GuildOption>("UI_RH/GuildUI/GuildOption");
+		Idle();
+		option.Initialize();
+		Tap(option.m_JoinType_RB);
+		Tap(option.m_OutBtn);
+		Assert.True(Harness.RunUntil(() => GuildManager.instance.myGuildData.joinType == 0, 300));
+
+		var a = NewPlayer("Applicant");
+		var b = NewPlayer("Rejected");
+		PostAs(a, "BldAlcJoin", "\"GudIdx\":" + Harness.Record.GuildIdx);
+		PostAs(b, "BldAlcJoin", "\"GudIdx\":" + Harness.Record.GuildIdx);
+		Assert.Equal(0, a.GuildIdx);
+
+		var recruits = Open<RecruitWindow>("UI_RH/GuildUI/RecruitWindow");
+		EngineHost.Step();
+		recruits.Initialize();
+		RecruitListItem[] rows = null;
+		Assert.True(Harness.RunUntil(() => (rows = UnityEngine.Object.FindObjectsOfType<RecruitListItem>()).Length == 2, 300));
+		Tap(Array.Find(rows, r => r.userID == a.UserID).m_AcceptBtn);
+		Assert.True(Harness.RunUntil(() => a.GuildIdx == Harness.Record.GuildIdx, 300));
+		Tap(Array.Find(rows, r => r.userID == b.UserID).m_RejectBtn);
+		Assert.True(Harness.RunUntil(() => UnityEngine.Object.FindObjectsOfType<RecruitListItem>().Length == 0, 300));
+		Assert.Equal(0, b.GuildIdx);
+		Assert.True(recruits.m_NullText.gameObject.activeSelf);
+
+		// The guild screen reloads two members; the socket's online list holds the player.
+		((UI_Guild)UIManager.instance.NowUiBase()).load_GuildMain();
+		Assert.True(Harness.RunUntil(() => GuildManager.instance.myGuildData.guildUserList.Count == 2, 300));
+		Assert.True(Harness.RunUntil(() => GuildManager.instance.GuildContLst.ContainsKey((int)UserMain.instance.UserID), 700));
+	}
+
+	[Fact]
+	public void GuildCheerSpendsGoldOncePerMemberAndCheerPointsAreClaimed()
+	{
+		Harness.ToLobby();
+		var mate = NewPlayer("Mate");
+		PostAs(mate, "CreateBldAlc", "\"GudNm\":\"Crows\"");
+		JoinThroughList(mate.GuildIdx, 1);
+		// Neither may cheer on the day they joined; both joined yesterday here.
+		Harness.Record.GuildJoined = mate.GuildJoined = DateTime.Today.AddDays(-1);
+		PostAs(mate, "BldAlcUserEncg", "\"EncgUserIDLst\":[" + UserMain.instance.UserID + "],\"EncgKind\":2");
+		// The guild screen that the join opened loads the guild after this.
+		Assert.True(Harness.RunUntil(() => GuildManager.instance.myGuildData.encouragePoint == 1, 300));
+
+		long gold = UserMain.instance.playerPoint(MoneyType.Gold);
+		long wt = UserMain.instance.playerPoint(MoneyType.WtBell);
+		UIManager.instance.addUIMenu(UI_InfoType.GuildEncourage, null);
+		var ui = Assert.IsType<UI_GuildEncourage>(UIManager.instance.NowUiBase());
+		Assert.Equal("1", ui.m_RewardCntText.text);
+		Tap(ui.BtnEncourageAll);
+		PopUpManager.instance.getLastPopUp().TouchYesButton();
+		Assert.True(Harness.RunUntil(() => UserMain.instance.playerPoint(MoneyType.Gold) == gold - DefineClass.ENCOURAGE_GOLD, 300));
+		Assert.Equal(wt + 5, UserMain.instance.playerPoint(MoneyType.WtBell));
+		Assert.Equal(1, mate.CheerPoints);
+		Assert.False(UnityEngine.Object.FindObjectOfType<EncourageListItem>().m_EncourageBtn.gameObject.activeSelf);
+
+		Tap(ui.m_RewardBtn);
+		Assert.True(Harness.RunUntil(() => ui.m_RewardCntText.text == "0", 300));
+		Assert.Equal(wt + 6, UserMain.instance.playerPoint(MoneyType.WtBell));
+		Assert.Equal(wt + 6, Harness.Record.WtBell);
+
+		// Each cheer brings the guild one exp; the contribution list ranks members by it.
+		var ratio = Open<UI_GuildContributionRatio>("UI_RH/GuildUI/UI_GuildContributionRatio");
+		EngineHost.Step();
+		ratio.Init();
+		Assert.True(Harness.RunUntil(() => ratio.gameObject.activeSelf, 300));
+		Assert.StartsWith("2/", ratio.TxtExp.text);
+		Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<ContributionRatioItem>().Length);
+
+		UIManager.instance.addUIMenu(UI_InfoType.GuildEncourageHis, null);
+		var his = Assert.IsType<UI_GuildEncourageHis>(UIManager.instance.NowUiBase());
+		Assert.True(Harness.RunUntil(() => UnityEngine.Object.FindObjectOfType<EncourageHisListItem>() != null, 300));
+		Assert.False(his.m_EmptyText.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void GuildRankingTabListsGuildsByPointsAfterTheOwnGuildRow()
+	{
+		// UI_Ranking cannot open (its tab label arrays are empty placeholders); its guild-battle
+		// tab sends BldAlcRank and hands the reply to RankBattleManager, as done here.
+		Harness.ToLobby();
+		var rival = NewPlayer("Rival");
+		PostAs(rival, "CreateBldAlc", "\"GudNm\":\"Bears\"");
+		var host = NewPlayer("Host");
+		PostAs(host, "CreateBldAlc", "\"GudNm\":\"Foxes\"");
+		Harness.s_web.FindGuild("Bears").Points = 200;
+		Harness.s_web.FindGuild("Foxes").Points = 50;
+		JoinThroughList(host.GuildIdx, 1);
+		Assert.True(Harness.RunUntil(() => GuildManager.instance.myGuildData.name == "Foxes", 300));
+
+		var tab = RankingSmallTabType.GuildBattle;
+		NetManager.instance.Send_RankList(NetRequest.BldAlcRank, d => RankBattleManager.instance.updateRankList(RankingTabType.Guild, tab, d));
+		Assert.True(Harness.RunUntil(() => RankBattleManager.instance.haveRanking(RankingTabType.Guild, tab), 300));
+		var list = RankBattleManager.instance.getRankList(RankingTabType.Guild, tab);
+		Assert.True(list[0].isMyRank);
+		Assert.Equal(("Foxes", 2, 50), (list[0].GuildName, list[0].GuildRanking, list[0].GuildRankingPoint));
+		Assert.Equal(("Bears", 1), (list[1].GuildName, list[1].GuildRanking));
+		Assert.Equal(("Foxes", 2), (list[2].GuildName, list[2].GuildRanking));
+	}
+
+	/// <summary>A stand-in web address whose replies the test scripts (null: never answer); it keeps each request's name and data.</summary>
+	sealed class ScriptedWeb : IDisposable
+	{
+		readonly HttpListener m_listener = new HttpListener();
+		public Func<string, string> Reply = name => null;
+		public readonly List<(string name, string data)> Requests = new List<(string, string)>();
+		public readonly string Url;
+		public ScriptedWeb()
+		{
+			var l = new TcpListener(IPAddress.Loopback, 0);
+			l.Start();
+			int port = ((IPEndPoint)l.LocalEndpoint).Port;
+			l.Stop();
+			Url = "http://127.0.0.1:" + port + "/game";
+			m_listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+			m_listener.Start();
+			new System.Threading.Thread(() =>
+			{
+				try
+				{
+					while (true)
+					{
+						HttpListenerContext ctx = m_listener.GetContext();
+						string[] seg = ctx.Request.Url.AbsolutePath.Trim('/').Split('/');
+						string body = new StreamReader(ctx.Request.InputStream).ReadToEnd();
+						string data = body.StartsWith("data=") ? WebUtility.UrlDecode(body.Substring(5).Split('&')[0]) : body;
+						lock (Requests) Requests.Add((seg[seg.Length - 1], data));
+						string reply = Reply(seg[seg.Length - 1]);
+						if (reply == null) continue;
+						byte[] b = Encoding.UTF8.GetBytes(reply);
+						ctx.Response.OutputStream.Write(b, 0, b.Length);
+						ctx.Response.Close();
+					}
+				}
+				catch (Exception) { }
+			}) { IsBackground = true }.Start();
+		}
+		public int Count(string name) { lock (Requests) return Requests.FindAll(r => r.name == name).Count; }
+		public List<string> Names() { lock (Requests) return Requests.ConvertAll(r => r.name); }
+		public void Dispose() { m_listener.Abort(); }
+	}
+
+	[Fact]
+	public void FailedReplyDropsTheQueuedRequestsAndIsReportedByErrLog()
+	{
+		Harness.ToLobby();
+		using var web = new ScriptedWeb();
+		// A page that is not JSON (1000 characters) and a reply with an error code.
+		web.Reply = name => name == "GetPostLst" ? new string('x', 1000) : name == "GetChatBlc" ? "{\"ErrCode\":7}" : "{\"Data\":{\"ResultCode\":0}}";
+		URLData.WebServerURL = web.Url;
+		NetManager.instance.GetPostData(d => { });
+		NetManager.instance.SendGetChatBlock(d => { });
+		Assert.True(Harness.RunUntil(() => web.Count("ErrLog") == 1, 300));
+		Harness.RunUntil(() => false, 10);
+		Assert.Equal(new[] { "GetPostLst", "ErrLog" }, web.Names());
+		using (var log = System.Text.Json.JsonDocument.Parse(web.Requests[1].data))
+		{
+			Assert.Equal((int)NetRequest.GetPostLst, log.RootElement.GetProperty("protocol").GetInt32());
+			Assert.Equal(new string('x', 320), log.RootElement.GetProperty("receive").GetString());
+			Assert.Equal(UserMain.instance.UserID, log.RootElement.GetProperty("UserID").GetInt64());
+		}
+
+		NetManager.instance.SendGetChatBlock(d => { });
+		Assert.True(Harness.RunUntil(() => web.Count("ErrLog") == 2, 300));
+		Assert.Equal(new[] { "GetPostLst", "ErrLog", "GetChatBlc", "ErrLog" }, web.Names());
+		using (var log = System.Text.Json.JsonDocument.Parse(web.Requests[3].data))
+			Assert.Equal("{\"ErrCode\":7}", log.RootElement.GetProperty("receive").GetString());
+	}
+
+	[Fact]
+	public void ClockFollowsTheServerTimeGapAndZeroTimesMeanNone()
+	{
+		Harness.ToLobby();
+		using var web = new ScriptedWeb();
+		string ahead = DateTime.Now.AddSeconds(90).ToString("yyyy-MM-dd HH:mm:ss");
+		web.Reply = name => "{\"Data\":{\"ResultCode\":0,\"ServerTime\":\"" + ahead + "\"}}";
+		URLData.WebServerURL = web.Url;
+		TimeManager.instance.GetServerTime();
+		Assert.True(Harness.RunUntil(() => TimeManager.instance.timeGapSec > 0, 300));
+		Assert.InRange(TimeManager.instance.timeGapSec, 88, 91);
+		Assert.InRange((TimeManager.instance.Now - DateTime.Now).TotalSeconds, 88, 91);
+		Assert.Equal(DateTime.MinValue, TimeManager.instance.ParseExact(""));
+		Assert.Equal(DateTime.MinValue, TimeManager.instance.ParseExact("0000-00-00 00:00:00"));
+		Assert.Equal(new DateTime(2020, 1, 2, 3, 4, 5), TimeManager.instance.ParseExact("2020-01-02 03:04:05"));
+	}
+
+	[Fact]
+	public void IdleHeartbeatAfterSixMinutesAndUnansweredRequestRetriesThenRelogsIn()
+	{
+		Harness.ToLobby();
+		using var silent = new ScriptedWeb();
+		URLData.WebServerURL = silent.Url;
+		Time.timeScale = 30f;	// one engine second a frame
+		Harness.RunUntil(() => !NetManager.instance.bConnecting, 100);
+		float t0 = Time.time;
+		Harness.RunUntil(() => Time.time - t0 >= 355f, 400);
+		Assert.Equal(0, silent.Count("HeartBeat"));
+		Assert.True(Harness.RunUntil(() => NetManager.instance.getNowNetReq == NetRequest.HeartBeat, 20));
+		Assert.InRange(Time.time - t0, 360f, 362f);
+		Assert.True(Harness.RunUntil(() => silent.Count("HeartBeat") == 1, 30));
+
+		// No answer: the retry popup comes 20 s (engine time) after the send, not before.
+		float t1 = Time.time;
+		PopupControl Retry() => PopUpManager.instance.getLastPopUp() is PopupControl c && c.popupData.subtext == TextData.PopUpText[2] ? c : null;
+		Assert.True(Harness.RunUntil(() => Retry() != null, 40));
+		Assert.InRange(Time.time - t1, 19f, 22f);
+		var pop = Retry();
+		Assert.Equal(PopupType.Choise, pop.popupData.type);
+		pop.TouchYesButton();
+		Assert.True(Harness.RunUntil(() => silent.Count("HeartBeat") == 2, 60));
+		Assert.True(Harness.RunUntil(() => Retry() != null && Retry() != pop, 420));
+
+		// "No" drops the request and logs in again from the title.
+		Time.timeScale = 1f;
+		Retry().TouchBackButton();
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState != MainState.Menu, 300));
+		Assert.Equal(NetRequest.BaseURL, NetManager.instance.getNowNetReq);
+	}
+}
