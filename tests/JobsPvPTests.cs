@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 public class JobsPvPTests
@@ -20,6 +21,27 @@ public class JobsPvPTests
 		return Assert.IsType<T>(UIManager.instance.NowUiBase());
 	}
 
+	// Label rows of a prefab: each TextReSize writes through its TextMesh.
+	static List<TextReSize> Labels(Component prefab, int count)
+	{
+		var labels = Harness.Blanks<TextReSize>(prefab, count);
+		foreach (var l in labels) l.m_TextMesh = l.gameObject.AddComponent<TextMesh>();
+		return labels.ToList();
+	}
+
+	// Parts with serialized content of their own (a TextLabel's TextMesh): placeholder prefabs moved under the owner.
+	static int s_part;
+	static T[] Parts<T>(Component owner, int count) where T : Component
+	{
+		var items = new T[count];
+		for (int i = 0; i < count; i++)
+		{
+			items[i] = Harness.Prefab<T>("UI_RH/PvP" + typeof(T).Name + ++s_part);
+			items[i].transform.SetParent(owner.transform);
+		}
+		return items;
+	}
+
 	static T Now<T>() where T : UIBase { Settle(); return Assert.IsType<T>(UIManager.instance.NowUiBase()); }
 
 	[Fact]
@@ -27,22 +49,32 @@ public class JobsPvPTests
 	{
 		Harness.ToLobby();
 		var rec = Harness.Record;
-		// RankBattle_Select's 5v5 button (the screen itself indexes the empty Reward15Tr list).
-		NetManager.instance.Send_PvpEnter(RankBattleManager.instance.setRankUserBattleDataOpenUI, null);
+		// The select screen's two RK15 reward slots; the entry screen's four role filters and five party slots a side.
+		var sel = Harness.Prefab<RankBattle_Select>("UI_RH/RankBattle_Select");
+		sel.Reward15Tr = Harness.Blanks<Transform>(sel, 2).ToList();
+		var ent = Harness.Prefab<RankBattle_GameEnter>("UI_RH/RankBattle_GameEnter");
+		ent.m_aTypeBtn = Harness.Blanks<tk2dUIItem>(ent, 4);
+		ent.m_aSp_TypeBtn = Harness.Blanks<tk2dSlicedSprite>(ent, 4);
+		ent.m_aSp_TypeText = Harness.Blanks<tk2dSprite>(ent, 4);
+		ent.m_aPartyTr = Harness.Blanks<Transform>(ent, 5);
+		ent.m_aRivalPartyTr = Harness.Blanks<Transform>(ent, 5);
+		Open<RankBattle_Select>(UI_InfoType.RankBattle_Select).BtnRank5Enter.SimulateClick();
 		var main = Now<RankBattle_Main>();
 		Assert.Equal("3", main.m_RankingPoint.text);
 		Assert.Equal("UserBattle 3", main.m_myRankCls.text);
-		Assert.Contains(RankBattleManager.instance.rankUserList, u => u.NkNm == "Rival1" && u.RkNum == 1);
 
-		// Challenge Rival1 (rank 1) with heroes 1 and 2: the battle loads.
-		RankUserData foe = RankBattleManager.instance.rankUserList.First(u => u.NkNm == "Rival1");
-		NetManager.instance.send_SetParties(0, new List<int> { 1, 2 }, null);
-		GameData.battlePartyList = new List<int> { 1, 2 };
-		RankBattleManager.instance.battleEnemyUser = foe;
-		RankBattleManager.instance.startRankBattle();
+		// Challenge Rival1 (rank 1), seat heroes 1 and 2, start: the party is saved and the battle loads.
+		var item = main.GetComponentsInChildren<RankBattle_RivalListItem>().First(i => i.userData.NkNm == "Rival1");
+		Assert.Equal(1, item.userData.RkNum);
+		item.m_Btn_Challenge.SimulateClick();
+		var enter = Now<RankBattle_GameEnter>();
+		Assert.Equal("Rival1", enter.m_RivalName.text);
+		Assert.Equal(2, enter.m_aRivalPartyList.Count);
+		foreach (int id in new[] { 1, 2 }) enter.m_aUnitList.First(u => u.m_Data.unitTableID == id).m_UnitIconObj.SimulateClick();
+		enter.m_Btn_Start.SimulateClick();
 		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.LoadUserBattle, 600));
 		Assert.Equal(4, RankBattleManager.instance.todayBattleCnt);
-		Assert.Equal(new List<int> { 1, 2 }, rec.Parties[0][0]);
+		Assert.Equal(new List<int> { 1, 2 }, rec.Parties[0][0].OrderBy(i => i).ToList());
 		Assert.True(RankBattleManager.instance.BattleCoolTime > TimeManager.instance.Now);
 
 		// A win over rank 1 swaps the ranks and shows the win result.
@@ -66,19 +98,36 @@ public class JobsPvPTests
 	{
 		Harness.ToLobby();
 		var rec = Harness.Record;
-		// The 15 button's call (the level-30 gate stands in front of it on the screens).
-		NetManager.instance.Send_RankBattle15Enter(RankBattle15Manager.instance.setRankUserBattle15DataOpenUI);
+		// The 15 mode opens at level 30; the entry screen shows each side's three rounds of five.
+		rec.Level = DefineClass.PVP15_LEVEL;
+		NetManager.instance.GetUserInfo(UserMain.instance.set_UserData);
+		Settle();
+		var sel = Harness.Prefab<RankBattle_Select>("UI_RH/RankBattle_Select");
+		sel.Reward15Tr = Harness.Blanks<Transform>(sel, 2).ToList();
+		var ent = Harness.Prefab<UI_RankBattle15Enter>("UI_RH/RankBattle15_GameEnter");
+		foreach (var side in new[] { ent.m_MyInfo, ent.m_EnemyInfo })
+		{
+			side.m_Round1Tr = Harness.Blanks<Transform>(side, 5);
+			side.m_Round2Tr = Harness.Blanks<Transform>(side, 5);
+			side.m_Round3Tr = Harness.Blanks<Transform>(side, 5);
+		}
+		Open<RankBattle_Select>(UI_InfoType.RankBattle_Select).BtnRank15Enter.SimulateClick();
 		var main = Now<RankBattle15_Main>();
 		// Rivals hold 1300, 1200 and 1100 points, so the new player's 1000 ranks below them.
 		Assert.True(int.Parse(main.m_RankingPoint.text) >= 4);
 		Assert.Contains("1000", main.m_MyPointText.text);
 		Assert.Equal(3, rec.Parties[3].Count);
 
-		RankBattle15_UserData foe = RankBattle15Manager.instance.rankUserList.First(u => u.nickName == "Rival2");
-		RankBattle15Manager.instance.battleEnemyUser = foe;
-		RankBattle15Manager.instance.RankBattle15Start();
+		// Challenge Rival2: the entry screen shows both teams; Start spends an entry and loads the battle.
+		var item = main.GetComponentsInChildren<RankBattle15_RivalListItem>().First(i => i.userData.nickName == "Rival2");
+		item.m_Btn_Challenge.SimulateClick();
+		var enter = Now<UI_RankBattle15Enter>();
+		Assert.Equal("Rival2", enter.m_EnemyInfo.m_NickName.text);
+		Assert.NotEmpty(enter.m_EnemyInfo.m_Round1Tr[0].GetComponentsInChildren<Unit_IconObj>());
+		enter.m_StartBtn.SimulateClick();
 		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.LoadRankBattle15, 600));
 		Assert.Equal(4, rec.Rk15Cnt);
+		Assert.Equal("Rival2", RankBattle15Manager.instance.battleEnemyUser.nickName);
 
 		// Rounds won, lost, won: +20 -5 points and 200 gold; two round wins show the win result.
 		long gold = UserMain.instance.playerPoint(MoneyType.Gold);
@@ -104,22 +153,52 @@ public class JobsPvPTests
 		Harness.ToLobby();
 		var rec = Harness.Record;
 		var mng = ColosseumOfBloodManager.instance;
-		// UICounterAttack's colosseum gate: party list, BloodsEnter, then the colosseum screen.
-		mng.LoadPartList();
-		NetManager.instance.SendBloodsEnter(mng.SetData);
-		Settle();
+		// The hub's five menu buttons and one world's star row; the colosseum's six league rows and
+		// 15 party slots (the party screen's too, with its four sort buttons); the entry's 15 slots a side.
+		var hub = Harness.Prefab<UICounterAttack>("UI_RH/CounterAttack");
+		hub.MenuBtns = Harness.Blanks<tk2dUIItem>(hub, 5).ToList();
+		hub.TxtGetStartCountList = Harness.Blanks<TextMesh>(hub, 1).ToList();
+		hub.BtnAcheveList = Harness.Blanks<tk2dUIItem>(hub, 1).ToList();
+		hub.GetStarComEffList = Harness.Blanks<GameObject>(hub, 1).ToList();
+		var col = Harness.Prefab<UIColosseumOfBlood>("UI_RH/ColosseumOfBlood");
+		col.TxtLeagueTitleList = Labels(col, 6);
+		col.TxtLeagueUserCountList = Labels(col, 6);
+		col.PartyPosList = Harness.Blanks<Transform>(col, 15).ToList();
+		var set = Harness.Prefab<ColosseumOfBloodPartySet>("UI_RH/ColosseumOfBloodPartySet");
+		set.PartyPosList = Harness.Blanks<tk2dUIItem>(set, 15).ToList();
+		set.BtnSort = Harness.Blanks<tk2dUIItem>(set, 4).ToList();
+		set.BtnSortBg = Harness.Blanks<tk2dSlicedSprite>(set, 4).ToList();
+		set.BtnSortTxt = Labels(set, 4);
+		var win = Harness.Prefab<PvpResult_Clear>("UI_RH/RankBattle_Win");
+		win.m_winShowObjs = Harness.Blanks<GameObject>(win, 1);
+		var ent = Harness.Prefab<ColosseumOfBloodGameEnter>("UI_RH/ColosseumOfBloodGameEnter");
+		ent.m_aPartyTr = Harness.Blanks<Transform>(ent, 15);
+		ent.m_aRivalPartyTr = Harness.Blanks<Transform>(ent, 15);
+		Open<UICounterAttack>(UI_InfoType.CounterAttack).MenuBtns[3].SimulateClick();
+		var screen = Now<UIColosseumOfBlood>();
 		Assert.Equal(1000, mng.LeagueRankScore);
 		Assert.Equal(10, mng.TicketCnt);
+		Assert.Equal("FloorName 1", screen.TxtLeagueTitleList[0].text);
+		Assert.True(screen.TxtEmptyParty.gameObject.activeSelf);
 
-		// Start: a partner near the player's points, a ticket spent, then the battle loads.
-		NetManager.instance.SendBloodsGetPartner(mng.SetRivalData, null);
-		Settle();
-		Assert.NotNull(mng.RivalData);
-		NetManager.instance.SendBloodsCombatStart(mng.RivalData.UserID, mng.RivalData.ServerIdx, null);
-		Settle();
+		// Party: hero 1 in slot 0, hero 2 in slot 1, saved; back on the colosseum it shows.
+		screen.BtnPartyChange.SimulateClick();
+		var party = Now<ColosseumOfBloodPartySet>();
+		var icons = party.GetComponentsInChildren<Unit_IconObj>();
+		party.PartyPosList[0].SimulateClick();
+		icons.First(u => u.m_Data.unitTableID == 1).m_UnitIconObj.SimulateClick();
+		party.PartyPosList[1].SimulateClick();
+		icons.First(u => u.m_Data.unitTableID == 2).m_UnitIconObj.SimulateClick();
+		party.BtnOk.SimulateClick();
+		Assert.Same(screen, Now<UIColosseumOfBlood>());
+		Assert.Equal(new List<int> { 1, 2, 0, 0, 0 }, rec.Parties[4][0]);
+		Assert.False(screen.TxtEmptyParty.gameObject.activeSelf);
+
+		// Start: a partner near the player's points, a ticket spent, the entry screen counts down, the battle loads.
+		screen.BtnStartBattle.SimulateClick();
+		var enter = Now<ColosseumOfBloodGameEnter>();
 		Assert.Equal(9, rec.BldRkCnt);
-		GameData.battlePartyList = new List<int> { 1 };
-		mng.UserBattleRun();
+		Assert.Equal(mng.RivalData.NkNm, enter.m_RivalName.text);
 		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.LoadColosseumOfBloodBattle, 600));
 		Assert.Same(mng.RivalData, RankBattleManager.instance.battleEnemyUser);
 
@@ -137,6 +216,36 @@ public class JobsPvPTests
 		Settle();
 		Assert.True(mng.BattleHistoryList[0].isWin);
 		Assert.Equal(20, mng.BattleHistoryList[0].addPoint);
+	}
+
+	[Fact]
+	public void ThreeBattlePartyOfThreeJoinsTheMatchQueue()
+	{
+		Harness.ToLobby();
+		// The party screen's four role filters and its three hero stands.
+		var set = Harness.Prefab<ThreeBattle_SetParty>("UI_RH/ThreeBattle_SetParty");
+		set.m_aTypeBtn = Harness.Blanks<tk2dUIItem>(set, 4);
+		set.m_aSp_TypeBtn = Harness.Blanks<tk2dSlicedSprite>(set, 4);
+		set.m_aSp_TypeText = Harness.Blanks<tk2dSprite>(set, 4);
+		set.m_Effect = Harness.Blanks<GameObject>(set, 3);
+		set.unitPos = Harness.Blanks<Transform>(set, 3);
+		Open<NetworkDungeonMain>(UI_InfoType.NetDungeonMainUI).m_Pvp.m_Btn.SimulateClick();
+		var party = Now<ThreeBattle_SetParty>();
+		Assert.True(party.m_Btn_Start.gameObject.activeSelf);
+
+		// Two heroes are too few; the third fills the stands and Start joins the live match queue.
+		foreach (int id in new[] { 1, 2 }) party.m_aUnitList.First(u => u.m_Data.unitTableID == id).m_UnitIconObj.SimulateClick();
+		Assert.True(party.m_Effect[1].activeSelf);
+		Assert.False(party.m_Effect[2].activeSelf);
+		party.m_Btn_Start.SimulateClick();
+		Assert.False(ThreeBattleManager.instance.JoinPvp);
+		party.m_aUnitList.First(u => u.m_Data.unitTableID == 3).m_UnitIconObj.SimulateClick();
+		Assert.True(party.m_Effect[2].activeSelf);
+		Assert.True(Harness.RunUntil(() => NetSockets.instance.Check_RaidConnect(), 600));
+		party.m_Btn_Start.SimulateClick();
+		Assert.True(ThreeBattleManager.instance.JoinPvp);
+		Assert.Equal(new List<int> { 1, 2, 3 }, UserMain.instance.get_PartyInfo(DungeonType.Three, 0));
+		Assert.Same(party.partyUnitTableList, GameData.battlePartyList);
 	}
 
 	[Fact]
@@ -232,7 +341,15 @@ public class JobsPvPTests
 	{
 		Harness.ToLobby();
 		var rec = Harness.Record;
-		// Found a guild from the guild list, then the guild menu's boss raid button.
+		// The guild screens' six tab buttons; the raid's two turnout bonus rows.
+		var top = Harness.Prefab<UI_Guild>("UI_RH/GuildMain").m_GuildTopMenu;
+		top.m_aBtn = Harness.Blanks<tk2dUIItem>(top, 6);
+		top.m_aBtnObj = Harness.Blanks<GameObject>(top, 6);
+		var turnout = Harness.Prefab<UI_GuildBossRaidRH>("UI_RH/GuildBossRaid").m_BossRaidEnterInfoWindow;
+		turnout.m_CheckIcon = Harness.Blanks<tk2dSprite>(turnout, 2);
+		turnout.m_EnterInfoText = Parts<TextLabel>(turnout, 2);
+		turnout.m_RewardPerText = Harness.Blanks<tk2dTextMesh>(turnout, 2);
+		// Found a guild from the guild list, then the guild menu's boss raid tab.
 		UIManager.instance.addBotUIMenu(UI_InfoType.GuildList);
 		var list = (UI_GuildList)UIManager.instance.NowUiBase();
 		Settle();
@@ -241,7 +358,8 @@ public class JobsPvPTests
 		Assert.True(Harness.RunUntil(() => UserMain.instance.GuildIdx != 0, 300));
 		UIManager.instance.addBotUIMenu(UI_InfoType.GuildMain);
 		Assert.True(Harness.RunUntil(() => GuildManager.instance.myGuildData.name == "Raiders", 300));
-		var raid = Open<UI_GuildBossRaidRH>(UI_InfoType.GuildBossRaid);
+		Assert.IsType<UI_Guild>(UIManager.instance.NowUiBase()).m_GuildTopMenu.m_aBtn[2].SimulateClick();
+		var raid = Now<UI_GuildBossRaidRH>();
 		GuildRaidData data = GuildManager.instance.guildRaidData;
 		Assert.True(data.check_GuildRaidTime());
 		Assert.True(raid.m_BattleTimeObj.activeSelf);
@@ -249,10 +367,26 @@ public class JobsPvPTests
 		Assert.Equal(24641, data.OpenStgIdx);
 		Assert.Equal(100000, data.BossHp);
 
-		// UI_BossRaidEnterRH's start and Result_BossRaid's end: one entry, 30000 damage, ranked first.
-		NetManager.instance.Send_GuildRaidStart(data.OpenStgIdx, d => GuildManager.instance.set_GuildRaidData(JsonDecode.toInt(JsonKey.RaidEnterCnt, d), JsonDecode.toInt(JsonKey.BossHp, d)));
-		Settle();
-		Assert.Equal(1, data.RaidEnterCnt);
+		Assert.Equal(3, data.RaidEnterCnt);
+
+		// Start: the entry screen (four role filters, five party slots) with heroes 1 and 2 seated
+		// spends one of three entries and loads the raid at the open stage.
+		var ent = Harness.Prefab<UI_BossRaidEnterRH>("UI_RH/UI_BossRaidEnter");
+		ent.m_aTypeBtn = Harness.Blanks<tk2dUIItem>(ent, 4);
+		ent.m_aSp_TypeBtn = Harness.Blanks<tk2dSlicedSprite>(ent, 4);
+		ent.m_aSP_TypeText = Harness.Blanks<tk2dSprite>(ent, 4);
+		ent.m_aPartyTr = Harness.Blanks<Transform>(ent, 5);
+		raid.m_StartBtn.SimulateClick();
+		var enter = Now<UI_BossRaidEnterRH>();
+		Assert.Equal(24641, enter.stageIndex);
+		foreach (int id in new[] { 1, 2 }) enter.m_aUnitList.First(u => u.m_Data.unitTableID == id).m_UnitIconObj.SimulateClick();
+		enter.m_StageStart.SimulateClick();
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.LoadRaidBattle, 600));
+		Assert.Equal(2, data.RaidEnterCnt);
+		Assert.Equal(2, rec.GrLeft);
+		Assert.Equal(new List<int> { 1, 2 }, GameData.battlePartyList.OrderBy(i => i).ToList());
+
+		// Result_BossRaid's end: 30000 damage, ranked first.
 		NetManager.instance.Send_GuildRaidEnd(data.OpenStgIdx, 30000, 1, new List<int>(), d => GuildManager.instance.set_GuildRaidResult(30000, d));
 		Settle();
 		Assert.Equal(70000, data.BossHp);

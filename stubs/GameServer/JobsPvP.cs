@@ -19,7 +19,7 @@ namespace GameServer
 		public List<object> BldHis = new List<object>();
 		public long WbTotalDmg, WbTodayDmg;
 		public List<int> WbAttacked = new List<int>();
-		public int CbrFreCnt = 5, BlkCo;
+		public int CbrFreCnt = 5, BlkCo, GrLeft = 3;
 		public List<List<int>>[] Parties = new List<List<int>>[8];
 	}
 
@@ -60,11 +60,14 @@ namespace GameServer
 
 		/// <summary>
 		/// RankUserData's list form: UserID, UserLv, (unused), NkNm, RkNum, MonFP, RepMonIdx, FrmIdx, GuildNm.
+		/// The screen lists five rivals: the best-ranked five.
 		/// </summary>
 		List<object> rankRows(Player p)
 		{
 			List<object> rows = new List<object>();
-			foreach (Player o in rivals(p))
+			List<Player> lst = rivals(p);
+			lst.Sort((a, b) => a.RkNum.CompareTo(b.RkNum));
+			foreach (Player o in lst.GetRange(0, Math.Min(5, lst.Count)))
 				rows.Add(new List<object> { o.UserID, o.Level, 0, o.NickName, o.RkNum, power(o), o.RepMonIdx, 0, "" });
 			return rows;
 		}
@@ -81,11 +84,14 @@ namespace GameServer
 
 		/// <summary>
 		/// RankBattle15_UserData's list form: UserID, UserLv, NkNm, RkNum, power, point, RepMonIdx, FrmIdx.
+		/// The five with the most points.
 		/// </summary>
 		List<object> rank15Rows(Player p)
 		{
 			List<object> rows = new List<object>();
-			foreach (Player o in rivals(p))
+			List<Player> lst = rivals(p);
+			lst.Sort((a, b) => b.Rk15P.CompareTo(a.Rk15P));
+			foreach (Player o in lst.GetRange(0, Math.Min(5, lst.Count)))
 				rows.Add(new List<object> { o.UserID, o.Level, o.NickName, rank15(o), power(o), o.Rk15P, o.RepMonIdx, 0 });
 			return rows;
 		}
@@ -139,7 +145,7 @@ namespace GameServer
 		/// </summary>
 		class GuildRaid
 		{
-			public int SetStg, OpenStg, BossHp, EnterCnt;
+			public int SetStg, OpenStg, BossHp;
 			public Dictionary<long, long> Dmg = new Dictionary<long, long>();
 		}
 		readonly Dictionary<int, GuildRaid> m_guildRaids = new Dictionary<int, GuildRaid>();
@@ -168,12 +174,12 @@ namespace GameServer
 		/// <summary>
 		/// The raid runs through the day (00:00 to 24:00).
 		/// </summary>
-		Dictionary<string, object> guildRaidInfo(GuildRaid g)
+		Dictionary<string, object> guildRaidInfo(GuildRaid g, Player p)
 		{
 			List<object> dmg = new List<object>();
 			foreach (KeyValuePair<long, long> kv in g.Dmg) dmg.Add(new List<object> { kv.Key.ToString(), kv.Value });
 			Dictionary<string, object> r = ok();
-			r["SetStgIdx"] = g.SetStg; r["OpenStgIdx"] = g.OpenStg; r["BossHp"] = g.BossHp; r["RaidEnterCnt"] = g.EnterCnt;
+			r["SetStgIdx"] = g.SetStg; r["OpenStgIdx"] = g.OpenStg; r["BossHp"] = g.BossHp; r["RaidEnterCnt"] = p.GrLeft;
 			r["RaidEnterMemCnt"] = g.Dmg.Count; r["JinUserID"] = 0; r["StartTm"] = time(DateTime.Today); r["EndTm"] = time(DateTime.Today.AddDays(1));
 			r["DmgLst"] = dmg;
 			return r;
@@ -410,15 +416,16 @@ namespace GameServer
 				}
 				case "BldAlcRaid":
 					if (p.GuildIdx == 0) return rc(2);
-					return guildRaidInfo(guildRaid(p));
+					return guildRaidInfo(guildRaid(p), p);
 				case "BldAlcRaidStart":
 				{
 					if (p.GuildIdx == 0) return rc(2);
 					GuildRaid g = guildRaid(p);
-					if (num(req, "StgIdx") != g.OpenStg || g.BossHp <= 0) return rc(2);
-					g.EnterCnt++;
+					// RaidEnterCnt is the player's entries left today (of DefineClass.MAX_BossRaidNUM).
+					if (num(req, "StgIdx") != g.OpenStg || g.BossHp <= 0 || p.GrLeft <= 0) return rc(2);
+					p.GrLeft--;
 					List<object> row = guildRaidRow(g.OpenStg);
-					r = ok(); r["RaidEnterCnt"] = g.EnterCnt; r["BossHp"] = g.BossHp;
+					r = ok(); r["RaidEnterCnt"] = p.GrLeft; r["BossHp"] = g.BossHp;
 					r["RaidBoss"] = new Dictionary<string, object> { { "MonIdx", row[2] }, { "MonLv", 10 }, { "EvIdx", 1 }, { "PmtRare", 1 } };
 					return r;
 				}
@@ -431,7 +438,7 @@ namespace GameServer
 					g.Dmg[p.UserID] = (g.Dmg.ContainsKey(p.UserID) ? g.Dmg[p.UserID] : 0) + dmg;
 					// The boss's black coins go to the one who brings its HP to zero.
 					if (g.BossHp == 0) p.BlkCo += Convert.ToInt32(guildRaidRow(g.OpenStg)[1]);
-					r = guildRaidInfo(g); r.Remove("DmgLst"); r["BlkCo"] = p.BlkCo;
+					r = guildRaidInfo(g, p); r.Remove("DmgLst"); r["BlkCo"] = p.BlkCo;
 					return r;
 				}
 				case "GetMonParties":
