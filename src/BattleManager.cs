@@ -2891,15 +2891,14 @@ public class BattleManager
 		}
 	}
 	/// <summary>
-	/// The team argument maps to the opposite counter. Passing Hero lowers the enemy count, and
-	/// passing anything else lowers the player's count. get_TeamUnitNum, get_TeamAllUnitNum and
-	/// revival_Unit use the same mapping, so a change here must be made in all four places. In a
-	/// guild battle, a Hero call that is not a revival also adds one to the kill count that
-	/// set_GuildBattleResult sends.
+	/// The team argument is the dying unit's team: a monster lowers the enemy count (the one
+	/// makeMonster raises and check_BattleEnd reads), a hero the player's count. get_TeamUnitNum,
+	/// get_TeamAllUnitNum and revival_Unit use the same mapping. In a guild battle, an enemy death
+	/// that is not a revival also adds one to the kill count that set_GuildBattleResult sends.
 	/// </summary>
 	public void setUnitDie(TeamType _team, bool _bRevival)
 	{
-		if(_team == TeamType.Hero){
+		if(_team == TeamType.Monster){
 			m_nEnemyTeamCount--;
 			if(battleState == BattleState.GuildBattle && !_bRevival)	m_nGuildBattleKillCount++;
 		}else{
@@ -2908,7 +2907,7 @@ public class BattleManager
 	}
 	public int get_TeamUnitNum(TeamType _team)
 	{
-		if(_team == TeamType.Hero){
+		if(_team == TeamType.Monster){
 			return m_nEnemyTeamCount;
 		}
 		return m_nMyTeamCount;
@@ -2916,7 +2915,7 @@ public class BattleManager
 	//소환 몹 남는 거 확인.
 	public void setSummonUnitDie( TeamType _team )
 	{
-		if(_team == TeamType.Hero)
+		if(_team == TeamType.Monster)
 		{
 			--m_nEnemySummonUnitNum;
 		}else{
@@ -2933,12 +2932,12 @@ public class BattleManager
 	{
 		if(isPvpBattle()  ){
 			
-			if(_team == TeamType.Hero){
+			if(_team == TeamType.Monster){
 				return m_nEnemyTeamCount;
 			}
 			return m_nMyTeamCount;
 		}else{
-			if(_team == TeamType.Hero){
+			if(_team == TeamType.Monster){
 				return m_nEnemySummonUnitNum + m_nEnemyTeamCount;
 			}
 			return m_nMySummonUnitNum + m_nMyTeamCount;
@@ -3619,7 +3618,7 @@ public class BattleManager
 	public void revival_Unit(ComponentController _pCon, float _nHpPer){
 		if(_pCon != null && _pCon.get_AIState() == AIState.TombStone){
 			_pCon.revival_Unit(_nHpPer);
-			if(_pCon.get_TeamType() == TeamType.Hero){
+			if(_pCon.get_TeamType() == TeamType.Monster){
 				m_nEnemyTeamCount++;
 			}else{
 				m_nMyTeamCount++;
@@ -3744,9 +3743,9 @@ public class BattleManager
 			}
 		}
 		
-		// Summons are counted with the same inverted team mapping as setUnitDie. A Hero owner
-		// raises the enemy summon number, and setSummonUnitDie(Hero) lowers it again.
-		if(_teamType == TeamType.Hero )	m_nEnemySummonUnitNum++;
+		// Summons are counted with the same team mapping as setUnitDie. A Monster owner
+		// raises the enemy summon number, and setSummonUnitDie(Monster) lowers it again.
+		if(_teamType == TeamType.Monster )	m_nEnemySummonUnitNum++;
 		else 							m_nMySummonUnitNum++;		
 		
 	}

@@ -548,7 +548,7 @@ public class TableDataManager
 		StageTableData best = null;
 		foreach( StageTableData t in m_DicStageTable.Values )
 		{
-			if( t.dungeonType != _stage.dungeonType || t.stageIndex < _stage.stageIndex || t.bossMonIndex <= 0 )	continue;
+			if( t.dungeonType != _stage.dungeonType || t.stageIndex < _stage.stageIndex || t.stageType != StageType.Boss )	continue;
 			if( best == null || t.stageIndex < best.stageIndex )	best = t;
 		}
 		return best != null ? best.stageData : _stage;

@@ -8,6 +8,7 @@ namespace GameServer
 	{
 		public Dictionary<int, int> StageStars = new Dictionary<int, int>();
 		public int StartedStage;
+		public List<int> StageParty = new List<int>();
 		public int ClrTk = 10;
 		public int GambleGold;
 	}
@@ -30,6 +31,9 @@ namespace GameServer
 					if (p.WtBell < need) return rc(1);
 					p.WtBell -= need;
 					p.StartedStage = Convert.ToInt32(row[0]);
+					p.StageParty.Clear();
+					if (req.TryGetValue("MonLst", out object party) && party is List<object> ids)
+						foreach (object id in ids) p.StageParty.Add(Convert.ToInt32(id));
 					r = ok(); r["CnsmGds"] = StageMoneyWtBell; r["CnsmGdsptn"] = p.WtBell; r["WvLst"] = waves(row);
 					return r;
 				}
@@ -48,12 +52,26 @@ namespace GameServer
 						p.StageStars[stg] = Math.Max(old, stars);
 						pveStageCleared(p, stg);
 						p.Exp += Convert.ToInt32(row[2]) * 10;
+						// Each party unit gains the same experience; the result screen lists them in party order.
+						List<object> mons = new List<object>();
+						foreach (int id in p.StageParty)
+						{
+							OwnedUnit u;
+							if (!p.Units.TryGetValue(id, out u)) continue;
+							u.MonExp += Convert.ToInt32(row[2]) * 10;
+							mons.Add(new Dictionary<string, object> { { "MonIdx", u.MonIdx }, { "MonExp", u.MonExp }, { "MonLv", u.MonLv } });
+						}
+						r["MonLst"] = mons;
 						p.Gold += 100 * stars;
-						p.GambleGold = 100 * stars;
 						r["Goods"] = new List<object> { new List<object> { StageMoneyGold, p.Gold } };
-						// The double-up card game is offered after a clear (Result_Gamble).
-						r["RdChoCheck"] = true; r["MaxRdCho"] = 3; r["RdChoList"] = "";
-						r["BossDrop"] = new Dictionary<string, object> { { "Goods", new List<object> { new List<object> { StageMoneyGold, 100 * stars } } } };
+						// A boss stage's (type column, low 2 bits = 1) boss drops gold, staked in the
+						// double-up card game (Result_Gamble); MaxRdCho 3 lets the first pick win and the second lose.
+						if ((Convert.ToInt32(row[1]) & 3) == 1)
+						{
+							p.GambleGold = 100 * stars;
+							r["RdChoCheck"] = true; r["MaxRdCho"] = 3; r["RdChoList"] = "";
+							r["BossDrop"] = new Dictionary<string, object> { { "DrGoBell", p.GambleGold } };
+						}
 					}
 					r["UserInfo"] = new Dictionary<string, object> { { "UserLv", p.Level }, { "UserExp", p.Exp }, { "WtBell", p.WtBell } };
 					return r;

@@ -311,7 +311,7 @@ namespace GameServer
 				case "GetMonParties" when num(req, "PtnID") == 0: r = ok(); r["MonPartLst"] = new Dictionary<string, object>(); return r;
 				case "Adv":
 					r = ok();
-					r["ComStgLst"] = new List<object>(); r["EnterStgLst"] = new List<object>();
+					r["ComStgLst"] = p.StageStars.Select(st => (object)new List<object> { st.Key, st.Value }).ToList(); r["EnterStgLst"] = new List<object>();
 					r["RstStgLst"] = new List<object>(); r["GetBnsLst"] = new List<object>();
 					return r;
 				case "GetAchiLst": r = ok(); r["AchiLst"] = new List<object>(); return r;
@@ -343,7 +343,7 @@ namespace GameServer
 				{ "Gold", p.Gold }, { "GoBell", p.GoBell }, { "WtBell", p.WtBell }, { "SvBell", p.SvBell },
 				{ "SkPo", p.SkPo }, { "RepMonIdx", p.RepMonIdx }, { "BdIdx", p.BdIdx }, { "VIPLv", p.VIPLv }, { "VIPP", p.VIPP },
 				{ "StgIdx", 0 }, { "TtlFlg", p.TtlFlg }, { "WtBellatime", time(DateTime.Now) }, { "SkPoTime", time(DateTime.Now) },
-				{ "JoinTime", time(p.JoinTime) }, { "TrdStn", p.TrdStn },
+				{ "JoinTime", time(p.JoinTime) }, { "TrdStn", p.TrdStn }, { "ClrTk", p.ClrTk },
 				{ "RsWkDgnCt", p.DgnRsTk.GetValueOrDefault(14) }, { "RsEquiDgnCt", p.DgnRsTk.GetValueOrDefault(15) },
 				{ "PdCnt", p.PdCnt }, { "PdTime", time(DateTime.Now) },
 				{ "TapInfo", p.TapLv.Select(t => (object)new List<object> { t.Key, t.Value }).ToList() },

@@ -273,13 +273,16 @@ namespace GameServer
 			sendRoom(room, Kind.ROOM_OUT);
 		}
 
+		const int RaidBossTableID = 129, RaidBossHP = 100000;
+
 		void sendRoom(Room room, Kind kind)
 		{
 			for (int i = 0; i < room.slots.Length; i++)
 			{
 				Client to = room.slots[i];
 				if (to == null) continue;
-				Packet p = new Packet(kind).B(room.state).I(room.raidIdx).I(0).I(0).B((byte)room.master).B((byte)i).B((byte)room.slots.Length);
+				// The raid boss: the boss monster of the unit table (129) and its HP.
+				Packet p = new Packet(kind).B(room.state).I(room.raidIdx).I(RaidBossTableID).I(RaidBossHP).B((byte)room.master).B((byte)i).B((byte)room.slots.Length);
 				foreach (Client o in room.slots)
 				{
 					p.Z(o != null);
