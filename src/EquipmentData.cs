@@ -19,9 +19,12 @@ public class EquipmentData
 
 	public EquipmentTableData table { get { return TableDataManager.instance.get_EquipmentTableData( tableID ); } }
 
-	public void set_UpgradeEquipment( int _tableID, long _upgradeNum )
+	/// <summary>
+	/// Resets the reinforce values (count, progress) after an evolution; the row stays until the
+	/// unit takes the next one (UnitData.setUpgradeEquipment).
+	/// </summary>
+	public void set_UpgradeEquipment( int _upgradeNum, long _upgradeExp )
 	{
-		tableID = _tableID;
 		equipUpgradeNum = _upgradeNum;
 	}
 

@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>
 /// The calls into the device's native side (country, device id, local push, web view). No native
 /// side runs here: the device facts come from the system, the scheduled pushes are kept in a list,
-/// and a web view opens by URL and reports itself closed at once.
+/// and a web view opens by URL until the user closes it.
 /// </summary>
 public class NativeBinding
 {
@@ -63,10 +63,15 @@ public class NativeBinding
 		localNotifications.Remove(_id);
 	}
 
+	/// <summary>
+	/// The page the web view shows; it stays open until the user closes it (NativeListener.webViewClose).
+	/// </summary>
+	public static string webViewURL;
+
 	public static void StartWebView(string _url, int _width, int _height, bool _bSkipToday, string _param)
 	{
+		webViewURL = _url;
 		Application.OpenURL(_url);
-		NativeListener.instance.webViewClose(string.Empty);
 	}
 
 	public static void shopDeveloperSiteGoogle()

@@ -26,6 +26,7 @@ public class NativeListener : MonoBehaviour
 	/// </summary>
 	public void webViewClose(string _param)
 	{
+		NativeBinding.webViewURL = null;
 		if (webCloseEventDel != null)
 		{
 			webCloseEventDel(_param);

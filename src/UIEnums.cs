@@ -245,12 +245,12 @@ public enum TradeEventInitKind
 }
 
 /// <summary>
-/// Tap skill rows; MaxTapNum counts them (UI_TapMain shows three).
+/// Tap skill rows by their table TapIdx (1 to 3); UI_TapMain shows those below MaxTapNum.
 /// </summary>
 public enum TapType
 {
-	TapDmg,
-	MaxTapNum = 3,
+	TapDmg = 1,
+	MaxTapNum = 4,
 }
 
 /// <summary>

@@ -112,7 +112,7 @@ public class UI_FreeCompanySelectHero : UIBase
     {
         if ( _obj.unitData != null )
         {
-            GameData.SelectedUnit = _obj.unitData;
+            GameData.PartySelectUnit = _obj.unitData;
 
             set_OutPartyUnit();
         }

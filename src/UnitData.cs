@@ -465,7 +465,8 @@ public class UnitData
 
 	public void setUpgradeEquipment( int _slot, int _tableID )
 	{
-		equipmentArr[_slot].set_UpgradeEquipment( _tableID, 0 );
+		equipmentArr[_slot].tableID = _tableID;
+		equipmentArr[_slot].set_UpgradeEquipment( 0, 0 );
 		reset_UnitData();
 	}
 

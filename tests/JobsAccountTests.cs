@@ -234,6 +234,24 @@ public class JobsAccountTests
 	}
 
 	[Fact]
+	public void NewsOpensOneWebViewAtATime()
+	{
+		Harness.ToLobby();
+		Frames();
+		var lobby = Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
+		string news = string.Format("{0}/Info/GetNews?UserID={1}&LggCd={2}", URLData.WebServerURL, UserMain.instance.UserID, Main.instance.language);
+		lobby.m_NewsBtn.SimulateClick();
+		Assert.Equal(news, NativeBinding.webViewURL);
+		// While it is open a second tap opens nothing; once the user closes it, the button works again.
+		NativeBinding.webViewURL = null;
+		lobby.m_NewsBtn.SimulateClick();
+		Assert.Null(NativeBinding.webViewURL);
+		NativeListener.instance.webViewClose(string.Empty);
+		lobby.m_NewsBtn.SimulateClick();
+		Assert.Equal(news, NativeBinding.webViewURL);
+	}
+
+	[Fact]
 	public void NoticePagesOpenInTurnAndSkippedOnesStaySkippedToday()
 	{
 		var list = new List<object>();
@@ -259,19 +277,54 @@ public class JobsAccountTests
 	}
 
 	[Fact]
-	public void StartingHeroChoiceIsStoredAndUnlocksTheFlag()
+	public void StartingHeroesArePickedInThreeStepsAndStored()
 	{
-		// SetMemberMonUI itself indexes its serialized check-mark array (JobCheckImgLst), empty here;
-		// its request and reply run through NetManager and UserMain as the screen sends them.
 		Harness.ToLobby();
+		// The prefab's three check-mark slots and the two candidates' name labels and icon slots.
+		var prefab = Harness.Prefab<SetMemberMonUI>("UI_RH/SetMemberMonUI");
+		prefab.JobCheckImgLst = Harness.Blanks<GameObject>(prefab, 3);
+		prefab.ListUnitName = Harness.Blanks<TextMesh>(prefab, 2);
+		prefab.ListUnitIcon = Harness.Blanks<Transform>(prefab, 2);
+		// Back and OK each sit in their own holder in the button row, which the screen shows or hides.
+		Transform[] holders = Harness.Blanks<Transform>(prefab.BtnParent, 2);
+		prefab.SelectBackBtn.transform.SetParent(holders[0]);
+		prefab.SelectOkBtn.transform.SetParent(holders[1]);
+		// The lobby's chat bubble, a scene object that no code creates, which the screen hides.
+		var chat = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("UI_RH/Chatting_LobbyText"))).GetComponent<Chatting_LobbyText>();
+		Frames();
+		Assert.Same(chat, Chatting_LobbyText.instance);
 		Assert.True(TutoManager.instance.Get_TutoFlagCheck(TutoBitFlag.TUTO_CHOICE_MONLST));
-		bool done = false;
-		NetManager.instance.Send_SetMemberMon("1,128,129", d => { UserMain.instance.set_UnitData(d); done = true; });
-		Assert.True(Replied(() => done));
-		Assert.True(Harness.Record.Units.ContainsKey(128) && Harness.Record.Units.ContainsKey(129));
-		Assert.True(UserMain.instance.get_UnitDataDic.ContainsKey(128));
-		Assert.True(UserMain.instance.get_UnitDataDic.ContainsKey(129));
+		// As the tutorial and the world map open it.
+		UIManager.instance.addUIMenu(UI_InfoType.SetMemberMonUI);
+		var ui = Assert.IsType<SetMemberMonUI>(UIManager.instance.NowUiBase());
+		Assert.Equal(string.Format(TextData.UserInfoText[13], 1), ui.TitleStepText.text);
+		Assert.Equal(new[] { "Unit 1", "Unit 12" }, Array.ConvertAll(ui.ListUnitName, t => t.text));
+		Assert.Equal("Unit 1", ui.NameText.text);
+		Assert.False(ui.StartBtn.gameObject.activeSelf);
+
+		// Step 1 keeps the default (column 0); step 2 takes the other candidate; step 3 is undone once.
+		ui.SelectOkBtn.SimulateClick();
+		Assert.Equal(new[] { "Unit 26", "Unit 60" }, Array.ConvertAll(ui.ListUnitName, t => t.text));
+		Assert.True(ui.JobCheckImgLst[0].activeSelf && !ui.JobCheckImgLst[1].activeSelf);
+		Frames();
+		ui.ListUnitIcon[1].GetComponentInChildren<Unit_IconObj>().m_UnitIconObj.SimulateClick();
+		Assert.Equal("Unit 60", ui.NameText.text);
+		ui.SelectOkBtn.SimulateClick();
+		ui.SelectOkBtn.SimulateClick();
+		Assert.True(ui.StartBtn.gameObject.activeSelf);
+		ui.SelectBackBtn.SimulateClick();
+		Assert.False(ui.StartBtn.gameObject.activeSelf);
+		Assert.Equal(string.Format(TextData.UserInfoText[13], 3), ui.TitleStepText.text);
+		ui.SelectOkBtn.SimulateClick();
+		ui.StartBtn.SimulateClick();
+
+		Assert.True(Replied(() => UIManager.instance.NowUiBase() != ui));
+		Assert.True(Harness.Record.Units.ContainsKey(60) && Harness.Record.Units.ContainsKey(52));
+		Assert.False(Harness.Record.Units.ContainsKey(26));
 		Assert.NotEqual(0, Harness.Record.TtlFlg & (int)TutoBitFlag.TUTO_CHOICE_MONLST);
+		Assert.False(TutoManager.instance.Get_TutoFlagCheck(TutoBitFlag.TUTO_CHOICE_MONLST));
+		Assert.True(UserMain.instance.get_UnitDataDic.ContainsKey(60));
+		Assert.Equal(new List<int> { 1, 60, 52 }, UserMain.instance.get_PartyInfo(DungeonType.Normal, 65));
 	}
 
 	[Fact]
@@ -297,6 +350,51 @@ public class JobsAccountTests
 		Assert.True(Replied(() => PopUpManager.instance.get_PopNum() > 0));
 		Assert.Null(reply);
 		Assert.Equal(gems + 50, Harness.Record.GoBell);
+	}
+
+	// Back to the lobby from the profile window, as from any screen: the lobby's BringIn runs again.
+	static void BackToLobby()
+	{
+		UIManager.instance.TopUiCont.m_UserInfoBtn.SimulateClick();
+		Assert.IsType<User_InfoWindow>(UIManager.instance.NowUiBase()).m_BackBtn.SimulateClick();
+		Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
+	}
+
+	[Fact]
+	public void LobbyShowsTheLoginCalendarOnceWithItsBadgeAfterTheFirstStage()
+	{
+		Harness.ToLobby();
+		Frames(5);
+		var lobby = (LobbyUI3)UIManager.instance.NowUiBase();
+		// Today's login tile is due (index = 6 << 13 | main << 7 | day; main 2 in even months, 3 in odd).
+		int day1 = (6 << 13) | ((TimeManager.instance.Now.Month % 2 == 0 ? 2 : 3) << 7) | 1;
+		Harness.Record.MsnCnt[day1] = 1;
+		MissionManager.instance.get_AllEventData(null);
+		Assert.True(Replied(() => MissionManager.instance.getLoginDayMissionData() != null));
+
+		// No first-entry popup before the starting heroes are chosen and the first stage is cleared.
+		BackToLobby();
+		Frames(30);
+		Assert.True(lobby.m_DailyEventAlarm.activeSelf);
+		Assert.False(UIManager.instance.BotUiCont.m_AlarmIcons[1].activeSelf);
+		Assert.Null(PopUpManager.instance.getLastPopUp());
+
+		bool chosen = false;
+		NetManager.instance.Send_SetMemberMon("1,2,3", d => { TutoManager.instance.Set_TutoFlag(TutoBitFlag.TUTO_CHOICE_MONLST); chosen = true; });
+		Assert.True(Replied(() => chosen));
+		UserMain.instance.set_StageClear(DungeonType.Normal, 65);
+		BackToLobby();
+		Assert.True(Replied(() => PopUpManager.instance.getLastPopUp() is DailyEvent));
+		// Opening the calendar claims today's tile.
+		Assert.True(Replied(() => Harness.Record.MsnDone.Contains(day1)));
+		PopUpManager.instance.releaseAllPopUp();
+		Frames(30);
+
+		// Once a visit: the next return shows none.
+		BackToLobby();
+		Frames(30);
+		Assert.Null(PopUpManager.instance.getLastPopUp());
+		Assert.True(GameData.OpenDailyEvent);
 	}
 
 	[Fact]
@@ -331,79 +429,125 @@ public class JobsAccountTests
 		Frames();
 		Assert.Same(info, UIManager.instance.NowUiBase());
 
-		// The lobby shown again stops in its BringIn at LobbyBotUIControl's alarm icons, a serialized
-		// array that is empty without the prefab; as in Unity the tap's exception ends only that handler.
-		try { info.m_BackBtn.SimulateClick(); } catch (IndexOutOfRangeException) { }
+		info.m_BackBtn.SimulateClick();
 		Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
 		Assert.True(Replied(() => Harness.Record.RepMonIdx == 2));
 	}
 
-	[Fact]
-	public void OptionsBindGuestAccountShowHistoryAndRestartOnLanguageChange()
+	// A label's text mesh, drawn by the mesh renderer that comes with it.
+	static TextMesh TextMeshOf(Component label)
 	{
-		// OptionSetting_Window itself stops in BringIn at m_aSystemOptionText[i] (a serialized array,
-		// empty without the prefab); its buttons' targets run here as it calls them.
-		Harness.ToLobby();
-		GameServer.Player rec = Harness.Record;
-		Assert.True(PlatformManager.instance.isGuestMode);
+		label.gameObject.AddComponent<MeshRenderer>();
+		return label.gameObject.AddComponent<TextMesh>();
+	}
 
-		// Link the guest account: Play Games sign-in, then setBinding (platformLoginResultDel).
-		Dictionary<string, object> bound = null;
-		PlatformManager.instance.Login(LgnChnID.GPGS, (ok, msg) => { if (ok) NetManager.instance.setBinding(d => bound = d); });
-		Assert.True(Replied(() => bound != null));
-		Assert.False(PlatformManager.instance.isGuestMode);
+	[Fact]
+	public void OptionsBindGuestAccountToggleSoundShowHistoryAndRestartOnLanguageChange()
+	{
+		Harness.ToLobby();
+		// The prefab's four system options: button, its image, its on/off text and its label.
+		var prefab = Harness.Prefab<OptionSetting_Window>("UI_RH/OptionSetting_Window");
+		prefab.m_aSystemOptionBtn = Harness.Blanks<tk2dUIItem>(prefab, 4);
+		prefab.m_aSystemOptionBtnImg = Harness.Blanks<tk2dSlicedSprite>(prefab, 4);
+		prefab.m_aSystemOptionBtnText = Harness.Blanks<tk2dSprite>(prefab, 4);
+		prefab.m_aSystemOptionText = Harness.Blanks<TextLabel>(prefab, 4);
+		foreach (TextLabel label in prefab.m_aSystemOptionText) label.textMesh = TextMeshOf(label);
+		GameServer.Player rec = Harness.Record;
+		Frames();
+		UIManager.instance.TopUiCont.m_pRightUI.m_OptionBtn.SimulateClick();
+		var op = Assert.IsType<OptionSetting_Window>(UIManager.instance.NowUiBase());
+		Assert.True(op.m_accPanel.activeSelf);
+		Assert.Equal("UserID:" + UserMain.instance.UserID, op.m_userIDText.text);
+		Assert.True(op.m_bindingBtn.gameObject.activeSelf);
+
+		// Link the guest account: the notice, the platform choice, Play Games, then setBinding.
+		op.m_bindingBtn.SimulateClick();
+		PopUpManager.instance.getLastPopUp().TouchYesButton();
+		Assert.True(op.m_pBindingView.activeSelf);
+		op.m_gpgsLoginBtn.SimulateClick();
+		Assert.True(Replied(() => !op.m_pBindingView.activeSelf));
+		Assert.Equal(TextData.PopUpText[34], PopUpManager.instance.getLastPopUp().popupData.subtext);
+		PopUpManager.instance.getLastPopUp().TouchYesButton();
+		Assert.False(op.m_bindingBtn.gameObject.activeSelf);
 		Assert.Equal(PlatformManager.instance.userID, rec.KakaoID);
 		Assert.Equal((int)LgnChnID.GPGS, rec.LgnChn);
 
-		UIManager.instance.addUIMenu(UI_InfoType.HistoryUI, null);
+		// The option tab: the music switch flips and is stored.
+		op.m_opBtn.SimulateClick();
+		Assert.True(op.m_opPanel.activeSelf && !op.m_accPanel.activeSelf);
+		Assert.Equal(TextData.GlovalText[7], op.m_aSystemOptionText[0].text);
+		bool music = SoundManager.instance.BgSoundOn;
+		op.m_aSystemOptionBtn[0].SimulateClick();
+		Assert.Equal(!music, SoundManager.instance.BgSoundOn);
+		Assert.Equal(music ? 0 : 1, PlayerPrefs.GetInt(TextData.BGSoundkey));
+		op.m_accBtn.SimulateClick();
+
+		op.m_histroyBtn.SimulateClick();
 		var history = Assert.IsType<HistoryUI>(UIManager.instance.NowUiBase());
 		Frames();
 		Assert.Equal(ResourceManager.instance.LoadLocalText(SupportLanguage.ENGLISH, "History"), history.m_Text.text);
 		Assert.False(string.IsNullOrEmpty(history.m_Text.text));
 		history.m_btn.SimulateClick();
-		Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
+		Assert.Same(op, UIManager.instance.NowUiBase());
 
-		PopResult? chosen = null;
-		var pop = Assert.IsType<LanguagePopControl>(PopUpManager.instance.addPopDialog(PopUpUI.LanguagePop,
-			new PopupData(PopupType.Choise, TextData.LanguageText[0], TextData.LanguageText[1], (r, o) => chosen = r)));
+		op.m_languageBtn.SimulateClick();
+		var pop = Assert.IsType<LanguagePopControl>(PopUpManager.instance.getLastPopUp());
 		pop.m_toggleGroub.SelectedIndex = (int)SupportLanguage.zh_cn;
 		pop.m_BtnOK.SimulateClick();
-		Assert.True(Replied(() => chosen == PopResult.Yes));
+		Assert.True(Replied(() => PopUpManager.instance.getLastPopUp()?.popupData?.subtext == TextData.PopUpText[20]));
 		Assert.Equal((int)SupportLanguage.zh_cn, rec.LggCd);
 		Assert.Equal((int)SupportLanguage.zh_cn, Main.instance.language);
 
-		// The restart notice's answer (restartPopResult): back to the title, signed in as before.
-		Main.instance.restartGame(true);
+		// Closing the restart notice restarts: back to the title, signed in as before.
+		PopUpManager.instance.getLastPopUp().TouchYesButton();
 		Assert.True(Harness.RunUntil(() => TitleManager.instance.state == TITLESTATE.GameLoginWait, 600), "state " + TitleManager.instance.state);
 		Assert.Equal(MainState.Title, Main.instance.mainState);
 		Assert.Equal((int)SupportLanguage.zh_cn, Main.instance.language);
 	}
 
+	// World 1's map: a slot for each of its three stages, three stars on each stage icon.
+	static void WorldMapPrefabs()
+	{
+		var world = Harness.Prefab<WorldObj>("UI_RH/WorldMapUI/WorldObj_1");
+		world.m_aStageTr = Harness.Blanks<Transform>(world, 3);
+		var stage = Harness.Prefab<StageObj>("UI_RH/WorldMapUI/StageObj");
+		stage.m_StarImg = Harness.Blanks<tk2dSprite>(stage, 3);
+	}
+
 	[Fact]
-	public void GrowthGuideListsFlaggedStepsAndUnitLinksWaitForTheUnitMenu()
+	public void GrowthGuideFromTheWorldMapListsFlaggedStepsAndJumps()
 	{
 		Harness.ToLobby();
+		WorldMapPrefabs();
+		Frames();
 		// The main party as the party screen saves it; hero 1 holds enough pieces to evolve.
 		UserMain.instance.set_PartyInfo(DungeonType.Normal, 0, new List<int> { 1, 2, 3 });
 		List<bool> flags = UserMain.instance.getGuideNavigationCheckList(DungeonType.Normal, 0);
 		var expected = new List<NavitaionGuideType>();
 		for (int i = 0; i < flags.Count && expected.Count < 4; i++) if (flags[i]) expected.Add((NavitaionGuideType)i);
-		Assert.NotEmpty(expected);
 
-		UIManager.instance.addUIMenu(UI_InfoType.GameGuideUI);
+		((LobbyUI3)UIManager.instance.NowUiBase()).m_StoryBtn.SimulateClick();
+		var map = Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase());
+		Assert.True(map.m_GameGuideBtn.gameObject.activeSelf);
+		map.m_GameGuideBtn.SimulateClick();
 		var guide = Assert.IsType<GameGuideUI>(UIManager.instance.NowUiBase());
 		ResultNavigationObj[] rows = guide.GetComponentsInChildren<ResultNavigationObj>(true);
 		Assert.Equal(expected, Array.ConvertAll(rows, r => r.type));
 		Assert.Equal(new Vector3(0, 134f - 85f * (rows.Length - 1), 0), rows[rows.Length - 1].transform.localPosition);
 
-		Assert.Equal(NavitaionGuideType.UnitEvolution, expected[0]);
 		// Unit links wait for the unit menu (a star on stage 69): the guide stays, with a notice.
+		Assert.Equal(NavitaionGuideType.UnitEvolution, expected[0]);
 		guide.m_RecommendedLinkBtn.SimulateClick();
 		Assert.Same(guide, UIManager.instance.NowUiBase());
 		Assert.Equal(string.Format(TextData.PopUpText[92], new StageData(69).stageNum), PopUpManager.instance.getLastPopUp().popupData.subtext);
+		PopUpManager.instance.getLastPopUp().TouchYesButton();
 
-		// The jump itself (OutBtn brings the lobby in again before the target opens) stops at
-		// LobbyBotUIControl's alarm icons, a serialized array that is empty without the prefab.
+		// The tap-skill point link jumps: the guide and the map close and the tap skill screen opens.
+		Array.Find(rows, r => r.type == NavitaionGuideType.HaveTapSkPoint).m_LinkBtn.SimulateClick();
+		var tap = Assert.IsType<UI_TapMain>(UIManager.instance.NowUiBase());
+		Assert.Equal(3, tap.GetComponentsInChildren<TapSkillListItem>(true).Length);
+		Assert.True(GameData.WorldMapGuideUIOn);
+		Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<WorldMapUI>(), m => m.gameObject.activeInHierarchy);
 	}
 
 	// The device country is the region of the current culture (RegionInfo caches it until cleared).

@@ -55,20 +55,40 @@ public class JobsPvETests
 	{
 		Harness.ToLobby();
 		Harness.Record.DgnCnt[2 << 12] = 1;
-		Open<Dungeon_Daily>(UI_InfoType.DailyDungeon);
+		// The list: an item for each daily world of the table (world n's first stage is n * 8 + 1).
+		var dailyPrefab = Harness.Prefab<Dungeon_Daily>("UI_RH/DailyDungeon");
+		int worlds = 0;
+		while (TableDataManager.instance.get_WorldTableData(new StageData(DungeonType.Daily, worlds * 8 + 1, 0).worldIndex) != null) worlds++;
+		dailyPrefab.m_DungeonList = new DungeonListItem[worlds];
+		for (int n = 0; n < worlds; n++) dailyPrefab.m_DungeonList[n] = Part<DungeonListItem>(dailyPrefab, "World" + n);
+		// The stage window: three stars and three clear-rule labels; then the party screen.
+		var info = Harness.Prefab<UI_NormalStgEnterInfo>("UI_RH/EliteStageInfoEnter");
+		info.m_aStar = Harness.Blanks<tk2dSprite>(info, 3);
+		info.TxtClear = Labels(info, 3);
+		StagePartyPrefab("EliteStageSetPartyEnter");
+
+		// What the lobby's daily gate does.
+		var daily = Open<Dungeon_Daily>(UI_InfoType.DailyDungeon);
 		int world = new StageData(DungeonType.Daily, 1, 0).worldIndex;
 		Assert.Equal(1, UserMain.instance.get_DungeonEnterCount(world));
-		Assert.Equal("World 8256 info", TableDataManager.instance.get_WorldTableData(world).worldInfo);
+		var item = daily.m_DungeonList[0];
+		Assert.True(item.isOpen);
+		Assert.Equal(string.Format(TextData.ElbaText[1], 1), item.TxtOpenCount.text);
+		Harness.RunUntil(() => false, 1);
+		item.m_EnterBtn.SimulateClick();
+		var sel = Assert.IsType<Dungeon_SelectLevel>(UIManager.instance.NowUiBase());
+		Assert.Equal(DungeonType.Daily, GameData.SelectedDungeonType);
+		Assert.Equal("World 8256 info", sel.m_InfoText.text);
 
 		// A reset ticket held on the server (the login's user info carries its count).
 		Harness.Record.DgnRsTk[(int)MoneyType.RsWkDgnCnt] = 2;
 		UserMain.instance.updateSeverPoint(MoneyType.RsWkDgnCnt, 2);
-		GameData.SelectedDungeonType = DungeonType.Daily;
-		GameData.SelectedDungeonDetailType = 0;
-		var sel = Open<Dungeon_SelectLevel>(UI_InfoType.Dungeon_SelectLevel);
-		Assert.Equal("World 8256 info", sel.m_InfoText.text);
+		UIManager.instance.release_UI();
+		item.m_EnterBtn.SimulateClick();
+		sel = Assert.IsType<Dungeon_SelectLevel>(UIManager.instance.NowUiBase());
 		Assert.True(sel.m_ResetBtn.gameObject.activeSelf);
 		Assert.Equal("2", sel.m_RsTkCnt.text);
+		Harness.RunUntil(() => false, 1);
 		sel.m_ResetBtn.SimulateClick();
 		PopUpManager.instance.getLastPopUp().TouchYesButton();
 		Settle();
@@ -76,6 +96,14 @@ public class JobsPvETests
 		Assert.Equal(1, UserMain.instance.playerPoint(MoneyType.RsWkDgnCnt));
 		Assert.Equal(1, Harness.Record.DgnRsTk[(int)MoneyType.RsWkDgnCnt]);
 		Assert.Equal("1", sel.m_RsTkCnt.text);
+
+		// Level 1 at the world's enter level: its stage window, then the party screen starts the fight.
+		SetLevel(TableDataManager.instance.get_WorldTableData(world).enterLevel);
+		sel.m_LevelBtnTrans.GetComponentsInChildren<SelectLevelBtn>()[0].m_Btn.SimulateClick();
+		var stage = Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase());
+		Assert.Equal(TableDataManager.instance.get_StageTableData(GameData.SelectStage.stageIndex).stageName, stage.m_StageTitle.text);
+		stage.m_StageStart.SimulateClick();
+		StartStageWithFirstHero(DungeonType.Daily);
 	}
 
 	/// <summary>
@@ -115,6 +143,16 @@ public class JobsPvETests
 	public void CounterAttackNeedsLevel40ThenPlaysIntroAndListsBossStages()
 	{
 		Harness.ToLobby();
+		// The hub's content: five menu buttons with titles, and the star panel and story button
+		// of its one world.
+		var hubPrefab = Harness.Prefab<UICounterAttack>("UI_RH/CounterAttack");
+		hubPrefab.MenuBtns = new List<tk2dUIItem>(Harness.Blanks<tk2dUIItem>(hubPrefab, 5));
+		hubPrefab.TxtBtnTitle = Labels(hubPrefab, 5);
+		hubPrefab.BtnAcheveList = new List<tk2dUIItem>(Harness.Blanks<tk2dUIItem>(hubPrefab, 1));
+		hubPrefab.TxtGetStartCountList = new List<UnityEngine.TextMesh>(Harness.Blanks<UnityEngine.TextMesh>(hubPrefab, 1));
+		hubPrefab.GetStarComEffList = new List<UnityEngine.GameObject>(Harness.Blanks<UnityEngine.GameObject>(hubPrefab, 1));
+		hubPrefab.BtnWorldInfos = new List<tk2dUIItem>(Harness.Blanks<tk2dUIItem>(hubPrefab, 1));
+		StagePartyPrefab();
 		var lobby = Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
 		lobby.m_CounterAttackBtn.SimulateClick();
 		Harness.RunUntil(() => false, 5);
@@ -131,33 +169,98 @@ public class JobsPvETests
 		Assert.True(Harness.RunUntil(() => UnityEngine.PlayerPrefs.HasKey("CntAtkIntro"), 300));
 		Assert.Equal(UserMain.instance.UserID.ToString(), UnityEngine.PlayerPrefs.GetString("CntAtkIntro"));
 
-		// The stage cards (menu 0 of the counter-attack hub): the first stage is open to start.
-		GameData.init_SelectStage();
-		var list = Open<UI_CtAtkStgEnterList>(UI_InfoType.UI_CtAtkStgLst);
+		// The hub: the first world's stars, then its menu 0 (the stage cards): the first stage is
+		// open to start; its party screen starts the fight.
+		var hub = Assert.IsType<UICounterAttack>(UIManager.instance.NowUiBase());
+		Assert.Equal(TextData.CounterAttackUIText[0], hub.TxtBtnTitle[0].text);
+		int stages = System.Linq.Enumerable.Count(TableDataManager.instance.Dic_StageTableData.Values, t => t.stageData.dungeonType == DungeonType.CtAtk);
+		Assert.Equal(string.Format(TextData.StatInfoText[11], 0, 3 * stages), hub.TxtGetStartCountList[0].text);
+		hub.MenuBtns[0].SimulateClick();
+		Settle();
+		var list = Assert.IsType<UI_CtAtkStgEnterList>(UIManager.instance.NowUiBase());
 		Assert.True(list.BattleStartBtn.gameObject.activeSelf);
 		Assert.Equal(UserMain.instance.playerPoint(MoneyType.ClrTk).ToString(), list.TxtClrTkHavePoint.text);
 		Assert.False(list.TxtClrTkCount.gameObject.activeSelf);
+		// A free alchemy bag slot (the bag's size is the login's AcmBagSize, which the stand-in's
+		// user info does not carry).
+		UserMain.instance.updateSeverPoint(MoneyType.AlchemyBagSize, 10);
+		list.BattleStartBtn.SimulateClick();
+		StartStageWithFirstHero(DungeonType.CtAtk);
+	}
+
+	/// <summary>
+	/// The stage party screen's content (four job tabs, five party slots), one hero from its list
+	/// and Start: the stage battle loads.
+	/// </summary>
+	static void StagePartyPrefab(string screen = "NormalStageSetPartyEnter")
+	{
+		var party = Harness.Prefab<UI_NormalStgEnterSetParty>("UI_RH/" + screen);
+		party.m_aTypeBtn = Harness.Blanks<tk2dUIItem>(party, 4);
+		party.m_aSp_TypeBtn = Harness.Blanks<tk2dSlicedSprite>(party, 4);
+		party.m_aSP_TypeText = Harness.Blanks<tk2dSprite>(party, 4);
+		party.m_aPartyTr = Harness.Blanks<UnityEngine.Transform>(party, 5);
+	}
+
+	static void StartStageWithFirstHero(DungeonType type)
+	{
+		var party = Assert.IsType<UI_NormalStgEnterSetParty>(UIManager.instance.NowUiBase());
+		Assert.Equal(type, GameData.SelectStage.dungeonType);
+		Harness.RunUntil(() => false, 1);
+		var hero = party.m_aUnitList[0];
+		hero.m_UnitIconObj.SimulateClick();
+		Assert.Equal(new List<int> { hero.tableID }, party.partyUnitTableList);
+		party.m_StageStart.SimulateClick();
+		// A party smaller than five, with more units owned, is confirmed first.
+		Assert.True(UserMain.instance.get_UnitCount() > 1);
+		PopUpManager.instance.getLastPopUp().TouchYesButton();
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.LoadGame, 600), "" + Main.instance.mainState);
+		Assert.Equal(new List<int> { hero.tableID }, GameData.battlePartyList);
 	}
 
 	[Fact]
 	public void ElbaTowerBeatFloorOpenChestThenReset()
 	{
+		// Floor 1's team is the first other player on the server (a player made here if none),
+		// with two monsters more: a full team of five, as the party screen's rival slots expect.
 		Harness.ToLobby();
+		Harness.ToLobby();
+		GameServer.Player first = null;
+		for (long id = 10001; id < Harness.Record.UserID && first == null; id++) first = Harness.s_web.FindPlayer(id);
+		first.Units[128] = new GameServer.OwnedUnit { MonIdx = 128 };
+		first.Units[129] = new GameServer.OwnedUnit { MonIdx = 129 };
+		// The party screen's content: four job tabs and five party slots a side.
+		var party = Harness.Prefab<UI_ElbaEnterSetParty2>("UI_RH/ElbaEnterSetPartyUI");
+		party.m_aTypeBtn = Harness.Blanks<tk2dUIItem>(party, 4);
+		party.m_aSp_TypeBtn = Harness.Blanks<tk2dSlicedSprite>(party, 4);
+		party.m_aSp_TypeText = Harness.Blanks<tk2dSprite>(party, 4);
+		party.m_aPartyTr = Harness.Blanks<UnityEngine.Transform>(party, 5);
+		party.m_aRivalPartyTr = Harness.Blanks<UnityEngine.Transform>(party, 5);
 		var elba = Open<ElbaUI>(UI_InfoType.ElbaUI);
 		var em = ElbaManager.instance;
 		// 3 stages: a team and a chest each, and a holy place on stage 2.
 		Assert.Equal(7, elba.elbaRoomList.Count);
 		Assert.Equal(1, em.currentFloor);
 		Assert.Equal(1, em.elbaLeftResetCount);
-		// Floor 1's team is the first other player on the server, or the player's own when alone.
-		GameServer.Player first = null;
-		for (long id = 10001; id < Harness.Record.UserID && first == null; id++) first = Harness.s_web.FindPlayer(id);
-		Assert.Equal((first ?? Harness.Record).NickName, ((ElbaMonsterData)em.elbaDataList[0]).userNick);
+		Assert.Equal(first.NickName, ((ElbaMonsterData)em.elbaDataList[0]).userNick);
 		Assert.True(elba.m_ElbaRoomUI.StartBtn.gameObject.activeSelf);
 
-		// The fight (party screen and battle: other jobs) ends with ElbaEnd; hero HP (index 7, of
-		// 10000) carries over. Back from a battle the screen is built anew.
-		UIManager.instance.release_UI();
+		// Floor 1's party: a hero from the list, then Start loads the fight.
+		elba.m_ElbaRoomUI.StartBtn.SimulateClick();
+		var setParty = Assert.IsType<UI_ElbaEnterSetParty2>(UIManager.instance.NowUiBase());
+		Assert.Equal(((ElbaMonsterData)em.elbaDataList[0]).userNick, setParty.m_RivalName.text);
+		Harness.RunUntil(() => false, 1);
+		var icon = setParty.m_List.GetComponentsInChildren<ElbaUnitIconObj>()[0].unitIconObj;
+		icon.m_UnitIconObj.SimulateClick();
+		Assert.Equal(new List<int> { icon.m_Data.unitTableID }, setParty.partyUnitTableList);
+		setParty.m_Btn_Start.SimulateClick();
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.LoadElbaBattle, 600));
+		Assert.Equal(new List<int> { icon.m_Data.unitTableID }, GameData.battlePartyList);
+
+		// The fight (battle: another job) ends with ElbaEnd; hero HP (index 7, of 10000) carries
+		// over. Back from a battle the screen is built anew.
+		Main.instance.set_State(MainState.EndGame);
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu, 100));
+		UIManager.instance.release_AllUI();
 		var hero = new List<object> { 0, 0, 0, 0, 0, 0, 0, 4000, 1 };
 		NetManager.instance.Send_ElbaEnd(1, true, new List<object> { hero }, new List<object>(), null);
 		Settle();
@@ -184,34 +287,71 @@ public class JobsPvETests
 		Assert.Empty(Harness.Record.ElbaCom);
 	}
 
+	/// <summary>
+	/// Blank text labels, each with the text mesh it wraps.
+	/// </summary>
+	static List<TextReSize> Labels(UnityEngine.Component prefab, int count)
+	{
+		var labels = Harness.Blanks<TextReSize>(prefab, count);
+		foreach (var l in labels) l.m_TextMesh = l.gameObject.AddComponent<UnityEngine.TextMesh>();
+		return new List<TextReSize>(labels);
+	}
+
 	[Fact]
 	public void ChallengeTowerWinsPortalBuysInShopAndResetsPortals()
 	{
 		Harness.ToLobby();
 		var ct = ChallengeTowerManager.instance;
+		// The enter screen's content: a party slot for each start position, a button for each
+		// special skill of the table, and four job filters (tanker, dealer, supporter, all).
+		var enter = Harness.Prefab<UIChallengeTowerEnter>("UI_RH/ChallengeTowerEnter");
+		int skills = TableDataManager.instance.Dic_TapLimitSkTableData.Count;
+		enter.PartyPosList = new List<tk2dUIItem>(Harness.Blanks<tk2dUIItem>(enter, 3));
+		enter.SpSkillIconList = new List<tk2dSprite>(Harness.Blanks<tk2dSprite>(enter, skills));
+		enter.BtnSpSkill = new List<tk2dUIItem>(Harness.Blanks<tk2dUIItem>(enter, skills));
+		enter.BtnSort = new List<tk2dUIItem>(Harness.Blanks<tk2dUIItem>(enter, 4));
+		enter.BtnSortBg = new List<tk2dSlicedSprite>(Harness.Blanks<tk2dSlicedSprite>(enter, 4));
+		enter.BtnSortTxt = Labels(enter, 4);
 		// What the counter-attack hub's tower button does.
-		ct.LoadPartList();
-		NetManager.instance.SendChlTwGetLst(d => { ct.ChallengeTowerData(d); UIManager.instance.addUIMenu(UI_InfoType.ChallengeTower, null); });
-		Settle();
-		var tower = Assert.IsType<UIChallengeTower>(UIManager.instance.NowUiBase());
+		UIChallengeTower OpenTower()
+		{
+			ct.LoadPartList();
+			NetManager.instance.SendChlTwGetLst(d => { ct.ChallengeTowerData(d); UIManager.instance.addUIMenu(UI_InfoType.ChallengeTower, null); });
+			Settle();
+			return Assert.IsType<UIChallengeTower>(UIManager.instance.NowUiBase());
+		}
+		var tower = OpenTower();
 		Assert.Equal(5, UserMain.instance.playerPoint(MoneyType.ChallegeStone));
 		Assert.Equal(1, UserMain.instance.playerPoint(MoneyType.ChallegePortalReset));
 		Assert.Equal(1, ct.GetConceptData(1).StageNo);
 		Assert.Equal(2, ct.GetConceptData(2).StageNo);
 
-		// Portal 1's fight (another job) starts and ends through the manager: 1 stone, 10 eternity stones won.
-		ct.SelectListIndex = 1;
-		NetManager.instance.SendChlTwCombatStart(ct.StageListIndex(), null);
-		Settle();
+		// Portal 1: a hero from the list takes the first slot, then Start (1 stone) loads the fight.
+		tower.GetComponentsInChildren<ChallengeTowerPortalListItem>()[0].BtnPortal.SimulateClick();
+		var ui = Assert.IsType<UIChallengeTowerEnter>(UIManager.instance.NowUiBase());
+		Assert.Equal("ChallengeTower 1", ui.TxtWaveTitle.text);
+		ui.PartyPosList[0].SimulateClick();
+		Assert.True(ui.UnitListObj.activeSelf);
+		Harness.RunUntil(() => false, 1);
+		var hero = ui.UnitListTr.GetComponentsInChildren<Unit_IconObj>()[0];
+		hero.m_UnitIconObj.SimulateClick();
+		var d = UserMain.instance.get_UnitData(hero.m_Data.unitTableID);
+		Assert.Equal((d.power + d.get_UnitCombieBattlePoint()).ToString(), ui.TxtPartyPower.text);
+		ui.BtnStart.SimulateClick();
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.LoadChallengeTower, 600));
+
+		// The fight (another job) ends won: 10 eternity stones.
 		ct.EndBattle(true);
 		Settle();
 		Assert.True(ct.IsComplete(1));
 		Assert.Equal(4, UserMain.instance.playerPoint(MoneyType.ChallegeStone));
 		Assert.Equal(10, UserMain.instance.playerPoint(MoneyType.EternityStone));
 		Assert.Equal(10, ct.RewardItemNum);
+		Main.instance.set_State(MainState.EndGame);
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu, 100));
 
-		UIManager.instance.release_UI();
-		tower = Assert.IsType<UIChallengeTower>(UIManager.instance.NowUiBase());
+		UIManager.instance.release_AllUI();
+		tower = OpenTower();
 		tower.BtnShop.SimulateClick();
 		Settle();
 		Assert.IsType<ChallengeTowerShop>(UIManager.instance.NowUiBase());
@@ -240,6 +380,11 @@ public class JobsPvETests
 	public void FreeCompanyEntersRerollsBossAndSwapsIt()
 	{
 		Harness.ToLobby();
+		// The screen's five squad slots, and the hero choice's five.
+		var fcPrefab = Harness.Prefab<FreeCompanyUI_2>("UI_RH/InGameFreeCompanyUI_2");
+		fcPrefab.m_HeroIconTrArr = Harness.Blanks<UnityEngine.Transform>(fcPrefab, 5);
+		var pickPrefab = Harness.Prefab<UI_FreeCompanySelectHero>("UI_RH/SelectFreeCompanyHero");
+		pickPrefab.m_SelectHeroTrArr = Harness.Blanks<UnityEngine.Transform>(pickPrefab, 5);
 		var fc = FreeCompanyManager_2.instance;
 		// What the lobby's Guardian button does once the camera has moved.
 		NetManager.instance.Send_FreCmyEnter(false, d => { fc.Receive_FreeCompanyEnter(d); fc.startFreeCompany(); });
@@ -249,6 +394,7 @@ public class JobsPvETests
 		Assert.Equal(1, fc.selectFreeCompanyData.freeCompayIndex);
 		Assert.Equal(1000, fc.selectFreeCompanyData.maxHp);
 		Assert.True(Harness.RunUntil(() => fc.freeCompanyState == FreeCompanyState.FreeCompanyBattle, 600), "state " + fc.freeCompanyState);
+
 
 		ui.m_ResetBossBtn.SimulateClick();
 		var reset = Assert.IsType<UI_FreeCompanyBossResetInfo>(UIManager.instance.NowUiBase());
@@ -263,6 +409,7 @@ public class JobsPvETests
 		Settle();
 		Assert.Equal(2, fc.selectFreeCompanyData.monGradeNum);
 		Assert.Equal(2000, fc.selectFreeCompanyData.maxHp);
+		Assert.Equal("2000", ui.m_BossHpText.text);
 
 		// The boss falls (the fight: another job) and the reward request brings its gold and drop.
 		long gold = UserMain.instance.playerPoint(MoneyType.Gold);
@@ -270,6 +417,63 @@ public class JobsPvETests
 		Settle();
 		Assert.Equal(gold + 200, Harness.Record.Gold);
 		Assert.Equal(1, Harness.Record.FcRounds[1]["RwdFlg"]);
+
+		// The squad (the entry's heroes): a squad slot opens the hero choice, where tapping a slot
+		// takes its hero out. (Back in the fight the squad is rebuilt, and its hero models need the
+		// battle HUD's unit parents, which this mode does not make.)
+		var squad = new List<int>(fc.freeCompanyUnitList);
+		Assert.NotEmpty(squad);
+		ui.ingameUnitList[0].m_Btn.SimulateClick();
+		var pick = Assert.IsType<UI_FreeCompanySelectHero>(UIManager.instance.NowUiBase());
+		Harness.RunUntil(() => false, 1);
+		pick.m_SelectHeroTrArr[0].GetComponentInChildren<FreeCompanyInGameUnitIconObj>().m_Btn.SimulateClick();
+		Assert.Equal(squad.GetRange(1, squad.Count - 1), fc.freeCompanyUnitList);
+	}
+
+	/// <summary>
+	/// A serialized child object of a screen with its own serialized parts: a placeholder object of
+	/// its own, made a child of the screen's prefab.
+	/// </summary>
+	static T Part<T>(UnityEngine.Component owner, string name) where T : UnityEngine.Component
+	{
+		var part = Harness.Prefab<T>("UI_RH/" + owner.name + "/" + name);
+		part.transform.SetParent(owner.transform);
+		return part;
+	}
+
+	/// <summary>
+	/// The town screen's rooms, placed by room index 1 to 3: each with four kind buttons (kind
+	/// i + 1: mercenary, gold, exp, enchant) and three make buttons (1, 3, 6 hours).
+	/// </summary>
+	static void TownPrefabs()
+	{
+		var town = Harness.Prefab<TownUI>("UI_RH/TownUI");
+		town.m_TownRoomObjArr = new TownRoomObj[4];
+		for (int i = 1; i <= 3; i++)
+		{
+			var room = town.m_TownRoomObjArr[i] = Part<TownRoomObj>(town, "Room" + i);
+			room.m_TownTypeBtn = Harness.Blanks<tk2dUIItem>(room, 4);
+			room.m_MakeBtn = Harness.Blanks<tk2dUIItem>(room, 3);
+			room.m_MakeObjImg = Harness.Blanks<tk2dSprite>(room, 3);
+			room.MenuEasyTextLst = Harness.Blanks<EasyFontTextMesh>(room, 3);
+		}
+		// The make screen: four job tabs, five party slots, two fixed labels.
+		var make = Harness.Prefab<UI_TownMakeUI>("UI_RH/TownMakeUI");
+		make.m_aTypeBtn = Harness.Blanks<tk2dUIItem>(make, 4);
+		make.m_aSp_TypeBtn = Harness.Blanks<tk2dSlicedSprite>(make, 4);
+		make.m_aSP_TypeText = Harness.Blanks<tk2dSprite>(make, 4);
+		make.m_aPartyTr = Harness.Blanks<UnityEngine.Transform>(make, 5);
+		make.UiText = Harness.Blanks<UnityEngine.TextMesh>(make, 2);
+	}
+
+	/// <summary>
+	/// The town as a mission's link opens it (the lobby's own town gate is a 3D map object).
+	/// </summary>
+	static TownUI OpenTown()
+	{
+		NetManager.instance.Send_TownEnter(TownManager.instance.Receive_TownUIOpen);
+		Settle();
+		return Assert.IsType<TownUI>(UIManager.instance.NowUiBase());
 	}
 
 	[Fact]
@@ -277,46 +481,82 @@ public class JobsPvETests
 	{
 		Harness.ToLobby();
 		SetLevel(30);
-		var tm = TownManager.instance;
-		// The lobby's town button (the town screen itself indexes its room array, left empty).
-		NetManager.instance.Send_TownEnter(tm.Receive_Town);
-		Settle();
-		Assert.Equal(3, tm.townDataList.Count);
-		Assert.All(tm.townDataList, t => Assert.False(t.bMake));
+		TownPrefabs();
+		var town = OpenTown();
+		var room = town.m_TownRoomObjArr[1];
+		Assert.All(TownManager.instance.townDataList, t => Assert.False(t.bMake));
+		Assert.True(room.m_TownTypeObj.activeSelf);
 
-		// Room 1 (one hero slot) works as a gold mine for 3 hours: the make screen's request.
-		NetManager.instance.Send_AlbaStart(TownType.GoldMine, 1, 3, new List<int> { 1 }, null);
+		// Room 1 (one hero slot) as a gold mine for 3 hours, with one hero from the make screen.
+		room.m_TownTypeBtn[1].SimulateClick();
+		Assert.True(room.m_MakeObj.activeSelf);
+		room.m_MakeBtn[1].SimulateClick();
+		var make = Assert.IsType<UI_TownMakeUI>(UIManager.instance.NowUiBase());
+		Harness.RunUntil(() => false, 1);
+		var hero = make.m_aUnitList[0];
+		hero.m_UnitIconObj.SimulateClick();
+		Assert.Equal(new List<int> { hero.tableID }, make.partyUnitTableList);
+		make.m_StageStart.SimulateClick();
 		Settle();
-		NetManager.instance.Send_TownEnter(tm.Receive_Town);
-		Settle();
-		var room = tm.get_UserTownData(1);
+		Assert.IsType<TownUI>(UIManager.instance.NowUiBase());
 		Assert.True(room.bMake);
-		Assert.Equal(TownType.GoldMine, room.townType);
-		Assert.True(tm.check_UseUnit(1));
+		Assert.True(room.m_EndTimeText.gameObject.activeSelf);
+		Assert.Equal(TownType.GoldMine, TownManager.instance.get_UserTownData(1).townType);
+		Assert.True(TownManager.instance.check_UseUnit(hero.tableID));
+		Assert.Equal(new List<int> { hero.tableID }, Harness.Record.Town[1].Mons);
 		// The town alarm is the earliest end of a working room.
-		tm.set_TownAlarm();
-		Assert.Equal(room.startTime.AddHours(3), tm.townCheckTime);
-		Assert.False(tm.check_TownLevel());
+		Assert.Equal(room.townData.startTime.AddHours(3), TownManager.instance.townCheckTime);
 
-		// Three hours on (moved back on the record) the room is collected: 100 gold a hero an hour.
-		// (The room's collect button is wired in TownRoomObj.Start, which indexes its empty text array.)
-		Harness.Record.Town[1].Start = Harness.Record.Town[1].Start.AddHours(-3);
+		// Three hours on (moved back on the record, with a minute to spare), the town opened again shows the room done;
+		// collecting pays 100 gold a hero an hour.
+		Harness.Record.Town[1].Start = Harness.Record.Town[1].Start.AddHours(-3).AddMinutes(-1);
+		UIManager.instance.release_UI();
+		town = OpenTown();
+		room = town.m_TownRoomObjArr[1];
+		Assert.True(Harness.RunUntil(() => room.m_ComObj.activeSelf, 10));
 		long gold = UserMain.instance.playerPoint(MoneyType.Gold);
-		NetManager.instance.Send_AlbaReward(1, null);
+		room.m_MakeComBtn.SimulateClick();
 		Settle();
-		NetManager.instance.GetUserInfo(UserMain.instance.set_UserData);
-		NetManager.instance.Send_TownEnter(tm.Receive_Town);
-		Settle();
+		PopUpManager.instance.getLastPopUp().TouchOkButton();
 		Assert.Equal(gold + 300, UserMain.instance.playerPoint(MoneyType.Gold));
 		Assert.Equal(Harness.Record.Gold, UserMain.instance.playerPoint(MoneyType.Gold));
-		Assert.False(tm.get_UserTownData(1).bMake);
+		Assert.False(room.bMake);
+		Assert.True(room.m_TownTypeObj.activeSelf);
 		Assert.Empty(Harness.Record.Town);
+	}
+
+	/// <summary>
+	/// The raid screens: a list row shows the target's three rooms; the battle screen has a room
+	/// for each room index 1 to 3 (the middle one, index 1 of the room objects, comes forward),
+	/// both players' panels, a reward icon and text a room, and its reward panel two levels above
+	/// the item anchor.
+	/// </summary>
+	static void RaidPrefabs()
+	{
+		var row = Harness.Prefab<TownAttackListItem>("UI_RH/ListItem/TownAttackListItem");
+		row.m_TownGetItemTr = Harness.Blanks<UnityEngine.Transform>(row, 3);
+		row.m_TownGetItemIconSp = Harness.Blanks<tk2dSprite>(row, 3);
+		row.m_TownGetItemCountText = Harness.Blanks<UnityEngine.TextMesh>(row, 3);
+		var battle = Harness.Prefab<TownBattleUI>("UI_RH/TownBattleUI");
+		battle.m_TownRoomObjArr = new TownBattleRoomObj[4];
+		battle.RewardIconLst = new tk2dSprite[4];
+		battle.RewardTextLst = Harness.Blanks<UnityEngine.TextMesh>(battle, 4);
+		battle.RoomObjLst = new UnityEngine.GameObject[3];
+		for (int i = 1; i <= 3; i++)
+		{
+			battle.m_TownRoomObjArr[i] = Part<TownBattleRoomObj>(battle, "Room" + i);
+			battle.RoomObjLst[i - 1] = battle.m_TownRoomObjArr[i].gameObject;
+			battle.RewardIconLst[i] = Harness.Blanks<tk2dSprite>(Harness.Blanks<UnityEngine.Transform>(battle, 1)[0], 1)[0];
+		}
+		battle.m_PlayerInfoArr = new[] { Part<PvPPlayerInfo>(battle, "Attacker"), Part<PvPPlayerInfo>(battle, "Defender") };
+		var panel = Harness.Blanks<UnityEngine.Transform>(Harness.Blanks<UnityEngine.Transform>(battle, 1)[0], 1)[0];
+		battle.m_ItemTr = Harness.Blanks<UnityEngine.Transform>(panel, 1)[0];
 	}
 
 	[Fact]
 	public void TownRaidBeatsRivalRoomTakesGoldAndLogsIt()
 	{
-		// A rival with a working gold mine (one hero, level 30: power 3000).
+		// A rival with a working gold mine (one hero, level 30: power 3000); its making is job 45.
 		Harness.ToLobby();
 		SetLevel(30);
 		NetManager.instance.Send_AlbaStart(TownType.GoldMine, 1, 6, new List<int> { 1 }, null);
@@ -327,32 +567,44 @@ public class JobsPvETests
 		// The raider's own room must work too (the list only offers towns to raid with it).
 		Harness.ToLobby();
 		SetLevel(30);
-		var tm = TownManager.instance;
 		NetManager.instance.Send_AlbaStart(TownType.GoldMine, 1, 6, new List<int> { 2 }, null);
-		NetManager.instance.Send_TownEnter(tm.Receive_Town);
 		Settle();
 		// Raid tickets, as the login's user info carries them.
 		UserMain.instance.set_PdCnt(Harness.Record.PdCnt, TimeManager.instance.Now.ToString("yyyy-MM-dd HH:mm:ss"));
-
-		NetManager.instance.Send_PlunderLst(tm.Receive_PlunderLst);
+		TownPrefabs();
+		RaidPrefabs();
+		var tm = TownManager.instance;
+		var town = OpenTown();
+		town.m_AttackBtn.SimulateClick();
 		Settle();
-		var target = tm.townAttackDataList.Find(t => t.userID == rival.UserID);
-		Assert.Equal(rival.NickName, target.userNickName);
-		Assert.Equal(3000, target.battlePoint);
-		Assert.Equal(TownType.GoldMine, target.townTypeArr[0]);
-		Assert.Equal(TownType.Empty, target.townTypeArr[1]);
+		var list = Assert.IsType<TownAtkLstPopup>(PopUpManager.instance.getLastPopUp());
+		var row = System.Array.Find(list.GetComponentsInChildren<TownAttackListItem>(), r => r.m_UserNameText.text == rival.NickName);
+		Assert.Equal("3000", row.m_AverageBattlePointText.text);
+		Assert.Equal(TownType.GoldMine, tm.townAttackDataList.Find(t => t.userID == rival.UserID).townTypeArr[0]);
 
+		// The raid: the battle screen shows each room's fight (the rooms' fighters are unit
+		// assets, left blank, so the fights themselves do not play).
 		long gold = UserMain.instance.playerPoint(MoneyType.Gold);
-		NetManager.instance.Send_PlunderStart(target.userID, tm.Receive_PlunderStart);
+		Harness.RunUntil(() => false, 1);
+		row.m_AttackBtn.SimulateClick();
 		Settle();
-		Assert.Equal(TownBattleResult.Win, tm.townBattleUserData.townBattleDataArr[1].townResult);
+		var battle = Assert.IsType<TownBattleUI>(UIManager.instance.NowUiBase());
+		Assert.Equal(rival.NickName, tm.townBattleUserData.userNickName);
+		var room = battle.m_TownRoomObjArr[1];
+		Assert.Equal(TownBattleResult.Win, room.townBattleData.townResult);
+		Assert.Equal("3000", room.m_EnemyBattlePointText.text);
+		Assert.Equal(tm.get_TownBattlePointForIndex(1).ToString(), room.m_MyBattlePointText.text);
 		Assert.Equal(gold + 10, UserMain.instance.playerPoint(MoneyType.Gold));
 		Assert.Equal(10, tm.getItemDataList[0].itemCount);
 		Assert.Equal(4, UserMain.instance.playerPoint(MoneyType.PdCnt));
 		Assert.Equal(rivalGold - 10, rival.Gold);
 
-		NetManager.instance.Send_PlunderLog(tm.Receive_PlunderLog);
+		// Back in town, the defence button lists the raid (the raider's own row names the defender).
+		battle.ReceiveBtn.SimulateClick();
+		town = Assert.IsType<TownUI>(UIManager.instance.NowUiBase());
+		town.m_DefenceInfoBtn.SimulateClick();
 		Settle();
+		Assert.IsType<UI_TownDefenceList>(PopUpManager.instance.getLastPopUp());
 		var log = Assert.Single(tm.townDefenceDataList);
 		Assert.Equal(KindAtkDef.Atk, log.AtkFlag);
 		Assert.Equal(rival.NickName, log.userNickName);

@@ -24,41 +24,175 @@ public class JobsUnitsTests
 		Assert.True(Until(() => got));
 	}
 
+	// UI_UnitList's content: three role filters, three sort buttons, the card prefab's six material slots.
+	static void UnitListPrefab()
+	{
+		var ui = Harness.Prefab<UI_UnitList>("UI_RH/UnitUI");
+		ui.m_aBtn_Type = Harness.Blanks<tk2dUIItem>(ui, 3);
+		ui.m_aSp_Type = Harness.Blanks<tk2dSlicedSprite>(ui, 3);
+		ui.m_aSp_TypeText = Harness.Blanks<tk2dSprite>(ui, 3);
+		ui.m_aBtn_Sort = Harness.Blanks<tk2dUIItem>(ui, 3);
+		ui.m_aSp_Sort = Harness.Blanks<tk2dSprite>(ui, 3);
+		ui.m_aSp_SortText = Harness.Blanks<tk2dSprite>(ui, 3);
+		ui.m_aSp_SortArrow = Harness.Blanks<tk2dSprite>(ui, 3);
+		var card = ui.m_UnitPrefab.GetComponent<Unit_CardObj>();
+		card.m_aMat = Harness.Blanks<GameObject>(card, 6);
+		card.m_aSp_MatPlus = Harness.Blanks<tk2dSprite>(card, 6);
+	}
+
+	// Filled parts for a prefab: placeholder prefabs of T made children of the owner, so their own
+	// serialized fields are there and Instantiate copies them with the screen.
+	static int s_part;
+	static T[] Parts<T>(Component owner, int count) where T : Component
+	{
+		var items = new T[count];
+		for (int i = 0; i < count; i++)
+		{
+			items[i] = Harness.Prefab<T>("UI_RH/" + typeof(T).Name + "_" + ++s_part);
+			items[i].transform.SetParent(owner.transform);
+		}
+		return items;
+	}
+
+	// UI_UnitMain's content: four tabs (UnitMainTabType), six equipment and six material slots,
+	// two alchemy view tabs (AlchemyTabType).
+	static void UnitMainPrefab()
+	{
+		var ui = Harness.Prefab<UI_UnitMain>("UI_RH/Unit_Main");
+		ui.m_aTab = new UI_UnitMainBase[] { Parts<UI_UnitStatData>(ui, 1)[0], Parts<UI_UnitSkill>(ui, 1)[0], Parts<UI_UnitPolishing>(ui, 1)[0], Parts<UI_UnitCombieData>(ui, 1)[0] };
+		ui.m_aBtn_Tab = Parts<tk2dUIItem>(ui, 4);
+		ui.m_aSp_Tab = Parts<tk2dSlicedSprite>(ui, 4);
+		ui.m_aSp_TabText = Parts<tk2dSprite>(ui, 4);
+		ui.m_aEquipment = Parts<tk2dUIItem>(ui, 6);
+		ui.m_aEquipTrBack = Parts<Transform>(ui, 6);
+		ui.m_aEquipNullBack = Parts<tk2dSprite>(ui, 6);
+		ui.m_aSp_Arrow = Parts<tk2dSprite>(ui, 6);
+		ui.m_aTxt_Equip = Parts<TextReSize>(ui, 6);
+		ui.m_aMaterial = Parts<tk2dUIItem>(ui, 6);
+		ui.m_aMatBack = Parts<Transform>(ui, 6);
+		ui.m_aSp_MatPlus = Parts<tk2dSprite>(ui, 6);
+		ui.AlchemyTabBtns = Parts<tk2dUIItem>(ui, 2);
+		ui.AlchemyTabBtnBg = Parts<tk2dSlicedSprite>(ui, 2);
+		ui.AlchemyTabText = Parts<tk2dSprite>(ui, 2);
+		ui.StatAlchemyInfo = new List<GameObject>(Harness.Blanks<GameObject>(ui, 2));
+		var stat = (UI_UnitStatData)ui.m_aTab[0];
+		stat.m_BasicOptionName = Parts<TextMesh>(stat, 4);
+		stat.m_BasicOptionValue = Parts<TextMesh>(stat, 4);
+		stat.m_LeftOptionName = Parts<TextLabel>(stat, 8);
+		stat.m_LeftOptionValue = Parts<TextMesh>(stat, 8);
+		stat.m_RightOptionName = Parts<TextLabel>(stat, 8);
+		stat.m_RightOptionValue = Parts<TextMesh>(stat, 8);
+	}
+
+	// UI_UnitBookList's filters: a button for each JobType (Max = all, selected first) and each TribeType.
+	static void UnitBookPrefab()
+	{
+		var ui = Harness.Prefab<UI_UnitBookList>("UI_RH/UnitBookLst");
+		ui.JobBtnLst = Parts<Transform>(ui, 4).Select(t => t.gameObject).ToList();
+		ui.SpcBtnLst = Parts<Transform>(ui, 5).Select(t => t.gameObject).ToList();
+	}
+
+	// The board's five rating stars, and the rating popup's five star buttons and icons.
+	static void UnitBoardPrefab()
+	{
+		var ui = Harness.Prefab<UI_UnitBoard>("UI_RH/UnitBoard");
+		ui.m_starSprite = Parts<tk2dTiledSprite>(ui, 5);
+		var pop = Harness.Prefab<UnitBoardStarPop>("UI_RH/PopUp/UnitBoardStarPop");
+		pop.m_aStarBtn = Parts<tk2dUIItem>(pop, 5);
+		pop.m_aStarIcon = Harness.Blanks<GameObject>(pop, 5);
+	}
+
+	// Equipment_InfoWindow's option rows (as many as an equipment row has options), its three
+	// recipe places (Com_Position); the success popup's option rows.
+	static void EquipmentPrefab()
+	{
+		int rows = Enumerable.Range(101, 106).Select(TableDataManager.instance.get_EquipmentTableData).Where(t => t != null).Max(t => t.aOption.Length);
+		var ui = Harness.Prefab<Equipment_InfoWindow>("UI_RH/Equipment_InfoWindow");
+		ui.m_aOptionName = Parts<TextLabel>(ui, rows);
+		ui.m_aOptionValue = Parts<TextMesh>(ui, rows);
+		ui.m_aComEquipBack = Harness.Blanks<GameObject>(ui, 3);
+		ui.m_aUnderItem = Parts<TextMesh>(ui, 3);
+		var pop = Harness.Prefab<UpgradeSuccessPopControl>("UI_RH/PopUp/UpgradeSuccessPop");
+		pop.m_aOption = Harness.Blanks<GameObject>(pop, rows);
+		pop.m_aOptionName = Parts<TextMesh>(pop, rows);
+		pop.m_aBeforeValue = Parts<TextMesh>(pop, rows);
+		pop.m_aAfterValue = Parts<TextMesh>(pop, rows);
+		// Each icon's alchemy sockets: as many as an equipment row has (AlchemySlotCnt).
+		int slots = Enumerable.Range(101, 106).Select(TableDataManager.instance.get_EquipmentTableData).Where(t => t != null).Max(t => t.AlchemySlotCnt());
+		foreach (var icon in new[] { Harness.Prefab<Equipment_IconObj>("UI_RH/ListItem/Equipment_IconObj"), ui.m_Equipment_Prefab.GetComponent<Equipment_IconObj>(), pop.m_Equipment_Prefab.GetComponent<Equipment_IconObj>() })
+			icon.AlchemyInfoList = Parts<tk2dSprite>(icon, slots).ToList();
+	}
+
+	// UI_SkinShop's balance labels (one a m_MoneyTypeArr entry) and its four filter buttons (roles, owned).
+	static void SkinShopPrefab()
+	{
+		var ui = Harness.Prefab<UI_SkinShop>("UI_RH/UI_SkinShop");
+		ui.m_MoneyText = Parts<TextReSize>(ui, 6);
+		ui.m_TypeBtn = Parts<tk2dUIItem>(ui, 4);
+		ui.m_TypeBtnImg = Parts<tk2dSlicedSprite>(ui, 4);
+	}
+
+	// From the lobby: the bottom menu's unit button, then the unit's card.
+	static UI_UnitList OpenUnitList(System.Action prefabs = null)
+	{
+		Harness.ToLobby();
+		UnitListPrefab();
+		UnitMainPrefab();
+		prefabs?.Invoke();
+		Harness.RunUntil(() => false, 2);
+		Assert.True(UIManager.instance.BotUiCont.m_aMenu_ListButton[1].SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		return Assert.IsType<UI_UnitList>(UIManager.instance.NowUiBase());
+	}
+
+	static UI_UnitMain OpenUnit(int id, System.Action prefabs = null)
+	{
+		Assert.True(OpenUnitList(prefabs).Get_UnitList.Find(c => c.m_Data.unitTableID == id).m_UnitCardObj.SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		return Assert.IsType<UI_UnitMain>(UIManager.instance.NowUiBase());
+	}
+
 	[Fact]
 	public void BrowseUnitsAndCatalogue()
 	{
-		Harness.ToLobby();
-		Assert.Equal(3, UserMain.instance.get_UnitCount());
-		Assert.Equal(30, (int)UserMain.instance.get_UnitData(1).piece);
-		Assert.Equal(1, (int)UserMain.instance.get_UnitData(2).upgradeNum);
-		Assert.Equal(106, UserMain.instance.get_UnitData(3).equipmentArr[5].tableID);
+		var list = OpenUnitList();
+		UnitBookPrefab();
+		var table = TableDataManager.instance.Dic_UnitTable.Values;
+		// Owned heroes get cards; the table's other heroes (below 128) unowned cards.
+		Assert.Equal(new[] { 1, 2, 3 }, list.Get_UnitList.Select(c => c.m_Data.unitTableID).OrderBy(i => i));
+		Assert.Equal(table.Where(t => t.tableID < 128 && t.tableID > 3).Select(t => t.tableID).OrderBy(i => i), list.m_aUnsummonedList.Select(c => c.m_TableData.tableID).OrderBy(i => i));
+		Assert.Equal("Unit 1", list.Get_UnitList.Find(c => c.m_Data.unitTableID == 1).m_UnitName.text);
+		// The first role filter (Tanker) hides the other roles' cards.
+		Assert.True(list.m_aBtn_Type[0].SimulateClick());
+		Assert.Equal(table.Where(t => t.tableID < 128 && t.jobType == JobType.Tanker).Select(t => t.tableID).OrderBy(i => i),
+			list.Get_UnitList.Concat(list.m_aUnsummonedList).Where(c => c.gameObject.activeSelf).Select(c => c.m_TableData.tableID).OrderBy(i => i));
+		Assert.True(list.m_UnitBookBtn.SimulateClick());
+		var book = Assert.IsType<UI_UnitBookList>(UIManager.instance.NowUiBase());
+		Assert.Equal(table.Count(t => t.monGroupType == 0), book.ScrollParent.childCount);
+		Assert.True(book.JobBtnLst[2].GetComponent<tk2dUIItem>().SimulateClick());
+		Assert.Equal(table.Count(t => t.monGroupType == 0 && t.jobType == JobType.Supporter), book.ScrollParent.Cast<Transform>().Count(t => t.gameObject.activeSelf));
+		Assert.Equal("CommonButton_nOn", book.JobBtnLst[2].GetComponent<tk2dSlicedSprite>().CurrentSprite.name);
+		Assert.Equal("CommonButton_nOff", book.JobBtnLst[3].GetComponent<tk2dSlicedSprite>().CurrentSprite.name);
 	}
 
-	// UI_UnitMain and Material_InfoWindow index placeholder arrays in BringIn, so the promotion
-	// runs through their requests, applied to the unit as their handlers apply them.
 	[Fact]
 	public void PromoteUnitFillsSlotsThenRanksUp()
 	{
-		Harness.ToLobby();
-		UnitData unit = UserMain.instance.get_UnitData(1);
+		var main = OpenUnit(1);
+		UnitData unit = main.m_UnitData;
 		long gold = UserMain.instance.playerPoint(MoneyType.Gold);
-		// Recipe of grow type 1 at rank 1: materials 5, 6, 1, 2, 3, 4 (slots are 1-based on the wire).
-		for (int slot = 0; slot < 6; slot++)
-		{
-			int s = slot;
-			Send(del => NetManager.instance.Send_EquipMaterial(1, s + 1, d =>
-			{
-				foreach (Dictionary<string, object> m in JsonDecode.toList(JsonKey.PmtMtrLst, d))
-					UserMain.instance.updateSeverPoint(MoneyType.PmtMtr, JsonDecode.toInt(JsonKey.PmtMtrIdx, m), JsonDecode.toInt(JsonKey.PmtMtrCnt, m));
-				unit.upgradeUnitMat[JsonDecode.toInt(JsonKey.PmtMtrSlotIdx, d) - 1].state = UpgradeMatState.SET;
-				del(d);
-			}));
-		}
+		Assert.Equal("Lv.10", main.m_unitLv.text);
+		// Recipe of grow type 1 at rank 1: materials 5, 6, 1, 2, 3, 4, all in the bag: fill all at once.
+		Assert.True(main.m_Btn_AllEquip.SimulateClick());
+		Yes();
+		Assert.True(Until(() => unit.upgradeUnitMat.All(m => m.state == UpgradeMatState.SET)));
 		Assert.Equal(4, UserMain.instance.get_UpgradeUnitMatCount(1));
 		Assert.Equal(0, UserMain.instance.get_UpgradeUnitMatCount(5));
 		Assert.Equal(Harness.Record.PmtMtr[1], UserMain.instance.get_UpgradeUnitMatCount(1));
-		Send(del => NetManager.instance.SendUpgradeUnit(1, d => { unit.setUpgradeUnit(JsonDecode.toInt(JsonKey.PmtPare, d)); UserMain.instance.updateSeverPoint(MoneyType.Gold, JsonDecode.toLong(JsonKey.Gold, d)); del(d); }));
-		Assert.Equal(2, (int)unit.upgradeNum);
+		Assert.False(main.m_Btn_AllEquip.gameObject.activeSelf);
+		Assert.True(main.m_Btn_Upgrade.SimulateClick());
+		Yes();
+		Assert.True(Until(() => unit.upgradeNum == 2));
 		Assert.Equal(2, Harness.Record.Units[1].PmtRare);
 		Assert.Equal(gold - 3000, UserMain.instance.playerPoint(MoneyType.Gold));
 		Assert.All(Harness.Record.Units[1].PmtMtr, st => Assert.Equal(0, st));
@@ -67,22 +201,27 @@ public class JobsUnitsTests
 	[Fact]
 	public void EvolveTradePiecesAndTranscend()
 	{
-		Harness.ToLobby();
-		UnitData unit = UserMain.instance.get_UnitData(1);
+		var main = OpenUnit(1);
+		UnitData unit = main.m_UnitData;
 		Assert.Equal(30, (int)unit.piece);
-		Send(del => NetManager.instance.SendEvolutionUnit(1, false, del));
+		Assert.True(main.EvolutionObj.activeSelf);
+		Assert.False(main.TranscendObj.activeSelf);
+		Assert.True(main.m_Btn_Evolution.SimulateClick());
+		Yes();
+		Assert.True(Until(() => unit.evolutionNum == 2));
+		Assert.Equal("10", main.m_HaveSoStone.text.Split('/')[0].Trim());
 		Assert.Equal(2, Harness.Record.Units[1].EvIdx);
 		Assert.Equal(10, Harness.Record.Units[1].SoStn);
 		var trade = Object.Instantiate(Resources.Load("UI_RH/TradeTranscendStoneWindow") as GameObject).GetComponent<TradeTranscendStoneWindow>();
 		Harness.RunUntil(() => false, 2);
 		int got = -1;
-		UserMain.instance.get_UnitData(1).setUnitPiece(10);
 		trade.set_Data(1, MoneyType.SoStn, (id, type, have) => got = have);
 		trade.m_MaxBtn.SimulateClick();
 		trade.BtnTrade.SimulateClick();
 		Assert.True(Until(() => got >= 0));
 		Assert.Equal(10, (int)UserMain.instance.playerPoint(MoneyType.TranscendStone));
 		Assert.Equal(0, Harness.Record.Units[1].SoStn);
+		// The transcend button shows from seven stars (SetEvolutionTranscendView); table 6 stops at six.
 		Harness.Record.Gold += 10000;
 		Send(del => NetManager.instance.SendSetMonTrans(1, del));
 		Assert.Equal(1, Harness.Record.Units[1].TrsCnt);
@@ -90,54 +229,130 @@ public class JobsUnitsTests
 	}
 
 	[Fact]
+	public void EquipmentEvolvesIntoNextGrade()
+	{
+		var main = OpenUnit(1, EquipmentPrefab);
+		UnitData unit = main.m_UnitData;
+		long gold = UserMain.instance.playerPoint(MoneyType.Gold);
+		Assert.True(main.m_aEquipment[0].SimulateClick());
+		var win = Assert.IsType<Equipment_InfoWindow>(UIManager.instance.NowUiBase());
+		Assert.StartsWith("Equip 101", win.m_EquipNameText.text);
+		// Row 101 evolves into 201 for two of material 1 and 500 gold.
+		Assert.True(win.m_Btn_MainSubMenu.SimulateClick());
+		Assert.True(win.m_Btn_Combine.SimulateClick());
+		Assert.True(Until(() => PopUpManager.instance.getLastPopUp() is UpgradeSuccessPopControl));
+		var pop = (UpgradeSuccessPopControl)PopUpManager.instance.getLastPopUp();
+		Assert.Equal("Equip 201", pop.m_EquipName.text);
+		Assert.True(pop.m_Btn_OK.SimulateClick());
+		Assert.True(Until(() => unit.equipmentArr[0].tableID == 201));
+		Assert.Equal(201, Harness.Record.Units[1].EquiGrds[0]);
+		Assert.Equal(8, UserMain.instance.get_EquipmentMatCount(1));
+		Assert.Equal(8, Harness.Record.UpMtr[1]);
+		Assert.Equal(gold - 500, UserMain.instance.playerPoint(MoneyType.Gold));
+	}
+
+	[Fact]
 	public void InventorySellsItems()
 	{
 		Harness.ToLobby();
-		var inv = Open<UI_Inventory>(UI_InfoType.Inventory_Main, true);
+		Harness.RunUntil(() => false, 2);
+		Assert.True(UIManager.instance.BotUiCont.m_aMenu_ListButton[0].SimulateClick());
+		var inv = Assert.IsType<UI_Inventory>(UIManager.instance.NowUiBase());
+		// The promotion-materials tab: one icon a held kind.
 		Assert.Equal(6, inv.iconList.Count);
 		long gold = UserMain.instance.playerPoint(MoneyType.Gold);
-		var win = Object.Instantiate(Resources.Load("UI_RH/ItemSellWindow") as GameObject).GetComponent<ItemSellWindow>();
 		Harness.RunUntil(() => false, 2);
-		int left = -1;
-		win.set_Data(2, MoneyType.PmtMtr, (id, type, have) => left = have);
-		win.m_MaxBtn.SimulateClick();
-		win.m_Btn_Sell.SimulateClick();
-		Assert.True(Until(() => left >= 0));
-		Assert.Equal(0, left);
+		Assert.True(inv.iconList.Single(i => i.tableID == 2).m_Collider.SimulateClick());
+		var win = Object.FindObjectsOfType<ItemSellWindow>().Single(w => w.gameObject.activeInHierarchy);
+		Harness.RunUntil(() => false, 2);
+		Assert.True(win.m_MaxBtn.SimulateClick());
+		Assert.True(win.m_Btn_Sell.SimulateClick());
+		Assert.True(Until(() => inv.iconList.Count == 5));
+		Assert.DoesNotContain(inv.iconList, i => i.tableID == 2);
 		Assert.Equal(gold + 5 * 10, UserMain.instance.playerPoint(MoneyType.Gold));
 		Assert.Equal(Harness.Record.Gold, UserMain.instance.playerPoint(MoneyType.Gold));
-		Assert.False(Harness.Record.PmtMtr.ContainsKey(2) && Harness.Record.PmtMtr[2] > 0);
+		Assert.Equal(0, Harness.Record.PmtMtr[2]);
+	}
+
+	[Fact]
+	public void SkinBuyAndWear()
+	{
+		var list = OpenUnitList(SkinShopPrefab);
+		UnitData unit = UserMain.instance.get_UnitData(1);
+		Assert.True(list.m_SkinShopUI.SimulateClick());
+		var shop = Assert.IsType<UI_SkinShop>(UIManager.instance.NowUiBase());
+		// The owned filter lists every skin of the owned heroes; skin 4 is hero 1's second, 200 diamonds.
+		var items = shop.m_ListTr.GetComponentsInChildren<UnitSkinListItem>().Where(i => i.gameObject.activeSelf).ToList();
+		Assert.Equal(4, items.Count);
+		Assert.Equal("300", shop.m_MoneyText[0].text);
+		var skin = items.Single(i => i.m_SkinNameText.text == "Skin 4");
+		Assert.Equal("200", skin.m_BuyPrice.text);
+		Assert.True(skin.m_BuyBtn.SimulateClick());
+		Yes();
+		Assert.True(Until(() => unit.haveSkinNum(1)));
+		Assert.Equal(100, UserMain.instance.playerPoint(MoneyType.GoBell));
+		Assert.Equal(100, Harness.Record.GoBell);
+		Assert.Equal("100", shop.m_MoneyText[0].text);
+		Assert.True(skin.m_ActiveBtn.gameObject.activeSelf);
+		Assert.True(skin.m_ActiveBtn.SimulateClick());
+		Assert.True(Until(() => unit.useSkinNo == 1));
+		Assert.True(skin.m_UsingBtn.activeSelf);
+		Assert.Equal(1, Harness.Record.Units[1].ApySknNum);
 	}
 
 	[Fact]
 	public void BoardPostRateAndDelete()
 	{
-		Harness.ToLobby();
-		var board = UnitBoardMain.instance;
-		board.nTableID = 2;
-		Send(del => NetManager.instance.Send_writeBoard(2, board.EncodeBoardText("great tank"), d => { board.setWriteResult("great tank", d); del(d); }));
-		// reciveBoardData opens UI_UnitBoard, whose refresh indexes placeholder arrays; the page is read with addBoardData.
-		Send(del => NetManager.instance.Send_UnitBoardList(2, d => { board.addBoardData(d); del(d); }));
-		Assert.Equal("great tank", board.myBoardData.BrdTxt);
-		Assert.Equal("great tank", Assert.Single(board.normalList).BrdTxt);
-		Send(del => NetManager.instance.SendSetUnitStar(2, 4, d => { board.ItrNum = JsonDecode.toFloat(JsonKey.ItrInfo, d); del(d); }));
-		Assert.Equal(4f, board.ItrNum);
-		board.deleteMyWrite();
-		Assert.True(Until(() => board.myBoardData == null));
-		Assert.Empty(board.normalList);
+		var main = OpenUnit(2);
+		UnitBoardPrefab();
+		var boardData = UnitBoardMain.instance;
+		// The keyboard stand-in returns no typed text, so the post goes out as UI_UnitBoard.sendWrite sends it.
+		Send(del => NetManager.instance.Send_writeBoard(2, boardData.EncodeBoardText("great tank"), d => { boardData.setWriteResult("great tank", d); del(d); }));
+		Assert.True(main.m_TouchBoard.SimulateClick());
+		Assert.True(Until(() => UIManager.instance.NowUiBase() is UI_UnitBoard));
+		var board = (UI_UnitBoard)UIManager.instance.NowUiBase();
+		Assert.Equal("Unit 2", board.m_unitName.text);
+		Assert.False(board.m_writeBtn.gameObject.activeSelf);
+		var item = Assert.Single(board.m_listTrans.GetComponentsInChildren<UnitBoardListItem>());
+		Assert.Equal("great tank", item.m_text.text);
+		// Rating: the fourth star, then OK.
+		Assert.True(board.m_starBtn.SimulateClick());
+		var stars = Assert.IsType<UnitBoardStarPop>(PopUpManager.instance.getLastPopUp());
+		Assert.True(stars.m_aStarBtn[3].SimulateClick());
+		Assert.False(stars.m_aStarIcon[4].activeSelf);
+		Assert.True(stars.m_BtnOK.SimulateClick());
+		Assert.True(Until(() => boardData.ItrNum == 4f));
+		Assert.Equal(26f, board.m_starSprite[3].dimensions.x);
+		Assert.Equal(0f, board.m_starSprite[4].dimensions.x);
+		Harness.RunUntil(() => false, 2);
+		Assert.True(item.m_deleteBtn.SimulateClick());
+		Yes();
+		Assert.True(Until(() => boardData.myBoardData == null));
+		Assert.Empty(boardData.normalList);
 	}
 
 	[Fact]
 	public void TapSkillLearnAndReset()
 	{
 		Harness.ToLobby();
-		// UI_TapMain's rows look up tap rows by TapType (from 0) while table 40 starts at 1; its
-		// learn and reset requests with TapManager's forms. One tap point a player level.
-		Send(del => NetManager.instance.Send_LearnTapSkill(TapManager.instance.getLvUpTapInfo(1, 1), d => { TapManager.instance.setServerTapSkill(1, 1); del(d); }));
+		Harness.RunUntil(() => false, 2);
+		var lobby = Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
+		Assert.True(lobby.m_SubBtnTap.SimulateClick());
+		var tap = Assert.IsType<UI_TapMain>(UIManager.instance.NowUiBase());
+		// One row a TapType (1 to 3); one tap point a player level.
+		var rows = tap.m_AtkSkillListTrans.GetComponentsInChildren<TapSkillListItem>();
+		Assert.Equal(3, rows.Length);
+		// The first visit tells the server (SetTabUI); input is off until its reply.
+		Harness.RunUntil(() => false, 2);
+		Assert.True(Until(() => tk2dUIManager.Instance.InputEnabled));
+		Assert.True(rows[0].m_tapLvUpBtn.SimulateClick());
+		Assert.True(Until(() => TapManager.instance.getSkillLv(1) == 1));
 		Assert.Equal(0, TapManager.instance.haveTapPoint);
 		Assert.Equal(1, Harness.Record.TapLv[1]);
-		Send(del => NetManager.instance.Send_LearnTapSkill(TapManager.instance.getResetTapInfo(), d => { TapManager.instance.set_TapData(null); del(d); }));
-		Assert.Equal(1, TapManager.instance.haveTapPoint);
+		Assert.True(tap.m_resetBtn.SimulateClick());
+		Yes();
+		Assert.True(Until(() => TapManager.instance.haveTapPoint == 1));
+		Assert.Equal(0, TapManager.instance.getSkillLv(1));
 		Assert.Equal(0, Harness.Record.TapLv[1]);
 	}
 }

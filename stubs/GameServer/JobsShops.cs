@@ -21,6 +21,10 @@ namespace GameServer
 		public Dictionary<int, int> AchiRwd = new Dictionary<int, int>();
 		public Dictionary<string, DateTime> VipBought = new Dictionary<string, DateTime>();
 		public DateTime LoginEventDay = DateTime.MinValue;
+		public DateTime AtdDrawDay = DateTime.MinValue;
+		public bool GrowOwned;
+		public long LvPkgBits;
+		public int GrowRwdIdx;
 	}
 
 	public partial class WebServer
@@ -86,6 +90,20 @@ namespace GameServer
 						p.LoginEventDay == DateTime.Today ? EvRewardCom : EvComplete } } } };
 					r["FirstBuyRwdLst"] = dataList(); r["NumItemLst"] = dataList(); r["ChgItemLst"] = dataList();
 					r["BuyItemLst"] = new List<object>(); r["ItemLst"] = new List<object>();
+					// The attendance draw (lobby tree button) runs this week, one draw a day.
+					if (p.AtdDrawDay != DateTime.Today)
+						r["AtdEvLst"] = new Dictionary<string, object> { { AtdEventIdx.ToString(), new Dictionary<string, object> {
+							{ "AtdEvIdx", AtdEventIdx }, { "Event_SDay", long.Parse(start.ToString("yyyyMMdd")) }, { "Event_EDay", long.Parse(start.AddDays(6).ToString("yyyyMMdd")) } } } };
+					return r;
+				}
+				case "GetAtdEvRwd":
+				{
+					if (num(req, "AtdEvIdx") != AtdEventIdx) return rc(2);
+					if (p.AtdDrawDay == DateTime.Today) return rc(3);
+					p.AtdDrawDay = DateTime.Today;
+					List<int> mtrs = tableIds(7, x => true);
+					int id = mtrs[m_rand.Next(mtrs.Count)];
+					r = ok(); r["PmtMtrLst"] = new List<object> { new List<object> { id, grant(p, TpPmtMtr, id, 1 + m_rand.Next(3)) } };
 					return r;
 				}
 				case "GetLgnEvRwd":
@@ -266,18 +284,39 @@ namespace GameServer
 			foreach (object o in (List<object>)table(39)["Rows"])
 				if (((List<object>)o)[6].ToString() == receipt["productId"].ToString()) row = (List<object>)o;
 			if (row == null) return rc(801);
+			int tp = Convert.ToInt32(row[0]);
+			if (tp == TpGrowPay && p.GrowOwned) return rc(803);
+			int item = Convert.ToInt32(row[1]);
+			if (tp == TpLevelPackage && (p.LvPkgBits & (1L << item)) != 0) return rc(803);
 			p.CashOrders.Add(order);
-			if (Convert.ToInt32(row[0]) == 1) p.GoBell += Convert.ToInt32(row[2]) + Convert.ToInt32(row[3]);
+			if (tp == 1 || tp == TpGrowPay) p.GoBell += Convert.ToInt32(row[2]) + Convert.ToInt32(row[3]);
+			if (tp == TpGrowPay) p.GrowOwned = true;
 			p.VIPP += Convert.ToInt32(row[4]);
 			foreach (object o in (List<object>)table(14)["Rows"])
 				if (p.VIPP >= Convert.ToInt32(((List<object>)o)[1])) p.VIPLv = Math.Max(p.VIPLv, Convert.ToInt32(((List<object>)o)[0]));
 			Dictionary<string, object> r = ok();
 			r["UserInfo"] = userInfo(p);
+			if (tp == TpGrowPay) r["GwEvt"] = growEvent(p);
+			if (tp == TpLevelPackage)
+			{
+				// A level bundle (table 34: id, levels, five [type, id, count]) marks its bit once bought.
+				p.LvPkgBits |= 1L << item;
+				List<object> goods = new List<object>(), mtr = new List<object>(), bundle = tableRow(34, item);
+				for (int i = 3; bundle != null && i + 2 < bundle.Count; i += 3)
+				{
+					int gt = Convert.ToInt32(bundle[i]), gid = Convert.ToInt32(bundle[i + 1]);
+					if (gt <= 0) continue;
+					long total = grant(p, gt, gid, Convert.ToInt64(bundle[i + 2]));
+					if (gt == TpPmtMtr) mtr.Add(new List<object> { gid, total });
+					else goods.Add(new List<object> { gt, total });
+				}
+				r["Goods"] = goods; r["PmtMtrLst"] = mtr; r["LvPkg"] = p.LvPkgBits;
+			}
 			return r;
 		}
 
 		/// <summary>
-		/// Gem draws give heroes (unit table rows with a hero kind) and fill the gauge; gold draws give
+		/// Gem draws give heroes (unit rows below 128) and fill the gauge; gold draws give
 		/// promotion materials. Free single draws restart their timer; gem tickets pay first.
 		/// </summary>
 		object drawItem(Dictionary<string, object> req, Player p)
@@ -386,7 +425,7 @@ namespace GameServer
 				int idx = Convert.ToInt32(row[0]), before = Convert.ToInt32(row[2]);
 				if (type >= 0 && (idx >> 13) != type) continue;
 				// Calendar and challenge missions are listed to the players enrolled in them.
-				if (((idx >> 13) == MsnLogin || (idx >> 13) == MsnChallenge7) && !enrolled(p, idx >> 13)) continue;
+				if (((idx >> 13) == MsnLogin || (idx >> 13) == MsnChallenge7 || (idx >> 13) == MsnGrow) && !enrolled(p, idx >> 13)) continue;
 				if (p.MsnDone.Contains(idx) || (before != 0 && !p.MsnDone.Contains(before))) continue;
 				int cnt = p.MsnCnt.ContainsKey(idx) ? p.MsnCnt[idx] : 0;
 				lst.Add(new List<object> { idx, cnt, cnt >= Convert.ToInt32(row[3]) ? 1 : 0 });
@@ -395,7 +434,7 @@ namespace GameServer
 		}
 
 		const int VipDailyShop = 14;
-		const int LoginEventIdx = 1, LoginEventCode = 1, LoginEventGold = 1000, EvComplete = 1, EvRewardCom = 2;
+		const int AtdEventIdx = 1, LoginEventIdx = 1, LoginEventCode = 1, LoginEventGold = 1000, EvComplete = 1, EvRewardCom = 2;
 
 		/// <summary>
 		/// The bundle of VIP level lv: [pay type, price, gift type, gift id, gift count]. The daily VIP
@@ -415,7 +454,16 @@ namespace GameServer
 			return p.VipBought.TryGetValue(shopTp + ":" + lv, out day) && (shopTp != VipDailyShop || day == DateTime.Today);
 		}
 
-		const int MsnLogin = 6, MsnChallenge7 = 9;
+		const int MsnLogin = 6, MsnGrow = 7, MsnChallenge7 = 9, GrowCategory = (MsnGrow << 13) | (1 << 7), TpGrowPay = 19, TpLevelPackage = 65;
+
+		/// <summary>
+		/// The growth pass (GwEvt of the user info and of a pass purchase): bought once, then its
+		/// rows (table 18, type 7, main category 1) are claimed in order from the level in their goal.
+		/// </summary>
+		public Dictionary<string, object> growEvent(Player p)
+		{
+			return new Dictionary<string, object> { { "ItIdx", 1 }, { "MsnIdx", GrowCategory }, { "UserGwFlg", p.GrowOwned ? 1 : 0 }, { "RwdMsnIdx", p.GrowRwdIdx }, { "ExeCnt", p.Level } };
+		}
 
 		static bool enrolled(Player p, int type)
 		{
@@ -428,6 +476,23 @@ namespace GameServer
 			List<object> row = tableRow(18, idx);
 			if (row == null || p.MsnDone.Contains(idx)) return rc(2);
 			int cnt = p.MsnCnt.ContainsKey(idx) ? p.MsnCnt[idx] : 0;
+			if ((idx & ~0x7F) == GrowCategory)
+			{
+				if (!p.GrowOwned || idx <= p.GrowRwdIdx) return rc(2);
+				cnt = p.Level;
+				p.GrowRwdIdx = idx;
+			}
+			if ((idx >> 13) == MsnChallenge7)
+			{
+				// A step opens on its day counted from the join day (day 1), after the steps before it.
+				int day = (idx >> 7) & 0x3F;
+				if (day > (DateTime.Today - p.JoinTime.Date).Days + 1) return rc(3);
+				foreach (object o in (List<object>)table(18)["Rows"])
+				{
+					int other = Convert.ToInt32(((List<object>)o)[0]);
+					if ((other >> 13) == MsnChallenge7 && ((other >> 7) & 0x3F) < day && !p.MsnDone.Contains(other)) return rc(3);
+				}
+			}
 			if (cnt < Convert.ToInt32(row[3])) return rc(3);
 			p.MsnDone.Add(idx);
 			int tp = Convert.ToInt32(row[4]), it = Convert.ToInt32(row[5]);

@@ -306,7 +306,7 @@ namespace GameServer
 				case "GetUpMtrList": r = ok(); r["UpMtrLst"] = countRows(p.UpMtr); return r;
 				case "GetMonLst": r = ok(); r["MonLst"] = monList(p); return r;
 				case "GetAlchemys": r = ok(); r["Alchemys"] = new List<object>(); r["WearAlchemys"] = new List<object>(); return r;
-				case "GetUserInfo": r = ok(); r["UserInfo"] = userInfo(p); r["CbrFreCnt"] = p.CbrFreCnt; return r;
+				case "GetUserInfo": r = ok(); r["UserInfo"] = userInfo(p); r["CbrFreCnt"] = p.CbrFreCnt; r["GwEvt"] = growEvent(p); return r;
 				case "SetUserInfo": p.LggCd = (int)num(req, "LggCd"); p.RepMonIdx = (int)num(req, "RepMonIdx"); p.BdIdx = (int)num(req, "BdIdx"); return ok();
 				case "GetMonParties" when num(req, "PtnID") == 0: r = ok(); r["MonPartLst"] = new Dictionary<string, object>(); return r;
 				case "Adv":
@@ -314,17 +314,9 @@ namespace GameServer
 					r["ComStgLst"] = p.StageStars.Select(st => (object)new List<object> { st.Key, st.Value }).ToList(); r["EnterStgLst"] = new List<object>();
 					r["RstStgLst"] = new List<object>(); r["GetBnsLst"] = new List<object>();
 					return r;
-				case "GetAchiLst": r = ok(); r["AchiLst"] = new List<object>(); return r;
 				case "GetOcptGud": r = ok(); r["LastOcptGudLst"] = dataList(); r["OcptRkRwdTm"] = time(DateTime.Today); return r;
-				case "GetAllMsnLst": r = ok(); r["InitMsnLst"] = dataList(); return r;
-				case "GetAllMsnEvLst":
-					r = ok();
-					r["EvTxt"] = dataList(); r["LgnEvLst"] = dataList(); r["FirstBuyRwdLst"] = dataList();
-					r["NumItemLst"] = dataList(); r["ChgItemLst"] = dataList(); r["BuyItemLst"] = new List<object>(); r["ItemLst"] = new List<object>();
-					return r;
 				case "GetMsnEvLst": r = ok(); r["InitEvMsnLst"] = dataList(); return r;
 				case "GetPkgEvLst": r = ok(); r["PkgEvLst"] = dataList(); return r;
-				case "VIPItemLst": r = ok(); r["ShopTp"] = num(req, "ShopTp"); r["ItemLst"] = new List<object>(); return r;
 			}
 
 			p = sessionPlayer(req);

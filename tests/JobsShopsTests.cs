@@ -1,0 +1,510 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+// Section 3 jobs: gacha, shops, exchange, cash shop and billing, VIP, packages, growth pass, events,
+// calendar and challenge, missions, star achievements; each driven from the lobby.
+public class JobsShopsTests
+{
+	static bool Idle() => !NetManager.instance.bConnecting && tk2dUIManager.Instance.InputEnabled;
+
+	static void Frames(int n) => Harness.RunUntil(() => false, n);
+
+	// The lobby's bars start on the next frames.
+	static void Lobby()
+	{
+		Harness.ToLobby();
+		Frames(5);
+	}
+
+	[Fact]
+	public void GachaFreeGemDrawRevealsHeroAndPaidGoldTenDrawCostsGold()
+	{
+		Lobby();
+		UIManager.instance.addBotUIMenu(UI_InfoType.GachaUI);
+		var gacha = Assert.IsType<UI_Gacha>(UIManager.instance.NowUiBase());
+		Harness.RunUntil(() => false, 5);
+		int gems = (int)UserMain.instance.playerPoint(MoneyType.GoBell);
+
+		var pieces = new Dictionary<int, int>();
+		foreach (var u in Harness.Record.Units.Values) pieces[u.MonIdx] = u.SoStn;
+		gacha.m_DiaGacha_1.SimulateClick();
+		Assert.True(Harness.RunUntil(() => PopUpManager.instance.getLastPopUp() is GetUnitPopUp, 600));
+		Assert.Equal(gems, (int)UserMain.instance.playerPoint(MoneyType.GoBell));
+		Assert.True(UserMain.instance.GoBellGachaTime > TimeManager.instance.Now);
+		int drawn = 0;
+		foreach (var u in Harness.Record.Units.Values)
+			if (!pieces.ContainsKey(u.MonIdx) || pieces[u.MonIdx] != u.SoStn) { drawn++; Assert.Equal(u.SoStn, UserMain.instance.get_ItemCount(MoneyType.SoStn, u.MonIdx)); }
+		Assert.Equal(1, drawn);
+		PopUpManager.instance.getLastPopUp().TouchOkButton();
+		Assert.True(Harness.RunUntil(() => gacha.m_OKBtn.gameObject.activeSelf, 600));
+		gacha.m_OKBtn.SimulateClick();
+
+		int mtrBefore = 0;
+		foreach (int n in Harness.Record.PmtMtr.Values) mtrBefore += n;
+		Harness.Record.Gold = 50000;
+		UserMain.instance.updateSeverPoint(MoneyType.Gold, 50000L);
+		gacha.m_GoldGacha_10.SimulateClick();
+		Assert.True(Harness.RunUntil(() => !gacha.m_OKBtn.gameObject.activeSelf, 300));
+		Assert.True(Harness.RunUntil(() => gacha.m_OKBtn.gameObject.activeSelf, 900));
+		Assert.True(gacha.m_ReGachaBtn.gameObject.activeSelf);
+		Assert.Equal(5000, UserMain.instance.playerPoint(MoneyType.Gold));
+		Assert.Equal(5000, Harness.Record.Gold);
+		int mtr = 0;
+		foreach (var kv in Harness.Record.PmtMtr) { mtr += kv.Value; Assert.Equal(kv.Value, UserMain.instance.get_ItemCount(MoneyType.PmtMtr, kv.Key)); }
+		Assert.Equal(mtrBefore + 10, mtr);
+
+		// The premium draw button shows the units it can give.
+		gacha.m_PremiumBtn.SimulateClick();
+		var prm = Assert.IsType<PrmDrawItemUI>(UIManager.instance.NowUiBase());
+		Assert.Equal(TableDataManager.instance.get_UnitTableDic().Count, prm.iconCount);
+	}
+
+	[Fact]
+	public void ShopListBuysAnItemAndPaidRefreshDrawsANewList()
+	{
+		Lobby();
+		// The shop prefab's five tabs.
+		var prefab = Harness.Prefab<UI_LobbyShop>("UI_RH/LobbyShopUI");
+		prefab.m_aTapObj = Harness.Blanks<GameObject>(prefab, 5);
+		prefab.m_aTabBtn = Harness.Blanks<tk2dUIItem>(prefab, 5);
+		prefab.m_aTabTitleTag = Harness.Blanks<tk2dSprite>(prefab, 5);
+		UIManager.instance.addUIMenu(UI_InfoType.LobbyShopUI);
+		var shop = Assert.IsType<UI_LobbyShop>(UIManager.instance.NowUiBase());
+		Assert.True(Harness.RunUntil(() => shop.m_ListTr.GetComponentsInChildren<ShopListItem>().Length == 6 && Idle(), 300));
+		Frames(2);
+		Assert.Equal(Vector3.one, shop.m_aTapObj[0].transform.localScale);
+		var slot = Harness.Record.ShopSlots[(int)ShopType.NormalShop][0];
+		var item = System.Array.Find(shop.m_ListTr.GetComponentsInChildren<ShopListItem>(), i => i.shopIDX == Convert.ToInt32(slot[0]));
+		var payType = (MoneyType)Convert.ToInt32(slot[4]);
+		int itIdx = Convert.ToInt32(slot[2]);
+		long price = long.Parse(item.m_NeedGoods.text), before = UserMain.instance.playerPoint(payType);
+		long have = UserMain.instance.get_ItemCount(MoneyType.PmtMtr, itIdx);
+
+		item.m_BuyBtn.SimulateClick();
+		Assert.True(Harness.RunUntil(() => item.m_SoldOutIcon.activeSelf && Idle(), 300));
+		Assert.Equal(before - price, UserMain.instance.playerPoint(payType));
+		Assert.Equal(Harness.Record.PmtMtr[itIdx], UserMain.instance.get_ItemCount(MoneyType.PmtMtr, itIdx));
+		Assert.True(UserMain.instance.get_ItemCount(MoneyType.PmtMtr, itIdx) > have);
+		Assert.Equal(0, Convert.ToInt32(slot[3]));
+
+		long gems = UserMain.instance.playerPoint(MoneyType.GoBell);
+		shop.m_RefreshBtn.SimulateClick();
+		Assert.True(Harness.RunUntil(() => Harness.Record.ShopResets.ContainsKey((int)ShopType.NormalShop) && Idle(), 300));
+		Frames(3);
+		Assert.Equal(gems - 10, UserMain.instance.playerPoint(MoneyType.GoBell));
+		Assert.Equal(Harness.Record.GoBell, UserMain.instance.playerPoint(MoneyType.GoBell));
+		Assert.Equal("10", shop.m_RefreshPrice.text);
+		var fresh = shop.m_ListTr.GetComponentsInChildren<ShopListItem>();
+		Assert.Equal(6, fresh.Length);
+		Assert.All(fresh, i => Assert.False(i.m_SoldOutIcon.activeSelf));
+
+		// The rank shop tab opens at team level 10: a level-1 team gets a notice and stays on the normal shop.
+		int pops = PopUpManager.instance.get_PopNum();
+		shop.m_aTabBtn[2].SimulateClick();
+		Assert.Equal(pops + 1, PopUpManager.instance.get_PopNum());
+		Assert.Equal(Vector3.one, shop.m_aTapObj[0].transform.localScale);
+	}
+
+	[Fact]
+	public void ExchangeGemsForGoldKeepsALogAndForStaminaUpToTheVipLimit()
+	{
+		Lobby();
+		UIManager.instance.TopUiCont.m_Btn_Gold.SimulateClick();
+		var gold = Assert.IsType<ChargePopUp>(PopUpManager.instance.getLastPopUp());
+		gold.m_TradeBtn.SimulateClick();
+		Assert.True(Harness.RunUntil(() => UserMain.instance.GoldGooseCount == 1 && Idle(), 300));
+		Assert.Equal(10000 + 50000 + 1000, UserMain.instance.playerPoint(MoneyType.Gold));
+		Assert.Equal(290, UserMain.instance.playerPoint(MoneyType.GoBell));
+		Assert.Equal(61000, Harness.Record.Gold);
+		Assert.Equal("56000", gold.m_Goods.text);
+		gold.m_OutBtn.SimulateClick();
+		// A new exchange popup reads the saved log back.
+		UIManager.instance.TopUiCont.m_Btn_Gold.SimulateClick();
+		var again = Assert.IsType<ChargePopUp>(PopUpManager.instance.getLastPopUp());
+		Assert.NotSame(gold, again);
+		Assert.Single(again.GetComponentsInChildren<GoldChangeHisListItem>());
+		again.m_OutBtn.SimulateClick();
+
+		UIManager.instance.TopUiCont.m_Btn_WtBell.SimulateClick();
+		var wt = Assert.IsType<ChargePopUp>(PopUpManager.instance.getLastPopUp());
+		long stamina = UserMain.instance.playerPoint(MoneyType.WtBell);
+		wt.m_TradeBtn.SimulateClick();
+		Assert.True(Harness.RunUntil(() => UserMain.instance.resetWtBellCount == 1 && Idle(), 300));
+		Assert.Equal(stamina + 120, UserMain.instance.playerPoint(MoneyType.WtBell));
+		Assert.Equal(240, UserMain.instance.playerPoint(MoneyType.GoBell));
+		Assert.Equal(Harness.Record.WtBell, UserMain.instance.playerPoint(MoneyType.WtBell));
+		// VIP 0 allows one stamina exchange a day: the button gives way to the VIP link.
+		Assert.False(wt.m_TradeBtn.gameObject.activeSelf);
+		Assert.True(wt.m_VIPLinkBtn.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void CashShopPurchaseFailsUnpaidAndGrantsGemsAndVipPointsWhenTheStorePays()
+	{
+		Lobby();
+		GameData.InAppOn = true;
+		UIManager.instance.TopUiCont.m_Btn_GoBell.SimulateClick();
+		var cash = Assert.IsType<CashShopUI>(UIManager.instance.NowUiBase());
+		Frames(2);
+		var items = cash.m_ListTr.GetComponentsInChildren<CashShopListItem>();
+		Assert.Equal(3, items.Length);
+		var first = System.Array.Find(items, i => i.cashData.productID == "cash_1");
+		long gems = UserMain.instance.playerPoint(MoneyType.GoBell);
+
+		first.m_Collider.SimulateClick();
+		Harness.RunUntil(() => false, 30);
+		Assert.Equal(gems, UserMain.instance.playerPoint(MoneyType.GoBell));
+		Assert.Equal(gems, Harness.Record.GoBell);
+		Assert.Empty(Harness.Record.CashOrders);
+
+		PlatformManager.TestStorePays = true;
+		try
+		{
+			first.m_Collider.SimulateClick();
+			Assert.True(Harness.RunUntil(() => Harness.Record.CashOrders.Count == 1 && Idle(), 300));
+		}
+		finally { PlatformManager.TestStorePays = false; }
+		Harness.RunUntil(() => false, 3);
+		Assert.Equal(gems + 60, UserMain.instance.playerPoint(MoneyType.GoBell));
+		Assert.Equal(gems + 60, Harness.Record.GoBell);
+		Assert.Equal(10, UserMain.instance.VIPPoint);
+		Assert.Equal(10, Harness.Record.VIPP);
+	}
+
+	[Fact]
+	public void MissionListClaimsAClearedDailyMissionAndItsGoShortcutChecksTheTarget()
+	{
+		Lobby();
+		Harness.Record.MsnCnt[129] = 1;
+		Harness.Record.MsnCnt[130] = 1;
+		// The lobby fetches the missions again on a new day.
+		MissionManager.instance.get_AllEventData(null);
+		Assert.True(Harness.RunUntil(() => MissionManager.instance.get_MissionList(MissionType.Daily).Count == 2 && Idle(), 300));
+		// The bottom menu's mission button.
+		UIManager.instance.BotUiCont.m_aMenu_ListButton[2].SimulateClick();
+		var ui = Assert.IsType<MissionMainUI>(UIManager.instance.NowUiBase());
+		Frames(2);
+		Assert.Equal(2, ui.listItems.Count);
+		var cleared = ui.listItems.Find(i => i.missionData.idx == 129);
+		Assert.True(cleared.completeObj.activeSelf);
+		Assert.Equal("1/1", cleared.missionProcessText.text.Replace(" ", ""));
+		long gold = UserMain.instance.playerPoint(MoneyType.Gold);
+
+		cleared.btn_command.SimulateClick();
+		Assert.True(Harness.RunUntil(() => Harness.Record.MsnDone.Contains(129) && Idle(), 300));
+		Frames(2);
+		Assert.Equal(gold + 1000, UserMain.instance.playerPoint(MoneyType.Gold));
+		Assert.Equal(Harness.Record.Gold, UserMain.instance.playerPoint(MoneyType.Gold));
+		var left = Assert.Single(ui.listItems);
+		Assert.Equal(130, left.missionData.idx);
+		Assert.False(left.completeObj.activeSelf);
+
+		// "Go" on an open mission of code 2 (elite stages) is refused while world 1 has no star.
+		int pops = PopUpManager.instance.get_PopNum();
+		left.btn_command.SimulateClick();
+		Assert.Equal(pops + 1, PopUpManager.instance.get_PopNum());
+		Assert.Equal(PopUpUI.TimePop, PopUpManager.instance.getLastPopUp().popupID);
+		Assert.IsType<MissionMainUI>(UIManager.instance.NowUiBase());
+	}
+
+	[Fact]
+	public void StarRewardIsClaimedOnceTheWorldHasTheStars()
+	{
+		Lobby();
+		Harness.Record.AchiStars[1] = 4;
+		NetManager.instance.Send_GetAchiLst(UserMain.instance.set_AchiList);
+		Assert.True(Harness.RunUntil(() => UserMain.instance.get_ClearWorldStarAchieveCount(DungeonType.Normal, 1) == 4, 300));
+		GameData.AchieveDungeonType = DungeonType.Normal;
+		GameData.AchieveWorldNum = 1;
+		PopUpManager.instance.addPopDialog(PopUpUI.ClearStarAchievePopUp, new PopupData(PopupType.Notice, string.Empty));
+		var pop = Assert.IsType<ClearStarAchievePopControl>(PopUpManager.instance.getLastPopUp());
+		Frames(2);
+		var steps = pop.GetComponentsInChildren<ClearStarAchieveObj>();
+		Assert.Equal(3, steps.Length);
+		var first = System.Array.Find(steps, o => o.achieveTable.smallNum == 1);
+		var second = System.Array.Find(steps, o => o.achieveTable.smallNum == 2);
+		Assert.True(first.m_GetBtn.enabled);
+		Assert.False(second.m_GetBtn.enabled);
+		long gems = UserMain.instance.playerPoint(MoneyType.GoBell);
+
+		first.m_GetBtn.SimulateClick();
+		Assert.True(Harness.RunUntil(() => Harness.Record.AchiRwd.ContainsKey(1) && Idle(), 300));
+		Frames(2);
+		Assert.Equal(gems + 10, UserMain.instance.playerPoint(MoneyType.GoBell));
+		Assert.Equal(Harness.Record.GoBell, UserMain.instance.playerPoint(MoneyType.GoBell));
+		Assert.False(first.m_GetBtn.enabled);
+		Assert.True(first.m_ComImg.activeSelf);
+	}
+
+	[Fact]
+	public void LoginCalendarClaimsTodaysTileOnOpeningAndOnlyOnce()
+	{
+		Lobby();
+		// The month's calendar: even months use main category 2, odd months 3 (index = 6 << 13 | main << 7 | day).
+		int main = TimeManager.instance.Now.Month % 2 == 0 ? 2 : 3;
+		int day1 = (6 << 13) | (main << 7) | 1;
+		Harness.Record.MsnCnt[day1] = 1;
+		MissionManager.instance.get_AllEventData(null);
+		Assert.True(Harness.RunUntil(() => MissionManager.instance.getLoginDayMissionData() != null && Idle(), 300));
+		Assert.Equal(MissionSta.Clear, MissionManager.instance.getLoginDayMissionData().sta);
+		long gold = UserMain.instance.playerPoint(MoneyType.Gold);
+
+		var lobby = Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
+		lobby.m_DailyEventBtn.SimulateClick();
+		var calendar = Assert.IsType<DailyEvent>(PopUpManager.instance.getLastPopUp());
+		Assert.True(Harness.RunUntil(() => Harness.Record.MsnDone.Contains(day1) && MissionManager.instance.getLoginDayMissionData()?.idx == day1 + 1 && Idle(), 300));
+		Frames(3);
+		Assert.Equal(gold + 1000, UserMain.instance.playerPoint(MoneyType.Gold));
+		Assert.Equal(Harness.Record.Gold, UserMain.instance.playerPoint(MoneyType.Gold));
+		var tiles = calendar.GetComponentsInChildren<DailyEventListItem>();
+		Assert.Equal(3, tiles.Length);
+		Assert.True(System.Array.Find(tiles, t => t.missionData.subCategory == 1).m_CheckMark.activeSelf);
+		Assert.False(System.Array.Find(tiles, t => t.missionData.subCategory == 2).m_CheckMark.activeSelf);
+
+		// Tomorrow's tile is not claimable today.
+		System.Array.Find(tiles, t => t.missionData.subCategory == 2).AutoGetItem();
+		Frames(10);
+		Assert.Single(Harness.Record.MsnDone);
+		Assert.Equal(gold + 1000, Harness.Record.Gold);
+	}
+
+	[Fact]
+	public void VipBundleSellsAtTheVipLevelOfItsRowOnly()
+	{
+		Lobby();
+		GameData.InAppOn = true;
+		// The cash shop prefab's four tabs: gems, VIP daily, VIP limited, soul stones.
+		var prefab = Harness.Prefab<CashShopUI>("UI_RH/CashShopUI");
+		prefab.m_CashShopBtnArr = Harness.Blanks<tk2dUIItem>(prefab, 4);
+		prefab.m_ShopInfoObjArr = Harness.Blanks<GameObject>(prefab, 4);
+		prefab.m_CashShopTypeObjArr = Harness.Blanks<GameObject>(prefab, 4);
+		prefab.m_CashShopBtnBack = Harness.Blanks<tk2dSprite>(prefab, 4);
+		UIManager.instance.TopUiCont.m_Btn_GoBell.SimulateClick();
+		var cash = Assert.IsType<CashShopUI>(UIManager.instance.NowUiBase());
+		Assert.True(Harness.RunUntil(() => EventManager.instance.VIPShopList.Count == 3 && EventManager.instance.VIPSpecialShopList.Count == 3 && Idle(), 300));
+		cash.m_CashShopBtnArr[1].SimulateClick();
+		Assert.True(cash.m_ShopInfoObjArr[1].activeSelf);
+		Assert.False(cash.m_ShopInfoObjArr[0].activeSelf);
+		Frames(2);
+		var rows = System.Array.FindAll(cash.m_ListTr.GetComponentsInChildren<VIPShopListItem>(), r => r.gameObject.activeSelf);
+		Assert.Equal(3, rows.Length);
+		var vip0 = System.Array.Find(rows, r => r.idx == 0);
+		var vip1 = System.Array.Find(rows, r => r.idx == 1);
+		Assert.False(vip0.m_CheckImg.activeSelf);
+		long gems = UserMain.instance.playerPoint(MoneyType.GoBell), mtr = UserMain.instance.get_ItemCount(MoneyType.PmtMtr, 1);
+
+		vip1.m_BuyBtn.SimulateClick();
+		Assert.Equal(PopUpUI.TimePop, PopUpManager.instance.getLastPopUp().popupID);
+		vip0.m_BuyBtn.SimulateClick();
+		PopUpManager.instance.getLastPopUp().TouchYesButton();
+		Assert.True(Harness.RunUntil(() => Harness.Record.VipBought.Count == 1 && Idle(), 300));
+		Frames(2);
+		Assert.Equal(gems - 50, UserMain.instance.playerPoint(MoneyType.GoBell));
+		Assert.Equal(Harness.Record.GoBell, UserMain.instance.playerPoint(MoneyType.GoBell));
+		Assert.Equal(mtr + 2, UserMain.instance.get_ItemCount(MoneyType.PmtMtr, 1));
+		Assert.Equal(Harness.Record.PmtMtr[1], UserMain.instance.get_ItemCount(MoneyType.PmtMtr, 1));
+		Assert.True(vip0.m_CheckImg.activeSelf);
+	}
+
+	[Fact]
+	public void ShopRefreshPriceStepsThroughTenTiersByResetCount()
+	{
+		var row = new List<object> { 1, 0, 1, 0, 6, 2, 10, 20, 30, 40, 50, 60, 70, 80, 90, 100, 0, 0, 0, 0, 0 };
+		var shop = new ShopTableData(row);
+		Assert.Equal(MoneyType.GoBell, shop.resetType);
+		int[] counts = { -1, 0, 1, 2, 4, 5, 8, 9, 13, 14, 19, 20, 29, 30, 49, 50, 99, 100, 199, 200, 5000 };
+		int[] prices = { 10, 10, 10, 20, 20, 30, 30, 40, 40, 50, 50, 60, 60, 70, 70, 80, 80, 90, 90, 100, 100 };
+		for (int i = 0; i < counts.Length; i++) Assert.Equal(prices[i], shop.get_ResetNum(counts[i]));
+	}
+
+	[Fact]
+	public void PackedIndexesSplitIntoTheirFields()
+	{
+		// Mission index: type from bit 13, main category bits 7-12, sub category bits 0-6.
+		var m = new MissionTableData(new List<object> { (1 << 13) + (1 << 7) + 5, 2, 0, 10, 3, 0, 5000, 1, 0 });
+		Assert.Equal(MissionType.Week, m.type);
+		Assert.Equal(1, m.mainCategory);
+		Assert.Equal(5, m.subCategory);
+		var login = new MissionTableData(new List<object> { (6 << 13) + (3 << 7) + 28, 0, 0, 1, 3, 0, 1000, 1, 0 });
+		Assert.Equal(MissionType.LogInMission, login.type);
+		Assert.True(login.isLoginMissionType(LoginMissionType.OddDailyLogin));
+		Assert.Equal(28, login.subCategory);
+		// Star achievement: type * 1000 + world.
+		var achi = new AchieveData(2007, 0, 5);
+		Assert.Equal(AchieveType.CaptureWorldClear, achi.achieveType);
+		Assert.Equal(7, achi.worldNum);
+		// Cash store key: money type above bit 10, item id below.
+		Assert.Equal(3 * 1024 + 5, new CashStoreData(new List<object> { 3, 5, 100, 0, 10, 1, "p", 0 }).cashStoreIndex);
+	}
+
+	[Fact]
+	public void AttendanceEventTabGivesTodaysRewardOnce()
+	{
+		Lobby();
+		Assert.True(EventManager.instance.check_EventCount());
+		// The row prefab carries the attendance row class.
+		Harness.Prefab<LoginEventListItem>("UI_RH/EventUI/LoginEventListItem");
+		var lobby = Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
+		lobby.m_SpecialEventBtn.SimulateClick();
+		var ui = Assert.IsType<UI_Event>(UIManager.instance.NowUiBase());
+		Frames(2);
+		Assert.Equal("Attendance", ui.m_evtTitleText.text);
+		var item = Assert.Single(ui.GetComponentsInChildren<LoginEventListItem>());
+		Assert.Equal(KEventComSta.Complete, item.m_LoginEventData.getEventState());
+		long gold = UserMain.instance.playerPoint(MoneyType.Gold);
+
+		item.m_CmdBtn.SimulateClick();
+		Assert.True(Harness.RunUntil(() => Harness.Record.LoginEventDay == DateTime.Today && Idle(), 300));
+		Frames(2);
+		Assert.Equal(gold + 1000, UserMain.instance.playerPoint(MoneyType.Gold));
+		Assert.Equal(Harness.Record.Gold, UserMain.instance.playerPoint(MoneyType.Gold));
+		Assert.Equal(KEventComSta.RewardCom, item.m_LoginEventData.getEventState());
+		item.m_CmdBtn.SimulateClick();
+		Frames(10);
+		Assert.Equal(gold + 1000, Harness.Record.Gold);
+
+		// The attendance draw on the lobby: once a day, then its button goes.
+		UIManager.instance.TouchBackUIBtn();
+		Assert.True(lobby.BtnXMasGacha.gameObject.activeSelf);
+		int mtr = 0;
+		foreach (int n in Harness.Record.PmtMtr.Values) mtr += n;
+		lobby.BtnXMasGacha.SimulateClick();
+		Assert.True(Harness.RunUntil(() => Harness.Record.AtdDrawDay == DateTime.Today && Idle(), 300));
+		Frames(2);
+		int after = 0;
+		foreach (var kv in Harness.Record.PmtMtr) { after += kv.Value; Assert.Equal(kv.Value, UserMain.instance.get_ItemCount(MoneyType.PmtMtr, kv.Key)); }
+		Assert.True(after > mtr);
+		Assert.False(lobby.BtnXMasGacha.gameObject.activeSelf);
+		Assert.False(EventManager.instance.IsPossibleXMasGacha());
+	}
+
+	[Fact]
+	public void GrowthPassIsBoughtOnceThenItsRowsOpenByLevel()
+	{
+		Lobby();
+		GameData.InAppOn = true;
+		var lobby = Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
+		lobby.m_GrowBtn.SimulateClick();
+		var grow = Assert.IsType<GrowEventUI>(UIManager.instance.NowUiBase());
+		Frames(2);
+		var rows = grow.GetComponentsInChildren<GrowEventListItem>();
+		Assert.Equal(2, rows.Length);
+		Assert.False(grow.m_CheckIcon.activeSelf);
+		long gems = UserMain.instance.playerPoint(MoneyType.GoBell);
+
+		grow.m_BuyBtn.SimulateClick();
+		Frames(10);
+		Assert.False(Harness.Record.GrowOwned);
+		Assert.Equal(gems, UserMain.instance.playerPoint(MoneyType.GoBell));
+
+		PlatformManager.TestStorePays = true;
+		try
+		{
+			grow.m_BuyBtn.SimulateClick();
+			Assert.True(Harness.RunUntil(() => Harness.Record.GrowOwned && Idle(), 300));
+		}
+		finally { PlatformManager.TestStorePays = false; }
+		Frames(2);
+		Assert.Equal(gems + 500, UserMain.instance.playerPoint(MoneyType.GoBell));
+		Assert.True(grow.m_CheckIcon.activeSelf);
+		Assert.False(grow.m_BuyBtn.enabled);
+
+		// Rows: level 1 gives 100 gems, level 5 gives 200.
+		var lv1 = System.Array.Find(rows, r => r.m_GetDiaNum.text == "100");
+		var lv5 = System.Array.Find(rows, r => r.m_GetDiaNum.text == "200");
+		lv1.m_CmdBtn.SimulateClick();
+		Assert.True(Harness.RunUntil(() => Harness.Record.GrowRwdIdx != 0 && Idle(), 300));
+		Frames(2);
+		Assert.Equal(gems + 600, UserMain.instance.playerPoint(MoneyType.GoBell));
+		Assert.Equal(Harness.Record.GoBell, UserMain.instance.playerPoint(MoneyType.GoBell));
+		// The level-5 row stays locked for a level-1 team.
+		lv5.m_CmdBtn.SimulateClick();
+		Frames(10);
+		Assert.Equal(gems + 600, Harness.Record.GoBell);
+		Assert.Equal(PopUpUI.TimePop, PopUpManager.instance.getLastPopUp().popupID);
+	}
+
+	[Fact]
+	public void LevelBundleOffersOncePerRunHidesForTheDayAndSellsTheTableItems()
+	{
+		Lobby();
+		GameData.InAppOn = true;
+		// The lobby's offer check (made from level 5 on) opens the bundle whose level range holds the team.
+		Assert.True(LevelPackageManager.instance.check_OpenLevelPackage());
+		var pkg = Assert.IsType<LevelPackageUI>(UIManager.instance.NowUiBase());
+		Assert.Equal(UI_InfoType.LevelPackage081, pkg.uiInfoType);
+		Assert.False(LevelPackageManager.instance.check_OpenLevelPackage());
+		Frames(2);
+		// "Not today" keeps the bundle away for the day and closes the offer.
+		pkg.m_NotTodayBtn.SimulateClick();
+		Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
+		Assert.True(UserMain.instance.check_SameTodayValue(UserMain.instance.get_SaveLevelPackageName(1)));
+		UIManager.instance.addUIMenu(UI_InfoType.LevelPackage081);
+		pkg = Assert.IsType<LevelPackageUI>(UIManager.instance.NowUiBase());
+		Frames(2);
+		long gems = UserMain.instance.playerPoint(MoneyType.GoBell), gold = UserMain.instance.playerPoint(MoneyType.Gold);
+
+		pkg.m_BuyBtn.SimulateClick();
+		Frames(10);
+		Assert.Equal(0, Harness.Record.LvPkgBits);
+		Assert.Equal(gems, UserMain.instance.playerPoint(MoneyType.GoBell));
+
+		PlatformManager.TestStorePays = true;
+		try
+		{
+			pkg.m_BuyBtn.SimulateClick();
+			Assert.True(Harness.RunUntil(() => Harness.Record.LvPkgBits != 0 && Idle(), 300));
+		}
+		finally { PlatformManager.TestStorePays = false; }
+		Frames(2);
+		Assert.Equal(gems + 100, UserMain.instance.playerPoint(MoneyType.GoBell));
+		Assert.Equal(gold + 10000, UserMain.instance.playerPoint(MoneyType.Gold));
+		Assert.Equal(Harness.Record.Gold, UserMain.instance.playerPoint(MoneyType.Gold));
+		Assert.True(LevelPackageManager.instance.isBuyLvPackage(1));
+	}
+
+	[Fact]
+	public void ChallengeStepsAreClaimedInOrderFromTheirDay()
+	{
+		Lobby();
+		// Seven steps, one a day from the join day (index = 9 << 13 | day << 7 | 1); days 1 and 2 are done.
+		int Step(int day) => (9 << 13) | (day << 7) | 1;
+		Harness.Record.MsnCnt[Step(1)] = 1;
+		Harness.Record.MsnCnt[Step(2)] = 1;
+		MissionManager.instance.get_AllEventData(null);
+		Assert.True(Harness.RunUntil(() => MissionManager.instance.get_MissionList(MissionType.Challenge7).Count == 7 && Idle(), 300));
+		// The screen prefab's seven rows.
+		var prefab = Harness.Prefab<UI_Challenge7EventRH>("UI_RH/Challenge7");
+		for (int i = 0; i < 7; i++)
+		{
+			var row = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("UI_RH/EventUI/Challenge7ListItem"))).GetComponent<Challenge7ListItemRH>();
+			row.transform.SetParent(prefab.transform);
+			prefab.m_ChallengeList.Add(row);
+		}
+		// Back in the lobby, the challenge button shows.
+		var lobby = Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
+		UIManager.instance.BringIn_UI();
+		Assert.True(lobby.m_Challenge7Btn.gameObject.activeSelf);
+		lobby.m_Challenge7Btn.SimulateClick();
+		var ui = Assert.IsType<UI_Challenge7EventRH>(UIManager.instance.NowUiBase());
+		Frames(2);
+		// Day 2 is done but opens tomorrow (the team joined today).
+		Assert.Equal(MissionSta.Clear, ui.m_ChallengeList[0].missionData.sta);
+		Assert.Equal(MissionSta.Close, ui.m_ChallengeList[1].missionData.sta);
+		Assert.True(ui.m_RewardBtn.gameObject.activeSelf);
+		long gems = UserMain.instance.playerPoint(MoneyType.GoBell);
+
+		ui.m_RewardBtn.SimulateClick();
+		Assert.True(Harness.RunUntil(() => Harness.Record.MsnDone.Contains(Step(1)) && Idle(), 300));
+		Frames(2);
+		Assert.Equal(gems + 10, UserMain.instance.playerPoint(MoneyType.GoBell));
+		Assert.Equal(Harness.Record.GoBell, UserMain.instance.playerPoint(MoneyType.GoBell));
+		Assert.Equal(MissionSta.Complete, ui.m_ChallengeList[0].missionData.sta);
+		Assert.True(ui.m_ChallengeList[0].m_CheckIcon.activeSelf);
+		// Nothing else to claim today: the screen closes.
+		Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
+		Assert.DoesNotContain(Step(2), Harness.Record.MsnDone);
+	}
+}
