@@ -251,8 +251,16 @@ public class JobsSocialTests
 		Assert.Equal(20, Harness.Record.Bros[0].RewardLv);
 	}
 
+	/// <summary>A guild screen's tab bar: six buttons (GuildTabType order as BtnEvent maps them) and their tab objects.</summary>
+	static void GuildTabs(GuildTopMenu menu)
+	{
+		menu.m_aBtn = Harness.Blanks<tk2dUIItem>(menu, 6);
+		menu.m_aBtnObj = Harness.Blanks<GameObject>(menu, 6);
+	}
+
 	static void JoinThroughList(int guildIdx, int members)
 	{
+		GuildTabs(Harness.Prefab<UI_Guild>("UI_RH/GuildMain").m_GuildTopMenu);
 		UIManager.instance.addBotUIMenu(UI_InfoType.GuildList);
 		Assert.IsType<UI_GuildList>(UIManager.instance.NowUiBase());
 		GuildListItem item = null;
@@ -282,6 +290,7 @@ public class JobsSocialTests
 
 	static void CreateGuildThroughList(string name)
 	{
+		GuildTabs(Harness.Prefab<UI_Guild>("UI_RH/GuildMain").m_GuildTopMenu);
 		UIManager.instance.addBotUIMenu(UI_InfoType.GuildList);
 		var ui = (UI_GuildList)UIManager.instance.NowUiBase();
 		Harness.RunUntil(() => NetManager.instance.bConnecting, 30);
@@ -384,11 +393,13 @@ public class JobsSocialTests
 		Assert.False(his.m_EmptyText.gameObject.activeSelf);
 	}
 
+	/// <summary>Blank labels of a prefab, each with its font mesh.</summary>
+	static EasyFontSet[] EasyTexts(Component prefab, int count) =>
+		Array.ConvertAll(Harness.Blanks<EasyFontSet>(prefab, count), t => { t.m_EasyFont = t.gameObject.AddComponent<EasyFontTextMesh>(); return t; });
+
 	[Fact]
 	public void GuildRankingTabListsGuildsByPointsAfterTheOwnGuildRow()
 	{
-		// UI_Ranking cannot open (its tab label arrays are empty placeholders); its guild-battle
-		// tab sends BldAlcRank and hands the reply to RankBattleManager, as done here.
 		Harness.ToLobby();
 		var rival = NewPlayer("Rival");
 		PostAs(rival, "CreateBldAlc", "\"GudNm\":\"Bears\"");
@@ -399,14 +410,171 @@ public class JobsSocialTests
 		JoinThroughList(host.GuildIdx, 1);
 		Assert.True(Harness.RunUntil(() => GuildManager.instance.myGuildData.name == "Foxes", 300));
 
+		// Six main tabs, and their sub tabs in RankingSmallTabType order (2+2+2+2+6+2).
+		var prefab = Harness.Prefab<UI_Ranking>("UI_RH/Ranking_Main");
+		prefab.m_nMainTabSubCount = new[] { 2, 2, 2, 2, 6, 2 };
+		prefab.m_aMainTabButton = Harness.Blanks<tk2dUIItem>(prefab, 6);
+		prefab.m_aTabButtonSp = Harness.Blanks<tk2dSprite>(prefab, 6);
+		prefab.m_aTabButtonText = Harness.Blanks<tk2dSprite>(prefab, 6);
+		prefab.m_aTabButtonEasyText = EasyTexts(prefab, 6);
+		prefab.m_aSubTapBtn = Harness.Blanks<tk2dUIItem>(prefab, 16);
+		prefab.m_aSubTapSp = Harness.Blanks<tk2dSprite>(prefab, 16);
+		prefab.m_aSubTapText = Harness.Blanks<tk2dSprite>(prefab, 16);
+		prefab.m_aSubTapEasyText = EasyTexts(prefab, 16);
+
+		// The guild screen's ranking tab opens the guild tab on its guild battle list.
+		GameData.LinkRankingType = RankingTabType.Guild;
+		UIManager.instance.addUIMenu(UI_InfoType.Ranking_Main, null);
+		var ui = Assert.IsType<UI_Ranking>(UIManager.instance.NowUiBase());
 		var tab = RankingSmallTabType.GuildBattle;
-		NetManager.instance.Send_RankList(NetRequest.BldAlcRank, d => RankBattleManager.instance.updateRankList(RankingTabType.Guild, tab, d));
-		Assert.True(Harness.RunUntil(() => RankBattleManager.instance.haveRanking(RankingTabType.Guild, tab), 300));
+		Assert.True(Harness.RunUntil(() => RankBattleManager.instance.haveRanking(RankingTabType.Guild, tab) && ui.m_Scroll.gameObject.activeSelf, 300));
 		var list = RankBattleManager.instance.getRankList(RankingTabType.Guild, tab);
 		Assert.True(list[0].isMyRank);
 		Assert.Equal(("Foxes", 2, 50), (list[0].GuildName, list[0].GuildRanking, list[0].GuildRankingPoint));
 		Assert.Equal(("Bears", 1), (list[1].GuildName, list[1].GuildRanking));
 		Assert.Equal(("Foxes", 2), (list[2].GuildName, list[2].GuildRanking));
+		// The week tabs are named after the six guild raid boss stages.
+		Assert.Equal("Stage 24646", ui.m_aSubTapEasyText[(int)RankingSmallTabType.GuildBossWeekReward6].text);
+	}
+
+	/// <summary>The client's clock (server time gap) set to today at the given hour.</summary>
+	static void ClockAt(double hour) =>
+		typeof(TimeManager).GetField("m_timeGapSec", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+			.SetValue(TimeManager.instance, (DateTime.Today.AddHours(hour) - DateTime.Now).TotalSeconds);
+
+	[Fact]
+	public void GuildBattleListsRivalsSetsTheOrderAndAFightLootsTheirPoints()
+	{
+		Harness.ToLobby();
+		var rival = NewPlayer("Raider");
+		PostAs(rival, "CreateBldAlc", "\"GudNm\":\"Ravens\"");
+		Harness.s_web.FindGuild("Ravens").Points = 40;
+		CreateGuildThroughList("Owls");
+		ClockAt(20.5);	// battles run 20:00 to 22:00
+		// The screen's prefab content: three rival slots, its three menu buttons, the six guild tabs.
+		var prefab = Harness.Prefab<UI_GuildBattle>("UI_RH/GuildBattle");
+		prefab.m_ListItemTr = Harness.Blanks<Transform>(prefab, 3);
+		prefab.m_BtnArr = Harness.Blanks<tk2dUIItem>(prefab, 3);
+		GuildTabs(prefab.m_GuildTopMenu);
+
+		UIManager.instance.addUIMenu(UI_InfoType.GuildBattle, null);
+		var ui = Assert.IsType<UI_GuildBattle>(UIManager.instance.NowUiBase());
+		GuildBattleListItem row = null;
+		Assert.True(Harness.RunUntil(() => (row = UnityEngine.Object.FindObjectOfType<GuildBattleListItem>()) != null, 300));
+		Assert.StartsWith("Ravens", row.m_GuildName.text);
+		Assert.Equal(3, GuildManager.instance.guildBattleCount);
+		// A list refresh costs the first tier of shop 16 (20 gems).
+		long gems = UserMain.instance.playerPoint(MoneyType.GoBell);
+		Assert.Equal("20", ui.m_ResetPointText.text);
+		Tap(ui.m_ListResetBtn);
+		Assert.True(Harness.RunUntil(() => UserMain.instance.playerPoint(MoneyType.GoBell) == gems - 20, 300));
+		Assert.Equal(1, Harness.Record.GbResets);
+
+		// The leader's battle order, saved from the order screen.
+		Tap(ui.m_FirstTeamBtn);
+		var order = Assert.IsType<GuildBattleFirstTeamSetUI>(UIManager.instance.NowUiBase());
+		Tap(order.m_GuildUnitIconStartTr.GetComponentInChildren<GuildUnitIconObj>().m_Collider);
+		Tap(order.m_SetBtn);
+		Assert.True(Harness.RunUntil(() => Harness.s_web.FindGuild("Owls").Vanguard.Count == 1, 300));
+		Assert.Equal(1, Harness.s_web.FindGuild("Owls").Vanguard[0]);
+
+		Tap(order.m_OutBtn);
+
+		// A main party needs five units: the player gets two more (loaded as at sign-in).
+		Harness.Record.Units[12] = new GameServer.OwnedUnit { MonIdx = 12 };
+		Harness.Record.Units[26] = new GameServer.OwnedUnit { MonIdx = 26 };
+		NetManager.instance.GetUserInfoMonList(UserMain.instance.set_UnitData);
+		Assert.True(Harness.RunUntil(() => UserMain.instance.get_UnitData(26) != null, 300));
+		var enter = Harness.Prefab<UI_GuildBattleEnter>("UI_RH/GuildBattleEnter");
+		enter.m_aFristPartyTr = Harness.Blanks<Transform>(enter, 5);
+		enter.m_aBackupPartyTr = Harness.Blanks<Transform>(enter, 10);
+
+		row = UnityEngine.Object.FindObjectOfType<GuildBattleListItem>();
+		Tap(row.m_AttackBtn);
+		var battle = Assert.IsType<UI_GuildBattleEnter>(UIManager.instance.NowUiBase());
+		var enemy = GuildManager.instance.enemyGuildData;
+		Assert.Equal("Ravens", enemy.name);
+		Tap(battle.m_AutoSetBtn);
+		Tap(battle.m_StartBtn);
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.LoadGuildBattle, 300));
+		Assert.Equal(5, GameData.battlePartyList.Count);
+		Assert.Equal("Raider", GuildManager.instance.enemyGuildUnitList[0].userNick);
+		Assert.Equal(2, Harness.Record.GbTickets);
+
+		// The battle's end report: 1 kill loots 1 guild point and 1 black coin.
+		Dictionary<string, object> end = null;
+		NetManager.instance.Send_BldAlcFightEnd(enemy.ptnNum, enemy.guildIndex, 1, 1, new List<int>(), e => end = e, e => { });
+		Assert.True(Harness.RunUntil(() => end != null, 300));
+		Assert.Equal((1L, 1, 1), (Convert.ToInt64(end["BlkCo"]), Convert.ToInt32(end["GetGudP"]), Convert.ToInt32(end["totGudP"])));
+		Assert.Equal(39, Harness.s_web.FindGuild("Ravens").Points);
+
+		var his = Harness.Prefab<GuildBattleHistory>("UI_RH/GuildBattleHistory");
+		his.m_HistoryBtn = Harness.Blanks<tk2dUIItem>(his, 3);
+		his.m_HistoryBtnSprite = Harness.Blanks<tk2dSlicedSprite>(his, 3);
+		UIManager.instance.addUIMenu(UI_InfoType.GuildBattleHistory, null);
+		Assert.True(Harness.RunUntil(() => UnityEngine.Object.FindObjectOfType<GuildBattleHistoryListItem>() != null, 300));
+	}
+
+	/// <summary>A copy of a placeholder screen part set as a child of a prefab (a serialized child of it).</summary>
+	static T Part<T>(Component prefab, string path) where T : Component =>
+		((GameObject)UnityEngine.Object.Instantiate(Resources.Load(path), prefab.transform)).GetComponent<T>();
+
+	[Fact]
+	public void FriendsScreenOpensOnRecommendationsAndRefusesTheFriendsTabWithoutFriends()
+	{
+		Harness.ToLobby();
+		var buddy = NewPlayer("Pal");
+		// Its three tabs (recommend, friends, bond rewards) and their buttons, in BroTabType order.
+		var prefab = Harness.Prefab<UI_Bro>("UI_RH/BroUI");
+		prefab.m_aBroUIBase = new BroUIBase[] { Part<BroListUI>(prefab, "UI_RH/BroUI/BroListUI"), Part<MyBroUI>(prefab, "UI_RH/BroUI/MyBroUI"), Part<BroRewardUI>(prefab, "UI_RH/BroUI/BroRewardUI") };
+		prefab.m_aBotBtn = Harness.Blanks<tk2dUIItem>(prefab, 3);
+
+		UIManager.instance.addUIMenu(UI_InfoType.BroUI, null);
+		var ui = Assert.IsType<UI_Bro>(UIManager.instance.NowUiBase());
+		Assert.True(ui.m_aBroUIBase[0].gameObject.activeSelf);
+		Assert.False(ui.m_aBroUIBase[1].gameObject.activeSelf);
+		Assert.True(Harness.RunUntil(() => BroManager.instance.recBroDataList.Exists(b => b.UserID == buddy.UserID), 300));
+		Tap(ui.m_aBotBtn[1]);
+		Assert.Equal(TextData.PopUpText[103], PopUpManager.instance.getLastPopUp().popupData.subtext);
+		Assert.True(ui.m_aBroUIBase[0].gameObject.activeSelf);
+		Tap(ui.m_aBotBtn[2]);
+		Assert.True(ui.m_aBroUIBase[2].gameObject.activeSelf);
+		Assert.False(ui.m_aBroUIBase[0].gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void ChatWindowShowsIncomingLinesAndRefusesSendingBelowLevelTen()
+	{
+		Harness.ToLobby();
+		Assert.True(Harness.RunUntil(() => NetSockets.instance.ConnectCheck(), 300));
+		// Five tabs (channel, lobby, whisper, guild, system: ChattingKind order) with sprite and label.
+		var prefab = Harness.Prefab<Chatting_Window>("UI_RH/ChattingUI");
+		prefab.m_aTabBtn = Harness.Blanks<tk2dUIItem>(prefab, 5);
+		prefab.m_aTabBtnSprite = Harness.Blanks<tk2dSprite>(prefab, 5);
+		prefab.m_aTabBtnText = Harness.Blanks<TextMesh>(prefab, 5);
+
+		UIManager.instance.addUIMenu(UI_InfoType.ChattingUI, null);
+		var ui = Assert.IsType<Chatting_Window>(UIManager.instance.NowUiBase());
+		Assert.Equal(TextData.ChattingText[5], ui.m_aTabBtnText[3].text);
+		var other = NewPlayer("Talker");
+		using var sock = new SockUser((int)other.UserID, other.NickName);
+		sock.Say("hi all");
+		Assert.True(Harness.RunUntil(() => Array.Exists(ui.m_List.GetComponentsInChildren<MsgListItem>(), m => (m.m_MsgText.text ?? "").EndsWith("hi all")), 300));
+
+		// A player under level 10 may not talk; the line is not sent.
+		Idle();
+		ui.m_InputText.SubmitKeyboard("me too");
+		EngineHost.Step();
+		Assert.Equal(string.Format(TextData.PopUpText[4], 10), PopUpManager.instance.getLastPopUp().popupData.subtext);
+		Harness.RunUntil(() => false, 30);
+		Assert.False(HasLine(ChattingKind.Chanel, "me too"));
+
+		// No guild: the guild tab is refused; the system tab hides the input box.
+		Tap(ui.m_aTabBtn[3]);
+		Assert.Equal(TextData.PopUpText[88], PopUpManager.instance.getLastPopUp().popupData.subtext);
+		Tap(ui.m_aTabBtn[4]);
+		Assert.False(ui.MsgInputBoxObj.activeSelf);
+		Assert.Equal(ChattingKind.System, GameData.ChattingTab);
 	}
 
 	/// <summary>A stand-in web address whose replies the test scripts (null: never answer); it keeps each request's name and data.</summary>

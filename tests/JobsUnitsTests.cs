@@ -6,13 +6,6 @@ using Xunit;
 // Section 2 of JOBS.md: units and items, driven from the lobby against the stand-in server.
 public class JobsUnitsTests
 {
-	static T Open<T>(UI_InfoType type, bool bot = false) where T : UIBase
-	{
-		if (bot) UIManager.instance.addBotUIMenu(type); else UIManager.instance.addUIMenu(type, null);
-		Harness.RunUntil(() => false, 5);
-		return Assert.IsType<T>(UIManager.instance.NowUiBase());
-	}
-
 	static void Yes() { PopUpManager.instance.getLastPopUp().TouchYesButton(); }
 
 	static bool Until(System.Func<bool> done) { return Harness.RunUntil(done, 600); }
@@ -54,8 +47,8 @@ public class JobsUnitsTests
 		return items;
 	}
 
-	// UI_UnitMain's content: four tabs (UnitMainTabType), six equipment and six material slots,
-	// two alchemy view tabs (AlchemyTabType).
+	// UI_UnitMain's content: four tabs (UnitMainTabType; the fourth is the remaining UI_UnitMainBase
+	// kind), six equipment and six material slots, two alchemy view tabs (AlchemyTabType).
 	static void UnitMainPrefab()
 	{
 		var ui = Harness.Prefab<UI_UnitMain>("UI_RH/Unit_Main");
@@ -255,6 +248,9 @@ public class JobsUnitsTests
 	public void InventorySellsItems()
 	{
 		Harness.ToLobby();
+		// A press shows the item's info balloon: up to four stat lines (a promotion material's STR, DEX, INT, CON).
+		var info = Harness.Prefab<InfoObj>("UI_RH/InfoObj");
+		info.m_ItemInfoText = Parts<TextLabel>(info, 4);
 		Harness.RunUntil(() => false, 2);
 		Assert.True(UIManager.instance.BotUiCont.m_aMenu_ListButton[0].SimulateClick());
 		var inv = Assert.IsType<UI_Inventory>(UIManager.instance.NowUiBase());

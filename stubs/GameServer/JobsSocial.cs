@@ -38,6 +38,11 @@ namespace GameServer
 		public int JoinType = 1, MinLv = 1, Points, Lv = 1, Exp;
 		public long[] Subs = new long[2];
 		public List<long> Members = new List<long>(), Recruits = new List<long>();
+		public List<int> Vanguard = new List<int>();
+		public int BattleGot, BattleLost;
+		public List<List<object>> BattleHis = new List<List<object>>();
+		/// <summary>The battle order packed 4 bits a slot: member list numbers (1-based).</summary>
+		public long PackedVanguard() { long v = 0; for (int i = 0; i < Vanguard.Count && i < 15; i++) v |= (long)Vanguard[i] << (i * 4); return v; }
 	}
 
 	public partial class Player
@@ -53,6 +58,8 @@ namespace GameServer
 		public DateTime CheerDay;
 		public List<long> Cheered = new List<long>();
 		public List<Dictionary<string, object>> CheerHistory = new List<Dictionary<string, object>>();
+		public int GbTickets = 3, GbResets, GbEnterResets, GbKillsToday, GbKills, GbShift;
+		public List<int> GbMatch = new List<int>();
 
 		static long s_nextPost = 1;
 		public Post AddPost(string from, int pasIdx, params long[] typeIndexNum)
@@ -129,9 +136,9 @@ namespace GameServer
 			b.Bros.Add(new Bro { ConIdx = con, UserID = a.UserID, StartLv = a.Level });
 		}
 
-		List<object> memberRow(Player o)
+		List<object> memberRow(Guild g, Player o)
 		{
-			return new List<object> { o.UserID, 0, 0, o.NickName, o.RepMonIdx != 0 ? o.RepMonIdx : 1, 1, 0, 0, 1, o.VIPLv, o.Level, 0, time(DateTime.Now), 0, time(DateTime.Now.AddDays(-1)), 0, 0 };
+			return new List<object> { o.UserID, g.Members.IndexOf(o.UserID) + 1, 0, o.NickName, o.RepMonIdx != 0 ? o.RepMonIdx : 1, 1, 0, 0, 1, o.VIPLv, o.Level, o.GbKillsToday, time(DateTime.Now), o.GbKills, time(DateTime.Now.AddDays(-1)), 0, 0 };
 		}
 
 		/// <summary>List row: idx, rank, points, join flag, name, intro, members, power, level, min level.</summary>
@@ -346,11 +353,11 @@ namespace GameServer
 					Guild g = guild(p.GuildIdx);
 					if (g == null) return rc(809);
 					List<object> mem = new List<object>();
-					foreach (long id in g.Members) { Player o = byID(id); if (o != null) mem.Add(memberRow(o)); }
+					foreach (long id in g.Members) { Player o = byID(id); if (o != null) mem.Add(memberRow(g, o)); }
 					r = ok();
 					r["GudNm"] = g.Name; r["GudDec"] = g.Intro; r["GudNoti"] = g.Notice; r["GudRk"] = 0; r["GudP"] = g.Points;
 					r["NowJoinFlg"] = g.JoinType; r["MinUserLv"] = g.MinLv; r["GudUserID"] = g.Leader; r["Sub1UserID"] = g.Subs[0]; r["Sub2UserID"] = g.Subs[1];
-					r["RefBlkCo"] = 0; r["AllVgdLst"] = 0; r["GudMemLst"] = mem; r["GudWspP"] = p.CheerPoints; r["EncgLst"] = cheeredToday(p);
+					r["RefBlkCo"] = 0; r["AllVgdLst"] = g.PackedVanguard(); r["GudMemLst"] = mem; r["GudWspP"] = p.CheerPoints; r["EncgLst"] = cheeredToday(p);
 					r["GudExp"] = g.Exp; r["GudLv"] = g.Lv; r["IsTodayJoinGuild"] = p.GuildJoined.Date == DateTime.Today;
 					return r;
 				}
@@ -483,11 +490,130 @@ namespace GameServer
 					p.WtBell += p.CheerPoints; p.CheerPoints = 0;
 					r = ok(); r["WtBell"] = p.WtBell; r["GudWspP"] = 0;
 					return r;
+				case "BldAlcMatchPtn":
+				case "BldAlcMatchReset":
+				{
+					// Up to three rival guilds (the screen's slots); a paid reset (shop 16, by resets
+					// used) shows the next ones in turn.
+					Guild g = guild(p.GuildIdx);
+					if (g == null) return rc(809);
+					r = ok();
+					if (name == "BldAlcMatchReset")
+					{
+						int cost = resetCost(16, p.GbResets);
+						if (p.GoBell < cost) return rc(2);
+						p.GoBell -= cost; p.GbResets++; p.GbShift++;
+						r["ItTp"] = 2; r["ItNum"] = p.GoBell;
+					}
+					List<Guild> others = m_guilds.FindAll(x => x != g && x.Members.Count > 0);
+					p.GbMatch.Clear();
+					Dictionary<string, object> lst = new Dictionary<string, object>();
+					for (int i = 0; i < others.Count && i < 3; i++)
+					{
+						Guild o = others[(i + p.GbShift) % others.Count];
+						if (p.GbMatch.Contains(o.Idx)) break;
+						p.GbMatch.Add(o.Idx);
+						List<object> vgd = new List<object>();
+						foreach (long id in o.Members) { Player m = byID(id); if (m != null) vgd.Add(new List<object> { m.NickName, repUnit(m).MonIdx, repUnit(m).MonLv, 0, repUnit(m).PmtRare }); }
+						lst[i.ToString()] = new Dictionary<string, object>
+						{
+							{ "PtnNum", p.GbMatch.Count }, { "GudIdx", o.Idx }, { "GudRk", 0 }, { "GudMonFP", 0 }, { "GudNm", o.Name },
+							{ "GudMonNum", o.Members.Count }, { "GudP", o.Points }, { "VgdInfo", vgd }, { "GudLv", o.Lv },
+						};
+					}
+					r["MyGudLv"] = g.Lv; r["MyGudExp"] = g.Exp; r["GudRkTk"] = p.GbTickets; r["RsCnt"] = p.GbResets; r["RsGudRkTk"] = p.GbEnterResets;
+					r["TotDayGudP"] = 0; r["TotGetGudP"] = g.BattleGot; r["TotLosGudP"] = g.BattleLost; r["MatchBldAlcLst"] = lst;
+					return r;
+				}
+				case "RsGudRkCnt":
+				{
+					// Buys the day's attacks back (shop 15, by restores used).
+					int cost = resetCost(15, p.GbEnterResets);
+					if (p.GbTickets > 0 || p.GoBell < cost) return rc(2);
+					p.GoBell -= cost; p.GbEnterResets++; p.GbTickets = 3;
+					r = ok(); r["GoBell"] = p.GoBell; r["GudRkTk"] = p.GbTickets; r["RsGudRkTk"] = p.GbEnterResets;
+					return r;
+				}
+				case "BldAlcVanguard":
+				{
+					Guild g = guild(p.GuildIdx);
+					if (g == null) return rc(809);
+					if (g.Leader != p.UserID && Array.IndexOf(g.Subs, p.UserID) < 0) return rc(810);
+					List<object> order = req.TryGetValue("GudMemLst", out object l) && l is List<object> x ? x : new List<object>();
+					g.Vanguard = order.ConvertAll(v => Convert.ToInt32(v));
+					r = ok(); r["AllVgdLst"] = g.PackedVanguard();
+					return r;
+				}
+				case "BldAlcFightStart":
+				{
+					// The rival's members' lead units, listed with their member numbers, and its order.
+					int at = (int)num(req, "PtnNum") - 1;
+					Guild o = at >= 0 && at < p.GbMatch.Count ? guild(p.GbMatch[at]) : null;
+					if (o == null) return rc(812);
+					if (p.GbTickets <= 0) return rc(816);
+					p.GbTickets--;
+					List<object> units = new List<object>();
+					foreach (long id in o.Members)
+					{
+						Player m = byID(id);
+						if (m == null) continue;
+						OwnedUnit u = repUnit(m);
+						List<object> row = new List<object> { u.MonIdx, u.MonExp, u.EvIdx, 0 };
+						foreach (int sk in u.SkLv) row.Add(sk);
+						row.AddRange(new object[] { 0, 0, 0 });
+						for (int i = 0; i < 12; i++) row.Add(i < 6 ? u.EquiGrds[i] : 0);
+						row.AddRange(new object[] { 0, o.Members.IndexOf(id) + 1, 0, m.NickName, m.Level, 0, 0, 0, 0, 0 });
+						units.Add(row);
+					}
+					r = ok(); r["AllVgdLst"] = o.PackedVanguard(); r["GudPtnInfo"] = new Dictionary<string, object> { { "Data", units } };
+					r["WearAlchemys"] = new List<object>();
+					return r;
+				}
+				case "BldAlcFightEnd":
+				{
+					// Each kill loots one guild point from the rival and brings one black coin.
+					int at = (int)num(req, "PtnNum") - 1;
+					Guild o = at >= 0 && at < p.GbMatch.Count ? guild(p.GbMatch[at]) : null;
+					Guild g = guild(p.GuildIdx);
+					if (o == null || g == null) return rc(812);
+					int kills = (int)Math.Min(Math.Max(0, num(req, "KillMonCnt")), o.Members.Count);
+					int got = Math.Min(kills, o.Points);
+					o.Points -= got; o.BattleLost += got; g.Points += got; g.BattleGot += got;
+					p.BlkCo += kills; p.GbKills += kills; p.GbKillsToday += kills;
+					OwnedUnit u = repUnit(p);
+					List<object> his = new List<object> { g.BattleHis.Count + 1, kills == o.Members.Count ? 1 : 0, 0, p.NickName, u.MonIdx, 0, u.PmtRare, kills, got, 0 };
+					g.BattleHis.Add(new List<object>(his) { o.Name, time(DateTime.Now), 1 });
+					o.BattleHis.Add(new List<object>(his) { g.Name, time(DateTime.Now), 2 });
+					r = ok(); r["BlkCo"] = p.BlkCo; r["GetGudP"] = got; r["totGudP"] = g.Points;
+					return r;
+				}
+				case "BldAlcFightHis":
+				{
+					Guild g = guild(p.GuildIdx);
+					if (g == null) return rc(809);
+					List<object> att = new List<object>(), def = new List<object>();
+					foreach (List<object> h in g.BattleHis) (Convert.ToInt32(h[h.Count - 1]) == 1 ? att : def).Add(h.GetRange(0, h.Count - 1));
+					r = ok(); r["AttData"] = att; r["DefData"] = def;
+					return r;
+				}
 				case "BldAlcEncgHis":
 					r = ok(); r["RevWspHis"] = new List<object>(p.CheerHistory);
 					return r;
 			}
 			return null;
+		}
+
+		static OwnedUnit repUnit(Player p) { return p.Units.TryGetValue(p.RepMonIdx, out OwnedUnit u) ? u : new List<OwnedUnit>(p.Units.Values)[0]; }
+
+		/// <summary>A reset price from the shop table (13): ten tiers of resets used (&lt;2, &lt;5, &lt;9, ...).</summary>
+		int resetCost(int shop, int used)
+		{
+			int[] tiers = { 2, 5, 9, 14, 20, 30, 50, 100, 200 };
+			int t = 0;
+			while (t < tiers.Length && used >= tiers[t]) t++;
+			foreach (object row in (List<object>)table(13)["Rows"])
+				if (Convert.ToInt32(((List<object>)row)[0]) == shop) return Convert.ToInt32(((List<object>)row)[6 + t]);
+			return int.MaxValue;
 		}
 
 		static List<object> cheeredToday(Player p)
