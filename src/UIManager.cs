@@ -321,9 +321,6 @@ public class UIManager : MonoBehaviour
 
 	public void refreshMenuControl()
 	{
-		// The front screen redraws its values too (a screen closed over it may have changed them).
-		if (NowUiBase() != null)
-			NowUiBase().refreshValue();
 		if (m_topUICont != null && m_topUICont.gameObject.activeSelf)
 		{
 			m_topUICont.SetKind(m_TopKind);

@@ -26,6 +26,7 @@ public class JobsPvETests
 	public void CaptureStageShowsEntriesAndResetsThemForGems()
 	{
 		Harness.ToLobby();
+		EliteStagePrefabs();
 		GameData.SelectStage = new StageData(DungeonType.CaptureDungeon, 1, 1);
 		var ui = Open<UI_CaptureStgInfo>(UI_InfoType.UI_CaptureStgInfo);
 		Assert.Equal("Stage 32833", ui.m_TitleText.text);
@@ -48,6 +49,13 @@ public class JobsPvETests
 		Assert.False(ui.m_ResetPriceObj.activeSelf);
 		Assert.Equal(gems - 10, UserMain.instance.playerPoint(MoneyType.GoBell));
 		Assert.Equal(Harness.Record.GoBell, UserMain.instance.playerPoint(MoneyType.GoBell));
+
+		// With entries again the button opens the stage window, whose party screen starts the fight.
+		ui.m_CmdBtn.SimulateClick();
+		var stage = Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase());
+		Assert.Equal("Stage 32833", stage.m_StageTitle.text);
+		stage.m_StageStart.SimulateClick();
+		StartStageWithFirstHero(DungeonType.CaptureDungeon);
 	}
 
 	[Fact]
@@ -61,11 +69,7 @@ public class JobsPvETests
 		while (TableDataManager.instance.get_WorldTableData(new StageData(DungeonType.Daily, worlds * 8 + 1, 0).worldIndex) != null) worlds++;
 		dailyPrefab.m_DungeonList = new DungeonListItem[worlds];
 		for (int n = 0; n < worlds; n++) dailyPrefab.m_DungeonList[n] = Part<DungeonListItem>(dailyPrefab, "World" + n);
-		// The stage window: three stars and three clear-rule labels; then the party screen.
-		var info = Harness.Prefab<UI_NormalStgEnterInfo>("UI_RH/EliteStageInfoEnter");
-		info.m_aStar = Harness.Blanks<tk2dSprite>(info, 3);
-		info.TxtClear = Labels(info, 3);
-		StagePartyPrefab("EliteStageSetPartyEnter");
+		EliteStagePrefabs();
 
 		// What the lobby's daily gate does.
 		var daily = Open<Dungeon_Daily>(UI_InfoType.DailyDungeon);
@@ -181,9 +185,6 @@ public class JobsPvETests
 		Assert.True(list.BattleStartBtn.gameObject.activeSelf);
 		Assert.Equal(UserMain.instance.playerPoint(MoneyType.ClrTk).ToString(), list.TxtClrTkHavePoint.text);
 		Assert.False(list.TxtClrTkCount.gameObject.activeSelf);
-		// A free alchemy bag slot (the bag's size is the login's AcmBagSize, which the stand-in's
-		// user info does not carry).
-		UserMain.instance.updateSeverPoint(MoneyType.AlchemyBagSize, 10);
 		list.BattleStartBtn.SimulateClick();
 		StartStageWithFirstHero(DungeonType.CtAtk);
 	}
@@ -199,6 +200,17 @@ public class JobsPvETests
 		party.m_aSp_TypeBtn = Harness.Blanks<tk2dSlicedSprite>(party, 4);
 		party.m_aSP_TypeText = Harness.Blanks<tk2dSprite>(party, 4);
 		party.m_aPartyTr = Harness.Blanks<UnityEngine.Transform>(party, 5);
+	}
+
+	/// <summary>
+	/// The dungeon stage window (three stars, three clear-rule labels), then its party screen.
+	/// </summary>
+	static void EliteStagePrefabs()
+	{
+		var info = Harness.Prefab<UI_NormalStgEnterInfo>("UI_RH/EliteStageInfoEnter");
+		info.m_aStar = Harness.Blanks<tk2dSprite>(info, 3);
+		info.TxtClear = Labels(info, 3);
+		StagePartyPrefab("EliteStageSetPartyEnter");
 	}
 
 	static void StartStageWithFirstHero(DungeonType type)
@@ -499,8 +511,6 @@ public class JobsPvETests
 		make.m_StageStart.SimulateClick();
 		Settle();
 		Assert.IsType<TownUI>(UIManager.instance.NowUiBase());
-		Assert.True(room.bMake);
-		Assert.True(room.m_EndTimeText.gameObject.activeSelf);
 		Assert.Equal(TownType.GoldMine, TownManager.instance.get_UserTownData(1).townType);
 		Assert.True(TownManager.instance.check_UseUnit(hero.tableID));
 		Assert.Equal(new List<int> { hero.tableID }, Harness.Record.Town[1].Mons);
@@ -513,6 +523,8 @@ public class JobsPvETests
 		UIManager.instance.release_UI();
 		town = OpenTown();
 		room = town.m_TownRoomObjArr[1];
+		Assert.True(room.bMake);
+		Assert.True(room.m_EndTimeText.gameObject.activeSelf);
 		Assert.True(Harness.RunUntil(() => room.m_ComObj.activeSelf, 10));
 		long gold = UserMain.instance.playerPoint(MoneyType.Gold);
 		room.m_MakeComBtn.SimulateClick();

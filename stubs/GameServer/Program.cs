@@ -79,6 +79,7 @@ namespace GameServer
 		public int SkPo = 10;
 		public int RepMonIdx = 0;
 		public int BdIdx;
+		public int AcmBagSize = 10;
 		public int VIPLv = 0;
 		public int VIPP = 0;
 		public DateTime JoinTime = DateTime.Now;
@@ -335,7 +336,7 @@ namespace GameServer
 				{ "Gold", p.Gold }, { "GoBell", p.GoBell }, { "WtBell", p.WtBell }, { "SvBell", p.SvBell },
 				{ "SkPo", p.SkPo }, { "RepMonIdx", p.RepMonIdx }, { "BdIdx", p.BdIdx }, { "VIPLv", p.VIPLv }, { "VIPP", p.VIPP },
 				{ "StgIdx", 0 }, { "TtlFlg", p.TtlFlg }, { "WtBellatime", time(DateTime.Now) }, { "SkPoTime", time(DateTime.Now) },
-				{ "JoinTime", time(p.JoinTime) }, { "TrdStn", p.TrdStn }, { "ClrTk", p.ClrTk },
+				{ "JoinTime", time(p.JoinTime) }, { "TrdStn", p.TrdStn }, { "ClrTk", p.ClrTk }, { "AcmBagSize", p.AcmBagSize },
 				{ "RsWkDgnCt", p.DgnRsTk.GetValueOrDefault(14) }, { "RsEquiDgnCt", p.DgnRsTk.GetValueOrDefault(15) },
 				{ "PdCnt", p.PdCnt }, { "PdTime", time(DateTime.Now) },
 				{ "TapInfo", p.TapLv.Select(t => (object)new List<object> { t.Key, t.Value }).ToList() },
