@@ -73,52 +73,60 @@ public class JobsSocialTests
 		Assert.True(button.SimulateClick());
 	}
 
+	/// <summary>Frames until the socket's reply is in: the engine's frames take no real time, a socket's do.</summary>
+	static bool SockWait(Func<bool> done)
+	{
+		var clock = System.Diagnostics.Stopwatch.StartNew();
+		while (!done() && clock.ElapsedMilliseconds < 5000) { EngineHost.Step(); System.Threading.Thread.Sleep(1); }
+		return done();
+	}
+
 	static bool HasLine(ChattingKind kind, string msg) => NetSockets.instance.GetListData(kind).Exists(c => c.Message == msg);
 
 	[Fact]
 	public void ChatLineSentThroughSocketComesBackToSendersChatList()
 	{
 		Harness.ToLobby();
-		Assert.True(Harness.RunUntil(() => NetSockets.instance.ConnectCheck(), 300));
+		Assert.True(SockWait(() => NetSockets.instance.ConnectCheck()));
 		NetSockets.instance.ChattingMessageSend(NETKIND.CHANEL_MESSAGE, "hello channel");
-		Assert.True(Harness.RunUntil(() => HasLine(ChattingKind.Chanel, "hello channel"), 300));
+		Assert.True(SockWait(() => HasLine(ChattingKind.Chanel, "hello channel")));
 		ChattingData line = NetSockets.instance.GetListData(ChattingKind.Chanel).Find(c => c.Message == "hello channel");
 		Assert.Equal((int)UserMain.instance.UserID, line.UserID);
 		Assert.Equal(UserMain.instance.playerNickName, line.NickName);
 
 		NetSockets.instance.SendSecretMessage("nobody", "psst");
-		Assert.True(Harness.RunUntil(() => NetSockets.instance.GetListData(ChattingKind.SecretTalk).Count > 0, 300));
+		Assert.True(SockWait(() => NetSockets.instance.GetListData(ChattingKind.SecretTalk).Count > 0));
 		Assert.Equal(0, NetSockets.instance.GetListData(ChattingKind.SecretTalk)[0].UserID);
 		NetSockets.instance.SendChanelMove(7);
-		Assert.True(Harness.RunUntil(() => NetSockets.instance.ChanelPosSave == 7, 300));
+		Assert.True(SockWait(() => NetSockets.instance.ChanelPosSave == 7));
 
 		// The paid shout popup sends to every user; it lands in the channel tab.
 		var shout = Open<Chatting_Shout>("UI_RH/ChattingUI/Chatting_Shout");
 		EngineHost.Step();
 		shout.m_InputText.Text = "hear me";
 		Tap(shout.m_ShoutBtn);
-		Assert.True(Harness.RunUntil(() => NetSockets.instance.GetListData(ChattingKind.Chanel).Exists(c => c.Message == "hear me" && c.NetKind == NETKIND.SHOUT_MESSAGE), 300));
+		Assert.True(SockWait(() => NetSockets.instance.GetListData(ChattingKind.Chanel).Exists(c => c.Message == "hear me" && c.NetKind == NETKIND.SHOUT_MESSAGE)));
 	}
 
 	[Fact]
 	public void BlockedUsersChannelLinesAreDroppedAfterTheBlockButton()
 	{
 		Harness.ToLobby();
-		Assert.True(Harness.RunUntil(() => NetSockets.instance.ConnectCheck(), 300));
+		Assert.True(SockWait(() => NetSockets.instance.ConnectCheck()));
 		var other = NewPlayer("Chatter");
 		using var sock = new SockUser((int)other.UserID, other.NickName);
 		sock.Say("first");
-		Assert.True(Harness.RunUntil(() => HasLine(ChattingKind.Chanel, "first"), 300));
+		Assert.True(SockWait(() => HasLine(ChattingKind.Chanel, "first")));
 
 		var pop = Open<Chatting_UserInfoPop>("UI_RH/ChattingUI/Chatting_UserInfoPop");
 		pop.Initialize((int)other.UserID, 1, 0, 0, other.NickName, "0", null);
 		Tap(pop.m_BlockBtn);
-		Assert.True(Harness.RunUntil(() => NetSockets.instance.Check_BlockUser(other.UserID), 300));
+		Assert.True(SockWait(() => NetSockets.instance.Check_BlockUser(other.UserID)));
 		Assert.Equal(other.NickName, Harness.Record.ChatBlocks[other.UserID]);
 
 		sock.Say("second");
 		NetSockets.instance.ChattingMessageSend(NETKIND.CHANEL_MESSAGE, "mine");
-		Assert.True(Harness.RunUntil(() => HasLine(ChattingKind.Chanel, "mine"), 300));
+		Assert.True(SockWait(() => HasLine(ChattingKind.Chanel, "mine")));
 		Assert.False(HasLine(ChattingKind.Chanel, "second"));
 	}
 
@@ -285,7 +293,7 @@ public class JobsSocialTests
 		Assert.Equal("Wolves", GuildManager.instance.myGuildData.name);
 		// Loading the guild joins its socket room, so guild chat comes back to the guild tab.
 		NetSockets.instance.ChattingMessageSend(NETKIND.GUILD_MESSAGE, "hi wolves");
-		Assert.True(Harness.RunUntil(() => HasLine(ChattingKind.Guild, "hi wolves"), 300));
+		Assert.True(SockWait(() => HasLine(ChattingKind.Guild, "hi wolves")));
 	}
 
 	static void CreateGuildThroughList(string name)
@@ -460,8 +468,8 @@ public class JobsSocialTests
 		UIManager.instance.addUIMenu(UI_InfoType.GuildBattle, null);
 		var ui = Assert.IsType<UI_GuildBattle>(UIManager.instance.NowUiBase());
 		GuildBattleListItem row = null;
-		Assert.True(Harness.RunUntil(() => (row = UnityEngine.Object.FindObjectOfType<GuildBattleListItem>()) != null, 300));
-		Assert.StartsWith("Ravens", row.m_GuildName.text);
+		// Guilds of earlier tests on the shared server may be listed too: the rival's row is looked up by name.
+		Assert.True(Harness.RunUntil(() => (row = System.Array.Find(UnityEngine.Object.FindObjectsOfType<GuildBattleListItem>(), x => x.m_GuildName.text.StartsWith("Ravens"))) != null, 300));
 		Assert.Equal(3, GuildManager.instance.guildBattleCount);
 		// A list refresh costs the first tier of shop 16 (20 gems).
 		long gems = UserMain.instance.playerPoint(MoneyType.GoBell);
@@ -489,7 +497,7 @@ public class JobsSocialTests
 		enter.m_aFristPartyTr = Harness.Blanks<Transform>(enter, 5);
 		enter.m_aBackupPartyTr = Harness.Blanks<Transform>(enter, 10);
 
-		row = UnityEngine.Object.FindObjectOfType<GuildBattleListItem>();
+		row = System.Array.Find(UnityEngine.Object.FindObjectsOfType<GuildBattleListItem>(), x => x.m_GuildName.text.StartsWith("Ravens"));
 		Tap(row.m_AttackBtn);
 		var battle = Assert.IsType<UI_GuildBattleEnter>(UIManager.instance.NowUiBase());
 		var enemy = GuildManager.instance.enemyGuildData;
@@ -546,7 +554,7 @@ public class JobsSocialTests
 	public void ChatWindowShowsIncomingLinesAndRefusesSendingBelowLevelTen()
 	{
 		Harness.ToLobby();
-		Assert.True(Harness.RunUntil(() => NetSockets.instance.ConnectCheck(), 300));
+		Assert.True(SockWait(() => NetSockets.instance.ConnectCheck()));
 		// Five tabs (channel, lobby, whisper, guild, system: ChattingKind order) with sprite and label.
 		var prefab = Harness.Prefab<Chatting_Window>("UI_RH/ChattingUI");
 		prefab.m_aTabBtn = Harness.Blanks<tk2dUIItem>(prefab, 5);
@@ -559,7 +567,7 @@ public class JobsSocialTests
 		var other = NewPlayer("Talker");
 		using var sock = new SockUser((int)other.UserID, other.NickName);
 		sock.Say("hi all");
-		Assert.True(Harness.RunUntil(() => Array.Exists(ui.m_List.GetComponentsInChildren<MsgListItem>(), m => (m.m_MsgText.text ?? "").EndsWith("hi all")), 300));
+		Assert.True(SockWait(() => Array.Exists(ui.m_List.GetComponentsInChildren<MsgListItem>(), m => (m.m_MsgText.text ?? "").EndsWith("hi all"))));
 
 		// A player under level 10 may not talk; the line is not sent.
 		Idle();
