@@ -300,12 +300,6 @@ namespace UnityEngine
 		}
 		public Vector3 MultiplyPoint3x4(Vector3 p) => new Vector3(
 			m00 * p.x + m01 * p.y + m02 * p.z + m03, m10 * p.x + m11 * p.y + m12 * p.z + m13, m20 * p.x + m21 * p.y + m22 * p.z + m23);
-		public Vector3 MultiplyPoint(Vector3 p)
-		{
-			Vector3 v = MultiplyPoint3x4(p);
-			float w = m30 * p.x + m31 * p.y + m32 * p.z + m33;
-			return w != 0f && w != 1f ? v / w : v;
-		}
 		public Vector3 MultiplyVector(Vector3 v) => new Vector3(
 			m00 * v.x + m01 * v.y + m02 * v.z, m10 * v.x + m11 * v.y + m12 * v.z, m20 * v.x + m21 * v.y + m22 * v.z);
 		public Matrix4x4 inverse
@@ -410,24 +404,6 @@ namespace UnityEngine
 		public void Encapsulate(Vector3 p) => SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p));
 		public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
 		public bool Contains(Vector3 p) { Vector3 a = min, b = max; return p.x >= a.x && p.x <= b.x && p.y >= a.y && p.y <= b.y && p.z >= a.z && p.z <= b.z; }
-		public bool IntersectRay(Ray ray, out float distance)
-		{
-			float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
-			Vector3 a = min, b = max;
-			distance = 0f;
-			for (int i = 0; i < 3; i++)
-			{
-				float o = ray.origin[i], d = ray.direction[i];
-				if (Mathf.Abs(d) < 1E-08f) { if (o < a[i] || o > b[i]) return false; continue; }
-				float t1 = (a[i] - o) / d, t2 = (b[i] - o) / d;
-				if (t1 > t2) (t1, t2) = (t2, t1);
-				tmin = Mathf.Max(tmin, t1); tmax = Mathf.Min(tmax, t2);
-				if (tmin > tmax) return false;
-			}
-			if (tmax < 0f) return false;
-			distance = tmin < 0f ? 0f : tmin;
-			return true;
-		}
 		public override string ToString() => $"Center: {center}, Extents: {extents}";
 	}
 

@@ -108,7 +108,6 @@ namespace UnityEngine
 
 		// ---- Invoke ----
 		public void Invoke(string methodName, float time) => EngineHost.s_Invokes.Add(new EngineHost.InvokeEntry { owner = this, method = methodName, due = Time.time + time, rate = -1f });
-		public void InvokeRepeating(string methodName, float time, float repeatRate) => EngineHost.s_Invokes.Add(new EngineHost.InvokeEntry { owner = this, method = methodName, due = Time.time + time, rate = repeatRate });
 		public void CancelInvoke() => EngineHost.s_Invokes.RemoveAll(i => i.owner == this);
 		public void CancelInvoke(string methodName) => EngineHost.s_Invokes.RemoveAll(i => i.owner == this && i.method == methodName);
 		public bool IsInvoking() => EngineHost.s_Invokes.Exists(i => i.owner == this);
@@ -360,11 +359,8 @@ namespace UnityEngine
 		internal static int s_FrameCount;
 		internal static float s_DeltaTime, s_UnscaledDeltaTime, s_Time, s_UnscaledTime, s_Realtime;
 		public static float deltaTime => s_DeltaTime;
-		public static float unscaledDeltaTime => s_UnscaledDeltaTime;
 		public static float time => s_Time;
-		public static float unscaledTime => s_UnscaledTime;
 		public static float realtimeSinceStartup => s_Realtime;
-		public static float fixedDeltaTime { get => EngineHost.FixedDeltaTime; set => EngineHost.FixedDeltaTime = value; }
 		public static int frameCount => s_FrameCount;
 		public static float timeScale { get; set; } = 1f;
 		internal static void ResetClock() { s_FrameCount = 0; s_DeltaTime = s_UnscaledDeltaTime = s_Time = s_UnscaledTime = s_Realtime = 0f; timeScale = 1f; }

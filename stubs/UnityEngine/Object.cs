@@ -17,7 +17,6 @@ namespace UnityEngine
 		string m_Name = "";
 
 		public virtual string name { get => m_Name; set => m_Name = value; }
-		public int GetInstanceID() => m_InstanceID;
 		internal bool Alive => !m_Destroyed;
 
 		public override string ToString() => name + " (" + GetType().FullName + ")";
@@ -418,19 +417,11 @@ namespace UnityEngine
 				if (!g.m_Destroyed && g.name == name && g.activeInHierarchy) return g;
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
 		public static GameObject FindGameObjectWithTag(string tag)
 		{
 			foreach (GameObject g in EngineHost.s_Objects.ToArray())
 				if (!g.m_Destroyed && g.m_Tag == tag && g.activeInHierarchy) return g;
 			return null;
-		}
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> l = new List<GameObject>();
-			foreach (GameObject g in EngineHost.s_Objects.ToArray())
-				if (!g.m_Destroyed && g.m_Tag == tag && g.activeInHierarchy) l.Add(g);
-			return l.ToArray();
 		}
 
 		// ---- destruction ----

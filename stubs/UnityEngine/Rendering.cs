@@ -14,7 +14,6 @@ namespace UnityEngine
 		Material[] m_Materials = { new Material((Shader)null) };
 		public bool enabled { get; set; } = true;
 		public Material material { get => m_Materials.Length > 0 ? m_Materials[0] : null; set => m_Materials = new[] { value }; }
-		public Material sharedMaterial { get => material; set => material = value; }
 		public Material[] materials { get => m_Materials; set => m_Materials = value ?? new Material[0]; }
 		// Nothing is drawn, so a renderer's bounds are the point where it stands.
 		public Bounds bounds => new Bounds(transform != null ? transform.position : Vector3.zero, Vector3.zero);
@@ -32,7 +31,6 @@ namespace UnityEngine
 		public float endWidth { get; set; } = 1f;
 		public Color startColor { get; set; } = Color.white;
 		public Color endColor { get; set; } = Color.white;
-		public int positionCount => m_Positions.Count;
 		public void SetVertexCount(int count)
 		{
 			while (m_Positions.Count < count) m_Positions.Add(Vector3.zero);
@@ -56,7 +54,6 @@ namespace UnityEngine
 		internal Material() { }
 		public Shader shader { get; set; }
 		public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-		public Texture mainTexture { get => m_Props.TryGetValue("_MainTex", out object t) ? t as Texture : null; set => m_Props["_MainTex"] = value; }
 		public void SetTexture(string name, Texture value) => m_Props[name] = value;
 		public void SetColor(string name, Color value) => m_Props[name] = value;
 		public Color GetColor(string name) => m_Props.TryGetValue(name, out object v) && v is Color c ? c : Color.white;
@@ -83,7 +80,6 @@ namespace UnityEngine
 			}
 			return data != null && data.Length > 0;
 		}
-		public byte[] EncodeToPNG() => m_Encoded ?? new byte[0];
 	}
 	public class Sprite : Object
 	{
@@ -136,7 +132,6 @@ namespace UnityEngine
 		public float orthographicSize { get; set; } = 5f;
 		public float nearClipPlane { get; set; } = 0.3f;
 		public float depth { get; set; }
-		public int cullingMask { get; set; } = -1;
 		public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
 		public float aspect => Screen.width / (float)Screen.height;
 

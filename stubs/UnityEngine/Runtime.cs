@@ -16,9 +16,7 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static bool isDebugBuild => true;
 		public static void Log(object message) => Write("[Log] ", message);
-		public static void LogFormat(string format, params object[] args) => Write("[Log] ", string.Format(format, args));
 		public static void LogWarning(object message) => Write("[Warning] ", message);
 		public static void LogError(object message) => Write("[Error] ", message);
 		public static void LogException(Exception exception) => Write("[Exception] ", exception);
@@ -42,9 +40,6 @@ namespace UnityEngine
 		public static string version { get; set; } = "1.0";
 		public static string productName => "Game";
 		public static bool isPlaying => true;
-		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
 		public static string dataPath => Path.Combine(AppContext.BaseDirectory, "Data");
 		public static string persistentDataPath
 		{
@@ -89,7 +84,6 @@ namespace UnityEngine
 		}
 		static void Set(string key, object value) { Values[key] = value; s_Dirty = true; }
 		public static void SetInt(string key, int value) => Set(key, value);
-		public static void SetFloat(string key, float value) => Set(key, value);
 		public static void SetString(string key, string value) => Set(key, value ?? "");
 		public static int GetInt(string key) => GetInt(key, 0);
 		public static int GetInt(string key, int defaultValue) => Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
@@ -99,7 +93,6 @@ namespace UnityEngine
 		public static string GetString(string key, string defaultValue) => Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
 		public static bool HasKey(string key) => Values.ContainsKey(key);
 		public static void DeleteKey(string key) { if (Values.Remove(key)) s_Dirty = true; }
-		public static void DeleteAll() { Values.Clear(); s_Dirty = true; }
 		public static void Save()
 		{
 			if (s_Values == null) return;
@@ -292,14 +285,12 @@ namespace UnityEngine.SceneManagement
 		internal string m_Name;
 		internal int m_Index;
 		public string name => m_Name;
-		public int buildIndex => m_Index;
 	}
 
 	public static class SceneManager
 	{
 		static Scene s_Active = new Scene { m_Name = "Main", m_Index = 0 };
 		internal static float s_LoadTime;
-		public static Scene GetActiveScene() => s_Active;
 		public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
 		public static void LoadScene(int sceneBuildIndex) => LoadScene("Scene" + sceneBuildIndex, LoadSceneMode.Single, sceneBuildIndex);
 		public static void LoadScene(string sceneName, LoadSceneMode mode) => LoadScene(sceneName, mode, -1);

@@ -124,13 +124,10 @@ namespace UnityEngine
 		public string url { get; }
 		public bool isDone => m_Done;
 		public float progress => m_Done ? 1f : 0f;
-		public float uploadProgress => m_Done ? 1f : 0f;
-		public int bytesDownloaded => m_Done ? m_Bytes.Length : 0;
 		public override bool keepWaiting => !m_Done;
 		public string error => m_Done ? m_Error : null;
 		public byte[] bytes => m_Done ? m_Bytes : new byte[0];
 		public string text => m_Done ? Encoding.UTF8.GetString(m_Bytes) : "";
-		public Dictionary<string, string> responseHeaders => m_ResponseHeaders;
 		public Texture2D texture
 		{
 			get
@@ -139,7 +136,6 @@ namespace UnityEngine
 				return m_Texture;
 			}
 		}
-		public void LoadImageIntoTexture(Texture2D tex) => tex.LoadImage(bytes);
 		public AssetBundle assetBundle => m_Done && m_Error == null ? new AssetBundle { name = url, mainAsset = m_Unit ? Placeholders.Asset(Path.GetFileNameWithoutExtension(url), typeof(GameObject)) : null } : null;
 		public void Dispose()
 		{
@@ -147,6 +143,5 @@ namespace UnityEngine
 		}
 
 		public static string EscapeURL(string s) => Uri.EscapeDataString(s ?? "").Replace("%20", "+");
-		public static string UnEscapeURL(string s) => Uri.UnescapeDataString((s ?? "").Replace('+', ' '));
 	}
 }

@@ -44,10 +44,6 @@ public class MediaPlayerCtrl : MonoBehaviour
 		return (int)seekMs;
 	}
 
-	public int GetDuration()
-	{
-		return m_iDurationMs;
-	}
 
 	public void Resize()
 	{

@@ -9,5 +9,4 @@ public class tk2dCamera : MonoBehaviour
 public class tk2dCameraAnchor : MonoBehaviour
 {
 	public tk2dBaseSprite.Anchor AnchorPoint = tk2dBaseSprite.Anchor.UpperLeft;
-	public Camera AnchorCamera;
 }

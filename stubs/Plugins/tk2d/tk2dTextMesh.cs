@@ -36,11 +36,6 @@ public class tk2dTextMesh : MonoBehaviour
 		set { sortingOrder = value; }
 	}
 
-	// Shown text: at most maxChars characters, as tk2d clips its mesh.
-	public string FormattedText
-	{
-		get { return _text.Length > maxChars ? _text.Substring(0, maxChars) : _text; }
-	}
 
 	public void Commit()
 	{

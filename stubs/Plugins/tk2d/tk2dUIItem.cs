@@ -30,7 +30,6 @@ public class tk2dUIItem : MonoBehaviour
 	bool isPressed;
 	tk2dUITouch touch;
 
-	public bool IsPressed { get { return isPressed; } }
 	public tk2dUITouch Touch { get { return touch; } }
 
 	bool Touchable
@@ -49,12 +48,6 @@ public class tk2dUIItem : MonoBehaviour
 		return true;
 	}
 
-	// The finger moves while pressed (drag).
-	public void SimulateMove(Vector2 position)
-	{
-		if (!isPressed) return;
-		touch = new tk2dUITouch(TouchPhase.Moved, position) { deltaPosition = position - touch.position };
-	}
 
 	// The finger lifts: over the item this is up and click, then release in every case.
 	public void SimulateRelease(bool overItem = true)

@@ -7,7 +7,6 @@ public class tk2dUIManager : MonoBehaviour
 	static tk2dUIManager instance;
 
 	public bool inputEnabled = true;
-	public Camera UICamera;
 	public event Action OnInputUpdate;
 
 	public static tk2dUIManager Instance
