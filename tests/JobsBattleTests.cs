@@ -113,6 +113,88 @@ public class JobsBattleTests
 		Assert.False(Harness.Record.StageStars.ContainsKey(65));
 	}
 
+	// Job 37: a cleared world's stage is swept from its info screen: x1 spends one clear ticket and
+	// the stage's stamina on the server, and the result popup lists one row per run and the totals.
+	[Fact]
+	public void ClearedStageIsSweptWithATicketFromItsInfoScreen()
+	{
+		ToLobbyWithBattlePrefabs();
+		foreach (int stg in new[] { 65, 66, 67 }) Harness.Record.StageStars[stg] = 3;
+		UserMain.instance.set_StageStarData(Harness.Record.StageStars.Select(st => (object)new List<object> { st.Key, st.Value }).ToList());
+		long tickets = UserMain.instance.playerPoint(MoneyType.ClrTk), gold = Harness.Record.Gold, wtBell = Harness.Record.WtBell;
+		Assert.Equal(Harness.Record.ClrTk, tickets);
+		((LobbyUI3)UIManager.instance.NowUiBase()).m_StoryBtn.SimulateClick();
+		Harness.RunUntil(() => false, 3);
+		Assert.True(Object.FindObjectOfType<WorldObj>().aStageObj[0].m_NormalStageBtn.SimulateClick());
+		var info = Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase());
+		Assert.True(info.m_SweepObj.activeSelf);
+		Assert.Equal(tickets.ToString(), info.m_Ticket.text);
+		Assert.True(info.m_Sweep.SimulateClick());
+		Assert.True(Harness.RunUntil(() => Harness.Record.ClrTk == tickets - 1 && UserMain.instance.playerPoint(MoneyType.ClrTk) == tickets - 1, 300));
+		var result = Assert.IsType<Result_Sweep>(UIManager.instance.NowUiBase());
+		Assert.Equal(wtBell - TableDataManager.instance.get_StageTableData(65).needPoint, Harness.Record.WtBell);
+		Assert.Equal(Harness.Record.WtBell, UserMain.instance.playerPoint(MoneyType.WtBell));
+		Assert.Equal(gold + 100, Harness.Record.Gold);
+		Assert.Equal(Harness.Record.Gold, UserMain.instance.playerPoint(MoneyType.Gold));
+		Assert.Single(Object.FindObjectsOfType<SweepListItem>());
+		Assert.True(Harness.RunUntil(() => result.m_OkBtn.gameObject.activeSelf, 600));
+		Assert.True(Object.FindObjectOfType<SweepTotalListItem>().gameObject.activeSelf);
+		Assert.True(result.m_OkBtn.SimulateClick());
+		Harness.RunUntil(() => false, 3);
+		Assert.Same(info, UIManager.instance.NowUiBase());
+
+		// x10 sweeps as many runs as the tickets, 10 and the stamina allow (24 / 6 = 4), from VIP 1 on.
+		Assert.Equal(string.Format(TextData.StageUIText[32], 4), info.m_SweepBtnCount.Text);
+		Assert.True(info.m_Sweep10.SimulateClick());
+		Assert.IsType<VIPGuidePopControl>(PopUpManager.instance.getLastPopUp());
+		PopUpManager.instance.getLastPopUp().TouchYesButton();
+		Harness.RunUntil(() => false, 3);
+		Harness.Record.VIPLv = 1;
+		UserMain.instance.set_UserData(new Dictionary<string, object> { { JsonKey.UserInfo, new Dictionary<string, object> { { JsonKey.VIPLv, 1 } } } }, true);
+		Assert.True(info.m_Sweep10.SimulateClick());
+		Assert.True(Harness.RunUntil(() => UserMain.instance.playerPoint(MoneyType.ClrTk) == tickets - 5, 300));
+		Assert.Equal((tickets - 5, 0, gold + 500), (Harness.Record.ClrTk, Harness.Record.WtBell, Harness.Record.Gold));
+		result = Assert.IsType<Result_Sweep>(UIManager.instance.NowUiBase());
+		Assert.True(Harness.RunUntil(() => result.m_OkBtn.gameObject.activeSelf, 600));
+		Assert.Equal(4, Object.FindObjectsOfType<SweepListItem>().Length);
+	}
+
+	// Job 38: a help request is posted from a stage's info screen (its Yes on the price popup), the
+	// request board then shows it with its stage; withdrawing waits until the stage is cleared or
+	// REQ_NOCANCEL_MIN has passed, then ChgReqBrd(2) takes it off the board.
+	[Fact]
+	public void HelpRequestIsPostedShownOnTheBoardAndWithdrawn()
+	{
+		ToLobbyWithBattlePrefabs();
+		((LobbyUI3)UIManager.instance.NowUiBase()).m_StoryBtn.SimulateClick();
+		Harness.RunUntil(() => false, 3);
+		Assert.True(Object.FindObjectOfType<WorldObj>().aStageObj[0].m_NormalStageBtn.SimulateClick());
+		var info = Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase());
+		// Normal world 1 offers no request button; the screen's answer to its price popup posts one.
+		Assert.False(info.m_RequestBtn.gameObject.activeSelf);
+		typeof(UI_NormalStgEnterInfo).GetMethod("RequestPopResult", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+			.Invoke(info, new object[] { PopResult.Yes, null });
+		Assert.True(Harness.RunUntil(() => UserMain.instance.isMyRequestData(), 300));
+		Assert.Equal((65, Harness.Record.ReqIdx), (Harness.Record.ReqStg, UserMain.instance.myRequestData.requestIdx));
+		PopUpManager.instance.getLastPopUp().TouchYesButton();
+		Harness.RunUntil(() => false, 3);
+		var board = Assert.IsType<StgRequestUI>(UIManager.instance.NowUiBase());
+		Assert.True(Harness.RunUntil(() => board.m_MyRequestObj.activeSelf, 300));
+		Assert.Contains(TableDataManager.instance.get_StageTableData(65).stageName, board.m_MyRequestAreaName.text);
+		Assert.Equal(TextData.RequestText[10], board.m_MyRequestState.text);
+
+		board.m_MyRequestCancel.SimulateClick();
+		Assert.Equal(TextData.RequestText[27], PopUpManager.instance.getLastPopUp().popupData.subtext);
+		Assert.NotEqual(0, Harness.Record.ReqIdx);
+		Harness.Record.StageStars[65] = 1;
+		UserMain.instance.set_StageStarData(new List<object> { new List<object> { 65, 1 } });
+		board.m_MyRequestCancel.SimulateClick();
+		PopUpManager.instance.getLastPopUp().TouchYesButton();
+		Assert.True(Harness.RunUntil(() => !board.m_MyRequestObj.activeSelf, 300));
+		Assert.Equal(0, Harness.Record.ReqIdx);
+		Assert.False(UserMain.instance.isMyRequestData());
+	}
+
 	// StageManager's rules for the server's wave list: each entry goes to its round, endRound is the
 	// highest round seen, and a round's timed queue holds only delayed entries, earliest first.
 	[Fact]

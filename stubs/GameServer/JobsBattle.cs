@@ -11,6 +11,9 @@ namespace GameServer
 		public List<int> StageParty = new List<int>();
 		public int ClrTk = 10;
 		public int GambleGold;
+		// The posted help request (ReqIdx 0: none); ReqFlg 1 once it is cleared.
+		public int ReqIdx, ReqStg, ReqFlg;
+		public DateTime ReqEnd;
 	}
 
 	public partial class WebServer
@@ -51,6 +54,9 @@ namespace GameServer
 						p.StageStars.TryGetValue(stg, out old);
 						p.StageStars[stg] = Math.Max(old, stars);
 						pveStageCleared(p, stg);
+						// A clear of another player's request stage (Send_ReqStageEnd) fulfils that request.
+						Player o = req.ContainsKey("ReqIdx") ? FindPlayer(num(req, "ReqUserID")) : null;
+						if (o != null && o != p && o.ReqIdx == (int)num(req, "ReqIdx") && o.ReqStg == stg) o.ReqFlg = 1;
 						p.Exp += Convert.ToInt32(row[2]) * 10;
 						// Each party unit gains the same experience; the result screen lists them in party order.
 						List<object> mons = new List<object>();
@@ -92,8 +98,56 @@ namespace GameServer
 						p.Exp += need * 10; p.Gold += 100;
 						runs.Add(new Dictionary<string, object> { { "DrGo", 100 } });
 					}
-					r = ok(); r["ClkList"] = runs;
+					r = ok(); r["ClkList"] = runs; r["Goods"] = new List<object> { new List<object> { StageMoneyGold, p.Gold } };
 					r["UserInfo"] = new Dictionary<string, object> { { "UserLv", p.Level }, { "UserExp", p.Exp }, { "WtBell", p.WtBell }, { "Gold", p.Gold }, { "ClrTk", p.ClrTk } };
+					return r;
+				}
+				case "SetReqBrd":
+				{
+					// A help request on a stage (dungeon type = index >> 12), open for an hour, for the world's price.
+					int stg = (int)num(req, "StgIdx");
+					List<object> row = stageRow(stg), world = tableRow(4, stg & ~63);
+					if (row == null || p.ReqIdx != 0) return rc(1);
+					int price = world == null || Convert.ToInt32(world[6]) != StageMoneyWtBell ? 0 : Convert.ToInt32(world[7]);
+					if (p.WtBell < price) return rc(1);
+					p.WtBell -= price;
+					p.ReqIdx = ++s_reqIdx; p.ReqStg = stg; p.ReqFlg = 0; p.ReqEnd = DateTime.Now.AddHours(1);
+					r = ok(); r["UserReqInfos"] = myRequest(p); r["Goods"] = new List<object> { new List<object> { StageMoneyWtBell, p.WtBell } };
+					return r;
+				}
+				case "NewReqBrdLst":
+				{
+					// Other players' open requests of the tab's dungeon type, with the player's own.
+					int type = (int)num(req, "DgnTp");
+					List<object> lst = new List<object>();
+					foreach (Player o in players())
+						if (o != p && o.ReqIdx != 0 && o.ReqStg >> 12 == type && o.ReqEnd > DateTime.Now)
+							lst.Add(new List<object> { o.ReqIdx, type, o.ReqStg, o.UserID, o.NickName, o.BdIdx, o.RepMonIdx, time(o.ReqEnd), o.ReqFlg });
+					r = ok(); r["ReqInfosLst"] = lst; r["UserReqInfos"] = myRequest(p);
+					return r;
+				}
+				case "ChgReqBrd":
+				{
+					// 1 renews the request for another hour; 2 withdraws it.
+					if (p.ReqIdx == 0) return rc(1);
+					if (num(req, "ChgFlg") == 2) p.ReqIdx = 0;
+					else p.ReqEnd = DateTime.Now.AddHours(1);
+					r = ok(); r["UserReqInfos"] = myRequest(p);
+					return r;
+				}
+				case "ChkReqBrdStat":
+				{
+					// Another player's request can be joined while it is open and not yet cleared.
+					Player o = FindPlayer(num(req, "ReqUserID"));
+					if (o == null || o == p || o.ReqIdx == 0 || o.ReqIdx != (int)num(req, "ReqIdx") || o.ReqFlg != 0 || o.ReqEnd < DateTime.Now) return rc(1);
+					return ok();
+				}
+				case "ClrReqBrd":
+				{
+					// A cleared request is closed.
+					if (p.ReqIdx == 0 || p.ReqFlg != 1) return rc(1);
+					p.ReqIdx = 0;
+					r = ok(); r["UserReqInfos"] = myRequest(p);
 					return r;
 				}
 				case "RdCho":
@@ -108,6 +162,16 @@ namespace GameServer
 			}
 			return null;
 		}
+
+		static int s_reqIdx;
+
+		Dictionary<string, object> myRequest(Player p)
+		{
+			if (p.ReqIdx == 0) return new Dictionary<string, object>();
+			return new Dictionary<string, object> { { "ReqIdx", p.ReqIdx }, { "ReqFlg", p.ReqFlg }, { "ReqDate", time(p.ReqEnd) }, { "StgIdx", p.ReqStg } };
+		}
+
+		List<Player> players() { lock (m_lock) return new List<Player>(m_players.Values); }
 
 		List<object> stageRow(int stg)
 		{
