@@ -351,4 +351,69 @@ public class JobsUnitsTests
 		Assert.Equal(0, TapManager.instance.getSkillLv(1));
 		Assert.Equal(0, Harness.Record.TapLv[1]);
 	}
+
+	[Fact]
+	public void SkillLevelsUpFromSkillTab()
+	{
+		var main = OpenUnit(1);
+		Assert.True(main.m_aBtn_Tab[1].SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		var tab = (UI_UnitSkill)main.m_aTab[1];
+		// Hero 1's skills 11 to 14, one row each; a new player (level 1) sees the buttons off (below level 5).
+		var rows = tab.m_ScrollTr.GetComponentsInChildren<Unit_SkillObj>();
+		Assert.Equal(4, rows.Length);
+		Assert.False(rows[0].m_Btn_SkillUp.enabled);
+		Assert.Equal(string.Format(TextData.StatInfoText[16], 1), rows[0].m_SkillLevel.text);
+		// The skill rows carry no max level (maxSkillLv 0), so the price is that of level 101: 3,751,000 gold.
+		Assert.Equal("3751000", rows[0].m_SkillPrice.text);
+		Harness.Record.Gold = 4000000;
+		UserMain.instance.updateSeverPoint(MoneyType.Gold, 4000000);
+		rows[0].SkillLvUp(1, 3751000);
+		Assert.True(Until(() => UserMain.instance.get_UnitData(1).skillLevelArr[0] == 2));
+		Assert.Equal(string.Format(TextData.StatInfoText[16], 2), rows[0].m_SkillLevel.text);
+		Assert.Equal(9, (int)UserMain.instance.playerPoint(MoneyType.SkPo));
+		Assert.Equal(249000, UserMain.instance.playerPoint(MoneyType.Gold));
+		Assert.Equal(2, Harness.Record.Units[1].SkLv[0]);
+		Assert.Equal(9, Harness.Record.SkPo);
+	}
+
+	[Fact]
+	public void ExpItemsLevelUnitUp()
+	{
+		Harness.ToLobby();
+		var reply = new Dictionary<string, object>();
+		// Exp potion 1 (100 exp) twice on hero 2: a level-1 player caps units at level 1, exp one short of 100.
+		Send(del => NetManager.instance.Send_UseEtcIt(0, 1, 2, 2, 0, d => { reply = d; del(d); }));
+		Assert.Equal(1, JsonDecode.toInt(JsonKey.TarGrd, reply));
+		Assert.Equal(99, JsonDecode.toInt(JsonKey.TarExp, reply));
+		// At player level 5 two more reach 299 exp: past level 1's 100 and level 2's 200, short of level 3's 300.
+		Harness.Record.Level = 5;
+		Send(del => NetManager.instance.Send_UseEtcIt(0, 1, 2, 2, 0, d => { reply = d; del(d); }));
+		Assert.Equal(3, JsonDecode.toInt(JsonKey.TarGrd, reply));
+		Assert.Equal(299, JsonDecode.toInt(JsonKey.TarExp, reply));
+		Assert.Equal(1, JsonDecode.toInt(JsonKey.EtcItCnt, reply));
+		Assert.Equal(3, Harness.Record.Units[2].MonLv);
+		Assert.Equal(1, Harness.Record.EtcIt[1]);
+	}
+
+	[Fact]
+	public void PolishRollsThenCommits()
+	{
+		Harness.ToLobby();
+		// Hero 1 (grow type 1) at star 0: stats 1 and 3 capped at 10 (table 43); one ticket (etc item 65) a roll.
+		Harness.Record.EtcIt[65] = 2;
+		Dictionary<string, object> rolled = null, kept = null;
+		Send(del => NetManager.instance.send_UnitPolsRand(1, 0, 1, 1, false, d => { rolled = d; UserMain.instance.setUnitPolRandResult(d); del(d); }));
+		Assert.Equal(1, JsonDecode.toInt(JsonKey.EtcItCnt, rolled));
+		var his = UserMain.instance.getUnitPolHis().UnitPolHisDic[0];
+		Assert.Equal(1, UserMain.instance.getUnitPolHis().MonIdx);
+		Assert.All(his.Take(2), v => Assert.InRange(v, 0, 10));
+		Assert.Equal(0, his[2]);
+		Assert.Empty(Harness.Record.Units[1].MonPol);
+		UnitData unit = UserMain.instance.get_UnitData(1);
+		Send(del => NetManager.instance.send_UnitPolsCommit(1, 0, d => { kept = d; unit.updateUnitPolishingData(JsonDecode.toList(JsonKey.MonPol, d)); del(d); }));
+		Assert.Equal(his.Take(3), Enumerable.Range(0, 3).Select(i => unit.getUnitPolishingData(0, i)));
+		Assert.Equal(his.Take(3), Harness.Record.Units[1].MonPol.Take(3));
+		Assert.Equal(1, Harness.Record.EtcIt[65]);
+	}
 }

@@ -43,6 +43,8 @@ namespace GameServer
 		public Dictionary<int, int> UpMtr = new Dictionary<int, int> { { 1, 10 }, { 2, 10 }, { 3, 2 }, { 4, 10 } };
 		public int TrdStn;
 		public Dictionary<int, int> TapLv = new Dictionary<int, int>();
+		public int PolMon;
+		public Dictionary<string, object> PolHis = new Dictionary<string, object>();
 	}
 
 	public partial class WebServer
@@ -326,6 +328,72 @@ namespace GameServer
 					r = ok(); r["ItrInfo"] = rating(mon);
 					return r;
 				}
+				case "MonSkLvUp":
+				{
+					// UseSkPo levels of the (1-based) skill slot, a skill point and the client's price each.
+					int slot = (int)num(req, "MonSkIdx") - 1, n = (int)num(req, "UseSkPo");
+					if (u == null || slot < 0 || slot >= u.SkLv.Length || n <= 0 || p.SkPo < n) return rc(2);
+					long price = 0;
+					for (int i = 0; i < n; i++) price += skillPrice(u.SkLv[slot] + i);
+					if (p.Gold < price) return rc(3);
+					p.SkPo -= n;
+					p.Gold -= price;
+					u.SkLv[slot] += n;
+					r = ok(); r["SkPo"] = p.SkPo; r["Gold"] = p.Gold; r["SkLv"] = u.SkLv[slot];
+					return r;
+				}
+				case "UseEtcIt":
+				{
+					// Kind 0: exp potions (etItP1, table 12's val each) for the unit, levelling it up the exp
+					// table (5) to the player's level plus five a transcendence; at the cap exp stops one short.
+					int id = (int)num(req, "EtcItIdx"), n = (int)num(req, "EtcItCnt");
+					List<object> it = rowOf(12, row => I(row[0]) == id);
+					if (num(req, "EtcItClssfctn") != 0 || u == null || it == null || I(it[1]) != 1 || n <= 0 || count(p.EtcIt, id) < n) return rc(2);
+					int cap = p.Level + u.TrsCnt * 5;
+					p.EtcIt[id] -= n;
+					u.MonExp += n * I(it[4]);
+					for (List<object> lv; (lv = rowOf(5, row => I(row[0]) == u.MonLv)) != null && u.MonExp >= I(lv[2]); u.MonLv++)
+						if (u.MonLv >= cap) { u.MonExp = I(lv[2]) - 1; break; }
+					r = ok(); r["TarGrd"] = u.MonLv; r["TarExp"] = u.MonExp; r["EtcItIdx"] = id; r["EtcItCnt"] = p.EtcIt[id];
+					return r;
+				}
+				case "MonPolsSetRand":
+				{
+					// One polish ticket (etc item 64 + n): each capped stat of the grow type's row at this star
+					// (table 43) rolls anew within [0, cap]; the change waits in UserPols until committed.
+					// PlusFlg (GoBell) keeps every change at or above zero.
+					int ev = (int)num(req, "EvIdx"), tk = (int)num(req, "EtcItIdx"), n = (int)num(req, "EtcItCnt");
+					bool plus = req.ContainsKey("PlusFlg") && Convert.ToBoolean(req["PlusFlg"]);
+					List<object> unit = u == null ? null : rowOf(1, row => I(row[0]) == u.MonIdx);
+					List<object> pol = unit == null ? null : rowOf(43, row => I(row[0]) == I(unit[9]) && I(row[1]) == ev);
+					if (pol == null || n <= 0 || count(p.EtcIt, tk) < n) return rc(2);
+					if (plus && p.GoBell < PlusPolGoBell) return rc(3);
+					p.EtcIt[tk] -= n;
+					List<object> caps = L(pol[3]);
+					int[] his = new int[3];
+					for (int i = 0; i < caps.Count && i < 3; i++)
+					{
+						int cur = polOf(u, ev, i), roll = m_rand.Next(0, I(caps[i]) + 1);
+						his[i] = plus ? Math.Max(0, roll - cur) : roll - cur;
+					}
+					if (plus) p.GoBell -= PlusPolGoBell;
+					p.PolMon = u.MonIdx;
+					p.PolHis = new Dictionary<string, object> { { ev.ToString(), his } };
+					r = ok(); r["UserPols"] = userPols(p); r["EtcItIdx"] = tk; r["EtcItCnt"] = p.EtcIt[tk];
+					if (plus) r["GoBell"] = p.GoBell;
+					return r;
+				}
+				case "MonPolsComit":
+				{
+					int ev = (int)num(req, "EvIdx");
+					object his;
+					if (u == null || p.PolMon != u.MonIdx || !p.PolHis.TryGetValue(ev.ToString(), out his)) return rc(2);
+					while (u.MonPol.Count < ev * 10 + 10) u.MonPol.Add(0);
+					for (int i = 0; i < 3; i++) u.MonPol[ev * 10 + i] += ((int[])his)[i];
+					p.PolHis = new Dictionary<string, object>();
+					r = ok(); r["MonPol"] = u.MonPol; r["UserPols"] = userPols(p);
+					return r;
+				}
 				case "TapRfnmnt":
 				{
 					// "idx,level|idx,level": the levels set, at most one point a player level in all.
@@ -344,6 +412,23 @@ namespace GameServer
 			}
 			return null;
 		}
+
+		/// <summary>
+		/// Unit_SkillObj.calc_SkillLvUpPrice: table 56's values summed over the level shifted by
+		/// 100 - maxSkillLv (the skill rows carry no max level, so the shift is 100).
+		/// </summary>
+		long skillPrice(int lv)
+		{
+			long price = 0;
+			foreach (object o in rowsOf(56)) price += (long)I(((List<object>)o)[1]) * Math.Max(0, lv + 100 - I(((List<object>)o)[0]));
+			return price;
+		}
+
+		const int PlusPolGoBell = 100;
+
+		static int polOf(OwnedUnit u, int ev, int i) { return ev * 10 + i < u.MonPol.Count ? u.MonPol[ev * 10 + i] : 0; }
+
+		static Dictionary<string, object> userPols(Player p) { return new Dictionary<string, object> { { "MonIdx", p.PolMon }, { "Data", p.PolHis } }; }
 
 		int m_lastBrdIdx;
 		readonly Dictionary<int, List<BoardPost>> m_board = new Dictionary<int, List<BoardPost>>();
