@@ -507,4 +507,68 @@ public class JobsShopsTests
 		Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
 		Assert.DoesNotContain(Step(2), Harness.Record.MsnDone);
 	}
+
+	[Fact]
+	public void MissionEventTabPaysItsGemsOnceTheTeamLevelIsReached()
+	{
+		Lobby();
+		Harness.Prefab<MissionEventListItem>("UI_RH/EventUI/MissionEventListItem");
+		var lobby = Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
+		lobby.m_SpecialEventBtn.SimulateClick();
+		var ui = Assert.IsType<UI_Event>(UIManager.instance.NowUiBase());
+		Frames(2);
+		var tab = System.Array.Find(ui.GetComponentsInChildren<EventBtnListItem>(), b => b.eventType == KEventType.MissionEvent);
+		tab.m_Button.SimulateClick();
+		Frames(2);
+		Assert.Equal("Level up", ui.m_evtTitleText.text);
+		var item = Assert.Single(ui.GetComponentsInChildren<MissionEventListItem>());
+		Assert.Contains("Reach team level 2", item.m_EventText.text);
+		// A level-1 team has not reached the goal: the tap asks for nothing.
+		Assert.Equal(KEventComSta.Run, item.m_MissionEventData.getEventState());
+		long gems = UserMain.instance.playerPoint(MoneyType.GoBell);
+		item.m_CmdBtn.SimulateClick();
+		Frames(10);
+		Assert.False(Harness.Record.MsnEvDone);
+
+		// At level 2 the reloaded event list reports the goal reached.
+		Harness.Record.Level = 2;
+		UIManager.instance.TouchBackUIBtn();
+		EventManager.instance.initEvent();
+		EventManager.instance.set_EventData(() => { });
+		Assert.True(Harness.RunUntil(() => EventManager.instance.missionEventList.Count == 1 && EventManager.instance.missionEventList[0].getEventState() == KEventComSta.Complete && Idle(), 300));
+		lobby.m_SpecialEventBtn.SimulateClick();
+		ui = Assert.IsType<UI_Event>(UIManager.instance.NowUiBase());
+		Frames(2);
+		System.Array.Find(ui.GetComponentsInChildren<EventBtnListItem>(), b => b.eventType == KEventType.MissionEvent).m_Button.SimulateClick();
+		Frames(2);
+		item = Assert.Single(ui.GetComponentsInChildren<MissionEventListItem>());
+		item.m_CmdBtn.SimulateClick();
+		Assert.True(Harness.RunUntil(() => Harness.Record.MsnEvDone && Idle(), 300));
+		Frames(2);
+		Assert.Equal(gems + 50, UserMain.instance.playerPoint(MoneyType.GoBell));
+		Assert.Equal(Harness.Record.GoBell, UserMain.instance.playerPoint(MoneyType.GoBell));
+		Assert.Equal(KEventComSta.RewardCom, item.m_MissionEventData.getEventState());
+	}
+
+	[Fact]
+	public void PackageEventOfferShowsItsCountdownAndHidesForTheDay()
+	{
+		Lobby();
+		Harness.Prefab<UIEventPackageItem>("UI_RH/EventUI/UIEventPackageItem");
+		var lobby = Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
+		var pkg = Assert.Single(EventManager.instance.packageEventList);
+		Assert.True(lobby.m_PackageEvent1Btn.gameObject.activeSelf);
+		lobby.m_PackageEvent1Btn.SimulateClick();
+		var ui = Assert.IsType<UIEventPackage>(UIManager.instance.NowUiBase());
+		Frames(2);
+		Assert.True(ui.TxtEndTime.gameObject.activeSelf);
+		var item = Assert.Single(ui.GetComponentsInChildren<UIEventPackageItem>());
+		Assert.Equal(string.Format(TextData.ShopUIText[11], 1), item.TxtBuyCnt.text);
+		// Two rewards and the store row's VIP points.
+		Assert.Equal(3, item.ItemGrid.GetComponentsInChildren<Item_IconObj>().Length);
+		// "Not today" saves the package's key for the day and closes the offer.
+		ui.TodayNotShowBtn.SimulateClick();
+		Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
+		Assert.False(EventManager.instance.isTodayOpenPackageEvt(pkg.saveKey()));
+	}
 }

@@ -25,6 +25,7 @@ namespace GameServer
 		public bool GrowOwned;
 		public long LvPkgBits;
 		public int GrowRwdIdx;
+		public bool MsnEvDone;
 	}
 
 	public partial class WebServer
@@ -84,7 +85,11 @@ namespace GameServer
 					// One attendance event runs this week: a reward a day, taken once a day.
 					DateTime start = DateTime.Today;
 					r = ok();
-					r["EvTxt"] = new Dictionary<string, object> { { "Data", new List<object> { new List<object> { LoginEventCode, "Attendance", "Log in every day", "" } } } };
+					r["EvTxt"] = new Dictionary<string, object> { { "Data", new List<object> { new List<object> { LoginEventCode, "Attendance", "Log in every day", "" },
+						new List<object> { MsnEventCode, "Level up", "Reach team level %d", "" } } } };
+					// A mission event this week: reach a team level for gems.
+					r["MsnEvList"] = new Dictionary<string, object> { { "Data", new List<object> { new List<object> {
+						MsnEventIdx, MsnEventCode, time(start), time(start.AddDays(7)), MsnEventLevel, new List<object> { new List<object> { TpGoBell, 0, MsnEventGems } } } } } };
 					r["LgnEvLst"] = new Dictionary<string, object> { { "Data", new List<object> { new List<object> {
 						LoginEventIdx, LoginEventCode, time(start), time(start.AddDays(7)), new List<object> { new List<object> { TpGold, 0, LoginEventGold } },
 						p.LoginEventDay == DateTime.Today ? EvRewardCom : EvComplete } } } };
@@ -106,6 +111,26 @@ namespace GameServer
 					r = ok(); r["PmtMtrLst"] = new List<object> { new List<object> { id, grant(p, TpPmtMtr, id, 1 + m_rand.Next(3)) } };
 					return r;
 				}
+				case "GetMsnEvLst":
+					r = ok();
+					r["InitEvMsnLst"] = new Dictionary<string, object> { { "Data", new List<object> { new List<object> {
+						MsnEventIdx, p.Level, p.MsnEvDone ? EvRewardCom : p.Level >= MsnEventLevel ? EvComplete : 0 } } } };
+					return r;
+				case "GetPkgEvLst":
+				{
+					// A package sale this week (store row PackageCash 1): gems and gold, one buy, shown at twice its price.
+					DateTime start = DateTime.Today;
+					r = ok();
+					r["PkgEvLst"] = new Dictionary<string, object> { { "Data", new List<object> { new List<object> {
+						PkgEventIdx, PkgEventIdx, 1, 2, 1, 0, time(start), time(start.AddDays(7)), new List<object> { new List<object> { TpGoBell, 0, 300 }, new List<object> { TpGold, 0, 20000 } } } } } };
+					return r;
+				}
+				case "GetMsnEvRwd":
+					if (num(req, "MsnEvIdx") != MsnEventIdx) return rc(2);
+					if (p.MsnEvDone || p.Level < MsnEventLevel) return rc(3);
+					p.MsnEvDone = true;
+					r = ok(); r["Goods"] = new List<object> { new List<object> { TpGoBell, grant(p, TpGoBell, 0, MsnEventGems) } };
+					return r;
 				case "GetLgnEvRwd":
 				{
 					if (num(req, "EvIdx") != LoginEventIdx) return rc(2);
@@ -435,6 +460,7 @@ namespace GameServer
 
 		const int VipDailyShop = 14;
 		const int AtdEventIdx = 1, LoginEventIdx = 1, LoginEventCode = 1, LoginEventGold = 1000, EvComplete = 1, EvRewardCom = 2;
+		const int MsnEventIdx = 1, MsnEventCode = 2, MsnEventLevel = 2, MsnEventGems = 50, PkgEventIdx = 3;
 
 		/// <summary>
 		/// The bundle of VIP level lv: [pay type, price, gift type, gift id, gift count]. The daily VIP

@@ -316,8 +316,6 @@ namespace GameServer
 					r["RstStgLst"] = new List<object>(); r["GetBnsLst"] = new List<object>();
 					return r;
 				case "GetOcptGud": r = ok(); r["LastOcptGudLst"] = dataList(); r["OcptRkRwdTm"] = time(DateTime.Today); return r;
-				case "GetMsnEvLst": r = ok(); r["InitEvMsnLst"] = dataList(); return r;
-				case "GetPkgEvLst": r = ok(); r["PkgEvLst"] = dataList(); return r;
 			}
 
 			p = sessionPlayer(req);
