@@ -416,4 +416,73 @@ public class JobsUnitsTests
 		Assert.Equal(his.Take(3), Harness.Record.Units[1].MonPol.Take(3));
 		Assert.Equal(1, Harness.Record.EtcIt[65]);
 	}
+
+	[Fact]
+	public void AlchemyDrawFlipsCardsIntoBag()
+	{
+		Harness.ToLobby();
+		var ui = Harness.Prefab<UI_AlchemyGacha>("UI_RH/AlchemyGacha");
+		ui.Btns = new List<tk2dUIItem>(Parts<tk2dUIItem>(ui, 4));
+		ui.TxtPriceList = new List<TextMesh>(Parts<TextMesh>(ui, 4));
+		ui.AcmGachaItemPos = new List<Transform>(Harness.Blanks<Transform>(ui, 10));
+		var card = Harness.Prefab<AlchemyGachaItem>("UI_RH/GachaUI/AlchemyGachaItem");
+		card.OpenEffList = new List<GameObject>(Harness.Blanks<GameObject>(card, 2));
+		card.ItemIconObj.ImgOptionIcons = new List<tk2dSprite>(Parts<tk2dSprite>(card.ItemIconObj, 3));
+		card.ItemIconObj.TxtOptionValue = new List<TextReSize>(Parts<TextReSize>(card.ItemIconObj, 3));
+		UIManager.instance.addUIMenu(UI_InfoType.AlchemyGacha, null);
+		var gacha = Assert.IsType<UI_AlchemyGacha>(UIManager.instance.NowUiBase());
+		Assert.Equal(new[] { "100", "1000", "300", "2700" }, gacha.TxtPriceList.Select(t => t.text));
+		// The premium single draw (price 300) spends all of a new player's 300 GoBell on one stone.
+		Assert.True(gacha.Btns[2].SimulateClick());
+		Assert.True(Until(() => gacha.ResultObj.activeSelf && gacha.BtnAllOpen.gameObject.activeSelf));
+		Assert.Equal(0, UserMain.instance.playerPoint(MoneyType.GoBell));
+		Assert.Equal(0, Harness.Record.GoBell);
+		var stone = Assert.Single(UserMain.instance.GetBagAlchemyDic().Values);
+		Assert.Equal(System.Convert.ToInt32(Harness.Record.Acms[0][0]), stone.Index);
+		// As many distinct options as the grade (tables 45/46), each a row's value range.
+		Assert.Equal((int)stone.Grade, stone.OptionList.Select(o => o.Option).Distinct().Count());
+		Assert.True(gacha.BtnAllOpen.SimulateClick());
+		Assert.True(Until(() => gacha.BtnOk.gameObject.activeSelf));
+		Assert.False(gacha.BtnAllOpen.gameObject.activeSelf);
+		Assert.True(gacha.BtnOk.SimulateClick());
+		Assert.True(gacha.GachaObj.activeSelf);
+		// With no GoBell left a second tap sends nothing.
+		Assert.True(gacha.Btns[2].SimulateClick());
+		Harness.RunUntil(() => false, 30);
+		Assert.Single(Harness.Record.Acms);
+	}
+
+	[Fact]
+	public void TeamSkillConfirmSetsBuffTotals()
+	{
+		Harness.ToLobby();
+		var icon = Object.Instantiate(Harness.Prefab<TeamSkillIcon>("UI_RH/ListItem/TeamSkillIcon").gameObject).GetComponent<TeamSkillIcon>();
+		icon.set_TeamSkillIcon(0, StageEventType.AP, 1, false, TeamSkillPosType.Bottom, null, false);
+		GameData.SelectedTeamSkillIcon = icon;
+		object picked = null;
+		var pop = Assert.IsType<TeamSkillSetPop>(PopUpManager.instance.addPopDialog(PopUpUI.TeamSkillSetPop,
+			new PopupData(PopupType.Choise, string.Empty, string.Empty, (r, o) => picked = r == PopResult.Yes ? o : null)));
+		// A bottom icon shows the row's second buff (table 17 row 1: AD 5 on top, AP 5 below).
+		Assert.Equal("TeamSkill 1b", pop.m_SkillNameText.text);
+		Assert.Equal("TeamSkill 1b info", pop.m_SkillInfoText.text);
+		Assert.True(pop.m_YesBtn.SimulateClick());
+		Assert.Same(icon, picked);
+		var lst = new List<List<int>> { new List<int> { 0, 1 }, new List<int> { 0, 0 } };
+		Dictionary<string, object> reply = null;
+		// Row 1 opens at level 10: a level-1 player is refused, a level-10 one gets the tree back.
+		NetManager.instance.Send_SetTeamSkill(lst, d => reply = d);
+		Harness.RunUntil(() => false, 30);
+		Assert.Null(reply);
+		Assert.Empty(Harness.Record.TeamSkTree);
+		Harness.Record.Level = 10;
+		Send(del => NetManager.instance.Send_SetTeamSkill(lst, d => { reply = d; del(d); }));
+		var tree = new TeamSkillTree(reply);
+		Assert.Equal(5, tree.get_TeamSkillValue(StageEventType.AP));
+		Assert.Equal(0, tree.get_TeamSkillValue(StageEventType.AD));
+		Assert.Equal(2, Harness.Record.TeamSkTree.Count);
+		// Both halves on: the top buff wins.
+		tree.set_TeamSkillTree(new Dictionary<string, object> { { JsonKey.TeamSkTreeLst, new List<object> { new List<object> { 1, 1 } } } });
+		Assert.Equal(5, tree.get_TeamSkillValue(StageEventType.AD));
+		Assert.Equal(0, tree.get_TeamSkillValue(StageEventType.AP));
+	}
 }

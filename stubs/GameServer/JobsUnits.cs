@@ -45,6 +45,9 @@ namespace GameServer
 		public Dictionary<int, int> TapLv = new Dictionary<int, int>();
 		public int PolMon;
 		public Dictionary<string, object> PolHis = new Dictionary<string, object>();
+		public int AcmPwd, AcmLastIdx;
+		public List<List<object>> Acms = new List<List<object>>();
+		public List<object> TeamSkTree = new List<object>();
 	}
 
 	public partial class WebServer
@@ -409,8 +412,68 @@ namespace GameServer
 					p.TapLv = tap;
 					return ok();
 				}
+				case "AlchemysDrawItem":
+				{
+					// ItTp 2 (GoBell) or 79 (alchemy powder) pays Price for DrawCnt stones; the bag must have room.
+					bool dia = num(req, "ItTp") == 2;
+					int price = (int)num(req, "Price"), cnt = (int)num(req, "DrawCnt");
+					if (p.Acms.Count >= p.AcmBagSize) return rc(2);
+					if (price < 0 || (dia ? p.GoBell : p.AcmPwd) < price) return rc(3);
+					if (dia) p.GoBell -= price; else p.AcmPwd -= price;
+					List<object> drawn = new List<object>();
+					for (int i = 0; i < cnt; i++) { List<object> st = drawStone(dia, ++p.AcmLastIdx); p.Acms.Add(st); drawn.Add(st); }
+					r = ok(); r["GoBell"] = p.GoBell; r["AcmPwd"] = p.AcmPwd; r["Alchemys"] = drawn;
+					return r;
+				}
+				case "SetTeamSkill":
+				{
+					// One [top, bottom] switch pair per table 17 row; a switched-on skill needs the row's open level.
+					List<object> set = req.TryGetValue("TeamSkillLst", out object v) ? v as List<object> : null;
+					List<object> rows = rowsOf(17);
+					if (set == null || set.Count > rows.Count) return rc(2);
+					List<object> tree = new List<object>();
+					for (int i = 0; i < set.Count; i++)
+					{
+						List<object> pair = (List<object>)set[i];
+						if (pair.Count != 2 || I(pair[0]) < 0 || I(pair[0]) > 1 || I(pair[1]) < 0 || I(pair[1]) > 1) return rc(2);
+						if (I(pair[0]) + I(pair[1]) > 0 && I(((List<object>)rows[i])[1]) > p.Level) return rc(3);
+						tree.Add(new List<object> { I(pair[0]), I(pair[1]) });
+					}
+					p.TeamSkTree = tree;
+					r = ok(); r["TeamSkTreeLst"] = tree;
+					return r;
+				}
 			}
 			return null;
+		}
+
+		readonly Random m_acmRand = new Random();
+
+		/// <summary>
+		/// A bag stone [Index, Grade, [[option, value], ...]]: the grade by table 46's odds for the
+		/// currency, then as many distinct options as the grade from table 45's rows of that grade,
+		/// values in the row's range.
+		/// </summary>
+		List<object> drawStone(bool dia, int idx)
+		{
+			List<object> odds = rowsOf(46);
+			double roll = m_acmRand.NextDouble() * 100, acc = 0;
+			int grade = I(((List<object>)odds[odds.Count - 1])[0]);
+			foreach (object o in odds)
+			{
+				acc += Convert.ToDouble(((List<object>)o)[dia ? 2 : 1]);
+				if (roll < acc) { grade = I(((List<object>)o)[0]); break; }
+			}
+			List<List<object>> pool = new List<List<object>>();
+			foreach (object o in rowsOf(45)) if (I(((List<object>)o)[1]) == grade) pool.Add((List<object>)o);
+			List<object> opts = new List<object>();
+			while (opts.Count < grade && pool.Count > 0)
+			{
+				List<object> row = pool[m_acmRand.Next(pool.Count)];
+				pool.Remove(row);
+				opts.Add(new List<object> { I(row[0]), m_acmRand.Next(I(row[2]), I(row[3]) + 1) });
+			}
+			return new List<object> { idx, grade, opts };
 		}
 
 		/// <summary>

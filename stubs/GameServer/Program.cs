@@ -306,7 +306,7 @@ namespace GameServer
 				case "GetEtcItLst": r = ok(); r["EtcItLst"] = countRows(p.EtcIt); return r;
 				case "GetUpMtrList": r = ok(); r["UpMtrLst"] = countRows(p.UpMtr); return r;
 				case "GetMonLst": r = ok(); r["MonLst"] = monList(p); return r;
-				case "GetAlchemys": r = ok(); r["Alchemys"] = new List<object>(); r["WearAlchemys"] = new List<object>(); return r;
+				case "GetAlchemys": r = ok(); r["Alchemys"] = p.Acms.Cast<object>().ToList(); r["WearAlchemys"] = new List<object>(); return r;
 				case "GetUserInfo": r = ok(); r["UserInfo"] = userInfo(p); r["CbrFreCnt"] = p.CbrFreCnt; r["GwEvt"] = growEvent(p); return r;
 				case "SetUserInfo": p.LggCd = (int)num(req, "LggCd"); p.RepMonIdx = (int)num(req, "RepMonIdx"); p.BdIdx = (int)num(req, "BdIdx"); return ok();
 				case "GetMonParties" when num(req, "PtnID") == 0: r = ok(); r["MonPartLst"] = new Dictionary<string, object>(); return r;
@@ -334,7 +334,7 @@ namespace GameServer
 				{ "Gold", p.Gold }, { "GoBell", p.GoBell }, { "WtBell", p.WtBell }, { "SvBell", p.SvBell },
 				{ "SkPo", p.SkPo }, { "RepMonIdx", p.RepMonIdx }, { "BdIdx", p.BdIdx }, { "VIPLv", p.VIPLv }, { "VIPP", p.VIPP },
 				{ "StgIdx", 0 }, { "TtlFlg", p.TtlFlg }, { "WtBellatime", time(DateTime.Now) }, { "SkPoTime", time(DateTime.Now) },
-				{ "JoinTime", time(p.JoinTime) }, { "TrdStn", p.TrdStn }, { "ClrTk", p.ClrTk }, { "AcmBagSize", p.AcmBagSize },
+				{ "JoinTime", time(p.JoinTime) }, { "TrdStn", p.TrdStn }, { "ClrTk", p.ClrTk }, { "AcmBagSize", p.AcmBagSize }, { "AcmPwd", p.AcmPwd }, { "TeamSkTreeLst", p.TeamSkTree },
 				{ "RsWkDgnCt", p.DgnRsTk.GetValueOrDefault(14) }, { "RsEquiDgnCt", p.DgnRsTk.GetValueOrDefault(15) },
 				{ "PdCnt", p.PdCnt }, { "PdTime", time(DateTime.Now) },
 				{ "TapInfo", p.TapLv.Select(t => (object)new List<object> { t.Key, t.Value }).ToList() },
