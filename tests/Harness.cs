@@ -67,6 +67,41 @@ public static class Harness
 		return items;
 	}
 
+	/// <summary>
+	/// Filled parts for a prefab's array: placeholder prefabs of T made children of the owner, so
+	/// their own serialized fields are there and Instantiate copies them with the screen.
+	/// </summary>
+	static int s_part;
+	public static T[] Parts<T>(Component owner, int count) where T : Component
+	{
+		var items = new T[count];
+		for (int i = 0; i < count; i++)
+		{
+			items[i] = Prefab<T>("UI_RH/" + typeof(T).Name + "_" + ++s_part);
+			items[i].transform.SetParent(owner.transform);
+		}
+		return items;
+	}
+
+	/// <summary>
+	/// Frames until no request has been in flight for the given frames (queued ones go out next frame).
+	/// </summary>
+	public static void Settle(int idleFrames)
+	{
+		int idle = 0;
+		Xunit.Assert.True(RunUntil(() => (idle = NetManager.instance.bConnecting ? 0 : idle + 1) >= idleFrames, 600));
+	}
+
+	/// <summary>
+	/// Opens a screen through UIManager as the game does, once its requests are answered.
+	/// </summary>
+	public static T Open<T>(UI_InfoType type, int idleFrames) where T : UIBase
+	{
+		UIManager.instance.addUIMenu(type, null);
+		Settle(idleFrames);
+		return Xunit.Assert.IsType<T>(UIManager.instance.NowUiBase());
+	}
+
 	// The lobby's bottom menu: five buttons and a badge for each (slots 1 to 4 are used by index).
 	static void LobbyPrefabs()
 	{

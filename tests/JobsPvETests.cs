@@ -3,24 +3,9 @@ using Xunit;
 
 public class JobsPvETests
 {
-	static T Open<T>(UI_InfoType type) where T : UIBase
-	{
-		UIManager.instance.addUIMenu(type, null);
-		Settle();
-		return Assert.IsType<T>(UIManager.instance.NowUiBase());
-	}
+	static T Open<T>(UI_InfoType type) where T : UIBase => Harness.Open<T>(type, 20);
 
-	/// <summary>
-	/// Busy until no request has been in flight for a few frames (queued ones go out next frame).
-	/// </summary>
-	static int s_idle;
-	static bool NetBusy()
-	{
-		s_idle = NetManager.instance.bConnecting ? 0 : s_idle + 1;
-		return s_idle < 20;
-	}
-
-	static void Settle() { s_idle = 0; Assert.True(Harness.RunUntil(() => !NetBusy(), 600)); }
+	static void Settle() => Harness.Settle(20);
 
 	[Fact]
 	public void CaptureStageShowsEntriesAndResetsThemForGems()

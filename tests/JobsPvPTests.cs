@@ -5,21 +5,9 @@ using Xunit;
 
 public class JobsPvPTests
 {
-	static int s_idle;
-	static bool NetBusy()
-	{
-		s_idle = NetManager.instance.bConnecting ? 0 : s_idle + 1;
-		return s_idle < 4;
-	}
+	static void Settle() => Harness.Settle(4);
 
-	static void Settle() { s_idle = 0; Assert.True(Harness.RunUntil(() => !NetBusy(), 600)); }
-
-	static T Open<T>(UI_InfoType type) where T : UIBase
-	{
-		UIManager.instance.addUIMenu(type, null);
-		Settle();
-		return Assert.IsType<T>(UIManager.instance.NowUiBase());
-	}
+	static T Open<T>(UI_InfoType type) where T : UIBase => Harness.Open<T>(type, 4);
 
 	// Label rows of a prefab: each TextReSize writes through its TextMesh.
 	static List<TextReSize> Labels(Component prefab, int count)
@@ -27,19 +15,6 @@ public class JobsPvPTests
 		var labels = Harness.Blanks<TextReSize>(prefab, count);
 		foreach (var l in labels) l.m_TextMesh = l.gameObject.AddComponent<TextMesh>();
 		return labels.ToList();
-	}
-
-	// Parts with serialized content of their own (a TextLabel's TextMesh): placeholder prefabs moved under the owner.
-	static int s_part;
-	static T[] Parts<T>(Component owner, int count) where T : Component
-	{
-		var items = new T[count];
-		for (int i = 0; i < count; i++)
-		{
-			items[i] = Harness.Prefab<T>("UI_RH/PvP" + typeof(T).Name + ++s_part);
-			items[i].transform.SetParent(owner.transform);
-		}
-		return items;
 	}
 
 	static T Now<T>() where T : UIBase { Settle(); return Assert.IsType<T>(UIManager.instance.NowUiBase()); }
@@ -347,7 +322,7 @@ public class JobsPvPTests
 		top.m_aBtnObj = Harness.Blanks<GameObject>(top, 6);
 		var turnout = Harness.Prefab<UI_GuildBossRaidRH>("UI_RH/GuildBossRaid").m_BossRaidEnterInfoWindow;
 		turnout.m_CheckIcon = Harness.Blanks<tk2dSprite>(turnout, 2);
-		turnout.m_EnterInfoText = Parts<TextLabel>(turnout, 2);
+		turnout.m_EnterInfoText = Harness.Parts<TextLabel>(turnout, 2);
 		turnout.m_RewardPerText = Harness.Blanks<tk2dTextMesh>(turnout, 2);
 		// Found a guild from the guild list, then the guild menu's boss raid tab.
 		UIManager.instance.addBotUIMenu(UI_InfoType.GuildList);

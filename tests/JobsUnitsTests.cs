@@ -33,65 +33,51 @@ public class JobsUnitsTests
 		card.m_aSp_MatPlus = Harness.Blanks<tk2dSprite>(card, 6);
 	}
 
-	// Filled parts for a prefab: placeholder prefabs of T made children of the owner, so their own
-	// serialized fields are there and Instantiate copies them with the screen.
-	static int s_part;
-	static T[] Parts<T>(Component owner, int count) where T : Component
-	{
-		var items = new T[count];
-		for (int i = 0; i < count; i++)
-		{
-			items[i] = Harness.Prefab<T>("UI_RH/" + typeof(T).Name + "_" + ++s_part);
-			items[i].transform.SetParent(owner.transform);
-		}
-		return items;
-	}
-
 	// UI_UnitMain's content: four tabs (UnitMainTabType; the fourth is the remaining UI_UnitMainBase
 	// kind), six equipment and six material slots, two alchemy view tabs (AlchemyTabType).
 	static void UnitMainPrefab()
 	{
 		var ui = Harness.Prefab<UI_UnitMain>("UI_RH/Unit_Main");
-		ui.m_aTab = new UI_UnitMainBase[] { Parts<UI_UnitStatData>(ui, 1)[0], Parts<UI_UnitSkill>(ui, 1)[0], Parts<UI_UnitPolishing>(ui, 1)[0], Parts<UI_UnitCombieData>(ui, 1)[0] };
-		ui.m_aBtn_Tab = Parts<tk2dUIItem>(ui, 4);
-		ui.m_aSp_Tab = Parts<tk2dSlicedSprite>(ui, 4);
-		ui.m_aSp_TabText = Parts<tk2dSprite>(ui, 4);
-		ui.m_aEquipment = Parts<tk2dUIItem>(ui, 6);
-		ui.m_aEquipTrBack = Parts<Transform>(ui, 6);
-		ui.m_aEquipNullBack = Parts<tk2dSprite>(ui, 6);
-		ui.m_aSp_Arrow = Parts<tk2dSprite>(ui, 6);
-		ui.m_aTxt_Equip = Parts<TextReSize>(ui, 6);
-		ui.m_aMaterial = Parts<tk2dUIItem>(ui, 6);
-		ui.m_aMatBack = Parts<Transform>(ui, 6);
-		ui.m_aSp_MatPlus = Parts<tk2dSprite>(ui, 6);
-		ui.AlchemyTabBtns = Parts<tk2dUIItem>(ui, 2);
-		ui.AlchemyTabBtnBg = Parts<tk2dSlicedSprite>(ui, 2);
-		ui.AlchemyTabText = Parts<tk2dSprite>(ui, 2);
+		ui.m_aTab = new UI_UnitMainBase[] { Harness.Parts<UI_UnitStatData>(ui, 1)[0], Harness.Parts<UI_UnitSkill>(ui, 1)[0], Harness.Parts<UI_UnitPolishing>(ui, 1)[0], Harness.Parts<UI_UnitCombieData>(ui, 1)[0] };
+		ui.m_aBtn_Tab = Harness.Parts<tk2dUIItem>(ui, 4);
+		ui.m_aSp_Tab = Harness.Parts<tk2dSlicedSprite>(ui, 4);
+		ui.m_aSp_TabText = Harness.Parts<tk2dSprite>(ui, 4);
+		ui.m_aEquipment = Harness.Parts<tk2dUIItem>(ui, 6);
+		ui.m_aEquipTrBack = Harness.Parts<Transform>(ui, 6);
+		ui.m_aEquipNullBack = Harness.Parts<tk2dSprite>(ui, 6);
+		ui.m_aSp_Arrow = Harness.Parts<tk2dSprite>(ui, 6);
+		ui.m_aTxt_Equip = Harness.Parts<TextReSize>(ui, 6);
+		ui.m_aMaterial = Harness.Parts<tk2dUIItem>(ui, 6);
+		ui.m_aMatBack = Harness.Parts<Transform>(ui, 6);
+		ui.m_aSp_MatPlus = Harness.Parts<tk2dSprite>(ui, 6);
+		ui.AlchemyTabBtns = Harness.Parts<tk2dUIItem>(ui, 2);
+		ui.AlchemyTabBtnBg = Harness.Parts<tk2dSlicedSprite>(ui, 2);
+		ui.AlchemyTabText = Harness.Parts<tk2dSprite>(ui, 2);
 		ui.StatAlchemyInfo = new List<GameObject>(Harness.Blanks<GameObject>(ui, 2));
 		var stat = (UI_UnitStatData)ui.m_aTab[0];
-		stat.m_BasicOptionName = Parts<TextMesh>(stat, 4);
-		stat.m_BasicOptionValue = Parts<TextMesh>(stat, 4);
-		stat.m_LeftOptionName = Parts<TextLabel>(stat, 8);
-		stat.m_LeftOptionValue = Parts<TextMesh>(stat, 8);
-		stat.m_RightOptionName = Parts<TextLabel>(stat, 8);
-		stat.m_RightOptionValue = Parts<TextMesh>(stat, 8);
+		stat.m_BasicOptionName = Harness.Parts<TextMesh>(stat, 4);
+		stat.m_BasicOptionValue = Harness.Parts<TextMesh>(stat, 4);
+		stat.m_LeftOptionName = Harness.Parts<TextLabel>(stat, 8);
+		stat.m_LeftOptionValue = Harness.Parts<TextMesh>(stat, 8);
+		stat.m_RightOptionName = Harness.Parts<TextLabel>(stat, 8);
+		stat.m_RightOptionValue = Harness.Parts<TextMesh>(stat, 8);
 	}
 
 	// UI_UnitBookList's filters: a button for each JobType (Max = all, selected first) and each TribeType.
 	static void UnitBookPrefab()
 	{
 		var ui = Harness.Prefab<UI_UnitBookList>("UI_RH/UnitBookLst");
-		ui.JobBtnLst = Parts<Transform>(ui, 4).Select(t => t.gameObject).ToList();
-		ui.SpcBtnLst = Parts<Transform>(ui, 5).Select(t => t.gameObject).ToList();
+		ui.JobBtnLst = Harness.Parts<Transform>(ui, 4).Select(t => t.gameObject).ToList();
+		ui.SpcBtnLst = Harness.Parts<Transform>(ui, 5).Select(t => t.gameObject).ToList();
 	}
 
 	// The board's five rating stars, and the rating popup's five star buttons and icons.
 	static void UnitBoardPrefab()
 	{
 		var ui = Harness.Prefab<UI_UnitBoard>("UI_RH/UnitBoard");
-		ui.m_starSprite = Parts<tk2dTiledSprite>(ui, 5);
+		ui.m_starSprite = Harness.Parts<tk2dTiledSprite>(ui, 5);
 		var pop = Harness.Prefab<UnitBoardStarPop>("UI_RH/PopUp/UnitBoardStarPop");
-		pop.m_aStarBtn = Parts<tk2dUIItem>(pop, 5);
+		pop.m_aStarBtn = Harness.Parts<tk2dUIItem>(pop, 5);
 		pop.m_aStarIcon = Harness.Blanks<GameObject>(pop, 5);
 	}
 
@@ -101,28 +87,28 @@ public class JobsUnitsTests
 	{
 		int rows = Enumerable.Range(101, 106).Select(TableDataManager.instance.get_EquipmentTableData).Where(t => t != null).Max(t => t.aOption.Length);
 		var ui = Harness.Prefab<Equipment_InfoWindow>("UI_RH/Equipment_InfoWindow");
-		ui.m_aOptionName = Parts<TextLabel>(ui, rows);
-		ui.m_aOptionValue = Parts<TextMesh>(ui, rows);
+		ui.m_aOptionName = Harness.Parts<TextLabel>(ui, rows);
+		ui.m_aOptionValue = Harness.Parts<TextMesh>(ui, rows);
 		ui.m_aComEquipBack = Harness.Blanks<GameObject>(ui, 3);
-		ui.m_aUnderItem = Parts<TextMesh>(ui, 3);
+		ui.m_aUnderItem = Harness.Parts<TextMesh>(ui, 3);
 		var pop = Harness.Prefab<UpgradeSuccessPopControl>("UI_RH/PopUp/UpgradeSuccessPop");
 		pop.m_aOption = Harness.Blanks<GameObject>(pop, rows);
-		pop.m_aOptionName = Parts<TextMesh>(pop, rows);
-		pop.m_aBeforeValue = Parts<TextMesh>(pop, rows);
-		pop.m_aAfterValue = Parts<TextMesh>(pop, rows);
+		pop.m_aOptionName = Harness.Parts<TextMesh>(pop, rows);
+		pop.m_aBeforeValue = Harness.Parts<TextMesh>(pop, rows);
+		pop.m_aAfterValue = Harness.Parts<TextMesh>(pop, rows);
 		// Each icon's alchemy sockets: as many as an equipment row has (AlchemySlotCnt).
 		int slots = Enumerable.Range(101, 106).Select(TableDataManager.instance.get_EquipmentTableData).Where(t => t != null).Max(t => t.AlchemySlotCnt());
 		foreach (var icon in new[] { Harness.Prefab<Equipment_IconObj>("UI_RH/ListItem/Equipment_IconObj"), ui.m_Equipment_Prefab.GetComponent<Equipment_IconObj>(), pop.m_Equipment_Prefab.GetComponent<Equipment_IconObj>() })
-			icon.AlchemyInfoList = Parts<tk2dSprite>(icon, slots).ToList();
+			icon.AlchemyInfoList = Harness.Parts<tk2dSprite>(icon, slots).ToList();
 	}
 
 	// UI_SkinShop's balance labels (one a m_MoneyTypeArr entry) and its four filter buttons (roles, owned).
 	static void SkinShopPrefab()
 	{
 		var ui = Harness.Prefab<UI_SkinShop>("UI_RH/UI_SkinShop");
-		ui.m_MoneyText = Parts<TextReSize>(ui, 6);
-		ui.m_TypeBtn = Parts<tk2dUIItem>(ui, 4);
-		ui.m_TypeBtnImg = Parts<tk2dSlicedSprite>(ui, 4);
+		ui.m_MoneyText = Harness.Parts<TextReSize>(ui, 6);
+		ui.m_TypeBtn = Harness.Parts<tk2dUIItem>(ui, 4);
+		ui.m_TypeBtnImg = Harness.Parts<tk2dSlicedSprite>(ui, 4);
 	}
 
 	// From the lobby: the bottom menu's unit button, then the unit's card.
@@ -250,7 +236,7 @@ public class JobsUnitsTests
 		Harness.ToLobby();
 		// A press shows the item's info balloon: up to four stat lines (a promotion material's STR, DEX, INT, CON).
 		var info = Harness.Prefab<InfoObj>("UI_RH/InfoObj");
-		info.m_ItemInfoText = Parts<TextLabel>(info, 4);
+		info.m_ItemInfoText = Harness.Parts<TextLabel>(info, 4);
 		Harness.RunUntil(() => false, 2);
 		Assert.True(UIManager.instance.BotUiCont.m_aMenu_ListButton[0].SimulateClick());
 		var inv = Assert.IsType<UI_Inventory>(UIManager.instance.NowUiBase());
@@ -422,13 +408,13 @@ public class JobsUnitsTests
 	{
 		Harness.ToLobby();
 		var ui = Harness.Prefab<UI_AlchemyGacha>("UI_RH/AlchemyGacha");
-		ui.Btns = new List<tk2dUIItem>(Parts<tk2dUIItem>(ui, 4));
-		ui.TxtPriceList = new List<TextMesh>(Parts<TextMesh>(ui, 4));
+		ui.Btns = new List<tk2dUIItem>(Harness.Parts<tk2dUIItem>(ui, 4));
+		ui.TxtPriceList = new List<TextMesh>(Harness.Parts<TextMesh>(ui, 4));
 		ui.AcmGachaItemPos = new List<Transform>(Harness.Blanks<Transform>(ui, 10));
 		var card = Harness.Prefab<AlchemyGachaItem>("UI_RH/GachaUI/AlchemyGachaItem");
 		card.OpenEffList = new List<GameObject>(Harness.Blanks<GameObject>(card, 2));
-		card.ItemIconObj.ImgOptionIcons = new List<tk2dSprite>(Parts<tk2dSprite>(card.ItemIconObj, 3));
-		card.ItemIconObj.TxtOptionValue = new List<TextReSize>(Parts<TextReSize>(card.ItemIconObj, 3));
+		card.ItemIconObj.ImgOptionIcons = new List<tk2dSprite>(Harness.Parts<tk2dSprite>(card.ItemIconObj, 3));
+		card.ItemIconObj.TxtOptionValue = new List<TextReSize>(Harness.Parts<TextReSize>(card.ItemIconObj, 3));
 		UIManager.instance.addUIMenu(UI_InfoType.AlchemyGacha, null);
 		var gacha = Assert.IsType<UI_AlchemyGacha>(UIManager.instance.NowUiBase());
 		Assert.Equal(new[] { "100", "1000", "300", "2700" }, gacha.TxtPriceList.Select(t => t.text));
