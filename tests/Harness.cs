@@ -24,7 +24,6 @@ public static class Harness
 			s_web.Start();
 		}
 		URLData.m_BaseURL = s_web.ControlURL;
-		LobbyPrefabs();
 		new GameObject("Main").AddComponent<Main>();
 	}
 
@@ -100,14 +99,6 @@ public static class Harness
 		UIManager.instance.addUIMenu(type, null);
 		Settle(idleFrames);
 		return Xunit.Assert.IsType<T>(UIManager.instance.NowUiBase());
-	}
-
-	// The lobby's bottom menu: five buttons and a badge for each (slots 1 to 4 are used by index).
-	static void LobbyPrefabs()
-	{
-		var bot = Prefab<LobbyBotUIControl>("UI_RH/BotUI");
-		bot.m_aMenu_ListButton = Blanks<tk2dUIItem>(bot, 5);
-		bot.m_AlarmIcons = Blanks<GameObject>(bot, 5);
 	}
 
 	/// <summary>

@@ -165,6 +165,7 @@ namespace UnityEngine
 			if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 			{
 				GameObject go = Prefab(name, 0);
+				PrefabContent.Load(go, path);
 				return typeof(Component).IsAssignableFrom(type) ? go.GetComponent(type) : go;
 			}
 			return type.IsAbstract ? null : Blank(type, name);

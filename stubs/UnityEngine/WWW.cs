@@ -66,7 +66,7 @@ namespace UnityEngine
 		string m_Error;
 		Dictionary<string, string> m_ResponseHeaders = new Dictionary<string, string>();
 		Texture2D m_Texture;
-		bool m_Unit;
+		string m_BundleKind;
 
 		public WWW(string url) : this(url, (byte[])null, null) { }
 		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
@@ -82,8 +82,10 @@ namespace UnityEngine
 		{
 			try
 			{
-				// A unit bundle inside the app's OBB archive is not shipped: it loads as a blank placeholder prefab.
-				if (url.StartsWith("jar:", StringComparison.Ordinal) && url.Contains("!/UnitData/")) { m_Unit = true; return; }
+				// A bundle of the app's OBB archive is not shipped: it loads as a blank placeholder of its kind
+				// (a texture, else a prefab whose content is read from Resources/Bundle/<kind>/<name>.prefab).
+				int bang = url.IndexOf("!/", StringComparison.Ordinal);
+				if (url.StartsWith("jar:", StringComparison.Ordinal) && bang > 0) { m_BundleKind = url.Substring(bang + 2, Math.Max(0, url.IndexOf('/', bang + 2) - bang - 2)); return; }
 				Uri uri = new Uri(url);
 				if (uri.IsFile)
 				{
@@ -136,7 +138,8 @@ namespace UnityEngine
 				return m_Texture;
 			}
 		}
-		public AssetBundle assetBundle => m_Done && m_Error == null ? new AssetBundle { name = url, mainAsset = m_Unit ? Placeholders.Asset(Path.GetFileNameWithoutExtension(url), typeof(GameObject)) : null } : null;
+		public AssetBundle assetBundle => m_Done && m_Error == null ? new AssetBundle { name = url, mainAsset = m_BundleKind == null ? null
+			: Placeholders.Asset("Bundle/" + m_BundleKind + "/" + Path.GetFileNameWithoutExtension(url), m_BundleKind == "Texture" ? typeof(Texture2D) : typeof(GameObject)) } : null;
 		public void Dispose()
 		{
 			if (!m_Done) { m_Error = "Request aborted"; m_Cancel.Cancel(); }

@@ -26,7 +26,9 @@ public class tk2dSpriteCollectionData : MonoBehaviour
 		{
 			foreach (tk2dSpriteDefinition def in spriteDefinitions)
 				if (def != null && !string.IsNullOrEmpty(def.name)) return def;
-			return null;
+			// a collection without art (a blank bundle) answers a blank definition
+			int id = GetOrAddSprite("blank");
+			return spriteDefinitions[id];
 		}
 	}
 
