@@ -266,6 +266,9 @@ public class BattleManager
 			UIManager.instance.showLoading(false);
 			UIManager.instance.m_pGameUI.set_ActiveNextBtn(false);
 			CastleManager.instance.blockObjOn(false);
+			// The camera runs from the first round's start (a boss's entrance needs it).
+			if(battleState == BattleState.MoveBattle && battleRound == BattleRound.Round1)
+				CameraManager.instance.start_Battle(battleRound, false);
 			makeMonster(m_BattleRound);
 			UnitManager.instance.init_BattleRound(m_BattleRound);
 			CastleManager.instance.playGameCameraAni(m_BattleRound);
@@ -887,7 +890,7 @@ public class BattleManager
 		case BattleState.InitBattle:
 		case BattleState.InitGuildRaid:
 			if(!UIManager.instance.loadingLock){
-				set_BattleState( battleState == BattleState.InitBattle ? BattleState.Cartoon : BattleState.MoveRaidBattle );
+				set_BattleState( battleState == BattleState.InitBattle ? BattleState.MoveBattle : BattleState.MoveRaidBattle );
 			}
 			break;
 		case BattleState.Init_CTBoss:

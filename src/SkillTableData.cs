@@ -116,8 +116,9 @@ public class SkillTableData
 		}
 		else
 		{
-			// Rows below 50000 must carry the upgrade-text column.
+			// Rows below 50000 must carry the upgrade-text column, then the skill's top level.
 			m_sSkillUpInfo = System.Convert.ToString( _value[ i++ ] );
+			maxSkillLv = System.Convert.ToInt32( _value[ i++ ] );
 			isSkillView =  (int)m_mainType < 20 && m_mainType != SkillMainType.Passive;
 		}
 	}

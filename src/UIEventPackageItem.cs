@@ -97,7 +97,7 @@ public class UIEventPackageItem : MonoBehaviour
         }
 
         // 버튼 상태 설정
-        if (packageEventData.comSta == KEventComSta.Complete)
+        if (packageEventData.comSta == KEventComSta.Run)
         {
             // 구매가능
             ImgBtnBuy.color = new Color(255.0f, 255.0f, 255.0f);
@@ -106,20 +106,20 @@ public class UIEventPackageItem : MonoBehaviour
         {
             // 구매불가
             ImgBtnBuy.color = new Color(122.0f / 255.0f, 122.0f / 255.0f, 122.0f / 255.0f);
-            // Any state other than RewardIn replaces the price text with the not-buyable text.
+            // Any state other than Run (buys left) replaces the price text with the not-buyable text.
             TxtBuyPrice.text = TextData.ShopUIText[19];
         }
 
-        CheckIconObj.SetActive(packageEventData.comSta == KEventComSta.Complete ? false : true);
-        IconArrow.SetActive(packageEventData.comSta == KEventComSta.Complete ? true : false);
+        CheckIconObj.SetActive(packageEventData.comSta == KEventComSta.Run ? false : true);
+        IconArrow.SetActive(packageEventData.comSta == KEventComSta.Run ? true : false);
 
         TxtBuyCnt.text = string.Format(TextData.ShopUIText[11], packageEventData.PossibleBuyCnt());
     }
 
     public void OnClick_Buy() //구매
     {
-        // Taps are ignored unless the package is in the buyable RewardIn state.
-        if (packageEventData.comSta != KEventComSta.Complete) return;
+        // Taps are ignored unless the package is in the buyable Run state (buys left).
+        if (packageEventData.comSta != KEventComSta.Run) return;
 
         // Purchase runs through the open event package screen, which owns the payment flow.
         UIBase _uIBase = UIManager.instance.FindUIBase(UI_InfoType.UI_EventPackage);

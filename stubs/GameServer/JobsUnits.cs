@@ -337,7 +337,7 @@ namespace GameServer
 					int slot = (int)num(req, "MonSkIdx") - 1, n = (int)num(req, "UseSkPo");
 					if (u == null || slot < 0 || slot >= u.SkLv.Length || n <= 0 || p.SkPo < n) return rc(2);
 					long price = 0;
-					for (int i = 0; i < n; i++) price += skillPrice(u.SkLv[slot] + i);
+					for (int i = 0; i < n; i++) price += skillPrice(u.SkLv[slot] + i, maxSkillLv(u, slot));
 					if (p.Gold < price) return rc(3);
 					p.SkPo -= n;
 					p.Gold -= price;
@@ -478,13 +478,20 @@ namespace GameServer
 
 		/// <summary>
 		/// Unit_SkillObj.calc_SkillLvUpPrice: table 56's values summed over the level shifted by
-		/// 100 - maxSkillLv (the skill rows carry no max level, so the shift is 100).
+		/// 100 - maxSkillLv (the skill row's last column).
 		/// </summary>
-		long skillPrice(int lv)
+		long skillPrice(int lv, int maxLv)
 		{
 			long price = 0;
-			foreach (object o in rowsOf(56)) price += (long)I(((List<object>)o)[1]) * Math.Max(0, lv + 100 - I(((List<object>)o)[0]));
+			foreach (object o in rowsOf(56)) price += (long)I(((List<object>)o)[1]) * Math.Max(0, lv + 100 - maxLv - I(((List<object>)o)[0]));
 			return price;
+		}
+
+		int maxSkillLv(OwnedUnit u, int slot)
+		{
+			int skill = I(L(rowOf(1, r => I(r[0]) == u.MonIdx)[26])[slot]);
+			List<object> row = rowOf(2, r => I(r[0]) == skill);
+			return row == null ? 0 : I(row[19]);
 		}
 
 		const int PlusPolGoBell = 100;
