@@ -3663,7 +3663,7 @@ public class ComponentController
         if (_pDamage.AD + _pDamage.AP == 0)
             return;
 
-        // Taking a hit adds the hit cooldown time to skill cooldown. Reflected damage, towers and
+        // Taking a hit takes the hit cooldown time off the skill cooldown. Reflected damage, towers and
         // CT bosses are excluded.
         if (_pDamage.damageType != DamageData.DamageType.ReflectDamage && !isTowerUnit && get_UnitTable().monGroupType != MonGroupType.CTBoss)
             add_SkillCoolTime(DefineClass.UnitHitCoolTime);

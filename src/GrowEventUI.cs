@@ -218,7 +218,10 @@ public class GrowEventUI : UIBase
 		PopUpManager.instance.addTimePopDialog (TextData.PopUpText [64]);
 		UIManager.instance.updatePlayerInfo(TopUIControl.UpdateUserInfo.All);
 		
-		// Marks the pass as owned locally so the rows below unlock without reloading event data.
+		// The reply may replace the stored pass data; the screen's own (which its rows hold) is
+		// stored again, so claims made now are kept. It is marked as owned locally so the rows
+		// below unlock without reloading event data.
+		EventManager.instance.levelEventList[eventData.MainCategory] = eventData;
 		eventData.GwFlg = 1;
 		
 		update_List ();

@@ -204,6 +204,8 @@ public partial class Main
         }
         UIManager.instance.showLoading(false);
         set_State(MainState.Menu);
+        // the login's notices open over the lobby as it is first entered
+        UserMain.instance.noticeData.showNotice();
     }
 
     /// <summary>

@@ -70,6 +70,7 @@ public class NoticeData
                 // The close callback is set before showing so the next notice chains from it.
                 NativeListener.instance.webCloseEventDel = noticeViewClose;
                 string URL = string.Format("{0}/Info/GetNotice2/popup/{1}/{2}", URLData.WebServerURL, noticeData[i].m_nIDx, noticeData[i].m_nSubIdx);
+                NativeBinding.StartWebView(URL, Screen.width, Screen.height, true, string.Empty);
 
                 noticeData[i].m_bshow = true;
                 m_nShowIdx = noticeData[i].m_nIDx;

@@ -43,9 +43,10 @@ public class SkillTypeControl
 	public SkillMainType skillMainType { get { return m_MainType; } }
 	public bool isRun { get { return m_bRun; } }
 
+	/// <summary>The part of the cooldown left: 0 = ready.</summary>
 	public float coolTimeGaugeValue
 	{
-		get { return skillDelay <= 0f ? 1f : Mathf.Clamp01(1f - SkillDelayTime / skillDelay); }
+		get { return skillDelay <= 0f ? 0f : Mathf.Clamp01(SkillDelayTime / skillDelay); }
 	}
 
 	public AttackData get_SkillAttackData()
@@ -65,9 +66,10 @@ public class SkillTypeControl
 		m_SkillDataList[0] = new UnitSkillData(m_nSkillID, Mathf.Max(1, m_pCon.get_UnitData().getSkillLv(m_nSkillID) + _nRate));
 	}
 
+	/// <summary>Cooldown time passed by another way (an attack, a hit taken, a new round): taken off the delay.</summary>
 	public void addSkillCoolTime(float _fAddTime)
 	{
-		SkillDelayTime += _fAddTime;
+		SkillDelayTime -= _fAddTime;
 	}
 
 	public float get_SkillCoolTime(bool bMax)

@@ -328,6 +328,10 @@ public class UIManager : MonoBehaviour
 		}
 		if (m_botUICont != null && m_botUICont.gameObject.activeSelf)
 			m_botUICont.update_ListButton();
+		// the screen left in front shows the change made by the one closed above it
+		UIBase ui = NowUiBase();
+		if (ui != null && ui.gameObject.activeSelf)
+			ui.refreshValue();
 	}
 
 	public void updatePlayerInfo(TopUIControl.UpdateUserInfo _type = TopUIControl.UpdateUserInfo.All)

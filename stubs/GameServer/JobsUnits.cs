@@ -211,10 +211,10 @@ namespace GameServer
 				}
 				case "SaleItem":
 				{
-					// ItTp: promotion materials (29), equipment materials (30), other items (36, or
+					// ItTp: promotion materials (29), equipment materials (30), other items (35, or
 					// 3 from the sell-all-gold-stones popup); the price is the table's sellPrice.
 					int tp = (int)num(req, "ItTp"), id = (int)num(req, "ItIdx"), n = (int)num(req, "ItNum");
-					Dictionary<int, int> bag = tp == 29 ? p.PmtMtr : tp == 30 ? p.UpMtr : (tp == 36 || tp == 3) ? p.EtcIt : null;
+					Dictionary<int, int> bag = tp == 29 ? p.PmtMtr : tp == 30 ? p.UpMtr : (tp == 35 || tp == 3) ? p.EtcIt : null;
 					List<object> row = bag == null ? null : rowOf(tp == 29 ? 7 : tp == 30 ? 10 : 12, x => I(x[0]) == id);
 					if (row == null || n <= 0 || count(bag, id) < n) return rc(2);
 					bag[id] -= n;
