@@ -7,14 +7,16 @@ public class JobsPvPTests
 {
 	static void Settle() => Harness.Settle(4);
 
+	// The lobby's map gates (rank battle, net modes, world boss, guild) are 3D objects picked by a
+	// pointer ray, which the engine stand-in's Input does not carry: a gate opens its screen as here.
 	static T Open<T>(UI_InfoType type) where T : UIBase => Harness.Open<T>(type, 4);
 
-	// Label rows of a prefab: each TextReSize writes through its TextMesh.
-	static List<TextReSize> Labels(Component prefab, int count)
+	// The team level on the server record, read back as the login reads it.
+	static void SetLevel(int lv)
 	{
-		var labels = Harness.Blanks<TextReSize>(prefab, count);
-		foreach (var l in labels) l.m_TextMesh = l.gameObject.AddComponent<TextMesh>();
-		return labels.ToList();
+		Harness.Record.Level = lv;
+		NetManager.instance.GetUserInfo(UserMain.instance.set_UserData);
+		Settle();
 	}
 
 	static T Now<T>() where T : UIBase { Settle(); return Assert.IsType<T>(UIManager.instance.NowUiBase()); }
@@ -24,15 +26,6 @@ public class JobsPvPTests
 	{
 		Harness.ToLobby();
 		var rec = Harness.Record;
-		// The select screen's two RK15 reward slots; the entry screen's four role filters and five party slots a side.
-		var sel = Harness.Prefab<RankBattle_Select>("UI_RH/RankBattle_Select");
-		sel.Reward15Tr = Harness.Blanks<Transform>(sel, 2).ToList();
-		var ent = Harness.Prefab<RankBattle_GameEnter>("UI_RH/RankBattle_GameEnter");
-		ent.m_aTypeBtn = Harness.Blanks<tk2dUIItem>(ent, 4);
-		ent.m_aSp_TypeBtn = Harness.Blanks<tk2dSlicedSprite>(ent, 4);
-		ent.m_aSp_TypeText = Harness.Blanks<tk2dSprite>(ent, 4);
-		ent.m_aPartyTr = Harness.Blanks<Transform>(ent, 5);
-		ent.m_aRivalPartyTr = Harness.Blanks<Transform>(ent, 5);
 		Open<RankBattle_Select>(UI_InfoType.RankBattle_Select).BtnRank5Enter.SimulateClick();
 		var main = Now<RankBattle_Main>();
 		Assert.Equal("3", main.m_RankingPoint.text);
@@ -74,18 +67,7 @@ public class JobsPvPTests
 		Harness.ToLobby();
 		var rec = Harness.Record;
 		// The 15 mode opens at level 30; the entry screen shows each side's three rounds of five.
-		rec.Level = DefineClass.PVP15_LEVEL;
-		NetManager.instance.GetUserInfo(UserMain.instance.set_UserData);
-		Settle();
-		var sel = Harness.Prefab<RankBattle_Select>("UI_RH/RankBattle_Select");
-		sel.Reward15Tr = Harness.Blanks<Transform>(sel, 2).ToList();
-		var ent = Harness.Prefab<UI_RankBattle15Enter>("UI_RH/RankBattle15_GameEnter");
-		foreach (var side in new[] { ent.m_MyInfo, ent.m_EnemyInfo })
-		{
-			side.m_Round1Tr = Harness.Blanks<Transform>(side, 5);
-			side.m_Round2Tr = Harness.Blanks<Transform>(side, 5);
-			side.m_Round3Tr = Harness.Blanks<Transform>(side, 5);
-		}
+		SetLevel(DefineClass.PVP15_LEVEL);
 		Open<RankBattle_Select>(UI_InfoType.RankBattle_Select).BtnRank15Enter.SimulateClick();
 		var main = Now<RankBattle15_Main>();
 		// Rivals hold 1300, 1200 and 1100 points, so the new player's 1000 ranks below them.
@@ -128,28 +110,12 @@ public class JobsPvPTests
 		Harness.ToLobby();
 		var rec = Harness.Record;
 		var mng = ColosseumOfBloodManager.instance;
-		// The hub's five menu buttons and one world's star row; the colosseum's six league rows and
-		// 15 party slots (the party screen's too, with its four sort buttons); the entry's 15 slots a side.
-		var hub = Harness.Prefab<UICounterAttack>("UI_RH/CounterAttack");
-		hub.MenuBtns = Harness.Blanks<tk2dUIItem>(hub, 5).ToList();
-		hub.TxtGetStartCountList = Harness.Blanks<TextMesh>(hub, 1).ToList();
-		hub.BtnAcheveList = Harness.Blanks<tk2dUIItem>(hub, 1).ToList();
-		hub.GetStarComEffList = Harness.Blanks<GameObject>(hub, 1).ToList();
-		var col = Harness.Prefab<UIColosseumOfBlood>("UI_RH/ColosseumOfBlood");
-		col.TxtLeagueTitleList = Labels(col, 6);
-		col.TxtLeagueUserCountList = Labels(col, 6);
-		col.PartyPosList = Harness.Blanks<Transform>(col, 15).ToList();
-		var set = Harness.Prefab<ColosseumOfBloodPartySet>("UI_RH/ColosseumOfBloodPartySet");
-		set.PartyPosList = Harness.Blanks<tk2dUIItem>(set, 15).ToList();
-		set.BtnSort = Harness.Blanks<tk2dUIItem>(set, 4).ToList();
-		set.BtnSortBg = Harness.Blanks<tk2dSlicedSprite>(set, 4).ToList();
-		set.BtnSortTxt = Labels(set, 4);
-		var win = Harness.Prefab<PvpResult_Clear>("UI_RH/RankBattle_Win");
-		win.m_winShowObjs = Harness.Blanks<GameObject>(win, 1);
-		var ent = Harness.Prefab<ColosseumOfBloodGameEnter>("UI_RH/ColosseumOfBloodGameEnter");
-		ent.m_aPartyTr = Harness.Blanks<Transform>(ent, 15);
-		ent.m_aRivalPartyTr = Harness.Blanks<Transform>(ent, 15);
-		Open<UICounterAttack>(UI_InfoType.CounterAttack).MenuBtns[3].SimulateClick();
+		// The lobby's counter attack button (level 40), its intro skipped, the hub's colosseum menu.
+		SetLevel(40);
+		Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase()).m_CounterAttackBtn.SimulateClick();
+		Object.FindObjectOfType<UICounterAttackIntro>().BtnSkip.SimulateClick();
+		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is UICounterAttack, 300));
+		Now<UICounterAttack>().MenuBtns[3].SimulateClick();
 		var screen = Now<UIColosseumOfBlood>();
 		Assert.Equal(1000, mng.LeagueRankScore);
 		Assert.Equal(10, mng.TicketCnt);
@@ -197,13 +163,6 @@ public class JobsPvPTests
 	public void ThreeBattlePartyOfThreeJoinsTheMatchQueue()
 	{
 		Harness.ToLobby();
-		// The party screen's four role filters and its three hero stands.
-		var set = Harness.Prefab<ThreeBattle_SetParty>("UI_RH/ThreeBattle_SetParty");
-		set.m_aTypeBtn = Harness.Blanks<tk2dUIItem>(set, 4);
-		set.m_aSp_TypeBtn = Harness.Blanks<tk2dSlicedSprite>(set, 4);
-		set.m_aSp_TypeText = Harness.Blanks<tk2dSprite>(set, 4);
-		set.m_Effect = Harness.Blanks<GameObject>(set, 3);
-		set.unitPos = Harness.Blanks<Transform>(set, 3);
 		Open<NetworkDungeonMain>(UI_InfoType.NetDungeonMainUI).m_Pvp.m_Btn.SimulateClick();
 		var party = Now<ThreeBattle_SetParty>();
 		Assert.True(party.m_Btn_Start.gameObject.activeSelf);
@@ -316,22 +275,13 @@ public class JobsPvPTests
 	{
 		Harness.ToLobby();
 		var rec = Harness.Record;
-		// The guild screens' six tab buttons; the raid's two turnout bonus rows.
-		var top = Harness.Prefab<UI_Guild>("UI_RH/GuildMain").m_GuildTopMenu;
-		top.m_aBtn = Harness.Blanks<tk2dUIItem>(top, 6);
-		top.m_aBtnObj = Harness.Blanks<GameObject>(top, 6);
-		var turnout = Harness.Prefab<UI_GuildBossRaidRH>("UI_RH/GuildBossRaid").m_BossRaidEnterInfoWindow;
-		turnout.m_CheckIcon = Harness.Blanks<tk2dSprite>(turnout, 2);
-		turnout.m_EnterInfoText = Harness.Parts<TextLabel>(turnout, 2);
-		turnout.m_RewardPerText = Harness.Blanks<tk2dTextMesh>(turnout, 2);
-		// Found a guild from the guild list, then the guild menu's boss raid tab.
+		// Found a guild from the guild list (the guild gate's screen), then the guild menu's boss raid tab.
 		UIManager.instance.addBotUIMenu(UI_InfoType.GuildList);
 		var list = (UI_GuildList)UIManager.instance.NowUiBase();
 		Settle();
 		list.m_NameInputText.inputLabel.text = "Raiders";
 		list.m_GuildMakeBtn.SimulateClick();
 		Assert.True(Harness.RunUntil(() => UserMain.instance.GuildIdx != 0, 300));
-		UIManager.instance.addBotUIMenu(UI_InfoType.GuildMain);
 		Assert.True(Harness.RunUntil(() => GuildManager.instance.myGuildData.name == "Raiders", 300));
 		Assert.IsType<UI_Guild>(UIManager.instance.NowUiBase()).m_GuildTopMenu.m_aBtn[2].SimulateClick();
 		var raid = Now<UI_GuildBossRaidRH>();
@@ -344,13 +294,8 @@ public class JobsPvPTests
 
 		Assert.Equal(3, data.RaidEnterCnt);
 
-		// Start: the entry screen (four role filters, five party slots) with heroes 1 and 2 seated
-		// spends one of three entries and loads the raid at the open stage.
-		var ent = Harness.Prefab<UI_BossRaidEnterRH>("UI_RH/UI_BossRaidEnter");
-		ent.m_aTypeBtn = Harness.Blanks<tk2dUIItem>(ent, 4);
-		ent.m_aSp_TypeBtn = Harness.Blanks<tk2dSlicedSprite>(ent, 4);
-		ent.m_aSP_TypeText = Harness.Blanks<tk2dSprite>(ent, 4);
-		ent.m_aPartyTr = Harness.Blanks<Transform>(ent, 5);
+		// Start: the entry screen with heroes 1 and 2 seated spends one of three entries and loads
+		// the raid at the open stage.
 		raid.m_StartBtn.SimulateClick();
 		var enter = Now<UI_BossRaidEnterRH>();
 		Assert.Equal(24641, enter.stageIndex);
