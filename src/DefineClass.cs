@@ -21,7 +21,7 @@ public static class DefineClass
 	public static readonly int[] MaxSkillLevel = { 100, 100, 100, 100, 100, 100 };
 	public static readonly int[] SKILL_OPEN_LV = { 0, 10, 20, 30, 40, 50 };
 	public static readonly int[] SPSKILL_OPEN_LV = { 60, 70, 80 };
-	public const int MAX_UNIT_EVOLUTION_NUM = 6;
+	public const int MAX_UNIT_EVOLUTION_NUM = 7;
 	public const int MAX_UNIT_UPGRADE_NUM = 10;
 	/// <summary>
 	/// Unit upgrade at which each equipment slot (EquipmentType order) opens.

@@ -199,7 +199,8 @@ namespace GameServer
 				}
 				case "SetMonTrans":
 				{
-					List<object> tr = u == null ? null : rowOf(32, row => I(row[0]) == u.TrsCnt + 1);
+					// Transcend is offered from the top star (UI_UnitMain: evolutionNum 7).
+					List<object> tr = u == null || u.EvIdx < 7 ? null : rowOf(32, row => I(row[0]) == u.TrsCnt + 1);
 					if (tr == null) return rc(2);
 					if (p.TrdStn < I(tr[1])) return rc(3);
 					if (p.Gold < I(tr[2])) return rc(4);
