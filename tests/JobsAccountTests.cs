@@ -12,18 +12,21 @@ public class JobsAccountTests
 	// so a second start finds the first one's cache.
 	static void Launch(GameServer.WebServer web, string dataDir)
 	{
-		// The app quits first (its quit handlers drop the plain singletons), then starts again.
+		// The app quits first, then starts again: a new process, its statics as the harness's start leaves them.
 		EngineHost.QuitRequested = true;
 		EngineHost.Step();
 		EngineHost.Reset();
+		var reset = typeof(Harness).GetMethod("ResetStatics", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+		reset.Invoke(null, new object[] { typeof(Main).Assembly });
+		reset.Invoke(null, new object[] { typeof(tk2dUIItem).Assembly });
 		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataDir);
 		URLData.m_BaseURL = web.ControlURL;
 		new GameObject("Main").AddComponent<Main>();
 	}
 
-	static void StartAt(GameServer.WebServer web, string dataDir)
+	// The title's taps: guest sign-in on a first start, then Start on the server panel, up to the lobby.
+	static void SignIn()
 	{
-		Launch(web, dataDir);
 		Assert.True(Harness.RunUntil(() => TitleManager.instance != null && (TitleManager.instance.state == TITLESTATE.PlatformLogin || TitleManager.instance.state == TITLESTATE.GameLoginWait), 600));
 		Harness.RunUntil(() => false, 5);
 		var title = UnityEngine.Object.FindObjectOfType<TitleUIControl>();
@@ -35,6 +38,19 @@ public class JobsAccountTests
 		Assert.True(Harness.RunUntil(() => TitleManager.instance.state == TITLESTATE.GameLoginWait, 600));
 		title.m_GameStartButton.SimulateClick();
 		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu), "state " + TitleManager.instance?.state + " " + Main.instance.mainState);
+	}
+
+	static void StartAt(GameServer.WebServer web, string dataDir)
+	{
+		Launch(web, dataDir);
+		SignIn();
+	}
+
+	// The player quits and comes back: the same account signs in and the login fetches its record.
+	static void ComeBack()
+	{
+		StartAt(Harness.s_web, Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH"));
+		Frames(5);
 	}
 
 	// The table lists the client asked the server for, from the stand-in server's request log.
@@ -104,12 +120,36 @@ public class JobsAccountTests
 
 	static bool Replied(Func<bool> done) { return Harness.RunUntil(done, 600); }
 
+	// The option window, from the lobby's top bar.
+	static OptionSetting_Window Options()
+	{
+		Frames();
+		Assert.True(UIManager.instance.TopUiCont.m_pRightUI.m_OptionBtn.SimulateClick());
+		return Assert.IsType<OptionSetting_Window>(UIManager.instance.NowUiBase());
+	}
+
 	[Fact]
 	public void RemovingTheAccountNeedsTheExactPhraseThenQuits()
 	{
-		Harness.ToLobby();
+		// The option window offers it in the EU, to a player who agreed to the terms at the first start.
+		var culture = System.Globalization.CultureInfo.CurrentCulture;
+		try
+		{
+			SetCulture("en-IE");
+			Harness.StartGame();
+			Assert.True(Harness.RunUntil(() => PopUpManager.instance.getLastPopUp() is GDPR_AgreePop, 600));
+			Frames();
+			((GDPR_AgreePop)PopUpManager.instance.getLastPopUp()).m_AgreeBtn.SimulateClick();
+			SignIn();
+			RemoveAccount();
+		}
+		finally { SetCulture(culture.Name); }
+	}
+
+	static void RemoveAccount()
+	{
 		long uid = UserMain.instance.UserID;
-		PopUpManager.instance.addPopDialog(PopUpUI.GDPR_OptionPop, new PopupData(string.Empty));
+		Assert.True(Options().m_GDPRBtn.SimulateClick());
 		Frames();
 		Assert.IsType<GDPR_OptionPop>(PopUpManager.instance.getLastPopUp()).m_DisagreeBtn.SimulateClick();
 		Frames();
@@ -137,20 +177,14 @@ public class JobsAccountTests
 		Assert.Null(Harness.s_web.FindPlayer(uid));
 	}
 
-	static CouponPopControl OpenCoupon()
-	{
-		// As OptionSetting_Window.TouchCoupon opens it.
-		PopupData data = new PopupData(PopupType.Choise, TextData.PopUpText[57], TextData.PopUpText[58], TextData.PopUpText[59], null);
-		data.InputBoxDefaultText = string.Empty;
-		return Assert.IsType<CouponPopControl>(PopUpManager.instance.addPopDialog(PopUpUI.CouponPop, data));
-	}
-
 	[Fact]
 	public void CouponIsRedeemedOnceForItsGems()
 	{
 		Harness.ToLobby();
 		int gems = Harness.Record.GoBell;
-		CouponPopControl pop = OpenCoupon();
+		OptionSetting_Window op = Options();
+		Assert.True(op.m_couponBtn.SimulateClick());
+		var pop = Assert.IsType<CouponPopControl>(PopUpManager.instance.getLastPopUp());
 		pop.m_BtnOK.SimulateClick();
 		Frames(30);
 		Assert.Same(pop, PopUpManager.instance.getLastPopUp());
@@ -162,7 +196,8 @@ public class JobsAccountTests
 		Assert.Equal(gems + 300, Harness.Record.GoBell);
 
 		PopUpManager.instance.releaseAllPopUp();
-		pop = OpenCoupon();
+		Assert.True(op.m_couponBtn.SimulateClick());
+		pop = Assert.IsType<CouponPopControl>(PopUpManager.instance.getLastPopUp());
 		pop.m_InputText.text = "GUARDIANS2026";
 		pop.m_BtnOK.SimulateClick();
 		Assert.True(Replied(() => PopUpManager.instance.getLastPopUp() != pop));
@@ -280,19 +315,9 @@ public class JobsAccountTests
 	public void StartingHeroesArePickedInThreeStepsAndStored()
 	{
 		Harness.ToLobby();
-		// The prefab's three check-mark slots and the two candidates' name labels and icon slots.
-		var prefab = Harness.Prefab<SetMemberMonUI>("UI_RH/SetMemberMonUI");
-		prefab.JobCheckImgLst = Harness.Blanks<GameObject>(prefab, 3);
-		prefab.ListUnitName = Harness.Blanks<TextMesh>(prefab, 2);
-		prefab.ListUnitIcon = Harness.Blanks<Transform>(prefab, 2);
-		// Back and OK each sit in their own holder in the button row, which the screen shows or hides.
-		Transform[] holders = Harness.Blanks<Transform>(prefab.BtnParent, 2);
-		prefab.SelectBackBtn.transform.SetParent(holders[0]);
-		prefab.SelectOkBtn.transform.SetParent(holders[1]);
-		// The lobby's chat bubble, a scene object that no code creates, which the screen hides.
-		var chat = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("UI_RH/Chatting_LobbyText"))).GetComponent<Chatting_LobbyText>();
+		// The lobby's chat bubble, which the screen hides.
 		Frames();
-		Assert.Same(chat, Chatting_LobbyText.instance);
+		Assert.NotNull(Chatting_LobbyText.instance);
 		Assert.True(TutoManager.instance.Get_TutoFlagCheck(TutoBitFlag.TUTO_CHOICE_MONLST));
 		// As the tutorial and the world map open it.
 		UIManager.instance.addUIMenu(UI_InfoType.SetMemberMonUI);
@@ -331,25 +356,26 @@ public class JobsAccountTests
 	public void LobbyTopBarShowsCurrenciesAndUIRewardIsPaidOnce()
 	{
 		Harness.ToLobby();
-		TopUIControl top = UIManager.instance.TopUiCont;
-		Assert.True(top.gameObject.activeSelf);
-
-		// UIClickObj's 100th tap sends this (taps on 3D objects have no input in the stand-in engine).
+		// UIClickObj's 100th tap sends this (the stand-in engine's Input has no pointer for taps on 3D objects).
 		int gems = Harness.Record.GoBell;
 		Dictionary<string, object> reply = null;
 		NetManager.instance.Send_GetUIRwd((int)ClickUIType.Lobby, d => reply = d);
 		Assert.True(Replied(() => reply != null));
 		Assert.Equal(gems + 50, JsonDecode.toInt(JsonKey.GoBell, reply));
-		UserMain.instance.updateSeverPoint(MoneyType.GoBell, JsonDecode.toInt(JsonKey.GoBell, reply));
-		UIManager.instance.updatePlayerInfo(TopUIControl.UpdateUserInfo.Money);
-		Assert.Equal((gems + 50).ToString(), top.m_GoBell.text);
-		Assert.Equal(Harness.Record.Gold.ToString(), top.m_Gold.text);
 
 		reply = null;
 		NetManager.instance.Send_GetUIRwd((int)ClickUIType.Lobby, d => reply = d);
 		Assert.True(Replied(() => PopUpManager.instance.get_PopNum() > 0));
 		Assert.Null(reply);
 		Assert.Equal(gems + 50, Harness.Record.GoBell);
+
+		// The top bar shows the record's currencies at the next start (filled once a screen has closed).
+		ComeBack();
+		BackToLobby();
+		TopUIControl top = UIManager.instance.TopUiCont;
+		Assert.True(top.gameObject.activeSelf);
+		Assert.Equal((gems + 50).ToString(), top.m_GoBell.text);
+		Assert.Equal(Harness.Record.Gold.ToString(), top.m_Gold.text);
 	}
 
 	// Back to the lobby from the profile window, as from any screen: the lobby's BringIn runs again.
@@ -364,13 +390,12 @@ public class JobsAccountTests
 	public void LobbyShowsTheLoginCalendarOnceWithItsBadgeAfterTheFirstStage()
 	{
 		Harness.ToLobby();
-		Frames(5);
-		var lobby = (LobbyUI3)UIManager.instance.NowUiBase();
 		// Today's login tile is due (index = 6 << 13 | main << 7 | day; main 2 in even months, 3 in odd).
 		int day1 = (6 << 13) | ((TimeManager.instance.Now.Month % 2 == 0 ? 2 : 3) << 7) | 1;
 		Harness.Record.MsnCnt[day1] = 1;
-		MissionManager.instance.get_AllEventData(null);
-		Assert.True(Replied(() => MissionManager.instance.getLoginDayMissionData() != null));
+		ComeBack();
+		var lobby = (LobbyUI3)UIManager.instance.NowUiBase();
+		Assert.NotNull(MissionManager.instance.getLoginDayMissionData());
 
 		// No first-entry popup before the starting heroes are chosen and the first stage is cleared.
 		BackToLobby();
@@ -379,9 +404,10 @@ public class JobsAccountTests
 		Assert.False(UIManager.instance.BotUiCont.m_AlarmIcons[1].activeSelf);
 		Assert.Null(PopUpManager.instance.getLastPopUp());
 
-		bool chosen = false;
-		NetManager.instance.Send_SetMemberMon("1,2,3", d => { TutoManager.instance.Set_TutoFlag(TutoBitFlag.TUTO_CHOICE_MONLST); chosen = true; });
-		Assert.True(Replied(() => chosen));
+		// The heroes chosen on the server's record; the first stage's clear as the battle's end sets it.
+		Harness.Record.TtlFlg |= (int)TutoBitFlag.TUTO_CHOICE_MONLST;
+		ComeBack();
+		Assert.False(TutoManager.instance.Get_TutoFlagCheck(TutoBitFlag.TUTO_CHOICE_MONLST));
 		UserMain.instance.set_StageClear(DungeonType.Normal, 65);
 		BackToLobby();
 		Assert.True(Replied(() => PopUpManager.instance.getLastPopUp() is DailyEvent));
@@ -434,28 +460,12 @@ public class JobsAccountTests
 		Assert.True(Replied(() => Harness.Record.RepMonIdx == 2));
 	}
 
-	// A label's text mesh, drawn by the mesh renderer that comes with it.
-	static TextMesh TextMeshOf(Component label)
-	{
-		label.gameObject.AddComponent<MeshRenderer>();
-		return label.gameObject.AddComponent<TextMesh>();
-	}
-
 	[Fact]
 	public void OptionsBindGuestAccountToggleSoundShowHistoryAndRestartOnLanguageChange()
 	{
 		Harness.ToLobby();
-		// The prefab's four system options: button, its image, its on/off text and its label.
-		var prefab = Harness.Prefab<OptionSetting_Window>("UI_RH/OptionSetting_Window");
-		prefab.m_aSystemOptionBtn = Harness.Blanks<tk2dUIItem>(prefab, 4);
-		prefab.m_aSystemOptionBtnImg = Harness.Blanks<tk2dSlicedSprite>(prefab, 4);
-		prefab.m_aSystemOptionBtnText = Harness.Blanks<tk2dSprite>(prefab, 4);
-		prefab.m_aSystemOptionText = Harness.Blanks<TextLabel>(prefab, 4);
-		foreach (TextLabel label in prefab.m_aSystemOptionText) label.textMesh = TextMeshOf(label);
 		GameServer.Player rec = Harness.Record;
-		Frames();
-		UIManager.instance.TopUiCont.m_pRightUI.m_OptionBtn.SimulateClick();
-		var op = Assert.IsType<OptionSetting_Window>(UIManager.instance.NowUiBase());
+		OptionSetting_Window op = Options();
 		Assert.True(op.m_accPanel.activeSelf);
 		Assert.Equal("UserID:" + UserMain.instance.UserID, op.m_userIDText.text);
 		Assert.True(op.m_bindingBtn.gameObject.activeSelf);
@@ -505,20 +515,10 @@ public class JobsAccountTests
 		Assert.Equal((int)SupportLanguage.zh_cn, Main.instance.language);
 	}
 
-	// World 1's map: a slot for each of its three stages, three stars on each stage icon.
-	static void WorldMapPrefabs()
-	{
-		var world = Harness.Prefab<WorldObj>("UI_RH/WorldMapUI/WorldObj_1");
-		world.m_aStageTr = Harness.Blanks<Transform>(world, 3);
-		var stage = Harness.Prefab<StageObj>("UI_RH/WorldMapUI/StageObj");
-		stage.m_StarImg = Harness.Blanks<tk2dSprite>(stage, 3);
-	}
-
 	[Fact]
 	public void GrowthGuideFromTheWorldMapListsFlaggedStepsAndJumps()
 	{
 		Harness.ToLobby();
-		WorldMapPrefabs();
 		Frames();
 		// The main party as the party screen saves it; hero 1 holds enough pieces to evolve.
 		UserMain.instance.set_PartyInfo(DungeonType.Normal, 0, new List<int> { 1, 2, 3 });
@@ -595,22 +595,22 @@ public class JobsAccountTests
 	public void LobbyMoveShowsThePlayerWithTheUnitTheLobbyPicks()
 	{
 		Harness.ToLobby();
-		LobbyManager.m_instance = null;
 		// RepMonIdx wins when it is a unit (1..127) that is owned and evolved.
-		UserMain.instance.RepMonIdx = 2;
+		Harness.Record.RepMonIdx = 2;
+		ComeBack();
 		Assert.Equal(2, LobbyManager.instance.UnitIdx);
 		// Otherwise nothing until the starting heroes are chosen (TtlFlg bit 17): then the strongest, kept.
-		UserMain.instance.RepMonIdx = 129;
+		Harness.Record.RepMonIdx = 129;
+		ComeBack();
 		Assert.Equal(0, LobbyManager.instance.UnitIdx);
-		UserMain.instance.m_TtlFlg |= (int)TutoBitFlag.TUTO_CHOICE_MONLST;
+		Harness.Record.TtlFlg |= (int)TutoBitFlag.TUTO_CHOICE_MONLST;
+		ComeBack();
 		int strongest = 0, power = 0;
 		foreach (var kv in UserMain.instance.get_UnitDataDic) if (kv.Value.power > power) { power = kv.Value.power; strongest = kv.Key; }
 		Assert.NotEqual(0, strongest);
 		Assert.Equal(strongest, LobbyManager.instance.UnitIdx);
-		UserMain.instance.RepMonIdx = 0;
 
-		// A tap on the lobby floor (UserUnitMove) with no unit of one's own yet asks to be placed.
-		NetSockets.instance.Send_LOBBY_MOVE();
+		// With no unit of the player's own on the map yet, the lobby asks the server to place it.
 		Assert.True(Replied(() => LobbyManager.instance.lobbyUnitLst.ContainsKey(UserMain.instance.UserID)));
 		LobbyUnitData me = LobbyManager.instance.lobbyUnitLst[UserMain.instance.UserID];
 		Assert.Equal(UserMain.instance.playerNickName, me.NickName);

@@ -18,6 +18,25 @@ public class JobsShopsTests
 		Frames(5);
 	}
 
+	// The player quits and starts again (a new process: the statics as the harness's start leaves
+	// them) on the same saved data: the same account signs in and the login fetches its record.
+	static void ComeBack()
+	{
+		EngineHost.QuitRequested = true;
+		EngineHost.Step();
+		EngineHost.Reset();
+		var reset = typeof(Harness).GetMethod("ResetStatics", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+		reset.Invoke(null, new object[] { typeof(Main).Assembly });
+		reset.Invoke(null, new object[] { typeof(tk2dUIItem).Assembly });
+		URLData.m_BaseURL = Harness.s_web.ControlURL;
+		new GameObject("Main").AddComponent<Main>();
+		Assert.True(Harness.RunUntil(() => TitleManager.instance != null && TitleManager.instance.state == TITLESTATE.GameLoginWait, 600));
+		Frames(5);
+		UnityEngine.Object.FindObjectOfType<TitleUIControl>().m_GameStartButton.SimulateClick();
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu));
+		Frames(5);
+	}
+
 	[Fact]
 	public void GachaFreeGemDrawRevealsHeroAndPaidGoldTenDrawCostsGold()
 	{
@@ -43,14 +62,19 @@ public class JobsShopsTests
 
 		int mtrBefore = 0;
 		foreach (int n in Harness.Record.PmtMtr.Values) mtrBefore += n;
-		Harness.Record.Gold = 50000;
-		UserMain.instance.updateSeverPoint(MoneyType.Gold, 50000L);
+		// Gold for the ten draws, from the top bar's gem exchange.
+		UIManager.instance.TopUiCont.m_Btn_Gold.SimulateClick();
+		var trade = Assert.IsType<ChargePopUp>(PopUpManager.instance.getLastPopUp());
+		trade.m_TradeBtn.SimulateClick();
+		Assert.True(Harness.RunUntil(() => UserMain.instance.GoldGooseCount == 1 && Idle(), 300));
+		trade.m_OutBtn.SimulateClick();
+		long gold = UserMain.instance.playerPoint(MoneyType.Gold);
 		gacha.m_GoldGacha_10.SimulateClick();
 		Assert.True(Harness.RunUntil(() => !gacha.m_OKBtn.gameObject.activeSelf, 300));
 		Assert.True(Harness.RunUntil(() => gacha.m_OKBtn.gameObject.activeSelf, 900));
 		Assert.True(gacha.m_ReGachaBtn.gameObject.activeSelf);
-		Assert.Equal(5000, UserMain.instance.playerPoint(MoneyType.Gold));
-		Assert.Equal(5000, Harness.Record.Gold);
+		Assert.Equal(gold - 45000, UserMain.instance.playerPoint(MoneyType.Gold));
+		Assert.Equal(gold - 45000, Harness.Record.Gold);
 		int mtr = 0;
 		foreach (var kv in Harness.Record.PmtMtr) { mtr += kv.Value; Assert.Equal(kv.Value, UserMain.instance.get_ItemCount(MoneyType.PmtMtr, kv.Key)); }
 		Assert.Equal(mtrBefore + 10, mtr);
@@ -65,11 +89,6 @@ public class JobsShopsTests
 	public void ShopListBuysAnItemAndPaidRefreshDrawsANewList()
 	{
 		Lobby();
-		// The shop prefab's five tabs.
-		var prefab = Harness.Prefab<UI_LobbyShop>("UI_RH/LobbyShopUI");
-		prefab.m_aTapObj = Harness.Blanks<GameObject>(prefab, 5);
-		prefab.m_aTabBtn = Harness.Blanks<tk2dUIItem>(prefab, 5);
-		prefab.m_aTabTitleTag = Harness.Blanks<tk2dSprite>(prefab, 5);
 		UIManager.instance.addUIMenu(UI_InfoType.LobbyShopUI);
 		var shop = Assert.IsType<UI_LobbyShop>(UIManager.instance.NowUiBase());
 		Assert.True(Harness.RunUntil(() => shop.m_ListTr.GetComponentsInChildren<ShopListItem>().Length == 6 && Idle(), 300));
@@ -179,9 +198,7 @@ public class JobsShopsTests
 		Lobby();
 		Harness.Record.MsnCnt[129] = 1;
 		Harness.Record.MsnCnt[130] = 1;
-		// The lobby fetches the missions again on a new day.
-		MissionManager.instance.get_AllEventData(null);
-		Assert.True(Harness.RunUntil(() => MissionManager.instance.get_MissionList(MissionType.Daily).Count == 2 && Idle(), 300));
+		ComeBack();
 		// The bottom menu's mission button.
 		UIManager.instance.BotUiCont.m_aMenu_ListButton[2].SimulateClick();
 		var ui = Assert.IsType<MissionMainUI>(UIManager.instance.NowUiBase());
@@ -214,11 +231,11 @@ public class JobsShopsTests
 	{
 		Lobby();
 		Harness.Record.AchiStars[1] = 4;
-		NetManager.instance.Send_GetAchiLst(UserMain.instance.set_AchiList);
-		Assert.True(Harness.RunUntil(() => UserMain.instance.get_ClearWorldStarAchieveCount(DungeonType.Normal, 1) == 4, 300));
-		GameData.AchieveDungeonType = DungeonType.Normal;
-		GameData.AchieveWorldNum = 1;
-		PopUpManager.instance.addPopDialog(PopUpUI.ClearStarAchievePopUp, new PopupData(PopupType.Notice, string.Empty));
+		ComeBack();
+		Assert.Equal(4, UserMain.instance.get_ClearWorldStarAchieveCount(DungeonType.Normal, 1));
+		// The world map's star button.
+		Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase()).m_StoryBtn.SimulateClick();
+		Assert.True(Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase()).m_StarAchieveBtn.SimulateClick());
 		var pop = Assert.IsType<ClearStarAchievePopControl>(PopUpManager.instance.getLastPopUp());
 		Frames(2);
 		var steps = pop.GetComponentsInChildren<ClearStarAchieveObj>();
@@ -246,8 +263,7 @@ public class JobsShopsTests
 		int main = TimeManager.instance.Now.Month % 2 == 0 ? 2 : 3;
 		int day1 = (6 << 13) | (main << 7) | 1;
 		Harness.Record.MsnCnt[day1] = 1;
-		MissionManager.instance.get_AllEventData(null);
-		Assert.True(Harness.RunUntil(() => MissionManager.instance.getLoginDayMissionData() != null && Idle(), 300));
+		ComeBack();
 		Assert.Equal(MissionSta.Clear, MissionManager.instance.getLoginDayMissionData().sta);
 		long gold = UserMain.instance.playerPoint(MoneyType.Gold);
 
@@ -275,12 +291,6 @@ public class JobsShopsTests
 	{
 		Lobby();
 		GameData.InAppOn = true;
-		// The cash shop prefab's four tabs: gems, VIP daily, VIP limited, soul stones.
-		var prefab = Harness.Prefab<CashShopUI>("UI_RH/CashShopUI");
-		prefab.m_CashShopBtnArr = Harness.Blanks<tk2dUIItem>(prefab, 4);
-		prefab.m_ShopInfoObjArr = Harness.Blanks<GameObject>(prefab, 4);
-		prefab.m_CashShopTypeObjArr = Harness.Blanks<GameObject>(prefab, 4);
-		prefab.m_CashShopBtnBack = Harness.Blanks<tk2dSprite>(prefab, 4);
 		UIManager.instance.TopUiCont.m_Btn_GoBell.SimulateClick();
 		var cash = Assert.IsType<CashShopUI>(UIManager.instance.NowUiBase());
 		Assert.True(Harness.RunUntil(() => EventManager.instance.VIPShopList.Count == 3 && EventManager.instance.VIPSpecialShopList.Count == 3 && Idle(), 300));
@@ -344,8 +354,6 @@ public class JobsShopsTests
 	{
 		Lobby();
 		Assert.True(EventManager.instance.check_EventCount());
-		// The row prefab carries the attendance row class.
-		Harness.Prefab<LoginEventListItem>("UI_RH/EventUI/LoginEventListItem");
 		var lobby = Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
 		lobby.m_SpecialEventBtn.SimulateClick();
 		var ui = Assert.IsType<UI_Event>(UIManager.instance.NowUiBase());
@@ -366,7 +374,7 @@ public class JobsShopsTests
 		Assert.Equal(gold + 1000, Harness.Record.Gold);
 
 		// The attendance draw on the lobby: once a day, then its button goes.
-		UIManager.instance.TouchBackUIBtn();
+		Assert.True(UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick());
 		Assert.True(lobby.BtnXMasGacha.gameObject.activeSelf);
 		int mtr = 0;
 		foreach (int n in Harness.Record.PmtMtr.Values) mtr += n;
@@ -473,19 +481,10 @@ public class JobsShopsTests
 		int Step(int day) => (9 << 13) | (day << 7) | 1;
 		Harness.Record.MsnCnt[Step(1)] = 1;
 		Harness.Record.MsnCnt[Step(2)] = 1;
-		MissionManager.instance.get_AllEventData(null);
-		Assert.True(Harness.RunUntil(() => MissionManager.instance.get_MissionList(MissionType.Challenge7).Count == 7 && Idle(), 300));
-		// The screen prefab's seven rows.
-		var prefab = Harness.Prefab<UI_Challenge7EventRH>("UI_RH/Challenge7");
-		for (int i = 0; i < 7; i++)
-		{
-			var row = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("UI_RH/EventUI/Challenge7ListItem"))).GetComponent<Challenge7ListItemRH>();
-			row.transform.SetParent(prefab.transform);
-			prefab.m_ChallengeList.Add(row);
-		}
+		ComeBack();
+		Assert.Equal(7, MissionManager.instance.get_MissionList(MissionType.Challenge7).Count);
 		// Back in the lobby, the challenge button shows.
 		var lobby = Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
-		UIManager.instance.BringIn_UI();
 		Assert.True(lobby.m_Challenge7Btn.gameObject.activeSelf);
 		lobby.m_Challenge7Btn.SimulateClick();
 		var ui = Assert.IsType<UI_Challenge7EventRH>(UIManager.instance.NowUiBase());
@@ -512,7 +511,6 @@ public class JobsShopsTests
 	public void MissionEventTabPaysItsGemsOnceTheTeamLevelIsReached()
 	{
 		Lobby();
-		Harness.Prefab<MissionEventListItem>("UI_RH/EventUI/MissionEventListItem");
 		var lobby = Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
 		lobby.m_SpecialEventBtn.SimulateClick();
 		var ui = Assert.IsType<UI_Event>(UIManager.instance.NowUiBase());
@@ -530,12 +528,11 @@ public class JobsShopsTests
 		Frames(10);
 		Assert.False(Harness.Record.MsnEvDone);
 
-		// At level 2 the reloaded event list reports the goal reached.
+		// At level 2 the event list of the next start reports the goal reached.
 		Harness.Record.Level = 2;
-		UIManager.instance.TouchBackUIBtn();
-		EventManager.instance.initEvent();
-		EventManager.instance.set_EventData(() => { });
-		Assert.True(Harness.RunUntil(() => EventManager.instance.missionEventList.Count == 1 && EventManager.instance.missionEventList[0].getEventState() == KEventComSta.Complete && Idle(), 300));
+		ComeBack();
+		Assert.Equal(KEventComSta.Complete, Assert.Single(EventManager.instance.missionEventList).getEventState());
+		lobby = Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
 		lobby.m_SpecialEventBtn.SimulateClick();
 		ui = Assert.IsType<UI_Event>(UIManager.instance.NowUiBase());
 		Frames(2);
@@ -554,7 +551,6 @@ public class JobsShopsTests
 	public void PackageEventOfferShowsItsCountdownAndHidesForTheDay()
 	{
 		Lobby();
-		Harness.Prefab<UIEventPackageItem>("UI_RH/EventUI/UIEventPackageItem");
 		var lobby = Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
 		var pkg = Assert.Single(EventManager.instance.packageEventList);
 		Assert.True(lobby.m_PackageEvent1Btn.gameObject.activeSelf);
