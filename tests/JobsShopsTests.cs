@@ -163,7 +163,6 @@ public class JobsShopsTests
 	public void CashShopPurchaseFailsUnpaidAndGrantsGemsAndVipPointsWhenTheStorePays()
 	{
 		Lobby();
-		GameData.InAppOn = true;
 		UIManager.instance.TopUiCont.m_Btn_GoBell.SimulateClick();
 		var cash = Assert.IsType<CashShopUI>(UIManager.instance.NowUiBase());
 		Frames(2);
@@ -290,7 +289,6 @@ public class JobsShopsTests
 	public void VipBundleSellsAtTheVipLevelOfItsRowOnly()
 	{
 		Lobby();
-		GameData.InAppOn = true;
 		UIManager.instance.TopUiCont.m_Btn_GoBell.SimulateClick();
 		var cash = Assert.IsType<CashShopUI>(UIManager.instance.NowUiBase());
 		Assert.True(Harness.RunUntil(() => EventManager.instance.VIPShopList.Count == 3 && EventManager.instance.VIPSpecialShopList.Count == 3 && Idle(), 300));
@@ -392,7 +390,6 @@ public class JobsShopsTests
 	public void GrowthPassIsBoughtOnceThenItsRowsOpenByLevel()
 	{
 		Lobby();
-		GameData.InAppOn = true;
 		var lobby = Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
 		lobby.m_GrowBtn.SimulateClick();
 		var grow = Assert.IsType<GrowEventUI>(UIManager.instance.NowUiBase());
@@ -438,7 +435,6 @@ public class JobsShopsTests
 	public void LevelBundleOffersOncePerRunHidesForTheDayAndSellsTheTableItems()
 	{
 		Lobby();
-		GameData.InAppOn = true;
 		// The lobby's offer check (made from level 5 on) opens the bundle whose level range holds the team.
 		Assert.True(LevelPackageManager.instance.check_OpenLevelPackage());
 		var pkg = Assert.IsType<LevelPackageUI>(UIManager.instance.NowUiBase());

@@ -336,7 +336,7 @@ namespace GameServer
 				{ "StgIdx", 0 }, { "TtlFlg", p.TtlFlg }, { "WtBellatime", time(DateTime.Now) }, { "SkPoTime", time(DateTime.Now) },
 				{ "JoinTime", time(p.JoinTime) }, { "TrdStn", p.TrdStn }, { "ClrTk", p.ClrTk }, { "AcmBagSize", p.AcmBagSize }, { "AcmPwd", p.AcmPwd }, { "TeamSkTreeLst", p.TeamSkTree },
 				{ "RsWkDgnCt", p.DgnRsTk.GetValueOrDefault(14) }, { "RsEquiDgnCt", p.DgnRsTk.GetValueOrDefault(15) },
-				{ "PdCnt", p.PdCnt }, { "PdTime", time(DateTime.Now) },
+				{ "PdCnt", p.PdCnt }, { "PdTime", time(DateTime.Now) }, { "ChShopBlc", true },
 				{ "TapInfo", p.TapLv.Select(t => (object)new List<object> { t.Key, t.Value }).ToList() },
 			};
 		}
