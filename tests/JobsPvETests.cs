@@ -11,7 +11,6 @@ public class JobsPvETests
 	public void CaptureStageShowsEntriesAndResetsThemForGems()
 	{
 		Harness.ToLobby();
-		EliteStagePrefabs();
 		GameData.SelectStage = new StageData(DungeonType.CaptureDungeon, 1, 1);
 		var ui = Open<UI_CaptureStgInfo>(UI_InfoType.UI_CaptureStgInfo);
 		Assert.Equal("Stage 32833", ui.m_TitleText.text);
@@ -19,10 +18,13 @@ public class JobsPvETests
 		Assert.False(ui.m_ResetPriceObj.activeSelf);
 		Assert.False(ui.m_CaptureGuildObj.activeSelf);
 
-		// All entries used: the button turns into a reset priced by the shop row (10 gems).
+		// All entries used (on the server): back from the stage window the screen asks again, and
+		// its button turns into a reset priced by the shop row (10 gems).
 		Harness.Record.OcptCnt = 0;
-		ui.BringIn();
+		ui.m_CmdBtn.SimulateClick();
+		Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase()).m_BackBtn.SimulateClick();
 		Settle();
+		Assert.Same(ui, UIManager.instance.NowUiBase());
 		Assert.True(ui.m_ResetPriceObj.activeSelf);
 		Assert.Equal("10", ui.m_ResetPriceText.text);
 		long gems = UserMain.instance.playerPoint(MoneyType.GoBell);
@@ -48,16 +50,16 @@ public class JobsPvETests
 	{
 		Harness.ToLobby();
 		Harness.Record.DgnCnt[2 << 12] = 1;
-		// The list: an item for each daily world of the table (world n's first stage is n * 8 + 1).
-		var dailyPrefab = Harness.Prefab<Dungeon_Daily>("UI_RH/DailyDungeon");
-		int worlds = 0;
-		while (TableDataManager.instance.get_WorldTableData(new StageData(DungeonType.Daily, worlds * 8 + 1, 0).worldIndex) != null) worlds++;
-		dailyPrefab.m_DungeonList = new DungeonListItem[worlds];
-		for (int n = 0; n < worlds; n++) dailyPrefab.m_DungeonList[n] = Part<DungeonListItem>(dailyPrefab, "World" + n);
-		EliteStagePrefabs();
-
-		// What the lobby's daily gate does.
-		var daily = Open<Dungeon_Daily>(UI_InfoType.DailyDungeon);
+		// The lobby's daily gate is a 3D map object; the one-time mission of code 3 (the daily
+		// dungeon) links there: bottom menu, missions, the one-time tab, the mission's Go.
+		Harness.RunUntil(() => false, 5);
+		UIManager.instance.BotUiCont.m_aMenu_ListButton[2].SimulateClick();
+		var missions = Assert.IsType<MissionMainUI>(UIManager.instance.NowUiBase());
+		missions.m_TabBtns[3].SimulateClick();
+		Harness.RunUntil(() => false, 2);
+		missions.listItems.Find(i => i.missionData.table.code == 3).btn_command.SimulateClick();
+		Settle();
+		var daily = Assert.IsType<Dungeon_Daily>(UIManager.instance.NowUiBase());
 		int world = new StageData(DungeonType.Daily, 1, 0).worldIndex;
 		Assert.Equal(1, UserMain.instance.get_DungeonEnterCount(world));
 		var item = daily.m_DungeonList[0];
@@ -71,8 +73,8 @@ public class JobsPvETests
 
 		// A reset ticket held on the server (the login's user info carries its count).
 		Harness.Record.DgnRsTk[(int)MoneyType.RsWkDgnCnt] = 2;
-		UserMain.instance.updateSeverPoint(MoneyType.RsWkDgnCnt, 2);
-		UIManager.instance.release_UI();
+		UserInfoFromServer();
+		sel.m_Btn_Out.SimulateClick();
 		item.m_EnterBtn.SimulateClick();
 		sel = Assert.IsType<Dungeon_SelectLevel>(UIManager.instance.NowUiBase());
 		Assert.True(sel.m_ResetBtn.gameObject.activeSelf);
@@ -118,30 +120,25 @@ public class JobsPvETests
 	}
 
 	/// <summary>
-	/// The record's level reaches the client the way the login does it (GetUserInfo).
+	/// The record's level (or other user info) reaches the client the way the login does it (GetUserInfo).
 	/// </summary>
 	static void SetLevel(int lv)
 	{
 		Harness.Record.Level = lv;
+		UserInfoFromServer();
+		Assert.Equal(lv, UserMain.instance.playerLv);
+	}
+
+	static void UserInfoFromServer()
+	{
 		NetManager.instance.GetUserInfo(UserMain.instance.set_UserData);
 		Settle();
-		Assert.Equal(lv, UserMain.instance.playerLv);
 	}
 
 	[Fact]
 	public void CounterAttackNeedsLevel40ThenPlaysIntroAndListsBossStages()
 	{
 		Harness.ToLobby();
-		// The hub's content: five menu buttons with titles, and the star panel and story button
-		// of its one world.
-		var hubPrefab = Harness.Prefab<UICounterAttack>("UI_RH/CounterAttack");
-		hubPrefab.MenuBtns = new List<tk2dUIItem>(Harness.Blanks<tk2dUIItem>(hubPrefab, 5));
-		hubPrefab.TxtBtnTitle = Labels(hubPrefab, 5);
-		hubPrefab.BtnAcheveList = new List<tk2dUIItem>(Harness.Blanks<tk2dUIItem>(hubPrefab, 1));
-		hubPrefab.TxtGetStartCountList = new List<UnityEngine.TextMesh>(Harness.Blanks<UnityEngine.TextMesh>(hubPrefab, 1));
-		hubPrefab.GetStarComEffList = new List<UnityEngine.GameObject>(Harness.Blanks<UnityEngine.GameObject>(hubPrefab, 1));
-		hubPrefab.BtnWorldInfos = new List<tk2dUIItem>(Harness.Blanks<tk2dUIItem>(hubPrefab, 1));
-		StagePartyPrefab();
 		var lobby = Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
 		lobby.m_CounterAttackBtn.SimulateClick();
 		Harness.RunUntil(() => false, 5);
@@ -174,30 +171,6 @@ public class JobsPvETests
 		StartStageWithFirstHero(DungeonType.CtAtk);
 	}
 
-	/// <summary>
-	/// The stage party screen's content (four job tabs, five party slots), one hero from its list
-	/// and Start: the stage battle loads.
-	/// </summary>
-	static void StagePartyPrefab(string screen = "NormalStageSetPartyEnter")
-	{
-		var party = Harness.Prefab<UI_NormalStgEnterSetParty>("UI_RH/" + screen);
-		party.m_aTypeBtn = Harness.Blanks<tk2dUIItem>(party, 4);
-		party.m_aSp_TypeBtn = Harness.Blanks<tk2dSlicedSprite>(party, 4);
-		party.m_aSP_TypeText = Harness.Blanks<tk2dSprite>(party, 4);
-		party.m_aPartyTr = Harness.Blanks<UnityEngine.Transform>(party, 5);
-	}
-
-	/// <summary>
-	/// The dungeon stage window (three stars, three clear-rule labels), then its party screen.
-	/// </summary>
-	static void EliteStagePrefabs()
-	{
-		var info = Harness.Prefab<UI_NormalStgEnterInfo>("UI_RH/EliteStageInfoEnter");
-		info.m_aStar = Harness.Blanks<tk2dSprite>(info, 3);
-		info.TxtClear = Labels(info, 3);
-		StagePartyPrefab("EliteStageSetPartyEnter");
-	}
-
 	static void StartStageWithFirstHero(DungeonType type)
 	{
 		var party = Assert.IsType<UI_NormalStgEnterSetParty>(UIManager.instance.NowUiBase());
@@ -225,13 +198,6 @@ public class JobsPvETests
 		for (long id = 10001; id < Harness.Record.UserID && first == null; id++) first = Harness.s_web.FindPlayer(id);
 		first.Units[128] = new GameServer.OwnedUnit { MonIdx = 128 };
 		first.Units[129] = new GameServer.OwnedUnit { MonIdx = 129 };
-		// The party screen's content: four job tabs and five party slots a side.
-		var party = Harness.Prefab<UI_ElbaEnterSetParty2>("UI_RH/ElbaEnterSetPartyUI");
-		party.m_aTypeBtn = Harness.Blanks<tk2dUIItem>(party, 4);
-		party.m_aSp_TypeBtn = Harness.Blanks<tk2dSlicedSprite>(party, 4);
-		party.m_aSp_TypeText = Harness.Blanks<tk2dSprite>(party, 4);
-		party.m_aPartyTr = Harness.Blanks<UnityEngine.Transform>(party, 5);
-		party.m_aRivalPartyTr = Harness.Blanks<UnityEngine.Transform>(party, 5);
 		var elba = Open<ElbaUI>(UI_InfoType.ElbaUI);
 		var em = ElbaManager.instance;
 		// 3 stages: a team and a chest each, and a holy place on stage 2.
@@ -254,14 +220,16 @@ public class JobsPvETests
 		Assert.Equal(new List<int> { icon.m_Data.unitTableID }, GameData.battlePartyList);
 
 		// The fight (battle: another job) ends with ElbaEnd; hero HP (index 7, of 10000) carries
-		// over. Back from a battle the screen is built anew.
-		Main.instance.set_State(MainState.EndGame);
-		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu, 100));
-		UIManager.instance.release_AllUI();
+		// over. Its result's OK closes every screen, then EndGame: back in the menu the game puts
+		// back the Elba screen, built anew.
 		var hero = new List<object> { 0, 0, 0, 0, 0, 0, 0, 4000, 1 };
 		NetManager.instance.Send_ElbaEnd(1, true, new List<object> { hero }, new List<object>(), null);
 		Settle();
-		elba = Open<ElbaUI>(UI_InfoType.ElbaUI);
+		UIManager.instance.release_AllUI();
+		Main.instance.set_State(MainState.EndGame);
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu, 100));
+		Settle();
+		elba = Assert.IsType<ElbaUI>(UIManager.instance.NowUiBase());
 		Assert.Equal(2, em.currentFloor);
 		Assert.Equal(0.4f, em.get_HeroElbaUnitData(1).hpPer, 3);
 		Assert.True(elba.m_ElbaRoomUI.OpentBtn.gameObject.activeSelf);
@@ -284,36 +252,22 @@ public class JobsPvETests
 		Assert.Empty(Harness.Record.ElbaCom);
 	}
 
-	/// <summary>
-	/// Blank text labels, each with the text mesh it wraps.
-	/// </summary>
-	static List<TextReSize> Labels(UnityEngine.Component prefab, int count)
-	{
-		var labels = Harness.Blanks<TextReSize>(prefab, count);
-		foreach (var l in labels) l.m_TextMesh = l.gameObject.AddComponent<UnityEngine.TextMesh>();
-		return new List<TextReSize>(labels);
-	}
-
 	[Fact]
 	public void ChallengeTowerWinsPortalBuysInShopAndResetsPortals()
 	{
 		Harness.ToLobby();
 		var ct = ChallengeTowerManager.instance;
-		// The enter screen's content: a party slot for each start position, a button for each
-		// special skill of the table, and four job filters (tanker, dealer, supporter, all).
-		var enter = Harness.Prefab<UIChallengeTowerEnter>("UI_RH/ChallengeTowerEnter");
-		int skills = TableDataManager.instance.Dic_TapLimitSkTableData.Count;
-		enter.PartyPosList = new List<tk2dUIItem>(Harness.Blanks<tk2dUIItem>(enter, 3));
-		enter.SpSkillIconList = new List<tk2dSprite>(Harness.Blanks<tk2dSprite>(enter, skills));
-		enter.BtnSpSkill = new List<tk2dUIItem>(Harness.Blanks<tk2dUIItem>(enter, skills));
-		enter.BtnSort = new List<tk2dUIItem>(Harness.Blanks<tk2dUIItem>(enter, 4));
-		enter.BtnSortBg = new List<tk2dSlicedSprite>(Harness.Blanks<tk2dSlicedSprite>(enter, 4));
-		enter.BtnSortTxt = Labels(enter, 4);
-		// What the counter-attack hub's tower button does.
+		// The counter-attack hub (level 40; its intro plays the first time) and its tower button.
+		SetLevel(40);
 		UIChallengeTower OpenTower()
 		{
-			ct.LoadPartList();
-			NetManager.instance.SendChlTwGetLst(d => { ct.ChallengeTowerData(d); UIManager.instance.addUIMenu(UI_InfoType.ChallengeTower, null); });
+			if (UIManager.instance.NowUiBase() is LobbyUI3 lobby)
+			{
+				lobby.m_CounterAttackBtn.SimulateClick();
+				UnityEngine.Object.FindObjectOfType<UICounterAttackIntro>().BtnSkip.SimulateClick();
+				Assert.True(Harness.RunUntil(() => UnityEngine.PlayerPrefs.HasKey("CntAtkIntro"), 300));
+			}
+			Assert.IsType<UICounterAttack>(UIManager.instance.NowUiBase()).MenuBtns[2].SimulateClick();
 			Settle();
 			return Assert.IsType<UIChallengeTower>(UIManager.instance.NowUiBase());
 		}
@@ -344,10 +298,12 @@ public class JobsPvETests
 		Assert.Equal(4, UserMain.instance.playerPoint(MoneyType.ChallegeStone));
 		Assert.Equal(10, UserMain.instance.playerPoint(MoneyType.EternityStone));
 		Assert.Equal(10, ct.RewardItemNum);
+		// Its result's OK (the battle's release closes every screen, then EndGame): back in the
+		// menu the game puts back the screens saved before the fight, the lobby and the hub.
+		UIManager.instance.release_AllUI();
 		Main.instance.set_State(MainState.EndGame);
 		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu, 100));
-
-		UIManager.instance.release_AllUI();
+		Assert.IsType<UICounterAttack>(UIManager.instance.NowUiBase());
 		tower = OpenTower();
 		tower.BtnShop.SimulateClick();
 		Settle();
@@ -364,7 +320,7 @@ public class JobsPvETests
 		Assert.True(item.TxtAlreadyBuy.gameObject.activeSelf);
 
 		// The reset ticket gives fresh portals, each moved on by one concept stage.
-		UIManager.instance.release_UI();
+		Assert.IsType<ChallengeTowerShop>(UIManager.instance.NowUiBase()).BtnClose.SimulateClick();
 		tower = Assert.IsType<UIChallengeTower>(UIManager.instance.NowUiBase());
 		tower.BtnPortalReset.SimulateClick();
 		Settle();
@@ -377,11 +333,6 @@ public class JobsPvETests
 	public void FreeCompanyEntersRerollsBossAndSwapsIt()
 	{
 		Harness.ToLobby();
-		// The screen's five squad slots, and the hero choice's five.
-		var fcPrefab = Harness.Prefab<FreeCompanyUI_2>("UI_RH/InGameFreeCompanyUI_2");
-		fcPrefab.m_HeroIconTrArr = Harness.Blanks<UnityEngine.Transform>(fcPrefab, 5);
-		var pickPrefab = Harness.Prefab<UI_FreeCompanySelectHero>("UI_RH/SelectFreeCompanyHero");
-		pickPrefab.m_SelectHeroTrArr = Harness.Blanks<UnityEngine.Transform>(pickPrefab, 5);
 		var fc = FreeCompanyManager_2.instance;
 		// What the lobby's Guardian button does once the camera has moved.
 		NetManager.instance.Send_FreCmyEnter(false, d => { fc.Receive_FreeCompanyEnter(d); fc.startFreeCompany(); });
@@ -428,42 +379,6 @@ public class JobsPvETests
 	}
 
 	/// <summary>
-	/// A serialized child object of a screen with its own serialized parts: a placeholder object of
-	/// its own, made a child of the screen's prefab.
-	/// </summary>
-	static T Part<T>(UnityEngine.Component owner, string name) where T : UnityEngine.Component
-	{
-		var part = Harness.Prefab<T>("UI_RH/" + owner.name + "/" + name);
-		part.transform.SetParent(owner.transform);
-		return part;
-	}
-
-	/// <summary>
-	/// The town screen's rooms, placed by room index 1 to 3: each with four kind buttons (kind
-	/// i + 1: mercenary, gold, exp, enchant) and three make buttons (1, 3, 6 hours).
-	/// </summary>
-	static void TownPrefabs()
-	{
-		var town = Harness.Prefab<TownUI>("UI_RH/TownUI");
-		town.m_TownRoomObjArr = new TownRoomObj[4];
-		for (int i = 1; i <= 3; i++)
-		{
-			var room = town.m_TownRoomObjArr[i] = Part<TownRoomObj>(town, "Room" + i);
-			room.m_TownTypeBtn = Harness.Blanks<tk2dUIItem>(room, 4);
-			room.m_MakeBtn = Harness.Blanks<tk2dUIItem>(room, 3);
-			room.m_MakeObjImg = Harness.Blanks<tk2dSprite>(room, 3);
-			room.MenuEasyTextLst = Harness.Blanks<EasyFontTextMesh>(room, 3);
-		}
-		// The make screen: four job tabs, five party slots, two fixed labels.
-		var make = Harness.Prefab<UI_TownMakeUI>("UI_RH/TownMakeUI");
-		make.m_aTypeBtn = Harness.Blanks<tk2dUIItem>(make, 4);
-		make.m_aSp_TypeBtn = Harness.Blanks<tk2dSlicedSprite>(make, 4);
-		make.m_aSP_TypeText = Harness.Blanks<tk2dSprite>(make, 4);
-		make.m_aPartyTr = Harness.Blanks<UnityEngine.Transform>(make, 5);
-		make.UiText = Harness.Blanks<UnityEngine.TextMesh>(make, 2);
-	}
-
-	/// <summary>
 	/// The town as a mission's link opens it (the lobby's own town gate is a 3D map object).
 	/// </summary>
 	static TownUI OpenTown()
@@ -478,7 +393,6 @@ public class JobsPvETests
 	{
 		Harness.ToLobby();
 		SetLevel(30);
-		TownPrefabs();
 		var town = OpenTown();
 		var room = town.m_TownRoomObjArr[1];
 		Assert.All(TownManager.instance.townDataList, t => Assert.False(t.bMake));
@@ -505,7 +419,8 @@ public class JobsPvETests
 		// Three hours on (moved back on the record, with a minute to spare), the town opened again shows the room done;
 		// collecting pays 100 gold a hero an hour.
 		Harness.Record.Town[1].Start = Harness.Record.Town[1].Start.AddHours(-3).AddMinutes(-1);
-		UIManager.instance.release_UI();
+		UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick();
+		Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
 		town = OpenTown();
 		room = town.m_TownRoomObjArr[1];
 		Assert.True(room.bMake);
@@ -523,31 +438,21 @@ public class JobsPvETests
 	}
 
 	/// <summary>
-	/// The raid screens: a list row shows the target's three rooms; the battle screen has a room
-	/// for each room index 1 to 3 (the middle one, index 1 of the room objects, comes forward),
-	/// both players' panels, a reward icon and text a room, and its reward panel two levels above
-	/// the item anchor.
+	/// Room 1 of the player's town made a gold mine for 6 hours by the make screen's first hero.
 	/// </summary>
-	static void RaidPrefabs()
+	static void MakeGoldMine()
 	{
-		var row = Harness.Prefab<TownAttackListItem>("UI_RH/ListItem/TownAttackListItem");
-		row.m_TownGetItemTr = Harness.Blanks<UnityEngine.Transform>(row, 3);
-		row.m_TownGetItemIconSp = Harness.Blanks<tk2dSprite>(row, 3);
-		row.m_TownGetItemCountText = Harness.Blanks<UnityEngine.TextMesh>(row, 3);
-		var battle = Harness.Prefab<TownBattleUI>("UI_RH/TownBattleUI");
-		battle.m_TownRoomObjArr = new TownBattleRoomObj[4];
-		battle.RewardIconLst = new tk2dSprite[4];
-		battle.RewardTextLst = Harness.Blanks<UnityEngine.TextMesh>(battle, 4);
-		battle.RoomObjLst = new UnityEngine.GameObject[3];
-		for (int i = 1; i <= 3; i++)
-		{
-			battle.m_TownRoomObjArr[i] = Part<TownBattleRoomObj>(battle, "Room" + i);
-			battle.RoomObjLst[i - 1] = battle.m_TownRoomObjArr[i].gameObject;
-			battle.RewardIconLst[i] = Harness.Blanks<tk2dSprite>(Harness.Blanks<UnityEngine.Transform>(battle, 1)[0], 1)[0];
-		}
-		battle.m_PlayerInfoArr = new[] { Part<PvPPlayerInfo>(battle, "Attacker"), Part<PvPPlayerInfo>(battle, "Defender") };
-		var panel = Harness.Blanks<UnityEngine.Transform>(Harness.Blanks<UnityEngine.Transform>(battle, 1)[0], 1)[0];
-		battle.m_ItemTr = Harness.Blanks<UnityEngine.Transform>(panel, 1)[0];
+		var town = OpenTown();
+		var room = town.m_TownRoomObjArr[1];
+		room.m_TownTypeBtn[1].SimulateClick();
+		room.m_MakeBtn[2].SimulateClick();
+		var make = Assert.IsType<UI_TownMakeUI>(UIManager.instance.NowUiBase());
+		Harness.RunUntil(() => false, 1);
+		make.m_aUnitList[0].m_UnitIconObj.SimulateClick();
+		make.m_StageStart.SimulateClick();
+		Settle();
+		Assert.Equal(6, Harness.Record.Town[1].Hour);
+		Assert.IsType<TownUI>(UIManager.instance.NowUiBase());
 	}
 
 	[Fact]
@@ -556,22 +461,18 @@ public class JobsPvETests
 		// A rival with a working gold mine (one hero, level 30: power 3000); its making is job 45.
 		Harness.ToLobby();
 		SetLevel(30);
-		NetManager.instance.Send_AlbaStart(TownType.GoldMine, 1, 6, new List<int> { 1 }, null);
-		Settle();
+		MakeGoldMine();
 		var rival = Harness.Record;
 		long rivalGold = rival.Gold;
 
 		// The raider's own room must work too (the list only offers towns to raid with it).
 		Harness.ToLobby();
 		SetLevel(30);
-		NetManager.instance.Send_AlbaStart(TownType.GoldMine, 1, 6, new List<int> { 2 }, null);
-		Settle();
-		// Raid tickets, as the login's user info carries them.
-		UserMain.instance.set_PdCnt(Harness.Record.PdCnt, TimeManager.instance.Now.ToString("yyyy-MM-dd HH:mm:ss"));
-		TownPrefabs();
-		RaidPrefabs();
-		var tm = TownManager.instance;
+		MakeGoldMine();
+		// The town screen's rooms show what they make when it is opened again.
+		UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick();
 		var town = OpenTown();
+		var tm = TownManager.instance;
 		town.m_AttackBtn.SimulateClick();
 		Settle();
 		var list = Assert.IsType<TownAtkLstPopup>(PopUpManager.instance.getLastPopUp());
