@@ -17,116 +17,54 @@ public class JobsUnitsTests
 		Assert.True(Until(() => got));
 	}
 
-	// UI_UnitList's content: three role filters, three sort buttons, the card prefab's six material slots.
-	static void UnitListPrefab()
+	// A player whose account the server holds with other values (level, units, items): the title's
+	// steps, the account set once signed in (the data chain starts with the promotion materials),
+	// then the rest of the chain to the lobby.
+	static void ToLobbyAs(System.Action<GameServer.Player> account)
 	{
-		var ui = Harness.Prefab<UI_UnitList>("UI_RH/UnitUI");
-		ui.m_aBtn_Type = Harness.Blanks<tk2dUIItem>(ui, 3);
-		ui.m_aSp_Type = Harness.Blanks<tk2dSlicedSprite>(ui, 3);
-		ui.m_aSp_TypeText = Harness.Blanks<tk2dSprite>(ui, 3);
-		ui.m_aBtn_Sort = Harness.Blanks<tk2dUIItem>(ui, 3);
-		ui.m_aSp_Sort = Harness.Blanks<tk2dSprite>(ui, 3);
-		ui.m_aSp_SortText = Harness.Blanks<tk2dSprite>(ui, 3);
-		ui.m_aSp_SortArrow = Harness.Blanks<tk2dSprite>(ui, 3);
-		var card = ui.m_UnitPrefab.GetComponent<Unit_CardObj>();
-		card.m_aMat = Harness.Blanks<GameObject>(card, 6);
-		card.m_aSp_MatPlus = Harness.Blanks<tk2dSprite>(card, 6);
+		Harness.StartGame();
+		Assert.True(Until(() => TitleManager.instance != null && TitleManager.instance.state == TITLESTATE.PlatformLogin));
+		Harness.RunUntil(() => false, 5);
+		var title = Object.FindObjectOfType<TitleUIControl>();
+		Assert.True(title.m_GuestLogin.SimulateClick());
+		Yes();
+		Assert.True(Until(() => TitleManager.instance.state == TITLESTATE.GameLoginWait));
+		Assert.True(title.m_GameStartButton.SimulateClick());
+		Assert.True(Until(() => TitleManager.instance.state == TITLESTATE.UserInfo_PmtMtrList));
+		account(Harness.Record);
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu));
 	}
 
-	// UI_UnitMain's content: four tabs (UnitMainTabType; the fourth is the remaining UI_UnitMainBase
-	// kind), six equipment and six material slots, two alchemy view tabs (AlchemyTabType).
-	static void UnitMainPrefab()
+	// UI_UnitMain's four tabs are of UI_UnitMainBase's kinds (UnitMainTabType order); a prefab file's
+	// slot takes the field's own kind, so these parts are still made here.
+	static void UnitTabs()
 	{
 		var ui = Harness.Prefab<UI_UnitMain>("UI_RH/Unit_Main");
-		ui.m_aTab = new UI_UnitMainBase[] { Harness.Parts<UI_UnitStatData>(ui, 1)[0], Harness.Parts<UI_UnitSkill>(ui, 1)[0], Harness.Parts<UI_UnitPolishing>(ui, 1)[0], Harness.Parts<UI_UnitCombieData>(ui, 1)[0] };
-		ui.m_aBtn_Tab = Harness.Parts<tk2dUIItem>(ui, 4);
-		ui.m_aSp_Tab = Harness.Parts<tk2dSlicedSprite>(ui, 4);
-		ui.m_aSp_TabText = Harness.Parts<tk2dSprite>(ui, 4);
-		ui.m_aEquipment = Harness.Parts<tk2dUIItem>(ui, 6);
-		ui.m_aEquipTrBack = Harness.Parts<Transform>(ui, 6);
-		ui.m_aEquipNullBack = Harness.Parts<tk2dSprite>(ui, 6);
-		ui.m_aSp_Arrow = Harness.Parts<tk2dSprite>(ui, 6);
-		ui.m_aTxt_Equip = Harness.Parts<TextReSize>(ui, 6);
-		ui.m_aMaterial = Harness.Parts<tk2dUIItem>(ui, 6);
-		ui.m_aMatBack = Harness.Parts<Transform>(ui, 6);
-		ui.m_aSp_MatPlus = Harness.Parts<tk2dSprite>(ui, 6);
-		ui.AlchemyTabBtns = Harness.Parts<tk2dUIItem>(ui, 2);
-		ui.AlchemyTabBtnBg = Harness.Parts<tk2dSlicedSprite>(ui, 2);
-		ui.AlchemyTabText = Harness.Parts<tk2dSprite>(ui, 2);
-		ui.StatAlchemyInfo = new List<GameObject>(Harness.Blanks<GameObject>(ui, 2));
-		var stat = (UI_UnitStatData)ui.m_aTab[0];
+		var stat = Harness.Parts<UI_UnitStatData>(ui, 1)[0];
 		stat.m_BasicOptionName = Harness.Parts<TextMesh>(stat, 4);
 		stat.m_BasicOptionValue = Harness.Parts<TextMesh>(stat, 4);
 		stat.m_LeftOptionName = Harness.Parts<TextLabel>(stat, 8);
 		stat.m_LeftOptionValue = Harness.Parts<TextMesh>(stat, 8);
 		stat.m_RightOptionName = Harness.Parts<TextLabel>(stat, 8);
 		stat.m_RightOptionValue = Harness.Parts<TextMesh>(stat, 8);
-	}
-
-	// UI_UnitBookList's filters: a button for each JobType (Max = all, selected first) and each TribeType.
-	static void UnitBookPrefab()
-	{
-		var ui = Harness.Prefab<UI_UnitBookList>("UI_RH/UnitBookLst");
-		ui.JobBtnLst = Harness.Parts<Transform>(ui, 4).Select(t => t.gameObject).ToList();
-		ui.SpcBtnLst = Harness.Parts<Transform>(ui, 5).Select(t => t.gameObject).ToList();
-	}
-
-	// The board's five rating stars, and the rating popup's five star buttons and icons.
-	static void UnitBoardPrefab()
-	{
-		var ui = Harness.Prefab<UI_UnitBoard>("UI_RH/UnitBoard");
-		ui.m_starSprite = Harness.Parts<tk2dTiledSprite>(ui, 5);
-		var pop = Harness.Prefab<UnitBoardStarPop>("UI_RH/PopUp/UnitBoardStarPop");
-		pop.m_aStarBtn = Harness.Parts<tk2dUIItem>(pop, 5);
-		pop.m_aStarIcon = Harness.Blanks<GameObject>(pop, 5);
-	}
-
-	// Equipment_InfoWindow's option rows (as many as an equipment row has options), its three
-	// recipe places (Com_Position); the success popup's option rows.
-	static void EquipmentPrefab()
-	{
-		int rows = Enumerable.Range(101, 106).Select(TableDataManager.instance.get_EquipmentTableData).Where(t => t != null).Max(t => t.aOption.Length);
-		var ui = Harness.Prefab<Equipment_InfoWindow>("UI_RH/Equipment_InfoWindow");
-		ui.m_aOptionName = Harness.Parts<TextLabel>(ui, rows);
-		ui.m_aOptionValue = Harness.Parts<TextMesh>(ui, rows);
-		ui.m_aComEquipBack = Harness.Blanks<GameObject>(ui, 3);
-		ui.m_aUnderItem = Harness.Parts<TextMesh>(ui, 3);
-		var pop = Harness.Prefab<UpgradeSuccessPopControl>("UI_RH/PopUp/UpgradeSuccessPop");
-		pop.m_aOption = Harness.Blanks<GameObject>(pop, rows);
-		pop.m_aOptionName = Harness.Parts<TextMesh>(pop, rows);
-		pop.m_aBeforeValue = Harness.Parts<TextMesh>(pop, rows);
-		pop.m_aAfterValue = Harness.Parts<TextMesh>(pop, rows);
-		// Each icon's alchemy sockets: as many as an equipment row has (AlchemySlotCnt).
-		int slots = Enumerable.Range(101, 106).Select(TableDataManager.instance.get_EquipmentTableData).Where(t => t != null).Max(t => t.AlchemySlotCnt());
-		foreach (var icon in new[] { Harness.Prefab<Equipment_IconObj>("UI_RH/ListItem/Equipment_IconObj"), ui.m_Equipment_Prefab.GetComponent<Equipment_IconObj>(), pop.m_Equipment_Prefab.GetComponent<Equipment_IconObj>() })
-			icon.AlchemyInfoList = Harness.Parts<tk2dSprite>(icon, slots).ToList();
-	}
-
-	// UI_SkinShop's balance labels (one a m_MoneyTypeArr entry) and its four filter buttons (roles, owned).
-	static void SkinShopPrefab()
-	{
-		var ui = Harness.Prefab<UI_SkinShop>("UI_RH/UI_SkinShop");
-		ui.m_MoneyText = Harness.Parts<TextReSize>(ui, 6);
-		ui.m_TypeBtn = Harness.Parts<tk2dUIItem>(ui, 4);
-		ui.m_TypeBtnImg = Harness.Parts<tk2dSlicedSprite>(ui, 4);
+		ui.m_aTab = new UI_UnitMainBase[] { stat, Harness.Parts<UI_UnitSkill>(ui, 1)[0], Harness.Parts<UI_UnitPolishing>(ui, 1)[0], Harness.Parts<UI_UnitCombieData>(ui, 1)[0] };
 	}
 
 	// From the lobby: the bottom menu's unit button, then the unit's card.
-	static UI_UnitList OpenUnitList(System.Action prefabs = null)
+	static UI_UnitList OpenUnitList(System.Action<GameServer.Player> account = null)
 	{
-		Harness.ToLobby();
-		UnitListPrefab();
-		UnitMainPrefab();
-		prefabs?.Invoke();
+		if (account == null) Harness.ToLobby();
+		else ToLobbyAs(account);
+		UnitTabs();
 		Harness.RunUntil(() => false, 2);
 		Assert.True(UIManager.instance.BotUiCont.m_aMenu_ListButton[1].SimulateClick());
 		Harness.RunUntil(() => false, 2);
 		return Assert.IsType<UI_UnitList>(UIManager.instance.NowUiBase());
 	}
 
-	static UI_UnitMain OpenUnit(int id, System.Action prefabs = null)
+	static UI_UnitMain OpenUnit(int id, System.Action<GameServer.Player> account = null)
 	{
-		Assert.True(OpenUnitList(prefabs).Get_UnitList.Find(c => c.m_Data.unitTableID == id).m_UnitCardObj.SimulateClick());
+		Assert.True(OpenUnitList(account).Get_UnitList.Find(c => c.m_Data.unitTableID == id).m_UnitCardObj.SimulateClick());
 		Harness.RunUntil(() => false, 2);
 		return Assert.IsType<UI_UnitMain>(UIManager.instance.NowUiBase());
 	}
@@ -135,7 +73,6 @@ public class JobsUnitsTests
 	public void BrowseUnitsAndCatalogue()
 	{
 		var list = OpenUnitList();
-		UnitBookPrefab();
 		var table = TableDataManager.instance.Dic_UnitTable.Values;
 		// Owned heroes get cards; the table's other heroes (below 128) unowned cards.
 		Assert.Equal(new[] { 1, 2, 3 }, list.Get_UnitList.Select(c => c.m_Data.unitTableID).OrderBy(i => i));
@@ -191,6 +128,7 @@ public class JobsUnitsTests
 		Assert.Equal("10", main.m_HaveSoStone.text.Split('/')[0].Trim());
 		Assert.Equal(2, Harness.Record.Units[1].EvIdx);
 		Assert.Equal(10, Harness.Record.Units[1].SoStn);
+		// No game code opens the trade window (the inventory's soul stone tab opens the sell window), so it is made here.
 		var trade = Object.Instantiate(Resources.Load("UI_RH/TradeTranscendStoneWindow") as GameObject).GetComponent<TradeTranscendStoneWindow>();
 		Harness.RunUntil(() => false, 2);
 		int got = -1;
@@ -200,7 +138,8 @@ public class JobsUnitsTests
 		Assert.True(Until(() => got >= 0));
 		Assert.Equal(10, (int)UserMain.instance.playerPoint(MoneyType.TranscendStone));
 		Assert.Equal(0, Harness.Record.Units[1].SoStn);
-		// The transcend button shows from seven stars (SetEvolutionTranscendView); table 6 stops at six.
+		// The transcend button shows from seven stars (SetEvolutionTranscendView); evolution stops at
+		// six (table 6, MAX_UNIT_EVOLUTION_NUM), so the request goes out as TranscendPopupResult sends it.
 		Harness.Record.Gold += 10000;
 		Send(del => NetManager.instance.SendSetMonTrans(1, del));
 		Assert.Equal(1, Harness.Record.Units[1].TrsCnt);
@@ -210,7 +149,7 @@ public class JobsUnitsTests
 	[Fact]
 	public void EquipmentEvolvesIntoNextGrade()
 	{
-		var main = OpenUnit(1, EquipmentPrefab);
+		var main = OpenUnit(1);
 		UnitData unit = main.m_UnitData;
 		long gold = UserMain.instance.playerPoint(MoneyType.Gold);
 		Assert.True(main.m_aEquipment[0].SimulateClick());
@@ -234,9 +173,6 @@ public class JobsUnitsTests
 	public void InventorySellsItems()
 	{
 		Harness.ToLobby();
-		// A press shows the item's info balloon: up to four stat lines (a promotion material's STR, DEX, INT, CON).
-		var info = Harness.Prefab<InfoObj>("UI_RH/InfoObj");
-		info.m_ItemInfoText = Harness.Parts<TextLabel>(info, 4);
 		Harness.RunUntil(() => false, 2);
 		Assert.True(UIManager.instance.BotUiCont.m_aMenu_ListButton[0].SimulateClick());
 		var inv = Assert.IsType<UI_Inventory>(UIManager.instance.NowUiBase());
@@ -259,7 +195,7 @@ public class JobsUnitsTests
 	[Fact]
 	public void SkinBuyAndWear()
 	{
-		var list = OpenUnitList(SkinShopPrefab);
+		var list = OpenUnitList();
 		UnitData unit = UserMain.instance.get_UnitData(1);
 		Assert.True(list.m_SkinShopUI.SimulateClick());
 		var shop = Assert.IsType<UI_SkinShop>(UIManager.instance.NowUiBase());
@@ -286,7 +222,6 @@ public class JobsUnitsTests
 	public void BoardPostRateAndDelete()
 	{
 		var main = OpenUnit(2);
-		UnitBoardPrefab();
 		var boardData = UnitBoardMain.instance;
 		// The keyboard stand-in returns no typed text, so the post goes out as UI_UnitBoard.sendWrite sends it.
 		Send(del => NetManager.instance.Send_writeBoard(2, boardData.EncodeBoardText("great tank"), d => { boardData.setWriteResult("great tank", d); del(d); }));
@@ -338,84 +273,122 @@ public class JobsUnitsTests
 		Assert.Equal(0, Harness.Record.TapLv[1]);
 	}
 
+	static Unit_SkillObj[] SkillRows(UI_UnitMain main)
+	{
+		Assert.True(main.m_aBtn_Tab[1].SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		return ((UI_UnitSkill)main.m_aTab[1]).m_ScrollTr.GetComponentsInChildren<Unit_SkillObj>();
+	}
+
 	[Fact]
 	public void SkillLevelsUpFromSkillTab()
 	{
-		var main = OpenUnit(1);
-		Assert.True(main.m_aBtn_Tab[1].SimulateClick());
-		Harness.RunUntil(() => false, 2);
-		var tab = (UI_UnitSkill)main.m_aTab[1];
 		// Hero 1's skills 11 to 14, one row each; a new player (level 1) sees the buttons off (below level 5).
-		var rows = tab.m_ScrollTr.GetComponentsInChildren<Unit_SkillObj>();
+		var rows = SkillRows(OpenUnit(1));
 		Assert.Equal(4, rows.Length);
 		Assert.False(rows[0].m_Btn_SkillUp.enabled);
+		Assert.False(rows[0].m_Btn_SkillUp.SimulateClick());
 		Assert.Equal(string.Format(TextData.StatInfoText[16], 1), rows[0].m_SkillLevel.text);
-		// The skill rows carry no max level (maxSkillLv 0), so the price is that of level 101: 3,751,000 gold.
-		Assert.Equal("3751000", rows[0].m_SkillPrice.text);
-		Harness.Record.Gold = 4000000;
-		UserMain.instance.updateSeverPoint(MoneyType.Gold, 4000000);
-		rows[0].SkillLvUp(1, 3751000);
+		// Skill 11 tops out at 100, so levels are not shifted: level 1 costs nothing (table 56
+		// starts at key 1), level 2 costs 100 gold.
+		Assert.Equal("0", rows[0].m_SkillPrice.text);
+		rows = SkillRows(OpenUnit(1, account => account.Level = 5));
+		Assert.True(rows[0].m_Btn_SkillUp.enabled);
+		Assert.True(rows[0].m_Btn_SkillUp.SimulateClick());
 		Assert.True(Until(() => UserMain.instance.get_UnitData(1).skillLevelArr[0] == 2));
 		Assert.Equal(string.Format(TextData.StatInfoText[16], 2), rows[0].m_SkillLevel.text);
+		Assert.Equal("100", rows[0].m_SkillPrice.text);
 		Assert.Equal(9, (int)UserMain.instance.playerPoint(MoneyType.SkPo));
-		Assert.Equal(249000, UserMain.instance.playerPoint(MoneyType.Gold));
-		Assert.Equal(2, Harness.Record.Units[1].SkLv[0]);
-		Assert.Equal(9, Harness.Record.SkPo);
+		Assert.Equal(10000, UserMain.instance.playerPoint(MoneyType.Gold));
+		// The rows stay locked half a second after a level-up.
+		Assert.True(Until(() => !rows[0].m_bSkillLock));
+		Assert.True(rows[0].m_Btn_SkillUp.SimulateClick());
+		Assert.True(Until(() => UserMain.instance.get_UnitData(1).skillLevelArr[0] == 3));
+		Assert.Equal(9900, UserMain.instance.playerPoint(MoneyType.Gold));
+		Assert.Equal(3, Harness.Record.Units[1].SkLv[0]);
+		Assert.Equal(8, Harness.Record.SkPo);
+		Assert.Equal(9900, Harness.Record.Gold);
+	}
+
+	// The unit screen's exp-item button: the potion window lists the heroes; a tap on a card uses one potion on it.
+	static UseExpItemUnit_CardObj ExpCard(System.Action<GameServer.Player> account, int hero)
+	{
+		var main = OpenUnit(1, account);
+		Assert.True(main.m_goInvenBtn.SimulateClick());
+		var win = Object.FindObjectOfType<UseExpItem_Window>();
+		Assert.Equal(1, win.SelectTableID);
+		Harness.RunUntil(() => false, 2);
+		return win.m_UnitListTr.GetComponentsInChildren<UseExpItemUnit_CardObj>().Single(c => c.m_Data.unitTableID == hero);
 	}
 
 	[Fact]
 	public void ExpItemsLevelUnitUp()
 	{
-		Harness.ToLobby();
-		var reply = new Dictionary<string, object>();
-		// Exp potion 1 (100 exp) twice on hero 2: a level-1 player caps units at level 1, exp one short of 100.
-		Send(del => NetManager.instance.Send_UseEtcIt(0, 1, 2, 2, 0, d => { reply = d; del(d); }));
-		Assert.Equal(1, JsonDecode.toInt(JsonKey.TarGrd, reply));
-		Assert.Equal(99, JsonDecode.toInt(JsonKey.TarExp, reply));
-		// At player level 5 two more reach 299 exp: past level 1's 100 and level 2's 200, short of level 3's 300.
-		Harness.Record.Level = 5;
-		Send(del => NetManager.instance.Send_UseEtcIt(0, 1, 2, 2, 0, d => { reply = d; del(d); }));
-		Assert.Equal(3, JsonDecode.toInt(JsonKey.TarGrd, reply));
-		Assert.Equal(299, JsonDecode.toInt(JsonKey.TarExp, reply));
-		Assert.Equal(1, JsonDecode.toInt(JsonKey.EtcItCnt, reply));
+		// Exp potion 1 (100 exp) on hero 2: a level-1 player caps units at level 1, exp one short of 100.
+		var card = ExpCard(null, 2);
+		Assert.True(card.m_UnitCardObj.SimulateClick());
+		Assert.True(Until(() => Harness.Record.EtcIt[1] == 4 && card.m_UnitCardObj.enabled));
+		UnitData unit = UserMain.instance.get_UnitData(2);
+		Assert.Equal(1, (int)unit.level);
+		Assert.Equal(99, (int)unit.exp);
+		Assert.Equal(99, Harness.Record.Units[2].MonExp);
+		Assert.Equal(4, UserMain.instance.get_EtcItemCount(1));
+		// At the cap the card is masked: a second tap uses nothing.
+		Assert.True(card.m_Mask.activeSelf);
+		Assert.True(card.m_UnitCardObj.SimulateClick());
+		Harness.RunUntil(() => false, 30);
+		Assert.Equal(4, Harness.Record.EtcIt[1]);
+		// A level-5 player's hero 2 takes two: 200 exp, past level 1's 100 and level 2's 200, short of level 3's 300.
+		card = ExpCard(account => account.Level = 5, 2);
+		for (int left = 4; left >= 3; left--)
+		{
+			Assert.True(card.m_UnitCardObj.SimulateClick());
+			Assert.True(Until(() => Harness.Record.EtcIt[1] == left && card.m_UnitCardObj.enabled));
+		}
+		unit = UserMain.instance.get_UnitData(2);
+		Assert.Equal(3, (int)unit.level);
+		Assert.Equal(200, (int)unit.exp);
+		Assert.Equal(3, UserMain.instance.get_EtcItemCount(1));
 		Assert.Equal(3, Harness.Record.Units[2].MonLv);
-		Assert.Equal(1, Harness.Record.EtcIt[1]);
+		Assert.Equal(200, Harness.Record.Units[2].MonExp);
 	}
 
 	[Fact]
 	public void PolishRollsThenCommits()
 	{
-		Harness.ToLobby();
-		// Hero 1 (grow type 1) at star 0: stats 1 and 3 capped at 10 (table 43); one ticket (etc item 65) a roll.
-		Harness.Record.EtcIt[65] = 2;
-		Dictionary<string, object> rolled = null, kept = null;
-		Send(del => NetManager.instance.send_UnitPolsRand(1, 0, 1, 1, false, d => { rolled = d; UserMain.instance.setUnitPolRandResult(d); del(d); }));
-		Assert.Equal(1, JsonDecode.toInt(JsonKey.EtcItCnt, rolled));
-		var his = UserMain.instance.getUnitPolHis().UnitPolHisDic[0];
+		// Hero 1 (grow type 1) at four stars and two tickets (etc item 65): the polish tab's first row
+		// is star 4 (SUnitPolishingStar), its stats 1, 3 and 16 capped at 10 (table 43); one ticket a roll.
+		var main = OpenUnit(1, account => { account.Units[1].EvIdx = 4; account.EtcIt[65] = 2; });
+		Assert.True(main.m_aBtn_Tab[2].SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		var row = ((UI_UnitPolishing)main.m_aTab[2]).m_ListTr.GetComponentsInChildren<UnitPolishingListItem>()[0];
+		Assert.False(row.m_lockMaskObj.gameObject.activeSelf);
+		Assert.True(row.m_polishingBtn.SimulateClick());
+		Assert.True(Until(() => row.m_applyBtn.gameObject.activeSelf));
+		Assert.Equal(1, UserMain.instance.get_PolishingTk(1));
+		var his = UserMain.instance.getUnitPolHis().UnitPolHisDic[4];
 		Assert.Equal(1, UserMain.instance.getUnitPolHis().MonIdx);
-		Assert.All(his.Take(2), v => Assert.InRange(v, 0, 10));
-		Assert.Equal(0, his[2]);
+		Assert.All(his.Take(3), v => Assert.InRange(v, 0, 10));
 		Assert.Empty(Harness.Record.Units[1].MonPol);
 		UnitData unit = UserMain.instance.get_UnitData(1);
-		Send(del => NetManager.instance.send_UnitPolsCommit(1, 0, d => { kept = d; unit.updateUnitPolishingData(JsonDecode.toList(JsonKey.MonPol, d)); del(d); }));
-		Assert.Equal(his.Take(3), Enumerable.Range(0, 3).Select(i => unit.getUnitPolishingData(0, i)));
-		Assert.Equal(his.Take(3), Harness.Record.Units[1].MonPol.Take(3));
+		Assert.True(row.m_applyBtn.SimulateClick());
+		Assert.True(Until(() => Harness.Record.Units[1].MonPol.Count > 0));
+		Harness.Settle(5);
+		Assert.Equal(his.Take(3), Enumerable.Range(0, 3).Select(i => unit.getUnitPolishingData(4, i)));
+		Assert.Equal(his.Take(3), Harness.Record.Units[1].MonPol.Skip(40).Take(3));
 		Assert.Equal(1, Harness.Record.EtcIt[65]);
 	}
 
 	[Fact]
 	public void AlchemyDrawFlipsCardsIntoBag()
 	{
-		Harness.ToLobby();
-		var ui = Harness.Prefab<UI_AlchemyGacha>("UI_RH/AlchemyGacha");
-		ui.Btns = new List<tk2dUIItem>(Harness.Parts<tk2dUIItem>(ui, 4));
-		ui.TxtPriceList = new List<TextMesh>(Harness.Parts<TextMesh>(ui, 4));
-		ui.AcmGachaItemPos = new List<Transform>(Harness.Blanks<Transform>(ui, 10));
-		var card = Harness.Prefab<AlchemyGachaItem>("UI_RH/GachaUI/AlchemyGachaItem");
-		card.OpenEffList = new List<GameObject>(Harness.Blanks<GameObject>(card, 2));
-		card.ItemIconObj.ImgOptionIcons = new List<tk2dSprite>(Harness.Parts<tk2dSprite>(card.ItemIconObj, 3));
-		card.ItemIconObj.TxtOptionValue = new List<TextReSize>(Harness.Parts<TextReSize>(card.ItemIconObj, 3));
-		UIManager.instance.addUIMenu(UI_InfoType.AlchemyGacha, null);
+		// The counter attack hub (from level 40; its intro skipped) has the draw as its second menu.
+		ToLobbyAs(account => account.Level = 40);
+		Harness.RunUntil(() => false, 2);
+		Assert.True(Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase()).m_CounterAttackBtn.SimulateClick());
+		Assert.True(Object.FindObjectOfType<UICounterAttackIntro>().BtnSkip.SimulateClick());
+		Assert.True(Until(() => UIManager.instance.NowUiBase() is UICounterAttack));
+		Assert.True(((UICounterAttack)UIManager.instance.NowUiBase()).MenuBtns[1].SimulateClick());
 		var gacha = Assert.IsType<UI_AlchemyGacha>(UIManager.instance.NowUiBase());
 		Assert.Equal(new[] { "100", "1000", "300", "2700" }, gacha.TxtPriceList.Select(t => t.text));
 		// The premium single draw (price 300) spends all of a new player's 300 GoBell on one stone.
@@ -441,8 +414,10 @@ public class JobsUnitsTests
 	[Fact]
 	public void TeamSkillConfirmSetsBuffTotals()
 	{
+		// No screen lists the team skill tree (nothing makes TeamSkillListItem), so the icon, its popup
+		// and the request are made here.
 		Harness.ToLobby();
-		var icon = Object.Instantiate(Harness.Prefab<TeamSkillIcon>("UI_RH/ListItem/TeamSkillIcon").gameObject).GetComponent<TeamSkillIcon>();
+		var icon = Object.Instantiate(Resources.Load("UI_RH/ListItem/TeamSkillIcon") as GameObject).GetComponent<TeamSkillIcon>();
 		icon.set_TeamSkillIcon(0, StageEventType.AP, 1, false, TeamSkillPosType.Bottom, null, false);
 		GameData.SelectedTeamSkillIcon = icon;
 		object picked = null;
