@@ -5,16 +5,16 @@ using Xunit;
 
 // Job 35, story stage battle: lobby → world map → stage info → party screen → Send_StageStart →
 // StageIn with the server's waves → the fight on the engine's frames (units, attacks and damage by the game's components) → result
-// screen → Send_StageEnd → lobby. The unit bundles, the attack effect and the screens' arrays are
-// given the content their prefabs hold in the game, as test data.
+// screen → Send_StageEnd → lobby. The screens' arrays, the unit bundles' attack data and the attack
+// effect's timings ship as prefab content (Resources/**/*.prefab).
 public class JobsBattleTests
 {
 	[Fact]
 	public void StoryStageIsFoughtThroughItsWavesToTheClearScreen()
 	{
-		ToLobbyWithBattlePrefabs();
+		Harness.ToLobby();
 		long wtBell = UserMain.instance.playerPoint(MoneyType.WtBell), gold = UserMain.instance.playerPoint(MoneyType.Gold);
-		OpenPartyAndStart(65);
+		StartFrom(FirstStageInfo());
 
 		Assert.True(Harness.RunUntil(() => BattleManager.instance.battleState == BattleState.Battle && UnitManager.instance.monUnitList.Count > 0, 600));
 		Assert.Equal(wtBell - TableDataManager.instance.get_StageTableData(65).needPoint, UserMain.instance.playerPoint(MoneyType.WtBell));
@@ -56,8 +56,8 @@ public class JobsBattleTests
 	[Fact]
 	public void BossDropIsDoubledByTheCardGameAfterABossStageClear()
 	{
-		ToLobbyWithBattlePrefabs();
-		OpenPartyAndStart(67);
+		Harness.ToLobby();
+		FightToTheBossStage();
 		Assert.True(Harness.RunUntil(() => Object.FindObjectOfType<Result_Gamble>() != null, 6000), "" + BattleManager.instance.battleState + " " + BattleManager.instance.battleRound);
 		var game = Object.FindObjectOfType<Result_Gamble>();
 		Assert.Equal(300, Harness.Record.GambleGold);
@@ -81,8 +81,8 @@ public class JobsBattleTests
 	[Fact]
 	public void BattleSpeedPauseAndEndFromTheHud()
 	{
-		ToLobbyWithBattlePrefabs();
-		OpenPartyAndStart(65);
+		Harness.ToLobby();
+		StartFrom(FirstStageInfo());
 		Assert.True(Harness.RunUntil(() => BattleManager.instance.battleState == BattleState.Battle && UnitManager.instance.monUnitList.Count > 0, 600));
 		var hud = UIManager.instance.m_pGameUI.inGameUI;
 		Assert.True(hud.m_SpeedBtn.SimulateClick());
@@ -118,21 +118,32 @@ public class JobsBattleTests
 	[Fact]
 	public void ClearedStageIsSweptWithATicketFromItsInfoScreen()
 	{
-		ToLobbyWithBattlePrefabs();
-		foreach (int stg in new[] { 65, 66, 67 }) Harness.Record.StageStars[stg] = 3;
-		UserMain.instance.set_StageStarData(Harness.Record.StageStars.Select(st => (object)new List<object> { st.Key, st.Value }).ToList());
-		long tickets = UserMain.instance.playerPoint(MoneyType.ClrTk), gold = Harness.Record.Gold, wtBell = Harness.Record.WtBell;
-		Assert.Equal(Harness.Record.ClrTk, tickets);
-		((LobbyUI3)UIManager.instance.NowUiBase()).m_StoryBtn.SimulateClick();
+		Harness.ToLobby();
+		// The world's boss stage stays open once cleared (a cleared normal stage's icon does not):
+		// the player fights through to it, claims the boss's drop, and opens it again from the map.
+		FightToTheBossStage();
+		Assert.True(Harness.RunUntil(() => Object.FindObjectOfType<Result_Gamble>() != null, 6000));
+		var game = Object.FindObjectOfType<Result_Gamble>();
+		Assert.True(Harness.RunUntil(() => game.m_BlueColorBtn.SimulateClick(), 300));
+		Assert.True(Harness.RunUntil(() => game.m_ComBtn.SimulateClick(), 300));
+		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is Result_Clear, 300));
+		var clear = (Result_Clear)UIManager.instance.NowUiBase();
+		Assert.True(Harness.RunUntil(() => clear.m_Btn_Ok.SimulateClick(), 300));
+		// After the clear the game is back on the world map.
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu && UIManager.instance.NowUiBase() is WorldMapUI, 100));
 		Harness.RunUntil(() => false, 3);
-		Assert.True(Object.FindObjectOfType<WorldObj>().aStageObj[0].m_NormalStageBtn.SimulateClick());
+		Assert.True(Object.FindObjectOfType<WorldObj>().aStageObj[2].m_BossStageBtn.SimulateClick());
 		var info = Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase());
+		Assert.Equal((67, 3), (GameData.SelectStage.stageIndex, UserMain.instance.get_StageStarNum(67)));
+		long tickets = UserMain.instance.playerPoint(MoneyType.ClrTk), gold = Harness.Record.Gold, wtBell = Harness.Record.WtBell;
+		int need = TableDataManager.instance.get_StageTableData(67).needPoint;
+		Assert.Equal(Harness.Record.ClrTk, tickets);
 		Assert.True(info.m_SweepObj.activeSelf);
 		Assert.Equal(tickets.ToString(), info.m_Ticket.text);
 		Assert.True(info.m_Sweep.SimulateClick());
 		Assert.True(Harness.RunUntil(() => Harness.Record.ClrTk == tickets - 1 && UserMain.instance.playerPoint(MoneyType.ClrTk) == tickets - 1, 300));
 		var result = Assert.IsType<Result_Sweep>(UIManager.instance.NowUiBase());
-		Assert.Equal(wtBell - TableDataManager.instance.get_StageTableData(65).needPoint, Harness.Record.WtBell);
+		Assert.Equal(wtBell - need, Harness.Record.WtBell);
 		Assert.Equal(Harness.Record.WtBell, UserMain.instance.playerPoint(MoneyType.WtBell));
 		Assert.Equal(gold + 100, Harness.Record.Gold);
 		Assert.Equal(Harness.Record.Gold, UserMain.instance.playerPoint(MoneyType.Gold));
@@ -143,20 +154,23 @@ public class JobsBattleTests
 		Harness.RunUntil(() => false, 3);
 		Assert.Same(info, UIManager.instance.NowUiBase());
 
-		// x10 sweeps as many runs as the tickets, 10 and the stamina allow (24 / 6 = 4), from VIP 1 on.
-		Assert.Equal(string.Format(TextData.StageUIText[32], 4), info.m_SweepBtnCount.Text);
+		// x10 sweeps as many runs as the tickets, 10 and the stamina allow, from VIP 1 on.
+		int runs = (int)System.Math.Min(System.Math.Min(tickets - 1, 10), (wtBell - need) / need);
+		Assert.Equal(string.Format(TextData.StageUIText[32], runs), info.m_SweepBtnCount.Text);
 		Assert.True(info.m_Sweep10.SimulateClick());
 		Assert.IsType<VIPGuidePopControl>(PopUpManager.instance.getLastPopUp());
 		PopUpManager.instance.getLastPopUp().TouchYesButton();
 		Harness.RunUntil(() => false, 3);
+		// VIP 1 takes purchases worth 100 VIP points (ten of the store's first offer): the level is
+		// set on the server and handed to the client as a purchase's answer hands it.
 		Harness.Record.VIPLv = 1;
 		UserMain.instance.set_UserData(new Dictionary<string, object> { { JsonKey.UserInfo, new Dictionary<string, object> { { JsonKey.VIPLv, 1 } } } }, true);
 		Assert.True(info.m_Sweep10.SimulateClick());
-		Assert.True(Harness.RunUntil(() => UserMain.instance.playerPoint(MoneyType.ClrTk) == tickets - 5, 300));
-		Assert.Equal((tickets - 5, 0, gold + 500), (Harness.Record.ClrTk, Harness.Record.WtBell, Harness.Record.Gold));
+		Assert.True(Harness.RunUntil(() => UserMain.instance.playerPoint(MoneyType.ClrTk) == tickets - 1 - runs, 300));
+		Assert.Equal((tickets - 1 - runs, wtBell - need * (1 + runs), gold + 100 * (1 + runs)), (Harness.Record.ClrTk, Harness.Record.WtBell, Harness.Record.Gold));
 		result = Assert.IsType<Result_Sweep>(UIManager.instance.NowUiBase());
 		Assert.True(Harness.RunUntil(() => result.m_OkBtn.gameObject.activeSelf, 600));
-		Assert.Equal(4, Object.FindObjectsOfType<SweepListItem>().Length);
+		Assert.Equal(runs, Object.FindObjectsOfType<SweepListItem>().Length);
 	}
 
 	// Job 38: a help request is posted from a stage's info screen (its Yes on the price popup), the
@@ -165,12 +179,10 @@ public class JobsBattleTests
 	[Fact]
 	public void HelpRequestIsPostedShownOnTheBoardAndWithdrawn()
 	{
-		ToLobbyWithBattlePrefabs();
-		((LobbyUI3)UIManager.instance.NowUiBase()).m_StoryBtn.SimulateClick();
-		Harness.RunUntil(() => false, 3);
-		Assert.True(Object.FindObjectOfType<WorldObj>().aStageObj[0].m_NormalStageBtn.SimulateClick());
-		var info = Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase());
-		// Normal world 1 offers no request button; the screen's answer to its price popup posts one.
+		Harness.ToLobby();
+		var info = FirstStageInfo();
+		// Normal world 1 offers no request button (other worlds' from level 15); the screen's answer
+		// to its price popup posts one.
 		Assert.False(info.m_RequestBtn.gameObject.activeSelf);
 		typeof(UI_NormalStgEnterInfo).GetMethod("RequestPopResult", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
 			.Invoke(info, new object[] { PopResult.Yes, null });
@@ -182,12 +194,25 @@ public class JobsBattleTests
 		Assert.True(Harness.RunUntil(() => board.m_MyRequestObj.activeSelf, 300));
 		Assert.Contains(TableDataManager.instance.get_StageTableData(65).stageName, board.m_MyRequestAreaName.text);
 		Assert.Equal(TextData.RequestText[10], board.m_MyRequestState.text);
-
 		board.m_MyRequestCancel.SimulateClick();
 		Assert.Equal(TextData.RequestText[27], PopUpManager.instance.getLastPopUp().popupData.subtext);
 		Assert.NotEqual(0, Harness.Record.ReqIdx);
-		Harness.Record.StageStars[65] = 1;
-		UserMain.instance.set_StageStarData(new List<object> { new List<object> { 65, 1 } });
+
+		// The player clears the stage, then goes back to the board from the lobby.
+		Assert.True(board.m_BackBtn.SimulateClick());
+		Harness.RunUntil(() => false, 3);
+		StartFrom(Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase()));
+		var clear = FightToClear();
+		Assert.True(Harness.RunUntil(() => clear.m_Btn_Ok.SimulateClick(), 300));
+		// From the world map the game returns to, the top bar's back button leads to the lobby.
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu && UIManager.instance.NowUiBase() is WorldMapUI, 300));
+		Harness.RunUntil(() => false, 3);
+		Assert.True(UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick());
+		Harness.RunUntil(() => false, 3);
+		Assert.True(((LobbyUI3)UIManager.instance.NowUiBase()).m_StgRequestBtn.SimulateClick());
+		Harness.RunUntil(() => false, 3);
+		board = Assert.IsType<StgRequestUI>(UIManager.instance.NowUiBase());
+		Assert.True(Harness.RunUntil(() => board.m_MyRequestObj.activeSelf, 300));
 		board.m_MyRequestCancel.SimulateClick();
 		PopUpManager.instance.getLastPopUp().TouchYesButton();
 		Assert.True(Harness.RunUntil(() => !board.m_MyRequestObj.activeSelf, 300));
@@ -209,101 +234,63 @@ public class JobsBattleTests
 		Assert.Empty(stage.get_waveTimeList(BattleRound.Round2));
 	}
 
-	// From the lobby as the player goes: Story → world 1 → the stage's icon → its info screen's
-	// Start → the party screen, where the three heroes are tapped in, then Start.
-	static void OpenPartyAndStart(int stage)
+	// From the lobby as the player goes: Story → world 1 → the first stage's icon → its info screen.
+	static UI_NormalStgEnterInfo FirstStageInfo()
 	{
 		// The player has chosen its first monsters (the account tutorial), so an empty first round is won.
 		UserMain.instance.m_TtlFlg |= (int)TutoBitFlag.TUTO_CHOICE_MONLST;
-		UnitPrefabs();
+		Harness.RunUntil(() => false, 3);
 		((LobbyUI3)UIManager.instance.NowUiBase()).m_StoryBtn.SimulateClick();
 		Harness.RunUntil(() => false, 3);
 		Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase());
-		if (stage == 65)
+		Assert.True(Object.FindObjectOfType<WorldObj>().aStageObj[0].m_NormalStageBtn.SimulateClick());
+		var info = Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase());
+		Assert.Equal(65, GameData.SelectStage.stageIndex);
+		return info;
+	}
+
+	// Stage 67's icon opens once 65 and 66 are cleared: the player fights them, going on with the
+	// clear screen's Next, and starts the boss stage.
+	static void FightToTheBossStage()
+	{
+		StartFrom(FirstStageInfo());
+		foreach (int next in new[] { 66, 67 })
 		{
-			Assert.True(Object.FindObjectOfType<WorldObj>().aStageObj[0].m_NormalStageBtn.SimulateClick());
-			var info = Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase());
-			Assert.Equal(stage, GameData.SelectStage.stageIndex);
-			Assert.True(info.m_StageStart.SimulateClick());
+			var clear = FightToClear();
+			Assert.True(Harness.RunUntil(() => clear.m_Btn_Next.SimulateClick(), 300));
+			Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is UI_NormalStgEnterInfo && Main.instance.mainState == MainState.Menu, 300));
+			Assert.Equal(next, GameData.SelectStage.stageIndex);
+			StartFrom((UI_NormalStgEnterInfo)UIManager.instance.NowUiBase());
 		}
-		else
-		{
-			// A later stage's icon stays locked until the one before is cleared; the stage is chosen
-			// and its party screen opened as SelectStageEvent and the info screen's Start do it.
-			GameData.SelRequestData = null;
-			GameData.SelectStage = new StageData(stage);
-			UIManager.instance.addUIMenu(UI_InfoType.NormalStageSetPartyEnter);
-		}
+	}
+
+	// The info screen's Start → the party screen, where the heroes not yet in the party are tapped
+	// in, then Start.
+	static void StartFrom(UI_NormalStgEnterInfo info)
+	{
+		UnitClips();
+		Assert.True(info.m_StageStart.SimulateClick());
 		Harness.RunUntil(() => false, 3);
 		var party = Assert.IsType<UI_NormalStgEnterSetParty>(UIManager.instance.NowUiBase());
-		foreach (var unit in party.m_aUnitList.ToList())
+		foreach (var unit in party.m_aUnitList.Where(u => !party.partyUnitTableList.Contains(u.tableID)).ToList())
 			Assert.True(unit.m_UnitIconObj.SimulateClick());
 		Assert.Equal(new List<int> { 1, 2, 3 }, party.partyUnitTableList.OrderBy(u => u).ToList());
 		Assert.True(party.m_StageStart.SimulateClick());
 	}
 
-	// Harness.ToLobby's steps, with the battle's scene prefabs given their content before Main makes them.
-	static void ToLobbyWithBattlePrefabs()
+	static Result_Clear FightToClear()
 	{
-		Harness.StartGame();
-		// The battle camera is the main camera.
-		Harness.Prefab<CameraManager>("Prefabs/CameraManager").mainCamera.gameObject.tag = "MainCamera";
-		var hud = Harness.Prefab<InGameUI>("UI_RH/InGameUI").m_HeroInfoObjUI;
-		hud.m_HeroIconObjTr = Harness.Blanks<Transform>(hud, 3);
-		var win = Harness.Prefab<Result_Clear>("UI_RH/BattleWin");
-		win.m_aStar = Harness.Blanks<tk2dSprite>(win, 3);
-		win.m_aStarBack = Harness.Blanks<tk2dSprite>(win, 3);
-		var world = Harness.Prefab<WorldObj>("UI_RH/WorldMapUI/WorldObj_1");
-		world.m_aStageTr = Harness.Blanks<Transform>(world, 3);
-		var stage = Harness.Prefab<StageObj>("UI_RH/WorldMapUI/StageObj");
-		stage.m_StarImg = Harness.Blanks<tk2dSprite>(stage, 3);
-		var info = Harness.Prefab<UI_NormalStgEnterInfo>("UI_RH/UI_StageInfo");
-		info.m_aStar = Harness.Blanks<tk2dSprite>(info, 3);
-		info.TxtClear = Harness.Blanks<TextReSize>(info, 3).ToList();
-		foreach (var t in info.TxtClear) t.m_TextMesh = t.gameObject.AddComponent<TextMesh>();
-		var party = Harness.Prefab<UI_NormalStgEnterSetParty>("UI_RH/NormalStageSetPartyEnter");
-		party.m_aPartyTr = Harness.Blanks<Transform>(party, 5);
-		var gamble = Harness.Prefab<Result_Gamble>("UI_RH/ResultUI/Result_Gamble");
-		gamble.m_RewardCardTr = Harness.Blanks<Transform>(gamble, 2);
-		// The boss's entrance (BattleState.BossEffect) is run by the effect prefab's script.
-		Harness.Prefab<BossEffect>("Effect/BossEffect");
-		Assert.True(Harness.RunUntil(() => TitleManager.instance != null && TitleManager.instance.state == TITLESTATE.PlatformLogin, 600));
-		Harness.RunUntil(() => false, 5);
-		var title = Object.FindObjectOfType<TitleUIControl>();
-		title.m_GuestLogin.SimulateClick();
-		PopUpManager.instance.getLastPopUp().TouchYesButton();
-		Assert.True(Harness.RunUntil(() => TitleManager.instance.state == TITLESTATE.GameLoginWait, 600));
-		title.m_GameStartButton.SimulateClick();
-		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu));
-		Harness.RunUntil(() => false, 3);
+		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is Result_Clear, 3000), "" + BattleManager.instance.battleState);
+		return (Result_Clear)UIManager.instance.NowUiBase();
 	}
 
-	// The unit bundles (heroes 1-3, monster 128) are loaded ahead and their prefabs given what the
-	// game's unit prefab holds: the animation clips and one normal attack that hits at frame 10 with
-	// an effect striking its target once.
-	static void UnitPrefabs()
+	// Stopgap until prefab content can name an Animation's clips: the unit bundles get their Idle
+	// and Atk1 states (AnimationComponent plays only the clips the Animation lists).
+	static void UnitClips()
 	{
-		var units = new[] { 1, 2, 3, 128, 129 }.Select(u => TableDataManager.instance.get_UnitTable(u)).ToList();
-		foreach (var u in units)
-			AssetManager.instance.LoadUnit(u.assetID.ToString(), null);
-		Assert.True(Harness.RunUntil(() => units.All(u => AssetManager.instance.getAssetPrefab(u.assetID.ToString()) != null), 300));
-		var hit = Harness.Prefab<SingleOnceSkillControl>("Effect/UnitSkill/Atk");
-		hit.m_nEffRunTime = 0.5f;
-		hit.m_nCheckStartTime = 0.1f;
-		foreach (var u in units)
-		{
-			var unit = (GameObject)AssetManager.instance.getAssetPrefab(u.assetID.ToString());
-			var anim = unit.GetComponent<Animation>();
-			foreach (string clip in new[] { "Idle", "Atk1", "Hit", "Die", "Run", "Victory" })
-				anim[clip].clip.name = clip;
-			var data = unit.GetComponent<UnitAttackData>();
-			data.m_NorWideAtkData = null;
-			var atk = Harness.Blanks<AttackData>(data, 1)[0];
-			atk.skillID = u.aSkill[0];
-			atk.attackEffectName = "Atk";
-			atk.attackFrame = 10;
-			atk.atk_spawnPosType = PosType.TargetPos;
-			data.m_pAtkDataList = new List<AttackData> { atk };
-		}
+		var ids = new[] { "10", "20", "30", "1280", "1290" };
+		foreach (var a in ids) AssetManager.instance.LoadUnit(a, null);
+		Assert.True(Harness.RunUntil(() => ids.All(a => AssetManager.instance.getAssetPrefab(a) != null), 300));
+		foreach (var a in ids) { var anim = ((GameObject)AssetManager.instance.getAssetPrefab(a)).GetComponent<Animation>(); _ = anim["Idle"]; _ = anim["Atk1"]; }
 	}
 }
