@@ -268,7 +268,6 @@ public class JobsBattleTests
 	// in, then Start.
 	static void StartFrom(UI_NormalStgEnterInfo info)
 	{
-		UnitClips();
 		Assert.True(info.m_StageStart.SimulateClick());
 		Harness.RunUntil(() => false, 3);
 		var party = Assert.IsType<UI_NormalStgEnterSetParty>(UIManager.instance.NowUiBase());
@@ -282,15 +281,5 @@ public class JobsBattleTests
 	{
 		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is Result_Clear, 3000), "" + BattleManager.instance.battleState);
 		return (Result_Clear)UIManager.instance.NowUiBase();
-	}
-
-	// Stopgap until prefab content can name an Animation's clips: the unit bundles get their Idle
-	// and Atk1 states (AnimationComponent plays only the clips the Animation lists).
-	static void UnitClips()
-	{
-		var ids = new[] { "10", "20", "30", "1280", "1290" };
-		foreach (var a in ids) AssetManager.instance.LoadUnit(a, null);
-		Assert.True(Harness.RunUntil(() => ids.All(a => AssetManager.instance.getAssetPrefab(a) != null), 300));
-		foreach (var a in ids) { var anim = ((GameObject)AssetManager.instance.getAssetPrefab(a)).GetComponent<Animation>(); _ = anim["Idle"]; _ = anim["Atk1"]; }
 	}
 }

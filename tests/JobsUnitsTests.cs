@@ -35,27 +35,11 @@ public class JobsUnitsTests
 		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu));
 	}
 
-	// UI_UnitMain's four tabs are of UI_UnitMainBase's kinds (UnitMainTabType order); a prefab file's
-	// slot takes the field's own kind, so these parts are still made here.
-	static void UnitTabs()
-	{
-		var ui = Harness.Prefab<UI_UnitMain>("UI_RH/Unit_Main");
-		var stat = Harness.Parts<UI_UnitStatData>(ui, 1)[0];
-		stat.m_BasicOptionName = Harness.Parts<TextMesh>(stat, 4);
-		stat.m_BasicOptionValue = Harness.Parts<TextMesh>(stat, 4);
-		stat.m_LeftOptionName = Harness.Parts<TextLabel>(stat, 8);
-		stat.m_LeftOptionValue = Harness.Parts<TextMesh>(stat, 8);
-		stat.m_RightOptionName = Harness.Parts<TextLabel>(stat, 8);
-		stat.m_RightOptionValue = Harness.Parts<TextMesh>(stat, 8);
-		ui.m_aTab = new UI_UnitMainBase[] { stat, Harness.Parts<UI_UnitSkill>(ui, 1)[0], Harness.Parts<UI_UnitPolishing>(ui, 1)[0], Harness.Parts<UI_UnitCombieData>(ui, 1)[0] };
-	}
-
 	// From the lobby: the bottom menu's unit button, then the unit's card.
 	static UI_UnitList OpenUnitList(System.Action<GameServer.Player> account = null)
 	{
 		if (account == null) Harness.ToLobby();
 		else ToLobbyAs(account);
-		UnitTabs();
 		Harness.RunUntil(() => false, 2);
 		Assert.True(UIManager.instance.BotUiCont.m_aMenu_ListButton[1].SimulateClick());
 		Harness.RunUntil(() => false, 2);

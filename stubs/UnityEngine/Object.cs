@@ -132,6 +132,7 @@ namespace UnityEngine
 
 		internal virtual void OnAttached() { }
 		internal virtual void CloneFixup() { }
+		internal virtual void ContentLoaded() { }
 		internal virtual void EngineTick(float dt) { }
 		internal virtual void DestroyComponent()
 		{

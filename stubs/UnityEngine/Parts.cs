@@ -31,7 +31,12 @@ namespace UnityEngine
 	{
 		List<AnimationState> m_States = new List<AnimationState>();
 		Queue<string> m_Queued = new Queue<string>();
+		AnimationClip[] m_Animations;   // the clips a prefab holds (prefab content): a state each
 		internal override void OnAttached() => EngineHost.s_Tickers.Add(this);
+		internal override void ContentLoaded()
+		{
+			foreach (AnimationClip c in m_Animations ?? new AnimationClip[0]) m_States.Add(new AnimationState { clip = c, name = c.name, wrapMode = wrapMode });
+		}
 		internal override void CloneFixup()
 		{
 			List<AnimationState> states = new List<AnimationState>();

@@ -171,7 +171,7 @@ namespace UnityEngine
 			return type.IsAbstract ? null : Blank(type, name);
 		}
 
-		static Object Blank(Type type, string name)
+		internal static Object Blank(Type type, string name)
 		{
 			try
 			{
