@@ -32,7 +32,45 @@ public class JobsSocialTests
 	static string PostAs(GameServer.Player p, string request, string json) =>
 		Post(request, "{\"UserID\":" + p.UserID + ",\"SessionID\":\"" + p.SessionID + "\"," + json + "}");
 
-	static T Open<T>(string path) where T : Component => ((GameObject)UnityEngine.Object.Instantiate(Resources.Load(path))).GetComponent<T>();
+	static T Front<T>() where T : UIBase => Assert.IsType<T>(UIManager.instance.NowUiBase());
+
+	/// <summary>The top bar's chat and mail buttons.</summary>
+	static TopRightUIControl TopRight => UIManager.instance.TopUiCont.m_pRightUI;
+
+	/// <summary>The top bar's back button.</summary>
+	static void Back() => Tap(UIManager.instance.TopUiCont.m_menuBackBtn);
+
+	/// <summary>The lobby's friends button.</summary>
+	static UI_Bro OpenFriends()
+	{
+		Tap(UnityEngine.Object.FindObjectOfType<LobbyUI3>().m_BroBtn);
+		return Front<UI_Bro>();
+	}
+
+	static Chatting_Window OpenChat()
+	{
+		Tap(TopRight.m_ChattingBtn);
+		return Front<Chatting_Window>();
+	}
+
+	/// <summary>Typed on the device keyboard and closed with Done.</summary>
+	static void Type(tk2dUITextInput box, string text)
+	{
+		Idle();
+		box.SubmitKeyboard(text);
+		EngineHost.Step();
+	}
+
+	/// <summary>
+	/// Not played: the client takes the record's level at sign-in (GetUserInfo) or from a battle's
+	/// result; this asks for it as the sign-in does.
+	/// </summary>
+	static void Level(int lv)
+	{
+		Harness.Record.Level = lv;
+		NetManager.instance.GetUserInfo(UserMain.instance.set_UserData);
+		Assert.True(Harness.RunUntil(() => UserMain.instance.playerLv == lv, 300));
+	}
 
 	/// <summary>A second chat client on the socket: LOGIN, then frames of int size | int kind | fields.</summary>
 	sealed class SockUser : IDisposable
@@ -83,27 +121,38 @@ public class JobsSocialTests
 
 	static bool HasLine(ChattingKind kind, string msg) => NetSockets.instance.GetListData(kind).Exists(c => c.Message == msg);
 
+	/// <summary>The chat window's row of a line.</summary>
+	static MsgListItem Row(Chatting_Window chat, string msg) =>
+		Array.Find(chat.m_List.GetComponentsInChildren<MsgListItem>(), m => (m.m_MsgText.text ?? "").EndsWith(msg));
+
 	[Fact]
 	public void ChatLineSentThroughSocketComesBackToSendersChatList()
 	{
 		Harness.ToLobby();
 		Assert.True(SockWait(() => NetSockets.instance.ConnectCheck()));
-		NetSockets.instance.ChattingMessageSend(NETKIND.CHANEL_MESSAGE, "hello channel");
+		Level(10);
+		var chat = OpenChat();
+		Type(chat.m_InputText, "hello channel");
 		Assert.True(SockWait(() => HasLine(ChattingKind.Chanel, "hello channel")));
 		ChattingData line = NetSockets.instance.GetListData(ChattingKind.Chanel).Find(c => c.Message == "hello channel");
 		Assert.Equal((int)UserMain.instance.UserID, line.UserID);
 		Assert.Equal(UserMain.instance.playerNickName, line.NickName);
 
-		NetSockets.instance.SendSecretMessage("nobody", "psst");
+		// The whisper tab: the name in the small box, then the line.
+		Tap(chat.m_aTabBtn[2]);
+		Type(chat.m_SubInputText, "nobody");
+		Type(chat.m_InputText, "psst");
 		Assert.True(SockWait(() => NetSockets.instance.GetListData(ChattingKind.SecretTalk).Count > 0));
 		Assert.Equal(0, NetSockets.instance.GetListData(ChattingKind.SecretTalk)[0].UserID);
-		NetSockets.instance.SendChanelMove(7);
+		// The channel tab's small box moves to another channel.
+		Tap(chat.m_aTabBtn[0]);
+		Type(chat.m_SubInputText, "7");
 		Assert.True(SockWait(() => NetSockets.instance.ChanelPosSave == 7));
 
 		// The paid shout popup sends to every user; it lands in the channel tab.
-		var shout = Open<Chatting_Shout>("UI_RH/ChattingUI/Chatting_Shout");
-		EngineHost.Step();
-		shout.m_InputText.Text = "hear me";
+		Tap(chat.m_ShotBtn);
+		var shout = UnityEngine.Object.FindObjectOfType<Chatting_Shout>();
+		Type(shout.m_InputText, "hear me");
 		Tap(shout.m_ShoutBtn);
 		Assert.True(SockWait(() => NetSockets.instance.GetListData(ChattingKind.Chanel).Exists(c => c.Message == "hear me" && c.NetKind == NETKIND.SHOUT_MESSAGE)));
 	}
@@ -113,19 +162,23 @@ public class JobsSocialTests
 	{
 		Harness.ToLobby();
 		Assert.True(SockWait(() => NetSockets.instance.ConnectCheck()));
+		Level(10);
 		var other = NewPlayer("Chatter");
 		using var sock = new SockUser((int)other.UserID, other.NickName);
+		var chat = OpenChat();
 		sock.Say("first");
-		Assert.True(SockWait(() => HasLine(ChattingKind.Chanel, "first")));
+		MsgListItem line = null;
+		Assert.True(SockWait(() => (line = Row(chat, "first")) != null));
 
-		var pop = Open<Chatting_UserInfoPop>("UI_RH/ChattingUI/Chatting_UserInfoPop");
-		pop.Initialize((int)other.UserID, 1, 0, 0, other.NickName, "0", null);
+		// The name on his line opens his card; its block button.
+		Tap(line.m_NickCollider.GetComponent<tk2dUIItem>());
+		var pop = UnityEngine.Object.FindObjectOfType<Chatting_UserInfoPop>();
 		Tap(pop.m_BlockBtn);
 		Assert.True(SockWait(() => NetSockets.instance.Check_BlockUser(other.UserID)));
 		Assert.Equal(other.NickName, Harness.Record.ChatBlocks[other.UserID]);
 
 		sock.Say("second");
-		NetSockets.instance.ChattingMessageSend(NETKIND.CHANEL_MESSAGE, "mine");
+		Type(chat.m_InputText, "mine");
 		Assert.True(SockWait(() => HasLine(ChattingKind.Chanel, "mine")));
 		Assert.False(HasLine(ChattingKind.Chanel, "second"));
 	}
@@ -140,8 +193,8 @@ public class JobsSocialTests
 		Harness.Record.AddPost("GM", 2, (int)MoneyType.GoBell, 0, 30, (int)MoneyType.Gold, 0, 100);
 		Harness.Record.AddPost("GM", 1);
 
-		UIManager.instance.addUIMenu(UI_InfoType.Post_Main, null);
-		var ui = Assert.IsType<UI_Post>(UIManager.instance.NowUiBase());
+		Tap(TopRight.m_PostBtn);
+		var ui = Front<UI_Post>();
 		Assert.True(Harness.RunUntil(() => UserMain.instance.get_PostDataList().Count == 3, 300));
 		Assert.False(ui.m_NullText.gameObject.activeSelf);
 
@@ -156,14 +209,14 @@ public class JobsSocialTests
 	}
 
 	[Fact]
-	public void FriendInviteLetterAcceptedMakesBothFriendsAndGiftReachesThem()
+	public void FriendInviteLetterAcceptedMakesBothFriendsThenGiftReachesAndRemovalEndsIt()
 	{
 		Harness.ToLobby();
 		var other = NewPlayer("Inviter");
 		PostAs(other, "BroInvite", "\"SBUserID\":" + UserMain.instance.UserID);
 
-		UIManager.instance.addUIMenu(UI_InfoType.Post_Main, null);
-		var ui = (UI_Post)UIManager.instance.NowUiBase();
+		Tap(TopRight.m_PostBtn);
+		var ui = Front<UI_Post>();
 		PostListItem_Obj row = null;
 		Assert.True(Harness.RunUntil(() => (row = Array.Find(UnityEngine.Object.FindObjectsOfType<PostListItem_Obj>(), r => r.postData != null)) != null, 300));
 		Assert.Equal(23, row.postData.pstPasIDX);
@@ -175,31 +228,39 @@ public class JobsSocialTests
 		Assert.Equal(Harness.Record.UserID, Assert.Single(other.Bros).UserID);
 		Assert.Empty(Harness.Record.Posts);
 
-		// Friends tab: the daily gift to every friend not yet gifted, then the send-all button hides.
-		var my = Open<MyBroUI>("UI_RH/BroUI/MyBroUI");
-		EngineHost.Step();
-		my.Initialize();
+		// Back in the lobby, the friends screen's friends tab: the daily gift to every friend not yet
+		// gifted, then the send-all button hides.
+		Tap(ui.m_BtnClose);
+		var bro = OpenFriends();
 		Assert.True(Harness.RunUntil(() => BroManager.instance.myBroDataList.Count == 1, 300));
+		Tap(bro.m_aBotBtn[1]);
+		var my = (MyBroUI)bro.m_aBroUIBase[1];
+		MyBroListItem item = null;
+		Assert.True(Harness.RunUntil(() => (item = UnityEngine.Object.FindObjectOfType<MyBroListItem>()) != null && item.broData != null, 300));
 		Assert.True(my.m_AllSendWtBell.gameObject.activeSelf);
 		Tap(my.m_AllSendWtBell);
 		PopUpManager.instance.getLastPopUp().TouchYesButton();
 		Assert.True(Harness.RunUntil(() => BroManager.instance.myBroDataList[0].TodayPresent, 300));
 		Assert.False(my.m_AllSendWtBell.gameObject.activeSelf);
 		Assert.Contains(other.Posts, p => p.Type[0] == (int)MoneyType.WtBell && p.Num[0] == 20);
+
+		// Removed from the friends tab: no longer friends on either side.
+		Tap(item.m_BroCutBtn);
+		PopUpManager.instance.getLastPopUp().TouchYesButton();
+		Assert.True(Harness.RunUntil(() => item == null, 300));
+		Assert.Empty(Harness.Record.Bros);
+		Assert.Empty(other.Bros);
 	}
 
 	[Fact]
-	public void FriendsTabRecommendsSearchesInvitesAndRemoves()
+	public void RecommendTabSearchesAndInvitesAndTheInviteIsAccepted()
 	{
 		Harness.ToLobby();
 		var buddy = NewPlayer("Buddy");
-		var list = Open<BroListUI>("UI_RH/BroUI/BroListUI");
-		EngineHost.Step();
-		BroManager.instance.set_RecommendBroList(new List<BroData>());
-		list.Initialize();
+		var list = (BroListUI)OpenFriends().m_aBroUIBase[0];
 		Assert.True(Harness.RunUntil(() => BroManager.instance.recBroDataList.Exists(b => b.UserID == buddy.UserID), 300));
 		var recommended = new List<BroInviteListItem>(UnityEngine.Object.FindObjectsOfType<BroInviteListItem>());
-		list.m_SearchText.Text = "Buddy";
+		Type(list.m_SearchText, "Buddy");
 		Tap(list.m_SearchBtn);
 		BroInviteListItem row = null;
 		Assert.True(Harness.RunUntil(() => (row = Array.Find(UnityEngine.Object.FindObjectsOfType<BroInviteListItem>(), r => !recommended.Contains(r))) != null, 300));
@@ -213,19 +274,10 @@ public class JobsSocialTests
 		Tap(list.m_RefreshBtn);
 		Assert.Equal(TextData.BroUIText[22], PopUpManager.instance.getLastPopUp().popupData.subtext);
 
-		// Accepted by the buddy (from the mail on his side), then removed from the friends tab.
+		// Accepted by the buddy (from the mail on his side).
 		PostAs(buddy, "GetPostRecv", "\"GbPstIdx\":\"" + buddy.Posts[0].Idx + "\",\"Month\":1,\"GetFlg\":1");
 		Assert.Single(Harness.Record.Bros);
-		var my = Open<MyBroUI>("UI_RH/BroUI/MyBroUI");
-		EngineHost.Step();
-		my.Initialize();
-		MyBroListItem item = null;
-		Assert.True(Harness.RunUntil(() => (item = UnityEngine.Object.FindObjectOfType<MyBroListItem>()) != null && item.broData != null, 300));
-		Tap(item.m_BroCutBtn);
-		PopUpManager.instance.getLastPopUp().TouchYesButton();
-		Assert.True(Harness.RunUntil(() => item == null, 300));
-		Assert.Empty(Harness.Record.Bros);
-		Assert.Empty(buddy.Bros);
+		Assert.Single(buddy.Bros);
 	}
 
 	[Fact]
@@ -236,13 +288,11 @@ public class JobsSocialTests
 		PostAs(buddy, "BroInvite", "\"SBUserID\":" + UserMain.instance.UserID);
 		foreach (var p in Harness.Record.Posts.ToArray()) PostAs(Harness.Record, "GetPostRecv", "\"GbPstIdx\":\"" + p.Idx + "\",\"GetFlg\":1");
 		buddy.Level = 20;	// bond rewards at 10 (100 SvBell) and 20 (200) are open
-		BroManager.instance.load_BroDataList();
+		// The friends screen loads the friends list; its bond tab.
+		var bro = OpenFriends();
 		Assert.True(Harness.RunUntil(() => BroManager.instance.myBroDataList.Count == 1 && BroManager.instance.myBroDataList[0].UserLv == 20, 300));
 		Assert.True(BroManager.instance.check_BroReward());
-
-		var ui = Open<BroRewardUI>("UI_RH/BroUI/BroRewardUI");
-		EngineHost.Step();
-		ui.Initialize();
+		Tap(bro.m_aBotBtn[2]);
 		var rows = UnityEngine.Object.FindObjectsOfType<BroGetRewardListItem>();
 		BroGetRewardListItem Row(int lv) => Array.Find(rows, r => r.m_TableData.level == lv);
 		Assert.Equal(3, rows.Length);
@@ -259,30 +309,31 @@ public class JobsSocialTests
 		Assert.Equal(20, Harness.Record.Bros[0].RewardLv);
 	}
 
-	/// <summary>A guild screen's tab bar: six buttons (GuildTabType order as BtnEvent maps them) and their tab objects.</summary>
-	static void GuildTabs(GuildTopMenu menu)
-	{
-		menu.m_aBtn = Harness.Blanks<tk2dUIItem>(menu, 6);
-		menu.m_aBtnObj = Harness.Blanks<GameObject>(menu, 6);
-	}
+	/// <summary>
+	/// Not played: the lobby's guild entrance is a building on the lobby map, touched through the
+	/// camera (Input has no pointer), and asks for level 20; it opens the guild list (no guild) or the
+	/// guild screen as this does.
+	/// </summary>
+	static void GuildEntrance() => UIManager.instance.addBotUIMenu(UI_InfoType.GuildList);
 
-	static void JoinThroughList(int guildIdx, int members)
+	static UI_Guild JoinThroughList(int guildIdx, int members)
 	{
-		GuildTabs(Harness.Prefab<UI_Guild>("UI_RH/GuildMain").m_GuildTopMenu);
-		UIManager.instance.addBotUIMenu(UI_InfoType.GuildList);
-		Assert.IsType<UI_GuildList>(UIManager.instance.NowUiBase());
+		GuildEntrance();
+		Front<UI_GuildList>();
 		GuildListItem item = null;
 		Assert.True(Harness.RunUntil(() => (item = Array.Find(UnityEngine.Object.FindObjectsOfType<GuildListItem>(), g => g.guildIDX == guildIdx)) != null, 300));
 		Assert.Equal(members, item.userCnt);
 		Tap(item.m_JoinBtn);
 		PopUpManager.instance.getLastPopUp().TouchYesButton();
 		Assert.True(Harness.RunUntil(() => UserMain.instance.GuildIdx == guildIdx, 300));
+		return Front<UI_Guild>();
 	}
 
 	[Fact]
 	public void GuildListJoinsAnOpenGuildAndOpensTheGuildScreen()
 	{
 		Harness.ToLobby();
+		Level(10);
 		var leader = NewPlayer("Leader");
 		PostAs(leader, "CreateBldAlc", "\"GudNm\":\"Wolves\",\"GudDec\":\"hi\"");
 		Assert.NotEqual(0, leader.GuildIdx);
@@ -292,43 +343,42 @@ public class JobsSocialTests
 		Assert.True(Harness.RunUntil(() => GuildManager.instance.myGuildData.guildUserList.Count == 2, 300));
 		Assert.Equal("Wolves", GuildManager.instance.myGuildData.name);
 		// Loading the guild joins its socket room, so guild chat comes back to the guild tab.
-		NetSockets.instance.ChattingMessageSend(NETKIND.GUILD_MESSAGE, "hi wolves");
+		var chat = OpenChat();
+		Tap(chat.m_aTabBtn[3]);
+		Type(chat.m_InputText, "hi wolves");
 		Assert.True(SockWait(() => HasLine(ChattingKind.Guild, "hi wolves")));
 	}
 
-	static void CreateGuildThroughList(string name)
+	static UI_Guild CreateGuildThroughList(string name)
 	{
-		GuildTabs(Harness.Prefab<UI_Guild>("UI_RH/GuildMain").m_GuildTopMenu);
-		UIManager.instance.addBotUIMenu(UI_InfoType.GuildList);
-		var ui = (UI_GuildList)UIManager.instance.NowUiBase();
+		GuildEntrance();
+		var ui = Front<UI_GuildList>();
 		Harness.RunUntil(() => NetManager.instance.bConnecting, 30);
 		Assert.True(Harness.RunUntil(() => !NetManager.instance.bConnecting, 300));
 		long gold = Harness.Record.Gold;
-		ui.m_NameInputText.inputLabel.text = name;
+		Tap(ui.m_MenuTapBtn[1]);
+		Type(ui.m_NameInputText, name);
 		Tap(ui.m_GuildMakeBtn);
 		Assert.True(Harness.RunUntil(() => UserMain.instance.GuildIdx != 0, 300));
 		// The cost comes from the list reply (1000 gold).
 		Assert.Equal(gold - 1000, UserMain.instance.playerPoint(MoneyType.Gold));
 		Assert.Equal(gold - 1000, Harness.Record.Gold);
 		Assert.Equal(UserMain.instance.GuildIdx, Harness.Record.GuildIdx);
-		// The reply's own return to the lobby stops in LobbyBotUIControl (empty placeholder array);
-		// the lobby's guild button opens the guild screen for a player in a guild.
-		UIManager.instance.addBotUIMenu(UI_InfoType.GuildMain);
+		// The reply opens the guild screen.
 		Assert.True(Harness.RunUntil(() => GuildManager.instance.myGuildData.name == name, 300));
+		return Front<UI_Guild>();
 	}
 
 	[Fact]
 	public void GuildCreatedThenLeaderSetsApprovalAcceptsAndRejectsApplicantsAndSeesMembersOnline()
 	{
 		Harness.ToLobby();
-		CreateGuildThroughList("Hawks");
-		Assert.IsType<UI_Guild>(UIManager.instance.NowUiBase());
+		var guild = CreateGuildThroughList("Hawks");
 		Assert.True(GuildManager.instance.myGuildData.isLeader);
 
 		// Options: the join type goes from open (1) to approval (0).
-		var option = Open<GuildOption>("UI_RH/GuildUI/GuildOption");
-		Idle();
-		option.Initialize();
+		Tap(guild.m_GuildOptionBtn);
+		var option = UnityEngine.Object.FindObjectOfType<GuildOption>();
 		Tap(option.m_JoinType_RB);
 		Tap(option.m_OutBtn);
 		Assert.True(Harness.RunUntil(() => GuildManager.instance.myGuildData.joinType == 0, 300));
@@ -339,9 +389,8 @@ public class JobsSocialTests
 		PostAs(b, "BldAlcJoin", "\"GudIdx\":" + Harness.Record.GuildIdx);
 		Assert.Equal(0, a.GuildIdx);
 
-		var recruits = Open<RecruitWindow>("UI_RH/GuildUI/RecruitWindow");
-		EngineHost.Step();
-		recruits.Initialize();
+		Tap(guild.m_GuildRecruitBtn);
+		var recruits = UnityEngine.Object.FindObjectOfType<RecruitWindow>();
 		RecruitListItem[] rows = null;
 		Assert.True(Harness.RunUntil(() => (rows = UnityEngine.Object.FindObjectsOfType<RecruitListItem>()).Length == 2, 300));
 		Tap(Array.Find(rows, r => r.userID == a.UserID).m_AcceptBtn);
@@ -351,8 +400,9 @@ public class JobsSocialTests
 		Assert.Equal(0, b.GuildIdx);
 		Assert.True(recruits.m_NullText.gameObject.activeSelf);
 
-		// The guild screen reloads two members; the socket's online list holds the player.
-		((UI_Guild)UIManager.instance.NowUiBase()).load_GuildMain();
+		// Closed, the guild screen comes back and reloads two members; the socket's online list holds
+		// the player.
+		Tap(recruits.m_OutBtn);
 		Assert.True(Harness.RunUntil(() => GuildManager.instance.myGuildData.guildUserList.Count == 2, 300));
 		Assert.True(Harness.RunUntil(() => GuildManager.instance.GuildContLst.ContainsKey((int)UserMain.instance.UserID), 700));
 	}
@@ -363,7 +413,7 @@ public class JobsSocialTests
 		Harness.ToLobby();
 		var mate = NewPlayer("Mate");
 		PostAs(mate, "CreateBldAlc", "\"GudNm\":\"Crows\"");
-		JoinThroughList(mate.GuildIdx, 1);
+		var guild = JoinThroughList(mate.GuildIdx, 1);
 		// Neither may cheer on the day they joined; both joined yesterday here.
 		Harness.Record.GuildJoined = mate.GuildJoined = DateTime.Today.AddDays(-1);
 		PostAs(mate, "BldAlcUserEncg", "\"EncgUserIDLst\":[" + UserMain.instance.UserID + "],\"EncgKind\":2");
@@ -372,8 +422,8 @@ public class JobsSocialTests
 
 		long gold = UserMain.instance.playerPoint(MoneyType.Gold);
 		long wt = UserMain.instance.playerPoint(MoneyType.WtBell);
-		UIManager.instance.addUIMenu(UI_InfoType.GuildEncourage, null);
-		var ui = Assert.IsType<UI_GuildEncourage>(UIManager.instance.NowUiBase());
+		Tap(guild.m_GuildTopMenu.m_aBtn[3]);
+		var ui = Front<UI_GuildEncourage>();
 		Assert.Equal("1", ui.m_RewardCntText.text);
 		Tap(ui.BtnEncourageAll);
 		PopUpManager.instance.getLastPopUp().TouchYesButton();
@@ -387,23 +437,24 @@ public class JobsSocialTests
 		Assert.Equal(wt + 6, UserMain.instance.playerPoint(MoneyType.WtBell));
 		Assert.Equal(wt + 6, Harness.Record.WtBell);
 
-		// Each cheer brings the guild one exp; the contribution list ranks members by it.
-		var ratio = Open<UI_GuildContributionRatio>("UI_RH/GuildUI/UI_GuildContributionRatio");
-		EngineHost.Step();
-		ratio.Init();
-		Assert.True(Harness.RunUntil(() => ratio.gameObject.activeSelf, 300));
-		Assert.StartsWith("2/", ratio.TxtExp.text);
-		Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<ContributionRatioItem>().Length);
-
-		UIManager.instance.addUIMenu(UI_InfoType.GuildEncourageHis, null);
-		var his = Assert.IsType<UI_GuildEncourageHis>(UIManager.instance.NowUiBase());
+		Tap(ui.m_RewardHisBtn);
+		var his = Front<UI_GuildEncourageHis>();
 		Assert.True(Harness.RunUntil(() => UnityEngine.Object.FindObjectOfType<EncourageHisListItem>() != null, 300));
 		Assert.False(his.m_EmptyText.gameObject.activeSelf);
-	}
 
-	/// <summary>Blank labels of a prefab, each with its font mesh.</summary>
-	static EasyFontSet[] EasyTexts(Component prefab, int count) =>
-		Array.ConvertAll(Harness.Blanks<EasyFontSet>(prefab, count), t => { t.m_EasyFont = t.gameObject.AddComponent<EasyFontTextMesh>(); return t; });
+		// Back on the guild screen: each cheer brought the guild one exp; the contribution list ranks
+		// members by it.
+		Back();
+		Back();
+		Assert.Same(guild, Front<UI_Guild>());
+		Tap(guild.m_GuildInfo.ContributionRatioBtn);
+		var ratio = UnityEngine.Object.FindObjectOfType<UI_GuildContributionRatio>();
+		// Hidden from its first frame until the list is in.
+		Harness.Settle(5);
+		Assert.True(ratio.gameObject.activeSelf);
+		Assert.StartsWith("2/", ratio.TxtExp.text);
+		Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<ContributionRatioItem>().Length);
+	}
 
 	[Fact]
 	public void GuildRankingTabListsGuildsByPointsAfterTheOwnGuildRow()
@@ -415,25 +466,12 @@ public class JobsSocialTests
 		PostAs(host, "CreateBldAlc", "\"GudNm\":\"Foxes\"");
 		Harness.s_web.FindGuild("Bears").Points = 200;
 		Harness.s_web.FindGuild("Foxes").Points = 50;
-		JoinThroughList(host.GuildIdx, 1);
+		var guild = JoinThroughList(host.GuildIdx, 1);
 		Assert.True(Harness.RunUntil(() => GuildManager.instance.myGuildData.name == "Foxes", 300));
 
-		// Six main tabs, and their sub tabs in RankingSmallTabType order (2+2+2+2+6+2).
-		var prefab = Harness.Prefab<UI_Ranking>("UI_RH/Ranking_Main");
-		prefab.m_nMainTabSubCount = new[] { 2, 2, 2, 2, 6, 2 };
-		prefab.m_aMainTabButton = Harness.Blanks<tk2dUIItem>(prefab, 6);
-		prefab.m_aTabButtonSp = Harness.Blanks<tk2dSprite>(prefab, 6);
-		prefab.m_aTabButtonText = Harness.Blanks<tk2dSprite>(prefab, 6);
-		prefab.m_aTabButtonEasyText = EasyTexts(prefab, 6);
-		prefab.m_aSubTapBtn = Harness.Blanks<tk2dUIItem>(prefab, 16);
-		prefab.m_aSubTapSp = Harness.Blanks<tk2dSprite>(prefab, 16);
-		prefab.m_aSubTapText = Harness.Blanks<tk2dSprite>(prefab, 16);
-		prefab.m_aSubTapEasyText = EasyTexts(prefab, 16);
-
-		// The guild screen's ranking tab opens the guild tab on its guild battle list.
-		GameData.LinkRankingType = RankingTabType.Guild;
-		UIManager.instance.addUIMenu(UI_InfoType.Ranking_Main, null);
-		var ui = Assert.IsType<UI_Ranking>(UIManager.instance.NowUiBase());
+		// The guild screen's ranking tab opens the ranking's guild tab on its guild battle list.
+		Tap(guild.m_GuildTopMenu.m_aBtn[4]);
+		var ui = Front<UI_Ranking>();
 		var tab = RankingSmallTabType.GuildBattle;
 		Assert.True(Harness.RunUntil(() => RankBattleManager.instance.haveRanking(RankingTabType.Guild, tab) && ui.m_Scroll.gameObject.activeSelf, 300));
 		var list = RankBattleManager.instance.getRankList(RankingTabType.Guild, tab);
@@ -445,7 +483,10 @@ public class JobsSocialTests
 		Assert.Equal("Stage 24646", ui.m_aSubTapEasyText[(int)RankingSmallTabType.GuildBossWeekReward6].text);
 	}
 
-	/// <summary>The client's clock (server time gap) set to today at the given hour.</summary>
+	/// <summary>
+	/// The client's clock (server time gap) set to today at the given hour. Not played: the gap comes
+	/// from the server's time at sign-in, and the stand-in server keeps the real time.
+	/// </summary>
 	static void ClockAt(double hour) =>
 		typeof(TimeManager).GetField("m_timeGapSec", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
 			.SetValue(TimeManager.instance, (DateTime.Today.AddHours(hour) - DateTime.Now).TotalSeconds);
@@ -457,16 +498,11 @@ public class JobsSocialTests
 		var rival = NewPlayer("Raider");
 		PostAs(rival, "CreateBldAlc", "\"GudNm\":\"Ravens\"");
 		Harness.s_web.FindGuild("Ravens").Points = 40;
-		CreateGuildThroughList("Owls");
+		var guild = CreateGuildThroughList("Owls");
 		ClockAt(20.5);	// battles run 20:00 to 22:00
-		// The screen's prefab content: three rival slots, its three menu buttons, the six guild tabs.
-		var prefab = Harness.Prefab<UI_GuildBattle>("UI_RH/GuildBattle");
-		prefab.m_ListItemTr = Harness.Blanks<Transform>(prefab, 3);
-		prefab.m_BtnArr = Harness.Blanks<tk2dUIItem>(prefab, 3);
-		GuildTabs(prefab.m_GuildTopMenu);
 
-		UIManager.instance.addUIMenu(UI_InfoType.GuildBattle, null);
-		var ui = Assert.IsType<UI_GuildBattle>(UIManager.instance.NowUiBase());
+		Tap(guild.m_GuildTopMenu.m_aBtn[1]);
+		var ui = Front<UI_GuildBattle>();
 		GuildBattleListItem row = null;
 		// Guilds of earlier tests on the shared server may be listed too: the rival's row is looked up by name.
 		Assert.True(Harness.RunUntil(() => (row = System.Array.Find(UnityEngine.Object.FindObjectsOfType<GuildBattleListItem>(), x => x.m_GuildName.text.StartsWith("Ravens"))) != null, 300));
@@ -480,7 +516,7 @@ public class JobsSocialTests
 
 		// The leader's battle order, saved from the order screen.
 		Tap(ui.m_FirstTeamBtn);
-		var order = Assert.IsType<GuildBattleFirstTeamSetUI>(UIManager.instance.NowUiBase());
+		var order = Front<GuildBattleFirstTeamSetUI>();
 		Tap(order.m_GuildUnitIconStartTr.GetComponentInChildren<GuildUnitIconObj>().m_Collider);
 		Tap(order.m_SetBtn);
 		Assert.True(Harness.RunUntil(() => Harness.s_web.FindGuild("Owls").Vanguard.Count == 1, 300));
@@ -488,18 +524,16 @@ public class JobsSocialTests
 
 		Tap(order.m_OutBtn);
 
-		// A main party needs five units: the player gets two more (loaded as at sign-in).
+		// A main party needs five units: the player gets two more. Not played: the client loads the
+		// record's units at sign-in, asked for here as the sign-in does.
 		Harness.Record.Units[12] = new GameServer.OwnedUnit { MonIdx = 12 };
 		Harness.Record.Units[26] = new GameServer.OwnedUnit { MonIdx = 26 };
 		NetManager.instance.GetUserInfoMonList(UserMain.instance.set_UnitData);
 		Assert.True(Harness.RunUntil(() => UserMain.instance.get_UnitData(26) != null, 300));
-		var enter = Harness.Prefab<UI_GuildBattleEnter>("UI_RH/GuildBattleEnter");
-		enter.m_aFristPartyTr = Harness.Blanks<Transform>(enter, 5);
-		enter.m_aBackupPartyTr = Harness.Blanks<Transform>(enter, 10);
 
 		row = System.Array.Find(UnityEngine.Object.FindObjectsOfType<GuildBattleListItem>(), x => x.m_GuildName.text.StartsWith("Ravens"));
 		Tap(row.m_AttackBtn);
-		var battle = Assert.IsType<UI_GuildBattleEnter>(UIManager.instance.NowUiBase());
+		var battle = Front<UI_GuildBattleEnter>();
 		var enemy = GuildManager.instance.enemyGuildData;
 		Assert.Equal("Ravens", enemy.name);
 		Tap(battle.m_AutoSetBtn);
@@ -509,36 +543,27 @@ public class JobsSocialTests
 		Assert.Equal("Raider", GuildManager.instance.enemyGuildUnitList[0].userNick);
 		Assert.Equal(2, Harness.Record.GbTickets);
 
-		// The battle's end report: 1 kill loots 1 guild point and 1 black coin.
+		// The battle's end report: 1 kill loots 1 guild point and 1 black coin. Not played: the battle
+		// (another job's) sends it at its end.
 		Dictionary<string, object> end = null;
 		NetManager.instance.Send_BldAlcFightEnd(enemy.ptnNum, enemy.guildIndex, 1, 1, new List<int>(), e => end = e, e => { });
 		Assert.True(Harness.RunUntil(() => end != null, 300));
 		Assert.Equal((1L, 1, 1), (Convert.ToInt64(end["BlkCo"]), Convert.ToInt32(end["GetGudP"]), Convert.ToInt32(end["totGudP"])));
 		Assert.Equal(39, Harness.s_web.FindGuild("Ravens").Points);
 
-		var his = Harness.Prefab<GuildBattleHistory>("UI_RH/GuildBattleHistory");
-		his.m_HistoryBtn = Harness.Blanks<tk2dUIItem>(his, 3);
-		his.m_HistoryBtnSprite = Harness.Blanks<tk2dSlicedSprite>(his, 3);
+		// Not played: the log is the guild battle screen's third menu button, which comes back when the
+		// battle returns to the lobby; it opens the log as this does.
 		UIManager.instance.addUIMenu(UI_InfoType.GuildBattleHistory, null);
 		Assert.True(Harness.RunUntil(() => UnityEngine.Object.FindObjectOfType<GuildBattleHistoryListItem>() != null, 300));
 	}
-
-	/// <summary>A copy of a placeholder screen part set as a child of a prefab (a serialized child of it).</summary>
-	static T Part<T>(Component prefab, string path) where T : Component =>
-		((GameObject)UnityEngine.Object.Instantiate(Resources.Load(path), prefab.transform)).GetComponent<T>();
 
 	[Fact]
 	public void FriendsScreenOpensOnRecommendationsAndRefusesTheFriendsTabWithoutFriends()
 	{
 		Harness.ToLobby();
 		var buddy = NewPlayer("Pal");
-		// Its three tabs (recommend, friends, bond rewards) and their buttons, in BroTabType order.
-		var prefab = Harness.Prefab<UI_Bro>("UI_RH/BroUI");
-		prefab.m_aBroUIBase = new BroUIBase[] { Part<BroListUI>(prefab, "UI_RH/BroUI/BroListUI"), Part<MyBroUI>(prefab, "UI_RH/BroUI/MyBroUI"), Part<BroRewardUI>(prefab, "UI_RH/BroUI/BroRewardUI") };
-		prefab.m_aBotBtn = Harness.Blanks<tk2dUIItem>(prefab, 3);
-
-		UIManager.instance.addUIMenu(UI_InfoType.BroUI, null);
-		var ui = Assert.IsType<UI_Bro>(UIManager.instance.NowUiBase());
+		// Three tabs (recommend, friends, bond rewards) and their buttons, in BroTabType order.
+		var ui = OpenFriends();
 		Assert.True(ui.m_aBroUIBase[0].gameObject.activeSelf);
 		Assert.False(ui.m_aBroUIBase[1].gameObject.activeSelf);
 		Assert.True(Harness.RunUntil(() => BroManager.instance.recBroDataList.Exists(b => b.UserID == buddy.UserID), 300));
@@ -556,23 +581,15 @@ public class JobsSocialTests
 		Harness.ToLobby();
 		Assert.True(SockWait(() => NetSockets.instance.ConnectCheck()));
 		// Five tabs (channel, lobby, whisper, guild, system: ChattingKind order) with sprite and label.
-		var prefab = Harness.Prefab<Chatting_Window>("UI_RH/ChattingUI");
-		prefab.m_aTabBtn = Harness.Blanks<tk2dUIItem>(prefab, 5);
-		prefab.m_aTabBtnSprite = Harness.Blanks<tk2dSprite>(prefab, 5);
-		prefab.m_aTabBtnText = Harness.Blanks<TextMesh>(prefab, 5);
-
-		UIManager.instance.addUIMenu(UI_InfoType.ChattingUI, null);
-		var ui = Assert.IsType<Chatting_Window>(UIManager.instance.NowUiBase());
+		var ui = OpenChat();
 		Assert.Equal(TextData.ChattingText[5], ui.m_aTabBtnText[3].text);
 		var other = NewPlayer("Talker");
 		using var sock = new SockUser((int)other.UserID, other.NickName);
 		sock.Say("hi all");
-		Assert.True(SockWait(() => Array.Exists(ui.m_List.GetComponentsInChildren<MsgListItem>(), m => (m.m_MsgText.text ?? "").EndsWith("hi all"))));
+		Assert.True(SockWait(() => Row(ui, "hi all") != null));
 
 		// A player under level 10 may not talk; the line is not sent.
-		Idle();
-		ui.m_InputText.SubmitKeyboard("me too");
-		EngineHost.Step();
+		Type(ui.m_InputText, "me too");
 		Assert.Equal(string.Format(TextData.PopUpText[4], 10), PopUpManager.instance.getLastPopUp().popupData.subtext);
 		Harness.RunUntil(() => false, 30);
 		Assert.False(HasLine(ChattingKind.Chanel, "me too"));
@@ -632,24 +649,27 @@ public class JobsSocialTests
 	{
 		Harness.ToLobby();
 		using var web = new ScriptedWeb();
-		// A page that is not JSON (1000 characters) and a reply with an error code.
-		web.Reply = name => name == "GetPostLst" ? new string('x', 1000) : name == "GetChatBlc" ? "{\"ErrCode\":7}" : "{\"Data\":{\"ResultCode\":0}}";
+		// The friends list answers a page that is not JSON (1000 characters), the recommendations an
+		// error code.
+		web.Reply = name => name == "MyBroLst" ? new string('x', 1000) : name == "BroLstRecm" ? "{\"ErrCode\":7}" : "{\"Data\":{\"ResultCode\":0}}";
 		URLData.WebServerURL = web.Url;
-		NetManager.instance.GetPostData(d => { });
-		NetManager.instance.SendGetChatBlock(d => { });
+		// The friends screen asks for its friends list, then the recommendations: the failed first
+		// drops the queued second.
+		var bro = OpenFriends();
 		Assert.True(Harness.RunUntil(() => web.Count("ErrLog") == 1, 300));
 		Harness.RunUntil(() => false, 10);
-		Assert.Equal(new[] { "GetPostLst", "ErrLog" }, web.Names());
+		Assert.Equal(new[] { "MyBroLst", "ErrLog" }, web.Names());
 		using (var log = System.Text.Json.JsonDocument.Parse(web.Requests[1].data))
 		{
-			Assert.Equal((int)NetRequest.GetPostLst, log.RootElement.GetProperty("protocol").GetInt32());
+			Assert.Equal((int)NetRequest.MyBroLst, log.RootElement.GetProperty("protocol").GetInt32());
 			Assert.Equal(new string('x', 320), log.RootElement.GetProperty("receive").GetString());
 			Assert.Equal(UserMain.instance.UserID, log.RootElement.GetProperty("UserID").GetInt64());
 		}
 
-		NetManager.instance.SendGetChatBlock(d => { });
+		// The recommend tab's refresh asks again; the error code is reported too.
+		Tap(((BroListUI)bro.m_aBroUIBase[0]).m_RefreshBtn);
 		Assert.True(Harness.RunUntil(() => web.Count("ErrLog") == 2, 300));
-		Assert.Equal(new[] { "GetPostLst", "ErrLog", "GetChatBlc", "ErrLog" }, web.Names());
+		Assert.Equal(new[] { "MyBroLst", "ErrLog", "BroLstRecm", "ErrLog" }, web.Names());
 		using (var log = System.Text.Json.JsonDocument.Parse(web.Requests[3].data))
 			Assert.Equal("{\"ErrCode\":7}", log.RootElement.GetProperty("receive").GetString());
 	}
@@ -662,6 +682,7 @@ public class JobsSocialTests
 		string ahead = DateTime.Now.AddSeconds(90).ToString("yyyy-MM-dd HH:mm:ss");
 		web.Reply = name => "{\"Data\":{\"ResultCode\":0,\"ServerTime\":\"" + ahead + "\"}}";
 		URLData.WebServerURL = web.Url;
+		// Not played: the sign-in asks for the server time; asked here as it does.
 		TimeManager.instance.GetServerTime();
 		Assert.True(Harness.RunUntil(() => TimeManager.instance.timeGapSec > 0, 300));
 		Assert.InRange(TimeManager.instance.timeGapSec, 88, 91);
