@@ -45,44 +45,6 @@ public static class Harness
 	}
 
 	/// <summary>
-	/// The stand-in's placeholder prefabs carry empty arrays; a test supplies the content a prefab
-	/// holds in the game: the prefab's component, to set its arrays on before the screen is made.
-	/// </summary>
-	public static T Prefab<T>(string path) where T : Component => ((GameObject)Resources.Load(path)).GetComponent<T>();
-
-	/// <summary>
-	/// Blank elements for a prefab's array: children of the prefab, so they stay out of the loop.
-	/// </summary>
-	public static E[] Blanks<E>(Component prefab, int count) where E : UnityEngine.Object
-	{
-		var items = new E[count];
-		for (int i = 0; i < count; i++)
-		{
-			var go = new GameObject(typeof(E).Name + i);
-			go.transform.SetParent(prefab.transform);
-			items[i] = typeof(E) == typeof(GameObject) ? (E)(UnityEngine.Object)go
-				: typeof(E) == typeof(Transform) ? (E)(UnityEngine.Object)go.transform : (E)(UnityEngine.Object)go.AddComponent(typeof(E));
-		}
-		return items;
-	}
-
-	/// <summary>
-	/// Filled parts for a prefab's array: placeholder prefabs of T made children of the owner, so
-	/// their own serialized fields are there and Instantiate copies them with the screen.
-	/// </summary>
-	static int s_part;
-	public static T[] Parts<T>(Component owner, int count) where T : Component
-	{
-		var items = new T[count];
-		for (int i = 0; i < count; i++)
-		{
-			items[i] = Prefab<T>("UI_RH/" + typeof(T).Name + "_" + ++s_part);
-			items[i].transform.SetParent(owner.transform);
-		}
-		return items;
-	}
-
-	/// <summary>
 	/// Frames until no request has been in flight for the given frames (queued ones go out next frame).
 	/// </summary>
 	public static void Settle(int idleFrames)
