@@ -107,12 +107,11 @@ public partial class Main
                     m_loadBattleState = loadState;
                     m_battleState = get_BattleMainState(_state);
                     BattleManager.instance.set_BattleState(loadState);
-                    // A stage battle is fought on the stage's map; the loading view goes once it is there.
-                    if (_state == MainState.LoadGame)
-                    {
+                    // A battle with a stage is fought on the stage's map and the loading view goes once
+                    // it is there; a battle without one (rivals, the world boss) has no map to wait for.
+                    if (GameData.SelectStage != null)
                         CastleManager.instance.LoadMap(TableDataManager.instance.get_StageTableData(GameData.SelectStage.stageIndex).mapID);
-                        UIManager.instance.showLoading(!CastleManager.instance.isMapInfo());
-                    }
+                    UIManager.instance.showLoading(GameData.SelectStage != null && !CastleManager.instance.isMapInfo());
                 }
                 break;
         }
