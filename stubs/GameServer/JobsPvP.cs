@@ -136,7 +136,8 @@ namespace GameServer
 			r["WorldBossHp"] = WorldBossHp; r["WorldBossDmg"] = m_worldBossDmg; r["WorldBossDmgK"] = m_worldBossDmg / 1000;
 			r["WorldbBossTodayRewardDmg"] = 0; r["WorldBossBuffInfo"] = new List<object> { 0, 0 };
 			r["WorldBossNextApperDay"] = time(DateTime.Today.AddDays(1)); r["StgIdx"] = 65;
-			r["WorldBossInfo"] = new Dictionary<string, object> { { "MonIdx", 128 } };
+			// Unit 132 is the table's ServerWorldBoss.
+			r["WorldBossInfo"] = new Dictionary<string, object> { { "MonIdx", 132 } };
 			return r;
 		}
 
