@@ -88,8 +88,10 @@ public class UICounterAttack : UIBase {
 
 	public override void refreshValue ()
 	{
-		// selectWorldNum is zero-based while worlds are one-based; with the initial value of -1,
-		// SetAchieveAni would index -1 and throw.
+		// selectWorldNum is zero-based while worlds are one-based; it stays -1 until a world's star
+		// button is pressed, and before that there is no world to refresh.
+		if(selectWorldNum < 0)
+			return;
 		if(check_GetAchieve(selectWorldNum + 1) == true)
 		{
 			SetAchieveAni( selectWorldNum, true);
