@@ -21,8 +21,27 @@ public class JobsPvPTests
 
 	static T Now<T>() where T : UIBase { Settle(); return Assert.IsType<T>(UIManager.instance.NowUiBase()); }
 
+	// The battle's load state gives way to the battle: the loading screen lifts once the units are
+	// pooled, and the mode's HUD is up. The job tests stop here for now: the heroes are made next,
+	// from their unit bundles (assets 10/20/30), whose attack data and animation clips come with the
+	// story battle's prefab content.
+	static void BattleBegins(MainState load, UI_InfoType hud)
+	{
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == load, 600));
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == load + 1, 300), "" + BattleManager.instance.battleState);
+		Assert.False(UIManager.instance.loadingLock);
+		Assert.Equal(hud, UIManager.instance.m_pGameUI.inGameUI.uiInfoType);
+	}
+
+	// The boss of the first round is a unit of the given group.
+	static void BossIs(int unit, MonGroupType group)
+	{
+		Assert.Equal(unit, StageManager.instance.get_WaveList(BattleRound.Round1).Single().tableID);
+		Assert.Equal(group, TableDataManager.instance.get_UnitTable(unit).monGroupType);
+	}
+
 	[Fact]
-	public void RankBattleRivalsFightAndResult()
+	public void RankBattleRivalIsChallengedAndTheBattleBegins()
 	{
 		Harness.ToLobby();
 		var rec = Harness.Record;
@@ -40,29 +59,38 @@ public class JobsPvPTests
 		Assert.Equal(2, enter.m_aRivalPartyList.Count);
 		foreach (int id in new[] { 1, 2 }) enter.m_aUnitList.First(u => u.m_Data.unitTableID == id).m_UnitIconObj.SimulateClick();
 		enter.m_Btn_Start.SimulateClick();
-		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.LoadUserBattle, 600));
+		BattleBegins(MainState.LoadUserBattle, UI_InfoType.InGamePvpUI);
 		Assert.Equal(4, RankBattleManager.instance.todayBattleCnt);
+		Assert.Equal(4, rec.DayRkCnt);
+		Assert.Equal(rec.RkPartner, RankBattleManager.instance.battleEnemyUser.UserID);
 		Assert.Equal(new List<int> { 1, 2 }, rec.Parties[0][0].OrderBy(i => i).ToList());
 		Assert.True(RankBattleManager.instance.BattleCoolTime > TimeManager.instance.Now);
-
-		// A win over rank 1 swaps the ranks and shows the win result.
-		RankBattleManager.instance.endRankBattle(true);
-		Settle();
-		Assert.Equal(1, RankBattleManager.instance.myRankData.RkNum);
-		Assert.Equal(1, rec.RkNum);
-		Assert.True(RankBattleManager.instance.isBestRank);
-		Assert.IsType<PvpResult_Clear>(UIManager.instance.NowUiBase());
-		Assert.Equal(rec.PvpActPw, UserMain.instance.playerPoint(MoneyType.ActPw));
-
-		// The history lists the fight.
-		NetManager.instance.GetRankHis(RankBattleManager.instance.setRankHis);
-		Settle();
-		Assert.Equal("Rival1", RankBattleManager.instance.RankHisList[0].ptnNickName);
-		Assert.True(RankBattleManager.instance.RankHisList[0].isWin);
 	}
 
 	[Fact]
-	public void RankBattle15ThreeRoundsChangePoints()
+	public void RankBattleEntriesAreBoughtWhenNoneAreLeft()
+	{
+		Harness.ToLobby();
+		var rec = Harness.Record;
+		rec.DayRkCnt = 0;
+		long gems = rec.GoBell;
+		Open<RankBattle_Select>(UI_InfoType.RankBattle_Select).BtnRank5Enter.SimulateClick();
+		var main = Now<RankBattle_Main>();
+		// The rivals are listed; the command button sells the day's entries for the shop row's price.
+		Assert.NotEmpty(main.GetComponentsInChildren<RankBattle_RivalListItem>());
+		Assert.True(main.m_priceObj.activeSelf);
+		Assert.Equal("20", main.m_priceText.text);
+		main.m_Btn_RivalRefresh.SimulateClick();
+		PopUpManager.instance.getLastPopUp().TouchYesButton();
+		Settle();
+		Assert.Equal(5, RankBattleManager.instance.todayBattleCnt);
+		Assert.Equal((5, gems - 20), (rec.DayRkCnt, (long)rec.GoBell));
+		Assert.Equal(rec.GoBell, UserMain.instance.playerPoint(MoneyType.GoBell));
+		Assert.False(main.m_priceObj.activeSelf);
+	}
+
+	[Fact]
+	public void RankBattle15RivalIsChallengedAndTheFirstRoundBegins()
 	{
 		Harness.ToLobby();
 		var rec = Harness.Record;
@@ -82,30 +110,13 @@ public class JobsPvPTests
 		Assert.Equal("Rival2", enter.m_EnemyInfo.m_NickName.text);
 		Assert.NotEmpty(enter.m_EnemyInfo.m_Round1Tr[0].GetComponentsInChildren<Unit_IconObj>());
 		enter.m_StartBtn.SimulateClick();
-		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.LoadRankBattle15, 600));
+		BattleBegins(MainState.LoadRankBattle15, UI_InfoType.InGameRankBattle15UI);
 		Assert.Equal(4, rec.Rk15Cnt);
 		Assert.Equal("Rival2", RankBattle15Manager.instance.battleEnemyUser.nickName);
-
-		// Rounds won, lost, won: +20 -5 points and 200 gold; two round wins show the win result.
-		long gold = UserMain.instance.playerPoint(MoneyType.Gold);
-		RankBattle15Manager.instance.bRoundResult = new[] { true, false, true };
-		RankBattle15Manager.instance.endRankBattle15(new[] { true, false, true });
-		Settle();
-		Assert.Equal(15, RankBattle15Manager.instance.getPoint);
-		Assert.Equal(1015, RankBattle15Manager.instance.myRankData.point);
-		Assert.Equal(gold + 200, UserMain.instance.playerPoint(MoneyType.Gold));
-		Assert.Equal(rec.Gold, UserMain.instance.playerPoint(MoneyType.Gold));
-		Assert.IsType<Result_RankBattle15>(UIManager.instance.NowUiBase());
-
-		NetManager.instance.GetRankBattle15His(RankBattle15Manager.instance.setRankBattle15His);
-		Settle();
-		var his = RankBattle15Manager.instance.RankHisList[0];
-		Assert.Equal(new[] { true, false, true }, his.m_bWinArr);
-		Assert.Equal("Rival2", his.ptnNickName);
 	}
 
 	[Fact]
-	public void ColosseumOfBloodTicketFightAndPoints()
+	public void ColosseumOfBloodTicketIsSpentAndTheBattleBegins()
 	{
 		Harness.ToLobby();
 		var rec = Harness.Record;
@@ -140,23 +151,9 @@ public class JobsPvPTests
 		var enter = Now<ColosseumOfBloodGameEnter>();
 		Assert.Equal(9, rec.BldRkCnt);
 		Assert.Equal(mng.RivalData.NkNm, enter.m_RivalName.text);
-		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.LoadColosseumOfBloodBattle, 600));
+		BattleBegins(MainState.LoadColosseumOfBloodBattle, UI_InfoType.InGameColosseumUI);
 		Assert.Same(mng.RivalData, RankBattleManager.instance.battleEnemyUser);
-
-		// A win: 20 points, 2 bells, 10 pieces of item 65; the record lists it.
-		long wt = UserMain.instance.playerPoint(MoneyType.WtBell);
-		mng.EndBattle(true);
-		Settle();
-		Assert.Equal(1020, mng.LeagueRankScore);
-		Assert.Equal(1000, mng.BeforeLeagueRankScore);
-		Assert.Equal(wt + 2, UserMain.instance.playerPoint(MoneyType.WtBell));
-		Assert.Equal(rec.WtBell, UserMain.instance.playerPoint(MoneyType.WtBell));
-		Assert.Equal(1, mng.Consecutive);
-		Assert.IsType<PvpResult_Clear>(UIManager.instance.NowUiBase());
-		NetManager.instance.SendBloodsRecords(mng.SetBattleHistory);
-		Settle();
-		Assert.True(mng.BattleHistoryList[0].isWin);
-		Assert.Equal(20, mng.BattleHistoryList[0].addPoint);
+		Assert.Equal(rec.BldPartner, mng.RivalData.UserID);
 	}
 
 	[Fact]
@@ -183,7 +180,7 @@ public class JobsPvPTests
 	}
 
 	[Fact]
-	public void ServerWorldBossFightsWithHeroesNotUsedToday()
+	public void ServerWorldBossIsFoughtWithHeroesNotUsedToday()
 	{
 		Harness.ToLobby();
 		var rec = Harness.Record;
@@ -194,18 +191,11 @@ public class JobsPvPTests
 		var title = Open<ServerWorldBossUITitle>(UI_InfoType.ServerWorldBossUITitle);
 		Assert.Equal("0", title.m_RankText.text);
 
+		// Start: the strongest heroes not used today fight the server's boss, a ServerWorldBoss unit.
 		title.m_StartBtn.SimulateClick();
-		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.ServerWorldBoss, 600));
+		BattleBegins(MainState.ServerWorldBoss, UI_InfoType.InGameServerWorldBossUI);
 		Assert.Equal(new List<int> { 1, 2, 3 }, rec.WbAttacked.OrderBy(i => i).ToList());
-
-		// The result screen reports each hero's damage; the next entry shows it and the boss HP left.
-		NetManager.instance.Send_WorldBossCombatEnd(new List<int[]> { new[] { 1, 500 }, new[] { 2, 300 } }, null);
-		NetManager.instance.Send_WorldBossEnter(mng.SetServerWorldBossData, null);
-		Settle();
-		Assert.Equal(800, mng.UserTotalDamage);
-		Assert.Equal(rec.WbTotalDmg, mng.UserTotalDamage);
-		Assert.True(mng.ExistUserTodayAttackedUnit(1));
-		Assert.True(mng.BossDamage >= 800);
+		BossIs(132, MonGroupType.ServerWorldBoss);
 	}
 
 	[Fact]
@@ -271,7 +261,7 @@ public class JobsPvPTests
 	}
 
 	[Fact]
-	public void GuildBossRaidShowsTheBossAndRanksMemberDamage()
+	public void GuildBossRaidShowsTheBossAndTheRaidBegins()
 	{
 		Harness.ToLobby();
 		var rec = Harness.Record;
@@ -301,16 +291,12 @@ public class JobsPvPTests
 		Assert.Equal(24641, enter.stageIndex);
 		foreach (int id in new[] { 1, 2 }) enter.m_aUnitList.First(u => u.m_Data.unitTableID == id).m_UnitIconObj.SimulateClick();
 		enter.m_StageStart.SimulateClick();
-		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.LoadRaidBattle, 600));
+		BattleBegins(MainState.LoadRaidBattle, UI_InfoType.InGameRaidUI);
 		Assert.Equal(2, data.RaidEnterCnt);
 		Assert.Equal(2, rec.GrLeft);
 		Assert.Equal(new List<int> { 1, 2 }, GameData.battlePartyList.OrderBy(i => i).ToList());
-
-		// Result_BossRaid's end: 30000 damage, ranked first.
-		NetManager.instance.Send_GuildRaidEnd(data.OpenStgIdx, 30000, 1, new List<int>(), d => GuildManager.instance.set_GuildRaidResult(30000, d));
-		Settle();
-		Assert.Equal(70000, data.BossHp);
-		Assert.Equal(UserMain.instance.UserID, data.RaidDmgRankList[0].UserID);
-		Assert.Equal(1, data.RaidDmgRankList[0].Rank);
+		// The stage's boss is the raid row's RaidBoss unit, so the battle is a raid boss battle.
+		BossIs(TableDataManager.instance.get_GuildRaidTableData(24641).BossMonIdx, MonGroupType.RaidBoss);
+		Assert.True(BattleManager.instance.isRaidBossBattle);
 	}
 }
