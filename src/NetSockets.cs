@@ -337,7 +337,10 @@ public class NetSockets : MonoBehaviour
 		m_LobbyEndPos = _endPos;
 		byte _evol = 0, _skin = 0;
 		if (UserMain.instance.get_UnitDataDic.ContainsKey(_unitIdx))
+		{
 			_evol = (byte)UserMain.instance.get_UnitData(_unitIdx).evolutionNum;
+			_skin = (byte)UserMain.instance.get_UnitData(_unitIdx).useSkinNo;
+		}
 		int i = Begin(NETKIND.LOBBY_MOVE);
 		NETPACKET.InPutByte(m_SendBuf, ref i, (byte)_unitIdx);
 		NETPACKET.InPutByte(m_SendBuf, ref i, _evol);

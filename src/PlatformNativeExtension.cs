@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// The market's native side: store prices and the Play Games authorisation. The store has no
-/// product data here, so a price is null and the callers fall back to the cash table.
+/// The market's native side: store prices and the Play Games authorisation. The store's products
+/// are the cash store table's rows, each at its price column in won.
 /// </summary>
 public class PlatformNativeExtension
 {
@@ -20,10 +20,16 @@ public class PlatformNativeExtension
 	}
 
 	/// <summary>
-	/// [price text, currency, price in micro units] from the store, or null.
+	/// [price text, currency, price in micro units] from the store, or null for a product it
+	/// does not sell.
 	/// </summary>
 	public List<object> getProductPrice(string _productID)
 	{
+		foreach (CashStoreData t in TableDataManager.instance.Dic_CashStoreTable.Values)
+		{
+			if (t.productID == _productID && t.price > 0)
+				return new List<object> { string.Format("\u20a9{0:#,0}", t.price), "KRW", (long)t.price * 1000000 };
+		}
 		return null;
 	}
 

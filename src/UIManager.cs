@@ -536,11 +536,24 @@ public class UIManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The icon of a currency or item kind (TextData.UserPointSpriteName by MoneyType).
+	/// The icon of a reward: a unit, soul stone, material, item or equipment shows its table row's
+	/// sprite (named by the table id) from its kind's collection, as Item_IconObj does; an event
+	/// currency its CommonIcon; a point its TextData.UserPointSpriteName.
 	/// </summary>
 	public static void set_UserPointIconType(tk2dSprite _sprite, MoneyType _type, int _tableID = 0)
 	{
-		_sprite.SetSprite(TextData.UserPointSpriteName[(int)_type]);
+		MoneyType asset = _type;
+		if (_type == MoneyType.Mon || _type == MoneyType.SoStn)
+			asset = _tableID > 121 ? MoneyType.Unit_2 : MoneyType.Unit_1;
+		else if (_type == MoneyType.UpMtr && TableDataManager.instance.get_EquipmentMatTableData(_tableID) != null && TableDataManager.instance.get_EquipmentMatTableData(_tableID).isPiece)
+			asset = MoneyType.Equip;
+
+		if (TextData.TexCollectionAssetName(asset, true) != null)
+			AssetManager.instance.LoadSpriteCollection(asset, (string _name) => AssetManager.instance.setAssetSprite(_name, _sprite, _tableID.ToString()));
+		else if (_type == MoneyType.Post)
+			_sprite.SetSprite(TextData.getSpriteName(TextData.CommonIcon, _tableID));
+		else if ((int)_type < TextData.UserPointSpriteName.Length)
+			_sprite.SetSprite(TextData.UserPointSpriteName[(int)_type]);
 	}
 
 	public static void set_UserPointIconType(tk2dSprite _sprite, MoneyType _type, OutLinePrefab.OutLineType _outLine)

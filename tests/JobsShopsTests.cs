@@ -169,6 +169,9 @@ public class JobsShopsTests
 		var items = cash.m_ListTr.GetComponentsInChildren<CashShopListItem>();
 		Assert.Equal(3, items.Length);
 		var first = System.Array.Find(items, i => i.cashData.productID == "cash_1");
+		// The store (market 2) prices its products: each row shows the store's price text.
+		Assert.Equal("\u20a91,200", first.m_ItemPrice.text);
+		Assert.Equal("\u20a917,900", System.Array.Find(items, i => i.cashData.productID == "cash_3").m_ItemPrice.text);
 		long gems = UserMain.instance.playerPoint(MoneyType.GoBell);
 
 		first.m_Collider.SimulateClick();
