@@ -240,6 +240,9 @@ public class UIManager : MonoBehaviour
 		}
 		else
 		{
+			// FreeCompany's boss and squad stand under the battle HUD's unit parents (UnitManager).
+			if (_type == UI_InfoType.InGameFreeCompanyUI_2 && m_pGameUI == null)
+				m_pGameUI = load_Obj("GameUI", transform).GetComponent<GameUIControl>();
 			GameObject obj = load_Obj(_type.ToString(), transform);
 			ui = make_UIBase(_type, obj);
 		}

@@ -35,6 +35,14 @@ namespace GameServer
 		/// </summary>
 		public readonly List<int[]> NoticePages = new List<int[]>();
 
+		// The click objects' rewards (ClickUIType 1-4): [type, 1 once paid].
+		static List<object> uiRewards(Player p)
+		{
+			List<object> rows = new List<object>();
+			for (int t = 1; t <= 4; t++) rows.Add(new List<object> { t, p.UIRewards.Contains(t) ? 1 : 0 });
+			return rows;
+		}
+
 		Dictionary<string, object> noticePages()
 		{
 			List<object> lst = new List<object>();

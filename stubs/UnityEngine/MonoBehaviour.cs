@@ -244,6 +244,7 @@ namespace UnityEngine
 			Time.s_Time += Time.s_DeltaTime;
 			Time.s_UnscaledTime += FixedDeltaTime;
 			Time.s_Realtime += FixedDeltaTime;
+			Input.NextFrame();
 
 			MonoBehaviour[] all = s_Behaviours.ToArray();
 			s_Phase = Coroutine.Phase.Fixed;
@@ -349,6 +350,7 @@ namespace UnityEngine
 			PlayerPrefs.ResetCache();
 			Resources.ClearCache();
 			SceneManagement.SceneManager.ResetScene();
+			Input.Reset();
 			QuitRequested = false;
 			s_QuitNotified = false;
 		}

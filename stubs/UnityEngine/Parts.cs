@@ -170,7 +170,8 @@ namespace UnityEngine
 			}
 		}
 		internal virtual Bounds LocalBounds => new Bounds(Vector3.zero, Vector3.zero);
-		// Ray against the collider's box in its own space (slab test).
+		// Ray against the collider's box in its own space (slab test). As in Unity, a ray that
+		// starts inside the collider does not hit it.
 		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
 		{
 			hitInfo = new RaycastHit();
@@ -178,6 +179,7 @@ namespace UnityEngine
 			Matrix4x4 w2l = transform.worldToLocalMatrix;
 			Vector3 o = w2l.MultiplyPoint3x4(ray.origin), d = w2l.MultiplyVector(ray.direction);
 			Bounds b = LocalBounds;
+			if (b.Contains(o)) return false;
 			float tmin = 0f, tmax = maxDistance;
 			for (int i = 0; i < 3; i++)
 			{

@@ -263,16 +263,51 @@ namespace UnityEngine
 		public TouchPhase phase { get; set; }
 	}
 
+	// A pointer (mouse or one finger) whose state the host sets: each Press/Move/Release takes one
+	// coming frame, so a tap is the button down one frame and up the next at one screen point.
 	public static class Input
 	{
-		public static Vector3 mousePosition => Vector3.zero;
-		public static int touchCount => 0;
-		public static Touch[] touches => new Touch[0];
-		public static bool GetMouseButton(int button) => false;
-		public static bool GetMouseButtonDown(int button) => false;
-		public static bool GetMouseButtonUp(int button) => false;
+		struct Sample { public bool held; public Vector3 position; }
+		static readonly Queue<Sample> s_Queue = new Queue<Sample>();
+		static Sample s_Prev, s_Cur, s_Last;
+
+		public static void Press(Vector3 screenPoint) => Add(true, screenPoint);
+		public static void Move(Vector3 screenPoint) => Add(s_Last.held, screenPoint);
+		public static void Release() => Add(false, s_Last.position);
+		public static void Tap(Vector3 screenPoint) { Press(screenPoint); Release(); }
+		static void Add(bool held, Vector3 p)
+		{
+			s_Last = new Sample { held = held, position = new Vector3(p.x, p.y, 0f) };
+			s_Queue.Enqueue(s_Last);
+		}
+		// Called by EngineHost at the start of each frame.
+		internal static void NextFrame()
+		{
+			s_Prev = s_Cur;
+			if (s_Queue.Count > 0) s_Cur = s_Queue.Dequeue();
+		}
+		internal static void Reset() { s_Queue.Clear(); s_Prev = s_Cur = s_Last = new Sample(); }
+
+		public static Vector3 mousePosition => s_Cur.position;
+		public static bool GetMouseButton(int button) => button == 0 && s_Cur.held;
+		public static bool GetMouseButtonDown(int button) => button == 0 && s_Cur.held && !s_Prev.held;
+		public static bool GetMouseButtonUp(int button) => button == 0 && !s_Cur.held && s_Prev.held;
+		public static int touchCount => s_Cur.held || s_Prev.held ? 1 : 0;
+		public static Touch[] touches
+		{
+			get
+			{
+				if (touchCount == 0) return new Touch[0];
+				Vector3 d = s_Cur.position - s_Prev.position;
+				TouchPhase phase = GetMouseButtonDown(0) ? TouchPhase.Began : GetMouseButtonUp(0) ? TouchPhase.Ended
+					: d != Vector3.zero ? TouchPhase.Moved : TouchPhase.Stationary;
+				return new[] { new Touch { position = s_Cur.position, deltaPosition = phase == TouchPhase.Began ? Vector2.zero : (Vector2)d, phase = phase } };
+			}
+		}
 		public static bool GetKeyDown(KeyCode key) => false;
-		public static float GetAxis(string axisName) => 0f;
+		// "Mouse X"/"Mouse Y": the pointer's move this frame.
+		public static float GetAxis(string axisName) => axisName == "Mouse X" ? s_Cur.position.x - s_Prev.position.x
+			: axisName == "Mouse Y" ? s_Cur.position.y - s_Prev.position.y : 0f;
 	}
 
 }

@@ -1,6 +1,8 @@
-// Stand-in for Anti-Cheat Toolkit (CodeStage ACTk): ObscuredInt/Float/Double/Bool keep their value XOR-masked with a random key.
+// Stand-in for Anti-Cheat Toolkit (CodeStage ACTk): ObscuredInt/Float/Double/Bool keep their value XOR-masked with a
+// random key beside a plain decoy; a read that finds the decoy changed (a memory editor's work) reports to the
+// ObscuredCheatingDetector.
 using System;
-using System.Globalization;
+using CodeStage.AntiCheat.Detectors;
 
 namespace CodeStage.AntiCheat.ObscuredTypes
 {
@@ -25,14 +27,21 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 	{
 		int currentCryptoKey;
 		int hiddenValue;
+		int fakeValue;
 
 		ObscuredInt(int value)
 		{
 			currentCryptoKey = ObscuredKey.Next();
 			hiddenValue = value ^ currentCryptoKey;
+			fakeValue = value;
 		}
 
-		int InternalDecrypt() { return hiddenValue ^ currentCryptoKey; }
+		int InternalDecrypt()
+		{
+			int value = hiddenValue ^ currentCryptoKey;
+			if (value != fakeValue) ObscuredCheatingDetector.Report();
+			return value;
+		}
 
 		public static implicit operator ObscuredInt(int value) { return new ObscuredInt(value); }
 		public static implicit operator int(ObscuredInt value) { return value.InternalDecrypt(); }
@@ -53,14 +62,21 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 	{
 		int currentCryptoKey;
 		int hiddenValue;
+		float fakeValue;
 
 		ObscuredFloat(float value)
 		{
 			currentCryptoKey = ObscuredKey.Next();
 			hiddenValue = BitConverter.SingleToInt32Bits(value) ^ currentCryptoKey;
+			fakeValue = value;
 		}
 
-		float InternalDecrypt() { return BitConverter.Int32BitsToSingle(hiddenValue ^ currentCryptoKey); }
+		float InternalDecrypt()
+		{
+			int bits = hiddenValue ^ currentCryptoKey;
+			if (bits != BitConverter.SingleToInt32Bits(fakeValue)) ObscuredCheatingDetector.Report();
+			return BitConverter.Int32BitsToSingle(bits);
+		}
 
 		public static implicit operator ObscuredFloat(float value) { return new ObscuredFloat(value); }
 		public static implicit operator float(ObscuredFloat value) { return value.InternalDecrypt(); }
@@ -81,14 +97,21 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 	{
 		long currentCryptoKey;
 		long hiddenValue;
+		double fakeValue;
 
 		ObscuredDouble(double value)
 		{
 			currentCryptoKey = ObscuredKey.NextLong();
 			hiddenValue = BitConverter.DoubleToInt64Bits(value) ^ currentCryptoKey;
+			fakeValue = value;
 		}
 
-		double InternalDecrypt() { return BitConverter.Int64BitsToDouble(hiddenValue ^ currentCryptoKey); }
+		double InternalDecrypt()
+		{
+			long bits = hiddenValue ^ currentCryptoKey;
+			if (bits != BitConverter.DoubleToInt64Bits(fakeValue)) ObscuredCheatingDetector.Report();
+			return BitConverter.Int64BitsToDouble(bits);
+		}
 
 		public static implicit operator ObscuredDouble(double value) { return new ObscuredDouble(value); }
 		public static implicit operator double(ObscuredDouble value) { return value.InternalDecrypt(); }
@@ -109,14 +132,21 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 	{
 		byte currentCryptoKey;
 		int hiddenValue;
+		bool fakeValue;
 
 		ObscuredBool(bool value)
 		{
 			currentCryptoKey = (byte)(ObscuredKey.Next() % 150 + 100);
 			hiddenValue = (value ? 213 : 181) ^ currentCryptoKey;
+			fakeValue = value;
 		}
 
-		bool InternalDecrypt() { return (hiddenValue ^ currentCryptoKey) == 213; }
+		bool InternalDecrypt()
+		{
+			bool value = (hiddenValue ^ currentCryptoKey) == 213;
+			if (value != fakeValue) ObscuredCheatingDetector.Report();
+			return value;
+		}
 
 		public static implicit operator ObscuredBool(bool value) { return new ObscuredBool(value); }
 		public static implicit operator bool(ObscuredBool value) { return value.InternalDecrypt(); }

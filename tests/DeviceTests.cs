@@ -1,0 +1,143 @@
+using System.Diagnostics;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Taps that the game reads from Input (the engine's pointer, moved as a finger would be) on its
+/// 3D objects, and the anti-cheat warning.
+/// </summary>
+public class DeviceTests
+{
+	/// <summary>
+	/// A tap on a 3D object at its point on the screen: down one frame, up the next.
+	/// </summary>
+	static void Tap(Transform target)
+	{
+		Input.Tap(Camera.main.WorldToScreenPoint(target.position));
+		Harness.RunUntil(() => false, 2);
+	}
+
+	static Transform Gate(DungeonMapType type) => CastleManager.instance.get_mapObj().GetComponent<DungeonMapPosData>().DungeonObjPos[(int)type];
+
+	/// <summary>
+	/// The player's level is the server's, read at login: the record is raised, the app quits and
+	/// starts again on the same device, which signs in by itself, and Start goes to the lobby.
+	/// </summary>
+	static void ToLobbyAtLevel(int level)
+	{
+		Harness.ToLobby();
+		Harness.Record.Level = level;
+		EngineHost.QuitRequested = true;
+		EngineHost.Step();
+		EngineHost.Reset();
+		new GameObject("Main").AddComponent<Main>();
+		Assert.True(Harness.RunUntil(() => TitleManager.instance != null && TitleManager.instance.state == TITLESTATE.GameLoginWait, 600));
+		Harness.RunUntil(() => false, 5);
+		Object.FindObjectOfType<TitleUIControl>().m_GameStartButton.SimulateClick();
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu));
+		Assert.Equal(level, UserMain.instance.playerLv);
+		// The lobby's map is up once its loading screen goes.
+		Assert.True(Harness.RunUntil(() => CastleManager.instance.isMapInfo() && !UIManager.instance.GetLoadingUIActive(), 300));
+	}
+
+	/// <summary>
+	/// The Guardian gate (level 9) asks for the squad and the boss, the camera turns to the gate,
+	/// and the fight starts.
+	/// </summary>
+	static FreeCompanyManager_2 ToFreeCompanyFight()
+	{
+		ToLobbyAtLevel(20);
+		Tap(Gate(DungeonMapType.Guardian));
+		var fc = FreeCompanyManager_2.instance;
+		Assert.True(Harness.RunUntil(() => fc.freeCompanyState == FreeCompanyState.FreeCompanyBattle && fc.monsterCon.bLoadCom, 600), "state " + fc.freeCompanyState);
+		Assert.IsType<FreeCompanyUI_2>(UIManager.instance.NowUiBase());
+		return fc;
+	}
+
+	[Fact]
+	public void LobbyClickObjectPaysItsRewardOnce()
+	{
+		Harness.ToLobby();
+		Transform click = Object.FindObjectOfType<UIClickObj>().transform;
+		int gems = Harness.Record.GoBell;
+		// Talk lines at 1, 10, 30, 50, 70, 100 and 110 taps; the 100th asks for the reward.
+		for (int i = 0; i < 110; i++) Tap(click);
+		Harness.Settle(10);
+		Assert.Equal(gems + 50, Harness.Record.GoBell);
+		Assert.Equal(gems + 50, UserMain.instance.playerPoint(MoneyType.GoBell));
+		Assert.True(UserMain.instance.get_UIClickReward(ClickUIType.Lobby));
+
+		// Another hundred taps only talk.
+		for (int i = 0; i < 100; i++) Tap(click);
+		Harness.Settle(10);
+		Assert.Equal(gems + 50, Harness.Record.GoBell);
+		Assert.Equal(gems + 50, UserMain.instance.playerPoint(MoneyType.GoBell));
+	}
+
+	[Fact]
+	public void DailyGateOpensItsDungeonScreen()
+	{
+		ToLobbyAtLevel(20);
+		Tap(Gate(DungeonMapType.DayDungeon));
+		// The camera turns to the gate for 0.8 s, then the lobby gives way to the daily dungeons.
+		Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
+		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is Dungeon_Daily, 60));
+	}
+
+	[Fact]
+	public void TappingFreeCompanyBossDealsDamageAndBringsItsLoot()
+	{
+		var fc = ToFreeCompanyFight();
+		Transform boss = fc.monsterCon.obj.transform;
+		int hp = fc.monsterCon.hp;
+		Tap(boss);
+		Assert.True(fc.monsterCon.hp < hp);
+
+		long gold = Harness.Record.Gold;
+		for (int i = 0; i < 200 && fc.freeCompanyState == FreeCompanyState.FreeCompanyBattle; i++) Tap(boss);
+		Assert.Equal(0, fc.monsterCon.hp);
+		// The boss falls: the reward request brings its gold and a promotion material, they drop,
+		// then the result screen lists them.
+		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is UI_FreeCompanyResult, 600), "state " + fc.freeCompanyState);
+		Assert.Equal(1, Harness.Record.FcRounds[1]["RwdFlg"]);
+		Assert.True(Harness.Record.Gold > gold);
+		Assert.Equal(Harness.Record.Gold, UserMain.instance.playerPoint(MoneyType.Gold));
+		Assert.Equal(2, fc.rewardItemList.Count);
+	}
+
+	[Fact]
+	public void MemoryEditedValueShowsHackWarningAndQuits()
+	{
+		var fc = ToFreeCompanyFight();
+		// A memory editor finds the boss's HP as a plain number and writes 1 there.
+		var field = typeof(FreeCompanyUnitController).GetField("m_nHp", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+		object hp = field.GetValue(fc.monsterCon);
+		hp.GetType().GetField("fakeValue", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(hp, 1);
+		field.SetValue(fc.monsterCon, hp);
+
+		Tap(fc.monsterCon.obj.transform);
+		var warning = Assert.IsType<NormalPopControl>(PopUpManager.instance.getLastPopUp());
+		Assert.Equal(TextData.PopUpText[41], warning.mainText.text);
+		Assert.False(EngineHost.QuitRequested);
+		warning.btn_OK.SimulateClick();
+		Assert.True(EngineHost.QuitRequested);
+	}
+
+	/// <summary>
+	/// The speed-hack detector compares the tick clock with the wall clock about once a second.
+	/// The engine's time is no measure: here it runs far ahead (frames are stepped as fast as they
+	/// compute), and the game scales it itself.
+	/// </summary>
+	[Fact]
+	public void EngineTimeRunningAheadIsNoSpeedHack()
+	{
+		Harness.ToLobby();
+		var wall = Stopwatch.StartNew();
+		float start = Time.time;
+		Harness.RunUntil(() => wall.Elapsed.TotalSeconds > 3.3, int.MaxValue);
+		Assert.True(Time.time - start > 2 * wall.Elapsed.TotalSeconds);
+		Assert.True(CodeStage.AntiCheat.Detectors.SpeedHackDetector.Instance.IsRunning);
+		Assert.DoesNotContain(Object.FindObjectsOfType<NormalPopControl>(), p => p.mainText.text == TextData.PopUpText[41]);
+		Assert.False(EngineHost.QuitRequested);
+	}
+}
