@@ -606,6 +606,8 @@ public class UIManager : MonoBehaviour
 		case UI_InfoType.Inventory_Main:			return add<UI_Inventory>(_obj);
 		case UI_InfoType.Material_InfoWindow:		return add<Material_InfoWindow>(_obj);
 		case UI_InfoType.Equipment_InfoWindow:		return add<Equipment_InfoWindow>(_obj);
+		case UI_InfoType.UseEtcItemWindow:			return add<UseEtcItemWindow>(_obj);
+		case UI_InfoType.ChargeTeamExpWindow:		return add<ChargeTeamExpWindow>(_obj);
 		case UI_InfoType.ChargeTeamExpResult:		return add<ChargeTeamExpResult>(_obj);
 		case UI_InfoType.AlchemyGacha:				return add<UI_AlchemyGacha>(_obj);
 

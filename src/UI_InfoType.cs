@@ -183,7 +183,9 @@ public enum UI_InfoType
 	OverlapPackageUI = 174,
 	OverlapPackgeUI1 = 175,
 	PackageUI1 = 176,
-	Max = 177,
+	UseEtcItemWindow = 177,
+	ChargeTeamExpWindow = 178,
+	Max = 179,
 }
 
 public enum UI_Type

@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// Inventory screen (Inventory_Main). Tabs: promotion materials, equipment materials, other items
 /// (exp items, boxes), soul stone pieces, alchemy stones; each shows the held kinds as item icons
-/// with their counts. An icon opens its sell window; a sale or use redraws the tab.
+/// with their counts. An icon opens its sell window, a box or team exp item its use window; a sale
+/// or use redraws the tab.
 /// </summary>
 public class UI_Inventory : UIBase
 {
@@ -90,6 +91,12 @@ public class UI_Inventory : UIBase
 
 	void TouchIcon(Item_IconObj _icon)
 	{
+		// Boxes (97-100) and team exp items (86, 87) open the use window that lists their kind.
+		if (_icon.type == MoneyType.EtcIt && (_icon.tableID >= 97 && _icon.tableID <= 100 || _icon.tableID == 86 || _icon.tableID == 87))
+		{
+			UIManager.instance.addUIMenu(_icon.tableID >= 97 ? UI_InfoType.UseEtcItemWindow : UI_InfoType.ChargeTeamExpWindow);
+			return;
+		}
 		GameObject obj = Instantiate(Resources.Load("UI_RH/ItemSellWindow")) as GameObject;
 		obj.GetComponent<ItemSellWindow>().set_Data(_icon.tableID, _icon.type, ItemSellReceive);
 	}

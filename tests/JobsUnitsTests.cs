@@ -101,33 +101,45 @@ public class JobsUnitsTests
 	[Fact]
 	public void EvolveTradePiecesAndTranscend()
 	{
-		var main = OpenUnit(1);
+		// Hero 1 at six stars with 310 pieces and the gold for the seventh star (table 6: 300 pieces,
+		// 200000 gold) and a first transcendence (table 32: 10 stones, 10000 gold).
+		var main = OpenUnit(1, account => { account.Units[1].EvIdx = 6; account.Units[1].SoStn = 310; account.Gold = 210000; });
 		UnitData unit = main.m_UnitData;
-		Assert.Equal(30, (int)unit.piece);
 		Assert.True(main.EvolutionObj.activeSelf);
 		Assert.False(main.TranscendObj.activeSelf);
-		Assert.True(main.m_Btn_Evolution.SimulateClick());
-		Yes();
-		Assert.True(Until(() => unit.evolutionNum == 2));
-		Assert.Equal("10", main.m_HaveSoStone.text.Split('/')[0].Trim());
-		Assert.Equal(2, Harness.Record.Units[1].EvIdx);
-		Assert.Equal(10, Harness.Record.Units[1].SoStn);
-		// No game code opens the trade window (the inventory's soul stone tab opens the sell window), so it is made here.
+		// Ten pieces for ten transcend stones, the count typed. No game code opens the trade window
+		// (the inventory's soul stone tab opens the sell window), so it is made here.
 		var trade = Object.Instantiate(Resources.Load("UI_RH/TradeTranscendStoneWindow") as GameObject).GetComponent<TradeTranscendStoneWindow>();
 		Harness.RunUntil(() => false, 2);
-		int got = -1;
-		trade.set_Data(1, MoneyType.SoStn, (id, type, have) => got = have);
-		trade.m_MaxBtn.SimulateClick();
-		trade.BtnTrade.SimulateClick();
-		Assert.True(Until(() => got >= 0));
-		Assert.Equal(10, (int)UserMain.instance.playerPoint(MoneyType.TranscendStone));
+		var got = new List<int>();
+		trade.set_Data(1, MoneyType.SoStn, (id, type, have) => got.Add(have));
+		trade.TK2DTextInput.SubmitKeyboard("10");
+		Harness.RunUntil(() => false, 2);
+		Assert.True(trade.BtnTrade.SimulateClick());
+		Assert.True(Until(() => got.Count == 2));
+		Assert.Equal(new[] { 300, 10 }, got);
+		Assert.Equal(10, Harness.Record.TrdStn);
+		Assert.Equal(300, Harness.Record.Units[1].SoStn);
+		// The seventh star, the top (MAX_UNIT_EVOLUTION_NUM): the transcend panel takes the evolution
+		// panel's place, its button lit by the stones held.
+		Assert.True(main.m_Btn_Evolution.SimulateClick());
+		Yes();
+		Assert.True(Until(() => unit.evolutionNum == 7));
+		Assert.Equal(7, Harness.Record.Units[1].EvIdx);
 		Assert.Equal(0, Harness.Record.Units[1].SoStn);
-		// The transcend button shows from seven stars (SetEvolutionTranscendView); evolution stops at
-		// six (table 6, MAX_UNIT_EVOLUTION_NUM), so the request goes out as TranscendPopupResult sends it.
-		Harness.Record.Gold += 10000;
-		Send(del => NetManager.instance.SendSetMonTrans(1, del));
+		Assert.False(main.EvolutionObj.activeSelf);
+		Assert.True(main.TranscendObj.activeSelf);
+		Assert.True(main.BtnTranscend.gameObject.activeSelf);
+		Assert.True(main.BtnTranscend.SimulateClick());
+		Yes();
+		Assert.True(Until(() => unit.TranscendCount == 1));
 		Assert.Equal(1, Harness.Record.Units[1].TrsCnt);
 		Assert.Equal(0, Harness.Record.TrdStn);
+		Assert.Equal(0, Harness.Record.Gold);
+		Assert.Equal("+1", main.TxtTranscendCnt.text);
+		// The second needs 20 stones: the panel offers the stone exchange instead.
+		Assert.False(main.BtnTranscend.gameObject.activeSelf);
+		Assert.True(main.BtnTranscendStoneChange.gameObject.activeSelf);
 	}
 
 	[Fact]
@@ -177,6 +189,48 @@ public class JobsUnitsTests
 	}
 
 	[Fact]
+	public void InventoryBoxesOpenAndTeamExpItemsLevelThePlayer()
+	{
+		// Two boxes of promotion material 1 (97: three a box) and a team exp item (86: 150 exp).
+		ToLobbyAs(account => { account.EtcIt[97] = 2; account.EtcIt[86] = 1; });
+		Harness.RunUntil(() => false, 2);
+		Assert.True(UIManager.instance.BotUiCont.m_aMenu_ListButton[0].SimulateClick());
+		var inv = Assert.IsType<UI_Inventory>(UIManager.instance.NowUiBase());
+		Harness.RunUntil(() => false, 2);
+		Assert.True(inv.m_TabBtns[(int)UI_Inventory.InvenTab.EtcItem].SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		// A box's icon opens the box window; Max, then use: both boxes open.
+		Assert.True(inv.iconList.Single(i => i.tableID == 97).m_Collider.SimulateClick());
+		var box = Assert.IsType<UseEtcItemWindow>(UIManager.instance.NowUiBase());
+		Harness.RunUntil(() => false, 2);
+		Assert.True(box.m_MaxBtn.SimulateClick());
+		Assert.True(box.m_Btn_Sell.SimulateClick());
+		Assert.True(Until(() => PopUpManager.instance.getLastPopUp() is RewardPopUp));
+		var reward = (RewardPopUp)PopUpManager.instance.getLastPopUp();
+		var icon = Assert.Single(reward.m_ItemIconTr.GetComponentsInChildren<Item_IconObj>());
+		Assert.Equal((MoneyType.PmtMtr, 1), (icon.type, icon.tableID));
+		Assert.Equal(0, Harness.Record.EtcIt[97]);
+		Assert.Equal(5 + 6, Harness.Record.PmtMtr[1]);
+		Assert.Equal(11, UserMain.instance.get_UpgradeUnitMatCount(1));
+		// No box left: the window closes and the tab lists the items held.
+		Assert.True(reward.m_OkBtn.SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		Assert.Same(inv, UIManager.instance.NowUiBase());
+		Assert.DoesNotContain(inv.iconList, i => i.tableID == 97);
+		// The team exp item: level 1 ends at 100 team exp (table 5), so 150 makes level 2.
+		Assert.True(inv.iconList.Single(i => i.tableID == 86).m_Collider.SimulateClick());
+		var exp = Assert.IsType<ChargeTeamExpWindow>(UIManager.instance.NowUiBase());
+		Harness.RunUntil(() => false, 2);
+		Assert.True(exp.m_Btn_Sell.SimulateClick());
+		Assert.True(Until(() => UIManager.instance.NowUiBase() is ChargeTeamExpResult));
+		Assert.EndsWith(": 2", ((ChargeTeamExpResult)UIManager.instance.NowUiBase()).TxtAfterLevel.text);
+		Assert.Equal((2, 150L), (Harness.Record.Level, Harness.Record.Exp));
+		Assert.Equal((2, 150), (UserMain.instance.playerLv, UserMain.instance.playerExp));
+		Assert.Equal(0, Harness.Record.EtcIt[86]);
+		Assert.DoesNotContain(inv.iconList, i => i.tableID == 86);
+	}
+
+	[Fact]
 	public void SkinBuyAndWear()
 	{
 		var list = OpenUnitList();
@@ -202,20 +256,76 @@ public class JobsUnitsTests
 		Assert.Equal(1, Harness.Record.Units[1].ApySknNum);
 	}
 
-	[Fact]
-	public void BoardPostRateAndDelete()
+	static readonly System.Net.Http.HttpClient s_http = new System.Net.Http.HttpClient();
+
+	/// <summary>
+	/// Another player, signed up over the server's web API, posts on a unit's board.
+	/// </summary>
+	static void PostByAnother(int unit, string text)
 	{
-		var main = OpenUnit(2);
-		var boardData = UnitBoardMain.instance;
-		// The keyboard stand-in returns no typed text, so the post goes out as UI_UnitBoard.sendWrite sends it.
-		Send(del => NetManager.instance.Send_writeBoard(2, boardData.EncodeBoardText("great tank"), d => { boardData.setWriteResult("great tank", d); del(d); }));
+		string kakao = "U" + System.Guid.NewGuid().ToString("N");
+		string Post(string request, string json) => s_http.PostAsync(Harness.s_web.WebURL + "/Member/" + request + "/",
+			new System.Net.Http.FormUrlEncodedContent(new Dictionary<string, string> { { "data", json } })).Result.Content.ReadAsStringAsync().Result;
+		Post("SetMemberJoin", "{\"KakaoID\":\"" + kakao + "\",\"NickName\":\"" + text + "\"}");
+		Post("SetMemberLogin", "{\"KakaoID\":\"" + kakao + "\"}");
+		var p = Harness.s_web.FindNick(text);
+		Post("SetBrd", "{\"UserID\":" + p.UserID + ",\"SessionID\":\"" + p.SessionID + "\",\"MonIdx\":" + unit + ",\"BrdTxt\":\"" + text + "\",\"IdxCd\":0}");
+	}
+
+	static UI_UnitBoard OpenBoard(UI_UnitMain main)
+	{
 		Assert.True(main.m_TouchBoard.SimulateClick());
 		Assert.True(Until(() => UIManager.instance.NowUiBase() is UI_UnitBoard));
-		var board = (UI_UnitBoard)UIManager.instance.NowUiBase();
+		Harness.RunUntil(() => false, 2);
+		return (UI_UnitBoard)UIManager.instance.NowUiBase();
+	}
+
+	static UnitBoardListItem Post(UI_UnitBoard board, string text) =>
+		board.m_listTrans.GetComponentsInChildren<UnitBoardListItem>().Single(i => i.m_text.text == text);
+
+	[Fact]
+	public void BoardPostLikeRateAndDelete()
+	{
+		// Two other players' posts on hero 2's board, the newer below the player's own.
+		string first = "first" + System.Guid.NewGuid().ToString("N").Substring(0, 6), second = "second" + System.Guid.NewGuid().ToString("N").Substring(0, 6);
+		PostByAnother(2, first);
+		PostByAnother(2, second);
+		var main = OpenUnit(2);
+		var boardData = UnitBoardMain.instance;
+		var board = OpenBoard(main);
 		Assert.Equal("Unit 2", board.m_unitName.text);
+		// Write: the device keyboard opens; what is typed shows as it is typed and goes out on Done.
+		Assert.True(board.m_writeBtn.SimulateClick());
+		var keyboard = TouchScreenKeyboard.current;
+		Harness.RunUntil(() => false, 2);
+		Assert.Null(boardData.myBoardData);
+		keyboard.text = "great tank";
+		Harness.RunUntil(() => false, 2);
+		Assert.Equal("great tank", board.m_pInputText.text);
+		keyboard.Done();
+		Assert.True(Until(() => boardData.myBoardData != null));
+		Harness.RunUntil(() => false, 2);
 		Assert.False(board.m_writeBtn.gameObject.activeSelf);
-		var item = Assert.Single(board.m_listTrans.GetComponentsInChildren<UnitBoardListItem>());
-		Assert.Equal("great tank", item.m_text.text);
+		Assert.Equal(new[] { "great tank", second, first }, board.m_listTrans.GetComponentsInChildren<UnitBoardListItem>().Select(i => i.m_text.text).Take(3));
+		// One like a unit: the first post's lights its icon; the second's is refused until it is taken back.
+		Assert.True(Post(board, first).m_goodBtn.SimulateClick());
+		Assert.True(Until(() => Post(board, first).m_goodCnt.text == "1"));
+		Assert.Equal("Hero_board_1_on", Post(board, first).m_goodIcon.CurrentSprite.name);
+		Assert.True(Post(board, second).m_goodBtn.SimulateClick());
+		Harness.Settle(5);
+		Assert.Equal("0", Post(board, second).m_goodCnt.text);
+		// The like is the player's on the next visit too.
+		Assert.True(board.m_closeBtn.SimulateClick());
+		board = OpenBoard(main);
+		Assert.Equal("Hero_board_1_on", Post(board, first).m_goodIcon.CurrentSprite.name);
+		Assert.True(Post(board, second).m_goodBtn.SimulateClick());
+		Harness.Settle(5);
+		Assert.Equal("0", Post(board, second).m_goodCnt.text);
+		Assert.True(Post(board, first).m_goodBtn.SimulateClick());
+		Assert.True(Until(() => Post(board, first).m_goodCnt.text == "0"));
+		Assert.Equal("Hero_board_1_off", Post(board, first).m_goodIcon.CurrentSprite.name);
+		Assert.True(Post(board, second).m_goodBtn.SimulateClick());
+		Assert.True(Until(() => Post(board, second).m_goodCnt.text == "1"));
 		// Rating: the fourth star, then OK.
 		Assert.True(board.m_starBtn.SimulateClick());
 		var stars = Assert.IsType<UnitBoardStarPop>(PopUpManager.instance.getLastPopUp());
@@ -226,10 +336,10 @@ public class JobsUnitsTests
 		Assert.Equal(26f, board.m_starSprite[3].dimensions.x);
 		Assert.Equal(0f, board.m_starSprite[4].dimensions.x);
 		Harness.RunUntil(() => false, 2);
-		Assert.True(item.m_deleteBtn.SimulateClick());
+		Assert.True(Post(board, "great tank").m_deleteBtn.SimulateClick());
 		Yes();
 		Assert.True(Until(() => boardData.myBoardData == null));
-		Assert.Empty(boardData.normalList);
+		Assert.DoesNotContain(boardData.normalList, b => b.BrdTxt == "great tank");
 	}
 
 	[Fact]
@@ -276,7 +386,8 @@ public class JobsUnitsTests
 		// Skill 11 tops out at 100, so levels are not shifted: level 1 costs nothing (table 56
 		// starts at key 1), level 2 costs 100 gold.
 		Assert.Equal("0", rows[0].m_SkillPrice.text);
-		rows = SkillRows(OpenUnit(1, account => account.Level = 5));
+		// At level 5 with hero 1 at level 3: a skill levels while the hero's level is above its own.
+		rows = SkillRows(OpenUnit(1, account => { account.Level = 5; account.Units[1].MonLv = 3; }));
 		Assert.True(rows[0].m_Btn_SkillUp.enabled);
 		Assert.True(rows[0].m_Btn_SkillUp.SimulateClick());
 		Assert.True(Until(() => UserMain.instance.get_UnitData(1).skillLevelArr[0] == 2));
@@ -292,6 +403,12 @@ public class JobsUnitsTests
 		Assert.Equal(3, Harness.Record.Units[1].SkLv[0]);
 		Assert.Equal(8, Harness.Record.SkPo);
 		Assert.Equal(9900, Harness.Record.Gold);
+		// Skill level 3 on a level-3 hero: refused.
+		Harness.RunUntil(() => false, 2);
+		Assert.False(rows[0].m_Btn_SkillUp.enabled);
+		Assert.False(rows[0].m_Btn_SkillUp.SimulateClick());
+		Harness.RunUntil(() => false, 30);
+		Assert.Equal(3, Harness.Record.Units[1].SkLv[0]);
 	}
 
 	// The unit screen's exp-item button: the potion window lists the heroes; a tap on a card uses one potion on it.
@@ -345,14 +462,20 @@ public class JobsUnitsTests
 		var main = OpenUnit(1, account => { account.Units[1].EvIdx = 4; account.EtcIt[65] = 2; });
 		Assert.True(main.m_aBtn_Tab[2].SimulateClick());
 		Harness.RunUntil(() => false, 2);
-		var row = ((UI_UnitPolishing)main.m_aTab[2]).m_ListTr.GetComponentsInChildren<UnitPolishingListItem>()[0];
+		var rows = ((UI_UnitPolishing)main.m_aTab[2]).m_ListTr.GetComponentsInChildren<UnitPolishingListItem>();
+		Assert.Equal(4, rows.Length);
+		var row = rows[0];
 		Assert.False(row.m_lockMaskObj.gameObject.activeSelf);
+		Assert.True(rows[1].m_lockMaskObj.gameObject.activeSelf);
 		Assert.True(row.m_polishingBtn.SimulateClick());
 		Assert.True(Until(() => row.m_applyBtn.gameObject.activeSelf));
 		Assert.Equal(1, UserMain.instance.get_PolishingTk(1));
 		var his = UserMain.instance.getUnitPolHis().UnitPolHisDic[4];
 		Assert.Equal(1, UserMain.instance.getUnitPolHis().MonIdx);
 		Assert.All(his.Take(3), v => Assert.InRange(v, 0, 10));
+		// The redraw after the roll reads every star's pending change: the locked stars show none.
+		Assert.Equal(new[] { 5, 6, 7 }, UserMain.instance.getUnitPolHis().UnitPolHisDic.Keys.Where(k => k > 4).OrderBy(k => k));
+		Assert.All(rows.Skip(1), r => Assert.False(r.m_applyBtn.gameObject.activeSelf));
 		Assert.Empty(Harness.Record.Units[1].MonPol);
 		UnitData unit = UserMain.instance.get_UnitData(1);
 		Assert.True(row.m_applyBtn.SimulateClick());
@@ -360,6 +483,10 @@ public class JobsUnitsTests
 		Harness.Settle(5);
 		Assert.Equal(his.Take(3), Enumerable.Range(0, 3).Select(i => unit.getUnitPolishingData(4, i)));
 		Assert.Equal(his.Take(3), Harness.Record.Units[1].MonPol.Skip(40).Take(3));
+		// The commit leaves nothing pending, and the screen redrawn after it shows the new power.
+		Assert.False(row.m_applyBtn.gameObject.activeSelf);
+		Assert.All(UserMain.instance.getUnitPolHis().UnitPolHisDic.Values, v => Assert.All(v, x => Assert.Equal(0, x)));
+		Assert.Equal(unit.power.ToString(), main.m_bpText.text);
 		Assert.Equal(1, Harness.Record.EtcIt[65]);
 	}
 

@@ -295,7 +295,7 @@ namespace GameServer
 					r["BstLst"] = new Dictionary<string, object> { { "Data", best } };
 					r["MyBrd"] = new Dictionary<string, object> { { "Data", mine } };
 					r["BrdLst"] = new Dictionary<string, object> { { "Data", page } };
-					r["MyBrdInfo"] = dataList();
+					r["MyBrdInfo"] = myBrdInfo(mon, p.UserID);
 					r["ItrInfo"] = rating(mon);
 					return r;
 				}
@@ -315,11 +315,15 @@ namespace GameServer
 					return ok();
 				case "ChkBrd":
 				{
-					// BrdFlg 1 likes, else dislikes; once per player and post.
-					BoardPost post = board((int)num(req, "MonIdx")).Find(b => b.BrdIdx == (int)num(req, "BrdIdx"));
-					if (post == null || post.Likes.Contains(p.UserID) || post.Bads.Contains(p.UserID)) return rc(2);
-					(num(req, "BrdFlg") == 1 ? post.Likes : post.Bads).Add(p.UserID);
-					r = ok(); r["NcNum"] = post.Likes.Count; r["BadNum"] = post.Bads.Count; r["InsBstFlg"] = post.Likes.Count >= 3 ? 1 : 0; r["MyBrdInfo"] = dataList();
+					// BrdFlg 1 likes, else dislikes; CalcFlg 1 takes the player's own back. A player has one
+					// like and one dislike a unit, and not both on one post.
+					int mon = (int)num(req, "MonIdx");
+					bool like = num(req, "BrdFlg") == 1, undo = num(req, "CalcFlg") == 1;
+					BoardPost post = board(mon).Find(b => b.BrdIdx == (int)num(req, "BrdIdx"));
+					if (post == null || (undo ? !(like ? post.Likes : post.Bads).Contains(p.UserID)
+						: board(mon).Exists(b => (like ? b.Likes : b.Bads).Contains(p.UserID)) || post.Likes.Contains(p.UserID) || post.Bads.Contains(p.UserID))) return rc(2);
+					if (undo) (like ? post.Likes : post.Bads).Remove(p.UserID); else (like ? post.Likes : post.Bads).Add(p.UserID);
+					r = ok(); r["NcNum"] = post.Likes.Count; r["BadNum"] = post.Bads.Count; r["InsBstFlg"] = post.Likes.Count >= 3 ? 1 : 0; r["MyBrdInfo"] = myBrdInfo(mon, p.UserID);
 					return r;
 				}
 				case "ChkMon":
@@ -339,6 +343,8 @@ namespace GameServer
 					if (u == null || slot < 0 || slot >= u.SkLv.Length || n <= 0 || p.SkPo < n) return rc(2);
 					long price = 0;
 					for (int i = 0; i < n; i++) price += skillPrice(u.SkLv[slot] + i, maxSkillLv(u, slot));
+					// As Unit_SkillObj.check_SkillLvUp: the hero's level above the last level's shifted one.
+					if (u.MonLv <= u.SkLv[slot] + n - 1 + 100 - maxSkillLv(u, slot)) return rc(2);
 					if (p.Gold < price) return rc(3);
 					p.SkPo -= n;
 					p.Gold -= price;
@@ -348,17 +354,44 @@ namespace GameServer
 				}
 				case "UseEtcIt":
 				{
-					// Kind 0: exp potions (etItP1, table 12's val each) for the unit, levelling it up the exp
-					// table (5) to the player's level plus five a transcendence; at the cap exp stops one short.
-					int id = (int)num(req, "EtcItIdx"), n = (int)num(req, "EtcItCnt");
+					// An item (table 12) goes to the kind its type names, val (column 4) each: exp potions
+					// (type 1, etItP1) to kind 0, team exp items (86, 87) to kind 3, boxes (97-100, whose window
+					// sends the id >> 4) to kind 6.
+					int kind = (int)num(req, "EtcItClssfctn"), id = (int)num(req, "EtcItIdx"), n = (int)num(req, "EtcItCnt");
 					List<object> it = rowOf(12, row => I(row[0]) == id);
-					if (num(req, "EtcItClssfctn") != 0 || u == null || it == null || I(it[1]) != 1 || n <= 0 || count(p.EtcIt, id) < n) return rc(2);
-					int cap = p.Level + u.TrsCnt * 5;
+					if (it == null || I(it[1]) != (kind == 0 ? 1 : kind) || (kind == 0 && u == null) || (kind == 6 && !BoxHolds.ContainsKey(id)) || n <= 0 || count(p.EtcIt, id) < n) return rc(2);
 					p.EtcIt[id] -= n;
-					u.MonExp += n * I(it[4]);
-					for (List<object> lv; (lv = rowOf(5, row => I(row[0]) == u.MonLv)) != null && u.MonExp >= I(lv[2]); u.MonLv++)
-						if (u.MonLv >= cap) { u.MonExp = I(lv[2]) - 1; break; }
-					r = ok(); r["TarGrd"] = u.MonLv; r["TarExp"] = u.MonExp; r["EtcItIdx"] = id; r["EtcItCnt"] = p.EtcIt[id];
+					r = ok(); r["EtcItIdx"] = id; r["EtcItCnt"] = p.EtcIt[id];
+					if (kind == 0)
+					{
+						// The unit levels up the exp table (5) to the player's level plus five a
+						// transcendence; at the cap exp stops one short.
+						int cap = p.Level + u.TrsCnt * 5;
+						u.MonExp += n * I(it[4]);
+						for (List<object> lv; (lv = rowOf(5, row => I(row[0]) == u.MonLv)) != null && u.MonExp >= I(lv[2]); u.MonLv++)
+							if (u.MonLv >= cap) { u.MonExp = I(lv[2]) - 1; break; }
+						r["TarGrd"] = u.MonLv; r["TarExp"] = u.MonExp;
+					}
+					else if (kind == 3)
+					{
+						// The player levels up the exp table's team column (the total that ends a level).
+						p.Exp += (long)n * I(it[4]);
+						for (List<object> lv; (lv = rowOf(5, row => I(row[0]) == p.Level)) != null && p.Exp >= I(lv[3]) && rowOf(5, row => I(row[0]) == p.Level + 1) != null; ) p.Level++;
+						r["TarGrd"] = p.Level; r["TarExp"] = p.Exp;
+					}
+					else
+					{
+						// The box's contents (BoxHolds) as Receive_CommonGetItem reads them: the new total.
+						int[] hold = BoxHolds[id];
+						int got = n * I(it[4]);
+						if (hold[0] == 3) { p.Gold += got; r["Goods"] = new List<object> { new List<object> { 3, p.Gold } }; }
+						else
+						{
+							Dictionary<int, int> bag = hold[0] == 29 ? p.PmtMtr : hold[0] == 30 ? p.UpMtr : p.EtcIt;
+							bag[hold[1]] = count(bag, hold[1]) + got;
+							r[hold[0] == 29 ? "PmtMtrLst" : hold[0] == 30 ? "UpMtrLst" : "EtcItLst"] = new List<object> { new List<object> { hold[1], bag[hold[1]] } };
+						}
+					}
 					return r;
 				}
 				case "MonPolsSetRand":
@@ -369,7 +402,7 @@ namespace GameServer
 					int ev = (int)num(req, "EvIdx"), tk = (int)num(req, "EtcItIdx"), n = (int)num(req, "EtcItCnt");
 					bool plus = req.ContainsKey("PlusFlg") && Convert.ToBoolean(req["PlusFlg"]);
 					List<object> unit = u == null ? null : rowOf(1, row => I(row[0]) == u.MonIdx);
-					List<object> pol = unit == null ? null : rowOf(43, row => I(row[0]) == I(unit[9]) && I(row[1]) == ev);
+					List<object> pol = unit == null || u.EvIdx < ev ? null : rowOf(43, row => I(row[0]) == I(unit[9]) && I(row[1]) == ev);
 					if (pol == null || n <= 0 || count(p.EtcIt, tk) < n) return rc(2);
 					if (plus && p.GoBell < PlusPolGoBell) return rc(3);
 					p.EtcIt[tk] -= n;
@@ -382,7 +415,7 @@ namespace GameServer
 					}
 					if (plus) p.GoBell -= PlusPolGoBell;
 					p.PolMon = u.MonIdx;
-					p.PolHis = new Dictionary<string, object> { { ev.ToString(), his } };
+					p.PolHis = polHis(unit, ev, his);
 					r = ok(); r["UserPols"] = userPols(p); r["EtcItIdx"] = tk; r["EtcItCnt"] = p.EtcIt[tk];
 					if (plus) r["GoBell"] = p.GoBell;
 					return r;
@@ -394,7 +427,7 @@ namespace GameServer
 					if (u == null || p.PolMon != u.MonIdx || !p.PolHis.TryGetValue(ev.ToString(), out his)) return rc(2);
 					while (u.MonPol.Count < ev * 10 + 10) u.MonPol.Add(0);
 					for (int i = 0; i < 3; i++) u.MonPol[ev * 10 + i] += ((int[])his)[i];
-					p.PolHis = new Dictionary<string, object>();
+					p.PolHis = polHis(rowOf(1, row => I(row[0]) == u.MonIdx), ev, new int[3]);
 					r = ok(); r["MonPol"] = u.MonPol; r["UserPols"] = userPols(p);
 					return r;
 				}
@@ -497,7 +530,28 @@ namespace GameServer
 
 		const int PlusPolGoBell = 100;
 
+		/// <summary>
+		/// What each box (etc items 97-100) holds: [MoneyType, id]: promotion material 1, equipment
+		/// material 1, exp potion 1, gold.
+		/// </summary>
+		static readonly Dictionary<int, int[]> BoxHolds = new Dictionary<int, int[]>
+		{
+			{ 97, new[] { 29, 1 } }, { 98, new[] { 30, 1 } }, { 99, new[] { 35, 1 } }, { 100, new[] { 3, 0 } },
+		};
+
 		static int polOf(OwnedUnit u, int ev, int i) { return ev * 10 + i < u.MonPol.Count ? u.MonPol[ev * 10 + i] : 0; }
+
+		/// <summary>
+		/// The pending changes as the polish tab reads them: one entry for every star of the unit's grow
+		/// type (table 43), the rolled star's change and zeros for the others.
+		/// </summary>
+		Dictionary<string, object> polHis(List<object> unit, int ev, int[] his)
+		{
+			Dictionary<string, object> d = new Dictionary<string, object>();
+			foreach (object o in rowsOf(43))
+				if (I(((List<object>)o)[0]) == I(unit[9])) d[I(((List<object>)o)[1]).ToString()] = I(((List<object>)o)[1]) == ev ? his : new int[3];
+			return d;
+		}
 
 		static Dictionary<string, object> userPols(Player p) { return new Dictionary<string, object> { { "MonIdx", p.PolMon }, { "Data", p.PolHis } }; }
 
@@ -509,6 +563,21 @@ namespace GameServer
 		{
 			if (!m_board.ContainsKey(mon)) m_board[mon] = new List<BoardPost>();
 			return m_board[mon];
+		}
+
+		/// <summary>
+		/// The player's like and dislike on a unit's board as UnitBoardMain reads them: [Good, In_Date,
+		/// BrdIdx] and [Bad, In_Date, BrdIdx], zeros for none.
+		/// </summary>
+		Dictionary<string, object> myBrdInfo(int mon, long user)
+		{
+			List<object> data = new List<object>();
+			for (int tag = 1; tag <= 2; tag++)
+			{
+				BoardPost b = board(mon).Find(x => (tag == 1 ? x.Likes : x.Bads).Contains(user));
+				data.Add(new List<object> { tag, b == null ? 0 : b.In_Date, b == null ? 0 : b.BrdIdx });
+			}
+			return new Dictionary<string, object> { { "Data", data } };
 		}
 
 		double rating(int mon)
