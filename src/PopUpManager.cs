@@ -120,7 +120,8 @@ public class PopUpManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Skill points: asks, then buys a refill with gems (SendBuySkPo).
+	/// Skill points: asks, then buys a refill with gems (SendBuySkPo); the reply carries the new
+	/// skill points, gems and buy count.
 	/// </summary>
 	public void SkPoBuyBtnEvent()
 	{
@@ -138,6 +139,9 @@ public class PopUpManager : MonoBehaviour
 	{
 		if (_pData == null)
 			return;
+		UserMain.instance.updateSeverPoint(MoneyType.SkPo, JsonDecode.toLong(JsonKey.SkPo, _pData));
+		UserMain.instance.updateSeverPoint(MoneyType.GoBell, JsonDecode.toLong(JsonKey.GoBell, _pData));
+		UserMain.instance.BuySkPoCnt = JsonDecode.toInt(JsonKey.BuySkPCnt, _pData);
 		UIManager.instance.updatePlayerInfo(TopUIControl.UpdateUserInfo.All);
 		if (UIManager.instance.NowUiBase() != null)
 			UIManager.instance.NowUiBase().refreshValue();

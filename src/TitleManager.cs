@@ -1021,6 +1021,8 @@ public class TitleManager{
     void GetBroData()
     {
         BroManager.instance.load_BroDataList();
+        // The colosseum's challengers load the same way; the lobby refreshes them once a day after.
+        ColosseumOfBloodManager.instance.SendChallengersList();
 
         setState(TITLESTATE.GetNotice);
     }

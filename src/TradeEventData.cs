@@ -30,6 +30,19 @@ public class TradeEventData : GSEventData
 	{
 		needItemList.Clear();
 		if( _data.ContainsKey( JsonKey.Data ) )	needItemList.AddRange( EventRewardData.get_List( _data[ JsonKey.Data ] ) );
+		updateEventState();
+	}
+
+	/// <summary>
+	/// A running trade can be made (Complete) while every needed item is held.
+	/// </summary>
+	public override void updateEventState()
+	{
+		if( m_ComSta == KEventComSta.Complete )	m_ComSta = KEventComSta.Run;
+		base.updateEventState();
+		if( m_ComSta == KEventComSta.Run && needItemList.Count > 0
+			&& needItemList.TrueForAll( n => UserMain.instance.get_ItemCount( (MoneyType)n.ItTp, n.ItIdx ) >= n.ItNum ) )
+			m_ComSta = KEventComSta.Complete;
 	}
 
 	public void set_RewardItemList( Dictionary<string, object> _data )

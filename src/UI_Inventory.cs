@@ -96,8 +96,12 @@ public class UI_Inventory : UIBase
 
 	void ItemSellReceive(int _tableID, MoneyType _type, int _haveCount)
 	{
-		// The sell window hands back the count left; the held count is kept here.
-		UserMain.instance.updateSeverPoint(_type, _tableID, _haveCount);
+		// The sell window hands back the count left; the held count is kept here. A sold alchemy
+		// stone leaves the bag.
+		if (_type == MoneyType.Alchemy)
+			UserMain.instance.RemoveBagAlchemy(_tableID);
+		else
+			UserMain.instance.updateSeverPoint(_type, _tableID, _haveCount);
 		set_Tab(m_Tab);
 		UIManager.instance.updatePlayerInfo(TopUIControl.UpdateUserInfo.Money);
 	}

@@ -189,7 +189,7 @@ public class JobsAccountTests
 		Frames(30);
 		Assert.Same(pop, PopUpManager.instance.getLastPopUp());
 
-		pop.m_InputText.text = "guardians2026";
+		pop.m_InputText.text = "welcome2026";
 		pop.m_BtnOK.SimulateClick();
 		Assert.True(Replied(() => pop == null));
 		Assert.Equal(TextData.PopUpText[43], PopUpManager.instance.getLastPopUp().popupData.subtext);
@@ -198,7 +198,7 @@ public class JobsAccountTests
 		PopUpManager.instance.releaseAllPopUp();
 		Assert.True(op.m_couponBtn.SimulateClick());
 		pop = Assert.IsType<CouponPopControl>(PopUpManager.instance.getLastPopUp());
-		pop.m_InputText.text = "GUARDIANS2026";
+		pop.m_InputText.text = "WELCOME2026";
 		pop.m_BtnOK.SimulateClick();
 		Assert.True(Replied(() => PopUpManager.instance.getLastPopUp() != pop));
 		Assert.Equal(NetManager.instance.ErrText.getResultCodeMsg(1), PopUpManager.instance.getLastPopUp().popupData.subtext);

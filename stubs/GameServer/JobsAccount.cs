@@ -21,7 +21,7 @@ namespace GameServer
 		/// <summary>
 		/// Coupon codes this server hands out and the gems each one gives.
 		/// </summary>
-		public readonly Dictionary<string, int> Coupons = new Dictionary<string, int> { { "GUARDIANS2026", 300 } };
+		public readonly Dictionary<string, int> Coupons = new Dictionary<string, int> { { "WELCOME2026", 300 } };
 
 		/// <summary>
 		/// The ticker: notices posted by the operator and the rare-draw log (kind 27 is a unit draw).
@@ -129,6 +129,12 @@ namespace GameServer
 					r = ok(); r["thumbnails"] = rows;
 					return r;
 				}
+
+				case "SetTabUI":
+					// A screen's first visit (TutoBit, a TtlFlg bit) is stored.
+					p.TtlFlg |= (int)num(req, "TutoBit");
+					r = ok(); r["TtlFlg"] = p.TtlFlg;
+					return r;
 
 				case "GetUIRwd":
 					if (!p.UIRewards.Add((int)num(req, "MemIdx"))) return rc(1);

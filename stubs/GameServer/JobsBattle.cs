@@ -29,7 +29,7 @@ namespace GameServer
 				case "StgStart":
 				{
 					List<object> row = stageRow((int)num(req, "StgIdx"));
-					if (row == null) return rc(1);
+					if (row == null || pveStageClosed(p, (int)num(req, "StgIdx"))) return rc(1);
 					int need = Convert.ToInt32(row[2]);
 					if (p.WtBell < need) return rc(1);
 					p.WtBell -= need;
@@ -92,6 +92,8 @@ namespace GameServer
 					int need = Convert.ToInt32(row[2]);
 					if (p.ClrTk < cnt || p.WtBell < need * cnt) return rc(1);
 					p.ClrTk -= cnt; p.WtBell -= need * cnt;
+					// Each run uses an entry of the stage, as a clear does.
+					for (int i = 0; i < cnt; i++) pveStageCleared(p, stg);
 					List<object> runs = new List<object>();
 					for (int i = 0; i < cnt; i++)
 					{

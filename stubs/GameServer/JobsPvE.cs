@@ -10,6 +10,8 @@ namespace GameServer
 		public int OcptCnt, RsOcptCnt, OcptClrCnt;
 		public Dictionary<long, int> DgnCnt = new Dictionary<long, int>();
 		public Dictionary<int, int> DgnRsTk = new Dictionary<int, int>();
+		// Elite and tribe stages: entries made today and entry resets bought today, per stage.
+		public Dictionary<int, int> StgEnter = new Dictionary<int, int>(), StgEnterRs = new Dictionary<int, int>();
 		public int RedCo, ElbaIdx, ElbaRst = -1;
 		public Dictionary<int, int> ElbaCom = new Dictionary<int, int>();
 		public List<object> ElbaHeroes = new List<object>(), ElbaMons = new List<object>();
@@ -75,6 +77,22 @@ namespace GameServer
 						lst.Add(row);
 					}
 					r = ok(); r["ComStgLst"] = lst;
+					return r;
+				}
+				case "RsDgnCnt":
+				{
+					// An elite stage's entries back, for the entry reset shop row's (11) price by resets made
+					// today, up to the VIP row's resetElite.
+					int stg = (int)num(req, "StgIdx"), used, done;
+					p.StgEnterRs.TryGetValue(stg, out used);
+					p.StgEnter.TryGetValue(stg, out done);
+					if (stg >> 12 != PvEElite || done < PvEEliteMax) return rc(2);
+					if (used >= pveVIP(p, 10)) return rc(3);
+					long price = pveResetPrice(pveRow(13, PvEEliteReset), used);
+					int type = Convert.ToInt32(pveRow(13, PvEEliteReset)[5]);
+					if (!pveSpend(p, type, price)) return rc(4);
+					p.StgEnter[stg] = 0; p.StgEnterRs[stg] = used + 1;
+					r = ok(); r["ItTp"] = type; r["ItNum"] = pveMoney(p, type); r["RsElCnt"] = used + 1;
 					return r;
 				}
 				case "RsSpcDgnCnt":
@@ -458,7 +476,29 @@ namespace GameServer
 			return r;
 		}
 
-		const int PvEDgnMax = 3;
+		const int PvEDgnMax = 3, PvEElite = 1, PvETribe = 13, PvEEliteMax = 3, PvEEliteReset = 11;
+
+		/// <summary>
+		/// Adv's entry lists: [stage, count] of today's elite and tribe entries and of their resets.
+		/// </summary>
+		List<object> pveStageCounts(Player p, Dictionary<int, int> counts)
+		{
+			pveDaily(p);
+			List<object> lst = new List<object>();
+			foreach (KeyValuePair<int, int> kv in counts) lst.Add(new List<object> { kv.Key, kv.Value });
+			return lst;
+		}
+
+		/// <summary>
+		/// A stage with no entries left today (elite and tribe: DefineClass.MAX_ELITENUM).
+		/// </summary>
+		bool pveStageClosed(Player p, int stg)
+		{
+			pveDaily(p);
+			int n, type = stg >> 12;
+			p.StgEnter.TryGetValue(stg, out n);
+			return (type == PvEElite || type == PvETribe) && n >= PvEEliteMax;
+		}
 
 		/// <summary>
 		/// A cleared stage uses one daily entry of its dungeon; a capture clear also counts for the
@@ -469,6 +509,7 @@ namespace GameServer
 			pveDaily(p);
 			int type = stg >> 12;
 			if (type == 8) { p.OcptCnt = Math.Max(0, p.OcptCnt - 1); p.OcptClrCnt++; }
+			else if (type == PvEElite || type == PvETribe) { int n; p.StgEnter.TryGetValue(stg, out n); p.StgEnter[stg] = n + 1; }
 			else if (type == 2 || type == 3 || type == 5) p.DgnCnt[pveDgnKey(stg)] = Math.Max(0, pveDgnCnt(p, stg) - 1);
 		}
 
@@ -495,7 +536,7 @@ namespace GameServer
 			if (p.PvEDay == DateTime.Today) return;
 			p.PvEDay = DateTime.Today;
 			p.OcptCnt = 5; p.RsOcptCnt = pveVIP(p, 8);
-			p.DgnCnt.Clear();
+			p.DgnCnt.Clear(); p.StgEnter.Clear(); p.StgEnterRs.Clear();
 			p.ChlTwStone = 5; p.ChlTwRs = 1; p.ChlTwWin = new int[3]; p.ChlTwBought.Clear();
 		}
 

@@ -2,6 +2,7 @@
 // Rivals are the other players on this server plus a few stored rival teams kept here.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace GameServer
 {
@@ -147,8 +148,22 @@ namespace GameServer
 		class GuildRaid
 		{
 			public int SetStg, OpenStg, BossHp;
+			public long JinUser;
+			public DateTime Day = DateTime.Today, Week = raidWeek(DateTime.Today);
 			public Dictionary<long, long> Dmg = new Dictionary<long, long>();
+			// Yesterday's raid (YesterdayStg 0: none): its stage, whether the boss fell, each member's damage.
+			public int YesterdayStg;
+			public bool YesterdayClear;
+			public Dictionary<long, long> YesterdayDmg = new Dictionary<long, long>();
+			// This week's damage and kills by boss stage.
+			public Dictionary<int, long> WeekDmg = new Dictionary<int, long>();
+			public Dictionary<int, int> WeekKills = new Dictionary<int, int>();
 		}
+
+		/// <summary>
+		/// The raid week starts on Monday.
+		/// </summary>
+		static DateTime raidWeek(DateTime day) { return day.AddDays(-(((int)day.DayOfWeek + 6) % 7)); }
 		readonly Dictionary<int, GuildRaid> m_guildRaids = new Dictionary<int, GuildRaid>();
 
 		/// <summary>
@@ -169,6 +184,19 @@ namespace GameServer
 				int stg = Convert.ToInt32(first[0]);
 				g = m_guildRaids[p.GuildIdx] = new GuildRaid { SetStg = stg, OpenStg = stg, BossHp = Convert.ToInt32(first[3]) };
 			}
+			// A new day opens the stage set for it; the day before is kept for its ranking.
+			if (g.Day != DateTime.Today)
+			{
+				bool yesterday = g.Day == DateTime.Today.AddDays(-1);
+				g.YesterdayStg = yesterday ? g.OpenStg : 0;
+				g.YesterdayClear = yesterday && g.BossHp == 0;
+				g.YesterdayDmg = new Dictionary<long, long>(g.Dmg);
+				g.OpenStg = g.SetStg;
+				g.BossHp = Convert.ToInt32(guildRaidRow(g.SetStg)[3]);
+				g.Dmg.Clear();
+				g.Day = DateTime.Today;
+			}
+			if (g.Week != raidWeek(DateTime.Today)) { g.WeekDmg.Clear(); g.WeekKills.Clear(); g.Week = raidWeek(DateTime.Today); }
 			return g;
 		}
 
@@ -181,7 +209,7 @@ namespace GameServer
 			foreach (KeyValuePair<long, long> kv in g.Dmg) dmg.Add(new List<object> { kv.Key.ToString(), kv.Value });
 			Dictionary<string, object> r = ok();
 			r["SetStgIdx"] = g.SetStg; r["OpenStgIdx"] = g.OpenStg; r["BossHp"] = g.BossHp; r["RaidEnterCnt"] = p.GrLeft;
-			r["RaidEnterMemCnt"] = g.Dmg.Count; r["JinUserID"] = 0; r["StartTm"] = time(DateTime.Today); r["EndTm"] = time(DateTime.Today.AddDays(1));
+			r["RaidEnterMemCnt"] = g.Dmg.Count; r["JinUserID"] = g.JinUser; r["StartTm"] = time(DateTime.Today); r["EndTm"] = time(DateTime.Today.AddDays(1));
 			r["DmgLst"] = dmg;
 			return r;
 		}
@@ -437,6 +465,8 @@ namespace GameServer
 					long dmg = Math.Min(num(req, "RaidDmg"), g.BossHp);
 					g.BossHp -= (int)dmg;
 					g.Dmg[p.UserID] = (g.Dmg.ContainsKey(p.UserID) ? g.Dmg[p.UserID] : 0) + dmg;
+					g.WeekDmg[g.OpenStg] = g.WeekDmg.GetValueOrDefault(g.OpenStg) + dmg;
+					if (dmg > 0 && g.BossHp == 0) g.WeekKills[g.OpenStg] = g.WeekKills.GetValueOrDefault(g.OpenStg) + 1;
 					// The boss's black coins go to the one who brings its HP to zero.
 					if (g.BossHp == 0) p.BlkCo += Convert.ToInt32(guildRaidRow(g.OpenStg)[1]);
 					r = guildRaidInfo(g, p); r.Remove("DmgLst"); r["BlkCo"] = p.BlkCo;
@@ -445,7 +475,7 @@ namespace GameServer
 				case "GetMonParties":
 				{
 					Player o = rival(p, num(req, "PtnID"));
-					if (o == null) return null;
+					if (o == null) return rc(707);
 					Dictionary<string, object> part = new Dictionary<string, object>();
 					int slot = 1;
 					foreach (OwnedUnit u in o.Units.Values) part[(slot++).ToString()] = u.form();
@@ -466,8 +496,210 @@ namespace GameServer
 					if (tp >= 0 && tp < p.Parties.Length) p.Parties[tp] = lst;
 					return ok();
 				}
+				case "BldAlcSetRaidStg":
+				{
+					// The leader or a sub-leader picks the boss of the next raid day; a Jin boss costs its
+					// stage's price in gems and names its buyer. A stage changed meanwhile (NowStgIdx) stays.
+					Guild gd = guild(p.GuildIdx);
+					if (gd == null) return rc(809);
+					if (gd.Leader != p.UserID && Array.IndexOf(gd.Subs, p.UserID) < 0) return rc(810);
+					GuildRaid g = guildRaid(p);
+					int stg = (int)num(req, "SetStgIdx");
+					if (guildRaidRow(stg) == null) return rc(2);
+					r = ok();
+					if (num(req, "NowStgIdx") == g.SetStg)
+					{
+						if (stg >> 12 == JinRaidBoss)
+						{
+							List<object> st = stageRow(stg);
+							int price = st == null ? 0 : Convert.ToInt32(st[2]);
+							if (st == null || p.GoBell < price) return rc(3);
+							p.GoBell -= price;
+							g.JinUser = p.UserID;
+							r["ItTp"] = 2; r["ItNum"] = p.GoBell;
+						}
+						else g.JinUser = 0;
+						g.SetStg = stg;
+					}
+					r["SetStgIdx"] = g.SetStg; r["RaidUserID"] = g.JinUser;
+					return r;
+				}
+				case "BldAlcRaidRwdRk":
+				{
+					// Yesterday's raid by member damage, when its boss fell (876: it did not).
+					if (p.GuildIdx == 0) return rc(809);
+					GuildRaid g = guildRaid(p);
+					if (g.YesterdayStg == 0 || !g.YesterdayClear) return rc(876);
+					List<object> rows = new List<object>();
+					foreach (KeyValuePair<long, long> kv in g.YesterdayDmg.OrderByDescending(x => x.Value))
+					{
+						Player o = byID(kv.Key);
+						if (o == null) continue;
+						OwnedUnit u = repUnit(o);
+						rows.Add(new List<object> { rows.Count + 1, kv.Value, o.Level, o.NickName, u.MonIdx, u.MonLv, 0, u.EvIdx, 0, u.PmtRare });
+					}
+					r = ok(); r["OpenStgIdx"] = g.YesterdayStg; r["RaidRkLst"] = rows;
+					return r;
+				}
+				case "BldAlcRaidJoinInfo":
+				{
+					// The guild's week on each boss it fought: its rank among the guilds by damage, damage, kills, guilds ranked.
+					if (p.GuildIdx == 0) return rc(809);
+					GuildRaid g = guildRaid(p);
+					List<object> lst = new List<object>();
+					foreach (KeyValuePair<int, long> kv in g.WeekDmg)
+					{
+						List<KeyValuePair<int, long>> order = raidWeekOrder(kv.Key);
+						lst.Add(new List<object> { kv.Key, order.FindIndex(x => x.Key == p.GuildIdx) + 1, kv.Value, g.WeekKills.GetValueOrDefault(kv.Key), order.Count });
+					}
+					r = ok(); r["RaidWeekBossEndDate"] = time(g.Week.AddDays(7)); r["RaidInfoLst"] = new Dictionary<string, object> { { "Data", lst } };
+					return r;
+				}
+				case "BldAlcRaidWeekRkLst":
+				{
+					// A boss's week: guilds by damage ([rank, guild, -, -, damage, -, -, -, name, level]) and the player's guild.
+					int stg = (int)num(req, "StgIdx");
+					List<KeyValuePair<int, long>> order = raidWeekOrder(stg);
+					List<object> rows = new List<object>();
+					foreach (KeyValuePair<int, long> kv in order.Take(100))
+					{
+						Guild o = guild(kv.Key);
+						rows.Add(new List<object> { rows.Count + 1, o.Idx, 0, 0, kv.Value, 0, 0, 0, o.Name, o.Lv });
+					}
+					int mine = order.FindIndex(x => x.Key == p.GuildIdx);
+					r = ok(); r["RaidWeekRkLst"] = new Dictionary<string, object> { { "Data", rows } };
+					r["GudIdx"] = p.GuildIdx; r["MyRk"] = mine + 1; r["MyRkVal"] = mine < 0 ? 0 : order[mine].Value;
+					return r;
+				}
+				case "RnRkLiveLst":
+				case "RnRkLst":
+				{
+					// RankBattle by rank, with team power as the value; the live tab adds the player's own row.
+					List<Player> all = everyone(p);
+					all.Sort((a, b) => a.RkNum.CompareTo(b.RkNum));
+					r = ok(); r["RnRkLst"] = rankingRows(all, o => o.RkNum, o => power(o));
+					if (name == "RnRkLiveLst") { r["MyRk"] = p.RkNum; r["MyRkVal"] = power(p); }
+					return r;
+				}
+				case "RnRk15LiveLst":
+				{
+					// RankBattle15 by points: [rank, UserID, level, -, nickname, -, -, points, rep. unit, frame, guild].
+					List<Player> all = everyone(p);
+					all.Sort((a, b) => b.Rk15P.CompareTo(a.Rk15P));
+					List<object> rows = new List<object>();
+					foreach (Player o in all.Take(100))
+						rows.Add(new List<object> { rank15(o), o.UserID, o.Level, 0, o.NickName, 0, 0, o.Rk15P, o.RepMonIdx, o.BdIdx, guildName(o) });
+					r = ok(); r["RnRkLst"] = new Dictionary<string, object> { { "Data", rows } }; r["MyRk"] = rank15(p); r["MyRkVal"] = p.Rk15P;
+					return r;
+				}
+				case "RnRk15Lst":
+				case "WorldBossLstRkLst":
+					// Last week's and the last boss's standings: this server keeps no earlier period.
+					r = ok(); r[name == "RnRk15Lst" ? "RnRkLst" : "WorldBossLstRkLst"] = dataList();
+					return r;
+				case "MonFPPkLst":
+				case "PTMonFPPkLst":
+				{
+					// Power of all units, or of the main party.
+					Func<Player, long> fp = name == "MonFPPkLst" ? o => power(o) : partyPower;
+					List<Player> all = everyone(p);
+					all.Sort((a, b) => fp(b).CompareTo(fp(a)));
+					r = ok(); r["RnRkLst"] = rankingRows(all, o => all.IndexOf(o) + 1, fp);
+					r["MyRk"] = all.IndexOf(p) + 1; r["MyRkVal"] = fp(p);
+					return r;
+				}
+				case "BldAlcFPRk":
+				{
+					// Guilds by their members' power: [rank, guild, name, power, level] (GudRkFlg 0).
+					List<Guild> order = new List<Guild>(m_guilds);
+					order.Sort((a, b) => guildPower(b).CompareTo(guildPower(a)));
+					List<object> rows = new List<object>();
+					foreach (Guild o in order.Take(100)) rows.Add(new List<object> { rows.Count + 1, o.Idx, o.Name, guildPower(o), o.Lv });
+					Guild g = guild(p.GuildIdx);
+					r = ok(); r["GudRkFlg"] = 0; r["GudLst"] = rows;
+					r["GudIdx"] = p.GuildIdx; r["GudFPRk"] = g == null ? 0 : order.IndexOf(g) + 1; r["GudMonFP"] = g == null ? 0 : guildPower(g); r["GudLv"] = g == null ? 0 : g.Lv;
+					return r;
+				}
+				case "WorldBossRkLst":
+				{
+					// Players by damage to the world boss: [rank, level, frame, rep. unit, damage, UserID, -, nickname, guild].
+					List<Player> all = m_players.Values.Where(o => o.WbTotalDmg > 0).OrderByDescending(o => o.WbTotalDmg).ToList();
+					List<object> rows = new List<object>();
+					foreach (Player o in all.Take(100))
+						rows.Add(new List<object> { rows.Count + 1, o.Level, o.BdIdx, o.RepMonIdx, o.WbTotalDmg, o.UserID, 0, o.NickName, guildName(o) });
+					r = ok(); r["WorldBossRkLst"] = new Dictionary<string, object> { { "Data", rows } };
+					r["MyRk"] = all.IndexOf(p) + 1; r["MyRkVal"] = p.WbTotalDmg;
+					return r;
+				}
+				case "BloodsChallengersLst":
+				{
+					// The colosseum's best by league then points: the first are its challengers, the next its diamonds.
+					List<Player> all = everyone(p);
+					all.Sort((a, b) => a.BldCls != b.BldCls ? b.BldCls.CompareTo(a.BldCls) : b.BldP.CompareTo(a.BldP));
+					Dictionary<string, object> challengers = new Dictionary<string, object>(), diamonds = new Dictionary<string, object>();
+					for (int i = 0; i < all.Count && i < BldChallengers + BldDiamonds; i++)
+					{
+						Player o = all[i];
+						(i < BldChallengers ? challengers : diamonds)[i.ToString()] = new Dictionary<string, object>
+						{
+							{ "SerIdx", ServerIndex }, { "BldRk", i + 1 }, { "UserID", o.UserID }, { "UserLv", o.Level }, { "NkNm", o.NickName }, { "GudNm", guildName(o) },
+							{ "MonFP", power(o) }, { "BldCls", o.BldCls }, { "BdIdx", o.BdIdx }, { "RepMonIdx", o.RepMonIdx }, { "BldP", o.BldP },
+						};
+					}
+					r = ok(); r["ChallengerLst"] = challengers; r["DiaLst"] = diamonds;
+					return r;
+				}
 			}
 			return null;
+		}
+
+		const int JinRaidBoss = 7, BldChallengers = 1, BldDiamonds = 2;
+
+		List<Player> everyone(Player p) { List<Player> all = rivals(p); all.Add(p); return all; }
+
+		string guildName(Player o) { Guild g = guild(o.GuildIdx); return g == null ? "" : g.Name; }
+
+		/// <summary>
+		/// The main party's power (the first round of party 0), else all units'.
+		/// </summary>
+		static long partyPower(Player o)
+		{
+			List<List<int>> party = o.Parties[0];
+			if (party == null || party.Count == 0) return power(o);
+			long fp = 0;
+			foreach (int id in party[0]) if (o.Units.TryGetValue(id, out OwnedUnit u)) fp += 100 * u.MonLv;
+			return fp;
+		}
+
+		long guildPower(Guild g)
+		{
+			long fp = 0;
+			foreach (long id in g.Members) { Player o = byID(id); if (o != null) fp += power(o); }
+			return fp;
+		}
+
+		/// <summary>
+		/// RankingData's list form: rank, UserID, level, nickname, (unused), rep. unit, frame, value, guild.
+		/// </summary>
+		Dictionary<string, object> rankingRows(List<Player> order, Func<Player, int> rank, Func<Player, long> value)
+		{
+			List<object> rows = new List<object>();
+			foreach (Player o in order.Take(100))
+				rows.Add(new List<object> { rank(o), o.UserID, o.Level, o.NickName, 0, o.RepMonIdx, o.BdIdx, value(o), guildName(o) });
+			return new Dictionary<string, object> { { "Data", rows } };
+		}
+
+		/// <summary>
+		/// Guilds by damage to a boss stage this week (those that hit it).
+		/// </summary>
+		List<KeyValuePair<int, long>> raidWeekOrder(int stg)
+		{
+			List<KeyValuePair<int, long>> order = new List<KeyValuePair<int, long>>();
+			foreach (KeyValuePair<int, GuildRaid> kv in m_guildRaids)
+				if (kv.Value.Week == raidWeek(DateTime.Today) && kv.Value.WeekDmg.GetValueOrDefault(stg) > 0 && guild(kv.Key) != null)
+					order.Add(new KeyValuePair<int, long>(kv.Key, kv.Value.WeekDmg[stg]));
+			order.Sort((a, b) => b.Value.CompareTo(a.Value));
+			return order;
 		}
 	}
 }

@@ -1,6 +1,7 @@
 // The stand-in game server's answers for the gacha, shop, billing, event and mission jobs (section 3).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace GameServer
 {
@@ -26,6 +27,8 @@ namespace GameServer
 		public long LvPkgBits;
 		public int GrowRwdIdx;
 		public bool MsnEvDone;
+		public int ShopEvBought, PkgBuys;
+		public DateTime ShopEvDay;
 	}
 
 	public partial class WebServer
@@ -86,15 +89,22 @@ namespace GameServer
 					DateTime start = DateTime.Today;
 					r = ok();
 					r["EvTxt"] = new Dictionary<string, object> { { "Data", new List<object> { new List<object> { LoginEventCode, "Attendance", "Log in every day", "" },
-						new List<object> { MsnEventCode, "Level up", "Reach team level %d", "" } } } };
+						new List<object> { MsnEventCode, "Level up", "Reach team level %d", "" }, new List<object> { TradeEventCode, "Exchange", "Trade materials for gems", "" },
+						new List<object> { ShopEventCode, "Shop sale", "A material in the shop while stock lasts", "" } } } };
 					// A mission event this week: reach a team level for gems.
 					r["MsnEvList"] = new Dictionary<string, object> { { "Data", new List<object> { new List<object> {
 						MsnEventIdx, MsnEventCode, time(start), time(start.AddDays(7)), MsnEventLevel, new List<object> { new List<object> { TpGoBell, 0, MsnEventGems } } } } } };
 					r["LgnEvLst"] = new Dictionary<string, object> { { "Data", new List<object> { new List<object> {
 						LoginEventIdx, LoginEventCode, time(start), time(start.AddDays(7)), new List<object> { new List<object> { TpGold, 0, LoginEventGold } },
 						p.LoginEventDay == DateTime.Today ? EvRewardCom : EvComplete } } } };
-					r["FirstBuyRwdLst"] = dataList(); r["NumItemLst"] = dataList(); r["ChgItemLst"] = dataList();
-					r["BuyItemLst"] = new List<object>(); r["ItemLst"] = new List<object>();
+					r["FirstBuyRwdLst"] = dataList();
+					// A shop sale this week: a material in the normal shop, so many a day.
+					r["NumItemLst"] = new Dictionary<string, object> { { "Data", new List<object> { new List<object> {
+						ShopEventIdx, ShopEventCode, ShopEventShop, TpPmtMtr, ShopEventItem, ShopEventNum, shopEventLeft(p), time(start), time(start.AddDays(7)) } } } };
+					// An exchange this week (reset daily): materials for gems, the needs and rewards keyed by the trade.
+					r["ChgItemLst"] = new Dictionary<string, object> { { "Data", new List<object> { new List<object> { TradeEventIdx, TradeEventCode, TradeOneDay, time(start), time(start.AddDays(7)) } } } };
+					r["BuyItemLst"] = new Dictionary<string, object> { { TradeEventIdx.ToString(), new Dictionary<string, object> { { "ShopIdx", TradeEventIdx }, { "Data", TradeNeeds } } } };
+					r["ItemLst"] = new Dictionary<string, object> { { TradeEventIdx.ToString(), new Dictionary<string, object> { { "ShopIdx", TradeEventIdx }, { "Data", TradeRewards } } } };
 					// The attendance draw (lobby tree button) runs this week, one draw a day.
 					if (p.AtdDrawDay != DateTime.Today)
 						r["AtdEvLst"] = new Dictionary<string, object> { { AtdEventIdx.ToString(), new Dictionary<string, object> {
@@ -122,7 +132,7 @@ namespace GameServer
 					DateTime start = DateTime.Today;
 					r = ok();
 					r["PkgEvLst"] = new Dictionary<string, object> { { "Data", new List<object> { new List<object> {
-						PkgEventIdx, PkgEventIdx, 1, 2, 1, 0, time(start), time(start.AddDays(7)), new List<object> { new List<object> { TpGoBell, 0, 300 }, new List<object> { TpGold, 0, 20000 } } } } } };
+						PkgEventIdx, PkgEventIdx, 1, 2, PkgEventMax, p.PkgBuys, time(start), time(start.AddDays(7)), new List<object> { new List<object> { TpGoBell, 0, PkgEventGems }, new List<object> { TpGold, 0, PkgEventGold } } } } } };
 					return r;
 				}
 				case "GetMsnEvRwd":
@@ -137,6 +147,38 @@ namespace GameServer
 					if (p.LoginEventDay == DateTime.Today) return rc(3);
 					p.LoginEventDay = DateTime.Today;
 					r = ok(); r["Goods"] = new List<object> { new List<object> { TpGold, grant(p, TpGold, 0, LoginEventGold) } };
+					return r;
+				}
+				case "ShopNumEvtLst":
+				{
+					DateTime start = DateTime.Today;
+					r = ok();
+					r["NumItemLst"] = new List<object> { new Dictionary<string, object>
+					{
+						{ "EvIdx", ShopEventIdx }, { "EvTitCd", ShopEventCode }, { "ShopTp", ShopEventShop }, { "ItTp", TpPmtMtr }, { "ItIdx", ShopEventItem },
+						{ "ItNum", ShopEventNum }, { "remainCnt", shopEventLeft(p) }, { "Event_Stime", time(start) }, { "Event_Etime", time(start.AddDays(7)) },
+					} };
+					return r;
+				}
+				case "BuyChgItem":
+				{
+					// The exchange takes the needed items and gives the rewards; the reply carries both new totals.
+					if (num(req, "ShopIdx") != TradeEventIdx) return rc(2);
+					foreach (object o in TradeNeeds)
+					{
+						List<object> n = (List<object>)o;
+						if (held(p, Convert.ToInt32(n[0]), Convert.ToInt32(n[1])) < Convert.ToInt64(n[2])) return rc(3);
+					}
+					List<object> goods = new List<object>(), mtr = new List<object>();
+					foreach (object o in TradeNeeds.Concat(TradeRewards))
+					{
+						List<object> n = (List<object>)o;
+						int tp = Convert.ToInt32(n[0]), idx = Convert.ToInt32(n[1]);
+						long total = grant(p, tp, idx, TradeNeeds.Contains(o) ? -Convert.ToInt64(n[2]) : Convert.ToInt64(n[2]));
+						if (tp == TpPmtMtr) mtr.Add(new List<object> { idx, total });
+						else goods.Add(new List<object> { tp, total });
+					}
+					r = ok(); r["PmtMtrLst"] = mtr; r["Goods"] = goods;
 					return r;
 				}
 				case "VIPItemLst":
@@ -238,6 +280,8 @@ namespace GameServer
 				List<List<object>> slots = new List<List<object>>();
 				for (int i = 0; i < ShopSlotNum; i++)
 					slots.Add(new List<object> { i + 1, TpPmtMtr, mtrs[m_rand.Next(mtrs.Count)], 1 + m_rand.Next(3), i % 2 == 0 ? TpGold : TpGoBell, 0, 0, 1 });
+				// The shop sale's material takes the first slot while it has stock.
+				if (tp == ShopEventShop && shopEventLeft(p) > 0) slots[0] = new List<object> { 1, TpPmtMtr, ShopEventItem, ShopEventNum, TpGold, 0, 0, 1 };
 				p.ShopSlots[tp] = slots;
 			}
 			r["RsCnt"] = p.ShopResets.ContainsKey(tp) ? p.ShopResets[tp] : 0;
@@ -259,6 +303,7 @@ namespace GameServer
 			if (money(p, buyTp) < price) return rc(3);
 			addMoney(p, buyTp, -price);
 			p.PmtMtr[itIdx] = (p.PmtMtr.ContainsKey(itIdx) ? p.PmtMtr[itIdx] : 0) + itNum;
+			if (tp == ShopEventShop && idx == 1 && itIdx == ShopEventItem && itNum == ShopEventNum && shopEventLeft(p) > 0) p.ShopEvBought++;
 			slot[3] = 0;
 			Dictionary<string, object> r = ok();
 			r["ItIdx"] = itIdx; r["BuyItCnt"] = p.PmtMtr[itIdx]; r["ItTp"] = buyTp; r["ItNum"] = money(p, buyTp);
@@ -313,9 +358,17 @@ namespace GameServer
 			if (tp == TpGrowPay && p.GrowOwned) return rc(803);
 			int item = Convert.ToInt32(row[1]);
 			if (tp == TpLevelPackage && (p.LvPkgBits & (1L << item)) != 0) return rc(803);
+			// The package sale (EvIdx) sells its store row (PackageCash 1) up to its buys.
+			bool package = num(req, "EvIdx") == PkgEventIdx && tp == TpPackageCash && item == 1;
+			if (package && p.PkgBuys >= PkgEventMax) return rc(803);
 			p.CashOrders.Add(order);
 			if (tp == 1 || tp == TpGrowPay) p.GoBell += Convert.ToInt32(row[2]) + Convert.ToInt32(row[3]);
 			if (tp == TpGrowPay) p.GrowOwned = true;
+			if (package)
+			{
+				p.PkgBuys++;
+				p.GoBell += PkgEventGems; p.Gold += PkgEventGold;
+			}
 			p.VIPP += Convert.ToInt32(row[4]);
 			foreach (object o in (List<object>)table(14)["Rows"])
 				if (p.VIPP >= Convert.ToInt32(((List<object>)o)[1])) p.VIPLv = Math.Max(p.VIPLv, Convert.ToInt32(((List<object>)o)[0]));
@@ -460,7 +513,22 @@ namespace GameServer
 
 		const int VipDailyShop = 14;
 		const int AtdEventIdx = 1, LoginEventIdx = 1, LoginEventCode = 1, LoginEventGold = 1000, EvComplete = 1, EvRewardCom = 2;
-		const int MsnEventIdx = 1, MsnEventCode = 2, MsnEventLevel = 2, MsnEventGems = 50, PkgEventIdx = 3;
+		const int MsnEventIdx = 1, MsnEventCode = 2, MsnEventLevel = 2, MsnEventGems = 50, PkgEventIdx = 3, PkgEventMax = 1, PkgEventGems = 300, PkgEventGold = 20000, TpPackageCash = 32;
+		const int TradeEventIdx = 1, TradeEventCode = 4, TradeOneDay = 1, ShopEventIdx = 1, ShopEventCode = 5, ShopEventShop = 1, ShopEventItem = 2, ShopEventNum = 2, ShopEventStock = 3;
+		// The exchange's needs and rewards: [type, id, count].
+		static readonly List<object> TradeNeeds = new List<object> { new List<object> { TpPmtMtr, 1, 3 } };
+		static readonly List<object> TradeRewards = new List<object> { new List<object> { TpGoBell, 0, 50 } };
+
+		/// <summary>
+		/// The shop sale's stock left for the player today.
+		/// </summary>
+		static int shopEventLeft(Player p)
+		{
+			if (p.ShopEvDay != DateTime.Today) { p.ShopEvDay = DateTime.Today; p.ShopEvBought = 0; }
+			return Math.Max(0, ShopEventStock - p.ShopEvBought);
+		}
+
+		static long held(Player p, int tp, int idx) { return tp == TpPmtMtr ? (p.PmtMtr.ContainsKey(idx) ? p.PmtMtr[idx] : 0) : money(p, tp); }
 
 		/// <summary>
 		/// The bundle of VIP level lv: [pay type, price, gift type, gift id, gift count]. The daily VIP

@@ -15,7 +15,9 @@ namespace GameServer
 		public int[] EquiGrds = { 101, 102, 103, 104, 105, 106 };
 		public long[] EquiRefs = new long[6];
 		public List<int> MonPol = new List<int>();
-		public List<int> SpcLst = new List<int>();
+		// The three special skill slots (DefineClass.SPSKILL_OPEN_LV): the skill kept and the one rolled, 0 for none.
+		public List<int> SpcLst = new List<int> { 0, 0, 0 };
+		public List<int> SvSpcLst = new List<int> { 0, 0, 0 };
 
 		public Dictionary<string, object> form()
 		{
@@ -24,7 +26,7 @@ namespace GameServer
 				{ "MonIdx", MonIdx }, { "MonLv", MonLv }, { "MonExp", MonExp }, { "EvIdx", EvIdx }, { "PmtRare", PmtRare },
 				{ "SoStn", SoStn }, { "TrsCnt", TrsCnt }, { "SkLv", SkLv }, { "PmtMtrLst", PmtMtr }, { "EquiGrds", EquiGrds },
 				{ "EquiRefs", EquiRefs }, { "MonPol", MonPol }, { "SknNumLst", SknBits }, { "ApySknNum", ApySknNum },
-				{ "SpcLst", SpcLst }, { "SvSpcLst", new List<int>() },
+				{ "SpcLst", SpcLst }, { "SvSpcLst", SvSpcLst },
 			};
 		}
 	}
@@ -48,6 +50,7 @@ namespace GameServer
 		public int AcmPwd, AcmLastIdx;
 		public List<List<object>> Acms = new List<List<object>>();
 		public List<object> TeamSkTree = new List<object>();
+		public int BuySkPCnt;
 	}
 
 	public partial class WebServer
@@ -444,9 +447,80 @@ namespace GameServer
 					r = ok(); r["TeamSkTreeLst"] = tree;
 					return r;
 				}
+				case "AlchemysDis":
+				{
+					// Bag stones sold for the alchemy table's (44: grade, currency, price) price of their grade.
+					int tp = (int)num(req, "ItTp");
+					List<object> ids = req.TryGetValue("AcmIdxLst", out object v) ? v as List<object> : null;
+					if (ids == null || ids.Count == 0 || (tp != TpGold && tp != TpAcmPwd)) return rc(2);
+					List<List<object>> sold = new List<List<object>>();
+					long price = 0;
+					foreach (object id in ids)
+					{
+						List<object> st = p.Acms.Find(x => I(x[0]) == I(id));
+						List<object> row = st == null ? null : rowOf(44, x => I(x[0]) == I(st[1]) && I(x[1]) == tp);
+						if (row == null || sold.Contains(st)) return rc(2);
+						sold.Add(st);
+						price += I(row[2]);
+					}
+					foreach (List<object> st in sold) p.Acms.Remove(st);
+					if (tp == TpGold) p.Gold += price; else p.AcmPwd += (int)price;
+					r = ok(); r["Gold"] = p.Gold; r["AcmPwd"] = p.AcmPwd;
+					return r;
+				}
+				case "MonRdSpcIdx":
+				{
+					// A special skill slot (1-based) opens at its unit level; RandKind 1 rolls for the slot's
+					// price, 2 rolls again for 90% of it, 0 drops the rolled skill. The roll waits in SvSpcLst.
+					int slot = (int)num(req, "SpcSkIdx") - 1, kind = (int)num(req, "RandKind");
+					if (u == null || slot < 0 || slot >= SpcSkOpenLv.Length || kind < 0 || kind > 2) return rc(2);
+					if (u.MonLv < SpcSkOpenLv[slot]) return rc(3);
+					if (kind == 0) u.SvSpcLst[slot] = 0;
+					else
+					{
+						int price = kind == 1 ? SpcSkPrice[slot] : SpcSkPrice[slot] * 9 / 10;
+						List<int> pool = new List<int>();
+						foreach (object o in rowsOf(2))
+						{
+							int id = I(((List<object>)o)[0]);
+							if (id >= SpSkillFirst && id != u.SpcLst[slot]) pool.Add(id);
+						}
+						if (pool.Count == 0) return rc(2);
+						if (p.GoBell < price) return rc(4);
+						p.GoBell -= price;
+						u.SvSpcLst[slot] = pool[m_acmRand.Next(pool.Count)];
+					}
+					r = ok(); r["GoBell"] = p.GoBell; r["SpcLst"] = u.SpcLst; r["SvSpcLst"] = u.SvSpcLst;
+					return r;
+				}
+				case "MonCmtSpcIdx":
+				{
+					// The rolled skill takes the slot.
+					int slot = (int)num(req, "SpcSkIdx") - 1;
+					if (u == null || slot < 0 || slot >= SpcSkOpenLv.Length || u.SvSpcLst[slot] == 0) return rc(2);
+					u.SpcLst[slot] = u.SvSpcLst[slot];
+					u.SvSpcLst[slot] = 0;
+					r = ok(); r["SpcLst"] = u.SpcLst; r["SvSpcLst"] = u.SvSpcLst;
+					return r;
+				}
+				case "BuySkP":
+				{
+					// A full bar of skill points (the VIP row's maxSkPo) for the skill point shop row's (10) price by buys made.
+					int price = resetCost(ShopSkP, p.BuySkPCnt);
+					if (p.GoBell < price) return rc(3);
+					p.GoBell -= price;
+					p.SkPo += vipRow(p, 5);
+					p.BuySkPCnt++;
+					r = ok(); r["SkPo"] = p.SkPo; r["GoBell"] = p.GoBell; r["BuySkPCnt"] = p.BuySkPCnt;
+					return r;
+				}
 			}
 			return null;
 		}
+
+		const int TpAcmPwd = 79, ShopSkP = 10, SpSkillFirst = 50000;
+		// DefineClass.SPSKILL_OPEN_LV and SPC_SK_PRICE: the slots' unit levels and gem prices.
+		static readonly int[] SpcSkOpenLv = { 60, 70, 80 }, SpcSkPrice = { 100, 200, 300 };
 
 		readonly Random m_acmRand = new Random();
 

@@ -29,7 +29,7 @@ namespace GameServer
 			if (!Directory.Exists(tableDir)) tableDir = Path.Combine(Directory.GetCurrentDirectory(), "tables");
 
 			WebServer web = new WebServer(port, socketPort, tableDir);
-			SocketServer sock = new SocketServer(socketPort);
+			SocketServer sock = new SocketServer(socketPort, tableDir);
 			sock.Start();
 			web.Start();
 
@@ -89,6 +89,7 @@ namespace GameServer
 	{
 		const int ServerIndex = 1;
 		const int GameVersion = 41;
+		const int Unserved = 1;
 		const int MaxTableID = 63;
 
 		readonly HttpListener m_listener = new HttpListener();
@@ -271,7 +272,7 @@ namespace GameServer
 					foreach (Player o in m_players.Values)
 						if (nick != "" && o.NickName == nick) return rc(103);
 					p = new Player { UserID = m_nextUserID++, KakaoID = kakao, LgnChn = (int)num(req, "LgnChn"), LggCd = (int)num(req, "LggCd") };
-					p.NickName = nick != "" ? nick : "Guardian" + p.UserID;
+					p.NickName = nick != "" ? nick : "Player" + p.UserID;
 					m_players[kakao] = p;
 					return ok();
 				}
@@ -312,8 +313,8 @@ namespace GameServer
 				case "GetMonParties" when num(req, "PtnID") == 0: r = ok(); r["MonPartLst"] = new Dictionary<string, object>(); return r;
 				case "Adv":
 					r = ok();
-					r["ComStgLst"] = p.StageStars.Select(st => (object)new List<object> { st.Key, st.Value }).ToList(); r["EnterStgLst"] = new List<object>();
-					r["RstStgLst"] = new List<object>(); r["GetBnsLst"] = new List<object>();
+					r["ComStgLst"] = p.StageStars.Select(st => (object)new List<object> { st.Key, st.Value }).ToList(); r["EnterStgLst"] = pveStageCounts(p, p.StgEnter);
+					r["RstStgLst"] = pveStageCounts(p, p.StgEnterRs); r["GetBnsLst"] = new List<object>();
 					return r;
 				case "GetOcptGud": r = ok(); r["LastOcptGudLst"] = dataList(); r["OcptRkRwdTm"] = time(DateTime.Today); return r;
 			}
@@ -322,8 +323,9 @@ namespace GameServer
 			object job = answerAccount(name, req, p) ?? answerUnits(name, req, p) ?? answerShops(name, req, p)
 				?? answerBattle(name, req, p) ?? answerPvE(name, req, p) ?? answerPvP(name, req, p) ?? answerSocial(name, req, p);
 			if (job != null) return job;
-			Console.WriteLine("no answer of its own for " + name + ": ResultCode 0");
-			return ok();
+			// A request this server does not serve fails, and the client reports the code.
+			Console.WriteLine("no answer of its own for " + name + ": ResultCode " + Unserved);
+			return rc(Unserved);
 		}
 
 		Dictionary<string, object> userInfo(Player p)
@@ -336,7 +338,7 @@ namespace GameServer
 				{ "StgIdx", 0 }, { "TtlFlg", p.TtlFlg }, { "WtBellatime", time(DateTime.Now) }, { "SkPoTime", time(DateTime.Now) },
 				{ "JoinTime", time(p.JoinTime) }, { "TrdStn", p.TrdStn }, { "ClrTk", p.ClrTk }, { "AcmBagSize", p.AcmBagSize }, { "AcmPwd", p.AcmPwd }, { "TeamSkTreeLst", p.TeamSkTree },
 				{ "RsWkDgnCt", p.DgnRsTk.GetValueOrDefault(14) }, { "RsEquiDgnCt", p.DgnRsTk.GetValueOrDefault(15) },
-				{ "PdCnt", p.PdCnt }, { "PdTime", time(DateTime.Now) }, { "ChShopBlc", true },
+				{ "PdCnt", p.PdCnt }, { "PdTime", time(DateTime.Now) }, { "ChShopBlc", true }, { "BuySkPCnt", p.BuySkPCnt },
 				{ "TapInfo", p.TapLv.Select(t => (object)new List<object> { t.Key, t.Value }).ToList() },
 			};
 		}

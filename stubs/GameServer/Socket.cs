@@ -18,10 +18,10 @@ namespace GameServer
 		CON_CHECK = 1, LOGIN = 2, ALLMESSAGESEND = 6, CHANEL_MESSAGE = 7, CHANEL_MOVE = 8, GUILD_MESSAGE = 9,
 		GUILD_JOIN = 10, GUILD_OUT = 11, USER_SECRET_TALK = 12, BUYCARD_MESSAGE = 16, SHOUT_MESSAGE = 21,
 		MATCH_SET_USER = 22, RAID_ROOMJOIN = 23, ROOM_OUT = 24, RAID_LOADEND = 26, GAME_START = 27,
-		ROOM_STATE_RECRUIT = 29, RAID_SCERET_ROOMCREATE = 34, RAID_BOSS_TARGET = 37, RAID_READY = 38,
+		ROOM_STATE_RECRUIT = 29, ROOM_INVITE_FRIEND = 31, RAID_SCERET_ROOMCREATE = 34, RAID_BOSS_TARGET = 37, RAID_READY = 38,
 		RAID_HEROCHANGE = 39, RAID_ROOM_FORCE_OUT = 40, RAID_ROOM_CHATTING = 41, PVP_MATCH_LOADEND = 44, PVP_MATCH_GAMEDATA = 45, PVP_MATCH_OUT = 47, PVP_MATCH_GIVEUP = 55,
 		GUILD_CONNECT_CHECK = 54, CHAT_NTC_SHOUT = 56, LOBBY_MOVE = 57, LOBBY_CHANEL_MESSAGE = 59,
-		DGN_SUPOORT_REQUEST = 62,
+		GUILD_LOGIN_LOGOUT = 61, DGN_SUPOORT_REQUEST = 62,
 	}
 
 	class Packet
@@ -84,7 +84,18 @@ namespace GameServer
 		readonly List<Client> m_clients = new List<Client>();
 		readonly List<Room> m_rooms = new List<Room>();
 
-		public SocketServer(int port) { m_listener = new TcpListener(IPAddress.Loopback, port); }
+		readonly string m_tableDir;
+
+		/// <summary>
+		/// The notices name units and stages from the data tables (tables/ beside the program by default).
+		/// </summary>
+		public SocketServer(int port) : this(port, Path.Combine(AppContext.BaseDirectory, "tables")) { }
+
+		public SocketServer(int port, string tableDir)
+		{
+			m_listener = new TcpListener(IPAddress.Loopback, port);
+			m_tableDir = tableDir;
+		}
 
 		public void Start()
 		{
@@ -136,6 +147,62 @@ namespace GameServer
 			return new Packet(kind).I(from.userId).B(from.lang).S(from.nick).S(msg).L(DateTime.Now.Ticks).Bytes();
 		}
 
+		/// <summary>
+		/// A system line (no sender) in the chat's system list.
+		/// </summary>
+		static byte[] system(string msg) { return new Packet(Kind.ALLMESSAGESEND).I(0).B(0).S("").S(msg).L(DateTime.Now.Ticks).Bytes(); }
+
+		/// <summary>
+		/// A notice line for everyone's chat (NetSockets reads the sender's nickname and the text).
+		/// </summary>
+		static byte[] notice(Kind kind, Client from, string text) { return new Packet(kind).S(from.nick).S(text).Bytes(); }
+
+		/// <summary>
+		/// A row's name column in a data table (units: column 2, stages: column 5), or the id.
+		/// </summary>
+		string tableName(int table, int id, int column)
+		{
+			try
+			{
+				Dictionary<string, object> t = (Dictionary<string, object>)Json.Read(File.ReadAllText(Path.Combine(m_tableDir, table + ".json")));
+				foreach (object o in (List<object>)t["Rows"])
+				{
+					List<object> row = (List<object>)o;
+					if (Convert.ToInt32(row[0]) == id) return row[column].ToString();
+				}
+			}
+			catch (IOException) { }
+			return "#" + id;
+		}
+
+		string unitName(int id) { return tableName(1, id, 2); }
+		string stageName(int id) { return tableName(3, id, 5); }
+
+		/// <summary>
+		/// ChtNtcKind: 1 evolution (unit, stars), 2 team level, 3 stage clear, 4 new portrait, 5 free company boss (grade), 6 rank battle top.
+		/// </summary>
+		string shoutText(byte kind, int v1, int v2)
+		{
+			switch (kind)
+			{
+				case 1: return "evolved " + unitName(v1) + " to " + v2 + " stars";
+				case 2: return "reached team level " + v1;
+				case 3: return "cleared " + stageName(v1);
+				case 4: return "got a new portrait";
+				case 5: return "defeated a grade " + v1 + " free company boss";
+				case 6: return "took first place in the rank battle";
+			}
+			return "";
+		}
+
+		/// <summary>
+		/// A draw or a letter's unit (MoneyType 27: unit and stars), else an item count.
+		/// </summary>
+		string buyCardText(byte type, int id, int n)
+		{
+			return type == 27 ? "got " + unitName(id) + " (" + n + " stars)" : "got " + n + " x item " + id;
+		}
+
 		void toAll(IEnumerable<Client> to, byte[] b) { foreach (Client c in to) c.Send(b); }
 		IEnumerable<Client> where(Func<Client, bool> f) { foreach (Client c in m_clients) if (f(c)) yield return c; }
 
@@ -164,14 +231,32 @@ namespace GameServer
 					break;
 				}
 				case Kind.CHANEL_MOVE: c.channel = r.I(); c.Send(new Packet(kind).I(c.channel).Bytes()); break;
-				case Kind.CHAT_NTC_SHOUT: { byte k = r.B(); int v1 = r.I(), v2 = r.I(); toAll(m_clients, new Packet(kind).S(c.nick).S(k + " " + v1 + " " + v2).Bytes()); } break;
-				case Kind.BUYCARD_MESSAGE: { byte m = r.B(); int t = r.I(), n = r.I(); toAll(m_clients, new Packet(kind).S(c.nick).S(m + " " + t + " " + n).Bytes()); } break;
+				case Kind.CON_CHECK: c.Send(new Packet(kind).Bytes()); break;
+				case Kind.CHAT_NTC_SHOUT: { byte k = r.B(); int v1 = r.I(), v2 = r.I(); toAll(m_clients, notice(kind, c, shoutText(k, v1, v2))); } break;
+				case Kind.BUYCARD_MESSAGE: { byte m = r.B(); int t = r.I(), n = r.I(); toAll(m_clients, notice(kind, c, buyCardText(m, t, n))); } break;
 				case Kind.DGN_SUPOORT_REQUEST:
-					toAll(where(o => o != c && (c.guild == null || o.guild == c.guild)), new Packet(kind).S(c.nick).S("stage " + r.I()).Bytes());
+					toAll(where(o => o != c && (c.guild == null || o.guild == c.guild)), notice(kind, c, "asks for help on " + stageName(r.I())));
 					break;
 				case Kind.LOBBY_MOVE: c.inLobby = true; c.lobbyState = body; sendLobby(); break;
-				case Kind.GUILD_JOIN: c.guild = r.S(); break;
-				case Kind.GUILD_OUT: c.guild = null; break;
+				// The client waits for no reply; the guild's other members see the member come and go.
+				case Kind.GUILD_JOIN:
+					c.guild = r.S();
+					toAll(where(o => o != c && o.guild == c.guild), new Packet(Kind.GUILD_LOGIN_LOGOUT).S(c.nick).Z(true).Bytes());
+					break;
+				case Kind.GUILD_OUT:
+					toAll(where(o => o != c && c.guild != null && o.guild == c.guild), new Packet(Kind.GUILD_LOGIN_LOGOUT).S(c.nick).Z(false).Bytes());
+					c.guild = null;
+					break;
+				case Kind.ROOM_INVITE_FRIEND:
+				{
+					// The friend gets the invitation in the chat's system list; an absent friend is reported back.
+					string toNick = r.S();
+					Client to = null;
+					foreach (Client o in m_clients) if (o.nick == toNick && o != c) to = o;
+					if (to == null) c.Send(system(toNick + " is not connected"));
+					else to.Send(chat(Kind.ALLMESSAGESEND, c, "invites you to raid " + (c.room != null ? c.room.raidIdx : 0)));
+					break;
+				}
 				case Kind.GUILD_CONNECT_CHECK:
 				{
 					List<Client> g = new List<Client>(where(o => o.guild != null && o.guild == c.guild));
