@@ -1,0 +1,383 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using UnityEngine;
+using Xunit;
+
+// Requests the stand-in server used to answer with a bare success: each group played from the
+// lobby, the server's data (the player's record, the tables) shown by the client.
+public class ServerAnswersTests
+{
+	static void Frames(int n) => Harness.RunUntil(() => false, n);
+
+	static bool Until(Func<bool> done) => Harness.RunUntil(done, 600);
+
+	static bool Idle() => !NetManager.instance.bConnecting && tk2dUIManager.Instance.InputEnabled;
+
+	static LobbyUI3 Lobby()
+	{
+		Harness.ToLobby();
+		Frames(5);
+		return Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
+	}
+
+	// A player whose record the server holds with other values: the title's taps, the record set
+	// once signed in (the data chain starts with the promotion materials), the chain to the lobby.
+	static LobbyUI3 LobbyAs(Action<GameServer.Player> record)
+	{
+		Harness.StartGame();
+		Assert.True(Until(() => TitleManager.instance != null && TitleManager.instance.state == TITLESTATE.PlatformLogin));
+		Frames(5);
+		var title = UnityEngine.Object.FindObjectOfType<TitleUIControl>();
+		Assert.True(title.m_GuestLogin.SimulateClick());
+		PopUpManager.instance.getLastPopUp().TouchYesButton();
+		Assert.True(Until(() => TitleManager.instance.state == TITLESTATE.GameLoginWait));
+		Assert.True(title.m_GameStartButton.SimulateClick());
+		Assert.True(Until(() => TitleManager.instance.state == TITLESTATE.UserInfo_PmtMtrList));
+		record(Harness.Record);
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu));
+		Frames(5);
+		return Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
+	}
+
+	static readonly HttpClient s_http = new HttpClient();
+
+	// Another player of the server, playing from elsewhere: signed up and in through the web API.
+	static GameServer.Player Other(string nick)
+	{
+		string kakao = "S" + Guid.NewGuid().ToString("N");
+		Post("SetMemberJoin", "{\"KakaoID\":\"" + kakao + "\",\"NickName\":\"" + nick + "\"}");
+		Post("SetMemberLogin", "{\"KakaoID\":\"" + kakao + "\"}");
+		return Harness.s_web.FindNick(nick);
+	}
+
+	static string Post(string request, string json)
+	{
+		var form = new FormUrlEncodedContent(new Dictionary<string, string> { { "data", json } });
+		return s_http.PostAsync(Harness.s_web.WebURL + "/Any/" + request + "/", form).Result.Content.ReadAsStringAsync().Result;
+	}
+
+	static string PostAs(GameServer.Player p, string request, string json) =>
+		Post(request, "{\"UserID\":" + p.UserID + ",\"SessionID\":\"" + p.SessionID + "\"" + (json == "" ? "" : "," + json) + "}");
+
+	static string Unique(string name) => name + Guid.NewGuid().ToString("N").Substring(0, 6);
+
+	// Job 61: every ranking tab asks its own list; the rows are the server's standings.
+	[Fact]
+	public void RankingTabsListTheServersStandings()
+	{
+		var lobby = Lobby();
+		GameServer.Player me = Harness.Record;
+		// Another player's guild hits the first guild boss this week; the player has world boss damage.
+		var lead = Other(Unique("Lead"));
+		string guildName = Unique("Owls");
+		PostAs(lead, "CreateBldAlc", "\"GudNm\":\"" + guildName + "\"");
+		PostAs(lead, "BldAlcRaidStart", "\"StgIdx\":24641");
+		PostAs(lead, "BldAlcRaidResult", "\"RaidDmg\":777");
+		me.WbTotalDmg = 4321;
+
+		Assert.True(lobby.m_SubBtnRanking.SimulateClick());
+		var ui = Assert.IsType<UI_Ranking>(UIManager.instance.NowUiBase());
+		List<RankingData> Tab(RankingTabType main, RankingSmallTabType sub)
+		{
+			if (main != RankingTabType.RankBattle || sub != RankingSmallTabType.RealTimeRanking)
+				Assert.True(ui.m_aSubTapBtn[(int)sub].SimulateClick());
+			// The list hides until the tab's reply has filled it.
+			Assert.True(Until(() => ui.m_Scroll.gameObject.activeSelf && Idle()));
+			return RankBattleManager.instance.getRankList(main, sub);
+		}
+		int myPower = me.Units.Values.Sum(u => 100 * u.MonLv);
+
+		// Other players' rows carry their records' values (the stored rivals are not players).
+		void Players(IEnumerable<RankingData> rows, Func<GameServer.Player, int> rank, Func<GameServer.Player, long> value)
+		{
+			foreach (var r in rows)
+			{
+				GameServer.Player o = Harness.s_web.FindPlayer(r.UserID);
+				if (o != null) Assert.Equal((rank(o), value(o)), (r.UserRk, r.RkVal));
+			}
+		}
+
+		// RankBattle, live: the player's row first (rank, team power), then the others by rank.
+		var live = Tab(RankingTabType.RankBattle, RankingSmallTabType.RealTimeRanking);
+		Assert.True(live[0].isMyRank);
+		Assert.Equal((me.RkNum, (long)myPower), (live[0].UserRk, live[0].RkVal));
+		Assert.Contains(live, r => r.NkNm.StartsWith("Rival"));
+		Assert.Equal(live.Skip(1).Select(r => r.UserRk).OrderBy(r => r), live.Skip(1).Select(r => r.UserRk));
+		Players(live.Skip(1), o => o.RkNum, o => o.Units.Values.Sum(u => 100 * u.MonLv));
+		var row = ui.m_ListTrans.GetComponentsInChildren<RankingList_Obj>()[0];
+		Assert.Equal(me.NickName, row.m_UserNickName.text);
+		// The top hundred: the same standings, no own row first.
+		var top = Tab(RankingTabType.RankBattle, RankingSmallTabType.TOP100);
+		Assert.DoesNotContain(top, r => r.isMyRank);
+		Assert.Contains(top, r => r.UserID == me.UserID && r.UserRk == me.RkNum);
+		Assert.Equal(top.Select(r => r.UserRk).OrderBy(r => r), top.Select(r => r.UserRk));
+
+		// RankBattle15 by points; last week's list is empty on a server with no earlier week.
+		var rb15 = Tab(RankingTabType.RankBattle15, RankingSmallTabType.RankBattle15RealTime);
+		Assert.Equal(me.Rk15P, rb15[0].RkVal);
+		Assert.Contains(rb15, r => r.NkNm == "Rival1");
+		Assert.Equal(rb15.Skip(1).Select(r => r.RkVal).OrderByDescending(v => v), rb15.Skip(1).Select(r => r.RkVal));
+		Players(rb15.Skip(1).Where(r => !r.isMyRank), o => rb15.First(r => r.UserID == o.UserID).UserRk, o => o.Rk15P);
+		Assert.Empty(Tab(RankingTabType.RankBattle15, RankingSmallTabType.RankBattle15PreWeek));
+
+		// Power of all units and of the main party.
+		var power = Tab(RankingTabType.Power, RankingSmallTabType.AllPower);
+		Assert.Equal(Enumerable.Range(1, power.Count).Where(r => r != power[0].UserRk), power.Skip(1).Select(r => r.UserRk));
+		Assert.Equal(600, power.Single(r => r.NkNm == "Rival3").RkVal);
+		Assert.Contains(Tab(RankingTabType.Power, RankingSmallTabType.PartyPower), r => r.NkNm == "Rival2" && r.RkVal == 400);
+
+		// Guilds by their members' power.
+		var guilds = Tab(RankingTabType.Guild, RankingSmallTabType.GuildPower);
+		Assert.Contains(guilds, r => r.GuildName == guildName && r.GuildRankingPoint == lead.Units.Values.Sum(u => 100 * u.MonLv));
+
+		// The first guild boss's week: the guild with its damage.
+		var week = Tab(RankingTabType.GuildBossWeekReward, RankingSmallTabType.GuildBossWeekReward1);
+		Assert.Contains(week, r => r.GuildName == guildName && r.RkVal == 777);
+
+		// The world boss: the player's row (rank, damage) and its row in the list; no earlier boss.
+		var boss = Tab(RankingTabType.WorldBossRank, RankingSmallTabType.WorldBossRealTime);
+		Assert.Equal(4321, boss[0].RkVal);
+		Assert.Contains(boss.Skip(1), r => r.UserID == me.UserID && r.UserRk == boss[0].UserRk && r.RkVal == 4321);
+		Assert.Empty(Tab(RankingTabType.WorldBossRank, RankingSmallTabType.WorldBossPreTime));
+	}
+
+	// The unit screen's skill tab for a hero, from the bottom menu's unit button and the hero's card.
+	// UI_UnitMain's tabs are of UI_UnitMainBase's kinds, which a prefab file's slot cannot name, so
+	// these parts are made here as the unit tests make them: the skill tab with its three special
+	// skill rows.
+	static UI_UnitSkill SkillTab(int hero)
+	{
+		var ui = Harness.Prefab<UI_UnitMain>("UI_RH/Unit_Main");
+		var stat = Harness.Parts<UI_UnitStatData>(ui, 1)[0];
+		stat.m_BasicOptionName = Harness.Parts<TextMesh>(stat, 4);
+		stat.m_BasicOptionValue = Harness.Parts<TextMesh>(stat, 4);
+		stat.m_LeftOptionName = Harness.Parts<TextLabel>(stat, 8);
+		stat.m_LeftOptionValue = Harness.Parts<TextMesh>(stat, 8);
+		stat.m_RightOptionName = Harness.Parts<TextLabel>(stat, 8);
+		stat.m_RightOptionValue = Harness.Parts<TextMesh>(stat, 8);
+		var skill = Harness.Parts<UI_UnitSkill>(ui, 1)[0];
+		skill.m_spSkillListItem = Harness.Parts<UnitSpSkillListItem>(skill, 3);
+		ui.m_aTab = new UI_UnitMainBase[] { stat, skill, Harness.Parts<UI_UnitPolishing>(ui, 1)[0], Harness.Parts<UI_UnitCombieData>(ui, 1)[0] };
+		Frames(2);
+		Assert.True(UIManager.instance.BotUiCont.m_aMenu_ListButton[1].SimulateClick());
+		Frames(2);
+		var list = Assert.IsType<UI_UnitList>(UIManager.instance.NowUiBase());
+		Assert.True(list.Get_UnitList.Find(c => c.m_Data.unitTableID == hero).m_UnitCardObj.SimulateClick());
+		Frames(2);
+		var main = Assert.IsType<UI_UnitMain>(UIManager.instance.NowUiBase());
+		Assert.True(main.m_aBtn_Tab[1].SimulateClick());
+		Frames(2);
+		return (UI_UnitSkill)main.m_aTab[1];
+	}
+
+	// Job 14: a special skill slot (open at unit level 60) rolls a skill for gems, then keeps it.
+	[Fact]
+	public void SpecialSkillIsRolledForGemsThenKept()
+	{
+		LobbyAs(record => record.Units[1].MonLv = 60);
+		var tab = SkillTab(1);
+		Assert.True(tab.m_ShowSpSkillBtn.uiItem.SimulateClick());
+		Frames(2);
+		var slot = tab.m_spSkillListItem[0];
+		Assert.False(slot.m_lockMaskObj.activeSelf);
+		Assert.Equal(TextData.UnitUIText[47], slot.m_skillName.text);
+		Assert.True(tab.m_spSkillListItem[1].m_lockMaskObj.activeSelf);
+
+		Assert.True(slot.m_CommandBtn.SimulateClick());
+		PopUpManager.instance.getLastPopUp().TouchYesButton();
+		Assert.True(Until(() => PopUpManager.instance.getLastPopUp() is UnitSpSkillComitPopup && Idle()));
+		var pop = (UnitSpSkillComitPopup)PopUpManager.instance.getLastPopUp();
+		int rolled = Harness.Record.Units[1].SvSpcLst[0];
+		Assert.True(rolled >= 50000 && TableDataManager.instance.get_SkillTableData(rolled) != null);
+		Assert.Equal(rolled, (int)UserMain.instance.get_UnitData(1).SvSpSkillIdx[0]);
+		Assert.Equal(300 - DefineClass.get_SPC_SK_PRICE(0), UserMain.instance.playerPoint(MoneyType.GoBell));
+		Assert.Equal(Harness.Record.GoBell, UserMain.instance.playerPoint(MoneyType.GoBell));
+
+		Assert.True(pop.ComitBtn.SimulateClick());
+		Assert.True(Until(() => Harness.Record.Units[1].SpcLst[0] == rolled && Idle()));
+		Frames(2);
+		Assert.Equal(0, Harness.Record.Units[1].SvSpcLst[0]);
+		Assert.Equal(rolled, (int)UserMain.instance.get_UnitData(1).spSkillIdx[0]);
+		Assert.Equal("Sp Skill " + rolled, slot.m_skillName.text);
+	}
+
+	// Job 14: with no skill points left the skill tab's buy button (from team level 5) refills them for gems.
+	[Fact]
+	public void SkillPointsAreBoughtWithGems()
+	{
+		LobbyAs(record => { record.Level = 5; record.SkPo = 0; });
+		var tab = SkillTab(1);
+		Assert.True(Until(() => tab.m_SkPoBuyBtn.gameObject.activeSelf));
+		long points = UserMain.instance.playerPoint(MoneyType.SkPo);
+		Assert.True(tab.m_SkPoBuyBtn.SimulateClick());
+		PopUpManager.instance.getLastPopUp().TouchYesButton();
+		Assert.True(Until(() => Harness.Record.BuySkPCnt == 1 && Idle()));
+		// A VIP 0 bar (10 points) for the skill point shop row's first price (20 gems).
+		Assert.Equal(points + TableDataManager.instance.get_VIPTableData(0).maxSkPo, UserMain.instance.playerPoint(MoneyType.SkPo));
+		Assert.Equal(Harness.Record.SkPo, UserMain.instance.playerPoint(MoneyType.SkPo));
+		Assert.Equal(300 - TableDataManager.instance.get_ShopTableData(ShopType.SkP).get_ResetNum(0), UserMain.instance.playerPoint(MoneyType.GoBell));
+		Assert.Equal(Harness.Record.GoBell, UserMain.instance.playerPoint(MoneyType.GoBell));
+		Assert.Equal(1, UserMain.instance.BuySkPoCnt);
+		Assert.True(Until(() => !tab.m_SkPoBuyBtn.gameObject.activeSelf));
+	}
+
+	// Job 17: an alchemy stone in the bag sells for its grade's gold (table 44).
+	[Fact]
+	public void AlchemyStoneSellsForItsGradesGold()
+	{
+		LobbyAs(record => { record.Acms.Add(new List<object> { 1, 2, new List<object> { new List<object> { 1, 5 } } }); record.AcmLastIdx = 1; });
+		Assert.True(UIManager.instance.BotUiCont.m_aMenu_ListButton[0].SimulateClick());
+		var inv = Assert.IsType<UI_Inventory>(UIManager.instance.NowUiBase());
+		Assert.True(inv.m_TabBtns[(int)UI_Inventory.InvenTab.Alchemy].SimulateClick());
+		var icon = Assert.Single(inv.iconList);
+		Frames(2);
+		Assert.True(icon.m_Collider.SimulateClick());
+		var win = UnityEngine.Object.FindObjectsOfType<ItemSellWindow>().Single(w => w.gameObject.activeInHierarchy);
+		Assert.Equal("1000", win.m_SellPrice.text);
+		long gold = UserMain.instance.playerPoint(MoneyType.Gold);
+		Frames(2);
+		Assert.True(win.m_Btn_Sell.SimulateClick());
+		Assert.True(Until(() => Harness.Record.Acms.Count == 0 && Idle()));
+		Frames(2);
+		Assert.Equal(gold + 1000, UserMain.instance.playerPoint(MoneyType.Gold));
+		Assert.Equal(Harness.Record.Gold, UserMain.instance.playerPoint(MoneyType.Gold));
+		Assert.Empty(UserMain.instance.GetBagAlchemyDic());
+		Assert.Empty(inv.iconList);
+	}
+
+	// Job 31: the exchange tab trades held materials for gems; the shop sale tab counts down its
+	// stock as the shop's first slot is bought.
+	[Fact]
+	public void ExchangeAndShopSaleEventTabs()
+	{
+		var lobby = Lobby();
+		Assert.True(lobby.m_SpecialEventBtn.SimulateClick());
+		var ui = Assert.IsType<UI_Event>(UIManager.instance.NowUiBase());
+		Frames(2);
+		EventBtnListItem TabOf(KEventType type) => Array.Find(ui.GetComponentsInChildren<EventBtnListItem>(), b => b.eventType == type);
+
+		Assert.True(TabOf(KEventType.TradeEvent).m_Button.SimulateClick());
+		Frames(2);
+		var trade = Assert.Single(ui.GetComponentsInChildren<TradeEventListItem>());
+		// Three of material 1 (five held) for 50 gems: the trade can be made.
+		Assert.Equal(string.Format(TextData.StatInfoText[9], 5, 3), trade.m_ItemIconTr.GetComponentsInChildren<Item_IconObj>()[0].m_GachaName.text);
+		Assert.Equal(KEventComSta.Complete, trade.m_TradeEventData.getEventState());
+		long gems = UserMain.instance.playerPoint(MoneyType.GoBell);
+		Assert.True(trade.m_CmdBtn.SimulateClick());
+		PopUpManager.instance.getLastPopUp().TouchYesButton();
+		Assert.True(Until(() => Harness.Record.PmtMtr[1] == 2 && Idle()));
+		Frames(2);
+		Assert.Equal(2, UserMain.instance.get_ItemCount(MoneyType.PmtMtr, 1));
+		Assert.Equal(gems + 50, UserMain.instance.playerPoint(MoneyType.GoBell));
+		Assert.Equal(Harness.Record.GoBell, UserMain.instance.playerPoint(MoneyType.GoBell));
+		Assert.Equal(KEventComSta.RewardCom, trade.m_TradeEventData.getEventState());
+
+		Assert.True(TabOf(KEventType.ShopEvent).m_Button.SimulateClick());
+		Frames(2);
+		var sale = Assert.Single(ui.GetComponentsInChildren<ShopEventListItem>());
+		Assert.Equal(TextData.UI_Orange(string.Format(TextData.EventUIText[3], 3)), sale.m_EventText.text);
+		Assert.True(sale.m_CmdBtn.SimulateClick());
+		var shop = Assert.IsType<UI_LobbyShop>(UIManager.instance.NowUiBase());
+		Assert.True(Until(() => shop.m_ListTr.GetComponentsInChildren<ShopListItem>().Length == 6 && Idle()));
+		Frames(2);
+		var first = Array.Find(shop.m_ListTr.GetComponentsInChildren<ShopListItem>(), i => i.shopIDX == 1);
+		Assert.True(first.m_BuyBtn.SimulateClick());
+		Assert.True(Until(() => first.m_SoldOutIcon.activeSelf && Idle()));
+		Assert.Equal(1, Harness.Record.ShopEvBought);
+		// Back on the events, the sale's row asks its stock again.
+		Assert.True(UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick());
+		Assert.True(Until(() => sale.m_EventText.text == TextData.UI_Orange(string.Format(TextData.EventUIText[3], 2)) && Idle()));
+	}
+
+	// Job 35: an elite stage's three entries used today are bought back for gems from its window.
+	[Fact]
+	public void EliteStageEntriesAreBoughtBack()
+	{
+		var lobby = LobbyAs(record =>
+		{
+			// World 1 cleared (the elite tab opens), team level 10 (elite world 1's), elite stage 1
+			// entered three times today.
+			foreach (int stg in new[] { 65, 66, 67 }) record.StageStars[stg] = 3;
+			record.Level = 10;
+			record.PvEDay = DateTime.Today;
+			record.StgEnter[4161] = 3;
+		});
+		Assert.True(lobby.m_StoryBtn.SimulateClick());
+		Frames(3);
+		var map = Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase());
+		Assert.True(map.m_EliteStageBtn.SimulateClick());
+		Frames(3);
+		// The elite map keeps the normal map's places; its stage takes the boss's place.
+		var stage = Array.Find(UnityEngine.Object.FindObjectOfType<WorldObj>().aStageObj, o => o != null && o.m_nStageIndex == 4161);
+		Assert.True((stage.m_NormalStageBtn != null ? stage.m_NormalStageBtn : stage.m_BossStageBtn).SimulateClick());
+		var info = Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase());
+		Frames(2);
+		Assert.Equal(3, UserMain.instance.get_EliteTribeStageEnterCount(4161));
+		Assert.Equal(TextData.FormatText(TextData.StatInfoText[11], 0, DefineClass.MAX_ELITENUM), info.m_LimitEnterText.text);
+
+		long gems = UserMain.instance.playerPoint(MoneyType.GoBell);
+		Assert.True(info.m_StageStart.SimulateClick());
+		PopUpManager.instance.getLastPopUp().TouchYesButton();
+		Assert.True(Until(() => Harness.Record.StgEnterRs.ContainsKey(4161) && Idle()));
+		Frames(2);
+		Assert.Equal(TextData.FormatText(TextData.StatInfoText[11], DefineClass.MAX_ELITENUM, DefineClass.MAX_ELITENUM), info.m_LimitEnterText.text);
+		Assert.Equal(0, Harness.Record.StgEnter[4161]);
+		Assert.Equal(1, UserMain.instance.EliteStgResetCnt(4161));
+		Assert.Equal(gems - TableDataManager.instance.get_ShopTableData(ShopType.RsElCnt).get_ResetNum(0), UserMain.instance.playerPoint(MoneyType.GoBell));
+		Assert.Equal(Harness.Record.GoBell, UserMain.instance.playerPoint(MoneyType.GoBell));
+	}
+
+	// The player quits and starts again on the same saved data: the login fetches the record.
+	static LobbyUI3 ComeBack()
+	{
+		EngineHost.QuitRequested = true;
+		EngineHost.Step();
+		EngineHost.Reset();
+		var reset = typeof(Harness).GetMethod("ResetStatics", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+		reset.Invoke(null, new object[] { typeof(Main).Assembly });
+		reset.Invoke(null, new object[] { typeof(tk2dUIItem).Assembly });
+		URLData.m_BaseURL = Harness.s_web.ControlURL;
+		new GameObject("Main").AddComponent<Main>();
+		Assert.True(Until(() => TitleManager.instance != null && TitleManager.instance.state == TITLESTATE.GameLoginWait));
+		Frames(5);
+		UnityEngine.Object.FindObjectOfType<TitleUIControl>().m_GameStartButton.SimulateClick();
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu));
+		Frames(5);
+		return Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
+	}
+
+	// Job 29: the package sale, paid in the store, gives its rewards; its one buy is counted.
+	[Fact]
+	public void PackageSaleGivesItsRewardsAndCountsTheBuy()
+	{
+		var lobby = Lobby();
+		Assert.True(lobby.m_PackageEvent1Btn.SimulateClick());
+		var ui = Assert.IsType<UIEventPackage>(UIManager.instance.NowUiBase());
+		Frames(2);
+		var item = Assert.Single(ui.GetComponentsInChildren<UIEventPackageItem>());
+		long gems = UserMain.instance.playerPoint(MoneyType.GoBell), gold = UserMain.instance.playerPoint(MoneyType.Gold);
+		PlatformManager.TestStorePays = true;
+		try
+		{
+			Assert.True(item.BtnBuyObj.SimulateClick());
+			Assert.True(Until(() => Harness.Record.PkgBuys == 1 && Idle()));
+		}
+		finally { PlatformManager.TestStorePays = false; }
+		Frames(3);
+		// 300 gems and 20000 gold, the store row's 40 VIP points.
+		Assert.Equal(gems + 300, UserMain.instance.playerPoint(MoneyType.GoBell));
+		Assert.Equal(gold + 20000, UserMain.instance.playerPoint(MoneyType.Gold));
+		Assert.Equal((Harness.Record.GoBell, Harness.Record.Gold), ((int)UserMain.instance.playerPoint(MoneyType.GoBell), UserMain.instance.playerPoint(MoneyType.Gold)));
+		Assert.Equal(40, UserMain.instance.VIPPoint);
+		Assert.Equal(KEventComSta.RewardCom, EventManager.instance.packageEventList[0].comSta);
+
+		// At the next start the sale lists its buy made: none left.
+		ComeBack();
+		var pkg = Assert.Single(EventManager.instance.packageEventList);
+		Assert.Equal(1, pkg.nBuyCnt);
+		Assert.Equal(0, pkg.PossibleBuyCnt());
+		Assert.Equal(KEventComSta.RewardCom, pkg.comSta);
+	}
+}
