@@ -43,38 +43,61 @@ public class ServerAnswersTests
 
 	static readonly HttpClient s_http = new HttpClient();
 
-	// Another player of the server, playing from elsewhere: signed up and in through the web API.
-	static GameServer.Player Other(string nick)
+	// Another player of a server, playing from elsewhere: signed up and in through its web API.
+	static GameServer.Player Other(GameServer.WebServer web, string nick)
 	{
 		string kakao = "S" + Guid.NewGuid().ToString("N");
-		Post("SetMemberJoin", "{\"KakaoID\":\"" + kakao + "\",\"NickName\":\"" + nick + "\"}");
-		Post("SetMemberLogin", "{\"KakaoID\":\"" + kakao + "\"}");
-		return Harness.s_web.FindNick(nick);
+		Post(web, "SetMemberJoin", "{\"KakaoID\":\"" + kakao + "\",\"NickName\":\"" + nick + "\"}");
+		Post(web, "SetMemberLogin", "{\"KakaoID\":\"" + kakao + "\"}");
+		return web.FindNick(nick);
 	}
 
-	static string Post(string request, string json)
+	static string Post(GameServer.WebServer web, string request, string json)
 	{
 		var form = new FormUrlEncodedContent(new Dictionary<string, string> { { "data", json } });
-		return s_http.PostAsync(Harness.s_web.WebURL + "/Any/" + request + "/", form).Result.Content.ReadAsStringAsync().Result;
+		return s_http.PostAsync(web.WebURL + "/Any/" + request + "/", form).Result.Content.ReadAsStringAsync().Result;
 	}
 
-	static string PostAs(GameServer.Player p, string request, string json) =>
-		Post(request, "{\"UserID\":" + p.UserID + ",\"SessionID\":\"" + p.SessionID + "\"" + (json == "" ? "" : "," + json) + "}");
+	static string PostAs(GameServer.WebServer web, GameServer.Player p, string request, string json) =>
+		Post(web, request, "{\"UserID\":" + p.UserID + ",\"SessionID\":\"" + p.SessionID + "\"" + (json == "" ? "" : "," + json) + "}");
 
-	static string Unique(string name) => name + Guid.NewGuid().ToString("N").Substring(0, 6);
+	static int FreePort()
+	{
+		var l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		l.Start();
+		int port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
+		l.Stop();
+		return port;
+	}
 
-	// Job 61: every ranking tab asks its own list; the rows are the server's standings.
+	// Job 61: every ranking tab asks its own list; the rows are the server's standings. A server of
+	// its own holds just this player, another player with a guild, and the stored rivals.
 	[Fact]
 	public void RankingTabsListTheServersStandings()
 	{
-		var lobby = Lobby();
-		GameServer.Player me = Harness.Record;
-		// Another player's guild hits the first guild boss this week; the player has world boss damage.
-		var lead = Other(Unique("Lead"));
-		string guildName = Unique("Owls");
-		PostAs(lead, "CreateBldAlc", "\"GudNm\":\"" + guildName + "\"");
-		PostAs(lead, "BldAlcRaidStart", "\"StgIdx\":24641");
-		PostAs(lead, "BldAlcRaidResult", "\"RaidDmg\":777");
+		int sock = FreePort();
+		new GameServer.SocketServer(sock).Start();
+		var web = new GameServer.WebServer(FreePort(), sock, System.IO.Path.Combine(AppContext.BaseDirectory, "tables"));
+		web.Start();
+		Harness.StartGame();
+		URLData.m_BaseURL = web.ControlURL;
+		Assert.True(Until(() => TitleManager.instance != null && TitleManager.instance.state == TITLESTATE.PlatformLogin));
+		Frames(5);
+		var title = UnityEngine.Object.FindObjectOfType<TitleUIControl>();
+		Assert.True(title.m_GuestLogin.SimulateClick());
+		PopUpManager.instance.getLastPopUp().TouchYesButton();
+		Assert.True(Until(() => TitleManager.instance.state == TITLESTATE.GameLoginWait));
+		Assert.True(title.m_GameStartButton.SimulateClick());
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu));
+		Frames(5);
+		var lobby = Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
+		GameServer.Player me = web.FindPlayer(UserMain.instance.UserID);
+		// The other player's guild hits the first guild boss this week; the player has world boss damage.
+		var lead = Other(web, "Lead");
+		PostAs(web, lead, "CreateBldAlc", "\"GudNm\":\"Owls\"");
+		PostAs(web, lead, "BldAlcRaidStart", "\"StgIdx\":24641");
+		PostAs(web, lead, "BldAlcRaidResult", "\"RaidDmg\":777");
+		lead.Rk15P = 1250;
 		me.WbTotalDmg = 4321;
 
 		Assert.True(lobby.m_SubBtnRanking.SimulateClick());
@@ -87,79 +110,48 @@ public class ServerAnswersTests
 			Assert.True(Until(() => ui.m_Scroll.gameObject.activeSelf && Idle()));
 			return RankBattleManager.instance.getRankList(main, sub);
 		}
-		int myPower = me.Units.Values.Sum(u => 100 * u.MonLv);
+		(string, int, long)[] Rows(List<RankingData> list) => list.Select(r => (r.isMyRank ? "me" : r.NkNm, r.UserRk, r.RkVal)).ToArray();
 
-		// Other players' rows carry their records' values (the stored rivals are not players).
-		void Players(IEnumerable<RankingData> rows, Func<GameServer.Player, int> rank, Func<GameServer.Player, long> value)
-		{
-			foreach (var r in rows)
-			{
-				GameServer.Player o = Harness.s_web.FindPlayer(r.UserID);
-				if (o != null) Assert.Equal((rank(o), value(o)), (r.UserRk, r.RkVal));
-			}
-		}
-
-		// RankBattle, live: the player's row first (rank, team power), then the others by rank.
-		var live = Tab(RankingTabType.RankBattle, RankingSmallTabType.RealTimeRanking);
-		Assert.True(live[0].isMyRank);
-		Assert.Equal((me.RkNum, (long)myPower), (live[0].UserRk, live[0].RkVal));
-		Assert.Contains(live, r => r.NkNm.StartsWith("Rival"));
-		Assert.Equal(live.Skip(1).Select(r => r.UserRk).OrderBy(r => r), live.Skip(1).Select(r => r.UserRk));
-		Players(live.Skip(1), o => o.RkNum, o => o.Units.Values.Sum(u => 100 * u.MonLv));
-		var row = ui.m_ListTrans.GetComponentsInChildren<RankingList_Obj>()[0];
-		Assert.Equal(me.NickName, row.m_UserNickName.text);
-		// The top hundred: the same standings, no own row first.
+		// RankBattle by rank, with team power: the player's row first (rank 3, heroes at levels 10,
+		// 1 and 1), then the others; those sharing the player's rank are left to its own row.
+		Assert.Equal(new[] { ("me", 3, 1200L), ("Rival1", 1, 200L), ("Rival2", 2, 400L) }, Rows(Tab(RankingTabType.RankBattle, RankingSmallTabType.RealTimeRanking)));
+		Assert.Equal(me.NickName, ui.m_ListTrans.GetComponentsInChildren<RankingList_Obj>()[0].m_UserNickName.text);
+		// The top hundred lists everyone.
 		var top = Tab(RankingTabType.RankBattle, RankingSmallTabType.TOP100);
-		Assert.DoesNotContain(top, r => r.isMyRank);
-		Assert.Contains(top, r => r.UserID == me.UserID && r.UserRk == me.RkNum);
-		Assert.Equal(top.Select(r => r.UserRk).OrderBy(r => r), top.Select(r => r.UserRk));
+		Assert.Equal(new[] { 1, 2, 3, 3, 3 }, top.Select(r => r.UserRk));
+		Assert.Contains(top, r => r.UserID == me.UserID && r.RkVal == 1200 && r.GuildName == "");
+		Assert.Contains(top, r => r.NkNm == "Lead" && r.GuildName == "Owls");
 
 		// RankBattle15 by points; last week's list is empty on a server with no earlier week.
-		var rb15 = Tab(RankingTabType.RankBattle15, RankingSmallTabType.RankBattle15RealTime);
-		Assert.Equal(me.Rk15P, rb15[0].RkVal);
-		Assert.Contains(rb15, r => r.NkNm == "Rival1");
-		Assert.Equal(rb15.Skip(1).Select(r => r.RkVal).OrderByDescending(v => v), rb15.Skip(1).Select(r => r.RkVal));
-		Players(rb15.Skip(1).Where(r => !r.isMyRank), o => rb15.First(r => r.UserID == o.UserID).UserRk, o => o.Rk15P);
+		Assert.Equal(new[] { ("me", 5, 1000L), ("Rival1", 1, 1300L), ("Lead", 2, 1250L), ("Rival2", 3, 1200L), ("Rival3", 4, 1100L), ("Player" + me.UserID, 5, 1000L) },
+			Rows(Tab(RankingTabType.RankBattle15, RankingSmallTabType.RankBattle15RealTime)));
 		Assert.Empty(Tab(RankingTabType.RankBattle15, RankingSmallTabType.RankBattle15PreWeek));
 
-		// Power of all units and of the main party.
-		var power = Tab(RankingTabType.Power, RankingSmallTabType.AllPower);
-		Assert.Equal(Enumerable.Range(1, power.Count).Where(r => r != power[0].UserRk), power.Skip(1).Select(r => r.UserRk));
-		Assert.Equal(600, power.Single(r => r.NkNm == "Rival3").RkVal);
-		Assert.Contains(Tab(RankingTabType.Power, RankingSmallTabType.PartyPower), r => r.NkNm == "Rival2" && r.RkVal == 400);
+		// Power of all units and of the main party (no party set: all units). The player and Lead
+		// share the top two places; the player's own row shows the power the client works out.
+		foreach (var sub in new[] { RankingSmallTabType.AllPower, RankingSmallTabType.PartyPower })
+		{
+			var power = Rows(Tab(RankingTabType.Power, sub));
+			Assert.Equal("me", power[0].Item1);
+			Assert.Equal(new[] { ("Lead", 3 - power[0].Item2, 1200L), ("Rival3", 3, 600L), ("Rival2", 4, 400L), ("Rival1", 5, 200L) }, power.Skip(1));
+		}
 
 		// Guilds by their members' power.
-		var guilds = Tab(RankingTabType.Guild, RankingSmallTabType.GuildPower);
-		Assert.Contains(guilds, r => r.GuildName == guildName && r.GuildRankingPoint == lead.Units.Values.Sum(u => 100 * u.MonLv));
+		var guild = Assert.Single(Tab(RankingTabType.Guild, RankingSmallTabType.GuildPower));
+		Assert.Equal(("Owls", 1, 1200), (guild.GuildName, guild.GuildRanking, guild.GuildRankingPoint));
 
 		// The first guild boss's week: the guild with its damage.
-		var week = Tab(RankingTabType.GuildBossWeekReward, RankingSmallTabType.GuildBossWeekReward1);
-		Assert.Contains(week, r => r.GuildName == guildName && r.RkVal == 777);
+		var week = Assert.Single(Tab(RankingTabType.GuildBossWeekReward, RankingSmallTabType.GuildBossWeekReward1));
+		Assert.Equal(("Owls", 1, 777L), (week.GuildName, week.GuildRanking, week.RkVal));
 
-		// The world boss: the player's row (rank, damage) and its row in the list; no earlier boss.
-		var boss = Tab(RankingTabType.WorldBossRank, RankingSmallTabType.WorldBossRealTime);
-		Assert.Equal(4321, boss[0].RkVal);
-		Assert.Contains(boss.Skip(1), r => r.UserID == me.UserID && r.UserRk == boss[0].UserRk && r.RkVal == 4321);
+		// The world boss: the player's row and its row in the list; no earlier boss.
+		Assert.Equal(new[] { ("me", 1, 4321L), ("Player" + me.UserID, 1, 4321L) }, Rows(Tab(RankingTabType.WorldBossRank, RankingSmallTabType.WorldBossRealTime)));
 		Assert.Empty(Tab(RankingTabType.WorldBossRank, RankingSmallTabType.WorldBossPreTime));
 	}
 
 	// The unit screen's skill tab for a hero, from the bottom menu's unit button and the hero's card.
-	// UI_UnitMain's tabs are of UI_UnitMainBase's kinds, which a prefab file's slot cannot name, so
-	// these parts are made here as the unit tests make them: the skill tab with its three special
-	// skill rows.
 	static UI_UnitSkill SkillTab(int hero)
 	{
-		var ui = Harness.Prefab<UI_UnitMain>("UI_RH/Unit_Main");
-		var stat = Harness.Parts<UI_UnitStatData>(ui, 1)[0];
-		stat.m_BasicOptionName = Harness.Parts<TextMesh>(stat, 4);
-		stat.m_BasicOptionValue = Harness.Parts<TextMesh>(stat, 4);
-		stat.m_LeftOptionName = Harness.Parts<TextLabel>(stat, 8);
-		stat.m_LeftOptionValue = Harness.Parts<TextMesh>(stat, 8);
-		stat.m_RightOptionName = Harness.Parts<TextLabel>(stat, 8);
-		stat.m_RightOptionValue = Harness.Parts<TextMesh>(stat, 8);
-		var skill = Harness.Parts<UI_UnitSkill>(ui, 1)[0];
-		skill.m_spSkillListItem = Harness.Parts<UnitSpSkillListItem>(skill, 3);
-		ui.m_aTab = new UI_UnitMainBase[] { stat, skill, Harness.Parts<UI_UnitPolishing>(ui, 1)[0], Harness.Parts<UI_UnitCombieData>(ui, 1)[0] };
 		Frames(2);
 		Assert.True(UIManager.instance.BotUiCont.m_aMenu_ListButton[1].SimulateClick());
 		Frames(2);
