@@ -768,7 +768,7 @@ public class LobbyUI3 : UIBase
             }
             m_bAniPlay = true;
 
-            TutoManager.instance.LevelLvUpTutoPlayCheck("lobbyui3");
+            TutoManager.instance.Check_TutoStart();
             // The popup check runs before m_bLoadCom is set, and BringIn runs it only once
             // m_bLoadCom is true. Together these mean the first-visit popup waits until the map
             // has loaded.

@@ -76,6 +76,11 @@ public partial class Main
                 TitleManager.instance.setState(TITLESTATE.Init);
                 break;
 
+            case MainState.Intro:
+                // The intro movie; the lobby comes once it ends or is skipped.
+                PopUpManager.instance.addPopDialog(PopUpUI.MoviePlayerPop, new PopupData(string.Empty, (r, o) => set_State(MainState.Menu)));
+                break;
+
             case MainState.Menu:
                 m_loadBattleState = BattleState.Init;
                 Time.timeScale = 1f;
@@ -203,7 +208,8 @@ public partial class Main
             m_titleUIObj = null;
         }
         UIManager.instance.showLoading(false);
-        set_State(MainState.Menu);
+        // A new player, who has no hero before the tutorial's hero choice, starts with the intro.
+        set_State(UserMain.instance.get_UnitCount() == 0 ? MainState.Intro : MainState.Menu);
         // the login's notices open over the lobby as it is first entered
         UserMain.instance.noticeData.showNotice();
     }

@@ -10,7 +10,26 @@ public static class Harness
 {
 	public static GameServer.WebServer s_web;
 
-	public static void StartGame()
+	/// <summary>
+	/// The record a guest signs up with in the job tests (test input, set on the stand-in server
+	/// before the login): the onboarding done. Heroes 1 to 3 (some pieces of hero 1), the hero
+	/// choice's tutorial bit and the first stage (65) as the last stage cleared, so the intro movie
+	/// and the tutorial stay out of the way; the stage's stars are left for the tests to earn.
+	/// </summary>
+	public static void Onboarded(GameServer.Player p)
+	{
+		p.Units[1] = new GameServer.OwnedUnit { MonIdx = 1, MonLv = 10, SoStn = 30 };
+		p.Units[2] = new GameServer.OwnedUnit { MonIdx = 2 };
+		p.Units[3] = new GameServer.OwnedUnit { MonIdx = 3 };
+		p.TtlFlg |= (int)TutoBitFlag.TUTO_CHOICE_MONLST;
+		p.StgIdx = 65;
+	}
+
+	/// <summary>
+	/// A start against the shared stand-in server; a guest who signs up gets the onboarded record,
+	/// or the server's own new-record defaults (a brand-new player) with newPlayer.
+	/// </summary>
+	public static void StartGame(bool newPlayer = false)
 	{
 		EngineHost.Reset();
 		ResetStatics(typeof(Main).Assembly);
@@ -23,6 +42,7 @@ public static class Harness
 			s_web = new GameServer.WebServer(FreePort(), sock, Path.Combine(AppContext.BaseDirectory, "tables"));
 			s_web.Start();
 		}
+		s_web.NewRecord = newPlayer ? null : Onboarded;
 		URLData.m_BaseURL = s_web.ControlURL;
 		new GameObject("Main").AddComponent<Main>();
 	}
@@ -42,6 +62,8 @@ public static class Harness
 		Xunit.Assert.True(RunUntil(() => TitleManager.instance.state == TITLESTATE.GameLoginWait, 600), "state " + TitleManager.instance.state);
 		title.m_GameStartButton.SimulateClick();
 		Xunit.Assert.True(RunUntil(() => Main.instance.mainState == MainState.Menu), "state " + TitleManager.instance?.state + " " + Main.instance.mainState);
+		// The lobby's map loads behind the loading view; then the lobby is the player's.
+		Xunit.Assert.True(RunUntil(() => !UIManager.instance.GetLoadingUIActive(), 600));
 	}
 
 	/// <summary>

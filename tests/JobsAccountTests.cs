@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using UnityEngine;
@@ -84,7 +85,7 @@ public class JobsAccountTests
 			File.Copy(f, Path.Combine(tables, Path.GetFileName(f)));
 		int sock = FreePort();
 		new GameServer.SocketServer(sock).Start();
-		var web = new GameServer.WebServer(FreePort(), sock, tables);
+		var web = new GameServer.WebServer(FreePort(), sock, tables) { NewRecord = Harness.Onboarded };
 		web.Start();
 		string data = Directory.CreateTempSubdirectory("game").FullName;
 
@@ -312,47 +313,6 @@ public class JobsAccountTests
 	}
 
 	[Fact]
-	public void StartingHeroesArePickedInThreeStepsAndStored()
-	{
-		Harness.ToLobby();
-		// The lobby's chat bubble, which the screen hides.
-		Frames();
-		Assert.NotNull(Chatting_LobbyText.instance);
-		Assert.True(TutoManager.instance.Get_TutoFlagCheck(TutoBitFlag.TUTO_CHOICE_MONLST));
-		// As the tutorial and the world map open it.
-		UIManager.instance.addUIMenu(UI_InfoType.SetMemberMonUI);
-		var ui = Assert.IsType<SetMemberMonUI>(UIManager.instance.NowUiBase());
-		Assert.Equal(string.Format(TextData.UserInfoText[13], 1), ui.TitleStepText.text);
-		Assert.Equal(new[] { "Unit 1", "Unit 12" }, Array.ConvertAll(ui.ListUnitName, t => t.text));
-		Assert.Equal("Unit 1", ui.NameText.text);
-		Assert.False(ui.StartBtn.gameObject.activeSelf);
-
-		// Step 1 keeps the default (column 0); step 2 takes the other candidate; step 3 is undone once.
-		ui.SelectOkBtn.SimulateClick();
-		Assert.Equal(new[] { "Unit 26", "Unit 60" }, Array.ConvertAll(ui.ListUnitName, t => t.text));
-		Assert.True(ui.JobCheckImgLst[0].activeSelf && !ui.JobCheckImgLst[1].activeSelf);
-		Frames();
-		ui.ListUnitIcon[1].GetComponentInChildren<Unit_IconObj>().m_UnitIconObj.SimulateClick();
-		Assert.Equal("Unit 60", ui.NameText.text);
-		ui.SelectOkBtn.SimulateClick();
-		ui.SelectOkBtn.SimulateClick();
-		Assert.True(ui.StartBtn.gameObject.activeSelf);
-		ui.SelectBackBtn.SimulateClick();
-		Assert.False(ui.StartBtn.gameObject.activeSelf);
-		Assert.Equal(string.Format(TextData.UserInfoText[13], 3), ui.TitleStepText.text);
-		ui.SelectOkBtn.SimulateClick();
-		ui.StartBtn.SimulateClick();
-
-		Assert.True(Replied(() => UIManager.instance.NowUiBase() != ui));
-		Assert.True(Harness.Record.Units.ContainsKey(60) && Harness.Record.Units.ContainsKey(52));
-		Assert.False(Harness.Record.Units.ContainsKey(26));
-		Assert.NotEqual(0, Harness.Record.TtlFlg & (int)TutoBitFlag.TUTO_CHOICE_MONLST);
-		Assert.False(TutoManager.instance.Get_TutoFlagCheck(TutoBitFlag.TUTO_CHOICE_MONLST));
-		Assert.True(UserMain.instance.get_UnitDataDic.ContainsKey(60));
-		Assert.Equal(new List<int> { 1, 60, 52 }, UserMain.instance.get_PartyInfo(DungeonType.Normal, 65));
-	}
-
-	[Fact]
 	public void LobbyTopBarShowsCurrenciesAndUIRewardIsPaidOnce()
 	{
 		Harness.ToLobby();
@@ -387,7 +347,7 @@ public class JobsAccountTests
 	}
 
 	[Fact]
-	public void LobbyShowsTheLoginCalendarOnceWithItsBadgeAfterTheFirstStage()
+	public void LobbyShowsTheLoginCalendarOnceWithItsBadge()
 	{
 		Harness.ToLobby();
 		// Today's login tile is due (index = 6 << 13 | main << 7 | day; main 2 in even months, 3 in odd).
@@ -396,25 +356,19 @@ public class JobsAccountTests
 		ComeBack();
 		var lobby = (LobbyUI3)UIManager.instance.NowUiBase();
 		Assert.NotNull(MissionManager.instance.getLoginDayMissionData());
-
-		// No first-entry popup before the starting heroes are chosen and the first stage is cleared.
-		BackToLobby();
-		Frames(30);
 		Assert.True(lobby.m_DailyEventAlarm.activeSelf);
 		Assert.False(UIManager.instance.BotUiCont.m_AlarmIcons[1].activeSelf);
-		Assert.Null(PopUpManager.instance.getLastPopUp());
 
-		// The heroes chosen on the server's record; the first stage's clear as the battle's end sets it.
-		Harness.Record.TtlFlg |= (int)TutoBitFlag.TUTO_CHOICE_MONLST;
-		ComeBack();
-		Assert.False(TutoManager.instance.Get_TutoFlagCheck(TutoBitFlag.TUTO_CHOICE_MONLST));
-		UserMain.instance.set_StageClear(DungeonType.Normal, 65);
-		BackToLobby();
+		// A player past the onboarding (the heroes chosen, the first stage cleared) gets it on entering
+		// the lobby; opening it claims today's tile.
 		Assert.True(Replied(() => PopUpManager.instance.getLastPopUp() is DailyEvent));
-		// Opening the calendar claims today's tile.
+		var calendar = (DailyEvent)PopUpManager.instance.getLastPopUp();
 		Assert.True(Replied(() => Harness.Record.MsnDone.Contains(day1)));
-		PopUpManager.instance.releaseAllPopUp();
+		// Once the claim's reply is in (taps wait meanwhile), the player closes it.
+		Assert.True(Replied(() => !NetManager.instance.bConnecting));
+		Assert.True(calendar.m_OutBtn.SimulateClick());
 		Frames(30);
+		Assert.Null(PopUpManager.instance.getLastPopUp());
 
 		// Once a visit: the next return shows none.
 		BackToLobby();
@@ -599,11 +553,9 @@ public class JobsAccountTests
 		Harness.Record.RepMonIdx = 2;
 		ComeBack();
 		Assert.Equal(2, LobbyManager.instance.UnitIdx);
-		// Otherwise nothing until the starting heroes are chosen (TtlFlg bit 17): then the strongest, kept.
+		// Otherwise, once the starting heroes are chosen (TtlFlg bit 17, on the onboarded record), the
+		// strongest, kept.
 		Harness.Record.RepMonIdx = 129;
-		ComeBack();
-		Assert.Equal(0, LobbyManager.instance.UnitIdx);
-		Harness.Record.TtlFlg |= (int)TutoBitFlag.TUTO_CHOICE_MONLST;
 		ComeBack();
 		int strongest = 0, power = 0;
 		foreach (var kv in UserMain.instance.get_UnitDataDic) if (kv.Value.power > power) { power = kv.Value.power; strongest = kv.Key; }
@@ -633,5 +585,109 @@ public class JobsAccountTests
 		Assert.Equal(new List<string> { "39,63" }, batches);
 		Assert.Equal(MainState.Menu, Main.instance.mainState);
 		Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
+	}
+
+	// Job 8, a new player's onboarding, played from a brand-new guest (the stand-in server's own new
+	// record: no hero, no tutorial bit): the intro movie, skipped; the tutorial, started once the
+	// lobby has loaded, opens the hero choice (three steps, a step undone); its line then sends the
+	// player to the first stage. A start in between comes back to the tutorial's line, not the intro.
+	[Fact]
+	public void NewPlayerSkipsTheIntroChoosesHeroesAndIsSentToTheFirstStage()
+	{
+		Harness.StartGame(newPlayer: true);
+		Assert.True(Harness.RunUntil(() => TitleManager.instance != null && TitleManager.instance.state == TITLESTATE.PlatformLogin, 600));
+		Frames(5);
+		var title = UnityEngine.Object.FindObjectOfType<TitleUIControl>();
+		title.m_GuestLogin.SimulateClick();
+		PopUpManager.instance.getLastPopUp().TouchYesButton();
+		Assert.True(Harness.RunUntil(() => TitleManager.instance.state == TITLESTATE.GameLoginWait, 600));
+		title.m_GameStartButton.SimulateClick();
+
+		// The intro movie plays before the lobby until Skip.
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Intro), "state " + TitleManager.instance?.state + " " + Main.instance.mainState);
+		Assert.Equal(0, Harness.Record.TtlFlg);
+		Assert.Empty(Harness.Record.Units);
+		var movie = Assert.IsType<MoviePlayer>(PopUpManager.instance.getLastPopUp());
+		Frames(30);
+		Assert.Equal(MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, movie.mediaControl.GetCurrentState());
+		Assert.Null(UIManager.instance.NowUiBase());
+		Assert.True(movie.SkipBtn.SimulateClick());
+		Assert.Equal(MainState.Menu, Main.instance.mainState);
+		Assert.Null(PopUpManager.instance.getLastPopUp());
+
+		// Once the lobby has loaded, the tutorial starts and opens the hero choice over it.
+		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is SetMemberMonUI, 600), "" + UIManager.instance.NowUiBase());
+		Assert.True(TutoManager.instance.IsPlay);
+		Assert.NotNull(Chatting_LobbyText.instance);
+		var ui = (SetMemberMonUI)UIManager.instance.NowUiBase();
+		Frames();
+		Assert.Equal(string.Format(TextData.UserInfoText[13], 1), ui.TitleStepText.text);
+		Assert.Equal(new[] { "Unit 1", "Unit 12" }, Array.ConvertAll(ui.ListUnitName, t => t.text));
+		Assert.Equal("Unit 1", ui.NameText.text);
+		Assert.False(ui.StartBtn.gameObject.activeSelf);
+
+		// Step 1 keeps the default (column 0); step 2 takes the other candidate; step 3 is undone once.
+		ui.SelectOkBtn.SimulateClick();
+		Assert.Equal(new[] { "Unit 26", "Unit 60" }, Array.ConvertAll(ui.ListUnitName, t => t.text));
+		Assert.True(ui.JobCheckImgLst[0].activeSelf && !ui.JobCheckImgLst[1].activeSelf);
+		Frames();
+		ui.ListUnitIcon[1].GetComponentInChildren<Unit_IconObj>().m_UnitIconObj.SimulateClick();
+		Assert.Equal("Unit 60", ui.NameText.text);
+		ui.SelectOkBtn.SimulateClick();
+		ui.SelectOkBtn.SimulateClick();
+		Assert.True(ui.StartBtn.gameObject.activeSelf);
+		ui.SelectBackBtn.SimulateClick();
+		Assert.False(ui.StartBtn.gameObject.activeSelf);
+		Assert.Equal(string.Format(TextData.UserInfoText[13], 3), ui.TitleStepText.text);
+		ui.SelectOkBtn.SimulateClick();
+		ui.StartBtn.SimulateClick();
+
+		// The choice is stored on the server's record: the heroes and the tutorial's bit.
+		Assert.True(Replied(() => UIManager.instance.NowUiBase() is LobbyUI3));
+		Assert.Equal(new[] { 1, 52, 60 }, Harness.Record.Units.Keys.OrderBy(k => k));
+		Assert.NotEqual(0, Harness.Record.TtlFlg & (int)TutoBitFlag.TUTO_CHOICE_MONLST);
+		Assert.False(TutoManager.instance.Get_TutoFlagCheck(TutoBitFlag.TUTO_CHOICE_MONLST));
+		Assert.Equal(new List<int> { 1, 60, 52 }, UserMain.instance.get_PartyInfo(DungeonType.Normal, 65));
+
+		// The tutorial goes on with its line to the first stage, which a tap closes.
+		Assert.True(TutoManager.instance.IsPlay);
+		CloseTutorialLine();
+
+		// Quit and come back: the heroes are there, so no intro; the tutorial comes back to its line
+		// until the first stage is cleared.
+		ComeBack();
+		Assert.Null(PopUpManager.instance.getLastPopUp());
+		Assert.True(Harness.RunUntil(() => TutoManager.instance.IsPlay, 300));
+		Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
+		CloseTutorialLine();
+
+		// Story, world 1's first stage, its Start; the party screen has the chosen heroes in, and its
+		// Start sends them to the stage.
+		var lobby = (LobbyUI3)UIManager.instance.NowUiBase();
+		Assert.True(lobby.m_StoryBtn.SimulateClick());
+		Frames();
+		Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase());
+		Assert.True(UnityEngine.Object.FindObjectOfType<WorldObj>().aStageObj[0].m_NormalStageBtn.SimulateClick());
+		var info = Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase());
+		Assert.Equal(65, GameData.SelectStage.stageIndex);
+		Assert.True(info.m_StageStart.SimulateClick());
+		Frames();
+		var party = Assert.IsType<UI_NormalStgEnterSetParty>(UIManager.instance.NowUiBase());
+		Assert.Equal(new List<int> { 1, 52, 60 }, party.partyUnitTableList.OrderBy(u => u).ToList());
+		Assert.True(party.m_StageStart.SimulateClick());
+		Assert.True(Replied(() => Main.instance.mainState == MainState.LoadGame || Main.instance.mainState == MainState.Game));
+		Assert.Equal(65, Harness.Record.StartedStage);
+		Assert.Equal(new List<int> { 1, 52, 60 }, Harness.Record.StageParty.OrderBy(u => u).ToList());
+		// The fight itself needs the chosen heroes' unit prefab content (attack data), not shipped yet.
+	}
+
+	// The tutorial's talk box: its line, then a tap, which ends the tutorial.
+	static void CloseTutorialLine()
+	{
+		var talk = UnityEngine.Object.FindObjectOfType<UITalkbox>();
+		Assert.Contains("TutoData 4", talk.m_TalkText.text);
+		Frames();
+		Assert.True(talk.m_NextBtn.SimulateClick());
+		Assert.False(TutoManager.instance.IsPlay);
 	}
 }

@@ -420,6 +420,12 @@ public class JobsPvETests
 		// collecting pays 100 gold a hero an hour.
 		Harness.Record.Town[1].Start = Harness.Record.Town[1].Start.AddHours(-3).AddMinutes(-1);
 		UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick();
+		// Back in the lobby at level 30, past the onboarding, its first-entry offers (grow package,
+		// package event) open one a return; the player backs out of them.
+		Assert.IsType<GrowEventUI>(UIManager.instance.NowUiBase());
+		UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick();
+		Assert.IsType<UIEventPackage>(UIManager.instance.NowUiBase());
+		UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick();
 		Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
 		town = OpenTown();
 		room = town.m_TownRoomObjArr[1];

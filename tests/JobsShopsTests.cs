@@ -479,11 +479,11 @@ public class JobsShopsTests
 		Harness.Record.MsnCnt[Step(2)] = 1;
 		ComeBack();
 		Assert.Equal(7, MissionManager.instance.get_MissionList(MissionType.Challenge7).Count);
-		// Back in the lobby, the challenge button shows.
-		var lobby = Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
-		Assert.True(lobby.m_Challenge7Btn.gameObject.activeSelf);
-		lobby.m_Challenge7Btn.SimulateClick();
-		var ui = Assert.IsType<UI_Challenge7EventRH>(UIManager.instance.NowUiBase());
+		// Back in the lobby, the challenge button shows, and past the onboarding the challenge opens
+		// by itself as the lobby is entered.
+		Assert.True(UnityEngine.Object.FindObjectOfType<LobbyUI3>().m_Challenge7Btn.gameObject.activeSelf);
+		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is UI_Challenge7EventRH, 300));
+		var ui = (UI_Challenge7EventRH)UIManager.instance.NowUiBase();
 		Frames(2);
 		// Day 2 is done but opens tomorrow (the team joined today).
 		Assert.Equal(MissionSta.Clear, ui.m_ChallengeList[0].missionData.sta);

@@ -7,6 +7,8 @@ namespace GameServer
 	public partial class Player
 	{
 		public Dictionary<int, int> StageStars = new Dictionary<int, int>();
+		// The last normal stage cleared (UserInfo StgIdx; 0 before the first clear).
+		public int StgIdx;
 		public int StartedStage;
 		public List<int> StageParty = new List<int>();
 		public int ClrTk = 10;
@@ -53,6 +55,7 @@ namespace GameServer
 						int old;
 						p.StageStars.TryGetValue(stg, out old);
 						p.StageStars[stg] = Math.Max(old, stars);
+						if (stg >> 12 == 0) p.StgIdx = Math.Max(p.StgIdx, stg);
 						pveStageCleared(p, stg);
 						// A clear of another player's request stage (Send_ReqStageEnd) fulfils that request.
 						Player o = req.ContainsKey("ReqIdx") ? FindPlayer(num(req, "ReqUserID")) : null;

@@ -30,14 +30,11 @@ namespace GameServer
 	}
 
 	/// <summary>
-	/// A new player's units and items: heroes 1 to 3, some pieces of hero 1, a few of each material.
+	/// A new player's units and items: no hero until the tutorial's hero choice, a few of each material.
 	/// </summary>
 	public partial class Player
 	{
-		public Dictionary<int, OwnedUnit> Units = new Dictionary<int, OwnedUnit>
-		{
-			{ 1, new OwnedUnit { MonIdx = 1, MonLv = 10, SoStn = 30 } }, { 2, new OwnedUnit { MonIdx = 2 } }, { 3, new OwnedUnit { MonIdx = 3 } },
-		};
+		public Dictionary<int, OwnedUnit> Units = new Dictionary<int, OwnedUnit>();
 		public Dictionary<int, int> PmtMtr = new Dictionary<int, int> { { 1, 5 }, { 2, 5 }, { 3, 5 }, { 4, 5 }, { 5, 1 }, { 6, 1 } };
 		public Dictionary<int, int> EtcIt = new Dictionary<int, int> { { 1, 5 }, { 2, 5 }, { 3, 3 } };
 		public Dictionary<int, int> UpMtr = new Dictionary<int, int> { { 1, 10 }, { 2, 10 }, { 3, 2 }, { 4, 10 } };

@@ -98,6 +98,11 @@ namespace GameServer
 		readonly Dictionary<string, Player> m_players = new Dictionary<string, Player>();
 		long m_nextUserID = 10001;
 
+		/// <summary>
+		/// Run on each record a sign-up makes, after the new-record defaults (a host's own defaults).
+		/// </summary>
+		public Action<Player> NewRecord;
+
 		public WebServer(int port, int socketPort, string tableDir)
 		{
 			m_port = port;
@@ -273,6 +278,7 @@ namespace GameServer
 					p = new Player { UserID = m_nextUserID++, KakaoID = kakao, LgnChn = (int)num(req, "LgnChn"), LggCd = (int)num(req, "LggCd") };
 					p.NickName = nick != "" ? nick : "Guardian" + p.UserID;
 					m_players[kakao] = p;
+					NewRecord?.Invoke(p);
 					return ok();
 				}
 
@@ -333,7 +339,7 @@ namespace GameServer
 				{ "NkNm", p.NickName }, { "UserLv", p.Level }, { "UserExp", p.Exp }, { "ActPw", 0 },
 				{ "Gold", p.Gold }, { "GoBell", p.GoBell }, { "WtBell", p.WtBell }, { "SvBell", p.SvBell },
 				{ "SkPo", p.SkPo }, { "RepMonIdx", p.RepMonIdx }, { "BdIdx", p.BdIdx }, { "VIPLv", p.VIPLv }, { "VIPP", p.VIPP },
-				{ "StgIdx", 0 }, { "TtlFlg", p.TtlFlg }, { "WtBellatime", time(DateTime.Now) }, { "SkPoTime", time(DateTime.Now) },
+				{ "StgIdx", p.StgIdx }, { "TtlFlg", p.TtlFlg }, { "WtBellatime", time(DateTime.Now) }, { "SkPoTime", time(DateTime.Now) },
 				{ "JoinTime", time(p.JoinTime) }, { "TrdStn", p.TrdStn }, { "ClrTk", p.ClrTk }, { "AcmBagSize", p.AcmBagSize }, { "AcmPwd", p.AcmPwd }, { "TeamSkTreeLst", p.TeamSkTree },
 				{ "RsWkDgnCt", p.DgnRsTk.GetValueOrDefault(14) }, { "RsEquiDgnCt", p.DgnRsTk.GetValueOrDefault(15) },
 				{ "PdCnt", p.PdCnt }, { "PdTime", time(DateTime.Now) }, { "ChShopBlc", true },
