@@ -38,6 +38,7 @@ public class DeviceTests
 		Assert.Equal(level, UserMain.instance.playerLv);
 		// The lobby's map is up once its loading screen goes.
 		Assert.True(Harness.RunUntil(() => CastleManager.instance.isMapInfo() && !UIManager.instance.GetLoadingUIActive(), 300));
+		Harness.BackToLobby();
 	}
 
 	/// <summary>

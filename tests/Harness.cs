@@ -67,6 +67,18 @@ public static class Harness
 	}
 
 	/// <summary>
+	/// The lobby's first-entry offers (events, packages) closed as a player does: the top bar's back.
+	/// </summary>
+	public static void BackToLobby()
+	{
+		for (int i = 0; i < 5 && !(UIManager.instance.NowUiBase() is LobbyUI3); i++)
+		{
+			UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick();
+			RunUntil(() => false, 5);
+		}
+	}
+
+	/// <summary>
 	/// Frames until no request has been in flight for the given frames (queued ones go out next frame).
 	/// </summary>
 	public static void Settle(int idleFrames)

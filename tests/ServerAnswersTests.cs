@@ -38,6 +38,7 @@ public class ServerAnswersTests
 		record(Harness.Record);
 		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu));
 		Frames(5);
+		Harness.BackToLobby();
 		return Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
 	}
 
@@ -79,6 +80,7 @@ public class ServerAnswersTests
 		new GameServer.SocketServer(sock).Start();
 		var web = new GameServer.WebServer(FreePort(), sock, System.IO.Path.Combine(AppContext.BaseDirectory, "tables"));
 		web.Start();
+		web.NewRecord = Harness.Onboarded;
 		Harness.StartGame();
 		URLData.m_BaseURL = web.ControlURL;
 		Assert.True(Until(() => TitleManager.instance != null && TitleManager.instance.state == TITLESTATE.PlatformLogin));
@@ -90,6 +92,7 @@ public class ServerAnswersTests
 		Assert.True(title.m_GameStartButton.SimulateClick());
 		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu));
 		Frames(5);
+		Harness.BackToLobby();
 		var lobby = Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
 		GameServer.Player me = web.FindPlayer(UserMain.instance.UserID);
 		// The other player's guild hits the first guild boss this week; the player has world boss damage.
