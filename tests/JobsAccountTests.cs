@@ -678,7 +678,9 @@ public class JobsAccountTests
 		Assert.True(Replied(() => Main.instance.mainState == MainState.LoadGame || Main.instance.mainState == MainState.Game));
 		Assert.Equal(65, Harness.Record.StartedStage);
 		Assert.Equal(new List<int> { 1, 52, 60 }, Harness.Record.StageParty.OrderBy(u => u).ToList());
-		// The fight itself needs the chosen heroes' unit prefab content (attack data), not shipped yet.
+		// The chosen heroes fight the first stage through to its clear, a win now that the bit is set.
+		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is Result_Clear, 3000), "" + BattleManager.instance.battleState);
+		Assert.True(Harness.RunUntil(() => Harness.Record.StageStars.ContainsKey(65), 300));
 	}
 
 	// The tutorial's talk box: its line, then a tap, which ends the tutorial.
