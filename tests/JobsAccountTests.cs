@@ -194,9 +194,19 @@ public class JobsAccountTests
 		pop.m_BtnOK.SimulateClick();
 		Assert.True(Replied(() => pop == null));
 		Assert.Equal(TextData.PopUpText[43], PopUpManager.instance.getLastPopUp().popupData.subtext);
+		// The gems wait in the mailbox: claimed there, they reach the top bar and the record.
+		PopUpManager.instance.releaseAllPopUp();
+		Assert.True(op.m_OutBtn.SimulateClick());
+		Assert.True(UIManager.instance.TopUiCont.m_pRightUI.m_PostBtn.SimulateClick());
+		var post = Assert.IsType<UI_Post>(UIManager.instance.NowUiBase());
+		Assert.True(Harness.RunUntil(() => UserMain.instance.get_PostDataList().Count == 1, 300));
+		Assert.True(post.m_AllPostGetItemBtn.SimulateClick());
+		Assert.True(Harness.RunUntil(() => UserMain.instance.playerPoint(MoneyType.GoBell) == gems + 300, 300));
 		Assert.Equal(gems + 300, Harness.Record.GoBell);
 
 		PopUpManager.instance.releaseAllPopUp();
+		Assert.True(post.m_BtnClose.SimulateClick());
+		op = Options();
 		Assert.True(op.m_couponBtn.SimulateClick());
 		pop = Assert.IsType<CouponPopControl>(PopUpManager.instance.getLastPopUp());
 		pop.m_InputText.text = "WELCOME2026";

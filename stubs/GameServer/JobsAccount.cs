@@ -98,9 +98,9 @@ namespace GameServer
 					string code = str(req, "CpNum").Trim().ToUpperInvariant();
 					int gems;
 					if (!Coupons.TryGetValue(code, out gems) || !p.UsedCoupons.Add(code)) return rc(1);
-					p.GoBell += gems;
-					r = ok(); r["GoBell"] = p.GoBell;
-					return r;
+					// The reward reaches the player's mailbox (the client reads nothing from this answer).
+					p.AddPost("Coupon", 1, 2, 0, gems);
+					return ok();
 				}
 
 				case "SetMemberMon":
