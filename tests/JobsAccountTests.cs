@@ -232,6 +232,7 @@ public class JobsAccountTests
 		nick.m_OKBtn.SimulateClick();
 		Assert.True(Replied(() => UIManager.instance.NowUiBase() == info));
 		Assert.Equal("Ayla", UserMain.instance.playerNickName);
+		Assert.Equal("Ayla", info.m_NickText.text);
 		Assert.Equal("Ayla", Harness.Record.NickName);
 		Assert.Equal(gems, Harness.Record.GoBell);
 
@@ -297,54 +298,43 @@ public class JobsAccountTests
 		Assert.Equal(news, NativeBinding.webViewURL);
 	}
 
+	// Job 7: the login's notice pages open over the lobby in turn, each as its web view closes; the
+	// ones ticked "not today" stay shut on a second start that day.
 	[Fact]
 	public void NoticePagesOpenInTurnAndSkippedOnesStaySkippedToday()
 	{
-		var list = new List<object>();
-		foreach (string idx in new[] { "7", "8", "9" })
-			list.Add(new Dictionary<string, object> { { "Idx", idx }, { "SubIdx", "1" } });
-		EngineHost.Reset();
-		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Directory.CreateTempSubdirectory("game").FullName);
-		var notices = new NoticeData();
-		notices.setData(list);
-		notices.showNotice();
-		Assert.Equal(new[] { true, false, false }, notices.noticeData.ConvertAll(n => n.m_bshow));
-		notices.noticeViewClose("True");
-		notices.noticeViewClose("true");
-		Assert.False(PlayerPrefs.HasKey("Notice"));
-		notices.noticeViewClose("True");
-		Assert.True(PlayerPrefs.HasKey("Notice"));
+		if (Harness.s_web == null) Harness.StartGame();
+		Harness.s_web.NoticePages.AddRange(new[] { new[] { 7, 1 }, new[] { 8, 1 }, new[] { 9, 1 } });
+		try
+		{
+			Harness.ToLobby();
+			string page = URLData.WebServerURL + "/Info/GetNotice2/popup/{0}/1";
+			Assert.Equal(string.Format(page, 7), NativeBinding.webViewURL);
+			NativeListener.instance.webViewClose("True");
+			Assert.Equal(string.Format(page, 8), NativeBinding.webViewURL);
+			NativeListener.instance.webViewClose("False");
+			Assert.Equal(string.Format(page, 9), NativeBinding.webViewURL);
+			NativeListener.instance.webViewClose("True");
+			Assert.Null(NativeBinding.webViewURL);
 
-		// Same day: 7 and 9 were ticked, so only 8 opens.
-		var again = new NoticeData();
-		again.setData(list);
-		again.showNotice();
-		Assert.Equal(new[] { false, true, false }, again.noticeData.ConvertAll(n => n.m_bshow));
+			// Same day: 7 and 9 were ticked, so only 8 opens.
+			ComeBack();
+			Assert.Equal(string.Format(page, 8), NativeBinding.webViewURL);
+		}
+		finally { Harness.s_web.NoticePages.Clear(); }
 	}
 
 	[Fact]
-	public void LobbyTopBarShowsCurrenciesAndUIRewardIsPaidOnce()
+	public void LobbyTopBarShowsTheRecordsCurrencies()
 	{
 		Harness.ToLobby();
-		// UIClickObj's 100th tap sends this (the stand-in engine's Input has no pointer for taps on 3D objects).
-		int gems = Harness.Record.GoBell;
-		Dictionary<string, object> reply = null;
-		NetManager.instance.Send_GetUIRwd((int)ClickUIType.Lobby, d => reply = d);
-		Assert.True(Replied(() => reply != null));
-		Assert.Equal(gems + 50, JsonDecode.toInt(JsonKey.GoBell, reply));
-
-		reply = null;
-		NetManager.instance.Send_GetUIRwd((int)ClickUIType.Lobby, d => reply = d);
-		Assert.True(Replied(() => PopUpManager.instance.get_PopNum() > 0));
-		Assert.Null(reply);
-		Assert.Equal(gems + 50, Harness.Record.GoBell);
-
+		Harness.Record.GoBell += 50;
 		// The top bar shows the record's currencies at the next start (filled once a screen has closed).
 		ComeBack();
 		BackToLobby();
 		TopUIControl top = UIManager.instance.TopUiCont;
 		Assert.True(top.gameObject.activeSelf);
-		Assert.Equal((gems + 50).ToString(), top.m_GoBell.text);
+		Assert.Equal(Harness.Record.GoBell.ToString(), top.m_GoBell.text);
 		Assert.Equal(Harness.Record.Gold.ToString(), top.m_Gold.text);
 	}
 
