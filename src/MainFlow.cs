@@ -106,11 +106,12 @@ public partial class Main
                 {
                     m_loadBattleState = loadState;
                     m_battleState = get_BattleMainState(_state);
-                    BattleManager.instance.set_BattleState(loadState);
-                    // A battle with a stage is fought on the stage's map and the loading view goes once
-                    // it is there; a battle without one (rivals, the world boss) has no map to wait for.
+                    // A battle with a stage is fought on the stage's map (its camera anchor is taken as the
+                    // battle is set up) and the loading view goes once it is there; a battle without one
+                    // (rivals, the world boss) has no map to wait for.
                     if (GameData.SelectStage != null)
                         CastleManager.instance.LoadMap(TableDataManager.instance.get_StageTableData(GameData.SelectStage.stageIndex).mapID);
+                    BattleManager.instance.set_BattleState(loadState);
                     UIManager.instance.showLoading(GameData.SelectStage != null && !CastleManager.instance.isMapInfo());
                 }
                 break;

@@ -5,7 +5,8 @@ using UnityEngine;
 /// Tap skills. Out of battle: the learned level of each tap skill (from the user info "TapInfo"
 /// list of [idx, lv]); a team level gives one tap point, spent one per skill level. In battle: a
 /// gauge filled by kills and spent by tapping an enemy (damage) or a hero (heal); the special skill
-/// is on while the gauge is full.
+/// (GameData.battleTapSkillIDX) is on while the gauge is full. The values are the tap skill's table
+/// row at its learned level.
 /// </summary>
 public class TapManager
 {
@@ -99,8 +100,19 @@ public class TapManager
 	/// Gauge one tap costs at the skill's level (higher levels cost the same; the value grows).
 	/// </summary>
 	public int getUISkillGauge(int _tapIdx) { return TAP_USE_GAUGE; }
-	public int getUISkillVal(int _tapIdx) { return getSkillLv(_tapIdx); }
-	public int getSpSkillVal(int _tapIdx) { return getSkillLv(_tapIdx); }
+	public int getUISkillVal(int _tapIdx)
+	{
+		TapTableData _data = TableDataManager.instance.get_TapSkillTableData(_tapIdx);
+		return _data == null ? 0 : _data.get_Value(getSkillLv(_tapIdx));
+	}
+	/// <summary>
+	/// A special skill's value at the level learned for TapSpSkill (the level runTapSpSkill casts at).
+	/// </summary>
+	public int getSpSkillVal(int _tapIdx)
+	{
+		TapSpSkillTableData _data = TableDataManager.instance.get_TapSpSkillTableData(_tapIdx);
+		return _data == null ? 0 : _data.get_Value(getSkillLv((int)TapType.TapSpSkill));
+	}
 
 	public void initStageTapData()
 	{
@@ -121,18 +133,20 @@ public class TapManager
 
 	public void setTapDamage(ComponentController _target)
 	{
-		if (_target == null || m_nNowTapGauge < TAP_USE_GAUGE)
+		if (_target == null || !_target.check_UnitLive() || m_nNowTapGauge < TAP_USE_GAUGE)
 			return;
 		m_nNowTapGauge -= TAP_USE_GAUGE;
 		m_nAtkCnt++;
+		_target.set_TouchDamage(getUISkillVal((int)TapType.TapDmg));
 	}
 
 	public void set_TapHeal(ComponentController _target)
 	{
-		if (_target == null || m_nNowTapGauge < TAP_USE_GAUGE)
+		if (_target == null || !_target.check_UnitLive() || m_nNowTapGauge < TAP_USE_GAUGE)
 			return;
 		m_nNowTapGauge -= TAP_USE_GAUGE;
 		m_nHealCnt++;
+		_target.set_TapHeal(getUISkillVal((int)TapType.TapHeal));
 	}
 
 	public void set_SpSkill()
@@ -140,5 +154,6 @@ public class TapManager
 		if (!isSpSkillOn)
 			return;
 		m_nNowTapGauge = 0;
+		BattleManager.instance.runTapSpSkill();
 	}
 }

@@ -245,12 +245,15 @@ public enum TradeEventInitKind
 }
 
 /// <summary>
-/// Tap skill rows by their table TapIdx (1 to 3); UI_TapMain shows those below MaxTapNum.
+/// Tap skill rows by their table TapIdx (1 to 3); UI_TapMain shows those below MaxTapNum. A tap on a
+/// monster deals TapDmg, one on a hero heals TapHeal; TapSpSkill's level is the special skill's.
 /// </summary>
 public enum TapType
 {
 	TapDmg = 1,
-	MaxTapNum = 4,
+	TapHeal,
+	TapSpSkill,
+	MaxTapNum,
 }
 
 /// <summary>

@@ -615,17 +615,20 @@ public class UnitData
 		}
 	}
 
-	public void reset_UnitData( bool _bPvp, bool _bEnemy, GuildBuffData _guildBuff, TeamSkillTree _teamSkill )
+	public void reset_UnitData( bool _bLobby, bool _bBattle, GuildBuffData _guildBuff, TeamSkillTree _teamSkill )
 	{
-		reset_UnitData( _bPvp, _bEnemy, false, TribeType.None, _guildBuff, _teamSkill, false );
+		reset_UnitData( _bLobby, _bBattle, false, TribeType.None, _guildBuff, _teamSkill, false );
 	}
 
 	/// <summary>
 	/// Recomputes every stat: the row's base stats grown by level, raised by evolution, promotion and
 	/// transcend, plus promotion materials set, equipment options (with reinforce), polishing, alchemy
-	/// options and the guild's attack buffs; then the skills' passive values.
+	/// options; for a unit going into battle (_bBattle; _bLobby is the unit's own stats, as the lobby
+	/// and a rival's preview show them) the guild's and team skill tree's buffs (AD, AP, attack speed
+	/// in percent, cool time cut) and, in a tribe dungeon, the debuff of a unit not of its world's
+	/// tribe; then the skills' passive values.
 	/// </summary>
-	public void reset_UnitData( bool _bPvp = false, bool _bEnemy = false, bool _bTribeBuff = false, TribeType _tribe = TribeType.None,
+	public void reset_UnitData( bool _bLobby = false, bool _bBattle = false, bool _bTribeBuff = false, TribeType _tribe = TribeType.None,
 		GuildBuffData _guildBuff = null, TeamSkillTree _teamSkill = null, bool _bPowerUp = false )
 	{
 		UnitTableData t = unitTableData;
@@ -705,6 +708,19 @@ public class UnitData
 			AD = (int)( AD * 1.1f );
 			AP = (int)( AP * 1.1f );
 		}
+		if( _bBattle && !_bLobby )
+		{
+			AD += (int)( AD * get_BuffValue( StageEventType.AD, _guildBuff, _teamSkill ) * 0.01f );
+			AP += (int)( AP * get_BuffValue( StageEventType.AP, _guildBuff, _teamSkill ) * 0.01f );
+			attackSpeed += attackSpeed * get_BuffValue( StageEventType.AttackSpeed, _guildBuff, _teamSkill ) * 0.01f;
+			reduceCoolTime = get_BuffValue( StageEventType.ReduceCoolTime, _guildBuff, _teamSkill );
+			if( _bTribeBuff && _tribe != TribeType.None && t.tribeType != _tribe
+				&& GameData.SelectStage != null && BattleManager.check_TribeBuffDungeon( GameData.SelectStage.dungeonType ) )
+			{
+				AD -= (int)( AD * DefineClass.TRIBE_TYPE_MIN_DMG );
+				AP -= (int)( AP * DefineClass.TRIBE_TYPE_MIN_DMG );
+			}
+		}
 
 		attackDelay = get_AttackDelay( attackSpeed );
 		set_SkillPassive( t );
@@ -712,10 +728,27 @@ public class UnitData
 	}
 
 	/// <summary>
-	/// Aura and passive skills of the unit's skills fill the aura and passive fields.
+	/// A buff's percent from the guild (level and captured worlds) and the team skill tree.
+	/// </summary>
+	static float get_BuffValue( StageEventType _type, GuildBuffData _guildBuff, TeamSkillTree _teamSkill )
+	{
+		float _value = 0f;
+		if( _guildBuff != null )	_guildBuff.totalBuff.TryGetValue( _type, out _value );
+		if( _teamSkill != null )	_value += _teamSkill.get_TeamSkillValue( _type );
+		return _value;
+	}
+
+	/// <summary>
+	/// Aura and passive skills of the unit's skills fill the aura and passive fields. The buffs that
+	/// the unit's own stats give on a hit or an attack (incapacitation, bleeding's defence cut, the
+	/// attack speed and AD stacks) are registered under the stat that carries each (0: none).
 	/// </summary>
 	void set_SkillPassive( UnitTableData _t )
 	{
+		incapacitationSkillID = Incapacitation > 0f ? (int)StatType.Incapacitation : 0;
+		bleedingAddReduceDefSkillID = BleedingAddReduceDef > 0f ? (int)StatType.BleedingAddReduceDef : 0;
+		buffAtkSpeedSkillID = BuffAtkSpeedMaxPer > 0f ? (int)StatType.BuffAtkSpeedMaxPer : 0;
+		buffAdAtkSkillID = BuffAdAtkMaxPer > 0f ? (int)StatType.BuffAdAtkMaxPer : 0;
 		AuraSkillID = 0; AuraCmdType = SkillCommandType.none; AuraValue = 0f; AuraRange = 0;
 		SpPassiveSkillID = 0; SpPassiveType = SkillCommandType.none; SpPassiveValue = SpPassiveTime = 0f;
 		PassiveBuffSkillList.Clear();

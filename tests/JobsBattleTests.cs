@@ -24,15 +24,14 @@ public class JobsBattleTests
 		var mon = UnitManager.instance.monUnitList[0];
 		Assert.Equal(128, mon.get_UnitTable().tableID);
 		int hp = mon.get_UnitHpInt();
-		// Monsters are made on entering MoveBattle, which BattleManager first enters after round 1's
-		// win; round 1 itself is fought with no monsters and won at once.
-		BattleRound round = BattleManager.instance.battleRound;
-		Assert.Equal(BattleRound.Round2, round);
+		// Round 1 is fought with the monsters the server sent for it (stage 65: one unit 128 a round).
+		Assert.Equal(BattleRound.Round1, BattleManager.instance.battleRound);
+		Assert.Single(UnitManager.instance.monUnitList);
 		// The heroes' attacks take the monster's HP down until it falls; the next wave comes.
 		Assert.True(Harness.RunUntil(() => mon.get_UnitHpInt() < hp, 300));
 		Assert.True(Harness.RunUntil(() => !mon.check_UnitLive(), 900));
-		Assert.True(Harness.RunUntil(() => BattleManager.instance.battleRound > round && BattleManager.instance.battleState == BattleState.Battle, 900));
-		Assert.Equal(BattleRound.Round3, BattleManager.instance.battleRound);
+		Assert.True(Harness.RunUntil(() => BattleManager.instance.battleRound == BattleRound.Round2 && BattleManager.instance.battleState == BattleState.Battle, 900));
+		Assert.NotSame(mon, UnitManager.instance.monUnitList[0]);
 
 		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is Result_Clear, 1500), "" + BattleManager.instance.battleState);
 		Assert.True(Harness.RunUntil(() => Harness.Record.StartedStage == 0, 300));
@@ -73,6 +72,65 @@ public class JobsBattleTests
 		Assert.Equal(gold + 600, Harness.Record.Gold);
 		Assert.True(Harness.RunUntil(() => game == null && UserMain.instance.playerPoint(MoneyType.Gold) == Harness.Record.Gold, 300));
 		Assert.IsType<Result_Clear>(UIManager.instance.NowUiBase());
+	}
+
+	// Job 62 with the player's buffs and taps, on the boss stage (67: round 1 brings units 128 and
+	// 129, round 3 the boss 129): the team skill tree's AD buff raises the heroes' AD in battle; in
+	// manual mode the player taps a hero's skill when its icon is ready; a tap on a monster deals the
+	// tap damage and one on a hero heals, at the tap skills' learned levels, each for 20 of the gauge
+	// that kills fill by 10.
+	[Fact]
+	public void BossStageFoughtWithATeamSkillBuffTapsAndAHerosSkill()
+	{
+		Harness.ToLobby();
+		// Test input, read at the next login: level 10 with team skill row 1's top (AD +5%) on, tap
+		// damage learned to level 2 and tap heal to 1.
+		var rec = Harness.Record;
+		rec.Level = 10;
+		rec.TeamSkTree = new List<object> { new List<object> { 1, 0 } };
+		rec.TapLv[1] = 2;
+		rec.TapLv[2] = 1;
+		Relaunch();
+		int ad = UserMain.instance.get_UnitData(1).AD;
+		FightToTheBossStage();
+		Assert.True(Harness.RunUntil(() => BattleManager.instance.battleState == BattleState.Battle && UnitManager.instance.monUnitList.Count > 0, 600));
+		Assert.Equal(new[] { 128, 129 }, UnitManager.instance.monUnitList.Select(m => m.get_UnitTable().tableID).OrderBy(i => i));
+		var hero = UnitManager.instance.heroUnitList.Single(u => u.get_UnitTable().tableID == 1);
+		// A party above the stage's recommended power gets the 10% power-up; the team skill adds 5%.
+		int up = BattleManager.instance.bStagePowerUp ? (int)(ad * 1.1f) : ad;
+		Assert.Equal(up + (int)(up * 5f * 0.01f), hero.get_UnitData().AD);
+
+		// Manual mode: the skill waits for the player's tap on its ready icon, then cools down again.
+		Assert.False(BattleManager.instance.bAuto);
+		var icon = Object.FindObjectsOfType<InGameBotUnitIconObj>().Single(i => i.con == hero);
+		Assert.True(Harness.RunUntil(() => icon.m_ReadyImgObj.activeSelf, 1500));
+		Assert.True(icon.m_SkillBtn.SimulateClick());
+		Assert.Equal(AIState.SKILL, hero.get_AIState());
+		Assert.True(hero.get_SkillCoolTimeGaugeValue() > 0.9f);
+		Assert.True(Harness.RunUntil(() => !icon.m_ReadyImgObj.activeSelf, 10));
+
+		// Round 1's two kills fill 20 of the gauge, round 2's 20 more; round 3 brings the boss.
+		Assert.True(Harness.RunUntil(() => BattleManager.instance.battleRound == BattleRound.Round3 && BattleManager.instance.battleState == BattleState.Battle, 3000));
+		Assert.Equal(40, TapManager.instance.nowTapGauge);
+		var mon = BattleManager.instance.m_pBossCon;
+		Assert.Equal(129, mon.get_UnitTable().tableID);
+		int hp = mon.get_UnitHpInt();
+		// Table 40: damage 30 + 10 a level, heal 40 + 15 a level; each shows its number.
+		Tap(mon);
+		Assert.Equal((1, 20), (TapManager.instance.getAtkCnt, TapManager.instance.nowTapGauge));
+		Assert.True(hp - mon.get_UnitHpInt() >= 50);
+		Assert.Contains(Object.FindObjectsOfType<DamageNumControl>(), d => d.m_DamageTextMesh.text == "50");
+		ComponentController hurt = null;
+		Assert.True(Harness.RunUntil(() => (hurt = UnitManager.instance.heroUnitList.FirstOrDefault(u => u.check_UnitLive()
+			&& u.get_UnitData(StatType.MaxHp) - u.get_UnitHpInt() > 100)) != null, 1500));
+		hp = hurt.get_UnitHpInt();
+		Tap(hurt);
+		Assert.Equal((1, 0), (TapManager.instance.getHealCnt, TapManager.instance.nowTapGauge));
+		Assert.Contains(Object.FindObjectsOfType<DamageNumControl>(), d => d.m_DamageTextMesh.text == "55");
+		Assert.True(hurt.get_UnitHpInt() > hp);
+		// The stage clears through its boss: the boss's drop goes to the card game.
+		Assert.True(Harness.RunUntil(() => !mon.check_UnitLive(), 3000));
+		Assert.True(Harness.RunUntil(() => Object.FindObjectOfType<Result_Gamble>() != null, 3000));
 	}
 
 	// Job 62: the HUD's speed button steps x1 → x2 → x3 → x1 through TimeManager's states; pause
@@ -234,10 +292,37 @@ public class JobsBattleTests
 		Assert.Empty(stage.get_waveTimeList(BattleRound.Round2));
 	}
 
+	/// <summary>
+	/// The app quits and starts again on the same device, which signs in by itself; Start goes to the
+	/// lobby with the record as the server has it now.
+	/// </summary>
+	static void Relaunch()
+	{
+		EngineHost.QuitRequested = true;
+		EngineHost.Step();
+		EngineHost.Reset();
+		new GameObject("Main").AddComponent<Main>();
+		Assert.True(Harness.RunUntil(() => TitleManager.instance != null && TitleManager.instance.state == TITLESTATE.GameLoginWait, 600));
+		Harness.RunUntil(() => false, 5);
+		Object.FindObjectOfType<TitleUIControl>().m_GameStartButton.SimulateClick();
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu));
+		Harness.RunUntil(() => false, 3);
+	}
+
+	/// <summary>
+	/// A finger's tap on a unit on the battle field: down one frame, up the next at its screen point.
+	/// </summary>
+	static void Tap(ComponentController unit)
+	{
+		Input.Tap(CameraManager.instance.mainCamera.WorldToScreenPoint(unit.get_Pos()));
+		Harness.RunUntil(() => false, 2);
+	}
+
 	// From the lobby as the player goes: Story → world 1 → the first stage's icon → its info screen.
 	static UI_NormalStgEnterInfo FirstStageInfo()
 	{
-		// The player has chosen its first monsters (the account tutorial), so an empty first round is won.
+		// The player has chosen its first monsters (the account tutorial); before that, the first
+		// stage's first round is lost on purpose.
 		UserMain.instance.m_TtlFlg |= (int)TutoBitFlag.TUTO_CHOICE_MONLST;
 		Harness.RunUntil(() => false, 3);
 		((LobbyUI3)UIManager.instance.NowUiBase()).m_StoryBtn.SimulateClick();
