@@ -321,10 +321,10 @@ public class JobsBattleTests
 	// From the lobby as the player goes: Story → world 1 → the first stage's icon → its info screen.
 	static UI_NormalStgEnterInfo FirstStageInfo()
 	{
-		// The player has chosen its first monsters (the account tutorial); before that, the first
-		// stage's first round is lost on purpose.
-		UserMain.instance.m_TtlFlg |= (int)TutoBitFlag.TUTO_CHOICE_MONLST;
+		// The player has chosen its first heroes (the onboarded record); a level above the first
+		// gets the lobby's offers, which the player closes.
 		Harness.RunUntil(() => false, 3);
+		Harness.BackToLobby();
 		((LobbyUI3)UIManager.instance.NowUiBase()).m_StoryBtn.SimulateClick();
 		Harness.RunUntil(() => false, 3);
 		Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase());
