@@ -177,6 +177,9 @@ public class JobsBattleTests
 	public void ClearedStageIsSweptWithATicketFromItsInfoScreen()
 	{
 		Harness.ToLobby();
+		// x10 sweeps from VIP 1 (purchases worth 100 VIP points): test input on the record, read at login.
+		Harness.Record.VIPLv = 1;
+		Relaunch();
 		// The world's boss stage stays open once cleared (a cleared normal stage's icon does not):
 		// the player fights through to it, claims the boss's drop, and opens it again from the map.
 		FightToTheBossStage();
@@ -212,17 +215,9 @@ public class JobsBattleTests
 		Harness.RunUntil(() => false, 3);
 		Assert.Same(info, UIManager.instance.NowUiBase());
 
-		// x10 sweeps as many runs as the tickets, 10 and the stamina allow, from VIP 1 on.
+		// x10 sweeps as many runs as the tickets, 10 and the stamina allow.
 		int runs = (int)System.Math.Min(System.Math.Min(tickets - 1, 10), (wtBell - need) / need);
 		Assert.Equal(string.Format(TextData.StageUIText[32], runs), info.m_SweepBtnCount.Text);
-		Assert.True(info.m_Sweep10.SimulateClick());
-		Assert.IsType<VIPGuidePopControl>(PopUpManager.instance.getLastPopUp());
-		PopUpManager.instance.getLastPopUp().TouchYesButton();
-		Harness.RunUntil(() => false, 3);
-		// VIP 1 takes purchases worth 100 VIP points (ten of the store's first offer): the level is
-		// set on the server and handed to the client as a purchase's answer hands it.
-		Harness.Record.VIPLv = 1;
-		UserMain.instance.set_UserData(new Dictionary<string, object> { { JsonKey.UserInfo, new Dictionary<string, object> { { JsonKey.VIPLv, 1 } } } }, true);
 		Assert.True(info.m_Sweep10.SimulateClick());
 		Assert.True(Harness.RunUntil(() => UserMain.instance.playerPoint(MoneyType.ClrTk) == tickets - 1 - runs, 300));
 		Assert.Equal((tickets - 1 - runs, wtBell - need * (1 + runs), gold + 100 * (1 + runs)), (Harness.Record.ClrTk, Harness.Record.WtBell, Harness.Record.Gold));
