@@ -168,7 +168,7 @@ public class JobsUnitsTests
 	[Fact]
 	public void InventorySellsItems()
 	{
-		Harness.ToLobby();
+		ToLobbyAs(account => account.EtcIt[1] = 2);
 		Harness.RunUntil(() => false, 2);
 		Assert.True(UIManager.instance.BotUiCont.m_aMenu_ListButton[0].SimulateClick());
 		var inv = Assert.IsType<UI_Inventory>(UIManager.instance.NowUiBase());
@@ -186,6 +186,18 @@ public class JobsUnitsTests
 		Assert.Equal(gold + 5 * 10, UserMain.instance.playerPoint(MoneyType.Gold));
 		Assert.Equal(Harness.Record.Gold, UserMain.instance.playerPoint(MoneyType.Gold));
 		Assert.Equal(0, Harness.Record.PmtMtr[2]);
+
+		// An other item (sent as its type, 35) sells the same way from its tab.
+		Assert.True(inv.m_TabBtns[(int)UI_Inventory.InvenTab.EtcItem].SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		gold = Harness.Record.Gold;
+		Assert.True(inv.iconList.Single(i => i.tableID == 1).m_Collider.SimulateClick());
+		win = Object.FindObjectsOfType<ItemSellWindow>().Single(w => w.gameObject.activeInHierarchy);
+		Harness.RunUntil(() => false, 2);
+		Assert.True(win.m_MaxBtn.SimulateClick());
+		Assert.True(win.m_Btn_Sell.SimulateClick());
+		Assert.True(Until(() => Harness.Record.EtcIt[1] == 0));
+		Assert.True(Harness.Record.Gold > gold);
 	}
 
 	[Fact]
