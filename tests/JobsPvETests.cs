@@ -379,11 +379,15 @@ public class JobsPvETests
 	}
 
 	/// <summary>
-	/// The town as a mission's link opens it (the lobby's own town gate is a 3D map object).
+	/// The town by the Go of its one-time mission (code 9; the lobby's own town gate is a 3D map object).
 	/// </summary>
 	static TownUI OpenTown()
 	{
-		NetManager.instance.Send_TownEnter(TownManager.instance.Receive_TownUIOpen);
+		UIManager.instance.BotUiCont.m_aMenu_ListButton[2].SimulateClick();
+		var missions = Assert.IsType<MissionMainUI>(UIManager.instance.NowUiBase());
+		missions.m_TabBtns[3].SimulateClick();
+		Harness.RunUntil(() => false, 2);
+		missions.listItems.Find(i => i.missionData.table.code == 9).btn_command.SimulateClick();
 		Settle();
 		return Assert.IsType<TownUI>(UIManager.instance.NowUiBase());
 	}
@@ -410,6 +414,10 @@ public class JobsPvETests
 		make.m_StageStart.SimulateClick();
 		Settle();
 		Assert.IsType<TownUI>(UIManager.instance.NowUiBase());
+		// The town in front shows the room at work.
+		Assert.True(room.bMake);
+		Assert.True(room.m_EndTimeText.gameObject.activeSelf);
+		Assert.False(room.m_MakeObj.activeSelf);
 		Assert.Equal(TownType.GoldMine, TownManager.instance.get_UserTownData(1).townType);
 		Assert.True(TownManager.instance.check_UseUnit(hero.tableID));
 		Assert.Equal(new List<int> { hero.tableID }, Harness.Record.Town[1].Mons);
@@ -420,7 +428,7 @@ public class JobsPvETests
 		// collecting pays 100 gold a hero an hour.
 		Harness.Record.Town[1].Start = Harness.Record.Town[1].Start.AddHours(-3).AddMinutes(-1);
 		UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick();
-		Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
+		Assert.IsType<MissionMainUI>(UIManager.instance.NowUiBase());
 		town = OpenTown();
 		room = town.m_TownRoomObjArr[1];
 		Assert.True(room.bMake);
@@ -438,9 +446,10 @@ public class JobsPvETests
 	}
 
 	/// <summary>
-	/// Room 1 of the player's town made a gold mine for 6 hours by the make screen's first hero.
+	/// Room 1 of the player's town made a gold mine for 6 hours by the make screen's first hero;
+	/// the town in front then shows it at work.
 	/// </summary>
-	static void MakeGoldMine()
+	static TownUI MakeGoldMine()
 	{
 		var town = OpenTown();
 		var room = town.m_TownRoomObjArr[1];
@@ -452,7 +461,9 @@ public class JobsPvETests
 		make.m_StageStart.SimulateClick();
 		Settle();
 		Assert.Equal(6, Harness.Record.Town[1].Hour);
-		Assert.IsType<TownUI>(UIManager.instance.NowUiBase());
+		Assert.Same(town, UIManager.instance.NowUiBase());
+		Assert.True(room.bMake);
+		return town;
 	}
 
 	[Fact]
@@ -468,10 +479,7 @@ public class JobsPvETests
 		// The raider's own room must work too (the list only offers towns to raid with it).
 		Harness.ToLobby();
 		SetLevel(30);
-		MakeGoldMine();
-		// The town screen's rooms show what they make when it is opened again.
-		UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick();
-		var town = OpenTown();
+		var town = MakeGoldMine();
 		var tm = TownManager.instance;
 		town.m_AttackBtn.SimulateClick();
 		Settle();
@@ -480,8 +488,7 @@ public class JobsPvETests
 		Assert.Equal("3000", row.m_AverageBattlePointText.text);
 		Assert.Equal(TownType.GoldMine, tm.townAttackDataList.Find(t => t.userID == rival.UserID).townTypeArr[0]);
 
-		// The raid: the battle screen shows each room's fight (the rooms' fighters are unit
-		// assets, left blank, so the fights themselves do not play).
+		// The raid: the battle screen plays each room's fight.
 		long gold = UserMain.instance.playerPoint(MoneyType.Gold);
 		Harness.RunUntil(() => false, 1);
 		row.m_AttackBtn.SimulateClick();
@@ -497,7 +504,11 @@ public class JobsPvETests
 		Assert.Equal(4, UserMain.instance.playerPoint(MoneyType.PdCnt));
 		Assert.Equal(rivalGold - 10, rival.Gold);
 
-		// Back in town, the defence button lists the raid (the raider's own row names the defender).
+		// Once the fights are over the result pops up; its OK, then Receive: back in town, the
+		// defence button lists the raid (the raider's own row names the defender).
+		Assert.True(Harness.RunUntil(() => PopUpManager.instance.getLastPopUp() is TownAttackResultPopControl, 3000));
+		Assert.Equal(TownBattleRoomState.End, room.get_TownBattleRoomState());
+		PopUpManager.instance.getLastPopUp().TouchOkButton();
 		battle.ReceiveBtn.SimulateClick();
 		town = Assert.IsType<TownUI>(UIManager.instance.NowUiBase());
 		town.m_DefenceInfoBtn.SimulateClick();

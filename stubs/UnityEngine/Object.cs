@@ -298,7 +298,13 @@ namespace UnityEngine
 		public Component GetComponentInChildren(Type type, bool includeInactive)
 		{
 			Component c = FindInChildren(this, type, includeInactive);
-			if (c == null && m_Placeholder && !m_Destroyed) c = AddComponent(type);
+			// A part looked for among the children (a unit's shadow) is a blank child of the placeholder.
+			if (c == null && m_Placeholder && !m_Destroyed)
+			{
+				GameObject part = new GameObject(type.Name) { m_Placeholder = true, m_PlaceholderDepth = m_PlaceholderDepth + 1 };
+				part.m_Transform.SetParentRaw(m_Transform);
+				c = part.AddComponent(type);
+			}
 			return c;
 		}
 		static Component FindInChildren(GameObject go, Type type, bool inactive)
