@@ -136,7 +136,7 @@ public class JobsPvETests
 	}
 
 	[Fact]
-	public void CounterAttackNeedsLevel40ThenPlaysIntroAndListsBossStages()
+	public void CounterAttackNeedsLevel40ThenPlaysIntroAndItsBossStageIsFoughtToTheClear()
 	{
 		Harness.ToLobby();
 		var lobby = Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
@@ -144,7 +144,11 @@ public class JobsPvETests
 		Harness.RunUntil(() => false, 5);
 		Assert.Null(UnityEngine.Object.FindObjectOfType<UICounterAttackIntro>());
 
-		SetLevel(40);
+		// At level 40, its starting heroes chosen (the tutorial's choice, 1 << 17), the player comes back.
+		Harness.Record.Level = 40;
+		Harness.Record.TtlFlg |= 1 << 17;
+		ComeBack();
+		lobby = Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
 		lobby.m_CounterAttackBtn.SimulateClick();
 		var intro = UnityEngine.Object.FindObjectOfType<UICounterAttackIntro>();
 		Assert.Equal(TextData.CounterAttackUIText[5], intro.TxtContent.text);
@@ -155,20 +159,62 @@ public class JobsPvETests
 		Assert.True(Harness.RunUntil(() => UnityEngine.PlayerPrefs.HasKey("CntAtkIntro"), 300));
 		Assert.Equal(UserMain.instance.UserID.ToString(), UnityEngine.PlayerPrefs.GetString("CntAtkIntro"));
 
-		// The hub: the first world's stars, then its menu 0 (the stage cards): the first stage is
-		// open to start; its party screen starts the fight.
+		// The hub: the first world's stars and its story, then its menu 0 (the stage cards): the
+		// first stage is open to start.
 		var hub = Assert.IsType<UICounterAttack>(UIManager.instance.NowUiBase());
 		Assert.Equal(TextData.CounterAttackUIText[0], hub.TxtBtnTitle[0].text);
 		int stages = System.Linq.Enumerable.Count(TableDataManager.instance.Dic_StageTableData.Values, t => t.stageData.dungeonType == DungeonType.CtAtk);
 		Assert.Equal(string.Format(TextData.StatInfoText[11], 0, 3 * stages), hub.TxtGetStartCountList[0].text);
+		hub.BtnWorldInfos[0].SimulateClick();
+		var story = Assert.IsType<StoryPopUp>(PopUpManager.instance.getLastPopUp());
+		Assert.Equal("WorldStory 16", story.m_InfoText.text);
+		story.m_OkBtn.SimulateClick();
 		hub.MenuBtns[0].SimulateClick();
 		Settle();
 		var list = Assert.IsType<UI_CtAtkStgEnterList>(UIManager.instance.NowUiBase());
 		Assert.True(list.BattleStartBtn.gameObject.activeSelf);
 		Assert.Equal(UserMain.instance.playerPoint(MoneyType.ClrTk).ToString(), list.TxtClrTkHavePoint.text);
 		Assert.False(list.TxtClrTkCount.gameObject.activeSelf);
+
+		// Its party screen: all three heroes; the stage's boss is the counter attack's (unit 133).
 		list.BattleStartBtn.SimulateClick();
-		StartStageWithFirstHero(DungeonType.CtAtk);
+		var party = Assert.IsType<UI_NormalStgEnterSetParty>(UIManager.instance.NowUiBase());
+		Harness.RunUntil(() => false, 1);
+		foreach (var u in party.m_aUnitList) u.m_UnitIconObj.SimulateClick();
+		Assert.Equal(3, party.partyUnitTableList.Count);
+		party.m_StageStart.SimulateClick();
+		// The fight, on the engine's frames: three rounds, the boss in the last; the clear screen,
+		// and the server keeps the stage's stars.
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.CTBossBattle, 600));
+		Assert.True(Harness.RunUntil(() => UnitManager.instance.monUnitList.Exists(m => m.get_UnitTable().tableID == 133), 3000));
+		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is Result_Clear, 3000), "" + BattleManager.instance.battleState);
+		Assert.True(Harness.RunUntil(() => Harness.Record.StartedStage == 0, 300));
+		Assert.Equal(3, Harness.Record.StageStars[41025]);
+		var clear = (Result_Clear)UIManager.instance.NowUiBase();
+		Assert.True(Harness.RunUntil(() => clear.m_Btn_Ok.SimulateClick(), 300));
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu, 100));
+		Settle();
+		// Back on the stage cards, the first shows its three stars.
+		list = Assert.IsType<UI_CtAtkStgEnterList>(UIManager.instance.NowUiBase());
+		Assert.Equal(3, UserMain.instance.get_StageStarNum(41025));
+		Assert.All(list.GetComponentInChildren<Item_CtAtkStg>().StarLst, star => Assert.True(star.activeSelf));
+	}
+
+	/// <summary>
+	/// The app quits and starts again on the same device, which signs in by itself; Start goes to
+	/// the lobby, with what the server's record holds now.
+	/// </summary>
+	static void ComeBack()
+	{
+		UnityEngine.EngineHost.QuitRequested = true;
+		UnityEngine.EngineHost.Step();
+		UnityEngine.EngineHost.Reset();
+		new UnityEngine.GameObject("Main").AddComponent<Main>();
+		Assert.True(Harness.RunUntil(() => TitleManager.instance != null && TitleManager.instance.state == TITLESTATE.GameLoginWait, 600));
+		Harness.RunUntil(() => false, 5);
+		UnityEngine.Object.FindObjectOfType<TitleUIControl>().m_GameStartButton.SimulateClick();
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu));
+		Settle();
 	}
 
 	static void StartStageWithFirstHero(DungeonType type)
