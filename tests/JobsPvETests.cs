@@ -214,8 +214,21 @@ public class JobsPvETests
 		Harness.RunUntil(() => false, 5);
 		UnityEngine.Object.FindObjectOfType<TitleUIControl>().m_GameStartButton.SimulateClick();
 		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu));
+		// The lobby's map is up once its loading screen goes.
+		Assert.True(Harness.RunUntil(() => CastleManager.instance.isMapInfo() && !UIManager.instance.GetLoadingUIActive(), 300));
 		Settle();
 	}
+
+	/// <summary>
+	/// A tap on a 3D object (a lobby gate, a boss) at its point on the screen: down one frame, up the next.
+	/// </summary>
+	static void Tap(UnityEngine.Transform target)
+	{
+		UnityEngine.Input.Tap(UnityEngine.Camera.main.WorldToScreenPoint(target.position));
+		Harness.RunUntil(() => false, 2);
+	}
+
+	static UnityEngine.Transform Gate(DungeonMapType type) => CastleManager.instance.get_mapObj().GetComponent<DungeonMapPosData>().DungeonObjPos[(int)type];
 
 	static void StartStageWithFirstHero(DungeonType type)
 	{
@@ -236,15 +249,25 @@ public class JobsPvETests
 	[Fact]
 	public void ElbaTowerBeatFloorOpenChestThenReset()
 	{
-		// Floor 1's team is the first other player on the server (a player made here if none),
-		// with two monsters more: a full team of five, as the party screen's rival slots expect.
+		// Floor 1's team is the first other player on the server (a player made here if none):
+		// three heroes and two monsters at level 1, a full team of five as the party screen's
+		// rival slots expect. The player (level 25, its starting heroes chosen: the tutorial's
+		// choice, 1 << 17) has its three heroes at level 10.
 		Harness.ToLobby();
 		Harness.ToLobby();
 		GameServer.Player first = null;
 		for (long id = 10001; id < Harness.Record.UserID && first == null; id++) first = Harness.s_web.FindPlayer(id);
-		first.Units[128] = new GameServer.OwnedUnit { MonIdx = 128 };
-		first.Units[129] = new GameServer.OwnedUnit { MonIdx = 129 };
-		var elba = Open<ElbaUI>(UI_InfoType.ElbaUI);
+		first.Units.Clear();
+		foreach (int id in new[] { 1, 2, 3, 128, 129 }) first.Units[id] = new GameServer.OwnedUnit { MonIdx = id };
+		foreach (var u in Harness.Record.Units.Values) u.MonLv = 10;
+		Harness.Record.Level = 25;
+		Harness.Record.TtlFlg |= 1 << 17;
+		ComeBack();
+		// The lobby's Elba gate (level 25).
+		Tap(Gate(DungeonMapType.Elba));
+		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is ElbaUI, 120));
+		Settle();
+		var elba = (ElbaUI)UIManager.instance.NowUiBase();
 		var em = ElbaManager.instance;
 		// 3 stages: a team and a chest each, and a holy place on stage 2.
 		Assert.Equal(7, elba.elbaRoomList.Count);
@@ -253,31 +276,31 @@ public class JobsPvETests
 		Assert.Equal(first.NickName, ((ElbaMonsterData)em.elbaDataList[0]).userNick);
 		Assert.True(elba.m_ElbaRoomUI.StartBtn.gameObject.activeSelf);
 
-		// Floor 1's party: a hero from the list, then Start loads the fight.
+		// Floor 1's party: the three heroes from the list; Start loads the fight, fought on the
+		// engine's frames: the rival team falls, the clear screen shows and the server has the
+		// floor beaten and the heroes' HP (index 7, of 10000), which carries over.
 		elba.m_ElbaRoomUI.StartBtn.SimulateClick();
 		var setParty = Assert.IsType<UI_ElbaEnterSetParty2>(UIManager.instance.NowUiBase());
-		Assert.Equal(((ElbaMonsterData)em.elbaDataList[0]).userNick, setParty.m_RivalName.text);
+		Assert.Equal(first.NickName, setParty.m_RivalName.text);
 		Harness.RunUntil(() => false, 1);
-		var icon = setParty.m_List.GetComponentsInChildren<ElbaUnitIconObj>()[0].unitIconObj;
-		icon.m_UnitIconObj.SimulateClick();
-		Assert.Equal(new List<int> { icon.m_Data.unitTableID }, setParty.partyUnitTableList);
+		foreach (var icon in setParty.m_List.GetComponentsInChildren<ElbaUnitIconObj>()) icon.unitIconObj.m_UnitIconObj.SimulateClick();
+		Assert.Equal(3, setParty.partyUnitTableList.Count);
 		setParty.m_Btn_Start.SimulateClick();
-		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.LoadElbaBattle, 600));
-		Assert.Equal(new List<int> { icon.m_Data.unitTableID }, GameData.battlePartyList);
+		Assert.True(Harness.RunUntil(() => BattleManager.instance.battleState == BattleState.ElbaBattle, 600));
+		Assert.Equal(5, UnitManager.instance.monUnitList.Count);
+		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is ElbaResult_Clear, 6000), "" + BattleManager.instance.battleState);
+		Assert.Equal(1, Harness.Record.ElbaCom[1]);
+		var hero = (List<object>)Harness.Record.ElbaHeroes[0];
+		float hp = System.Convert.ToInt32(hero[7]) / 10000f;
 
-		// The fight (battle: another job) ends with ElbaEnd; hero HP (index 7, of 10000) carries
-		// over. Its result's OK closes every screen, then EndGame: back in the menu the game puts
-		// back the Elba screen, built anew.
-		var hero = new List<object> { 0, 0, 0, 0, 0, 0, 0, 4000, 1 };
-		NetManager.instance.Send_ElbaEnd(1, true, new List<object> { hero }, new List<object>(), null);
-		Settle();
-		UIManager.instance.release_AllUI();
-		Main.instance.set_State(MainState.EndGame);
+		// The result's OK: EndGame, and back in the menu the game puts back the Elba screen,
+		// built anew, on floor 2.
+		((ElbaResult_Clear)UIManager.instance.NowUiBase()).m_Btn_Ok.SimulateClick();
 		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu, 100));
 		Settle();
 		elba = Assert.IsType<ElbaUI>(UIManager.instance.NowUiBase());
 		Assert.Equal(2, em.currentFloor);
-		Assert.Equal(0.4f, em.get_HeroElbaUnitData(1).hpPer, 3);
+		Assert.Equal(hp, em.get_HeroElbaUnitData(System.Convert.ToInt32(hero[8])).hpPer, 3);
 		Assert.True(elba.m_ElbaRoomUI.OpentBtn.gameObject.activeSelf);
 
 		long gold = UserMain.instance.playerPoint(MoneyType.Gold);

@@ -438,12 +438,15 @@ namespace GameServer
 			foreach (Player o in m_players.Values) if (o != p) rivals.Add(o);
 			rivals.Sort((a, b) => a.UserID.CompareTo(b.UserID));
 			if (rivals.Count == 0) rivals.Add(p);
-			List<object> lst = new List<object>();
+			List<object> lst = new List<object>(), fresh = new List<object>();
 			for (int i = 1; i <= PvEElbaFloors; i++)
 			{
 				Player rival = rivals[(i - 1) % rivals.Count];
 				List<object> team = monList(rival);
 				if (team.Count > 5) team = team.GetRange(0, 5);
+				// The next floor's team at full HP (seven cooldowns, then HP of 10000), until a fight leaves it hurt.
+				if (i == pveElbaNext(p))
+					foreach (object u in team) fresh.Add(new List<object> { 0, 0, 0, 0, 0, 0, 0, 10000 });
 				int flg;
 				p.ElbaCom.TryGetValue(i, out flg);
 				lst.Add(new Dictionary<string, object>
@@ -454,7 +457,7 @@ namespace GameServer
 			}
 			Dictionary<string, object> r = ok();
 			r["RelayDgnRst"] = p.ElbaRst; r["ElbaIdx"] = p.ElbaIdx; r["ElbaRsTm"] = time(p.ElbaRsTm);
-			r["ElbaLst"] = lst; r["MonStatus"] = p.ElbaHeroes; r["ElbaMonStatus"] = p.ElbaMons;
+			r["ElbaLst"] = lst; r["MonStatus"] = p.ElbaHeroes; r["ElbaMonStatus"] = p.ElbaMons.Count > 0 ? p.ElbaMons : fresh;
 			return r;
 		}
 
