@@ -324,10 +324,14 @@ public class JobsPvETests
 	[Fact]
 	public void ChallengeTowerWinsPortalBuysInShopAndResetsPortals()
 	{
+		// A level-40 player, its starting heroes chosen (the tutorial's choice, 1 << 17), comes back.
 		Harness.ToLobby();
+		Harness.Record.Level = 40;
+		Harness.Record.TtlFlg |= 1 << 17;
+		foreach (var u in Harness.Record.Units.Values) u.MonLv = 10;
+		ComeBack();
 		var ct = ChallengeTowerManager.instance;
-		// The counter-attack hub (level 40; its intro plays the first time) and its tower button.
-		SetLevel(40);
+		// The counter-attack hub (its intro plays the first time) and its tower button.
 		UIChallengeTower OpenTower()
 		{
 			if (UIManager.instance.NowUiBase() is LobbyUI3 lobby)
@@ -346,31 +350,40 @@ public class JobsPvETests
 		Assert.Equal(1, ct.GetConceptData(1).StageNo);
 		Assert.Equal(2, ct.GetConceptData(2).StageNo);
 
-		// Portal 1: a hero from the list takes the first slot, then Start (1 stone) loads the fight.
+		// Portal 1: the first slot opens the hero list; a hero takes the slot, the list's OK keeps
+		// the party, then Start (1 stone) loads the fight.
 		tower.GetComponentsInChildren<ChallengeTowerPortalListItem>()[0].BtnPortal.SimulateClick();
 		var ui = Assert.IsType<UIChallengeTowerEnter>(UIManager.instance.NowUiBase());
 		Assert.Equal("ChallengeTower 1", ui.TxtWaveTitle.text);
 		ui.PartyPosList[0].SimulateClick();
 		Assert.True(ui.UnitListObj.activeSelf);
 		Harness.RunUntil(() => false, 1);
-		var hero = ui.UnitListTr.GetComponentsInChildren<Unit_IconObj>()[0];
+		var heroes = ui.UnitListTr.GetComponentsInChildren<Unit_IconObj>();
+		var hero = heroes[0];
 		hero.m_UnitIconObj.SimulateClick();
 		var d = UserMain.instance.get_UnitData(hero.m_Data.unitTableID);
 		Assert.Equal((d.power + d.get_UnitCombieBattlePoint()).ToString(), ui.TxtPartyPower.text);
-		ui.BtnStart.SimulateClick();
+		heroes[1].m_UnitIconObj.SimulateClick();
+		heroes[2].m_UnitIconObj.SimulateClick();
+		Assert.False(ui.BtnStart.SimulateClick());
+		Assert.True(ui.BtnOk.SimulateClick());
+		Assert.True(ui.BtnStart.SimulateClick());
 		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.LoadChallengeTower, 600));
+		Assert.Equal(3, GameData.battlePartyList.FindAll(id => id != 0).Count);
 
-		// The fight (another job) ends won: 10 eternity stones.
-		ct.EndBattle(true);
+		// The fight, on the engine's frames: both waves fall; the result screen, and the server
+		// has the portal won and pays 10 eternity stones.
+		Assert.True(Harness.RunUntil(() => BattleManager.instance.battleState == BattleState.ChallengeTowerBattle, 600));
+		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is PvpResult_Clear, 6000), "" + BattleManager.instance.battleState);
 		Settle();
+		Assert.Equal(1, Harness.Record.ChlTwWin[0]);
 		Assert.True(ct.IsComplete(1));
 		Assert.Equal(4, UserMain.instance.playerPoint(MoneyType.ChallegeStone));
 		Assert.Equal(10, UserMain.instance.playerPoint(MoneyType.EternityStone));
 		Assert.Equal(10, ct.RewardItemNum);
-		// Its result's OK (the battle's release closes every screen, then EndGame): back in the
-		// menu the game puts back the screens saved before the fight, the lobby and the hub.
-		UIManager.instance.release_AllUI();
-		Main.instance.set_State(MainState.EndGame);
+		// Its OK: EndGame, and back in the menu the game puts back the screens saved before the
+		// fight, the lobby and the hub.
+		((PvpResult_Clear)UIManager.instance.NowUiBase()).m_Btn_Ok.SimulateClick();
 		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu, 100));
 		Assert.IsType<UICounterAttack>(UIManager.instance.NowUiBase());
 		tower = OpenTower();
