@@ -412,19 +412,20 @@ public class JobsPvETests
 	}
 
 	[Fact]
-	public void FreeCompanyEntersRerollsBossAndSwapsIt()
+	public void FreeCompanyRerollsTheBossSwapsTheSquadAndTapsTheBossDown()
 	{
+		// A level-20 player comes back; the lobby's Guardian gate (level 9): the camera turns to
+		// it, the squad and the boss come, and the fight starts.
 		Harness.ToLobby();
+		Harness.Record.Level = 20;
+		ComeBack();
 		var fc = FreeCompanyManager_2.instance;
-		// What the lobby's Guardian button does once the camera has moved.
-		NetManager.instance.Send_FreCmyEnter(false, d => { fc.Receive_FreeCompanyEnter(d); fc.startFreeCompany(); });
-		Settle();
+		Tap(Gate(DungeonMapType.Guardian));
+		Assert.True(Harness.RunUntil(() => fc.freeCompanyState == FreeCompanyState.FreeCompanyBattle && fc.monsterCon.bLoadCom, 600), "state " + fc.freeCompanyState);
 		var ui = Assert.IsType<FreeCompanyUI_2>(UIManager.instance.NowUiBase());
 		Assert.Equal(MainState.FreeCompany, Main.instance.mainState);
 		Assert.Equal(1, fc.selectFreeCompanyData.freeCompayIndex);
 		Assert.Equal(1000, fc.selectFreeCompanyData.maxHp);
-		Assert.True(Harness.RunUntil(() => fc.freeCompanyState == FreeCompanyState.FreeCompanyBattle, 600), "state " + fc.freeCompanyState);
-
 
 		ui.m_ResetBossBtn.SimulateClick();
 		var reset = Assert.IsType<UI_FreeCompanyBossResetInfo>(UIManager.instance.NowUiBase());
@@ -441,16 +442,8 @@ public class JobsPvETests
 		Assert.Equal(2000, fc.selectFreeCompanyData.maxHp);
 		Assert.Equal("2000", ui.m_BossHpText.text);
 
-		// The boss falls (the fight: another job) and the reward request brings its gold and drop.
-		long gold = UserMain.instance.playerPoint(MoneyType.Gold);
-		NetManager.instance.Send_FreCmyRwd(1, true, 0, null);
-		Settle();
-		Assert.Equal(gold + 200, Harness.Record.Gold);
-		Assert.Equal(1, Harness.Record.FcRounds[1]["RwdFlg"]);
-
 		// The squad (the entry's heroes): a squad slot opens the hero choice, where tapping a slot
-		// takes its hero out. (Back in the fight the squad is rebuilt, and its hero models need the
-		// battle HUD's unit parents, which this mode does not make.)
+		// takes its hero out; back to the fight.
 		var squad = new List<int>(fc.freeCompanyUnitList);
 		Assert.NotEmpty(squad);
 		ui.ingameUnitList[0].m_Btn.SimulateClick();
@@ -458,27 +451,47 @@ public class JobsPvETests
 		Harness.RunUntil(() => false, 1);
 		pick.m_SelectHeroTrArr[0].GetComponentInChildren<FreeCompanyInGameUnitIconObj>().m_Btn.SimulateClick();
 		Assert.Equal(squad.GetRange(1, squad.Count - 1), fc.freeCompanyUnitList);
+		pick.m_BackBtn.SimulateClick();
+		Assert.Same(ui, UIManager.instance.NowUiBase());
+		Assert.Equal(2000, fc.monsterCon.hp);
+
+		// The fight: taps on the boss (and the squad's blows) bring it down; the reward request
+		// brings its gold and drop, and the result screen lists them.
+		long gold = Harness.Record.Gold;
+		for (int i = 0; i < 400 && fc.freeCompanyState == FreeCompanyState.FreeCompanyBattle; i++) Tap(fc.monsterCon.obj.transform);
+		Assert.Equal(0, fc.monsterCon.hp);
+		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is UI_FreeCompanyResult, 600), "state " + fc.freeCompanyState);
+		Assert.Equal(1, Harness.Record.FcRounds[1]["RwdFlg"]);
+		Assert.Equal(gold + 200, Harness.Record.Gold);
+		Assert.Equal(Harness.Record.Gold, UserMain.instance.playerPoint(MoneyType.Gold));
+		Assert.Equal(2, fc.rewardItemList.Count);
 	}
 
 	/// <summary>
-	/// The town by the Go of its one-time mission (code 9; the lobby's own town gate is a 3D map object).
+	/// A level-30 player comes back: the town's level.
+	/// </summary>
+	static void ToLobbyAtLevel30()
+	{
+		Harness.ToLobby();
+		Harness.Record.Level = 30;
+		ComeBack();
+	}
+
+	/// <summary>
+	/// The lobby's town gate: the camera turns to it, then the town comes.
 	/// </summary>
 	static TownUI OpenTown()
 	{
-		UIManager.instance.BotUiCont.m_aMenu_ListButton[2].SimulateClick();
-		var missions = Assert.IsType<MissionMainUI>(UIManager.instance.NowUiBase());
-		missions.m_TabBtns[3].SimulateClick();
-		Harness.RunUntil(() => false, 2);
-		missions.listItems.Find(i => i.missionData.table.code == 9).btn_command.SimulateClick();
+		Tap(Gate(DungeonMapType.Alchemy));
+		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is TownUI, 120));
 		Settle();
-		return Assert.IsType<TownUI>(UIManager.instance.NowUiBase());
+		return (TownUI)UIManager.instance.NowUiBase();
 	}
 
 	[Fact]
 	public void TownRoomMakesGoldForItsHeroesAfterItsHours()
 	{
-		Harness.ToLobby();
-		SetLevel(30);
+		ToLobbyAtLevel30();
 		var town = OpenTown();
 		var room = town.m_TownRoomObjArr[1];
 		Assert.All(TownManager.instance.townDataList, t => Assert.False(t.bMake));
@@ -510,7 +523,7 @@ public class JobsPvETests
 		// collecting pays 100 gold a hero an hour.
 		Harness.Record.Town[1].Start = Harness.Record.Town[1].Start.AddHours(-3).AddMinutes(-1);
 		UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick();
-		Assert.IsType<MissionMainUI>(UIManager.instance.NowUiBase());
+		Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
 		town = OpenTown();
 		room = town.m_TownRoomObjArr[1];
 		Assert.True(room.bMake);
@@ -552,15 +565,13 @@ public class JobsPvETests
 	public void TownRaidBeatsRivalRoomTakesGoldAndLogsIt()
 	{
 		// A rival with a working gold mine (one hero, level 30: power 3000); its making is job 45.
-		Harness.ToLobby();
-		SetLevel(30);
+		ToLobbyAtLevel30();
 		MakeGoldMine();
 		var rival = Harness.Record;
 		long rivalGold = rival.Gold;
 
 		// The raider's own room must work too (the list only offers towns to raid with it).
-		Harness.ToLobby();
-		SetLevel(30);
+		ToLobbyAtLevel30();
 		var town = MakeGoldMine();
 		var tm = TownManager.instance;
 		town.m_AttackBtn.SimulateClick();
