@@ -136,7 +136,7 @@ public class JobsPvETests
 	}
 
 	[Fact]
-	public void CounterAttackNeedsLevel40ThenPlaysIntroAndListsBossStages()
+	public void CounterAttackNeedsLevel40ThenPlaysIntroAndItsBossStageIsFoughtToTheClear()
 	{
 		Harness.ToLobby();
 		var lobby = Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
@@ -144,7 +144,11 @@ public class JobsPvETests
 		Harness.RunUntil(() => false, 5);
 		Assert.Null(UnityEngine.Object.FindObjectOfType<UICounterAttackIntro>());
 
-		SetLevel(40);
+		// At level 40, its starting heroes chosen (the tutorial's choice, 1 << 17), the player comes back.
+		Harness.Record.Level = 40;
+		Harness.Record.TtlFlg |= 1 << 17;
+		ComeBack();
+		lobby = Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
 		lobby.m_CounterAttackBtn.SimulateClick();
 		var intro = UnityEngine.Object.FindObjectOfType<UICounterAttackIntro>();
 		Assert.Equal(TextData.CounterAttackUIText[5], intro.TxtContent.text);
@@ -155,21 +159,76 @@ public class JobsPvETests
 		Assert.True(Harness.RunUntil(() => UnityEngine.PlayerPrefs.HasKey("CntAtkIntro"), 300));
 		Assert.Equal(UserMain.instance.UserID.ToString(), UnityEngine.PlayerPrefs.GetString("CntAtkIntro"));
 
-		// The hub: the first world's stars, then its menu 0 (the stage cards): the first stage is
-		// open to start; its party screen starts the fight.
+		// The hub: the first world's stars and its story, then its menu 0 (the stage cards): the
+		// first stage is open to start.
 		var hub = Assert.IsType<UICounterAttack>(UIManager.instance.NowUiBase());
 		Assert.Equal(TextData.CounterAttackUIText[0], hub.TxtBtnTitle[0].text);
 		int stages = System.Linq.Enumerable.Count(TableDataManager.instance.Dic_StageTableData.Values, t => t.stageData.dungeonType == DungeonType.CtAtk);
 		Assert.Equal(string.Format(TextData.StatInfoText[11], 0, 3 * stages), hub.TxtGetStartCountList[0].text);
+		hub.BtnWorldInfos[0].SimulateClick();
+		var story = Assert.IsType<StoryPopUp>(PopUpManager.instance.getLastPopUp());
+		Assert.Equal("WorldStory 16", story.m_InfoText.text);
+		story.m_OkBtn.SimulateClick();
 		hub.MenuBtns[0].SimulateClick();
 		Settle();
 		var list = Assert.IsType<UI_CtAtkStgEnterList>(UIManager.instance.NowUiBase());
 		Assert.True(list.BattleStartBtn.gameObject.activeSelf);
 		Assert.Equal(UserMain.instance.playerPoint(MoneyType.ClrTk).ToString(), list.TxtClrTkHavePoint.text);
 		Assert.False(list.TxtClrTkCount.gameObject.activeSelf);
+
+		// Its party screen: all three heroes; the stage's boss is the counter attack's (unit 133).
 		list.BattleStartBtn.SimulateClick();
-		StartStageWithFirstHero(DungeonType.CtAtk);
+		var party = Assert.IsType<UI_NormalStgEnterSetParty>(UIManager.instance.NowUiBase());
+		Harness.RunUntil(() => false, 1);
+		foreach (var u in party.m_aUnitList) u.m_UnitIconObj.SimulateClick();
+		Assert.Equal(3, party.partyUnitTableList.Count);
+		party.m_StageStart.SimulateClick();
+		// The fight, on the engine's frames: three rounds, the boss in the last; the clear screen,
+		// and the server keeps the stage's stars.
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.CTBossBattle, 600));
+		Assert.True(Harness.RunUntil(() => UnitManager.instance.monUnitList.Exists(m => m.get_UnitTable().tableID == 133), 3000));
+		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is Result_Clear, 3000), "" + BattleManager.instance.battleState);
+		Assert.True(Harness.RunUntil(() => Harness.Record.StartedStage == 0, 300));
+		Assert.Equal(3, Harness.Record.StageStars[41025]);
+		var clear = (Result_Clear)UIManager.instance.NowUiBase();
+		Assert.True(Harness.RunUntil(() => clear.m_Btn_Ok.SimulateClick(), 300));
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu, 100));
+		Settle();
+		// Back on the stage cards, the first shows its three stars.
+		list = Assert.IsType<UI_CtAtkStgEnterList>(UIManager.instance.NowUiBase());
+		Assert.Equal(3, UserMain.instance.get_StageStarNum(41025));
+		Assert.All(list.GetComponentInChildren<Item_CtAtkStg>().StarLst, star => Assert.True(star.activeSelf));
 	}
+
+	/// <summary>
+	/// The app quits and starts again on the same device, which signs in by itself; Start goes to
+	/// the lobby, with what the server's record holds now.
+	/// </summary>
+	static void ComeBack()
+	{
+		UnityEngine.EngineHost.QuitRequested = true;
+		UnityEngine.EngineHost.Step();
+		UnityEngine.EngineHost.Reset();
+		new UnityEngine.GameObject("Main").AddComponent<Main>();
+		Assert.True(Harness.RunUntil(() => TitleManager.instance != null && TitleManager.instance.state == TITLESTATE.GameLoginWait, 600));
+		Harness.RunUntil(() => false, 5);
+		UnityEngine.Object.FindObjectOfType<TitleUIControl>().m_GameStartButton.SimulateClick();
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu));
+		// The lobby's map is up once its loading screen goes.
+		Assert.True(Harness.RunUntil(() => CastleManager.instance.isMapInfo() && !UIManager.instance.GetLoadingUIActive(), 300));
+		Settle();
+	}
+
+	/// <summary>
+	/// A tap on a 3D object (a lobby gate, a boss) at its point on the screen: down one frame, up the next.
+	/// </summary>
+	static void Tap(UnityEngine.Transform target)
+	{
+		UnityEngine.Input.Tap(UnityEngine.Camera.main.WorldToScreenPoint(target.position));
+		Harness.RunUntil(() => false, 2);
+	}
+
+	static UnityEngine.Transform Gate(DungeonMapType type) => CastleManager.instance.get_mapObj().GetComponent<DungeonMapPosData>().DungeonObjPos[(int)type];
 
 	static void StartStageWithFirstHero(DungeonType type)
 	{
@@ -190,15 +249,25 @@ public class JobsPvETests
 	[Fact]
 	public void ElbaTowerBeatFloorOpenChestThenReset()
 	{
-		// Floor 1's team is the first other player on the server (a player made here if none),
-		// with two monsters more: a full team of five, as the party screen's rival slots expect.
+		// Floor 1's team is the first other player on the server (a player made here if none):
+		// three heroes and two monsters at level 1, a full team of five as the party screen's
+		// rival slots expect. The player (level 25, its starting heroes chosen: the tutorial's
+		// choice, 1 << 17) has its three heroes at level 10.
 		Harness.ToLobby();
 		Harness.ToLobby();
 		GameServer.Player first = null;
 		for (long id = 10001; id < Harness.Record.UserID && first == null; id++) first = Harness.s_web.FindPlayer(id);
-		first.Units[128] = new GameServer.OwnedUnit { MonIdx = 128 };
-		first.Units[129] = new GameServer.OwnedUnit { MonIdx = 129 };
-		var elba = Open<ElbaUI>(UI_InfoType.ElbaUI);
+		first.Units.Clear();
+		foreach (int id in new[] { 1, 2, 3, 128, 129 }) first.Units[id] = new GameServer.OwnedUnit { MonIdx = id };
+		foreach (var u in Harness.Record.Units.Values) u.MonLv = 10;
+		Harness.Record.Level = 25;
+		Harness.Record.TtlFlg |= 1 << 17;
+		ComeBack();
+		// The lobby's Elba gate (level 25).
+		Tap(Gate(DungeonMapType.Elba));
+		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is ElbaUI, 120));
+		Settle();
+		var elba = (ElbaUI)UIManager.instance.NowUiBase();
 		var em = ElbaManager.instance;
 		// 3 stages: a team and a chest each, and a holy place on stage 2.
 		Assert.Equal(7, elba.elbaRoomList.Count);
@@ -207,31 +276,31 @@ public class JobsPvETests
 		Assert.Equal(first.NickName, ((ElbaMonsterData)em.elbaDataList[0]).userNick);
 		Assert.True(elba.m_ElbaRoomUI.StartBtn.gameObject.activeSelf);
 
-		// Floor 1's party: a hero from the list, then Start loads the fight.
+		// Floor 1's party: the three heroes from the list; Start loads the fight, fought on the
+		// engine's frames: the rival team falls, the clear screen shows and the server has the
+		// floor beaten and the heroes' HP (index 7, of 10000), which carries over.
 		elba.m_ElbaRoomUI.StartBtn.SimulateClick();
 		var setParty = Assert.IsType<UI_ElbaEnterSetParty2>(UIManager.instance.NowUiBase());
-		Assert.Equal(((ElbaMonsterData)em.elbaDataList[0]).userNick, setParty.m_RivalName.text);
+		Assert.Equal(first.NickName, setParty.m_RivalName.text);
 		Harness.RunUntil(() => false, 1);
-		var icon = setParty.m_List.GetComponentsInChildren<ElbaUnitIconObj>()[0].unitIconObj;
-		icon.m_UnitIconObj.SimulateClick();
-		Assert.Equal(new List<int> { icon.m_Data.unitTableID }, setParty.partyUnitTableList);
+		foreach (var icon in setParty.m_List.GetComponentsInChildren<ElbaUnitIconObj>()) icon.unitIconObj.m_UnitIconObj.SimulateClick();
+		Assert.Equal(3, setParty.partyUnitTableList.Count);
 		setParty.m_Btn_Start.SimulateClick();
-		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.LoadElbaBattle, 600));
-		Assert.Equal(new List<int> { icon.m_Data.unitTableID }, GameData.battlePartyList);
+		Assert.True(Harness.RunUntil(() => BattleManager.instance.battleState == BattleState.ElbaBattle, 600));
+		Assert.Equal(5, UnitManager.instance.monUnitList.Count);
+		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is ElbaResult_Clear, 6000), "" + BattleManager.instance.battleState);
+		Assert.Equal(1, Harness.Record.ElbaCom[1]);
+		var hero = (List<object>)Harness.Record.ElbaHeroes[0];
+		float hp = System.Convert.ToInt32(hero[7]) / 10000f;
 
-		// The fight (battle: another job) ends with ElbaEnd; hero HP (index 7, of 10000) carries
-		// over. Its result's OK closes every screen, then EndGame: back in the menu the game puts
-		// back the Elba screen, built anew.
-		var hero = new List<object> { 0, 0, 0, 0, 0, 0, 0, 4000, 1 };
-		NetManager.instance.Send_ElbaEnd(1, true, new List<object> { hero }, new List<object>(), null);
-		Settle();
-		UIManager.instance.release_AllUI();
-		Main.instance.set_State(MainState.EndGame);
+		// The result's OK: EndGame, and back in the menu the game puts back the Elba screen,
+		// built anew, on floor 2.
+		((ElbaResult_Clear)UIManager.instance.NowUiBase()).m_Btn_Ok.SimulateClick();
 		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu, 100));
 		Settle();
 		elba = Assert.IsType<ElbaUI>(UIManager.instance.NowUiBase());
 		Assert.Equal(2, em.currentFloor);
-		Assert.Equal(0.4f, em.get_HeroElbaUnitData(1).hpPer, 3);
+		Assert.Equal(hp, em.get_HeroElbaUnitData(System.Convert.ToInt32(hero[8])).hpPer, 3);
 		Assert.True(elba.m_ElbaRoomUI.OpentBtn.gameObject.activeSelf);
 
 		long gold = UserMain.instance.playerPoint(MoneyType.Gold);
@@ -255,10 +324,14 @@ public class JobsPvETests
 	[Fact]
 	public void ChallengeTowerWinsPortalBuysInShopAndResetsPortals()
 	{
+		// A level-40 player, its starting heroes chosen (the tutorial's choice, 1 << 17), comes back.
 		Harness.ToLobby();
+		Harness.Record.Level = 40;
+		Harness.Record.TtlFlg |= 1 << 17;
+		foreach (var u in Harness.Record.Units.Values) u.MonLv = 10;
+		ComeBack();
 		var ct = ChallengeTowerManager.instance;
-		// The counter-attack hub (level 40; its intro plays the first time) and its tower button.
-		SetLevel(40);
+		// The counter-attack hub (its intro plays the first time) and its tower button.
 		UIChallengeTower OpenTower()
 		{
 			if (UIManager.instance.NowUiBase() is LobbyUI3 lobby)
@@ -277,31 +350,40 @@ public class JobsPvETests
 		Assert.Equal(1, ct.GetConceptData(1).StageNo);
 		Assert.Equal(2, ct.GetConceptData(2).StageNo);
 
-		// Portal 1: a hero from the list takes the first slot, then Start (1 stone) loads the fight.
+		// Portal 1: the first slot opens the hero list; a hero takes the slot, the list's OK keeps
+		// the party, then Start (1 stone) loads the fight.
 		tower.GetComponentsInChildren<ChallengeTowerPortalListItem>()[0].BtnPortal.SimulateClick();
 		var ui = Assert.IsType<UIChallengeTowerEnter>(UIManager.instance.NowUiBase());
 		Assert.Equal("ChallengeTower 1", ui.TxtWaveTitle.text);
 		ui.PartyPosList[0].SimulateClick();
 		Assert.True(ui.UnitListObj.activeSelf);
 		Harness.RunUntil(() => false, 1);
-		var hero = ui.UnitListTr.GetComponentsInChildren<Unit_IconObj>()[0];
+		var heroes = ui.UnitListTr.GetComponentsInChildren<Unit_IconObj>();
+		var hero = heroes[0];
 		hero.m_UnitIconObj.SimulateClick();
 		var d = UserMain.instance.get_UnitData(hero.m_Data.unitTableID);
 		Assert.Equal((d.power + d.get_UnitCombieBattlePoint()).ToString(), ui.TxtPartyPower.text);
-		ui.BtnStart.SimulateClick();
+		heroes[1].m_UnitIconObj.SimulateClick();
+		heroes[2].m_UnitIconObj.SimulateClick();
+		Assert.False(ui.BtnStart.SimulateClick());
+		Assert.True(ui.BtnOk.SimulateClick());
+		Assert.True(ui.BtnStart.SimulateClick());
 		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.LoadChallengeTower, 600));
+		Assert.Equal(3, GameData.battlePartyList.FindAll(id => id != 0).Count);
 
-		// The fight (another job) ends won: 10 eternity stones.
-		ct.EndBattle(true);
+		// The fight, on the engine's frames: both waves fall; the result screen, and the server
+		// has the portal won and pays 10 eternity stones.
+		Assert.True(Harness.RunUntil(() => BattleManager.instance.battleState == BattleState.ChallengeTowerBattle, 600));
+		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is PvpResult_Clear, 6000), "" + BattleManager.instance.battleState);
 		Settle();
+		Assert.Equal(1, Harness.Record.ChlTwWin[0]);
 		Assert.True(ct.IsComplete(1));
 		Assert.Equal(4, UserMain.instance.playerPoint(MoneyType.ChallegeStone));
 		Assert.Equal(10, UserMain.instance.playerPoint(MoneyType.EternityStone));
 		Assert.Equal(10, ct.RewardItemNum);
-		// Its result's OK (the battle's release closes every screen, then EndGame): back in the
-		// menu the game puts back the screens saved before the fight, the lobby and the hub.
-		UIManager.instance.release_AllUI();
-		Main.instance.set_State(MainState.EndGame);
+		// Its OK: EndGame, and back in the menu the game puts back the screens saved before the
+		// fight, the lobby and the hub.
+		((PvpResult_Clear)UIManager.instance.NowUiBase()).m_Btn_Ok.SimulateClick();
 		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu, 100));
 		Assert.IsType<UICounterAttack>(UIManager.instance.NowUiBase());
 		tower = OpenTower();
@@ -330,19 +412,20 @@ public class JobsPvETests
 	}
 
 	[Fact]
-	public void FreeCompanyEntersRerollsBossAndSwapsIt()
+	public void FreeCompanyRerollsTheBossSwapsTheSquadAndTapsTheBossDown()
 	{
+		// A level-20 player comes back; the lobby's Guardian gate (level 9): the camera turns to
+		// it, the squad and the boss come, and the fight starts.
 		Harness.ToLobby();
+		Harness.Record.Level = 20;
+		ComeBack();
 		var fc = FreeCompanyManager_2.instance;
-		// What the lobby's Guardian button does once the camera has moved.
-		NetManager.instance.Send_FreCmyEnter(false, d => { fc.Receive_FreeCompanyEnter(d); fc.startFreeCompany(); });
-		Settle();
+		Tap(Gate(DungeonMapType.Guardian));
+		Assert.True(Harness.RunUntil(() => fc.freeCompanyState == FreeCompanyState.FreeCompanyBattle && fc.monsterCon.bLoadCom, 600), "state " + fc.freeCompanyState);
 		var ui = Assert.IsType<FreeCompanyUI_2>(UIManager.instance.NowUiBase());
 		Assert.Equal(MainState.FreeCompany, Main.instance.mainState);
 		Assert.Equal(1, fc.selectFreeCompanyData.freeCompayIndex);
 		Assert.Equal(1000, fc.selectFreeCompanyData.maxHp);
-		Assert.True(Harness.RunUntil(() => fc.freeCompanyState == FreeCompanyState.FreeCompanyBattle, 600), "state " + fc.freeCompanyState);
-
 
 		ui.m_ResetBossBtn.SimulateClick();
 		var reset = Assert.IsType<UI_FreeCompanyBossResetInfo>(UIManager.instance.NowUiBase());
@@ -359,16 +442,8 @@ public class JobsPvETests
 		Assert.Equal(2000, fc.selectFreeCompanyData.maxHp);
 		Assert.Equal("2000", ui.m_BossHpText.text);
 
-		// The boss falls (the fight: another job) and the reward request brings its gold and drop.
-		long gold = UserMain.instance.playerPoint(MoneyType.Gold);
-		NetManager.instance.Send_FreCmyRwd(1, true, 0, null);
-		Settle();
-		Assert.Equal(gold + 200, Harness.Record.Gold);
-		Assert.Equal(1, Harness.Record.FcRounds[1]["RwdFlg"]);
-
 		// The squad (the entry's heroes): a squad slot opens the hero choice, where tapping a slot
-		// takes its hero out. (Back in the fight the squad is rebuilt, and its hero models need the
-		// battle HUD's unit parents, which this mode does not make.)
+		// takes its hero out; back to the fight.
 		var squad = new List<int>(fc.freeCompanyUnitList);
 		Assert.NotEmpty(squad);
 		ui.ingameUnitList[0].m_Btn.SimulateClick();
@@ -376,23 +451,47 @@ public class JobsPvETests
 		Harness.RunUntil(() => false, 1);
 		pick.m_SelectHeroTrArr[0].GetComponentInChildren<FreeCompanyInGameUnitIconObj>().m_Btn.SimulateClick();
 		Assert.Equal(squad.GetRange(1, squad.Count - 1), fc.freeCompanyUnitList);
+		pick.m_BackBtn.SimulateClick();
+		Assert.Same(ui, UIManager.instance.NowUiBase());
+		Assert.Equal(2000, fc.monsterCon.hp);
+
+		// The fight: taps on the boss (and the squad's blows) bring it down; the reward request
+		// brings its gold and drop, and the result screen lists them.
+		long gold = Harness.Record.Gold;
+		for (int i = 0; i < 400 && fc.freeCompanyState == FreeCompanyState.FreeCompanyBattle; i++) Tap(fc.monsterCon.obj.transform);
+		Assert.Equal(0, fc.monsterCon.hp);
+		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is UI_FreeCompanyResult, 600), "state " + fc.freeCompanyState);
+		Assert.Equal(1, Harness.Record.FcRounds[1]["RwdFlg"]);
+		Assert.Equal(gold + 200, Harness.Record.Gold);
+		Assert.Equal(Harness.Record.Gold, UserMain.instance.playerPoint(MoneyType.Gold));
+		Assert.Equal(2, fc.rewardItemList.Count);
 	}
 
 	/// <summary>
-	/// The town as a mission's link opens it (the lobby's own town gate is a 3D map object).
+	/// A level-30 player comes back: the town's level.
+	/// </summary>
+	static void ToLobbyAtLevel30()
+	{
+		Harness.ToLobby();
+		Harness.Record.Level = 30;
+		ComeBack();
+	}
+
+	/// <summary>
+	/// The lobby's town gate: the camera turns to it, then the town comes.
 	/// </summary>
 	static TownUI OpenTown()
 	{
-		NetManager.instance.Send_TownEnter(TownManager.instance.Receive_TownUIOpen);
+		Tap(Gate(DungeonMapType.Alchemy));
+		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is TownUI, 120));
 		Settle();
-		return Assert.IsType<TownUI>(UIManager.instance.NowUiBase());
+		return (TownUI)UIManager.instance.NowUiBase();
 	}
 
 	[Fact]
 	public void TownRoomMakesGoldForItsHeroesAfterItsHours()
 	{
-		Harness.ToLobby();
-		SetLevel(30);
+		ToLobbyAtLevel30();
 		var town = OpenTown();
 		var room = town.m_TownRoomObjArr[1];
 		Assert.All(TownManager.instance.townDataList, t => Assert.False(t.bMake));
@@ -410,6 +509,10 @@ public class JobsPvETests
 		make.m_StageStart.SimulateClick();
 		Settle();
 		Assert.IsType<TownUI>(UIManager.instance.NowUiBase());
+		// The town in front shows the room at work.
+		Assert.True(room.bMake);
+		Assert.True(room.m_EndTimeText.gameObject.activeSelf);
+		Assert.False(room.m_MakeObj.activeSelf);
 		Assert.Equal(TownType.GoldMine, TownManager.instance.get_UserTownData(1).townType);
 		Assert.True(TownManager.instance.check_UseUnit(hero.tableID));
 		Assert.Equal(new List<int> { hero.tableID }, Harness.Record.Town[1].Mons);
@@ -444,9 +547,10 @@ public class JobsPvETests
 	}
 
 	/// <summary>
-	/// Room 1 of the player's town made a gold mine for 6 hours by the make screen's first hero.
+	/// Room 1 of the player's town made a gold mine for 6 hours by the make screen's first hero;
+	/// the town in front then shows it at work.
 	/// </summary>
-	static void MakeGoldMine()
+	static TownUI MakeGoldMine()
 	{
 		var town = OpenTown();
 		var room = town.m_TownRoomObjArr[1];
@@ -458,26 +562,23 @@ public class JobsPvETests
 		make.m_StageStart.SimulateClick();
 		Settle();
 		Assert.Equal(6, Harness.Record.Town[1].Hour);
-		Assert.IsType<TownUI>(UIManager.instance.NowUiBase());
+		Assert.Same(town, UIManager.instance.NowUiBase());
+		Assert.True(room.bMake);
+		return town;
 	}
 
 	[Fact]
 	public void TownRaidBeatsRivalRoomTakesGoldAndLogsIt()
 	{
 		// A rival with a working gold mine (one hero, level 30: power 3000); its making is job 45.
-		Harness.ToLobby();
-		SetLevel(30);
+		ToLobbyAtLevel30();
 		MakeGoldMine();
 		var rival = Harness.Record;
 		long rivalGold = rival.Gold;
 
 		// The raider's own room must work too (the list only offers towns to raid with it).
-		Harness.ToLobby();
-		SetLevel(30);
-		MakeGoldMine();
-		// The town screen's rooms show what they make when it is opened again.
-		UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick();
-		var town = OpenTown();
+		ToLobbyAtLevel30();
+		var town = MakeGoldMine();
 		var tm = TownManager.instance;
 		town.m_AttackBtn.SimulateClick();
 		Settle();
@@ -486,8 +587,7 @@ public class JobsPvETests
 		Assert.Equal("3000", row.m_AverageBattlePointText.text);
 		Assert.Equal(TownType.GoldMine, tm.townAttackDataList.Find(t => t.userID == rival.UserID).townTypeArr[0]);
 
-		// The raid: the battle screen shows each room's fight (the rooms' fighters are unit
-		// assets, left blank, so the fights themselves do not play).
+		// The raid: the battle screen plays each room's fight.
 		long gold = UserMain.instance.playerPoint(MoneyType.Gold);
 		Harness.RunUntil(() => false, 1);
 		row.m_AttackBtn.SimulateClick();
@@ -503,7 +603,11 @@ public class JobsPvETests
 		Assert.Equal(4, UserMain.instance.playerPoint(MoneyType.PdCnt));
 		Assert.Equal(rivalGold - 10, rival.Gold);
 
-		// Back in town, the defence button lists the raid (the raider's own row names the defender).
+		// Once the fights are over the result pops up; its OK, then Receive: back in town, the
+		// defence button lists the raid (the raider's own row names the defender).
+		Assert.True(Harness.RunUntil(() => PopUpManager.instance.getLastPopUp() is TownAttackResultPopControl, 3000));
+		Assert.Equal(TownBattleRoomState.End, room.get_TownBattleRoomState());
+		PopUpManager.instance.getLastPopUp().TouchOkButton();
 		battle.ReceiveBtn.SimulateClick();
 		town = Assert.IsType<TownUI>(UIManager.instance.NowUiBase());
 		town.m_DefenceInfoBtn.SimulateClick();
