@@ -309,6 +309,8 @@ public class UIManager : MonoBehaviour
 	public void SetTopUserKind(TopUIType _kind)
 	{
 		m_TopKind = _kind;
+		// A screen naming its bar's kind shows the bar (the lobby hides it before opening one).
+		hide_TopUI(false);
 		TopUiCont.SetKind(_kind);
 	}
 

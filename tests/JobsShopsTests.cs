@@ -20,7 +20,7 @@ public class JobsShopsTests
 
 	// The player quits and starts again (a new process: the statics as the harness's start leaves
 	// them) on the same saved data: the same account signs in and the login fetches its record.
-	static void ComeBack()
+	internal static void ComeBack()
 	{
 		EngineHost.QuitRequested = true;
 		EngineHost.Step();
@@ -37,13 +37,23 @@ public class JobsShopsTests
 		Frames(5);
 	}
 
+	/// <summary>
+	/// A gate of the lobby's 3D map, tapped where it shows on the screen once the map is up; the
+	/// camera turns to it before its screen opens.
+	/// </summary>
+	internal static void Gate(DungeonMapType type)
+	{
+		Assert.True(Harness.RunUntil(() => CastleManager.instance.isMapInfo() && !UIManager.instance.GetLoadingUIActive(), 300));
+		Input.Tap(Camera.main.WorldToScreenPoint(CastleManager.instance.get_mapObj().GetComponent<DungeonMapPosData>().DungeonObjPos[(int)type].position));
+		Frames(60);
+	}
+
 	[Fact]
 	public void GachaFreeGemDrawRevealsHeroAndPaidGoldTenDrawCostsGold()
 	{
 		Lobby();
-		UIManager.instance.addBotUIMenu(UI_InfoType.GachaUI);
+		Gate(DungeonMapType.DrawItem);
 		var gacha = Assert.IsType<UI_Gacha>(UIManager.instance.NowUiBase());
-		Harness.RunUntil(() => false, 5);
 		int gems = (int)UserMain.instance.playerPoint(MoneyType.GoBell);
 
 		var pieces = new Dictionary<int, int>();
@@ -89,7 +99,7 @@ public class JobsShopsTests
 	public void ShopListBuysAnItemAndPaidRefreshDrawsANewList()
 	{
 		Lobby();
-		UIManager.instance.addUIMenu(UI_InfoType.LobbyShopUI);
+		Gate(DungeonMapType.Market);
 		var shop = Assert.IsType<UI_LobbyShop>(UIManager.instance.NowUiBase());
 		Assert.True(Harness.RunUntil(() => shop.m_ListTr.GetComponentsInChildren<ShopListItem>().Length == 6 && Idle(), 300));
 		Frames(2);
@@ -281,8 +291,8 @@ public class JobsShopsTests
 		Assert.True(System.Array.Find(tiles, t => t.missionData.subCategory == 1).m_CheckMark.activeSelf);
 		Assert.False(System.Array.Find(tiles, t => t.missionData.subCategory == 2).m_CheckMark.activeSelf);
 
-		// Tomorrow's tile is not claimable today.
-		System.Array.Find(tiles, t => t.missionData.subCategory == 2).AutoGetItem();
+		// Closing the reward popup tries the next claim: tomorrow's tile is not claimable today.
+		UnityEngine.Object.FindObjectOfType<LoginMissionGetItemInfo>().CloseBtnObj.SimulateClick();
 		Frames(10);
 		Assert.Single(Harness.Record.MsnDone);
 		Assert.Equal(gold + 1000, Harness.Record.Gold);
@@ -438,18 +448,16 @@ public class JobsShopsTests
 	public void LevelBundleOffersOncePerRunHidesForTheDayAndSellsTheTableItems()
 	{
 		Lobby();
-		// The lobby's offer check (made from level 5 on) opens the bundle whose level range holds the team.
-		Assert.True(LevelPackageManager.instance.check_OpenLevelPackage());
+		// The lobby's offers come from level 5 on, once the starting heroes are picked and the first
+		// story stage is cleared: the growth pass first, then the bundle whose level range holds the team.
+		Harness.Record.Level = 5;
+		Harness.Record.TtlFlg |= (int)TutoBitFlag.TUTO_CHOICE_MONLST;
+		Harness.Record.StageStars[65] = 3;
+		ComeBack();
+		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is GrowEventUI, 300));
+		((GrowEventUI)UIManager.instance.NowUiBase()).m_BackBtn.SimulateClick();
 		var pkg = Assert.IsType<LevelPackageUI>(UIManager.instance.NowUiBase());
 		Assert.Equal(UI_InfoType.LevelPackage081, pkg.uiInfoType);
-		Assert.False(LevelPackageManager.instance.check_OpenLevelPackage());
-		Frames(2);
-		// "Not today" keeps the bundle away for the day and closes the offer.
-		pkg.m_NotTodayBtn.SimulateClick();
-		Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
-		Assert.True(UserMain.instance.check_SameTodayValue(UserMain.instance.get_SaveLevelPackageName(1)));
-		UIManager.instance.addUIMenu(UI_InfoType.LevelPackage081);
-		pkg = Assert.IsType<LevelPackageUI>(UIManager.instance.NowUiBase());
 		Frames(2);
 		long gems = UserMain.instance.playerPoint(MoneyType.GoBell), gold = UserMain.instance.playerPoint(MoneyType.Gold);
 
@@ -470,6 +478,13 @@ public class JobsShopsTests
 		Assert.Equal(gold + 10000, UserMain.instance.playerPoint(MoneyType.Gold));
 		Assert.Equal(Harness.Record.Gold, UserMain.instance.playerPoint(MoneyType.Gold));
 		Assert.True(LevelPackageManager.instance.isBuyLvPackage(1));
+
+		// "Not today" keeps the bundle away for the day and closes the offer; the lobby offers it no
+		// more this run.
+		pkg.m_NotTodayBtn.SimulateClick();
+		Assert.True(UserMain.instance.check_SameTodayValue(UserMain.instance.get_SaveLevelPackageName(1)));
+		Frames(2);
+		Assert.IsNotType<LevelPackageUI>(UIManager.instance.NowUiBase());
 	}
 
 	[Fact]

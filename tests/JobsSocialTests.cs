@@ -62,14 +62,15 @@ public class JobsSocialTests
 	}
 
 	/// <summary>
-	/// Not played: the client takes the record's level at sign-in (GetUserInfo) or from a battle's
-	/// result; this asks for it as the sign-in does.
+	/// The lobby at a team level (and other record values): the client reads the record at sign-in,
+	/// so the record is changed and the app started again.
 	/// </summary>
-	static void Level(int lv)
+	static void LobbyAt(int lv, Action<GameServer.Player> record = null)
 	{
+		Harness.ToLobby();
 		Harness.Record.Level = lv;
-		NetManager.instance.GetUserInfo(UserMain.instance.set_UserData);
-		Assert.True(Harness.RunUntil(() => UserMain.instance.playerLv == lv, 300));
+		record?.Invoke(Harness.Record);
+		JobsShopsTests.ComeBack();
 	}
 
 	/// <summary>A second chat client on the socket: LOGIN, then frames of int size | int kind | fields.</summary>
@@ -128,9 +129,8 @@ public class JobsSocialTests
 	[Fact]
 	public void ChatLineSentThroughSocketComesBackToSendersChatList()
 	{
-		Harness.ToLobby();
+		LobbyAt(10);
 		Assert.True(SockWait(() => NetSockets.instance.ConnectCheck()));
-		Level(10);
 		var chat = OpenChat();
 		Type(chat.m_InputText, "hello channel");
 		Assert.True(SockWait(() => HasLine(ChattingKind.Chanel, "hello channel")));
@@ -160,9 +160,8 @@ public class JobsSocialTests
 	[Fact]
 	public void BlockedUsersChannelLinesAreDroppedAfterTheBlockButton()
 	{
-		Harness.ToLobby();
+		LobbyAt(10);
 		Assert.True(SockWait(() => NetSockets.instance.ConnectCheck()));
-		Level(10);
 		var other = NewPlayer("Chatter");
 		using var sock = new SockUser((int)other.UserID, other.NickName);
 		var chat = OpenChat();
@@ -208,13 +207,9 @@ public class JobsSocialTests
 		Assert.Single(Harness.Record.Posts);
 	}
 
-	[Fact]
-	public void FriendInviteLetterAcceptedMakesBothFriendsThenGiftReachesAndRemovalEndsIt()
+	/// <summary>The mailbox's friend invite letter, opened and accepted.</summary>
+	static UI_Post AcceptInviteByMail()
 	{
-		Harness.ToLobby();
-		var other = NewPlayer("Inviter");
-		PostAs(other, "BroInvite", "\"SBUserID\":" + UserMain.instance.UserID);
-
 		Tap(TopRight.m_PostBtn);
 		var ui = Front<UI_Post>();
 		PostListItem_Obj row = null;
@@ -224,6 +219,17 @@ public class JobsSocialTests
 		Assert.True(Harness.RunUntil(() => PopUpManager.instance.getLastPopUp() is Post_BroInviteWindow, 300));
 		Tap(((Post_BroInviteWindow)PopUpManager.instance.getLastPopUp()).m_PermitBtn);
 		Assert.True(Harness.RunUntil(() => Harness.Record.Bros.Count == 1, 300));
+		return ui;
+	}
+
+	[Fact]
+	public void FriendInviteLetterAcceptedMakesBothFriendsThenGiftReachesAndRemovalEndsIt()
+	{
+		Harness.ToLobby();
+		var other = NewPlayer("Inviter");
+		PostAs(other, "BroInvite", "\"SBUserID\":" + UserMain.instance.UserID);
+
+		var ui = AcceptInviteByMail();
 		Assert.Equal(other.UserID, Harness.Record.Bros[0].UserID);
 		Assert.Equal(Harness.Record.UserID, Assert.Single(other.Bros).UserID);
 		Assert.Empty(Harness.Record.Posts);
@@ -286,7 +292,7 @@ public class JobsSocialTests
 		Harness.ToLobby();
 		var buddy = NewPlayer("Bond");
 		PostAs(buddy, "BroInvite", "\"SBUserID\":" + UserMain.instance.UserID);
-		foreach (var p in Harness.Record.Posts.ToArray()) PostAs(Harness.Record, "GetPostRecv", "\"GbPstIdx\":\"" + p.Idx + "\",\"GetFlg\":1");
+		Tap(AcceptInviteByMail().m_BtnClose);
 		buddy.Level = 20;	// bond rewards at 10 (100 SvBell) and 20 (200) are open
 		// The friends screen loads the friends list; its bond tab.
 		var bro = OpenFriends();
@@ -309,12 +315,8 @@ public class JobsSocialTests
 		Assert.Equal(20, Harness.Record.Bros[0].RewardLv);
 	}
 
-	/// <summary>
-	/// Not played: the lobby's guild entrance is a building on the lobby map, touched through the
-	/// camera (Input has no pointer), and asks for level 20; it opens the guild list (no guild) or the
-	/// guild screen as this does.
-	/// </summary>
-	static void GuildEntrance() => UIManager.instance.addBotUIMenu(UI_InfoType.GuildList);
+	/// <summary>The lobby map's guild gate (level 20): the guild list without a guild.</summary>
+	static void GuildEntrance() => JobsShopsTests.Gate(DungeonMapType.Guild);
 
 	static UI_Guild JoinThroughList(int guildIdx, int members)
 	{
@@ -332,8 +334,7 @@ public class JobsSocialTests
 	[Fact]
 	public void GuildListJoinsAnOpenGuildAndOpensTheGuildScreen()
 	{
-		Harness.ToLobby();
-		Level(10);
+		LobbyAt(20);
 		var leader = NewPlayer("Leader");
 		PostAs(leader, "CreateBldAlc", "\"GudNm\":\"Wolves\",\"GudDec\":\"hi\"");
 		Assert.NotEqual(0, leader.GuildIdx);
@@ -372,7 +373,7 @@ public class JobsSocialTests
 	[Fact]
 	public void GuildCreatedThenLeaderSetsApprovalAcceptsAndRejectsApplicantsAndSeesMembersOnline()
 	{
-		Harness.ToLobby();
+		LobbyAt(20);
 		var guild = CreateGuildThroughList("Hawks");
 		Assert.True(GuildManager.instance.myGuildData.isLeader);
 
@@ -408,34 +409,48 @@ public class JobsSocialTests
 	}
 
 	[Fact]
-	public void GuildCheerSpendsGoldOncePerMemberAndCheerPointsAreClaimed()
+	public void GuildCheerSpendsGoldOrGemsOncePerMemberAndCheerPointsAreClaimed()
 	{
-		Harness.ToLobby();
+		// A VIP 2 team cheers twice a day.
+		LobbyAt(20, p => p.VIPLv = 2);
 		var mate = NewPlayer("Mate");
 		PostAs(mate, "CreateBldAlc", "\"GudNm\":\"Crows\"");
-		var guild = JoinThroughList(mate.GuildIdx, 1);
+		var hen = NewPlayer("Hen");
+		PostAs(hen, "BldAlcJoin", "\"GudIdx\":" + mate.GuildIdx);
+		var guild = JoinThroughList(mate.GuildIdx, 2);
 		// Neither may cheer on the day they joined; both joined yesterday here.
 		Harness.Record.GuildJoined = mate.GuildJoined = DateTime.Today.AddDays(-1);
 		PostAs(mate, "BldAlcUserEncg", "\"EncgUserIDLst\":[" + UserMain.instance.UserID + "],\"EncgKind\":2");
-		// The guild screen that the join opened loads the guild after this.
-		Assert.True(Harness.RunUntil(() => GuildManager.instance.myGuildData.encouragePoint == 1, 300));
+		// The guild screen that the join opened loads the guild after this: a gem cheer's 20 points.
+		Assert.True(Harness.RunUntil(() => GuildManager.instance.myGuildData.encouragePoint == 20, 300));
 
-		long gold = UserMain.instance.playerPoint(MoneyType.Gold);
+		long gold = UserMain.instance.playerPoint(MoneyType.Gold), gems = UserMain.instance.playerPoint(MoneyType.GoBell);
 		long wt = UserMain.instance.playerPoint(MoneyType.WtBell);
 		Tap(guild.m_GuildTopMenu.m_aBtn[3]);
 		var ui = Front<UI_GuildEncourage>();
-		Assert.Equal("1", ui.m_RewardCntText.text);
+		Assert.Equal("20", ui.m_RewardCntText.text);
+		// Hen's row: its window offers 50 gems for 20 stamina.
+		EncourageListItem Row(long id) => Array.Find(UnityEngine.Object.FindObjectsOfType<EncourageListItem>(), r => r.userData.userID == id);
+		Tap(Row(hen.UserID).m_EncourageBtn);
+		var window = UnityEngine.Object.FindObjectOfType<EncourageWindow>();
+		Assert.Equal("50", window.m_GoBellEncouragePrice.text);
+		Tap(window.m_GoBellEncourageBtn);
+		Assert.True(Harness.RunUntil(() => UserMain.instance.playerPoint(MoneyType.GoBell) == gems - 50, 300));
+		Assert.Equal((gems - 50, wt + 20, 20), (Harness.Record.GoBell, Harness.Record.WtBell, hen.CheerPoints));
+		Assert.Equal(wt + 20, UserMain.instance.playerPoint(MoneyType.WtBell));
+		// All the others (the mate) with gold.
 		Tap(ui.BtnEncourageAll);
 		PopUpManager.instance.getLastPopUp().TouchYesButton();
 		Assert.True(Harness.RunUntil(() => UserMain.instance.playerPoint(MoneyType.Gold) == gold - DefineClass.ENCOURAGE_GOLD, 300));
-		Assert.Equal(wt + 5, UserMain.instance.playerPoint(MoneyType.WtBell));
-		Assert.Equal(1, mate.CheerPoints);
-		Assert.False(UnityEngine.Object.FindObjectOfType<EncourageListItem>().m_EncourageBtn.gameObject.activeSelf);
+		Assert.Equal(wt + 25, UserMain.instance.playerPoint(MoneyType.WtBell));
+		Assert.Equal(5, mate.CheerPoints);
+		Assert.False(Row(mate.UserID).m_EncourageBtn.gameObject.activeSelf);
+		Assert.False(Row(hen.UserID).m_EncourageBtn.gameObject.activeSelf);
 
 		Tap(ui.m_RewardBtn);
 		Assert.True(Harness.RunUntil(() => ui.m_RewardCntText.text == "0", 300));
-		Assert.Equal(wt + 6, UserMain.instance.playerPoint(MoneyType.WtBell));
-		Assert.Equal(wt + 6, Harness.Record.WtBell);
+		Assert.Equal(wt + 45, UserMain.instance.playerPoint(MoneyType.WtBell));
+		Assert.Equal(wt + 45, Harness.Record.WtBell);
 
 		Tap(ui.m_RewardHisBtn);
 		var his = Front<UI_GuildEncourageHis>();
@@ -452,14 +467,14 @@ public class JobsSocialTests
 		// Hidden from its first frame until the list is in.
 		Harness.Settle(5);
 		Assert.True(ratio.gameObject.activeSelf);
-		Assert.StartsWith("2/", ratio.TxtExp.text);
-		Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<ContributionRatioItem>().Length);
+		Assert.StartsWith("3/", ratio.TxtExp.text);
+		Assert.Equal(3, UnityEngine.Object.FindObjectsOfType<ContributionRatioItem>().Length);
 	}
 
 	[Fact]
 	public void GuildRankingTabListsGuildsByPointsAfterTheOwnGuildRow()
 	{
-		Harness.ToLobby();
+		LobbyAt(20);
 		var rival = NewPlayer("Rival");
 		PostAs(rival, "CreateBldAlc", "\"GudNm\":\"Bears\"");
 		var host = NewPlayer("Host");
@@ -483,23 +498,25 @@ public class JobsSocialTests
 		Assert.Equal("Stage 24646", ui.m_aSubTapEasyText[(int)RankingSmallTabType.GuildBossWeekReward6].text);
 	}
 
-	/// <summary>
-	/// The client's clock (server time gap) set to today at the given hour. Not played: the gap comes
-	/// from the server's time at sign-in, and the stand-in server keeps the real time.
-	/// </summary>
-	static void ClockAt(double hour) =>
-		typeof(TimeManager).GetField("m_timeGapSec", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-			.SetValue(TimeManager.instance, (DateTime.Today.AddHours(hour) - DateTime.Now).TotalSeconds);
-
 	[Fact]
 	public void GuildBattleListsRivalsSetsTheOrderAndAFightLootsTheirPoints()
 	{
-		Harness.ToLobby();
+		// A main party needs five units: the record holds two more. Battles run 20:00 to 22:00 by the
+		// client's clock, which the server's sets at sign-in.
+		try
+		{
+			LobbyAt(20, p =>
+			{
+				p.Units[12] = new GameServer.OwnedUnit { MonIdx = 12 };
+				p.Units[26] = new GameServer.OwnedUnit { MonIdx = 26 };
+				Harness.s_web.ClockAhead = DateTime.Today.AddHours(20.5) - DateTime.Now;
+			});
+		}
+		finally { Harness.s_web.ClockAhead = TimeSpan.Zero; }
 		var rival = NewPlayer("Raider");
 		PostAs(rival, "CreateBldAlc", "\"GudNm\":\"Ravens\"");
 		Harness.s_web.FindGuild("Ravens").Points = 40;
 		var guild = CreateGuildThroughList("Owls");
-		ClockAt(20.5);	// battles run 20:00 to 22:00
 
 		Tap(guild.m_GuildTopMenu.m_aBtn[1]);
 		var ui = Front<UI_GuildBattle>();
@@ -521,21 +538,12 @@ public class JobsSocialTests
 		Tap(order.m_SetBtn);
 		Assert.True(Harness.RunUntil(() => Harness.s_web.FindGuild("Owls").Vanguard.Count == 1, 300));
 		Assert.Equal(1, Harness.s_web.FindGuild("Owls").Vanguard[0]);
-
 		Tap(order.m_OutBtn);
-
-		// A main party needs five units: the player gets two more. Not played: the client loads the
-		// record's units at sign-in, asked for here as the sign-in does.
-		Harness.Record.Units[12] = new GameServer.OwnedUnit { MonIdx = 12 };
-		Harness.Record.Units[26] = new GameServer.OwnedUnit { MonIdx = 26 };
-		NetManager.instance.GetUserInfoMonList(UserMain.instance.set_UnitData);
-		Assert.True(Harness.RunUntil(() => UserMain.instance.get_UnitData(26) != null, 300));
 
 		row = System.Array.Find(UnityEngine.Object.FindObjectsOfType<GuildBattleListItem>(), x => x.m_GuildName.text.StartsWith("Ravens"));
 		Tap(row.m_AttackBtn);
 		var battle = Front<UI_GuildBattleEnter>();
-		var enemy = GuildManager.instance.enemyGuildData;
-		Assert.Equal("Ravens", enemy.name);
+		Assert.Equal("Ravens", GuildManager.instance.enemyGuildData.name);
 		Tap(battle.m_AutoSetBtn);
 		Tap(battle.m_StartBtn);
 		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.LoadGuildBattle, 300));
@@ -543,17 +551,17 @@ public class JobsSocialTests
 		Assert.Equal("Raider", GuildManager.instance.enemyGuildUnitList[0].userNick);
 		Assert.Equal(2, Harness.Record.GbTickets);
 
-		// The battle's end report: 1 kill loots 1 guild point and 1 black coin. Not played: the battle
-		// (another job's) sends it at its end.
-		Dictionary<string, object> end = null;
-		NetManager.instance.Send_BldAlcFightEnd(enemy.ptnNum, enemy.guildIndex, 1, 1, new List<int>(), e => end = e, e => { });
-		Assert.True(Harness.RunUntil(() => end != null, 300));
-		Assert.Equal((1L, 1, 1), (Convert.ToInt64(end["BlkCo"]), Convert.ToInt32(end["GetGudP"]), Convert.ToInt32(end["totGudP"])));
+		// Fought on the engine's frames: five against the rival's one. Its end report loots a guild
+		// point and a black coin for the kill.
+		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is Result_GuildBattle, 6000), "" + BattleManager.instance.battleState);
+		Assert.Equal(1, BattleManager.instance.m_nGuildBattleKillCount);
 		Assert.Equal(39, Harness.s_web.FindGuild("Ravens").Points);
+		Assert.Equal((1L, 1), (UserMain.instance.playerPoint(MoneyType.BlkCo), GuildManager.instance.getGuildPoint));
 
-		// Not played: the log is the guild battle screen's third menu button, which comes back when the
-		// battle returns to the lobby; it opens the log as this does.
-		UIManager.instance.addUIMenu(UI_InfoType.GuildBattleHistory, null);
+		// Back in the lobby the guild battle screen comes back; its third menu button opens the log.
+		Tap(((Result_GuildBattle)UIManager.instance.NowUiBase()).m_OkBtn);
+		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is UI_GuildBattle, 300));
+		Tap(Front<UI_GuildBattle>().m_BtnArr[2]);
 		Assert.True(Harness.RunUntil(() => UnityEngine.Object.FindObjectOfType<GuildBattleHistoryListItem>() != null, 300));
 	}
 
@@ -677,13 +685,9 @@ public class JobsSocialTests
 	[Fact]
 	public void ClockFollowsTheServerTimeGapAndZeroTimesMeanNone()
 	{
-		Harness.ToLobby();
-		using var web = new ScriptedWeb();
-		string ahead = DateTime.Now.AddSeconds(90).ToString("yyyy-MM-dd HH:mm:ss");
-		web.Reply = name => "{\"Data\":{\"ResultCode\":0,\"ServerTime\":\"" + ahead + "\"}}";
-		URLData.WebServerURL = web.Url;
-		// Not played: the sign-in asks for the server time; asked here as it does.
-		TimeManager.instance.GetServerTime();
+		// The sign-in asks for the server's time: its clock runs 90 s ahead.
+		try { LobbyAt(1, p => Harness.s_web.ClockAhead = TimeSpan.FromSeconds(90)); }
+		finally { Harness.s_web.ClockAhead = TimeSpan.Zero; }
 		Assert.True(Harness.RunUntil(() => TimeManager.instance.timeGapSec > 0, 300));
 		Assert.InRange(TimeManager.instance.timeGapSec, 88, 91);
 		Assert.InRange((TimeManager.instance.Now - DateTime.Now).TotalSeconds, 88, 91);
@@ -705,7 +709,8 @@ public class JobsSocialTests
 		Assert.Equal(0, silent.Count("HeartBeat"));
 		Assert.True(Harness.RunUntil(() => NetManager.instance.getNowNetReq == NetRequest.HeartBeat, 20));
 		Assert.InRange(Time.time - t0, 360f, 362f);
-		Assert.True(Harness.RunUntil(() => silent.Count("HeartBeat") == 1, 30));
+		// The request is in flight; its arrival takes real time, not frames.
+		Assert.True(System.Threading.SpinWait.SpinUntil(() => silent.Count("HeartBeat") == 1, 5000));
 
 		// No answer: the retry popup comes 20 s (engine time) after the send, not before.
 		float t1 = Time.time;
@@ -715,7 +720,7 @@ public class JobsSocialTests
 		var pop = Retry();
 		Assert.Equal(PopupType.Choise, pop.popupData.type);
 		pop.TouchYesButton();
-		Assert.True(Harness.RunUntil(() => silent.Count("HeartBeat") == 2, 60));
+		Assert.True(SockWait(() => silent.Count("HeartBeat") == 2));
 		Assert.True(Harness.RunUntil(() => Retry() != null && Retry() != pop, 420));
 
 		// "No" drops the request and logs in again from the title.

@@ -442,8 +442,9 @@ namespace GameServer
 				}
 				case "BldAlcUserEncg":
 				{
-					// Kind 1 cheers with ENCOURAGE_GOLD gold for 5 WtBell, else 10 gems for 10; each
-					// member once a day, not on the day one joined; the member gets a cheer point.
+					// Kind 1 cheers with 10000 gold for 5 WtBell, else 50 gems for 20 (the cheer window's
+					// values); each member once a day, not on the day one joined; the member gets as many
+					// cheer points (WtBell to claim).
 					Guild g = guild(p.GuildIdx);
 					if (g == null) return rc(809);
 					if (p.GuildJoined.Date == DateTime.Today) return rc(815);
@@ -454,10 +455,10 @@ namespace GameServer
 						long id = Convert.ToInt64(o);
 						Player m = byID(id);
 						if (m == null || id == p.UserID || !g.Members.Contains(id) || p.Cheered.Contains(id)) continue;
-						if (gold ? p.Gold < 10000 : p.GoBell < 10) break;
-						if (gold) { p.Gold -= 10000; p.WtBell += 5; } else { p.GoBell -= 10; p.WtBell += 10; }
+						if (gold ? p.Gold < 10000 : p.GoBell < 50) break;
+						if (gold) { p.Gold -= 10000; p.WtBell += 5; } else { p.GoBell -= 50; p.WtBell += 20; }
 						p.Cheered.Add(id);
-						m.CheerPoints++;
+						m.CheerPoints += gold ? 5 : 20;
 						p.GuildExp++; g.Exp++;
 						m.CheerHistory.Add(new Dictionary<string, object> { { "NkNm", p.NickName }, { "BdIdx", 0 }, { "RepMonIdx", p.RepMonIdx }, { "EncgKind", gold ? 1 : 2 }, { "EncgTm", time(DateTime.Now) } });
 					}

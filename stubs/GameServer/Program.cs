@@ -97,6 +97,8 @@ namespace GameServer
 		readonly object m_lock = new object();
 		readonly Dictionary<string, Player> m_players = new Dictionary<string, Player>();
 		long m_nextUserID = 10001;
+		/// <summary>How far the server's clock (its time answer) runs ahead of the machine's.</summary>
+		public TimeSpan ClockAhead;
 
 		public WebServer(int port, int socketPort, string tableDir)
 		{
@@ -222,7 +224,7 @@ namespace GameServer
 					return r;
 
 				case "GetSerTm":
-					r = ok(); r["ServerTime"] = time(DateTime.Now);
+					r = ok(); r["ServerTime"] = time(DateTime.Now + ClockAhead);
 					return r;
 
 				case "GetReferenceDBTime":
@@ -333,7 +335,7 @@ namespace GameServer
 				{ "NkNm", p.NickName }, { "UserLv", p.Level }, { "UserExp", p.Exp }, { "ActPw", 0 },
 				{ "Gold", p.Gold }, { "GoBell", p.GoBell }, { "WtBell", p.WtBell }, { "SvBell", p.SvBell },
 				{ "SkPo", p.SkPo }, { "RepMonIdx", p.RepMonIdx }, { "BdIdx", p.BdIdx }, { "VIPLv", p.VIPLv }, { "VIPP", p.VIPP },
-				{ "StgIdx", 0 }, { "TtlFlg", p.TtlFlg }, { "WtBellatime", time(DateTime.Now) }, { "SkPoTime", time(DateTime.Now) },
+				{ "StgIdx", p.StageStars.Keys.Where(k => k >> 12 == 0).DefaultIfEmpty().Max() }, { "TtlFlg", p.TtlFlg }, { "WtBellatime", time(DateTime.Now) }, { "SkPoTime", time(DateTime.Now) },
 				{ "JoinTime", time(p.JoinTime) }, { "TrdStn", p.TrdStn }, { "ClrTk", p.ClrTk }, { "AcmBagSize", p.AcmBagSize }, { "AcmPwd", p.AcmPwd }, { "TeamSkTreeLst", p.TeamSkTree },
 				{ "RsWkDgnCt", p.DgnRsTk.GetValueOrDefault(14) }, { "RsEquiDgnCt", p.DgnRsTk.GetValueOrDefault(15) },
 				{ "PdCnt", p.PdCnt }, { "PdTime", time(DateTime.Now) }, { "ChShopBlc", true },
