@@ -98,6 +98,8 @@ namespace GameServer
 		readonly object m_lock = new object();
 		readonly Dictionary<string, Player> m_players = new Dictionary<string, Player>();
 		long m_nextUserID = 10001;
+		/// <summary>How far the server's clock (its time answer) runs ahead of the machine's.</summary>
+		public TimeSpan ClockAhead;
 
 		/// <summary>
 		/// Run on each record a sign-up makes, after the new-record defaults (a host's own defaults).
@@ -228,7 +230,7 @@ namespace GameServer
 					return r;
 
 				case "GetSerTm":
-					r = ok(); r["ServerTime"] = time(DateTime.Now);
+					r = ok(); r["ServerTime"] = time(DateTime.Now + ClockAhead);
 					return r;
 
 				case "GetReferenceDBTime":
