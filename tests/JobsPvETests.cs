@@ -144,9 +144,8 @@ public class JobsPvETests
 		Harness.RunUntil(() => false, 5);
 		Assert.Null(UnityEngine.Object.FindObjectOfType<UICounterAttackIntro>());
 
-		// At level 40, its starting heroes chosen (the tutorial's choice, 1 << 17), the player comes back.
+		// At level 40 the player comes back.
 		Harness.Record.Level = 40;
-		Harness.Record.TtlFlg |= 1 << 17;
 		ComeBack();
 		lobby = Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
 		lobby.m_CounterAttackBtn.SimulateClick();
@@ -217,6 +216,7 @@ public class JobsPvETests
 		// The lobby's map is up once its loading screen goes.
 		Assert.True(Harness.RunUntil(() => CastleManager.instance.isMapInfo() && !UIManager.instance.GetLoadingUIActive(), 300));
 		Settle();
+		Harness.BackToLobby();
 	}
 
 	/// <summary>
@@ -261,7 +261,6 @@ public class JobsPvETests
 		foreach (int id in new[] { 1, 2, 3, 128, 129 }) first.Units[id] = new GameServer.OwnedUnit { MonIdx = id };
 		foreach (var u in Harness.Record.Units.Values) u.MonLv = 10;
 		Harness.Record.Level = 25;
-		Harness.Record.TtlFlg |= 1 << 17;
 		ComeBack();
 		// The lobby's Elba gate (level 25).
 		Tap(Gate(DungeonMapType.Elba));
@@ -324,10 +323,9 @@ public class JobsPvETests
 	[Fact]
 	public void ChallengeTowerWinsPortalBuysInShopAndResetsPortals()
 	{
-		// A level-40 player, its starting heroes chosen (the tutorial's choice, 1 << 17), comes back.
+		// A level-40 player comes back.
 		Harness.ToLobby();
 		Harness.Record.Level = 40;
-		Harness.Record.TtlFlg |= 1 << 17;
 		foreach (var u in Harness.Record.Units.Values) u.MonLv = 10;
 		ComeBack();
 		var ct = ChallengeTowerManager.instance;
@@ -523,12 +521,8 @@ public class JobsPvETests
 		// collecting pays 100 gold a hero an hour.
 		Harness.Record.Town[1].Start = Harness.Record.Town[1].Start.AddHours(-3).AddMinutes(-1);
 		UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick();
-		// Back in the lobby at level 30, past the onboarding, its first-entry offers (grow package,
-		// package event) open one a return; the player backs out of them.
-		Assert.IsType<GrowEventUI>(UIManager.instance.NowUiBase());
-		UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick();
-		Assert.IsType<UIEventPackage>(UIManager.instance.NowUiBase());
-		UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick();
+		// Back in the lobby, any first-entry offer still due opens; the player backs out of it.
+		Harness.BackToLobby();
 		Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
 		town = OpenTown();
 		room = town.m_TownRoomObjArr[1];

@@ -451,7 +451,6 @@ public class JobsShopsTests
 		// The lobby's offers come from level 5 on, once the starting heroes are picked and the first
 		// story stage is cleared: the growth pass first, then the bundle whose level range holds the team.
 		Harness.Record.Level = 5;
-		Harness.Record.TtlFlg |= (int)TutoBitFlag.TUTO_CHOICE_MONLST;
 		Harness.Record.StageStars[65] = 3;
 		ComeBack();
 		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is GrowEventUI, 300));
