@@ -61,10 +61,12 @@ public class LoadingView : MonoBehaviour {
     void OnDestroy()
     {
         tipImage.Clear();
-        ReleaseImage();
 
+        // On quit the AssetManager is cleared and already inactive, and its assets go with it,
+        // so both images are released only while it is there.
         if(null != AssetManager.instance)
         {
+            ReleaseImage();
             AssetManager.instance.ReleaseAsset(imageName);
         }
     }

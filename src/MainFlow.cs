@@ -50,9 +50,12 @@ public partial class Main
 
     void OnApplicationQuit()
     {
-        // The plain singletons are not MonoBehaviours, so their reset is called from here.
+        // The plain singletons are not MonoBehaviours, so their reset is called from here. The
+        // title loads every table again on the next start, and list tables would add their rows
+        // a second time to the ones still held.
         TitleManager.instance.OnApplicationQuit();
         AccountManager.instance.OnApplicationQuit();
+        TableDataManager.instance.ReloadTableDataDicClear();
     }
 
     public void set_State(MainState _state)
@@ -305,8 +308,9 @@ public partial class Main
     }
 
     /// <summary>
-    /// Goes back to the title (the text is loaded again there, in the language now chosen) and
-    /// signs in again. With _bSaveOption the options are written out first.
+    /// Goes back to the title (the text and the tables are loaded again there, in the language now
+    /// chosen, so the tables held are dropped) and signs in again. With _bSaveOption the options
+    /// are written out first.
     /// </summary>
     public void restartGame(bool _bSaveOption)
     {
@@ -331,6 +335,7 @@ public partial class Main
         Time.timeScale = 1f;
         TitleManager.instance.OnApplicationQuit();
         AccountManager.instance.OnApplicationQuit();
+        TableDataManager.instance.ReloadTableDataDicClear();
         set_State(MainState.CheckLang);
     }
 

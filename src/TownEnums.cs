@@ -18,8 +18,12 @@ public enum TownBattleResult
 	Lose,
 }
 
+/// <summary>
+/// A room's fight; None (the default) is a room given no battle data, which Update leaves alone.
+/// </summary>
 public enum TownBattleRoomState
 {
+	None,
 	Init,
 	MakeHero,
 	WaitStart,

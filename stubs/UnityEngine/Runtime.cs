@@ -232,6 +232,9 @@ namespace UnityEngine
 						continue;
 					}
 					if (depth >= MaxDepth) continue;
+					// a link to another of its own kind (the room before this one) is a scene
+					// object, not a part of this one: a type does not fill itself
+					if (ft.Assembly != engine.Assembly && ft.IsAssignableFrom(c.GetType())) continue;
 					if (ft == typeof(GameObject) || ft == typeof(Object)) f.SetValue(c, Child(c, f.Name, depth));
 					else if (ft == typeof(Transform)) f.SetValue(c, Child(c, f.Name, depth).transform);
 					else if (typeof(Component).IsAssignableFrom(ft) && Concrete(ft) != null) f.SetValue(c, Child(c, f.Name, depth).AddComponent(ft));
