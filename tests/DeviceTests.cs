@@ -20,25 +20,14 @@ public class DeviceTests
 	static Transform Gate(DungeonMapType type) => CastleManager.instance.get_mapObj().GetComponent<DungeonMapPosData>().DungeonObjPos[(int)type];
 
 	/// <summary>
-	/// The player's level is the server's, read at login: the record is raised, the app quits and
-	/// starts again on the same device, which signs in by itself, and Start goes to the lobby.
+	/// The player's level is the server's, read at login: the record is raised and the app started again.
 	/// </summary>
 	static void ToLobbyAtLevel(int level)
 	{
 		Harness.ToLobby();
 		Harness.Record.Level = level;
-		EngineHost.QuitRequested = true;
-		EngineHost.Step();
-		EngineHost.Reset();
-		new GameObject("Main").AddComponent<Main>();
-		Assert.True(Harness.RunUntil(() => TitleManager.instance != null && TitleManager.instance.state == TITLESTATE.GameLoginWait, 600));
-		Harness.RunUntil(() => false, 5);
-		Object.FindObjectOfType<TitleUIControl>().m_GameStartButton.SimulateClick();
-		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu));
+		Harness.Restart(true);
 		Assert.Equal(level, UserMain.instance.playerLv);
-		// The lobby's map is up once its loading screen goes.
-		Assert.True(Harness.RunUntil(() => CastleManager.instance.isMapInfo() && !UIManager.instance.GetLoadingUIActive(), 300));
-		Harness.BackToLobby();
 	}
 
 	/// <summary>

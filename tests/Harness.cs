@@ -31,9 +31,6 @@ public static class Harness
 	/// </summary>
 	public static void StartGame(bool newPlayer = false)
 	{
-		EngineHost.Reset();
-		ResetStatics(typeof(Main).Assembly);
-		ResetStatics(typeof(tk2dUIItem).Assembly);
 		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Directory.CreateTempSubdirectory("game").FullName);
 		if (s_web == null)
 		{
@@ -43,7 +40,21 @@ public static class Harness
 			s_web.Start();
 		}
 		s_web.NewRecord = newPlayer ? null : Onboarded;
-		URLData.m_BaseURL = s_web.ControlURL;
+		Launch(s_web);
+	}
+
+	/// <summary>
+	/// The app quits and starts again against a server: a new process (the engine and every static
+	/// of the game as at first), then the first scene's root object.
+	/// </summary>
+	public static void Launch(GameServer.WebServer web)
+	{
+		EngineHost.QuitRequested = true;
+		EngineHost.Step();
+		EngineHost.Reset();
+		ResetStatics(typeof(Main).Assembly);
+		ResetStatics(typeof(tk2dUIItem).Assembly);
+		URLData.m_BaseURL = web.ControlURL;
 		new GameObject("Main").AddComponent<Main>();
 	}
 
@@ -54,16 +65,41 @@ public static class Harness
 	public static void ToLobby()
 	{
 		StartGame();
-		Xunit.Assert.True(RunUntil(() => TitleManager.instance != null && TitleManager.instance.state == TITLESTATE.PlatformLogin, 600));
+		SignIn();
+	}
+
+	/// <summary>
+	/// The title's taps: guest sign-in (confirmed) where the device has none saved, Start on the
+	/// server panel, then the login chain up to the lobby once its map has loaded.
+	/// </summary>
+	public static void SignIn()
+	{
+		Xunit.Assert.True(RunUntil(() => TitleManager.instance != null && (TitleManager.instance.state == TITLESTATE.PlatformLogin || TitleManager.instance.state == TITLESTATE.GameLoginWait), 600));
 		RunUntil(() => false, 5);
 		var title = UnityEngine.Object.FindObjectOfType<TitleUIControl>();
-		title.m_GuestLogin.SimulateClick();
-		PopUpManager.instance.getLastPopUp().TouchYesButton();
+		if (TitleManager.instance.state == TITLESTATE.PlatformLogin)
+		{
+			title.m_GuestLogin.SimulateClick();
+			PopUpManager.instance.getLastPopUp().TouchYesButton();
+		}
 		Xunit.Assert.True(RunUntil(() => TitleManager.instance.state == TITLESTATE.GameLoginWait, 600), "state " + TitleManager.instance.state);
 		title.m_GameStartButton.SimulateClick();
 		Xunit.Assert.True(RunUntil(() => Main.instance.mainState == MainState.Menu), "state " + TitleManager.instance?.state + " " + Main.instance.mainState);
 		// The lobby's map loads behind the loading view; then the lobby is the player's.
-		Xunit.Assert.True(RunUntil(() => !UIManager.instance.GetLoadingUIActive(), 600));
+		Xunit.Assert.True(RunUntil(() => CastleManager.instance.isMapInfo() && !UIManager.instance.GetLoadingUIActive(), 600));
+	}
+
+	/// <summary>
+	/// The player quits and starts again on the same saved data (a new process): the device signs in
+	/// by itself, Start, and the login reads the server's record (web, else the shared one) as it
+	/// is now; with closeOffers the lobby's first-entry offers are closed.
+	/// </summary>
+	public static void Restart(bool closeOffers = false, GameServer.WebServer web = null)
+	{
+		Launch(web ?? s_web);
+		SignIn();
+		Settle(5);
+		if (closeOffers) BackToLobby();
 	}
 
 	/// <summary>

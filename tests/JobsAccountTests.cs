@@ -9,51 +9,6 @@ using Xunit;
 
 public class JobsAccountTests
 {
-	// A start against its own server with its own copy of the tables and a kept saved-data folder,
-	// so a second start finds the first one's cache.
-	static void Launch(GameServer.WebServer web, string dataDir)
-	{
-		// The app quits first, then starts again: a new process, its statics as the harness's start leaves them.
-		EngineHost.QuitRequested = true;
-		EngineHost.Step();
-		EngineHost.Reset();
-		var reset = typeof(Harness).GetMethod("ResetStatics", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
-		reset.Invoke(null, new object[] { typeof(Main).Assembly });
-		reset.Invoke(null, new object[] { typeof(tk2dUIItem).Assembly });
-		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataDir);
-		URLData.m_BaseURL = web.ControlURL;
-		new GameObject("Main").AddComponent<Main>();
-	}
-
-	// The title's taps: guest sign-in on a first start, then Start on the server panel, up to the lobby.
-	static void SignIn()
-	{
-		Assert.True(Harness.RunUntil(() => TitleManager.instance != null && (TitleManager.instance.state == TITLESTATE.PlatformLogin || TitleManager.instance.state == TITLESTATE.GameLoginWait), 600));
-		Harness.RunUntil(() => false, 5);
-		var title = UnityEngine.Object.FindObjectOfType<TitleUIControl>();
-		if (TitleManager.instance.state == TITLESTATE.PlatformLogin)
-		{
-			title.m_GuestLogin.SimulateClick();
-			PopUpManager.instance.getLastPopUp().TouchYesButton();
-		}
-		Assert.True(Harness.RunUntil(() => TitleManager.instance.state == TITLESTATE.GameLoginWait, 600));
-		title.m_GameStartButton.SimulateClick();
-		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu), "state " + TitleManager.instance?.state + " " + Main.instance.mainState);
-	}
-
-	static void StartAt(GameServer.WebServer web, string dataDir)
-	{
-		Launch(web, dataDir);
-		SignIn();
-	}
-
-	// The player quits and comes back: the same account signs in and the login fetches its record.
-	static void ComeBack()
-	{
-		StartAt(Harness.s_web, Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH"));
-		Frames(5);
-	}
-
 	// The table lists the client asked the server for, from the stand-in server's request log.
 	static List<string> TableRequests(Action run)
 	{
@@ -88,8 +43,10 @@ public class JobsAccountTests
 		var web = new GameServer.WebServer(FreePort(), sock, tables) { NewRecord = Harness.Onboarded };
 		web.Start();
 		string data = Directory.CreateTempSubdirectory("game").FullName;
+		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", data);
 
-		List<string> batches = TableRequests(() => StartAt(web, data));
+		// A start against its own server with its own copy of the tables, and again on the same saved data.
+		List<string> batches = TableRequests(() => Harness.Restart(web: web));
 		// Batches of 5, table 39 first; the short last batch goes out when the loop reaches 63.
 		Assert.Equal(13, batches.Count);
 		Assert.Equal("39,1,2,3,4", batches[0]);
@@ -108,7 +65,7 @@ public class JobsAccountTests
 		File.WriteAllText(Path.Combine(tables, "3.json"), stage + " ");
 		System.Threading.Thread.Sleep(20);
 
-		batches = TableRequests(() => StartAt(web, data));
+		batches = TableRequests(() => Harness.Restart(web: web));
 		// Only the changed table, 39 (always) and the last id (always) come from the server.
 		Assert.Equal(new List<string> { "39,1,63" }, batches);
 		Assert.Equal("Hero One", TableDataManager.instance.get_UnitTable(1).name);
@@ -141,7 +98,7 @@ public class JobsAccountTests
 			Assert.True(Harness.RunUntil(() => PopUpManager.instance.getLastPopUp() is GDPR_AgreePop, 600));
 			Frames();
 			((GDPR_AgreePop)PopUpManager.instance.getLastPopUp()).m_AgreeBtn.SimulateClick();
-			SignIn();
+			Harness.SignIn();
 			RemoveAccount();
 		}
 		finally { SetCulture(culture.Name); }
@@ -318,7 +275,7 @@ public class JobsAccountTests
 			Assert.Null(NativeBinding.webViewURL);
 
 			// Same day: 7 and 9 were ticked, so only 8 opens.
-			ComeBack();
+			Harness.Restart();
 			Assert.Equal(string.Format(page, 8), NativeBinding.webViewURL);
 		}
 		finally { Harness.s_web.NoticePages.Clear(); }
@@ -330,7 +287,7 @@ public class JobsAccountTests
 		Harness.ToLobby();
 		Harness.Record.GoBell += 50;
 		// The top bar shows the record's currencies at the next start (filled once a screen has closed).
-		ComeBack();
+		Harness.Restart();
 		BackToLobby();
 		TopUIControl top = UIManager.instance.TopUiCont;
 		Assert.True(top.gameObject.activeSelf);
@@ -353,7 +310,7 @@ public class JobsAccountTests
 		// Today's login tile is due (index = 6 << 13 | main << 7 | day; main 2 in even months, 3 in odd).
 		int day1 = (6 << 13) | ((TimeManager.instance.Now.Month % 2 == 0 ? 2 : 3) << 7) | 1;
 		Harness.Record.MsnCnt[day1] = 1;
-		ComeBack();
+		Harness.Restart();
 		var lobby = (LobbyUI3)UIManager.instance.NowUiBase();
 		Assert.NotNull(MissionManager.instance.getLoginDayMissionData());
 		Assert.True(lobby.m_DailyEventAlarm.activeSelf);
@@ -515,19 +472,19 @@ public class JobsAccountTests
 	public void ConsentIsAskedInTheEUClosingQuitsAndAStoredYesSkipsTheCheck()
 	{
 		if (Harness.s_web == null) Harness.StartGame();
-		string data = Directory.CreateTempSubdirectory("game").FullName;
+		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Directory.CreateTempSubdirectory("game").FullName);
 		var culture = System.Globalization.CultureInfo.CurrentCulture;
 		try
 		{
 			SetCulture("en-IE");
-			Launch(Harness.s_web, data);
+			Harness.Launch(Harness.s_web);
 			Assert.True(Harness.RunUntil(() => PopUpManager.instance.getLastPopUp() is GDPR_AgreePop, 600));
 			Frames();
 			((GDPR_AgreePop)PopUpManager.instance.getLastPopUp()).m_CloseBtn.SimulateClick();
 			Assert.True(EngineHost.QuitRequested);
 			Assert.False(PlayerPrefs.HasKey(TextData.GDPR_AgreeKey));
 
-			Launch(Harness.s_web, data);
+			Harness.Launch(Harness.s_web);
 			Assert.True(Harness.RunUntil(() => PopUpManager.instance.getLastPopUp() is GDPR_AgreePop, 600));
 			Frames();
 			((GDPR_AgreePop)PopUpManager.instance.getLastPopUp()).m_AgreeBtn.SimulateClick();
@@ -537,7 +494,7 @@ public class JobsAccountTests
 			// Outside the EU now, but the stored consent still marks the player as EU, with no popup.
 			SetCulture("en-US");
 			GameData.bEU_Country = false;
-			Launch(Harness.s_web, data);
+			Harness.Launch(Harness.s_web);
 			Assert.True(Harness.RunUntil(() => TitleManager.instance != null && TitleManager.instance.state == TITLESTATE.PlatformLogin, 600));
 			Assert.True(GameData.bEU_Country);
 			Assert.False(PopUpManager.instance.getLastPopUp() is GDPR_AgreePop);
@@ -551,12 +508,12 @@ public class JobsAccountTests
 		Harness.ToLobby();
 		// RepMonIdx wins when it is a unit (1..127) that is owned and evolved.
 		Harness.Record.RepMonIdx = 2;
-		ComeBack();
+		Harness.Restart();
 		Assert.Equal(2, LobbyManager.instance.UnitIdx);
 		// Otherwise, once the starting heroes are chosen (TtlFlg bit 17, on the onboarded record), the
 		// strongest, kept.
 		Harness.Record.RepMonIdx = 129;
-		ComeBack();
+		Harness.Restart();
 		int strongest = 0, power = 0;
 		foreach (var kv in UserMain.instance.get_UnitDataDic) if (kv.Value.power > power) { power = kv.Value.power; strongest = kv.Key; }
 		Assert.NotEqual(0, strongest);
@@ -655,7 +612,7 @@ public class JobsAccountTests
 
 		// Quit and come back: the heroes are there, so no intro; the tutorial comes back to its line
 		// until the first stage is cleared.
-		ComeBack();
+		Harness.Restart();
 		Assert.Null(PopUpManager.instance.getLastPopUp());
 		Assert.True(Harness.RunUntil(() => TutoManager.instance.IsPlay, 300));
 		Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());

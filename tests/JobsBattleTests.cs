@@ -90,7 +90,7 @@ public class JobsBattleTests
 		rec.TeamSkTree = new List<object> { new List<object> { 1, 0 } };
 		rec.TapLv[1] = 2;
 		rec.TapLv[2] = 1;
-		Relaunch();
+		Harness.Restart();
 		int ad = UserMain.instance.get_UnitData(1).AD;
 		FightToTheBossStage();
 		Assert.True(Harness.RunUntil(() => BattleManager.instance.battleState == BattleState.Battle && UnitManager.instance.monUnitList.Count > 0, 600));
@@ -179,7 +179,7 @@ public class JobsBattleTests
 		Harness.ToLobby();
 		// x10 sweeps from VIP 1 (purchases worth 100 VIP points): test input on the record, read at login.
 		Harness.Record.VIPLv = 1;
-		Relaunch();
+		Harness.Restart();
 		// The world's boss stage stays open once cleared (a cleared normal stage's icon does not):
 		// the player fights through to it, claims the boss's drop, and opens it again from the map.
 		FightToTheBossStage();
@@ -285,23 +285,6 @@ public class JobsBattleTests
 		Assert.Equal(new[] { 4, 1, 1 }, new[] { BattleRound.Round1, BattleRound.Round2, BattleRound.Round3 }.Select(r => stage.get_WaveList(r).Count));
 		Assert.Equal(new[] { 3f, 7f }, stage.get_waveTimeList(BattleRound.Round1).Select(w => w.delayTime));
 		Assert.Empty(stage.get_waveTimeList(BattleRound.Round2));
-	}
-
-	/// <summary>
-	/// The app quits and starts again on the same device, which signs in by itself; Start goes to the
-	/// lobby with the record as the server has it now.
-	/// </summary>
-	static void Relaunch()
-	{
-		EngineHost.QuitRequested = true;
-		EngineHost.Step();
-		EngineHost.Reset();
-		new GameObject("Main").AddComponent<Main>();
-		Assert.True(Harness.RunUntil(() => TitleManager.instance != null && TitleManager.instance.state == TITLESTATE.GameLoginWait, 600));
-		Harness.RunUntil(() => false, 5);
-		Object.FindObjectOfType<TitleUIControl>().m_GameStartButton.SimulateClick();
-		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu));
-		Harness.RunUntil(() => false, 3);
 	}
 
 	/// <summary>

@@ -146,7 +146,7 @@ public class JobsPvETests
 
 		// At level 40 the player comes back.
 		Harness.Record.Level = 40;
-		ComeBack();
+		Harness.Restart(true);
 		lobby = Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
 		lobby.m_CounterAttackBtn.SimulateClick();
 		var intro = UnityEngine.Object.FindObjectOfType<UICounterAttackIntro>();
@@ -200,26 +200,6 @@ public class JobsPvETests
 	}
 
 	/// <summary>
-	/// The app quits and starts again on the same device, which signs in by itself; Start goes to
-	/// the lobby, with what the server's record holds now.
-	/// </summary>
-	static void ComeBack()
-	{
-		UnityEngine.EngineHost.QuitRequested = true;
-		UnityEngine.EngineHost.Step();
-		UnityEngine.EngineHost.Reset();
-		new UnityEngine.GameObject("Main").AddComponent<Main>();
-		Assert.True(Harness.RunUntil(() => TitleManager.instance != null && TitleManager.instance.state == TITLESTATE.GameLoginWait, 600));
-		Harness.RunUntil(() => false, 5);
-		UnityEngine.Object.FindObjectOfType<TitleUIControl>().m_GameStartButton.SimulateClick();
-		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu));
-		// The lobby's map is up once its loading screen goes.
-		Assert.True(Harness.RunUntil(() => CastleManager.instance.isMapInfo() && !UIManager.instance.GetLoadingUIActive(), 300));
-		Settle();
-		Harness.BackToLobby();
-	}
-
-	/// <summary>
 	/// A tap on a 3D object (a lobby gate, a boss) at its point on the screen: down one frame, up the next.
 	/// </summary>
 	static void Tap(UnityEngine.Transform target)
@@ -261,7 +241,7 @@ public class JobsPvETests
 		foreach (int id in new[] { 1, 2, 3, 128, 129 }) first.Units[id] = new GameServer.OwnedUnit { MonIdx = id };
 		foreach (var u in Harness.Record.Units.Values) u.MonLv = 10;
 		Harness.Record.Level = 25;
-		ComeBack();
+		Harness.Restart(true);
 		// The lobby's Elba gate (level 25).
 		Tap(Gate(DungeonMapType.Elba));
 		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is ElbaUI, 120));
@@ -327,7 +307,7 @@ public class JobsPvETests
 		Harness.ToLobby();
 		Harness.Record.Level = 40;
 		foreach (var u in Harness.Record.Units.Values) u.MonLv = 10;
-		ComeBack();
+		Harness.Restart(true);
 		var ct = ChallengeTowerManager.instance;
 		// The counter-attack hub (its intro plays the first time) and its tower button.
 		UIChallengeTower OpenTower()
@@ -416,7 +396,7 @@ public class JobsPvETests
 		// it, the squad and the boss come, and the fight starts.
 		Harness.ToLobby();
 		Harness.Record.Level = 20;
-		ComeBack();
+		Harness.Restart(true);
 		var fc = FreeCompanyManager_2.instance;
 		Tap(Gate(DungeonMapType.Guardian));
 		Assert.True(Harness.RunUntil(() => fc.freeCompanyState == FreeCompanyState.FreeCompanyBattle && fc.monsterCon.bLoadCom, 600), "state " + fc.freeCompanyState);
@@ -472,7 +452,7 @@ public class JobsPvETests
 	{
 		Harness.ToLobby();
 		Harness.Record.Level = 30;
-		ComeBack();
+		Harness.Restart(true);
 	}
 
 	/// <summary>

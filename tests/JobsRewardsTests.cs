@@ -6,32 +6,13 @@ public class JobsRewardsTests
 {
 	static void Settle() => Harness.Settle(4);
 
-	// The player quits and starts again on the same saved data (a new process: the statics as the
-	// harness's start leaves them); the login reads the server's record afresh.
-	static void ComeBack()
-	{
-		EngineHost.QuitRequested = true;
-		EngineHost.Step();
-		EngineHost.Reset();
-		var reset = typeof(Harness).GetMethod("ResetStatics", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
-		reset.Invoke(null, new object[] { typeof(Main).Assembly });
-		reset.Invoke(null, new object[] { typeof(tk2dUIItem).Assembly });
-		URLData.m_BaseURL = Harness.s_web.ControlURL;
-		new GameObject("Main").AddComponent<Main>();
-		Assert.True(Harness.RunUntil(() => TitleManager.instance != null && TitleManager.instance.state == TITLESTATE.GameLoginWait, 600));
-		Harness.RunUntil(() => false, 5);
-		Object.FindObjectOfType<TitleUIControl>().m_GameStartButton.SimulateClick();
-		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu));
-		Settle();
-	}
-
 	[Fact]
 	public void ColosseumMonthRewardsShowTheEquipmentRewardsIcon()
 	{
 		// A level-40 player: the lobby's counter attack, its intro skipped, the hub's colosseum, Reward.
 		Harness.ToLobby();
 		Harness.Record.Level = 40;
-		ComeBack();
+		Harness.Restart(true);
 		Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase()).m_CounterAttackBtn.SimulateClick();
 		Object.FindObjectOfType<UICounterAttackIntro>().BtnSkip.SimulateClick();
 		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is UICounterAttack, 300));

@@ -18,25 +18,6 @@ public class JobsShopsTests
 		Frames(5);
 	}
 
-	// The player quits and starts again (a new process: the statics as the harness's start leaves
-	// them) on the same saved data: the same account signs in and the login fetches its record.
-	internal static void ComeBack()
-	{
-		EngineHost.QuitRequested = true;
-		EngineHost.Step();
-		EngineHost.Reset();
-		var reset = typeof(Harness).GetMethod("ResetStatics", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
-		reset.Invoke(null, new object[] { typeof(Main).Assembly });
-		reset.Invoke(null, new object[] { typeof(tk2dUIItem).Assembly });
-		URLData.m_BaseURL = Harness.s_web.ControlURL;
-		new GameObject("Main").AddComponent<Main>();
-		Assert.True(Harness.RunUntil(() => TitleManager.instance != null && TitleManager.instance.state == TITLESTATE.GameLoginWait, 600));
-		Frames(5);
-		UnityEngine.Object.FindObjectOfType<TitleUIControl>().m_GameStartButton.SimulateClick();
-		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu));
-		Frames(5);
-	}
-
 	/// <summary>
 	/// A gate of the lobby's 3D map, tapped where it shows on the screen once the map is up; the
 	/// camera turns to it before its screen opens.
@@ -210,7 +191,7 @@ public class JobsShopsTests
 		Lobby();
 		Harness.Record.MsnCnt[129] = 1;
 		Harness.Record.MsnCnt[130] = 1;
-		ComeBack();
+		Harness.Restart();
 		// The bottom menu's mission button.
 		UIManager.instance.BotUiCont.m_aMenu_ListButton[2].SimulateClick();
 		var ui = Assert.IsType<MissionMainUI>(UIManager.instance.NowUiBase());
@@ -243,7 +224,7 @@ public class JobsShopsTests
 	{
 		Lobby();
 		Harness.Record.AchiStars[1] = 4;
-		ComeBack();
+		Harness.Restart();
 		Assert.Equal(4, UserMain.instance.get_ClearWorldStarAchieveCount(DungeonType.Normal, 1));
 		// The world map's star button.
 		Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase()).m_StoryBtn.SimulateClick();
@@ -275,12 +256,9 @@ public class JobsShopsTests
 		int main = TimeManager.instance.Now.Month % 2 == 0 ? 2 : 3;
 		int day1 = (6 << 13) | (main << 7) | 1;
 		Harness.Record.MsnCnt[day1] = 1;
-		ComeBack();
-		Assert.Equal(MissionSta.Clear, MissionManager.instance.getLoginDayMissionData().sta);
-		long gold = UserMain.instance.playerPoint(MoneyType.Gold);
-
-		var lobby = Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
-		lobby.m_DailyEventBtn.SimulateClick();
+		long gold = Harness.Record.Gold;
+		// The lobby opens it on entering, which claims today's tile.
+		Harness.Restart();
 		var calendar = Assert.IsType<DailyEvent>(PopUpManager.instance.getLastPopUp());
 		Assert.True(Harness.RunUntil(() => Harness.Record.MsnDone.Contains(day1) && MissionManager.instance.getLoginDayMissionData()?.idx == day1 + 1 && Idle(), 300));
 		Frames(3);
@@ -452,7 +430,7 @@ public class JobsShopsTests
 		// story stage is cleared: the growth pass first, then the bundle whose level range holds the team.
 		Harness.Record.Level = 5;
 		Harness.Record.StageStars[65] = 3;
-		ComeBack();
+		Harness.Restart();
 		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is GrowEventUI, 300));
 		((GrowEventUI)UIManager.instance.NowUiBase()).m_BackBtn.SimulateClick();
 		var pkg = Assert.IsType<LevelPackageUI>(UIManager.instance.NowUiBase());
@@ -494,7 +472,7 @@ public class JobsShopsTests
 		int Step(int day) => (9 << 13) | (day << 7) | 1;
 		Harness.Record.MsnCnt[Step(1)] = 1;
 		Harness.Record.MsnCnt[Step(2)] = 1;
-		ComeBack();
+		Harness.Restart();
 		Assert.Equal(7, MissionManager.instance.get_MissionList(MissionType.Challenge7).Count);
 		// Back in the lobby, the challenge button shows, and past the onboarding the challenge opens
 		// by itself as the lobby is entered.
@@ -543,7 +521,7 @@ public class JobsShopsTests
 
 		// At level 2 the event list of the next start reports the goal reached.
 		Harness.Record.Level = 2;
-		ComeBack();
+		Harness.Restart();
 		Assert.Equal(KEventComSta.Complete, Assert.Single(EventManager.instance.missionEventList).getEventState());
 		lobby = Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
 		lobby.m_SpecialEventBtn.SimulateClick();

@@ -70,7 +70,7 @@ public class JobsSocialTests
 		Harness.ToLobby();
 		Harness.Record.Level = lv;
 		record?.Invoke(Harness.Record);
-		JobsShopsTests.ComeBack();
+		Harness.Restart();
 	}
 
 	/// <summary>A second chat client on the socket: LOGIN, then frames of int size | int kind | fields.</summary>

@@ -324,25 +324,6 @@ public class ServerAnswersTests
 		Assert.Equal(Harness.Record.GoBell, UserMain.instance.playerPoint(MoneyType.GoBell));
 	}
 
-	// The player quits and starts again on the same saved data: the login fetches the record.
-	static LobbyUI3 ComeBack()
-	{
-		EngineHost.QuitRequested = true;
-		EngineHost.Step();
-		EngineHost.Reset();
-		var reset = typeof(Harness).GetMethod("ResetStatics", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
-		reset.Invoke(null, new object[] { typeof(Main).Assembly });
-		reset.Invoke(null, new object[] { typeof(tk2dUIItem).Assembly });
-		URLData.m_BaseURL = Harness.s_web.ControlURL;
-		new GameObject("Main").AddComponent<Main>();
-		Assert.True(Until(() => TitleManager.instance != null && TitleManager.instance.state == TITLESTATE.GameLoginWait));
-		Frames(5);
-		UnityEngine.Object.FindObjectOfType<TitleUIControl>().m_GameStartButton.SimulateClick();
-		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu));
-		Frames(5);
-		return Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
-	}
-
 	// Job 29: the package sale, paid in the store, gives its rewards; its one buy is counted.
 	[Fact]
 	public void PackageSaleGivesItsRewardsAndCountsTheBuy()
@@ -369,7 +350,7 @@ public class ServerAnswersTests
 		Assert.Equal(KEventComSta.RewardCom, EventManager.instance.packageEventList[0].comSta);
 
 		// At the next start the sale lists its buy made: none left.
-		ComeBack();
+		Harness.Restart();
 		var pkg = Assert.Single(EventManager.instance.packageEventList);
 		Assert.Equal(1, pkg.nBuyCnt);
 		Assert.Equal(0, pkg.PossibleBuyCnt());
