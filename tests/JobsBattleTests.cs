@@ -232,20 +232,29 @@ public class JobsBattleTests
 	[Fact]
 	public void HelpRequestIsPostedShownOnTheBoardAndWithdrawn()
 	{
+		// A level-15 player who cleared world 1 (its elite tab opens). Normal world 1 offers no
+		// request button; other worlds' stages do from level 15: elite world 1's, its Yes on the price popup.
 		Harness.ToLobby();
-		var info = FirstStageInfo();
-		// Normal world 1 offers no request button (other worlds' from level 15); the screen's answer
-		// to its price popup posts one.
-		Assert.False(info.m_RequestBtn.gameObject.activeSelf);
-		typeof(UI_NormalStgEnterInfo).GetMethod("RequestPopResult", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-			.Invoke(info, new object[] { PopResult.Yes, null });
+		foreach (int stg in new[] { 65, 66, 67 }) Harness.Record.StageStars[stg] = 3;
+		Harness.Record.Level = 15;
+		Harness.Restart(true);
+		Assert.False(FirstStageInfo().m_RequestBtn.gameObject.activeSelf);
+		Assert.True(UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick());
+		Harness.RunUntil(() => false, 3);
+		Assert.True(Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase()).m_EliteStageBtn.SimulateClick());
+		Harness.RunUntil(() => false, 3);
+		var icon = System.Array.Find(Object.FindObjectOfType<WorldObj>().aStageObj, o => o != null && o.m_nStageIndex == 4161);
+		Assert.True((icon.m_NormalStageBtn != null ? icon.m_NormalStageBtn : icon.m_BossStageBtn).SimulateClick());
+		var info = Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase());
+		Assert.True(info.m_RequestBtn.SimulateClick());
+		PopUpManager.instance.getLastPopUp().TouchYesButton();
 		Assert.True(Harness.RunUntil(() => UserMain.instance.isMyRequestData(), 300));
-		Assert.Equal((65, Harness.Record.ReqIdx), (Harness.Record.ReqStg, UserMain.instance.myRequestData.requestIdx));
+		Assert.Equal((4161, Harness.Record.ReqIdx), (Harness.Record.ReqStg, UserMain.instance.myRequestData.requestIdx));
 		PopUpManager.instance.getLastPopUp().TouchYesButton();
 		Harness.RunUntil(() => false, 3);
 		var board = Assert.IsType<StgRequestUI>(UIManager.instance.NowUiBase());
 		Assert.True(Harness.RunUntil(() => board.m_MyRequestObj.activeSelf, 300));
-		Assert.Contains(TableDataManager.instance.get_StageTableData(65).stageName, board.m_MyRequestAreaName.text);
+		Assert.Contains(TableDataManager.instance.get_StageTableData(4161).stageName, board.m_MyRequestAreaName.text);
 		Assert.Equal(TextData.RequestText[10], board.m_MyRequestState.text);
 		board.m_MyRequestCancel.SimulateClick();
 		Assert.Equal(TextData.RequestText[27], PopUpManager.instance.getLastPopUp().popupData.subtext);

@@ -3,16 +3,25 @@ using Xunit;
 
 public class JobsPvETests
 {
-	static T Open<T>(UI_InfoType type) where T : UIBase => Harness.Open<T>(type, 20);
-
 	static void Settle() => Harness.Settle(20);
 
 	[Fact]
 	public void CaptureStageShowsEntriesAndResetsThemForGems()
 	{
+		// A guild member with world 1 cleared (stars on its last stage): the world map's capture tab
+		// and its first stage.
 		Harness.ToLobby();
-		GameData.SelectStage = new StageData(DungeonType.CaptureDungeon, 1, 1);
-		var ui = Open<UI_CaptureStgInfo>(UI_InfoType.UI_CaptureStgInfo);
+		Harness.s_web.FoundGuild(Harness.Record, "Holders");
+		Harness.Record.StageStars[67] = 3;
+		Harness.Restart(true);
+		Assert.True(Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase()).m_StoryBtn.SimulateClick());
+		Settle();
+		Assert.True(Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase()).m_CaptureStageBtn.SimulateClick());
+		Settle();
+		var icon = System.Array.Find(UnityEngine.Object.FindObjectOfType<WorldObj>().aStageObj, o => o != null && o.m_nStageIndex == 32833);
+		Assert.True((icon.m_NormalStageBtn != null ? icon.m_NormalStageBtn : icon.m_BossStageBtn).SimulateClick());
+		Settle();
+		var ui = Assert.IsType<UI_CaptureStgInfo>(UIManager.instance.NowUiBase());
 		Assert.Equal("Stage 32833", ui.m_TitleText.text);
 		Assert.Equal(DefineClass.MAX_CAPTURECNT, GuildManager.instance.dayCaptureCtn);
 		Assert.False(ui.m_ResetPriceObj.activeSelf);
@@ -48,11 +57,16 @@ public class JobsPvETests
 	[Fact]
 	public void DailyDungeonListsEntriesAndTicketResetsThem()
 	{
+		// Test input before a login: one entry left today, two reset tickets (the login's user info
+		// carries their count) and the daily world's enter level.
 		Harness.ToLobby();
+		int world = new StageData(DungeonType.Daily, 1, 0).worldIndex;
 		Harness.Record.DgnCnt[2 << 12] = 1;
+		Harness.Record.DgnRsTk[(int)MoneyType.RsWkDgnCnt] = 2;
+		Harness.Record.Level = TableDataManager.instance.get_WorldTableData(world).enterLevel;
+		Harness.Restart(true);
 		// The lobby's daily gate is a 3D map object; the one-time mission of code 3 (the daily
 		// dungeon) links there: bottom menu, missions, the one-time tab, the mission's Go.
-		Harness.RunUntil(() => false, 5);
 		UIManager.instance.BotUiCont.m_aMenu_ListButton[2].SimulateClick();
 		var missions = Assert.IsType<MissionMainUI>(UIManager.instance.NowUiBase());
 		missions.m_TabBtns[3].SimulateClick();
@@ -60,7 +74,6 @@ public class JobsPvETests
 		missions.listItems.Find(i => i.missionData.table.code == 3).btn_command.SimulateClick();
 		Settle();
 		var daily = Assert.IsType<Dungeon_Daily>(UIManager.instance.NowUiBase());
-		int world = new StageData(DungeonType.Daily, 1, 0).worldIndex;
 		Assert.Equal(1, UserMain.instance.get_DungeonEnterCount(world));
 		var item = daily.m_DungeonList[0];
 		Assert.True(item.isOpen);
@@ -70,13 +83,6 @@ public class JobsPvETests
 		var sel = Assert.IsType<Dungeon_SelectLevel>(UIManager.instance.NowUiBase());
 		Assert.Equal(DungeonType.Daily, GameData.SelectedDungeonType);
 		Assert.Equal("World 8256 info", sel.m_InfoText.text);
-
-		// A reset ticket held on the server (the login's user info carries its count).
-		Harness.Record.DgnRsTk[(int)MoneyType.RsWkDgnCnt] = 2;
-		UserInfoFromServer();
-		sel.m_Btn_Out.SimulateClick();
-		item.m_EnterBtn.SimulateClick();
-		sel = Assert.IsType<Dungeon_SelectLevel>(UIManager.instance.NowUiBase());
 		Assert.True(sel.m_ResetBtn.gameObject.activeSelf);
 		Assert.Equal("2", sel.m_RsTkCnt.text);
 		Harness.RunUntil(() => false, 1);
@@ -88,8 +94,7 @@ public class JobsPvETests
 		Assert.Equal(1, Harness.Record.DgnRsTk[(int)MoneyType.RsWkDgnCnt]);
 		Assert.Equal("1", sel.m_RsTkCnt.text);
 
-		// Level 1 at the world's enter level: its stage window, then the party screen starts the fight.
-		SetLevel(TableDataManager.instance.get_WorldTableData(world).enterLevel);
+		// Level 1: its stage window, then the party screen starts the fight.
 		sel.m_LevelBtnTrans.GetComponentsInChildren<SelectLevelBtn>()[0].m_Btn.SimulateClick();
 		var stage = Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase());
 		Assert.Equal(TableDataManager.instance.get_StageTableData(GameData.SelectStage.stageIndex).stageName, stage.m_StageTitle.text);
@@ -117,22 +122,6 @@ public class JobsPvETests
 		Assert.Equal(now.Date.AddDays(1).AddHours(3), tm.checkDayWeekHourOpenTime(tomorrow, (1 << 3) | (1 << 5)));
 		Assert.Equal(now.Date.AddHours(5), tm.checkDayWeekHourCloseTime(today, (1 << 3) | (1 << 5)));
 		Assert.Equal(now.Date.AddDays(2), tm.checkDayWeekHourCloseTime(today | tomorrow, 0));
-	}
-
-	/// <summary>
-	/// The record's level (or other user info) reaches the client the way the login does it (GetUserInfo).
-	/// </summary>
-	static void SetLevel(int lv)
-	{
-		Harness.Record.Level = lv;
-		UserInfoFromServer();
-		Assert.Equal(lv, UserMain.instance.playerLv);
-	}
-
-	static void UserInfoFromServer()
-	{
-		NetManager.instance.GetUserInfo(UserMain.instance.set_UserData);
-		Settle();
 	}
 
 	[Fact]

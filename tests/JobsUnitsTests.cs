@@ -537,8 +537,7 @@ public class JobsUnitsTests
 	[Fact]
 	public void TeamSkillConfirmSetsBuffTotals()
 	{
-		// No screen lists the team skill tree (nothing makes TeamSkillListItem), so the icon, its popup
-		// and the request are made here.
+		// src has no team skill screen (TopUIControl.m_TeamSkillBtn has no handler; no UI_InfoType or list parent makes TeamSkillListItem): the icon, its popup and the request are made here.
 		Harness.ToLobby();
 		var icon = Object.Instantiate(Resources.Load("UI_RH/ListItem/TeamSkillIcon") as GameObject).GetComponent<TeamSkillIcon>();
 		icon.set_TeamSkillIcon(0, StageEventType.AP, 1, false, TeamSkillPosType.Bottom, null, false);

@@ -87,6 +87,20 @@ namespace GameServer
 			lock (m_lock) return m_guilds.Find(g => g.Name == name);
 		}
 
+		/// <summary>A guild led by the player (also test input, set on the record before a login).</summary>
+		public Guild FoundGuild(Player leader, string name)
+		{
+			lock (m_lock)
+			{
+				Guild g = new Guild { Idx = m_guilds.Count + 1, Name = name, Leader = leader.UserID };
+				g.Members.Add(leader.UserID);
+				m_guilds.Add(g);
+				leader.GuildIdx = g.Idx;
+				leader.GuildJoined = DateTime.Now;
+				return g;
+			}
+		}
+
 		public Player FindNick(string nick)
 		{
 			lock (m_lock) foreach (Player o in m_players.Values) if (o.NickName == nick) return o;
@@ -328,11 +342,8 @@ namespace GameServer
 					if (p.GuildIdx != 0) return rc(801);
 					if (gname == "" || m_guilds.Exists(x => x.Name == gname)) return rc(803);
 					if (p.Gold < GuildCreateCost) return rc(2);
-					Guild g = new Guild { Idx = m_guilds.Count + 1, Name = gname, Intro = str(req, "GudDec"), Leader = p.UserID };
-					g.Members.Add(p.UserID);
-					m_guilds.Add(g);
-					p.GuildIdx = g.Idx;
-					p.GuildJoined = DateTime.Now;
+					Guild g = FoundGuild(p, gname);
+					g.Intro = str(req, "GudDec");
 					p.Gold -= GuildCreateCost;
 					r = ok(); r["GudIdx"] = g.Idx; r["Gold"] = p.Gold;
 					return r;
