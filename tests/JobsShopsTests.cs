@@ -420,6 +420,25 @@ public class JobsShopsTests
 		Frames(10);
 		Assert.Equal(gems + 600, Harness.Record.GoBell);
 		Assert.Equal(PopUpUI.TimePop, PopUpManager.instance.getLastPopUp().popupID);
+
+		// Closed and opened again in the same visit, then at level 5 after a restart: the level-1 row
+		// stays claimed and the level-5 one claims through the server.
+		grow.m_BackBtn.SimulateClick();
+		Frames(2);
+		foreach (bool restart in new[] { false, true })
+		{
+			if (restart) { Harness.Record.Level = 5; Harness.Restart(true); }
+			Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase()).m_GrowBtn.SimulateClick();
+			grow = Assert.IsType<GrowEventUI>(UIManager.instance.NowUiBase());
+			Frames(2);
+			rows = grow.GetComponentsInChildren<GrowEventListItem>();
+			Assert.True(System.Array.Find(rows, r => r.m_GetDiaNum.text == "100").m_CheckImg.activeSelf);
+		}
+		System.Array.Find(rows, r => r.m_GetDiaNum.text == "200").m_CmdBtn.SimulateClick();
+		Assert.True(Harness.RunUntil(() => Harness.Record.GoBell == gems + 800 && Idle(), 300));
+		Assert.NotEqual(TextData.PopUpText[36], PopUpManager.instance.getLastPopUp()?.popupData?.subtext);
+		Frames(2);
+		Assert.Equal(gems + 800, UserMain.instance.playerPoint(MoneyType.GoBell));
 	}
 
 	[Fact]
