@@ -90,7 +90,7 @@ public class JobsBattleTests
 		rec.TeamSkTree = new List<object> { new List<object> { 1, 0 } };
 		rec.TapLv[1] = 2;
 		rec.TapLv[2] = 1;
-		Relaunch();
+		Harness.Restart();
 		int ad = UserMain.instance.get_UnitData(1).AD;
 		FightToTheBossStage();
 		Assert.True(Harness.RunUntil(() => BattleManager.instance.battleState == BattleState.Battle && UnitManager.instance.monUnitList.Count > 0, 600));
@@ -179,7 +179,7 @@ public class JobsBattleTests
 		Harness.ToLobby();
 		// x10 sweeps from VIP 1 (purchases worth 100 VIP points): test input on the record, read at login.
 		Harness.Record.VIPLv = 1;
-		Relaunch();
+		Harness.Restart();
 		// The world's boss stage stays open once cleared (a cleared normal stage's icon does not):
 		// the player fights through to it, claims the boss's drop, and opens it again from the map.
 		FightToTheBossStage();
@@ -232,20 +232,29 @@ public class JobsBattleTests
 	[Fact]
 	public void HelpRequestIsPostedShownOnTheBoardAndWithdrawn()
 	{
+		// A level-15 player who cleared world 1 (its elite tab opens). Normal world 1 offers no
+		// request button; other worlds' stages do from level 15: elite world 1's, its Yes on the price popup.
 		Harness.ToLobby();
-		var info = FirstStageInfo();
-		// Normal world 1 offers no request button (other worlds' from level 15); the screen's answer
-		// to its price popup posts one.
-		Assert.False(info.m_RequestBtn.gameObject.activeSelf);
-		typeof(UI_NormalStgEnterInfo).GetMethod("RequestPopResult", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-			.Invoke(info, new object[] { PopResult.Yes, null });
+		foreach (int stg in new[] { 65, 66, 67 }) Harness.Record.StageStars[stg] = 3;
+		Harness.Record.Level = 15;
+		Harness.Restart(true);
+		Assert.False(FirstStageInfo().m_RequestBtn.gameObject.activeSelf);
+		Assert.True(UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick());
+		Harness.RunUntil(() => false, 3);
+		Assert.True(Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase()).m_EliteStageBtn.SimulateClick());
+		Harness.RunUntil(() => false, 3);
+		var icon = System.Array.Find(Object.FindObjectOfType<WorldObj>().aStageObj, o => o != null && o.m_nStageIndex == 4161);
+		Assert.True((icon.m_NormalStageBtn != null ? icon.m_NormalStageBtn : icon.m_BossStageBtn).SimulateClick());
+		var info = Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase());
+		Assert.True(info.m_RequestBtn.SimulateClick());
+		PopUpManager.instance.getLastPopUp().TouchYesButton();
 		Assert.True(Harness.RunUntil(() => UserMain.instance.isMyRequestData(), 300));
-		Assert.Equal((65, Harness.Record.ReqIdx), (Harness.Record.ReqStg, UserMain.instance.myRequestData.requestIdx));
+		Assert.Equal((4161, Harness.Record.ReqIdx), (Harness.Record.ReqStg, UserMain.instance.myRequestData.requestIdx));
 		PopUpManager.instance.getLastPopUp().TouchYesButton();
 		Harness.RunUntil(() => false, 3);
 		var board = Assert.IsType<StgRequestUI>(UIManager.instance.NowUiBase());
 		Assert.True(Harness.RunUntil(() => board.m_MyRequestObj.activeSelf, 300));
-		Assert.Contains(TableDataManager.instance.get_StageTableData(65).stageName, board.m_MyRequestAreaName.text);
+		Assert.Contains(TableDataManager.instance.get_StageTableData(4161).stageName, board.m_MyRequestAreaName.text);
 		Assert.Equal(TextData.RequestText[10], board.m_MyRequestState.text);
 		board.m_MyRequestCancel.SimulateClick();
 		Assert.Equal(TextData.RequestText[27], PopUpManager.instance.getLastPopUp().popupData.subtext);
@@ -285,23 +294,6 @@ public class JobsBattleTests
 		Assert.Equal(new[] { 4, 1, 1 }, new[] { BattleRound.Round1, BattleRound.Round2, BattleRound.Round3 }.Select(r => stage.get_WaveList(r).Count));
 		Assert.Equal(new[] { 3f, 7f }, stage.get_waveTimeList(BattleRound.Round1).Select(w => w.delayTime));
 		Assert.Empty(stage.get_waveTimeList(BattleRound.Round2));
-	}
-
-	/// <summary>
-	/// The app quits and starts again on the same device, which signs in by itself; Start goes to the
-	/// lobby with the record as the server has it now.
-	/// </summary>
-	static void Relaunch()
-	{
-		EngineHost.QuitRequested = true;
-		EngineHost.Step();
-		EngineHost.Reset();
-		new GameObject("Main").AddComponent<Main>();
-		Assert.True(Harness.RunUntil(() => TitleManager.instance != null && TitleManager.instance.state == TITLESTATE.GameLoginWait, 600));
-		Harness.RunUntil(() => false, 5);
-		Object.FindObjectOfType<TitleUIControl>().m_GameStartButton.SimulateClick();
-		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu));
-		Harness.RunUntil(() => false, 3);
 	}
 
 	/// <summary>

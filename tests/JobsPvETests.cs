@@ -3,16 +3,25 @@ using Xunit;
 
 public class JobsPvETests
 {
-	static T Open<T>(UI_InfoType type) where T : UIBase => Harness.Open<T>(type, 20);
-
 	static void Settle() => Harness.Settle(20);
 
 	[Fact]
 	public void CaptureStageShowsEntriesAndResetsThemForGems()
 	{
+		// A guild member with world 1 cleared (stars on its last stage): the world map's capture tab
+		// and its first stage.
 		Harness.ToLobby();
-		GameData.SelectStage = new StageData(DungeonType.CaptureDungeon, 1, 1);
-		var ui = Open<UI_CaptureStgInfo>(UI_InfoType.UI_CaptureStgInfo);
+		Harness.s_web.FoundGuild(Harness.Record, "Holders");
+		Harness.Record.StageStars[67] = 3;
+		Harness.Restart(true);
+		Assert.True(Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase()).m_StoryBtn.SimulateClick());
+		Settle();
+		Assert.True(Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase()).m_CaptureStageBtn.SimulateClick());
+		Settle();
+		var icon = System.Array.Find(UnityEngine.Object.FindObjectOfType<WorldObj>().aStageObj, o => o != null && o.m_nStageIndex == 32833);
+		Assert.True((icon.m_NormalStageBtn != null ? icon.m_NormalStageBtn : icon.m_BossStageBtn).SimulateClick());
+		Settle();
+		var ui = Assert.IsType<UI_CaptureStgInfo>(UIManager.instance.NowUiBase());
 		Assert.Equal("Stage 32833", ui.m_TitleText.text);
 		Assert.Equal(DefineClass.MAX_CAPTURECNT, GuildManager.instance.dayCaptureCtn);
 		Assert.False(ui.m_ResetPriceObj.activeSelf);
@@ -48,11 +57,16 @@ public class JobsPvETests
 	[Fact]
 	public void DailyDungeonListsEntriesAndTicketResetsThem()
 	{
+		// Test input before a login: one entry left today, two reset tickets (the login's user info
+		// carries their count) and the daily world's enter level.
 		Harness.ToLobby();
+		int world = new StageData(DungeonType.Daily, 1, 0).worldIndex;
 		Harness.Record.DgnCnt[2 << 12] = 1;
+		Harness.Record.DgnRsTk[(int)MoneyType.RsWkDgnCnt] = 2;
+		Harness.Record.Level = TableDataManager.instance.get_WorldTableData(world).enterLevel;
+		Harness.Restart(true);
 		// The lobby's daily gate is a 3D map object; the one-time mission of code 3 (the daily
 		// dungeon) links there: bottom menu, missions, the one-time tab, the mission's Go.
-		Harness.RunUntil(() => false, 5);
 		UIManager.instance.BotUiCont.m_aMenu_ListButton[2].SimulateClick();
 		var missions = Assert.IsType<MissionMainUI>(UIManager.instance.NowUiBase());
 		missions.m_TabBtns[3].SimulateClick();
@@ -60,7 +74,6 @@ public class JobsPvETests
 		missions.listItems.Find(i => i.missionData.table.code == 3).btn_command.SimulateClick();
 		Settle();
 		var daily = Assert.IsType<Dungeon_Daily>(UIManager.instance.NowUiBase());
-		int world = new StageData(DungeonType.Daily, 1, 0).worldIndex;
 		Assert.Equal(1, UserMain.instance.get_DungeonEnterCount(world));
 		var item = daily.m_DungeonList[0];
 		Assert.True(item.isOpen);
@@ -70,13 +83,6 @@ public class JobsPvETests
 		var sel = Assert.IsType<Dungeon_SelectLevel>(UIManager.instance.NowUiBase());
 		Assert.Equal(DungeonType.Daily, GameData.SelectedDungeonType);
 		Assert.Equal("World 8256 info", sel.m_InfoText.text);
-
-		// A reset ticket held on the server (the login's user info carries its count).
-		Harness.Record.DgnRsTk[(int)MoneyType.RsWkDgnCnt] = 2;
-		UserInfoFromServer();
-		sel.m_Btn_Out.SimulateClick();
-		item.m_EnterBtn.SimulateClick();
-		sel = Assert.IsType<Dungeon_SelectLevel>(UIManager.instance.NowUiBase());
 		Assert.True(sel.m_ResetBtn.gameObject.activeSelf);
 		Assert.Equal("2", sel.m_RsTkCnt.text);
 		Harness.RunUntil(() => false, 1);
@@ -88,8 +94,7 @@ public class JobsPvETests
 		Assert.Equal(1, Harness.Record.DgnRsTk[(int)MoneyType.RsWkDgnCnt]);
 		Assert.Equal("1", sel.m_RsTkCnt.text);
 
-		// Level 1 at the world's enter level: its stage window, then the party screen starts the fight.
-		SetLevel(TableDataManager.instance.get_WorldTableData(world).enterLevel);
+		// Level 1: its stage window, then the party screen starts the fight.
 		sel.m_LevelBtnTrans.GetComponentsInChildren<SelectLevelBtn>()[0].m_Btn.SimulateClick();
 		var stage = Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase());
 		Assert.Equal(TableDataManager.instance.get_StageTableData(GameData.SelectStage.stageIndex).stageName, stage.m_StageTitle.text);
@@ -119,22 +124,6 @@ public class JobsPvETests
 		Assert.Equal(now.Date.AddDays(2), tm.checkDayWeekHourCloseTime(today | tomorrow, 0));
 	}
 
-	/// <summary>
-	/// The record's level (or other user info) reaches the client the way the login does it (GetUserInfo).
-	/// </summary>
-	static void SetLevel(int lv)
-	{
-		Harness.Record.Level = lv;
-		UserInfoFromServer();
-		Assert.Equal(lv, UserMain.instance.playerLv);
-	}
-
-	static void UserInfoFromServer()
-	{
-		NetManager.instance.GetUserInfo(UserMain.instance.set_UserData);
-		Settle();
-	}
-
 	[Fact]
 	public void CounterAttackNeedsLevel40ThenPlaysIntroAndItsBossStageIsFoughtToTheClear()
 	{
@@ -146,7 +135,7 @@ public class JobsPvETests
 
 		// At level 40 the player comes back.
 		Harness.Record.Level = 40;
-		ComeBack();
+		Harness.Restart(true);
 		lobby = Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
 		lobby.m_CounterAttackBtn.SimulateClick();
 		var intro = UnityEngine.Object.FindObjectOfType<UICounterAttackIntro>();
@@ -200,26 +189,6 @@ public class JobsPvETests
 	}
 
 	/// <summary>
-	/// The app quits and starts again on the same device, which signs in by itself; Start goes to
-	/// the lobby, with what the server's record holds now.
-	/// </summary>
-	static void ComeBack()
-	{
-		UnityEngine.EngineHost.QuitRequested = true;
-		UnityEngine.EngineHost.Step();
-		UnityEngine.EngineHost.Reset();
-		new UnityEngine.GameObject("Main").AddComponent<Main>();
-		Assert.True(Harness.RunUntil(() => TitleManager.instance != null && TitleManager.instance.state == TITLESTATE.GameLoginWait, 600));
-		Harness.RunUntil(() => false, 5);
-		UnityEngine.Object.FindObjectOfType<TitleUIControl>().m_GameStartButton.SimulateClick();
-		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu));
-		// The lobby's map is up once its loading screen goes.
-		Assert.True(Harness.RunUntil(() => CastleManager.instance.isMapInfo() && !UIManager.instance.GetLoadingUIActive(), 300));
-		Settle();
-		Harness.BackToLobby();
-	}
-
-	/// <summary>
 	/// A tap on a 3D object (a lobby gate, a boss) at its point on the screen: down one frame, up the next.
 	/// </summary>
 	static void Tap(UnityEngine.Transform target)
@@ -261,7 +230,7 @@ public class JobsPvETests
 		foreach (int id in new[] { 1, 2, 3, 128, 129 }) first.Units[id] = new GameServer.OwnedUnit { MonIdx = id };
 		foreach (var u in Harness.Record.Units.Values) u.MonLv = 10;
 		Harness.Record.Level = 25;
-		ComeBack();
+		Harness.Restart(true);
 		// The lobby's Elba gate (level 25).
 		Tap(Gate(DungeonMapType.Elba));
 		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is ElbaUI, 120));
@@ -327,7 +296,7 @@ public class JobsPvETests
 		Harness.ToLobby();
 		Harness.Record.Level = 40;
 		foreach (var u in Harness.Record.Units.Values) u.MonLv = 10;
-		ComeBack();
+		Harness.Restart(true);
 		var ct = ChallengeTowerManager.instance;
 		// The counter-attack hub (its intro plays the first time) and its tower button.
 		UIChallengeTower OpenTower()
@@ -416,7 +385,7 @@ public class JobsPvETests
 		// it, the squad and the boss come, and the fight starts.
 		Harness.ToLobby();
 		Harness.Record.Level = 20;
-		ComeBack();
+		Harness.Restart(true);
 		var fc = FreeCompanyManager_2.instance;
 		Tap(Gate(DungeonMapType.Guardian));
 		Assert.True(Harness.RunUntil(() => fc.freeCompanyState == FreeCompanyState.FreeCompanyBattle && fc.monsterCon.bLoadCom, 600), "state " + fc.freeCompanyState);
@@ -472,7 +441,7 @@ public class JobsPvETests
 	{
 		Harness.ToLobby();
 		Harness.Record.Level = 30;
-		ComeBack();
+		Harness.Restart(true);
 	}
 
 	/// <summary>
