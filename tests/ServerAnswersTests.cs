@@ -82,15 +82,8 @@ public class ServerAnswersTests
 		web.Start();
 		web.NewRecord = Harness.Onboarded;
 		Harness.StartGame();
-		URLData.m_BaseURL = web.ControlURL;
-		Assert.True(Until(() => TitleManager.instance != null && TitleManager.instance.state == TITLESTATE.PlatformLogin));
-		Frames(5);
-		var title = UnityEngine.Object.FindObjectOfType<TitleUIControl>();
-		Assert.True(title.m_GuestLogin.SimulateClick());
-		PopUpManager.instance.getLastPopUp().TouchYesButton();
-		Assert.True(Until(() => TitleManager.instance.state == TITLESTATE.GameLoginWait));
-		Assert.True(title.m_GameStartButton.SimulateClick());
-		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu));
+		Harness.Launch(web);
+		Harness.SignIn();
 		Frames(5);
 		Harness.BackToLobby();
 		var lobby = Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
