@@ -45,6 +45,14 @@ namespace GameServer
 			return lst;
 		}
 
+		/// <summary>
+		/// A stored rival team by id, as the server holds it.
+		/// </summary>
+		public Player FindRival(long id)
+		{
+			lock (m_lock) return rival(null, id);
+		}
+
 		Player rival(Player p, long id)
 		{
 			foreach (Player o in rivals(p)) if (o.UserID == id) return o;
@@ -118,6 +126,7 @@ namespace GameServer
 
 		const long WorldBossHp = 1000000;
 		long m_worldBossDmg;
+		public long WorldBossHpLeft { get { lock (m_lock) return WorldBossHp - m_worldBossDmg; } }
 
 		/// <summary>
 		/// The world boss rank: 1 + the number of players who dealt more damage in total.
@@ -150,6 +159,7 @@ namespace GameServer
 			public Dictionary<long, long> Dmg = new Dictionary<long, long>();
 		}
 		readonly Dictionary<int, GuildRaid> m_guildRaids = new Dictionary<int, GuildRaid>();
+		public int GuildBossHp(int guildIdx) { lock (m_lock) return m_guildRaids[guildIdx].BossHp; }
 
 		/// <summary>
 		/// GuildRaidStage table rows: stage index, black coin reward, boss unit, boss HP, clear power.
