@@ -2996,6 +2996,13 @@ public class BattleManager
 				set_Lose();
 			}
 		}else if(battleState == BattleState.RealRaidBattle){
+			// The boss's HP is kept by the server, which takes each member's damage and answers
+			// RAID_RESULT when it falls (NetSockets); the team down or the time up loses here.
+			NetSockets.instance.SendRaidDamage(RaidManager.instance.myDamage);
+			if(m_nMyTeamCount <= 0 || roundPlayTime <= 0){
+				RaidManager.instance.result = RaidResult.LOSE;
+				set_RaidBattleEnd();
+			}
 		}else if(battleState == BattleState.ThreeBattle){
 			if(ThreeBattleManager.instance.aiEnemy){
 				if(ThreeBattleManager.instance.enemyMainTower != null && ThreeBattleManager.instance.enemyMainTower.get_AIState() == AIState.TombStone){

@@ -217,8 +217,12 @@ public class CastleManager : MonoBehaviour
 			if (_arr != null && _index >= 0 && _index < _arr.Length && _arr[_index] != null)
 				return _arr[_index].position;
 		}
-		float _z = _team == TeamType.Hero ? -RoundGap * 0.5f : RoundGap * 0.5f;
-		return new Vector3(_index == 0 ? 0f : (_index == 1 ? -30f : 30f), 0f, _index == 0 ? _z * 1.2f : _z);
+		// Without the map's points: the main tower at the back of its side's lane, the two side
+		// towers in front of it across the lane, so units meet them first. The home (blue) side
+		// starts its units at the hero start points and puts its towers at the Monster points
+		// (BattleManager.makeThreeBattleEnemy), so the Monster points are on the heroes' side.
+		float _z = _team == TeamType.Hero ? RoundGap * 0.5f : -RoundGap * 0.5f;
+		return new Vector3(_index == 0 ? 0f : (_index == 1 ? -10f : 10f), 0f, _index == 0 ? _z * 1.2f : _z * 0.8f);
 	}
 
 	public Vector3 get_RaidBossSpwanPos

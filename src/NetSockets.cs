@@ -433,6 +433,12 @@ public class NetSockets : MonoBehaviour
 		SendEmpty(_kind);
 	}
 
+	/// <summary>The raid boss's HP is the server's: this member's damage so far.</summary>
+	public void SendRaidDamage(int _damage)
+	{
+		SendInt(NETKIND.GAME_DATA, _damage);
+	}
+
 	public void RaidBossTargetChange(float _time)
 	{
 		int i = Begin(NETKIND.RAID_BOSS_TARGET);
@@ -619,7 +625,12 @@ public class NetSockets : MonoBehaviour
 				RaidManager.instance.Recv_RoomData(_net);
 				break;
 			case NETKIND.GAME_START:
-				RaidManager.instance.roomState = RoomState.LOAD_WAIT;
+				// Sent when every member is ready (the room loads the battle) and again when every
+				// member has loaded it (the battle starts).
+				if (BattleManager.instance.battleState == BattleState.WaitRealRaidLoadCom || BattleManager.instance.battleState == BattleState.WaitThreeBattleLoadCom)
+					BattleManager.instance.reciveSocketGameStart();
+				else
+					RaidManager.instance.roomState = RoomState.LOAD_WAIT;
 				break;
 			case NETKIND.PVP_MATCH_GAMEDATA:
 				{
@@ -630,6 +641,19 @@ public class NetSockets : MonoBehaviour
 				break;
 			case NETKIND.PVP_MATCH_RESULT:
 				ThreeBattleManager.instance.SetSocketData(_net);
+				break;
+			case NETKIND.PVP_GAME_RESULT:
+				{
+					string _json = string.Empty;
+					_net.OutPutVariable(ref _json);
+					ThreeBattleManager.instance.setPvpResult((Dictionary<string, object>)MiniJSON.Json.Deserialize(_json));
+				}
+				break;
+			case NETKIND.RAID_RESULT:
+				// The server keeps the boss's HP; its result ends a raid still being fought.
+				RaidManager.instance.result = (RaidResult)_net.Getbyte();
+				if (BattleManager.instance.battleState == BattleState.RealRaidBattle)
+					BattleManager.instance.set_RaidBattleEnd();
 				break;
 		}
 		CallEvent(_net.Kind);

@@ -106,6 +106,8 @@ public class RealRaidEnterUI : UIBase {
 					m_fStartDelayTime = 0.0f;
 					// 배틀에 사용하기 위한 정보를 넘겨준다
 					BattleManager.instance.set_RealRaidUnit( RaidManager.instance.RoomUser );
+					// The room's boss at the raid's entry level; its HP is the room's (RaidManager.BossMaxHp).
+					BattleManager.instance.realRaidBossUnitData = new UnitData( RaidManager.instance.BossTableID, TableDataManager.instance.get_RealRaidTableData( m_nStageIndex ).enterUserLevel, 1, true );
 					// The UI is saved before everything is released, so it can be restored after
 					// the battle.
 					UIManager.instance.save_UI();

@@ -97,19 +97,23 @@ public class ThreeBattleManager
 	}
 	
 	/// <summary>
-	/// Reads a count byte and loops over it without reading any entries, so only the count byte is
-	/// taken from the packet.
+	/// The match (PVP_MATCH_RESULT): an AI rival or not, the home side, the rival's id, level and
+	/// nick, the towers' level. The rival's three heroes come from the web server; the entry screen
+	/// counts down once they are there.
 	/// </summary>
 	public void SetSocketData( NETPACKET _recv )
 	{
-		//가라 데이터 들어온 것 파싱
-		byte _szCount = 0;
-		_recv.OutPutVariable( ref _szCount );
+		m_pBattleUser = new RankUserData();
+		_recv.OutPutVariable( ref m_bAIEnemy );
+		_recv.OutPutVariable( ref m_bHome );
+		m_pBattleUser.UserID = _recv.Getint();
+		m_pBattleUser.UserLv = _recv.Getbyte();
+		_recv.OutPutVariable( ref m_pBattleUser.NkNm );
+		SetTowerLst( _recv.Getbyte(), 0 );
+		NetManager.instance.GetPartyInfo( m_pBattleUser.UserID, 0, m_pBattleUser.setThreeBattleUnitData );
 
-		for( byte i = 0; i < _szCount; i++ )
-		{
-
-		}
+		UIManager.instance.release_UI();
+		UIManager.instance.addUIMenu( UI_InfoType.ThreeBattle_GameEnter, null );
 	}
 
 	/// <summary>

@@ -19,8 +19,9 @@ public static class Harness
 		if (s_web == null)
 		{
 			int sock = FreePort();
-			new GameServer.SocketServer(sock).Start();
-			s_web = new GameServer.WebServer(FreePort(), sock, Path.Combine(AppContext.BaseDirectory, "tables"));
+			var socket = new GameServer.SocketServer(sock);
+			socket.Start();
+			s_web = socket.Web = new GameServer.WebServer(FreePort(), sock, Path.Combine(AppContext.BaseDirectory, "tables"));
 			s_web.Start();
 		}
 		URLData.m_BaseURL = s_web.ControlURL;

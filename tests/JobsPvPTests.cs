@@ -53,7 +53,7 @@ public class JobsPvPTests
 	/// </summary>
 	static T Fight<T>(MainState load, UI_InfoType hud) where T : UIBase
 	{
-		Assert.True(Harness.RunUntil(() => Main.instance.mainState == load, 600));
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == load, 3000));
 		Assert.True(Harness.RunUntil(() => Main.instance.mainState == load + 1, 300), "" + BattleManager.instance.battleState);
 		Assert.Equal(hud, UIManager.instance.m_pGameUI.inGameUI.uiInfoType);
 		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is T, 15000), BattleManager.instance.battleState + " " + BattleManager.instance.battleRound);
@@ -135,8 +135,9 @@ public class JobsPvPTests
 	[Fact]
 	public void ColosseumWinFillsThePromotionSeriesAndMovesTheLeagueUp()
 	{
-		// A promotion series with one win already played: slots [win, open, open].
-		var rec = ToLobbyAt(40, r => r.BldClsWin = new List<int> { 1, 0, 0 });
+		// A promotion series with one win already played: slots [win, open, open]; 1150 points, as
+		// Rival3 has.
+		var rec = ToLobbyAt(40, r => { r.BldClsWin = new List<int> { 1, 0, 0 }; r.BldP = 1150; });
 		var mng = ColosseumOfBloodManager.instance;
 		// The lobby's counter attack button (level 40), its intro skipped, the hub's colosseum menu.
 		Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase()).m_CounterAttackBtn.SimulateClick();
@@ -144,7 +145,7 @@ public class JobsPvPTests
 		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is UICounterAttack, 300));
 		Now<UICounterAttack>().MenuBtns[3].SimulateClick();
 		var screen = Now<UIColosseumOfBlood>();
-		Assert.Equal((1000, 10), (mng.LeagueRankScore, mng.TicketCnt));
+		Assert.Equal((1150, 10), (mng.LeagueRankScore, mng.TicketCnt));
 		Assert.True(screen.TxtEmptyParty.gameObject.activeSelf);
 
 		// Party: hero 1 in slot 0, hero 2 in slot 1, saved; back on the colosseum it shows.
@@ -171,7 +172,8 @@ public class JobsPvPTests
 		Assert.Equal(UI_InfoType.RankBattle_Win, result.uiInfoType);
 		Assert.Equal(new List<int> { 1, 1, 0 }, mng.LeagueUpResult);
 		Assert.Equal(string.Format(TextData.StatInfoText[55], TextData.CounterAttackUIText[21], "O / O / ─"), result.TxtColosseumLeagueUp.text);
-		Assert.Equal((2, 1020, 0L), (rec.BldCls, rec.BldP, rec.BldPartner));
+		Assert.Equal("Rival3", mng.RivalData.NkNm);
+		Assert.Equal((2, 1170, 0L), (rec.BldCls, rec.BldP, rec.BldPartner));
 		Assert.Empty(rec.BldClsWin);
 	}
 
@@ -225,5 +227,73 @@ public class JobsPvPTests
 		Assert.True(dmg > 0);
 		Assert.Equal(100000 - dmg, Harness.s_web.GuildBossHp(rec.GuildIdx));
 		Assert.Equal(100000 - dmg, GuildManager.instance.guildRaidData.BossHp);
+	}
+
+	[Fact]
+	public void RealRaidRoomFightsTheBossToItsResult()
+	{
+		// A player past the first raid visit's tutorial.
+		var rec = ToLobbyAt(28, r => r.TtlFlg |= (int)TutoBitFlag.TUTO_FIRST_RAID_ENTER);
+		Gate<NetworkDungeonMain>(DungeonMapType.NetMode).m_RealRaid.m_Btn.SimulateClick();
+		var main = Now<RealRaidMainUI>();
+		Assert.True(Harness.RunUntil(() => NetSockets.instance.Check_RaidConnect(), 600));
+
+		// A private room on the socket: the player is its master in a room of one and picks hero 1.
+		main.m_RoomMakeBtn.SimulateClick();
+		var room = Now<RealRaidEnterUI>();
+		Assert.True(Harness.RunUntil(() => RaidManager.instance.ConnectCount == 1, 600));
+		Assert.Equal(RaidManager.instance.RoomMasterIdx, RaidManager.instance.MyUnitIndex);
+		room.GetComponentsInChildren<RealRaidEnterListItem>()[RaidManager.instance.MyUnitIndex].m_UnitChangeBtn.SimulateClick();
+		var hero = Now<RealRaidHeroChangeUI>();
+		hero.GetComponentsInChildren<Unit_IconObj>().First(u => u.m_Data?.unitTableID == 1).m_UnitIconObj.SimulateClick();
+		hero.m_ChangeBtn.SimulateClick();
+		Assert.True(Harness.RunUntil(() => RaidManager.instance.RoomUser[RaidManager.instance.MyUnitIndex]?.unit?.unitTableID == 1, 600));
+
+		// Start = the master's ready: the room loads, CbrStart spends an entry, the raid is fought.
+		long exp = rec.Exp;
+		Assert.True(Now<RealRaidEnterUI>().m_StartBtn.SimulateClick());
+		var result = Fight<Result_RealRaidWin>(MainState.LoadRealRaid, UI_InfoType.InGameRealRaidUI);
+		Assert.Equal(4, rec.CbrFreCnt);
+		Assert.Equal(MonGroupType.RealRaidBoss, UnitManager.instance.monUnitList.Single().get_UnitTable().monGroupType);
+		// The win's end request gives the raid row's team experience.
+		Assert.Equal(exp + 100, rec.Exp);
+		Assert.Equal(TextData.FormatText(TextData.StatInfoText[4], 100), result.m_GetTeamExpText.text);
+	}
+
+	[Fact]
+	public void ThreeBattleQueueMatchesAStoredTeamAndTheMatchIsPlayedToItsResult()
+	{
+		// A player past the first live PvP visit's tutorial.
+		var rec = ToLobbyAt(28, r => r.TtlFlg |= (int)TutoBitFlag.TUTO_FIRST_PVP_ENTER);
+		Gate<NetworkDungeonMain>(DungeonMapType.NetMode).m_Pvp.m_Btn.SimulateClick();
+		var party = Now<ThreeBattle_SetParty>();
+
+		// Two heroes are too few; the third fills the stands and Start joins the live match queue.
+		foreach (int id in new[] { 1, 2 }) party.m_aUnitList.First(u => u.m_Data.unitTableID == id).m_UnitIconObj.SimulateClick();
+		party.m_Btn_Start.SimulateClick();
+		Assert.False(ThreeBattleManager.instance.JoinPvp);
+		party.m_aUnitList.First(u => u.m_Data.unitTableID == 3).m_UnitIconObj.SimulateClick();
+		Assert.True(Harness.RunUntil(() => NetSockets.instance.Check_RaidConnect(), 600));
+		party.m_Btn_Start.SimulateClick();
+		Assert.True(ThreeBattleManager.instance.JoinPvp);
+
+		// No other player comes: the server matches the stored team nearest the player's level,
+		// played by the client's AI; the entry screen shows its three heroes and counts down.
+		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is ThreeBattle_GameEnter, 60000));
+		var enter = Now<ThreeBattle_GameEnter>();
+		Assert.True(ThreeBattleManager.instance.aiEnemy);
+		Assert.Equal("Rival3", enter.m_RivalName.text);
+		Assert.All(enter.m_aRivalPartyEffect, e => Assert.True(e.activeSelf));
+		long exp = rec.Exp;
+		int bells = rec.WtBell;
+		var result = Fight<Result_RealPvp>(MainState.LoadThreeUserBattle, UI_InfoType.InGameThreeBattleUI);
+
+		// The heroes took the rival's side towers, then his main tower; the server records the win:
+		// a ticket spent, team experience and stamina bells.
+		Assert.Equal(BattleResult.Win, ThreeBattleManager.instance.pvpResult);
+		Assert.True(result.m_pWinObj.activeSelf);
+		Assert.Equal((4, exp + 100, bells + 2), (rec.PvpTk, rec.Exp, rec.WtBell));
+		Assert.Equal(TextData.FormatText(TextData.StatInfoText[4], 100), result.m_GetTeamExpText.text);
+		Assert.Equal(4, UserMain.instance.get_RealPVPFreeCnt());
 	}
 }

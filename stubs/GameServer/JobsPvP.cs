@@ -19,7 +19,7 @@ namespace GameServer
 		public List<object> BldHis = new List<object>();
 		public long WbTotalDmg, WbTodayDmg;
 		public List<int> WbAttacked = new List<int>();
-		public int CbrFreCnt = 5, BlkCo, GrLeft = 3;
+		public int CbrFreCnt = 5, BlkCo, GrLeft = 3, PvpTk = 5;
 		public List<List<int>>[] Parties = new List<List<int>>[8];
 	}
 
@@ -28,7 +28,7 @@ namespace GameServer
 		List<Player> m_rivals;
 
 		/// <summary>
-		/// The other players on this server and the stored rival teams, each with heroes 1 and 2.
+		/// The other players on this server and the stored rival teams, each with heroes 1 to 3.
 		/// </summary>
 		List<Player> rivals(Player p)
 		{
@@ -37,7 +37,7 @@ namespace GameServer
 				m_rivals = new List<Player>();
 				for (int i = 1; i <= 3; i++)
 					m_rivals.Add(new Player { UserID = 90000 + i, NickName = "Rival" + i, Level = 10 * i, RkNum = i, Rk15P = 1400 - 100 * i, BldP = 1000 + 50 * i, RepMonIdx = i,
-						Units = new Dictionary<int, OwnedUnit> { { 1, new OwnedUnit { MonIdx = 1, MonLv = i } }, { 2, new OwnedUnit { MonIdx = 2, MonLv = i } } } });
+						Units = new Dictionary<int, OwnedUnit> { { 1, new OwnedUnit { MonIdx = 1, MonLv = i } }, { 2, new OwnedUnit { MonIdx = 2, MonLv = i } }, { 3, new OwnedUnit { MonIdx = 3, MonLv = i } } } });
 			}
 			List<Player> lst = new List<Player>();
 			foreach (Player o in m_players.Values) if (o != p) lst.Add(o);
@@ -51,6 +51,39 @@ namespace GameServer
 		public Player FindRival(long id)
 		{
 			lock (m_lock) return rival(null, id);
+		}
+
+		/// <summary>
+		/// The live PvP's AI rival: the stored team whose level is nearest the player's.
+		/// </summary>
+		public Player PvpAiRival(int level)
+		{
+			lock (m_lock)
+			{
+				rivals(null);
+				Player best = m_rivals[0];
+				foreach (Player o in m_rivals) if (Math.Abs(o.Level - level) < Math.Abs(best.Level - level)) best = o;
+				return best;
+			}
+		}
+
+		/// <summary>
+		/// A live PvP match's end on the player's record (WinFlg 1 win, 0 loss, 2 draw): a ticket
+		/// spent, team experience (100 a win, 20 otherwise) and two stamina bells for a win.
+		/// </summary>
+		public Dictionary<string, object> RealPvpResult(long userId, int winFlg)
+		{
+			lock (m_lock)
+			{
+				Player p = null;
+				foreach (Player o in m_players.Values) if (o.UserID == userId) p = o;
+				p.PvpTk = Math.Max(0, p.PvpTk - 1);
+				p.Exp += winFlg == 1 ? 100 : 20;
+				if (winFlg == 1) p.WtBell += 2;
+				Dictionary<string, object> r = ok();
+				r["WinFlg"] = winFlg; r["PvpTk"] = p.PvpTk; r["WtBell"] = p.WtBell; r["UserLv"] = p.Level; r["UserExp"] = p.Exp;
+				return r;
+			}
 		}
 
 		Player rival(Player p, long id)

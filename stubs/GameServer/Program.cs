@@ -29,7 +29,7 @@ namespace GameServer
 			if (!Directory.Exists(tableDir)) tableDir = Path.Combine(Directory.GetCurrentDirectory(), "tables");
 
 			WebServer web = new WebServer(port, socketPort, tableDir);
-			SocketServer sock = new SocketServer(socketPort);
+			SocketServer sock = new SocketServer(socketPort) { Web = web };
 			sock.Start();
 			web.Start();
 

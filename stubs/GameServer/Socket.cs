@@ -17,9 +17,10 @@ namespace GameServer
 	{
 		CON_CHECK = 1, LOGIN = 2, ALLMESSAGESEND = 6, CHANEL_MESSAGE = 7, CHANEL_MOVE = 8, GUILD_MESSAGE = 9,
 		GUILD_JOIN = 10, GUILD_OUT = 11, USER_SECRET_TALK = 12, BUYCARD_MESSAGE = 16, SHOUT_MESSAGE = 21,
-		MATCH_SET_USER = 22, RAID_ROOMJOIN = 23, ROOM_OUT = 24, RAID_LOADEND = 26, GAME_START = 27,
-		ROOM_STATE_RECRUIT = 29, RAID_SCERET_ROOMCREATE = 34, RAID_BOSS_TARGET = 37, RAID_READY = 38,
-		RAID_HEROCHANGE = 39, RAID_ROOM_FORCE_OUT = 40, RAID_ROOM_CHATTING = 41, PVP_MATCH_LOADEND = 44, PVP_MATCH_GAMEDATA = 45, PVP_MATCH_OUT = 47, PVP_MATCH_GIVEUP = 55,
+		MATCH_SET_USER = 22, RAID_ROOMJOIN = 23, ROOM_OUT = 24, GAME_DATA = 25, RAID_LOADEND = 26, GAME_START = 27,
+		ROOM_STATE_RECRUIT = 29, RAID_SCERET_ROOMCREATE = 34, RAID_RESULT = 35, RAID_BOSS_TARGET = 37, RAID_READY = 38,
+		RAID_HEROCHANGE = 39, RAID_ROOM_FORCE_OUT = 40, RAID_ROOM_CHATTING = 41, PVP_MATCH_JOIN = 42, PVP_MATCH_RESULT = 43,
+		PVP_MATCH_LOADEND = 44, PVP_MATCH_GAMEDATA = 45, PVP_GAME_RESULT = 46, PVP_MATCH_OUT = 47, PVP_AIGAME_RESULT = 48, PVP_MATCH_GIVEUP = 55,
 		GUILD_CONNECT_CHECK = 54, CHAT_NTC_SHOUT = 56, LOBBY_MOVE = 57, LOBBY_CHANEL_MESSAGE = 59,
 		DGN_SUPOORT_REQUEST = 62,
 	}
@@ -62,7 +63,8 @@ namespace GameServer
 		public bool inLobby;
 		public byte[] lobbyState;
 		public Room room;
-		public bool ready;
+		public bool ready, loaded;
+		public int damage;
 		public int unitTableId;
 		public byte level;
 		public void Send(byte[] b) { try { lock (this) tcp.GetStream().Write(b, 0, b.Length); } catch (Exception) { } }
@@ -72,6 +74,7 @@ namespace GameServer
 	{
 		public int raidIdx;
 		public byte state = 1;		// GAME_RECRUIT
+		public bool pvp, ai, ended;
 		public Client[] slots = new Client[5];
 		public int master;
 		public IEnumerable<Client> Members() { foreach (Client c in slots) if (c != null) yield return c; }
@@ -83,6 +86,12 @@ namespace GameServer
 		readonly object m_lock = new object();
 		readonly List<Client> m_clients = new List<Client>();
 		readonly List<Room> m_rooms = new List<Room>();
+		readonly List<Client> m_pvpQueue = new List<Client>();
+
+		/// <summary>
+		/// The web part of this server, which keeps the players' records.
+		/// </summary>
+		public WebServer Web;
 
 		public SocketServer(int port) { m_listener = new TcpListener(IPAddress.Loopback, port); }
 
@@ -118,6 +127,7 @@ namespace GameServer
 			lock (m_lock)
 			{
 				leaveRoom(c);
+				m_pvpQueue.Remove(c);
 				m_clients.Remove(c);
 				if (c.inLobby) sendLobby();
 			}
@@ -207,6 +217,9 @@ namespace GameServer
 				case Kind.PVP_MATCH_OUT:
 				case Kind.PVP_MATCH_GIVEUP:
 					if (kind == Kind.ROOM_OUT) c.Send(new Packet(Kind.ROOM_OUT).Bytes());
+					// Giving up loses the match.
+					if (kind == Kind.PVP_MATCH_GIVEUP && c.room != null && c.room.pvp) endPvp(c, 0, true);
+					m_pvpQueue.Remove(c);
 					leaveRoom(c);
 					break;
 				case Kind.RAID_ROOM_FORCE_OUT:
@@ -220,6 +233,35 @@ namespace GameServer
 				case Kind.ROOM_STATE_RECRUIT: if (c.room != null) { c.room.state = 1; sendRoom(c.room, Kind.MATCH_SET_USER); } break;
 				case Kind.RAID_LOADEND:
 				case Kind.PVP_MATCH_LOADEND:
+					// The battle starts once every member has loaded it.
+					c.loaded = true;
+					if (c.room != null && Array.TrueForAll(c.room.slots, o => o == null || o.loaded)) toAll(c.room.Members(), new Packet(Kind.GAME_START).Bytes());
+					break;
+				case Kind.GAME_DATA:
+				{
+					// A raid member's damage so far: the boss falls when the room's add up to its HP.
+					c.damage = r.I();
+					int sum = 0;
+					if (c.room == null || c.room.ended) break;
+					foreach (Client o in c.room.Members()) sum += o.damage;
+					if (sum >= RaidBossHP) { c.room.ended = true; toAll(c.room.Members(), new Packet(Kind.RAID_RESULT).B(1).Bytes()); }
+					break;
+				}
+				case Kind.PVP_MATCH_JOIN:
+				{
+					c.level = r.B(); c.nick = r.S();
+					leaveRoom(c);
+					Client other = m_pvpQueue.Find(o => o != c);
+					if (other != null) { m_pvpQueue.Remove(other); matchPvp(other, c); break; }
+					if (!m_pvpQueue.Contains(c)) m_pvpQueue.Add(c);
+					// No one else in a second: a stored team is the rival, played by the client's AI.
+					System.Threading.Tasks.Task.Delay(PvpQueueWait).ContinueWith(_ => { lock (m_lock) if (m_pvpQueue.Remove(c)) matchPvp(c, null); });
+					break;
+				}
+				case Kind.PVP_AIGAME_RESULT:
+					// 1 win, 0 loss, 2 draw; the client repeats it until the answer comes.
+					if (c.room != null && c.room.ai) { endPvp(c, r.B(), true); remove(c); }
+					break;
 				case Kind.RAID_BOSS_TARGET:
 				case Kind.PVP_MATCH_GAMEDATA:
 					if (c.room != null) toAll(where(o => o.room == c.room && o != c), new Packet(kind).Raw(body).Bytes());
@@ -252,7 +294,7 @@ namespace GameServer
 			int slot = Array.IndexOf(room.slots, null);
 			room.slots[slot] = c;
 			c.room = room;
-			c.ready = false;
+			c.ready = c.loaded = false;
 			if (room.slots[room.master] == null) room.master = slot;
 		}
 
@@ -270,10 +312,44 @@ namespace GameServer
 			if (c.room == null) return;
 			Room room = c.room;
 			remove(c);
+			// A live match's player who stays wins when the other leaves.
+			if (room.pvp) { foreach (Client o in room.Members()) { endPvp(o, 1, false); remove(o); } return; }
 			sendRoom(room, Kind.ROOM_OUT);
 		}
 
-		const int RaidBossTableID = 129, RaidBossHP = 100000;
+		const int PvpQueueWait = 1000;
+
+		/// <summary>
+		/// PVP_MATCH_RESULT: bool AI rival, bool home side, int rival id, byte rival level, string
+		/// rival nick, byte tower level. The rival's heroes come from the web part (GetMonParties).
+		/// Without a second player, the stored team nearest the player's level is the rival.
+		/// </summary>
+		void matchPvp(Client home, Client away)
+		{
+			Room room = new Room { pvp = true, ai = away == null, state = 4 };
+			m_rooms.Add(room);
+			join(room, home);
+			if (away != null) join(room, away);
+			Player rival = away == null ? Web.PvpAiRival(home.level) : null;
+			byte towerLv = (byte)Math.Min(home.level, away != null ? away.level : home.level);
+			home.Send(new Packet(Kind.PVP_MATCH_RESULT).Z(room.ai).Z(true).I(away != null ? away.userId : (int)rival.UserID)
+				.B(away != null ? away.level : (byte)rival.Level).S(away != null ? away.nick : rival.NickName).B(towerLv).Bytes());
+			if (away != null) away.Send(new Packet(Kind.PVP_MATCH_RESULT).Z(false).Z(false).I(home.userId).B(home.level).S(home.nick).B(towerLv).Bytes());
+		}
+
+		/// <summary>
+		/// PVP_GAME_RESULT: the result as JSON (WinFlg, Con, the player's record after it); Con
+		/// false tells that the rival left.
+		/// </summary>
+		void endPvp(Client c, int winFlg, bool con)
+		{
+			if (c.room == null || !c.room.pvp) return;
+			Dictionary<string, object> r = Web.RealPvpResult(c.userId, winFlg);
+			r["Con"] = con;
+			c.Send(new Packet(Kind.PVP_GAME_RESULT).S(Json.Write(r)).Bytes());
+		}
+
+		const int RaidBossTableID = 134, RaidBossHP = 20000;
 
 		void sendRoom(Room room, Kind kind)
 		{
@@ -281,7 +357,7 @@ namespace GameServer
 			{
 				Client to = room.slots[i];
 				if (to == null) continue;
-				// The raid boss: the boss monster of the unit table (129) and its HP.
+				// The raid boss: the unit table's RealRaidBoss (134) and its HP.
 				Packet p = new Packet(kind).B(room.state).I(room.raidIdx).I(RaidBossTableID).I(RaidBossHP).B((byte)room.master).B((byte)i).B((byte)room.slots.Length);
 				foreach (Client o in room.slots)
 				{
