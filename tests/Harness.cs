@@ -35,8 +35,9 @@ public static class Harness
 		if (s_web == null)
 		{
 			int sock = FreePort();
-			new GameServer.SocketServer(sock).Start();
-			s_web = new GameServer.WebServer(FreePort(), sock, Path.Combine(AppContext.BaseDirectory, "tables"));
+			var socket = new GameServer.SocketServer(sock);
+			socket.Start();
+			s_web = socket.Web = new GameServer.WebServer(FreePort(), sock, Path.Combine(AppContext.BaseDirectory, "tables"));
 			s_web.Start();
 		}
 		s_web.NewRecord = newPlayer ? null : Onboarded;
