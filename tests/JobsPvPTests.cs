@@ -12,27 +12,17 @@ public class JobsPvPTests
 	static T Now<T>() where T : UIBase { Settle(); return Assert.IsType<T>(UIManager.instance.NowUiBase()); }
 
 	/// <summary>
-	/// A player past the hero-choice tutorial, at the given level with heroes of that level, as the
-	/// server's record has it at login: the record is set, the app quits and starts again on the
-	/// same device, which signs in by itself, and Start goes to the lobby.
+	/// A player at the given level with heroes of that level, as the server's record has it at
+	/// login: the record is set and the app restarts; the lobby's first-entry offers are closed.
 	/// </summary>
 	static GameServer.Player ToLobbyAt(int level, System.Action<GameServer.Player> record = null)
 	{
 		Harness.ToLobby();
 		var rec = Harness.Record;
 		rec.Level = level;
-		rec.TtlFlg |= (int)TutoBitFlag.TUTO_CHOICE_MONLST;
 		foreach (var u in rec.Units.Values) u.MonLv = level;
 		record?.Invoke(rec);
-		EngineHost.QuitRequested = true;
-		EngineHost.Step();
-		EngineHost.Reset();
-		new GameObject("Main").AddComponent<Main>();
-		Assert.True(Harness.RunUntil(() => TitleManager.instance != null && TitleManager.instance.state == TITLESTATE.GameLoginWait, 600));
-		Harness.RunUntil(() => false, 5);
-		Object.FindObjectOfType<TitleUIControl>().m_GameStartButton.SimulateClick();
-		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu));
-		Assert.True(Harness.RunUntil(() => CastleManager.instance.isMapInfo() && !UIManager.instance.GetLoadingUIActive(), 300));
+		Harness.Restart(true);
 		return rec;
 	}
 

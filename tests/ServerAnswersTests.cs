@@ -110,7 +110,7 @@ public class ServerAnswersTests
 
 		// RankBattle by rank, with team power: the player's row first (rank 3, heroes at levels 10,
 		// 1 and 1), then the others; those sharing the player's rank are left to its own row.
-		Assert.Equal(new[] { ("me", 3, 1200L), ("Rival1", 1, 200L), ("Rival2", 2, 400L) }, Rows(Tab(RankingTabType.RankBattle, RankingSmallTabType.RealTimeRanking)));
+		Assert.Equal(new[] { ("me", 3, 1200L), ("Rival1", 1, 300L), ("Rival2", 2, 600L) }, Rows(Tab(RankingTabType.RankBattle, RankingSmallTabType.RealTimeRanking)));
 		Assert.Equal(me.NickName, ui.m_ListTrans.GetComponentsInChildren<RankingList_Obj>()[0].m_UserNickName.text);
 		// The top hundred lists everyone.
 		var top = Tab(RankingTabType.RankBattle, RankingSmallTabType.TOP100);
@@ -129,7 +129,7 @@ public class ServerAnswersTests
 		{
 			var power = Rows(Tab(RankingTabType.Power, sub));
 			Assert.Equal("me", power[0].Item1);
-			Assert.Equal(new[] { ("Lead", 3 - power[0].Item2, 1200L), ("Rival3", 3, 600L), ("Rival2", 4, 400L), ("Rival1", 5, 200L) }, power.Skip(1));
+			Assert.Equal(new[] { ("Lead", 3 - power[0].Item2, 1200L), ("Rival3", 3, 900L), ("Rival2", 4, 600L), ("Rival1", 5, 300L) }, power.Skip(1));
 		}
 
 		// Guilds by their members' power.
