@@ -125,16 +125,6 @@ public static class Harness
 	}
 
 	/// <summary>
-	/// Opens a screen through UIManager as the game does, once its requests are answered.
-	/// </summary>
-	public static T Open<T>(UI_InfoType type, int idleFrames) where T : UIBase
-	{
-		UIManager.instance.addUIMenu(type, null);
-		Settle(idleFrames);
-		return Xunit.Assert.IsType<T>(UIManager.instance.NowUiBase());
-	}
-
-	/// <summary>
 	/// The signed-in player's record on the stand-in server.
 	/// </summary>
 	public static GameServer.Player Record => s_web.FindPlayer(UserMain.instance.UserID);
