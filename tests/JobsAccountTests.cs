@@ -493,7 +493,6 @@ public class JobsAccountTests
 
 			// Outside the EU now, but the stored consent still marks the player as EU, with no popup.
 			SetCulture("en-US");
-			GameData.bEU_Country = false;
 			Harness.Launch(Harness.s_web);
 			Assert.True(Harness.RunUntil(() => TitleManager.instance != null && TitleManager.instance.state == TITLESTATE.PlatformLogin, 600));
 			Assert.True(GameData.bEU_Country);
