@@ -25,7 +25,6 @@ public class GDPR_RemoveAccountPop : PopupControl
         // The text is checked only when the keyboard reports done, not on every keystroke.
         if(m_InputText.KeyboardDone() == true)
         {
-            Debug.LogError( "11111111111" );
             check_Text();
         }
     }

@@ -101,7 +101,8 @@ namespace GameServer
 					for (int i = 0; i < cnt; i++)
 					{
 						p.Exp += need * 10; p.Gold += 100;
-						runs.Add(new Dictionary<string, object> { { "DrGo", 100 } });
+						// A run's drops: gold, and no clear ticket from the altar's draw.
+						runs.Add(new Dictionary<string, object> { { "DrGo", 100 }, { "ClrTk", 0 } });
 					}
 					r = ok(); r["ClkList"] = runs; r["Goods"] = new List<object> { new List<object> { StageMoneyGold, p.Gold } };
 					r["UserInfo"] = new Dictionary<string, object> { { "UserLv", p.Level }, { "UserExp", p.Exp }, { "WtBell", p.WtBell }, { "Gold", p.Gold }, { "ClrTk", p.ClrTk } };

@@ -118,7 +118,10 @@ namespace GameServer
 					p.AtdDrawDay = DateTime.Today;
 					List<int> mtrs = tableIds(7, x => true);
 					int id = mtrs[m_rand.Next(mtrs.Count)];
+					// The client sets the draw's money (ItTp, ItNum: its total) and shows the items: the draw is
+					// free, so the money is the gold as it stands.
 					r = ok(); r["PmtMtrLst"] = new List<object> { new List<object> { id, grant(p, TpPmtMtr, id, 1 + m_rand.Next(3)) } };
+					r["ItTp"] = TpGold; r["ItNum"] = money(p, TpGold);
 					return r;
 				}
 				case "GetMsnEvLst":
@@ -593,6 +596,8 @@ namespace GameServer
 			Dictionary<string, object> r = ok();
 			r["ItTp"] = tp; r["ItIdx"] = it; r["ItNum"] = grant(p, tp, it, Convert.ToInt64(row[6]));
 			r["UserLv"] = p.Level; r["UserExp"] = p.Exp; r["WtBell"] = p.WtBell;
+			// The mission that opens after this one (column 2 names the one before it), 0 for none.
+			r["NextMsnIdx"] = 0;
 			foreach (object o in (List<object>)table(18)["Rows"])
 				if (Convert.ToInt32(((List<object>)o)[2]) == idx)
 				{
