@@ -25,6 +25,7 @@ public class GDPR_RemoveAccountPop : PopupControl
         // The text is checked only when the keyboard reports done, not on every keystroke.
         if(m_InputText.KeyboardDone() == true)
         {
+            Debug.LogError( "11111111111" );
             check_Text();
         }
     }

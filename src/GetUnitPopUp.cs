@@ -81,7 +81,6 @@ public class GetUnitPopUp : PopupControl
     /// </summary>
     private void UnitLoadComDel(string _name)
     {
-        if (this == null) { AssetManager.instance.ReleaseAsset(_name); return; } // closed (back key) before the unit loaded
         m_UnitObj = UnitManager.instance.make_GUIUnit(_name, Vector3.zero, new Vector3(0.0f, 180.0f, 0.0f), m_UnitTr, TextData.GUILayer, false);
 
         if (m_UnitObj != null)
