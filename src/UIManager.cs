@@ -271,7 +271,11 @@ public class UIManager : MonoBehaviour
 		get
 		{
 			if (m_topUICont == null)
+			{
+				// made hidden, as through the title: the screen that shows it fills it (OnEnable)
 				m_topUICont = load_Obj("TopUI", transform).GetComponent<TopUIControl>();
+				m_topUICont.gameObject.SetActive(false);
+			}
 			return m_topUICont;
 		}
 	}

@@ -286,9 +286,8 @@ public class JobsAccountTests
 	{
 		Harness.ToLobby();
 		Harness.Record.GoBell += 50;
-		// The top bar shows the record's currencies at the next start (filled once a screen has closed).
+		// The top bar shows the record's currencies as the lobby is entered at the next start.
 		Harness.Restart();
-		BackToLobby();
 		TopUIControl top = UIManager.instance.TopUiCont;
 		Assert.True(top.gameObject.activeSelf);
 		Assert.Equal(Harness.Record.GoBell.ToString(), top.m_GoBell.text);
