@@ -3050,6 +3050,10 @@ public class BattleManager
 						}
 					}
 				}
+			}else{
+				// Against a player the result is the server's (PVP_GAME_RESULT): it relays the
+				// game data to the rival and reads the towers' HP in it.
+				ThreeBattleManager.instance.SendGameData();
 			}
 		}
 		// 랭크전15분 체크

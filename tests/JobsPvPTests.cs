@@ -1,5 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.IO;
+using System.Net.Sockets;
+using System.Text;
 using UnityEngine;
 using Xunit;
 
@@ -285,5 +288,81 @@ public class JobsPvPTests
 		Assert.Equal((4, exp + 100, bells + 2), (rec.PvpTk, rec.Exp, rec.WtBell));
 		Assert.Equal(TextData.FormatText(TextData.StatInfoText[4], 100), result.m_GetTeamExpText.text);
 		Assert.Equal(4, UserMain.instance.get_RealPVPFreeCnt());
+	}
+
+	/// <summary>
+	/// A second player on the socket, as its client speaks the protocol: it joins the live match
+	/// queue with a stored team's id, reports its load done once matched, reads everything the
+	/// server sends (the relayed game data) and keeps the match's result.
+	/// </summary>
+	sealed class PvpRival : System.IDisposable
+	{
+		readonly TcpClient m_tcp = new TcpClient();
+		public volatile string Result;
+		public PvpRival(int userId, string nick, byte level)
+		{
+			m_tcp.Connect(SocketData.ServerIp, SocketData.ServerPort);
+			Send(NETKIND.LOGIN, w => { w.Write(3u); w.Write(userId); Str(w, nick); w.Write((byte)10); w.Write(1); });
+			Send(NETKIND.PVP_MATCH_JOIN, w => { w.Write(level); Str(w, nick); });
+			new System.Threading.Thread(Read) { IsBackground = true }.Start();
+		}
+		static void Str(BinaryWriter w, string s) { byte[] b = Encoding.UTF8.GetBytes(s); w.Write((ushort)b.Length); w.Write(b); }
+		void Send(NETKIND kind, System.Action<BinaryWriter> body)
+		{
+			var m = new MemoryStream();
+			var w = new BinaryWriter(m);
+			w.Write(0); w.Write((int)kind); body(w);
+			byte[] b = m.ToArray();
+			System.BitConverter.GetBytes(b.Length).CopyTo(b, 0);
+			m_tcp.GetStream().Write(b, 0, b.Length);
+		}
+		void Read()
+		{
+			try
+			{
+				var r = new BinaryReader(m_tcp.GetStream());
+				while (true)
+				{
+					int size = r.ReadInt32();
+					var kind = (NETKIND)r.ReadInt32();
+					byte[] body = r.ReadBytes(size - 8);
+					if (kind == NETKIND.PVP_MATCH_RESULT) Send(NETKIND.PVP_MATCH_LOADEND, w => { });
+					if (kind == NETKIND.PVP_GAME_RESULT) Result = Encoding.UTF8.GetString(body, 2, body.Length - 2);
+				}
+			}
+			catch (System.Exception) { }
+		}
+		public void Dispose() => m_tcp.Close();
+	}
+
+	[Fact]
+	public void ThreeBattleTwoPlayersAreMatchedAndTheMainTowerDownEndsTheMatch()
+	{
+		var rec = ToLobbyAt(28, r => r.TtlFlg |= (int)TutoBitFlag.TUTO_FIRST_PVP_ENTER);
+		Gate<NetworkDungeonMain>(DungeonMapType.NetMode).m_Pvp.m_Btn.SimulateClick();
+		var party = Now<ThreeBattle_SetParty>();
+		foreach (int id in new[] { 1, 2, 3 }) party.m_aUnitList.First(u => u.m_Data.unitTableID == id).m_UnitIconObj.SimulateClick();
+		Assert.True(Harness.RunUntil(() => NetSockets.instance.Check_RaidConnect(), 600));
+
+		// The player and a second player (Rival2's record) join the queue together: the server pairs them.
+		var rival2 = Harness.s_web.FindRival(90002);
+		long rivalExp = rival2.Exp;
+		party.m_Btn_Start.SimulateClick();
+		using var rival = new PvpRival(90002, "Rival2", 20);
+		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is ThreeBattle_GameEnter, 60000));
+		Assert.False(ThreeBattleManager.instance.aiEnemy);
+		Assert.Equal("Rival2", Now<ThreeBattle_GameEnter>().m_RivalName.text);
+		long exp = rec.Exp;
+		var result = Fight<Result_RealPvp>(MainState.LoadThreeUserBattle, UI_InfoType.InGameThreeBattleUI);
+
+		// The player's game data showed the rival's main tower down: the server ends the match, a
+		// win for the player and a loss for the rival, on both records.
+		Assert.False(ThreeBattleManager.instance.enemyMainTower.check_UnitLive());
+		Assert.Equal(BattleResult.Win, ThreeBattleManager.instance.pvpResult);
+		Assert.True(result.m_pWinObj.activeSelf);
+		Assert.Equal((4, exp + 100), (rec.PvpTk, rec.Exp));
+		Assert.True(System.Threading.SpinWait.SpinUntil(() => rival.Result != null, 5000));
+		Assert.Equal(0L, System.Convert.ToInt64(((Dictionary<string, object>)MiniJSON.Json.Deserialize(rival.Result))["WinFlg"]));
+		Assert.Equal(rivalExp + 20, rival2.Exp);
 	}
 }

@@ -76,8 +76,8 @@ namespace GameServer
 		{
 			lock (m_lock)
 			{
-				Player p = null;
-				foreach (Player o in m_players.Values) if (o.UserID == userId) p = o;
+				// A player or a stored team (a second client may play as one).
+				Player p = rival(null, userId);
 				p.PvpTk = Math.Max(0, p.PvpTk - 1);
 				p.Exp += winFlg == 1 ? 100 : 20;
 				if (winFlg == 1) p.WtBell += 2;

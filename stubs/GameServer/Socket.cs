@@ -350,6 +350,12 @@ namespace GameServer
 				case Kind.RAID_BOSS_TARGET:
 				case Kind.PVP_MATCH_GAMEDATA:
 					if (c.room != null) toAll(where(o => o.room == c.room && o != c), new Packet(kind).Raw(body).Bytes());
+					// Between two players the match ends when one's data shows the other's main tower down.
+					if (kind == Kind.PVP_MATCH_GAMEDATA && c.room != null && !c.room.ai && !c.room.ended && rivalMainTowerDown(body))
+					{
+						c.room.ended = true;
+						foreach (Client o in new List<Client>(c.room.Members())) { endPvp(o, o == c ? 1 : 0, true); remove(o); }
+					}
 					break;
 			}
 		}
@@ -403,6 +409,19 @@ namespace GameServer
 		}
 
 		const int PvpQueueWait = 1000;
+
+		/// <summary>
+		/// PVP_MATCH_GAMEDATA body (ThreeBattleManager.SendGameData): int size, byte count and the
+		/// sender's units (PvpPacketData, 37 bytes each), byte count and the rival's units as the
+		/// sender sees them (int HP, int net key, int damage). The rival's main tower is key 1.
+		/// </summary>
+		static bool rivalMainTowerDown(byte[] body)
+		{
+			int i = 5 + body[4] * 37, n = body[i++];
+			for (int k = 0; k < n; k++, i += 12)
+				if (BitConverter.ToInt32(body, i + 4) == 1) return BitConverter.ToInt32(body, i) <= 0;
+			return false;
+		}
 
 		/// <summary>
 		/// PVP_MATCH_RESULT: bool AI rival, bool home side, int rival id, byte rival level, string
