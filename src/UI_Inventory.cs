@@ -97,6 +97,12 @@ public class UI_Inventory : UIBase
 			UIManager.instance.addUIMenu(_icon.tableID >= 97 ? UI_InfoType.UseEtcItemWindow : UI_InfoType.ChargeTeamExpWindow);
 			return;
 		}
+		// A unit's soul stones trade for transcend stones (the unit screen's stone exchange leads here).
+		if (_icon.type == MoneyType.SoStn)
+		{
+			(Instantiate(Resources.Load("UI_RH/TradeTranscendStoneWindow")) as GameObject).GetComponent<TradeTranscendStoneWindow>().set_Data(_icon.tableID, _icon.type, ItemSellReceive);
+			return;
+		}
 		GameObject obj = Instantiate(Resources.Load("UI_RH/ItemSellWindow")) as GameObject;
 		obj.GetComponent<ItemSellWindow>().set_Data(_icon.tableID, _icon.type, ItemSellReceive);
 	}

@@ -32,16 +32,23 @@ public static class Harness
 	public static void StartGame(bool newPlayer = false)
 	{
 		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Directory.CreateTempSubdirectory("game").FullName);
-		if (s_web == null)
-		{
-			int sock = FreePort();
-			var socket = new GameServer.SocketServer(sock);
-			socket.Start();
-			s_web = socket.Web = new GameServer.WebServer(FreePort(), sock, Path.Combine(AppContext.BaseDirectory, "tables"));
-			s_web.Start();
-		}
+		if (s_web == null) s_web = NewServer();
 		s_web.NewRecord = newPlayer ? null : Onboarded;
 		Launch(s_web);
+	}
+
+	/// <summary>
+	/// A stand-in server (web and socket) started on free loopback ports with the given tables
+	/// (else the shipped ones); a guest who signs up there gets the onboarded record.
+	/// </summary>
+	public static GameServer.WebServer NewServer(string tables = null)
+	{
+		int sock = FreePort();
+		var socket = new GameServer.SocketServer(sock);
+		socket.Start();
+		var web = socket.Web = new GameServer.WebServer(FreePort(), sock, tables ?? Path.Combine(AppContext.BaseDirectory, "tables")) { NewRecord = Onboarded };
+		web.Start();
+		return web;
 	}
 
 	/// <summary>

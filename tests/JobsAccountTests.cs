@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
@@ -23,25 +21,13 @@ public class JobsAccountTests
 		return lists;
 	}
 
-	static int FreePort()
-	{
-		var l = new TcpListener(IPAddress.Loopback, 0);
-		l.Start();
-		int p = ((IPEndPoint)l.LocalEndpoint).Port;
-		l.Stop();
-		return p;
-	}
-
 	[Fact]
 	public void SecondStartUsesCachedTablesAndRefetchesOnlyChangedStamp()
 	{
 		string tables = Directory.CreateTempSubdirectory("tables").FullName;
 		foreach (string f in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "tables")))
 			File.Copy(f, Path.Combine(tables, Path.GetFileName(f)));
-		int sock = FreePort();
-		new GameServer.SocketServer(sock).Start();
-		var web = new GameServer.WebServer(FreePort(), sock, tables) { NewRecord = Harness.Onboarded };
-		web.Start();
+		var web = Harness.NewServer(tables);
 		string data = Directory.CreateTempSubdirectory("game").FullName;
 		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", data);
 

@@ -107,28 +107,32 @@ public class JobsUnitsTests
 		UnitData unit = main.m_UnitData;
 		Assert.True(main.EvolutionObj.activeSelf);
 		Assert.False(main.TranscendObj.activeSelf);
-		// Ten pieces for ten transcend stones, the count typed. No game code opens the trade window
-		// (the inventory's soul stone tab opens the sell window), so it is made here.
-		var trade = Object.Instantiate(Resources.Load("UI_RH/TradeTranscendStoneWindow") as GameObject).GetComponent<TradeTranscendStoneWindow>();
-		Harness.RunUntil(() => false, 2);
-		var got = new List<int>();
-		trade.set_Data(1, MoneyType.SoStn, (id, type, have) => got.Add(have));
-		trade.TK2DTextInput.SubmitKeyboard("10");
-		Harness.RunUntil(() => false, 2);
-		Assert.True(trade.BtnTrade.SimulateClick());
-		Assert.True(Until(() => got.Count == 2));
-		Assert.Equal(new[] { 300, 10 }, got);
-		Assert.Equal(10, Harness.Record.TrdStn);
-		Assert.Equal(300, Harness.Record.Units[1].SoStn);
 		// The seventh star, the top (MAX_UNIT_EVOLUTION_NUM): the transcend panel takes the evolution
-		// panel's place, its button lit by the stones held.
+		// panel's place; with no transcend stones it offers the stone exchange.
 		Assert.True(main.m_Btn_Evolution.SimulateClick());
 		Yes();
 		Assert.True(Until(() => unit.evolutionNum == 7));
-		Assert.Equal(7, Harness.Record.Units[1].EvIdx);
-		Assert.Equal(0, Harness.Record.Units[1].SoStn);
+		Assert.Equal((7, 10), (Harness.Record.Units[1].EvIdx, Harness.Record.Units[1].SoStn));
 		Assert.False(main.EvolutionObj.activeSelf);
 		Assert.True(main.TranscendObj.activeSelf);
+		Assert.False(main.BtnTranscend.gameObject.activeSelf);
+		// The exchange leads to the inventory's soul stones: the hero's ten pieces, the count typed,
+		// for ten transcend stones.
+		Assert.True(main.BtnTranscendStoneChange.SimulateClick());
+		var inv = Assert.IsType<UI_Inventory>(UIManager.instance.NowUiBase());
+		Harness.RunUntil(() => false, 2);
+		Assert.True(inv.iconList.Single(i => i.tableID == 1).m_Collider.SimulateClick());
+		var trade = Object.FindObjectsOfType<TradeTranscendStoneWindow>().Single(w => w.gameObject.activeInHierarchy);
+		Harness.RunUntil(() => false, 2);
+		trade.TK2DTextInput.SubmitKeyboard("10");
+		Harness.RunUntil(() => false, 2);
+		Assert.True(trade.BtnTrade.SimulateClick());
+		Assert.True(Until(() => UserMain.instance.playerPoint(MoneyType.TranscendStone) == 10));
+		Assert.Equal((10, 0), (Harness.Record.TrdStn, Harness.Record.Units[1].SoStn));
+		// Back on the unit screen the transcend button is lit by the stones held.
+		Assert.True(UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		main = Assert.IsType<UI_UnitMain>(UIManager.instance.NowUiBase());
 		Assert.True(main.BtnTranscend.gameObject.activeSelf);
 		Assert.True(main.BtnTranscend.SimulateClick());
 		Yes();
@@ -534,38 +538,17 @@ public class JobsUnitsTests
 		Assert.Single(Harness.Record.Acms);
 	}
 
+	// The team skill tree's rule (job 23 is partial: src has no screen that opens the tree or sends
+	// Send_SetTeamSkill; the battle test shows its buff from the record): of a row's two halves the
+	// bottom one gives its second buff, both on give the top one's.
 	[Fact]
-	public void TeamSkillConfirmSetsBuffTotals()
+	public void TeamSkillTreeRowGivesItsBottomBuffAndTheTopOneWhenBothAreOn()
 	{
-		// src has no team skill screen (TopUIControl.m_TeamSkillBtn has no handler; no UI_InfoType or list parent makes TeamSkillListItem): the icon, its popup and the request are made here.
 		Harness.ToLobby();
-		var icon = Object.Instantiate(Resources.Load("UI_RH/ListItem/TeamSkillIcon") as GameObject).GetComponent<TeamSkillIcon>();
-		icon.set_TeamSkillIcon(0, StageEventType.AP, 1, false, TeamSkillPosType.Bottom, null, false);
-		GameData.SelectedTeamSkillIcon = icon;
-		object picked = null;
-		var pop = Assert.IsType<TeamSkillSetPop>(PopUpManager.instance.addPopDialog(PopUpUI.TeamSkillSetPop,
-			new PopupData(PopupType.Choise, string.Empty, string.Empty, (r, o) => picked = r == PopResult.Yes ? o : null)));
-		// A bottom icon shows the row's second buff (table 17 row 1: AD 5 on top, AP 5 below).
-		Assert.Equal("TeamSkill 1b", pop.m_SkillNameText.text);
-		Assert.Equal("TeamSkill 1b info", pop.m_SkillInfoText.text);
-		Assert.True(pop.m_YesBtn.SimulateClick());
-		Assert.Same(icon, picked);
-		var lst = new List<List<int>> { new List<int> { 0, 1 }, new List<int> { 0, 0 } };
-		Dictionary<string, object> reply = null;
-		// Row 1 opens at level 10: a level-1 player is refused, a level-10 one gets the tree back.
-		NetManager.instance.Send_SetTeamSkill(lst, d => reply = d);
-		Harness.RunUntil(() => false, 30);
-		Assert.Null(reply);
-		Assert.Empty(Harness.Record.TeamSkTree);
-		Harness.Record.Level = 10;
-		Send(del => NetManager.instance.Send_SetTeamSkill(lst, d => { reply = d; del(d); }));
-		var tree = new TeamSkillTree(reply);
-		Assert.Equal(5, tree.get_TeamSkillValue(StageEventType.AP));
-		Assert.Equal(0, tree.get_TeamSkillValue(StageEventType.AD));
-		Assert.Equal(2, Harness.Record.TeamSkTree.Count);
-		// Both halves on: the top buff wins.
+		var tree = new TeamSkillTree(new Dictionary<string, object> { { JsonKey.TeamSkTreeLst, new List<object> { new List<object> { 0, 1 } } } });
+		// Table 17 row 1: AD 5 on top, AP 5 below.
+		Assert.Equal((5, 0), (tree.get_TeamSkillValue(StageEventType.AP), tree.get_TeamSkillValue(StageEventType.AD)));
 		tree.set_TeamSkillTree(new Dictionary<string, object> { { JsonKey.TeamSkTreeLst, new List<object> { new List<object> { 1, 1 } } } });
-		Assert.Equal(5, tree.get_TeamSkillValue(StageEventType.AD));
-		Assert.Equal(0, tree.get_TeamSkillValue(StageEventType.AP));
+		Assert.Equal((0, 5), (tree.get_TeamSkillValue(StageEventType.AP), tree.get_TeamSkillValue(StageEventType.AD)));
 	}
 }

@@ -62,25 +62,12 @@ public class ServerAnswersTests
 	static string PostAs(GameServer.WebServer web, GameServer.Player p, string request, string json) =>
 		Post(web, request, "{\"UserID\":" + p.UserID + ",\"SessionID\":\"" + p.SessionID + "\"" + (json == "" ? "" : "," + json) + "}");
 
-	static int FreePort()
-	{
-		var l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-		l.Start();
-		int port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
-		l.Stop();
-		return port;
-	}
-
 	// Job 61: every ranking tab asks its own list; the rows are the server's standings. A server of
 	// its own holds just this player, another player with a guild, and the stored rivals.
 	[Fact]
 	public void RankingTabsListTheServersStandings()
 	{
-		int sock = FreePort();
-		new GameServer.SocketServer(sock).Start();
-		var web = new GameServer.WebServer(FreePort(), sock, System.IO.Path.Combine(AppContext.BaseDirectory, "tables"));
-		web.Start();
-		web.NewRecord = Harness.Onboarded;
+		var web = Harness.NewServer();
 		Harness.StartGame();
 		Harness.Launch(web);
 		Harness.SignIn();

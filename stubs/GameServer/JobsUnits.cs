@@ -459,24 +459,6 @@ namespace GameServer
 					r = ok(); r["GoBell"] = p.GoBell; r["AcmPwd"] = p.AcmPwd; r["Alchemys"] = drawn;
 					return r;
 				}
-				case "SetTeamSkill":
-				{
-					// One [top, bottom] switch pair per table 17 row; a switched-on skill needs the row's open level.
-					List<object> set = req.TryGetValue("TeamSkillLst", out object v) ? v as List<object> : null;
-					List<object> rows = rowsOf(17);
-					if (set == null || set.Count > rows.Count) return rc(2);
-					List<object> tree = new List<object>();
-					for (int i = 0; i < set.Count; i++)
-					{
-						List<object> pair = (List<object>)set[i];
-						if (pair.Count != 2 || I(pair[0]) < 0 || I(pair[0]) > 1 || I(pair[1]) < 0 || I(pair[1]) > 1) return rc(2);
-						if (I(pair[0]) + I(pair[1]) > 0 && I(((List<object>)rows[i])[1]) > p.Level) return rc(3);
-						tree.Add(new List<object> { I(pair[0]), I(pair[1]) });
-					}
-					p.TeamSkTree = tree;
-					r = ok(); r["TeamSkTreeLst"] = tree;
-					return r;
-				}
 				case "AlchemysDis":
 				{
 					// Bag stones sold for the alchemy table's (44: grade, currency, price) price of their grade.

@@ -266,7 +266,7 @@ namespace UnityEngine
 		public TouchPhase phase { get; set; }
 	}
 
-	// A pointer (mouse or one finger) whose state the host sets: each Press/Move/Release takes one
+	// A pointer (mouse or one finger) whose state the host sets: each Press/Release takes one
 	// coming frame, so a tap is the button down one frame and up the next at one screen point.
 	public static class Input
 	{
@@ -275,7 +275,6 @@ namespace UnityEngine
 		static Sample s_Prev, s_Cur, s_Last;
 
 		public static void Press(Vector3 screenPoint) => Add(true, screenPoint);
-		public static void Move(Vector3 screenPoint) => Add(s_Last.held, screenPoint);
 		public static void Release() => Add(false, s_Last.position);
 		public static void Tap(Vector3 screenPoint) { Press(screenPoint); Release(); }
 		static void Add(bool held, Vector3 p)
