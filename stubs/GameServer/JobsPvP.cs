@@ -517,11 +517,14 @@ namespace GameServer
 				}
 				case "GetMonParties":
 				{
-					Player o = rival(p, num(req, "PtnID"));
+					// The player's own id: the party of the asked type as the record holds it (its first round).
+					Player o = num(req, "PtnID") == p.UserID ? p : rival(p, num(req, "PtnID"));
 					if (o == null) return rc(707);
 					Dictionary<string, object> part = new Dictionary<string, object>();
-					int slot = 1;
-					foreach (OwnedUnit u in o.Units.Values) part[(slot++).ToString()] = u.form();
+					int slot = 1, tp = (int)num(req, "MonPtTp");
+					List<List<int>> own = tp >= 0 && tp < p.Parties.Length ? p.Parties[tp] : null;
+					if (o != p) foreach (OwnedUnit u in o.Units.Values) part[(slot++).ToString()] = u.form();
+					else if (own != null && own.Count > 0) foreach (int id in own[0]) if (p.Units.TryGetValue(id, out OwnedUnit u)) part[(slot++).ToString()] = u.form();
 					r = ok(); r["MonPartLst"] = part; r["WearAlchemys"] = new List<object>();
 					return r;
 				}

@@ -248,13 +248,17 @@ namespace GameServer
 
 		static long money(Player p, int tp)
 		{
-			switch (tp) { case 2: return p.GoBell; case 3: return p.Gold; case 5: return p.SvBell; case 8: return p.WtBell; }
+			switch (tp) { case 2: return p.GoBell; case 3: return p.Gold; case 4: return p.PvpActPw; case 5: return p.SvBell; case 6: return p.BlkCo; case 7: return p.RedCo; case 8: return p.WtBell; }
 			return 0;
 		}
 
 		static void addMoney(Player p, int tp, long n)
 		{
-			switch (tp) { case 2: p.GoBell += (int)n; break; case 3: p.Gold += n; break; case 5: p.SvBell += (int)n; break; case 8: p.WtBell += (int)n; break; }
+			switch (tp)
+			{
+				case 2: p.GoBell += (int)n; break; case 3: p.Gold += n; break; case 4: p.PvpActPw += (int)n; break; case 5: p.SvBell += (int)n; break;
+				case 6: p.BlkCo += (int)n; break; case 7: p.RedCo += (int)n; break; case 8: p.WtBell += (int)n; break;
+			}
 		}
 
 		/// <summary>

@@ -340,7 +340,7 @@ namespace GameServer
 		{
 			return new Dictionary<string, object>
 			{
-				{ "NkNm", p.NickName }, { "UserLv", p.Level }, { "UserExp", p.Exp }, { "ActPw", 0 },
+				{ "NkNm", p.NickName }, { "UserLv", p.Level }, { "UserExp", p.Exp }, { "ActPw", p.PvpActPw },
 				{ "Gold", p.Gold }, { "GoBell", p.GoBell }, { "WtBell", p.WtBell }, { "SvBell", p.SvBell },
 				{ "SkPo", p.SkPo }, { "RepMonIdx", p.RepMonIdx }, { "BdIdx", p.BdIdx }, { "VIPLv", p.VIPLv }, { "VIPP", p.VIPP },
 				{ "StgIdx", p.StgIdx }, { "TtlFlg", p.TtlFlg }, { "WtBellatime", time(DateTime.Now) }, { "SkPoTime", time(DateTime.Now) },
@@ -348,6 +348,9 @@ namespace GameServer
 				{ "RsWkDgnCt", p.DgnRsTk.GetValueOrDefault(14) }, { "RsEquiDgnCt", p.DgnRsTk.GetValueOrDefault(15) },
 				{ "PdCnt", p.PdCnt }, { "PdTime", time(DateTime.Now) }, { "ChShopBlc", true }, { "BuySkPCnt", p.BuySkPCnt },
 				{ "TapInfo", p.TapLv.Select(t => (object)new List<object> { t.Key, t.Value }).ToList() },
+				{ "GoldTwTk", p.DwTk }, { "DiaDwTk", p.DiaDwTk }, { "Gage", p.DrawGage }, { "GoGsCnt", p.GoGsCnt }, { "RsWtBellCnt", p.RsWtBellCnt },
+				{ "GoldFreeTime", time(p.GoldFreeTime < DateTime.Now ? DateTime.Now : p.GoldFreeTime) }, { "GoBellFreeTime", time(p.GoBellFreeTime < DateTime.Now ? DateTime.Now : p.GoBellFreeTime) },
+				{ "BlkCo", p.BlkCo }, { "RedCo", p.RedCo }, { "PvpTk", p.PvpTk },
 			};
 		}
 

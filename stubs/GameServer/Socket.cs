@@ -335,6 +335,8 @@ namespace GameServer
 				case Kind.PVP_MATCH_JOIN:
 				{
 					c.level = r.B(); c.nick = r.S();
+					// A player whose record holds no PvP ticket is not matched.
+					if (Web.FindRival(c.userId)?.PvpTk <= 0) break;
 					leaveRoom(c);
 					Client other = m_pvpQueue.Find(o => o != c);
 					if (other != null) { m_pvpQueue.Remove(other); matchPvp(other, c); break; }
