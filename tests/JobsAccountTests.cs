@@ -280,6 +280,56 @@ public class JobsAccountTests
 		Assert.Equal(Harness.Record.Gold.ToString(), top.m_Gold.text);
 	}
 
+	[Fact]
+	public void LevelFifteenPlayerRestartsUnderNoPopupAndEachScreenShowsTheRecord()
+	{
+		Harness.ToLobby();
+		var rec = Harness.Record;
+		// Draw tickets, free draws two hours away, a gauge, today's exchanges, coins and activity points.
+		(rec.Level, rec.DwTk, rec.DiaDwTk, rec.DrawGage, rec.GoGsCnt, rec.RsWtBellCnt) = (15, 4, 3, 40, 2, 1);
+		rec.GoldFreeTime = rec.GoBellFreeTime = DateTime.Now.AddHours(2).AddSeconds(30);
+		(rec.BlkCo, rec.RedCo, rec.PvpActPw, rec.SvBell) = (500, 300, 200, 100);
+		Harness.Restart();
+		Assert.Equal(0, PopUpManager.instance.get_PopNum());
+		Harness.BackToLobby();
+		Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
+
+		JobsShopsTests.Gate(DungeonMapType.DrawItem);
+		var gacha = Assert.IsType<UI_Gacha>(UIManager.instance.NowUiBase());
+		// Under five gold tickets the free draw waits for its time (2 h 0 min away); the three gem tickets count no free draw.
+		Assert.StartsWith(TextData.FormatText(TextData.NewGachaUIText[2], 2, 0, "|").Split('|')[0], gacha.m_GoldGachaTime_1.text);
+		Assert.Equal(TextData.FormatText(TextData.StatInfoText[0], TextData.GachaUIText[0], 3), gacha.m_DiaGachaTime_1.text);
+		Assert.Equal(string.Format(TextData.StatInfoText[9], 40, DefineClass.GACHA_MAXGAGECOUNT), gacha.m_MileageText.text);
+
+		// Gold exchange: the third of three (50000 + 1000 a level + 5000 a trade made); stamina: none left.
+		TopUIControl top = UIManager.instance.TopUiCont;
+		top.m_Btn_Gold.SimulateClick();
+		var trade = Assert.IsType<ChargePopUp>(PopUpManager.instance.getLastPopUp());
+		Assert.Equal("75000", trade.m_Goods.text);
+		trade.m_OutBtn.SimulateClick();
+		top.m_Btn_WtBell.SimulateClick();
+		trade = Assert.IsType<ChargePopUp>(PopUpManager.instance.getLastPopUp());
+		Assert.False(trade.m_TradeBtn.gameObject.activeSelf);
+		trade.m_OutBtn.SimulateClick();
+
+		// The shop's tabs show their coins; the guild and SoStn shops refresh for their own.
+		top.m_menuBackBtn.SimulateClick();
+		Harness.RunUntil(() => false, 5);
+		JobsShopsTests.Gate(DungeonMapType.Market);
+		var shop = Assert.IsType<UI_LobbyShop>(UIManager.instance.NowUiBase());
+		foreach (var (tab, text, value) in new[] { (2, top.m_ActPw, 200), (3, top.m_RedCo, 300), (4, top.m_BlkCo, 500), (1, top.m_SvBell, 100) })
+		{
+			shop.m_aTabBtn[tab].SimulateClick();
+			Harness.Settle(3);
+			Assert.Equal(value.ToString(), text.text);
+			if (tab == 2 || tab == 3) continue;
+			shop.m_RefreshBtn.SimulateClick();
+			Harness.Settle(3);
+			Assert.Equal((value - 10).ToString(), text.text);
+		}
+		Assert.Equal((490, 90), (rec.BlkCo, rec.SvBell));
+	}
+
 	// Back to the lobby from the profile window, as from any screen: the lobby's BringIn runs again.
 	static void BackToLobby()
 	{
