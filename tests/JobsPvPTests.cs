@@ -256,10 +256,11 @@ public class JobsPvPTests
 	[Fact]
 	public void ThreeBattleQueueMatchesAStoredTeamAndTheMatchIsPlayedToItsResult()
 	{
-		// A player past the first live PvP visit's tutorial.
-		var rec = ToLobbyAt(28, r => r.TtlFlg |= (int)TutoBitFlag.TUTO_FIRST_PVP_ENTER);
+		// A player past the first live PvP visit's tutorial, with three tickets: the party screen shows them.
+		var rec = ToLobbyAt(28, r => { r.TtlFlg |= (int)TutoBitFlag.TUTO_FIRST_PVP_ENTER; r.PvpTk = 3; });
 		Gate<NetworkDungeonMain>(DungeonMapType.NetMode).m_Pvp.m_Btn.SimulateClick();
 		var party = Now<ThreeBattle_SetParty>();
+		Assert.Equal(TextData.FormatText(TextData.RaidText[5], 3), party.m_Wtbell.text);
 
 		// Two heroes are too few; the third fills the stands and Start joins the live match queue.
 		foreach (int id in new[] { 1, 2 }) party.m_aUnitList.First(u => u.m_Data.unitTableID == id).m_UnitIconObj.SimulateClick();
@@ -267,6 +268,9 @@ public class JobsPvPTests
 		Assert.False(ThreeBattleManager.instance.JoinPvp);
 		party.m_aUnitList.First(u => u.m_Data.unitTableID == 3).m_UnitIconObj.SimulateClick();
 		Assert.True(Harness.RunUntil(() => NetSockets.instance.Check_RaidConnect(), 600));
+		// A second player whose record holds no ticket joins the queue too: the server matches him with no one.
+		Harness.s_web.FindRival(90001).PvpTk = 0;
+		using var broke = new PvpRival(90001, "Rival1", 10);
 		party.m_Btn_Start.SimulateClick();
 		Assert.True(ThreeBattleManager.instance.JoinPvp);
 
@@ -285,9 +289,9 @@ public class JobsPvPTests
 		// a ticket spent, team experience and stamina bells.
 		Assert.Equal(BattleResult.Win, ThreeBattleManager.instance.pvpResult);
 		Assert.True(result.m_pWinObj.activeSelf);
-		Assert.Equal((4, exp + 100, bells + 2), (rec.PvpTk, rec.Exp, rec.WtBell));
+		Assert.Equal((2, exp + 100, bells + 2), (rec.PvpTk, rec.Exp, rec.WtBell));
 		Assert.Equal(TextData.FormatText(TextData.StatInfoText[4], 100), result.m_GetTeamExpText.text);
-		Assert.Equal(4, UserMain.instance.get_RealPVPFreeCnt());
+		Assert.Equal(2, UserMain.instance.get_RealPVPFreeCnt());
 	}
 
 	/// <summary>
