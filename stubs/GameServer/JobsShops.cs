@@ -254,11 +254,7 @@ namespace GameServer
 
 		static void addMoney(Player p, int tp, long n)
 		{
-			switch (tp)
-			{
-				case 2: p.GoBell += (int)n; break; case 3: p.Gold += n; break; case 4: p.PvpActPw += (int)n; break; case 5: p.SvBell += (int)n; break;
-				case 6: p.BlkCo += (int)n; break; case 7: p.RedCo += (int)n; break; case 8: p.WtBell += (int)n; break;
-			}
+			switch (tp) { case 2: p.GoBell += (int)n; break; case 3: p.Gold += n; break; case 4: p.PvpActPw += (int)n; break; case 5: p.SvBell += (int)n; break; case 6: p.BlkCo += (int)n; break; case 7: p.RedCo += (int)n; break; case 8: p.WtBell += (int)n; break; }
 		}
 
 		/// <summary>
