@@ -84,6 +84,7 @@ public class ChangeGuildInfoWindow : MonoBehaviour
 	/// </summary>
 	private void Change()
 	{
+		m_InputText.text = m_SearchText.Text;
 		if(m_ChangeType == GuildChangeTextType.Name)
 		{
 			NetManager.instance.SendSetGuildName(m_InputText.text, ChangeNameReceive);

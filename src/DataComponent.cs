@@ -821,5 +821,6 @@ public class DataComponent : ComponentBase
     public void set_AddDamageMeter(int _nDmg)
     {
         m_nDamageMeter += _nDmg;
+        GameData.bDamageInfo = true;
     }
 }

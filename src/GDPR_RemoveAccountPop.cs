@@ -39,6 +39,7 @@ public class GDPR_RemoveAccountPop : PopupControl
     // 텍스트 에디트 체크.
     private void check_Text()
     {
+        m_CheckText.text = m_InputText.Text;
         // string.Compare with no options is case and culture sensitive, so a different case or
         // extra spaces keep the button hidden.
         if ( 0 == string.Compare( "Remove my account", m_CheckText.text ) )

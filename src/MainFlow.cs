@@ -95,6 +95,8 @@ public partial class Main
                 {
                     UIManager.instance.addUIMenu(UI_InfoType.Lobby_Menu, null);
                 }
+                // the ticker fetches the server's notices and draw logs as the lobby is entered
+                UIManager.instance.NoticeUiCont.GetNoticeList();
                 break;
 
             case MainState.EndGame:

@@ -20,6 +20,7 @@ public class UI_Inventory : UIBase
 	const float ICON_GAP = 100f;
 
 	InvenTab m_Tab = InvenTab.PmtMtr;
+	bool m_bTrade;
 	List<Item_IconObj> m_IconList = new List<Item_IconObj>();
 
 	public InvenTab nowTab { get { return m_Tab; } }
@@ -97,8 +98,9 @@ public class UI_Inventory : UIBase
 			UIManager.instance.addUIMenu(_icon.tableID >= 97 ? UI_InfoType.UseEtcItemWindow : UI_InfoType.ChargeTeamExpWindow);
 			return;
 		}
-		// A unit's soul stones trade for transcend stones (the unit screen's stone exchange leads here).
-		if (_icon.type == MoneyType.SoStn)
+		// Opened by the unit screen's stone exchange, a unit's soul stones trade for transcend stones;
+		// otherwise they sell as other items do.
+		if (_icon.type == MoneyType.SoStn && m_bTrade)
 		{
 			(Instantiate(Resources.Load("UI_RH/TradeTranscendStoneWindow")) as GameObject).GetComponent<TradeTranscendStoneWindow>().set_Data(_icon.tableID, _icon.type, ItemSellReceive);
 			return;
@@ -125,7 +127,7 @@ public class UI_Inventory : UIBase
 	}
 
 	public void SetOnClickAlchemyTab() { set_Tab(InvenTab.Alchemy); }
-	public void SetOnClickAnystoneTab() { set_Tab(InvenTab.SoStn); }
+	public void SetOnClickAnystoneTab() { m_bTrade = true; set_Tab(InvenTab.SoStn); }
 
 	/// <summary>
 	/// Exp items to level a unit are on the other-items tab.

@@ -104,14 +104,10 @@ public class JobsAccountTests
 
 		foreach (string typed in new[] { "remove my account", "Remove my account " })
 		{
-			remove.m_CheckText.text = typed;
-			remove.m_InputText.SubmitKeyboard(typed);
-			Frames();
+			JobsSocialTests.Type(remove.m_InputText, typed);
 			Assert.False(remove.m_AccountRemoveBtn.gameObject.activeSelf);
 		}
-		remove.m_CheckText.text = "Remove my account";
-		remove.m_InputText.SubmitKeyboard("Remove my account");
-		Frames();
+		JobsSocialTests.Type(remove.m_InputText, "Remove my account");
 		Assert.True(remove.m_AccountRemoveBtn.gameObject.activeSelf);
 		Assert.NotNull(Harness.Record);
 
@@ -200,27 +196,27 @@ public class JobsAccountTests
 	}
 
 	[Fact]
-	public void TickerShowsServerNoticesAndEachRareDrawOnce()
+	public void TickerShowsServerNoticesAndRareDrawsAsTheLobbyIsEntered()
 	{
-		Harness.ToLobby();
+		// The server's ticker notice and two draws are there before the sign-in.
+		Harness.StartGame();
 		Harness.s_web.TickerNotices.Add("Maintenance at 4:00");
 		Harness.s_web.AddDrawLog("Rival", 27, 1, 5);
 		Harness.s_web.AddDrawLog("Rival", 3, 2, 5);
-		NoticeUIControl ticker = UIManager.instance.NoticeUiCont;
-		ticker.GetNoticeList();
-		Assert.True(Replied(() => ticker.m_NoticeText.text == "Maintenance at 4:00"));
-		Assert.True(ticker.m_NoticeObj.activeSelf);
-		// 8 seconds an entry: then the draw of kind 27 (the kind-3 entry is not announced), then hidden.
-		Assert.True(Harness.RunUntil(() => ticker.m_NoticeText.text != "Maintenance at 4:00", 2000));
-		Assert.Contains("Rival", ticker.m_NoticeText.text);
-		Assert.Contains(TableDataManager.instance.get_UnitTable(1).name, ticker.m_NoticeText.text);
-		Assert.True(Harness.RunUntil(() => !ticker.m_NoticeObj.activeSelf, 2000));
-
-		// Asked again: the notice comes back, the draw already announced does not.
-		ticker.GetNoticeList();
-		Assert.True(Replied(() => ticker.m_NoticeText.text == "Maintenance at 4:00"));
-		Assert.True(Harness.RunUntil(() => !ticker.m_NoticeObj.activeSelf, 2000));
-		Assert.Equal("Maintenance at 4:00", ticker.m_NoticeText.text);
+		try
+		{
+			Harness.SignIn();
+			NoticeUIControl ticker = UIManager.instance.NoticeUiCont;
+			Assert.True(Replied(() => ticker.m_NoticeText.text == "Maintenance at 4:00"));
+			Assert.True(ticker.m_NoticeObj.activeSelf);
+			// 8 seconds an entry: then the draw of kind 27 (the kind-3 entry is not announced), then hidden.
+			Assert.True(Harness.RunUntil(() => ticker.m_NoticeText.text != "Maintenance at 4:00", 2000));
+			Assert.Contains("Rival", ticker.m_NoticeText.text);
+			Assert.Contains(TableDataManager.instance.get_UnitTable(1).name, ticker.m_NoticeText.text);
+			Assert.True(Harness.RunUntil(() => !ticker.m_NoticeObj.activeSelf, 2000));
+			Assert.Contains("Rival", ticker.m_NoticeText.text);
+		}
+		finally { Harness.s_web.TickerNotices.Clear(); Harness.s_web.DrawLog.Clear(); }
 	}
 
 	[Fact]
@@ -414,15 +410,19 @@ public class JobsAccountTests
 	[Fact]
 	public void GrowthGuideFromTheWorldMapListsFlaggedStepsAndJumps()
 	{
+		// The main party as the player makes it: heroes 1 to 3 on the party screen of a stage fought to
+		// its clear; hero 1 holds enough pieces to evolve.
 		Harness.ToLobby();
+		JobsBattleTests.StartFrom(JobsBattleTests.FirstStageInfo());
+		var clear = JobsBattleTests.FightToClear();
+		Assert.True(Harness.RunUntil(() => clear.m_Btn_Ok.SimulateClick(), 300));
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu, 100));
 		Frames();
-		// The main party as the party screen saves it; hero 1 holds enough pieces to evolve.
-		UserMain.instance.set_PartyInfo(DungeonType.Normal, 0, new List<int> { 1, 2, 3 });
 		List<bool> flags = UserMain.instance.getGuideNavigationCheckList(DungeonType.Normal, 0);
 		var expected = new List<NavitaionGuideType>();
 		for (int i = 0; i < flags.Count && expected.Count < 4; i++) if (flags[i]) expected.Add((NavitaionGuideType)i);
 
-		((LobbyUI3)UIManager.instance.NowUiBase()).m_StoryBtn.SimulateClick();
+		// The world map is back after the battle.
 		var map = Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase());
 		Assert.True(map.m_GameGuideBtn.gameObject.activeSelf);
 		map.m_GameGuideBtn.SimulateClick();

@@ -43,7 +43,16 @@ public class JobsBattleTests
 		Assert.True(Harness.Record.Exp > 0);
 		Assert.Equal(Harness.Record.Units[2].MonExp, (int)UserMain.instance.get_UnitData(2).exp);
 
+		// Job 62: the clear screen's damage ranking lists each hero's damage in this battle.
 		var clear = (Result_Clear)UIManager.instance.NowUiBase();
+		Assert.True(Harness.RunUntil(() => clear.m_BtnDamageInfo.SimulateClick(), 300));
+		var ranking = Assert.IsType<DamageRankingPopUp>(PopUpManager.instance.getLastPopUp());
+		var rows = ranking.m_ListTr.GetComponentsInChildren<DamageList_Obj>();
+		var dmg = UnitManager.instance.heroUnitList.Select(h => (int)h.damageMeter).ToList();
+		Assert.Equal(3, rows.Length);
+		Assert.True(dmg.Sum() > 0);
+		for (int i = 0; i < 3; i++) Assert.StartsWith(TextData.FormatText(TextData.GuildUIText[44], dmg[i]), rows[i].m_DmgInfo.text);
+		Assert.True(ranking.m_CloseBtn.SimulateClick());
 		Assert.True(Harness.RunUntil(() => clear.m_Btn_Ok.SimulateClick(), 300));
 		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu, 100));
 		Assert.Equal(BattleState.ReleaseBattle, BattleManager.instance.battleState);
@@ -306,7 +315,7 @@ public class JobsBattleTests
 	}
 
 	// From the lobby as the player goes: Story → world 1 → the first stage's icon → its info screen.
-	static UI_NormalStgEnterInfo FirstStageInfo()
+	internal static UI_NormalStgEnterInfo FirstStageInfo()
 	{
 		// The player has chosen its first heroes (the onboarded record); a level above the first
 		// gets the lobby's offers, which the player closes.
@@ -338,7 +347,7 @@ public class JobsBattleTests
 
 	// The info screen's Start → the party screen, where the heroes not yet in the party are tapped
 	// in, then Start.
-	static void StartFrom(UI_NormalStgEnterInfo info)
+	internal static void StartFrom(UI_NormalStgEnterInfo info)
 	{
 		Assert.True(info.m_StageStart.SimulateClick());
 		Harness.RunUntil(() => false, 3);
@@ -349,7 +358,7 @@ public class JobsBattleTests
 		Assert.True(party.m_StageStart.SimulateClick());
 	}
 
-	static Result_Clear FightToClear()
+	internal static Result_Clear FightToClear()
 	{
 		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is Result_Clear, 3000), "" + BattleManager.instance.battleState);
 		return (Result_Clear)UIManager.instance.NowUiBase();

@@ -196,7 +196,7 @@ public class JobsPvPTests
 		var rec = ToLobbyAt(20);
 		// Found a guild from the guild gate's list, then the guild menu's boss raid tab.
 		var list = Gate<UI_GuildList>(DungeonMapType.Guild);
-		list.m_NameInputText.inputLabel.text = "Raiders";
+		JobsSocialTests.Type(list.m_NameInputText, "Raiders");
 		list.m_GuildMakeBtn.SimulateClick();
 		Assert.True(Harness.RunUntil(() => GuildManager.instance.myGuildData?.name == "Raiders", 300));
 		Assert.IsType<UI_Guild>(UIManager.instance.NowUiBase()).m_GuildTopMenu.m_aBtn[2].SimulateClick();

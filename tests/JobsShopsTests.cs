@@ -47,7 +47,7 @@ public class JobsShopsTests
 		foreach (var u in Harness.Record.Units.Values)
 			if (!pieces.ContainsKey(u.MonIdx) || pieces[u.MonIdx] != u.SoStn) { drawn++; Assert.Equal(u.SoStn, UserMain.instance.get_ItemCount(MoneyType.SoStn, u.MonIdx)); }
 		Assert.Equal(1, drawn);
-		PopUpManager.instance.getLastPopUp().TouchOkButton();
+		Assert.True(((GetUnitPopUp)PopUpManager.instance.getLastPopUp()).m_Mask.SimulateClick());
 		Assert.True(Harness.RunUntil(() => gacha.m_OKBtn.gameObject.activeSelf, 600));
 		gacha.m_OKBtn.SimulateClick();
 

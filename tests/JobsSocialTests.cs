@@ -53,12 +53,14 @@ public class JobsSocialTests
 		return Front<Chatting_Window>();
 	}
 
-	/// <summary>Typed on the device keyboard and closed with Done.</summary>
-	static void Type(tk2dUITextInput box, string text)
+	/// <summary>The box tapped, the text typed on the device keyboard, which closes with Done.</summary>
+	internal static void Type(tk2dUITextInput box, string text)
 	{
 		Idle();
-		box.SubmitKeyboard(text);
-		EngineHost.Step();
+		Assert.True(box.selectionBtn.SimulateClick());
+		TouchScreenKeyboard.current.text = text;
+		TouchScreenKeyboard.current.Done();
+		Harness.RunUntil(() => false, 2);
 	}
 
 	/// <summary>
@@ -377,12 +379,25 @@ public class JobsSocialTests
 		var guild = CreateGuildThroughList("Hawks");
 		Assert.True(GuildManager.instance.myGuildData.isLeader);
 
-		// Options: the join type goes from open (1) to approval (0).
+		// Options: a rename (confirmed) and an intro are typed and stored as typed; the join type goes
+		// from open (1) to approval (0).
 		Tap(guild.m_GuildOptionBtn);
 		var option = UnityEngine.Object.FindObjectOfType<GuildOption>();
+		Tap(option.m_ChangeNameBtn);
+		PopUpManager.instance.getLastPopUp().TouchYesButton();
+		var win = UnityEngine.Object.FindObjectOfType<ChangeGuildInfoWindow>();
+		Type(win.m_SearchText, "Kites");
+		Tap(win.m_OKBtn);
+		Assert.True(Harness.RunUntil(() => GuildManager.instance.myGuildData.name == "Kites", 300));
+		Assert.Equal("Kites", option.m_GuildNameText.text);
+		Tap(option.m_ChangeIntroBtn);
+		win = UnityEngine.Object.FindObjectOfType<ChangeGuildInfoWindow>();
+		Type(win.m_SearchText, "We fly high");
+		Tap(win.m_OKBtn);
 		Tap(option.m_JoinType_RB);
 		Tap(option.m_OutBtn);
 		Assert.True(Harness.RunUntil(() => GuildManager.instance.myGuildData.joinType == 0, 300));
+		Assert.Equal(("Kites", "We fly high"), (Harness.s_web.FindGuild("Kites").Name, Harness.s_web.FindGuild("Kites").Intro));
 
 		var a = NewPlayer("Applicant");
 		var b = NewPlayer("Rejected");
@@ -610,15 +625,21 @@ public class JobsSocialTests
 		Assert.Equal(ChattingKind.System, GameData.ChattingTab);
 	}
 
-	/// <summary>A stand-in web address whose replies the test scripts (null: never answer); it keeps each request's name and data.</summary>
+	/// <summary>
+	/// A web address in front of the stand-in server: its control page lists the server with this
+	/// address, and requests go on to the server until the test scripts the replies (null: never
+	/// answer); then it keeps each request's name and data.
+	/// </summary>
 	sealed class ScriptedWeb : IDisposable
 	{
 		readonly HttpListener m_listener = new HttpListener();
-		public Func<string, string> Reply = name => null;
+		public Func<string, string> Reply;
 		public readonly List<(string name, string data)> Requests = new List<(string, string)>();
 		public readonly string Url;
+		public string ControlUrl => Url.Replace("/game", "/control_web/GetServerList.php");
 		public ScriptedWeb()
 		{
+			string server = Harness.s_web.WebURL;
 			var l = new TcpListener(IPAddress.Loopback, 0);
 			l.Start();
 			int port = ((IPEndPoint)l.LocalEndpoint).Port;
@@ -636,8 +657,17 @@ public class JobsSocialTests
 						string[] seg = ctx.Request.Url.AbsolutePath.Trim('/').Split('/');
 						string body = new StreamReader(ctx.Request.InputStream).ReadToEnd();
 						string data = body.StartsWith("data=") ? WebUtility.UrlDecode(body.Substring(5).Split('&')[0]) : body;
-						lock (Requests) Requests.Add((seg[seg.Length - 1], data));
-						string reply = Reply(seg[seg.Length - 1]);
+						string reply;
+						if (Reply == null)
+						{
+							string to = server.Replace("/game", "") + ctx.Request.Url.PathAndQuery;
+							reply = s_http.PostAsync(to, new StringContent(body, Encoding.UTF8, "application/x-www-form-urlencoded")).Result.Content.ReadAsStringAsync().Result.Replace(server, Url);
+						}
+						else
+						{
+							lock (Requests) Requests.Add((seg[seg.Length - 1], data));
+							reply = Reply(seg[seg.Length - 1]);
+						}
 						if (reply == null) continue;
 						byte[] b = Encoding.UTF8.GetBytes(reply);
 						ctx.Response.OutputStream.Write(b, 0, b.Length);
@@ -652,15 +682,24 @@ public class JobsSocialTests
 		public void Dispose() { m_listener.Abort(); }
 	}
 
+	/// <summary>The game started at a scripted web address's control page, signed in to the lobby through it.</summary>
+	static ScriptedWeb ToLobbyThrough()
+	{
+		Harness.StartGame();
+		var web = new ScriptedWeb();
+		URLData.m_BaseURL = web.ControlUrl;
+		Harness.SignIn();
+		Assert.Equal(web.Url, URLData.WebServerURL);
+		return web;
+	}
+
 	[Fact]
 	public void FailedReplyDropsTheQueuedRequestsAndIsReportedByErrLog()
 	{
-		Harness.ToLobby();
-		using var web = new ScriptedWeb();
+		using var web = ToLobbyThrough();
 		// The friends list answers a page that is not JSON (1000 characters), the recommendations an
 		// error code.
 		web.Reply = name => name == "MyBroLst" ? new string('x', 1000) : name == "BroLstRecm" ? "{\"ErrCode\":7}" : "{\"Data\":{\"ResultCode\":0}}";
-		URLData.WebServerURL = web.Url;
 		// The friends screen asks for its friends list, then the recommendations: the failed first
 		// drops the queued second.
 		var bro = OpenFriends();
@@ -699,9 +738,8 @@ public class JobsSocialTests
 	[Fact]
 	public void IdleHeartbeatAfterSixMinutesAndUnansweredRequestRetriesThenRelogsIn()
 	{
-		Harness.ToLobby();
-		using var silent = new ScriptedWeb();
-		URLData.WebServerURL = silent.Url;
+		using var silent = ToLobbyThrough();
+		silent.Reply = name => null;
 		Time.timeScale = 30f;	// one engine second a frame
 		Harness.RunUntil(() => !NetManager.instance.bConnecting, 100);
 		float t0 = Time.time;

@@ -202,6 +202,19 @@ public class JobsUnitsTests
 		Assert.True(win.m_Btn_Sell.SimulateClick());
 		Assert.True(Until(() => Harness.Record.EtcIt[1] == 0));
 		Assert.True(Harness.Record.Gold > gold);
+
+		// A hero's soul stones (hero 1 holds 30) sell from their tab the same way, for SvBell.
+		Assert.True(inv.m_TabBtns[(int)UI_Inventory.InvenTab.SoStn].SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		long svBell = Harness.Record.SvBell;
+		Assert.True(inv.iconList.Single(i => i.tableID == 1).m_Collider.SimulateClick());
+		win = Object.FindObjectsOfType<ItemSellWindow>().Single(w => w.gameObject.activeInHierarchy);
+		Harness.RunUntil(() => false, 2);
+		Assert.True(win.m_MaxBtn.SimulateClick());
+		Assert.True(win.m_Btn_Sell.SimulateClick());
+		Assert.True(Until(() => Harness.Record.Units[1].SoStn == 0));
+		Assert.Equal(svBell + 30 * DefineClass.UNIT_PIECE_SELL_PRICE_SVBELL, Harness.Record.SvBell);
+		Assert.Equal(Harness.Record.SvBell, UserMain.instance.playerPoint(MoneyType.SvBell));
 	}
 
 	[Fact]
@@ -304,9 +317,9 @@ public class JobsUnitsTests
 	{
 		// Two other players' posts on hero 2's board, the newer below the player's own.
 		string first = "first" + System.Guid.NewGuid().ToString("N").Substring(0, 6), second = "second" + System.Guid.NewGuid().ToString("N").Substring(0, 6);
+		var main = OpenUnit(2);
 		PostByAnother(2, first);
 		PostByAnother(2, second);
-		var main = OpenUnit(2);
 		var boardData = UnitBoardMain.instance;
 		var board = OpenBoard(main);
 		Assert.Equal("Unit 2", board.m_unitName.text);

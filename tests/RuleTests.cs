@@ -30,8 +30,7 @@ public class RuleTests
 	[Fact]
 	public void RequestUrlTakesCategoryFromIdDividedBy100()
 	{
-		URLData.WebServerURL = "http://127.0.0.1:1/game";
-		Assert.Equal("http://127.0.0.1:1/game/Member/SetMemberLogin/", URLData.getURL(NetRequest.SetMemberLogin));
+		Assert.Equal(URLData.WebServerURL + "/Member/SetMemberLogin/", URLData.getURL(NetRequest.SetMemberLogin));
 		Assert.Equal("Game", URLData.categoryName[612 / 100]);
 	}
 

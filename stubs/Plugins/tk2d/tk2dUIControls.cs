@@ -104,9 +104,25 @@ public class tk2dUITextInput : MonoBehaviour
 	public string emptyDisplayText = string.Empty;
 	public int maxCharacterLength = 30;
 	public TouchScreenKeyboardType KeyboardTypeKind = TouchScreenKeyboardType.Default;
+	public tk2dUIItem selectionBtn;
 	public event Action<tk2dUITextInput> OnTextChange;
 	string text = string.Empty;
 	bool keyboardDone;
+	TouchScreenKeyboard keyboard;
+
+	// A tap on the field opens the device keyboard; what is typed there shows as it is typed, and
+	// its Done closes it as SubmitKeyboard does.
+	void Start()
+	{
+		if (selectionBtn != null) selectionBtn.OnClick += () => keyboard = TouchScreenKeyboard.Open(text, KeyboardTypeKind);
+	}
+
+	void Update()
+	{
+		if (keyboard == null) return;
+		Text = keyboard.text;
+		if (keyboard.done) { keyboard = null; keyboardDone = true; }
+	}
 
 	public string Text
 	{
