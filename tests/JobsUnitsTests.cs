@@ -304,12 +304,18 @@ public class JobsUnitsTests
 	{
 		// Two other players' posts on hero 2's board, the newer below the player's own.
 		string first = "first" + System.Guid.NewGuid().ToString("N").Substring(0, 6), second = "second" + System.Guid.NewGuid().ToString("N").Substring(0, 6);
+		var main = OpenUnit(2);
 		PostByAnother(2, first);
 		PostByAnother(2, second);
-		var main = OpenUnit(2);
 		var boardData = UnitBoardMain.instance;
 		var board = OpenBoard(main);
 		Assert.Equal("Unit 2", board.m_unitName.text);
+		// An empty post is refused with a notice, nothing is sent.
+		Assert.True(board.m_writeBtn.SimulateClick());
+		TouchScreenKeyboard.current.Done();
+		Harness.Settle(5);
+		Assert.Equal(PopUpUI.TimePop, PopUpManager.instance.getLastPopUp().popupID);
+		Assert.Null(boardData.myBoardData);
 		// Write: the device keyboard opens; what is typed shows as it is typed and goes out on Done.
 		Assert.True(board.m_writeBtn.SimulateClick());
 		var keyboard = TouchScreenKeyboard.current;
