@@ -56,12 +56,19 @@ public class JobsUnitsTests
 	[Fact]
 	public void BrowseUnitsAndCatalogue()
 	{
-		var list = OpenUnitList();
+		var list = OpenUnitList(account => account.Units[26] = new GameServer.OwnedUnit { MonIdx = 26 });
 		var table = TableDataManager.instance.Dic_UnitTable.Values;
 		// Owned heroes get cards; the table's other heroes (below 128) unowned cards.
-		Assert.Equal(new[] { 1, 2, 3 }, list.Get_UnitList.Select(c => c.m_Data.unitTableID).OrderBy(i => i));
-		Assert.Equal(table.Where(t => t.tableID < 128 && t.tableID > 3).Select(t => t.tableID).OrderBy(i => i), list.m_aUnsummonedList.Select(c => c.m_TableData.tableID).OrderBy(i => i));
+		Assert.Equal(new[] { 1, 2, 3, 26 }, list.Get_UnitList.Select(c => c.m_Data.unitTableID).OrderBy(i => i));
+		Assert.Equal(table.Where(t => t.tableID < 128 && t.tableID > 3 && t.tableID != 26).Select(t => t.tableID).OrderBy(i => i), list.m_aUnsummonedList.Select(c => c.m_TableData.tableID).OrderBy(i => i));
 		Assert.Equal("Unit 1", list.Get_UnitList.Find(c => c.m_Data.unitTableID == 1).m_UnitName.text);
+		// Hero 26's screen shows its base skin's name.
+		Assert.True(list.Get_UnitList.Find(c => c.m_Data.unitTableID == 26).m_UnitCardObj.SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		Assert.Equal("Skin 6", Assert.IsType<UI_UnitMain>(UIManager.instance.NowUiBase()).m_UnitName.text);
+		Assert.True(UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		Assert.Same(list, UIManager.instance.NowUiBase());
 		// The first role filter (Tanker) hides the other roles' cards.
 		Assert.True(list.m_aBtn_Type[0].SimulateClick());
 		Assert.Equal(table.Where(t => t.tableID < 128 && t.jobType == JobType.Tanker).Select(t => t.tableID).OrderBy(i => i),
