@@ -83,10 +83,13 @@ public class JobsPvPTests
 	[Fact]
 	public void RankBattleEntriesAreBoughtWhenNoneAreLeft()
 	{
-		var rec = ToLobbyAt(20, r => r.DayRkCnt = 0);
+		var rec = ToLobbyAt(20, r => { r.DayRkCnt = 0; r.RkNum = 4; });
 		long gems = rec.GoBell;
 		Gate<RankBattle_Select>(DungeonMapType.RankBattle).BtnRank5Enter.SimulateClick();
 		var main = Now<RankBattle_Main>();
+		// At rank 4 the screen shows rank 4's rewards.
+		Assert.Equal("4", main.m_RankingPoint.text);
+		Assert.Equal("40", main.TxtGoBell.text);
 		// The rivals are listed; the command button sells the day's entries for the shop row's price.
 		Assert.NotEmpty(main.GetComponentsInChildren<RankBattle_RivalListItem>());
 		Assert.True(main.m_priceObj.activeSelf);
