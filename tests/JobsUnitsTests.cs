@@ -179,7 +179,7 @@ public class JobsUnitsTests
 	[Fact]
 	public void InventorySellsItems()
 	{
-		ToLobbyAs(account => account.EtcIt[1] = 2);
+		ToLobbyAs(account => { account.EtcIt[1] = 2; account.EtcIt[32] = 2; account.EtcIt[40] = 1; });
 		Harness.RunUntil(() => false, 2);
 		Assert.True(UIManager.instance.BotUiCont.m_aMenu_ListButton[0].SimulateClick());
 		var inv = Assert.IsType<UI_Inventory>(UIManager.instance.NowUiBase());
@@ -209,13 +209,24 @@ public class JobsUnitsTests
 		Assert.True(win.m_Btn_Sell.SimulateClick());
 		Assert.True(Until(() => Harness.Record.EtcIt[1] == 0));
 		Assert.True(Harness.Record.Gold > gold);
+
+		// The market opens on the gold-stone sale: both kinds go at once for their table price.
+		Harness.BackToLobby();
+		gold = Harness.Record.Gold;
+		JobsShopsTests.Gate(DungeonMapType.Market);
+		var stones = Assert.IsType<GoldItemSellPopup>(PopUpManager.instance.getLastPopUp());
+		Assert.Equal("5500", stones.m_SellPriceText.text);
+		Assert.True(stones.m_SellBtn.SimulateClick());
+		Assert.True(Until(() => Harness.Record.EtcIt[32] == 0 && Harness.Record.EtcIt[40] == 0 && !NetManager.instance.bConnecting));
+		Assert.Equal(gold + 5500, Harness.Record.Gold);
+		Assert.Equal(Harness.Record.Gold, UserMain.instance.playerPoint(MoneyType.Gold));
 	}
 
 	[Fact]
 	public void InventoryBoxesOpenAndTeamExpItemsLevelThePlayer()
 	{
 		// Two boxes of promotion material 1 (97: three a box) and a team exp item (86: 150 exp).
-		ToLobbyAs(account => { account.EtcIt[97] = 2; account.EtcIt[86] = 1; });
+		ToLobbyAs(account => { account.EtcIt[97] = 2; account.EtcIt[86] = 1; account.EtcIt[49] = 1; });
 		Harness.RunUntil(() => false, 2);
 		Assert.True(UIManager.instance.BotUiCont.m_aMenu_ListButton[0].SimulateClick());
 		var inv = Assert.IsType<UI_Inventory>(UIManager.instance.NowUiBase());
@@ -240,6 +251,16 @@ public class JobsUnitsTests
 		Harness.RunUntil(() => false, 2);
 		Assert.Same(inv, UIManager.instance.NowUiBase());
 		Assert.DoesNotContain(inv.iconList, i => i.tableID == 97);
+		// The top bar's stamina popup lists the stamina item (49: 30 stamina); its use fills the meter.
+		long stamina = Harness.Record.WtBell;
+		Assert.True(UIManager.instance.TopUiCont.m_Btn_WtBell.SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		Assert.True(Object.FindObjectOfType<ChargeWtBellWindow>().m_Btn_Sell.SimulateClick());
+		Assert.True(Until(() => Harness.Record.EtcIt[49] == 0 && Object.FindObjectOfType<ChargeWtBellWindow>() == null));
+		Assert.Equal(stamina + 30, Harness.Record.WtBell);
+		Assert.Equal(Harness.Record.WtBell, UserMain.instance.playerPoint(MoneyType.WtBell));
+		Assert.True(((TimePopControl)PopUpManager.instance.getLastPopUp()).m_Mask.SimulateClick());
+		Harness.RunUntil(() => false, 2);
 		// The team exp item: level 1 ends at 100 team exp (table 5), so 150 makes level 2.
 		Assert.True(inv.iconList.Single(i => i.tableID == 86).m_Collider.SimulateClick());
 		var exp = Assert.IsType<ChargeTeamExpWindow>(UIManager.instance.NowUiBase());

@@ -355,8 +355,8 @@ namespace GameServer
 				case "UseEtcIt":
 				{
 					// An item (table 12) goes to the kind its type names, val (column 4) each: exp potions
-					// (type 1, etItP1) to kind 0, team exp items (86, 87) to kind 3, boxes (97-100, whose window
-					// sends the id >> 4) to kind 6.
+					// (type 1, etItP1) to kind 0, stamina items (49-51) to kind 2, team exp items (86, 87) to
+					// kind 3, boxes (97-100, whose window sends the id >> 4) to kind 6.
 					int kind = (int)num(req, "EtcItClssfctn"), id = (int)num(req, "EtcItIdx"), n = (int)num(req, "EtcItCnt");
 					List<object> it = rowOf(12, row => I(row[0]) == id);
 					if (it == null || I(it[1]) != (kind == 0 ? 1 : kind) || (kind == 0 && u == null) || (kind == 6 && !BoxHolds.ContainsKey(id)) || n <= 0 || count(p.EtcIt, id) < n) return rc(2);
@@ -378,6 +378,12 @@ namespace GameServer
 						p.Exp += (long)n * I(it[4]);
 						for (List<object> lv; (lv = rowOf(5, row => I(row[0]) == p.Level)) != null && p.Exp >= I(lv[3]) && rowOf(5, row => I(row[0]) == p.Level + 1) != null; ) p.Level++;
 						r["TarGrd"] = p.Level; r["TarExp"] = p.Exp;
+					}
+					else if (kind == 2)
+					{
+						// The stamina meter rises; TarGrd names the item, TarExp the new meter.
+						p.WtBell += n * I(it[4]);
+						r["TarGrd"] = id; r["TarExp"] = p.WtBell;
 					}
 					else
 					{
