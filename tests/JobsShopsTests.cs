@@ -576,5 +576,23 @@ public class JobsShopsTests
 		ui.TodayNotShowBtn.SimulateClick();
 		Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
 		Assert.False(EventManager.instance.isTodayOpenPackageEvt(pkg.saveKey()));
+
+		// The overlap package (table 35's row 1: 100 gems and five of item 1) is bought from its lobby button.
+		Assert.True(lobby.m_OverlapPackage.gameObject.activeSelf);
+		lobby.m_OverlapPackage.SimulateClick();
+		var ovl = Assert.IsType<OverlapPackageUI>(UIManager.instance.NowUiBase());
+		long gems = Harness.Record.GoBell;
+		int items = UserMain.instance.get_EtcItemCount(1);
+		PlatformManager.TestStorePays = true;
+		try
+		{
+			ovl.m_BuyBtn.SimulateClick();
+			Assert.True(Harness.RunUntil(() => Harness.Record.CashOrders.Count == 1 && Idle(), 300));
+		}
+		finally { PlatformManager.TestStorePays = false; }
+		Frames(3);
+		Assert.Equal((gems + 100, items + 5), (Harness.Record.GoBell, Harness.Record.EtcIt[1]));
+		Assert.Equal((gems + 100, items + 5), (UserMain.instance.playerPoint(MoneyType.GoBell), UserMain.instance.get_EtcItemCount(1)));
+		Assert.Equal(30, Harness.Record.VIPP);
 	}
 }

@@ -378,20 +378,30 @@ namespace GameServer
 			Dictionary<string, object> r = ok();
 			r["UserInfo"] = userInfo(p);
 			if (tp == TpGrowPay) r["GwEvt"] = growEvent(p);
-			if (tp == TpLevelPackage)
+			const int TpOverlapPackage = 75, TpEtcIt = 35;
+			if (tp == TpLevelPackage || tp == TpOverlapPackage)
 			{
-				// A level bundle (table 34: id, levels, five [type, id, count]) marks its bit once bought.
-				p.LvPkgBits |= 1L << item;
-				List<object> goods = new List<object>(), mtr = new List<object>(), bundle = tableRow(34, item);
-				for (int i = 3; bundle != null && i + 2 < bundle.Count; i += 3)
+				// A level bundle (table 34: id, levels, five [type, id, count]) marks its bit once bought;
+				// an overlap package (table 35: id, five [type, id, count], VmCh) sells again.
+				if (tp == TpLevelPackage) p.LvPkgBits |= 1L << item;
+				List<object> goods = new List<object>(), mtr = new List<object>(), etc = new List<object>(), bundle = tableRow(tp == TpLevelPackage ? 34 : 35, item);
+				for (int i = tp == TpLevelPackage ? 3 : 1; bundle != null && i + 2 < bundle.Count; i += 3)
 				{
 					int gt = Convert.ToInt32(bundle[i]), gid = Convert.ToInt32(bundle[i + 1]);
 					if (gt <= 0) continue;
+					if (gt == TpEtcIt)
+					{
+						p.EtcIt[gid] = count(p.EtcIt, gid) + Convert.ToInt32(bundle[i + 2]);
+						etc.Add(new List<object> { gid, p.EtcIt[gid] });
+						continue;
+					}
 					long total = grant(p, gt, gid, Convert.ToInt64(bundle[i + 2]));
 					if (gt == TpPmtMtr) mtr.Add(new List<object> { gid, total });
 					else goods.Add(new List<object> { gt, total });
 				}
-				r["Goods"] = goods; r["PmtMtrLst"] = mtr; r["LvPkg"] = p.LvPkgBits;
+				r["Goods"] = goods; r["PmtMtrLst"] = mtr;
+				if (tp == TpLevelPackage) r["LvPkg"] = p.LvPkgBits;
+				else r["EtcItLst"] = etc;
 			}
 			return r;
 		}
