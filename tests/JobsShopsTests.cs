@@ -481,6 +481,13 @@ public class JobsShopsTests
 		Assert.True(UserMain.instance.check_SameTodayValue(UserMain.instance.get_SaveLevelPackageName(1)));
 		Frames(2);
 		Assert.IsNotType<LevelPackageUI>(UIManager.instance.NowUiBase());
+
+		// At level 25 the lobby offers the second bundle (levels 20-40).
+		Harness.Record.Level = 25;
+		Harness.Restart();
+		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is GrowEventUI, 300));
+		((GrowEventUI)UIManager.instance.NowUiBase()).m_BackBtn.SimulateClick();
+		Assert.Equal(UI_InfoType.LevelPackage082, Assert.IsType<LevelPackageUI>(UIManager.instance.NowUiBase()).uiInfoType);
 	}
 
 	[Fact]
