@@ -272,16 +272,19 @@ public class ServerAnswersTests
 	{
 		var lobby = LobbyAs(record =>
 		{
-			// World 1 cleared (the elite tab opens), team level 10 (elite world 1's), elite stage 1
-			// entered three times today.
+			// World 1 cleared to its last stage (the elite tab opens), team level 15 (world 2 open),
+			// elite stage 1 entered three times today.
 			foreach (int stg in new[] { 65, 66, 67 }) record.StageStars[stg] = 3;
-			record.Level = 10;
+			record.StgIdx = 67;
+			record.Level = 15;
 			record.PvEDay = DateTime.Today;
 			record.StgEnter[4161] = 3;
 		});
 		Assert.True(lobby.m_StoryBtn.SimulateClick());
 		Frames(3);
 		var map = Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase());
+		// The map opens on world 2 (the next stage's) with its three stages.
+		Assert.Equal(new[] { 129, 130, 131 }, Array.ConvertAll(UnityEngine.Object.FindObjectOfType<WorldObj>().aStageObj, o => o.m_nStageIndex));
 		Assert.True(map.m_EliteStageBtn.SimulateClick());
 		Frames(3);
 		// The elite map keeps the normal map's places; its stage takes the boss's place.
