@@ -133,6 +133,46 @@ public class JobsBattleTests
 		Assert.True(Harness.RunUntil(() => Object.FindObjectOfType<Result_Gamble>() != null, 3000));
 	}
 
+	// Job 62 on elite stage 4161, fought on a battle map: a tap on a monster deals the tap damage; a
+	// hero pressed and dragged over the ground is sent to where the pointer is let go.
+	[Fact]
+	public void EliteStageMonsterIsTappedAndAHeroDraggedOverTheGround()
+	{
+		Harness.ToLobby();
+		foreach (int stg in new[] { 65, 66, 67 }) Harness.Record.StageStars[stg] = 3;
+		Harness.Record.Level = 10;
+		Harness.Restart(true);
+		((LobbyUI3)UIManager.instance.NowUiBase()).m_StoryBtn.SimulateClick();
+		Harness.RunUntil(() => false, 3);
+		Assert.True(Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase()).m_EliteStageBtn.SimulateClick());
+		Harness.RunUntil(() => false, 3);
+		var stage = Object.FindObjectOfType<WorldObj>().aStageObj.First(o => o != null && o.m_nStageIndex == 4161);
+		Assert.True((stage.m_NormalStageBtn != null ? stage.m_NormalStageBtn : stage.m_BossStageBtn).SimulateClick());
+		StartFrom(Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase()));
+		Assert.True(Harness.RunUntil(() => BattleManager.instance.battleState == BattleState.Battle && UnitManager.instance.monUnitList.Count > 0, 600));
+		Assert.Equal(11, TableDataManager.instance.get_StageTableData(4161).mapID);
+
+		// Two kills fill the gauge for a tap.
+		ComponentController mon = null;
+		Assert.True(Harness.RunUntil(() => TapManager.instance.nowTapGauge >= 20 && BattleManager.instance.battleState == BattleState.Battle && (mon = UnitManager.instance.monUnitList.FirstOrDefault(m => m.check_UnitLive())) != null, 3000));
+		int hp = mon.get_UnitHpInt();
+		Tap(mon);
+		Assert.Equal(1, TapManager.instance.getAtkCnt);
+		Assert.True(mon.get_UnitHpInt() < hp);
+
+		var hero = UnitManager.instance.heroUnitList.First(u => u.check_UnitLive());
+		var cam = CameraManager.instance.mainCamera;
+		Vector3 from = hero.get_Pos(), to = from + new Vector3(from.x > 0 ? -30f : 30f, 0f, -20f);
+		Input.Press(cam.WorldToScreenPoint(from));
+		Input.Press(Vector3.Lerp(cam.WorldToScreenPoint(from), cam.WorldToScreenPoint(to), 0.5f));
+		Input.Press(cam.WorldToScreenPoint(to));
+		Input.Release();
+		Harness.RunUntil(() => false, 5);
+		Assert.Equal(AIState.ControlHero, hero.get_AIState());
+		float start = Vector3.Distance(from, to);
+		Assert.True(Harness.RunUntil(() => Vector3.Distance(hero.get_Pos(), to) < start - 10f, 300));
+	}
+
 	// Job 62: the HUD's speed button steps x1 → x2 → x3 → x1 through TimeManager's states; pause
 	// stops the fight (time scale 0) until Continue; End leaves the battle for the lobby without a
 	// stage-end report.
