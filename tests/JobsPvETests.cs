@@ -102,6 +102,40 @@ public class JobsPvETests
 		StartStageWithFirstHero(DungeonType.Daily);
 	}
 
+	// The equipment dungeon's and the time tower's gates, each entered at its first level as the
+	// daily dungeon is and fought to the clear screen, one entry spent.
+	[Fact]
+	public void EquipmentDungeonAndTimeTowerAreEnteredAndFought()
+	{
+		Harness.ToLobby();
+		Harness.Record.Level = 17;
+		Harness.Restart(true);
+		foreach (var (gate, type) in new[] { (DungeonMapType.EquipDungeon, DungeonType.Equip), (DungeonMapType.TimeTower, DungeonType.TimeTower) })
+		{
+			JobsShopsTests.Gate(gate);
+			Settle();
+			var ui = UIManager.instance.NowUiBase();
+			var enter = ui is TimeTowerUI tower ? tower.m_listTrans[0].GetComponentInChildren<TowerListItem>().m_btn : Assert.IsType<Dungeon_Equipment>(ui).m_DungeonList[0].m_EnterBtn;
+			Assert.True(enter.SimulateClick());
+			var sel = Assert.IsType<Dungeon_SelectLevel>(UIManager.instance.NowUiBase());
+			Assert.Equal(type, GameData.SelectedDungeonType);
+			Harness.RunUntil(() => false, 1);
+			sel.m_LevelBtnTrans.GetComponentsInChildren<SelectLevelBtn>()[0].m_Btn.SimulateClick();
+			var stage = Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase());
+			int world = GameData.SelectStage.worldIndex;
+			stage.m_StageStart.SimulateClick();
+			StartStageWithFirstHero(type);
+			Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is Result_Clear, 3000), "" + BattleManager.instance.battleState);
+			Assert.True(Harness.RunUntil(() => Harness.Record.StartedStage == 0, 300));
+			// The equipment dungeon counts its entries for the type, the tower for the world.
+			Assert.Equal(2, Harness.Record.DgnCnt[type == DungeonType.Equip ? 3 << 12 : world]);
+			Assert.True(Harness.RunUntil(() => ((Result_Clear)UIManager.instance.NowUiBase()).m_Btn_Ok.SimulateClick(), 300));
+			// Back on the level window, then the lobby.
+			Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu && UIManager.instance.NowUiBase() is Dungeon_SelectLevel, 600));
+			Harness.BackToLobby();
+		}
+	}
+
 	/// <summary>
 	/// Week bits (Monday 1 .. Sunday 64) and hour bits (bit n = hour n) gate a dungeon; 0 means no
 	/// limit. The open time is the next allowed day at the first set hour; the close time is today
