@@ -56,12 +56,19 @@ public class JobsUnitsTests
 	[Fact]
 	public void BrowseUnitsAndCatalogue()
 	{
-		var list = OpenUnitList();
+		var list = OpenUnitList(account => account.Units[26] = new GameServer.OwnedUnit { MonIdx = 26 });
 		var table = TableDataManager.instance.Dic_UnitTable.Values;
 		// Owned heroes get cards; the table's other heroes (below 128) unowned cards.
-		Assert.Equal(new[] { 1, 2, 3 }, list.Get_UnitList.Select(c => c.m_Data.unitTableID).OrderBy(i => i));
-		Assert.Equal(table.Where(t => t.tableID < 128 && t.tableID > 3).Select(t => t.tableID).OrderBy(i => i), list.m_aUnsummonedList.Select(c => c.m_TableData.tableID).OrderBy(i => i));
+		Assert.Equal(new[] { 1, 2, 3, 26 }, list.Get_UnitList.Select(c => c.m_Data.unitTableID).OrderBy(i => i));
+		Assert.Equal(table.Where(t => t.tableID < 128 && t.tableID > 3 && t.tableID != 26).Select(t => t.tableID).OrderBy(i => i), list.m_aUnsummonedList.Select(c => c.m_TableData.tableID).OrderBy(i => i));
 		Assert.Equal("Unit 1", list.Get_UnitList.Find(c => c.m_Data.unitTableID == 1).m_UnitName.text);
+		// Hero 26's screen shows its base skin's name.
+		Assert.True(list.Get_UnitList.Find(c => c.m_Data.unitTableID == 26).m_UnitCardObj.SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		Assert.Equal("Skin 6", Assert.IsType<UI_UnitMain>(UIManager.instance.NowUiBase()).m_UnitName.text);
+		Assert.True(UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		Assert.Same(list, UIManager.instance.NowUiBase());
 		// The first role filter (Tanker) hides the other roles' cards.
 		Assert.True(list.m_aBtn_Type[0].SimulateClick());
 		Assert.Equal(table.Where(t => t.tableID < 128 && t.jobType == JobType.Tanker).Select(t => t.tableID).OrderBy(i => i),
@@ -172,7 +179,7 @@ public class JobsUnitsTests
 	[Fact]
 	public void InventorySellsItems()
 	{
-		ToLobbyAs(account => account.EtcIt[1] = 2);
+		ToLobbyAs(account => { account.EtcIt[1] = 2; account.EtcIt[32] = 2; account.EtcIt[40] = 1; });
 		Harness.RunUntil(() => false, 2);
 		Assert.True(UIManager.instance.BotUiCont.m_aMenu_ListButton[0].SimulateClick());
 		var inv = Assert.IsType<UI_Inventory>(UIManager.instance.NowUiBase());
@@ -215,13 +222,24 @@ public class JobsUnitsTests
 		Assert.True(Until(() => Harness.Record.Units[1].SoStn == 0));
 		Assert.Equal(svBell + 30 * DefineClass.UNIT_PIECE_SELL_PRICE_SVBELL, Harness.Record.SvBell);
 		Assert.Equal(Harness.Record.SvBell, UserMain.instance.playerPoint(MoneyType.SvBell));
+
+		// The market opens on the gold-stone sale: both kinds go at once for their table price.
+		Harness.BackToLobby();
+		gold = Harness.Record.Gold;
+		JobsShopsTests.Gate(DungeonMapType.Market);
+		var stones = Assert.IsType<GoldItemSellPopup>(PopUpManager.instance.getLastPopUp());
+		Assert.Equal("5500", stones.m_SellPriceText.text);
+		Assert.True(stones.m_SellBtn.SimulateClick());
+		Assert.True(Until(() => Harness.Record.EtcIt[32] == 0 && Harness.Record.EtcIt[40] == 0 && !NetManager.instance.bConnecting));
+		Assert.Equal(gold + 5500, Harness.Record.Gold);
+		Assert.Equal(Harness.Record.Gold, UserMain.instance.playerPoint(MoneyType.Gold));
 	}
 
 	[Fact]
 	public void InventoryBoxesOpenAndTeamExpItemsLevelThePlayer()
 	{
 		// Two boxes of promotion material 1 (97: three a box) and a team exp item (86: 150 exp).
-		ToLobbyAs(account => { account.EtcIt[97] = 2; account.EtcIt[86] = 1; });
+		ToLobbyAs(account => { account.EtcIt[97] = 2; account.EtcIt[86] = 1; account.EtcIt[49] = 1; });
 		Harness.RunUntil(() => false, 2);
 		Assert.True(UIManager.instance.BotUiCont.m_aMenu_ListButton[0].SimulateClick());
 		var inv = Assert.IsType<UI_Inventory>(UIManager.instance.NowUiBase());
@@ -246,6 +264,16 @@ public class JobsUnitsTests
 		Harness.RunUntil(() => false, 2);
 		Assert.Same(inv, UIManager.instance.NowUiBase());
 		Assert.DoesNotContain(inv.iconList, i => i.tableID == 97);
+		// The top bar's stamina popup lists the stamina item (49: 30 stamina); its use fills the meter.
+		long stamina = Harness.Record.WtBell;
+		Assert.True(UIManager.instance.TopUiCont.m_Btn_WtBell.SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		Assert.True(Object.FindObjectOfType<ChargeWtBellWindow>().m_Btn_Sell.SimulateClick());
+		Assert.True(Until(() => Harness.Record.EtcIt[49] == 0 && Object.FindObjectOfType<ChargeWtBellWindow>() == null));
+		Assert.Equal(stamina + 30, Harness.Record.WtBell);
+		Assert.Equal(Harness.Record.WtBell, UserMain.instance.playerPoint(MoneyType.WtBell));
+		Assert.True(((TimePopControl)PopUpManager.instance.getLastPopUp()).m_Mask.SimulateClick());
+		Harness.RunUntil(() => false, 2);
 		// The team exp item: level 1 ends at 100 team exp (table 5), so 150 makes level 2.
 		Assert.True(inv.iconList.Single(i => i.tableID == 86).m_Collider.SimulateClick());
 		var exp = Assert.IsType<ChargeTeamExpWindow>(UIManager.instance.NowUiBase());
@@ -323,6 +351,12 @@ public class JobsUnitsTests
 		var boardData = UnitBoardMain.instance;
 		var board = OpenBoard(main);
 		Assert.Equal("Unit 2", board.m_unitName.text);
+		// An empty post is refused with a notice, nothing is sent.
+		Assert.True(board.m_writeBtn.SimulateClick());
+		TouchScreenKeyboard.current.Done();
+		Harness.Settle(5);
+		Assert.Equal(PopUpUI.TimePop, PopUpManager.instance.getLastPopUp().popupID);
+		Assert.Null(boardData.myBoardData);
 		// Write: the device keyboard opens; what is typed shows as it is typed and goes out on Done.
 		Assert.True(board.m_writeBtn.SimulateClick());
 		var keyboard = TouchScreenKeyboard.current;
