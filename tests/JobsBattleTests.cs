@@ -14,6 +14,7 @@ public class JobsBattleTests
 	{
 		Harness.ToLobby();
 		long wtBell = UserMain.instance.playerPoint(MoneyType.WtBell), gold = UserMain.instance.playerPoint(MoneyType.Gold);
+		int mtr = Harness.Record.PmtMtr[1] + Harness.Record.PmtMtr[2];
 		StartFrom(FirstStageInfo());
 
 		Assert.True(Harness.RunUntil(() => BattleManager.instance.battleState == BattleState.Battle && UnitManager.instance.monUnitList.Count > 0, 600));
@@ -38,7 +39,12 @@ public class JobsBattleTests
 		Assert.Equal(3, Harness.Record.StageStars[65]);
 		Assert.Equal(3, UserMain.instance.get_StageStarNum(65));
 		Assert.True(Harness.RunUntil(() => UserMain.instance.playerPoint(MoneyType.Gold) == Harness.Record.Gold, 100));
+		// Stage 65's row: gold (its drop list) at its recommended power (100) a star, and one unit
+		// material (29) of its column's 1 and 2.
 		Assert.Equal(gold + 300, Harness.Record.Gold);
+		Assert.Equal(mtr + 1, Harness.Record.PmtMtr[1] + Harness.Record.PmtMtr[2]);
+		Assert.Equal(Harness.Record.PmtMtr[1], UserMain.instance.get_ItemCount(MoneyType.PmtMtr, 1));
+		Assert.Equal(Harness.Record.PmtMtr[2], UserMain.instance.get_ItemCount(MoneyType.PmtMtr, 2));
 		Assert.Equal(Harness.Record.Exp, UserMain.instance.playerExp);
 		Assert.True(Harness.Record.Exp > 0);
 		Assert.Equal(Harness.Record.Units[2].MonExp, (int)UserMain.instance.get_UnitData(2).exp);
@@ -59,17 +65,23 @@ public class JobsBattleTests
 		FightToTheBossStage();
 		Assert.True(Harness.RunUntil(() => Object.FindObjectOfType<Result_Gamble>() != null, 6000), "" + BattleManager.instance.battleState + " " + BattleManager.instance.battleRound);
 		var game = Object.FindObjectOfType<Result_Gamble>();
-		Assert.Equal(300, Harness.Record.GambleGold);
+		// The boss drops the stage's gold (its row's recommended power a star) as the stake.
+		int stake = TableDataManager.instance.get_StageTableData(67).recommendBattlePoint * 3;
+		Assert.Equal(stake, Harness.Record.GambleGold);
+		Assert.Equal(Harness.Record.GambleMax, GameData.GambleData.maxGambleNum);
 		long gold = Harness.Record.Gold;
-		// The cards take their choice once the deal (1 s) is over; 2^1 <= MaxRdCho: the first pick
-		// wins, and the claim button appears after the flip.
+		// The cards take their choice once the deal (1 s) is over; the server drew the picks: the
+		// first wins when 2^1 <= MaxRdCho, and the claim button appears after the flip; else it loses.
 		Harness.RunUntil(() => false, 40);
 		Assert.False(game.m_ComBtn.gameObject.activeSelf);
 		Assert.True(game.m_BlueColorBtn.SimulateClick());
-		Assert.True(Harness.RunUntil(() => game.m_ComBtn.gameObject.activeSelf, 300));
-		Assert.True(game.m_ComBtn.SimulateClick());
+		if (Harness.Record.GambleMax >= 2)
+		{
+			Assert.True(Harness.RunUntil(() => game.m_ComBtn.gameObject.activeSelf, 300));
+			Assert.True(game.m_ComBtn.SimulateClick());
+		}
 		Assert.True(Harness.RunUntil(() => Harness.Record.GambleGold == 0, 300));
-		Assert.Equal(gold + 600, Harness.Record.Gold);
+		Assert.Equal(gold + (Harness.Record.GambleMax >= 2 ? 2 * stake : 0), Harness.Record.Gold);
 		Assert.True(Harness.RunUntil(() => game == null && UserMain.instance.playerPoint(MoneyType.Gold) == Harness.Record.Gold, 300));
 		Assert.IsType<Result_Clear>(UIManager.instance.NowUiBase());
 	}
@@ -185,8 +197,9 @@ public class JobsBattleTests
 		FightToTheBossStage();
 		Assert.True(Harness.RunUntil(() => Object.FindObjectOfType<Result_Gamble>() != null, 6000));
 		var game = Object.FindObjectOfType<Result_Gamble>();
-		Assert.True(Harness.RunUntil(() => game.m_BlueColorBtn.SimulateClick(), 300));
-		Assert.True(Harness.RunUntil(() => game.m_ComBtn.SimulateClick(), 300));
+		Harness.RunUntil(() => false, 40);
+		Assert.True(game.m_BlueColorBtn.SimulateClick());
+		Assert.True(Harness.RunUntil(() => game == null || game.m_ComBtn.SimulateClick(), 300));
 		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is Result_Clear, 300));
 		var clear = (Result_Clear)UIManager.instance.NowUiBase();
 		Assert.True(Harness.RunUntil(() => clear.m_Btn_Ok.SimulateClick(), 300));
@@ -206,7 +219,9 @@ public class JobsBattleTests
 		var result = Assert.IsType<Result_Sweep>(UIManager.instance.NowUiBase());
 		Assert.Equal(wtBell - need, Harness.Record.WtBell);
 		Assert.Equal(Harness.Record.WtBell, UserMain.instance.playerPoint(MoneyType.WtBell));
-		Assert.Equal(gold + 100, Harness.Record.Gold);
+		// A run is a 3-star clear: stage 67's row drops gold only (its recommended power a star).
+		int runGold = TableDataManager.instance.get_StageTableData(67).recommendBattlePoint * 3;
+		Assert.Equal(gold + runGold, Harness.Record.Gold);
 		Assert.Equal(Harness.Record.Gold, UserMain.instance.playerPoint(MoneyType.Gold));
 		Assert.Single(Object.FindObjectsOfType<SweepListItem>());
 		Assert.True(Harness.RunUntil(() => result.m_OkBtn.gameObject.activeSelf, 600));
@@ -220,7 +235,7 @@ public class JobsBattleTests
 		Assert.Equal(string.Format(TextData.StageUIText[32], runs), info.m_SweepBtnCount.Text);
 		Assert.True(info.m_Sweep10.SimulateClick());
 		Assert.True(Harness.RunUntil(() => UserMain.instance.playerPoint(MoneyType.ClrTk) == tickets - 1 - runs, 300));
-		Assert.Equal((tickets - 1 - runs, wtBell - need * (1 + runs), gold + 100 * (1 + runs)), (Harness.Record.ClrTk, Harness.Record.WtBell, Harness.Record.Gold));
+		Assert.Equal((tickets - 1 - runs, wtBell - need * (1 + runs), gold + runGold * (1 + runs)), (Harness.Record.ClrTk, Harness.Record.WtBell, Harness.Record.Gold));
 		result = Assert.IsType<Result_Sweep>(UIManager.instance.NowUiBase());
 		Assert.True(Harness.RunUntil(() => result.m_OkBtn.gameObject.activeSelf, 600));
 		Assert.Equal(runs, Object.FindObjectsOfType<SweepListItem>().Length);

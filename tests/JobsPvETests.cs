@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Xunit;
 
 public class JobsPvETests
@@ -218,16 +219,13 @@ public class JobsPvETests
 	[Fact]
 	public void ElbaTowerBeatFloorOpenChestThenReset()
 	{
-		// Floor 1's team is the first other player on the server (a player made here if none):
-		// three heroes and two monsters at level 1, a full team of five as the party screen's
-		// rival slots expect. The player (level 25, its starting heroes chosen: the tutorial's
-		// choice, 1 << 17) has its three heroes at level 10.
+		// Floor 1's team is the first other player on the server (a player made here if none), its
+		// units filled up to the party screen's five rival slots by the server. The player (level
+		// 25, its starting heroes chosen: the tutorial's choice, 1 << 17) has its three heroes at level 10.
 		Harness.ToLobby();
 		Harness.ToLobby();
 		GameServer.Player first = null;
 		for (long id = 10001; id < Harness.Record.UserID && first == null; id++) first = Harness.s_web.FindPlayer(id);
-		first.Units.Clear();
-		foreach (int id in new[] { 1, 2, 3, 128, 129 }) first.Units[id] = new GameServer.OwnedUnit { MonIdx = id };
 		foreach (var u in Harness.Record.Units.Values) u.MonLv = 10;
 		Harness.Record.Level = 25;
 		Harness.Restart(true);
@@ -251,6 +249,8 @@ public class JobsPvETests
 		var setParty = Assert.IsType<UI_ElbaEnterSetParty2>(UIManager.instance.NowUiBase());
 		Assert.Equal(first.NickName, setParty.m_RivalName.text);
 		Harness.RunUntil(() => false, 1);
+		Assert.Equal(5, setParty.m_aRivalPartyList.Count(r => r.unitIconObj?.m_Data != null));
+		Assert.Equal(first.Units.Keys.Take(5), ((ElbaMonsterData)em.elbaDataList[0]).monsterDataList.Take(System.Math.Min(5, first.Units.Count)).Select(u => u.unitTableID));
 		foreach (var icon in setParty.m_List.GetComponentsInChildren<ElbaUnitIconObj>()) icon.unitIconObj.m_UnitIconObj.SimulateClick();
 		Assert.Equal(3, setParty.partyUnitTableList.Count);
 		setParty.m_Btn_Start.SimulateClick();
@@ -486,21 +486,21 @@ public class JobsPvETests
 		// The town alarm is the earliest end of a working room.
 		Assert.Equal(room.townData.startTime.AddHours(3), TownManager.instance.townCheckTime);
 
-		// Three hours on (moved back on the record, with a minute to spare), the town opened again shows the room done;
-		// collecting pays 100 gold a hero an hour.
-		Harness.Record.Town[1].Start = Harness.Record.Town[1].Start.AddHours(-3).AddMinutes(-1);
-		UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick();
-		// Back in the lobby, any first-entry offer still due opens; the player backs out of it.
-		Harness.BackToLobby();
-		Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
+		// Three hours on (the server's clock runs 3 h 1 min ahead; the player comes back and the login
+		// takes its time), the town shows the room done; collecting pays 100 gold a hero an hour.
+		Harness.s_web.ClockAhead = System.TimeSpan.FromMinutes(181);
+		try { Harness.Restart(true); }
+		finally { Harness.s_web.ClockAhead = System.TimeSpan.Zero; }
 		town = OpenTown();
 		room = town.m_TownRoomObjArr[1];
 		Assert.True(room.bMake);
 		Assert.True(room.m_EndTimeText.gameObject.activeSelf);
 		Assert.True(Harness.RunUntil(() => room.m_ComObj.activeSelf, 10));
 		long gold = UserMain.instance.playerPoint(MoneyType.Gold);
-		room.m_MakeComBtn.SimulateClick();
-		Settle();
+		// Collected on the server's own clock.
+		Harness.s_web.ClockAhead = System.TimeSpan.FromMinutes(181);
+		try { room.m_MakeComBtn.SimulateClick(); Settle(); }
+		finally { Harness.s_web.ClockAhead = System.TimeSpan.Zero; }
 		PopUpManager.instance.getLastPopUp().TouchOkButton();
 		Assert.Equal(gold + 300, UserMain.instance.playerPoint(MoneyType.Gold));
 		Assert.Equal(Harness.Record.Gold, UserMain.instance.playerPoint(MoneyType.Gold));

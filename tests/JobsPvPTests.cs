@@ -59,7 +59,11 @@ public class JobsPvPTests
 		var rec = ToLobbyAt(20);
 		Gate<RankBattle_Select>(DungeonMapType.RankBattle).BtnRank5Enter.SimulateClick();
 		var main = Now<RankBattle_Main>();
-		Assert.Equal("3", main.m_RankingPoint.text);
+		// A new record takes the next free rank, after the stored teams (1 to 3) and the players before it.
+		int rank = rec.RkNum;
+		Assert.True(rank > 3);
+		Assert.Equal(rank.ToString(), main.m_RankingPoint.text);
+		long gems = rec.GoBell;
 
 		// Challenge Rival1 (rank 1) with heroes 1 and 2: the party is saved, an entry is spent.
 		var item = main.GetComponentsInChildren<RankBattle_RivalListItem>().First(i => i.userData.NkNm == "Rival1");
@@ -72,12 +76,17 @@ public class JobsPvPTests
 		Assert.Equal(new List<int> { 1, 2 }, rec.Parties[0][0].OrderBy(i => i).ToList());
 		Assert.Equal(4, rec.DayRkCnt);
 
-		// The win takes Rival1's rank 1; he drops to 3.
+		// The win takes Rival1's rank 1; he drops to the player's. Rank 1's table row gives its gems
+		// (to the record) and activity points.
 		Assert.Equal(UI_InfoType.RankBattle_Win, result.uiInfoType);
-		Assert.Equal(string.Format(TextData.StatInfoText[14], 1, 2), result.m_getExp.text);
+		Assert.Equal(string.Format(TextData.StatInfoText[14], 1, rank - 1), result.m_getExp.text);
 		Assert.Equal(1, rec.RkNum);
-		Assert.Equal(3, Harness.s_web.FindRival(90001).RkNum);
-		Assert.Equal(new List<object> { 1, 1, 2, 90001L, "Rival1" }, ((List<object>)rec.RkHis[0]).Take(5));
+		Assert.Equal(rank, Harness.s_web.FindRival(90001).RkNum);
+		var row = TableDataManager.instance.getUserBattleTable(1);
+		Assert.Equal((gems + row.GoBell, row.GoBell), (rec.GoBell, RankBattleManager.instance.m_nRewardGoBell));
+		Assert.Equal((long)row.ActPw, rec.PvpActPw);
+		Assert.Equal(rec.PvpActPw, UserMain.instance.playerPoint(MoneyType.ActPw));
+		Assert.Equal(new List<object> { 1, 1, rank - 1, 90001L, "Rival1" }, ((List<object>)rec.RkHis[0]).Take(5));
 	}
 
 	[Fact]

@@ -12,7 +12,7 @@ namespace GameServer
 		public int StartedStage;
 		public List<int> StageParty = new List<int>();
 		public int ClrTk = 10;
-		public int GambleGold;
+		public int GambleGold, GambleMax;
 		// The posted help request (ReqIdx 0: none); ReqFlg 1 once it is cleared.
 		public int ReqIdx, ReqStg, ReqFlg;
 		public DateTime ReqEnd;
@@ -20,7 +20,7 @@ namespace GameServer
 
 	public partial class WebServer
 	{
-		const int StageMoneyGold = 3, StageMoneyWtBell = 8;
+		const int StageMoneyGold = 3, StageMoneyWtBell = 8, StageMoneyClrTk = 26;
 
 		object answerBattle(string name, Dictionary<string, object> req, Player p)
 		{
@@ -71,14 +71,16 @@ namespace GameServer
 							mons.Add(new Dictionary<string, object> { { "MonIdx", u.MonIdx }, { "MonExp", u.MonExp }, { "MonLv", u.MonLv } });
 						}
 						r["MonLst"] = mons;
-						p.Gold += 100 * stars;
-						r["Goods"] = new List<object> { new List<object> { StageMoneyGold, p.Gold } };
-						// A boss stage's (type column, low 2 bits = 1) boss drops gold, staked in the
-						// double-up card game (Result_Gamble); MaxRdCho 3 lets the first pick win and the second lose.
+						int gold = stageDrops(p, row, stars, new Dictionary<string, object>(), r);
+						// A boss stage's (type column, low 2 bits = 1) boss drops the stage's gold again, staked
+						// in the double-up card game (Result_Gamble). The server draws each pick (even odds, at
+						// most three): MaxRdCho 2^wins lets the picks up to the first loss win.
 						if ((Convert.ToInt32(row[1]) & 3) == 1)
 						{
-							p.GambleGold = 100 * stars;
-							r["RdChoCheck"] = true; r["MaxRdCho"] = 3; r["RdChoList"] = "";
+							int wins = 0;
+							while (wins < 3 && m_rand.Next(2) == 1) wins++;
+							p.GambleGold = gold; p.GambleMax = 1 << wins;
+							r["RdChoCheck"] = true; r["MaxRdCho"] = p.GambleMax; r["RdChoList"] = "";
 							r["BossDrop"] = new Dictionary<string, object> { { "DrGoBell", p.GambleGold } };
 						}
 					}
@@ -98,13 +100,16 @@ namespace GameServer
 					// Each run uses an entry of the stage, as a clear does.
 					for (int i = 0; i < cnt; i++) pveStageCleared(p, stg);
 					List<object> runs = new List<object>();
+					r = ok();
 					for (int i = 0; i < cnt; i++)
 					{
-						p.Exp += need * 10; p.Gold += 100;
-						// A run's drops: gold, and no clear ticket from the altar's draw.
-						runs.Add(new Dictionary<string, object> { { "DrGo", 100 }, { "ClrTk", 0 } });
+						p.Exp += need * 10;
+						// A run's drops: a 3-star clear's, each listed in its row.
+						Dictionary<string, object> run = new Dictionary<string, object>();
+						stageDrops(p, row, stars, run, r);
+						runs.Add(run);
 					}
-					r = ok(); r["ClkList"] = runs; r["Goods"] = new List<object> { new List<object> { StageMoneyGold, p.Gold } };
+					r["ClkList"] = runs; r["Goods"] = new List<object> { new List<object> { StageMoneyGold, p.Gold }, new List<object> { StageMoneyClrTk, p.ClrTk } };
 					r["UserInfo"] = new Dictionary<string, object> { { "UserLv", p.Level }, { "UserExp", p.Exp }, { "WtBell", p.WtBell }, { "Gold", p.Gold }, { "ClrTk", p.ClrTk } };
 					return r;
 				}
@@ -158,8 +163,8 @@ namespace GameServer
 				}
 				case "RdCho":
 				{
-					// The cards are drawn on the client; it claims the clear bonus times 2^wins (0 after a loss), once.
-					long mult = Math.Clamp(num(req, "RdChoCnt"), 0, 8);
+					// The client claims the clear bonus times 2^wins (0 after a loss), once, up to the drawn MaxRdCho.
+					long mult = Math.Clamp(num(req, "RdChoCnt"), 0, p.GambleMax);
 					p.Gold += p.GambleGold * mult;
 					p.GambleGold = 0;
 					r = ok(); r["Goods"] = new List<object> { new List<object> { StageMoneyGold, p.Gold } };
@@ -170,6 +175,47 @@ namespace GameServer
 		}
 
 		static int s_reqIdx;
+
+		/// <summary>
+		/// A clear's drops by the stage row: its drop list (column 9) names the kinds. Gold: the
+		/// stage's recommended power (column 4) a star; soul stones (28, of a unit held), unit
+		/// materials (29), equipment materials (30) and other items (35): one drawn from the row's
+		/// column of that kind (12, 10, 11, 13); a clear ticket (26): drawn, one in two. The run's row
+		/// gets each drop (DrGo, ClrTk, {index: count}); the answer each new total. Returns the gold.
+		/// </summary>
+		int stageDrops(Player p, List<object> row, int stars, Dictionary<string, object> run, Dictionary<string, object> r)
+		{
+			// A list column is a JSON array or the zero text.
+			Func<int, List<object>> list = c => Json.Read(row[c].ToString()) as List<object> ?? new List<object>();
+			List<object> kinds = list(9);
+			int gold = kinds.Contains((long)StageMoneyGold) ? Convert.ToInt32(row[4]) * stars : 0;
+			p.Gold += gold;
+			run["DrGo"] = gold;
+			r["Goods"] = new List<object> { new List<object> { StageMoneyGold, p.Gold } };
+			foreach (object k in kinds)
+			{
+				int kind = Convert.ToInt32(k), col = kind == 28 ? 12 : kind == 29 ? 10 : kind == 30 ? 11 : kind == 35 ? 13 : 0;
+				if (kind == StageMoneyClrTk) { int t = m_rand.Next(2); p.ClrTk += t; run["ClrTk"] = t; }
+				if (col == 0) continue;
+				List<int> ids = new List<int>();
+				foreach (object m in list(col)) if (Convert.ToInt32(m) != 0) ids.Add(Convert.ToInt32(m));
+				if (kind == 28) ids.RemoveAll(id => !p.Units.ContainsKey(id));
+				if (ids.Count == 0) continue;
+				int idx = ids[m_rand.Next(ids.Count)], total;
+				if (kind == 28) total = ++p.Units[idx].SoStn;
+				else
+				{
+					Dictionary<int, int> bag = kind == 29 ? p.PmtMtr : kind == 30 ? p.UpMtr : p.EtcIt;
+					bag.TryGetValue(idx, out total);
+					bag[idx] = ++total;
+				}
+				string key = kind == 28 ? "SoStn" : kind == 29 ? "PmtMtrLst" : kind == 30 ? "UpMtrLst" : "EtcItLst";
+				run[key] = new Dictionary<string, object> { { idx.ToString(), 1 } };
+				if (!r.ContainsKey(key)) r[key] = new List<object>();
+				((List<object>)r[key]).Add(new List<object> { idx, total });
+			}
+			return gold;
+		}
 
 		Dictionary<string, object> myRequest(Player p)
 		{

@@ -277,7 +277,7 @@ namespace GameServer
 					int idx = (int)num(req, "AlbaIdx"), kind = (int)num(req, "AlbaKind"), hour = (int)num(req, "AlbaHour");
 					if (pveTownSlots(p, idx) < 1 || kind < 1 || kind > 4 || (hour != 1 && hour != 3 && hour != 6)) return rc(2);
 					if (p.Town.ContainsKey(idx)) return rc(3);
-					TownRoom room = new TownRoom { Kind = kind, Hour = hour, Start = DateTime.Now };
+					TownRoom room = new TownRoom { Kind = kind, Hour = hour, Start = DateTime.Now + ClockAhead };
 					if (req.TryGetValue("MonLst", out object mons) && mons is List<object> ml)
 						foreach (object m in ml) room.Mons.Add(Convert.ToInt32(m));
 					if (room.Mons.Count == 0 || room.Mons.Count > pveTownSlots(p, idx)) return rc(4);
@@ -289,7 +289,7 @@ namespace GameServer
 				{
 					int idx = (int)num(req, "AlbaIdx");
 					TownRoom room;
-					if (!p.Town.TryGetValue(idx, out room) || DateTime.Now < room.Start.AddHours(room.Hour)) return rc(2);
+					if (!p.Town.TryGetValue(idx, out room) || DateTime.Now + ClockAhead < room.Start.AddHours(room.Hour)) return rc(2);
 					p.Town.Remove(idx);
 					// Gold mine: 100 gold a hero an hour; exp and enchant mines: item 1 or 2 a hero an hour.
 					int made = room.Hour * room.Mons.Count;
@@ -452,16 +452,20 @@ namespace GameServer
 		/// </summary>
 		Dictionary<string, object> pveElba(Player p)
 		{
-			List<Player> rivals = new List<Player>();
-			foreach (Player o in m_players.Values) if (o != p) rivals.Add(o);
+			// The other players by id, then the stored rival teams.
+			List<Player> rivals = this.rivals(p);
 			rivals.Sort((a, b) => a.UserID.CompareTo(b.UserID));
-			if (rivals.Count == 0) rivals.Add(p);
 			List<object> lst = new List<object>(), fresh = new List<object>();
 			for (int i = 1; i <= PvEElbaFloors; i++)
 			{
 				Player rival = rivals[(i - 1) % rivals.Count];
-				List<object> team = monList(rival);
-				if (team.Count > 5) team = team.GetRange(0, 5);
+				// The party screen reads five rival slots: the floor's rival's units, filled up with the
+				// next rivals' (other kinds first, then repeats).
+				List<object> pool = new List<object>(), team = new List<object>();
+				for (int j = 0; j < rivals.Count; j++) pool.AddRange(monList(rivals[(i - 1 + j) % rivals.Count]));
+				foreach (object u in pool)
+					if (team.Count < 5 && !team.Exists(t => Convert.ToInt32(((Dictionary<string, object>)t)["MonIdx"]) == Convert.ToInt32(((Dictionary<string, object>)u)["MonIdx"]))) team.Add(u);
+				for (int k = 0; team.Count < 5 && pool.Count > 0; k++) team.Add(pool[k % pool.Count]);
 				// The next floor's team at full HP (seven cooldowns, then HP of 10000), until a fight leaves it hurt.
 				if (i == pveElbaNext(p))
 					foreach (object u in team) fresh.Add(new List<object> { 0, 0, 0, 0, 0, 0, 0, 10000 });

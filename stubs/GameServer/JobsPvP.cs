@@ -8,7 +8,8 @@ namespace GameServer
 {
 	public partial class Player
 	{
-		public int RkNum = 3, DayRkCnt = 5, FreeRsCnt = 1, TopRkIdx = 100, PvpActPw, PtnNum;
+		// RkNum 0: not ranked yet; the record takes the next free rank when ranks are first read.
+		public int RkNum, DayRkCnt = 5, FreeRsCnt = 1, TopRkIdx = 100, PvpActPw, PtnNum;
 		public long RkPartner;
 		public List<object> RkHis = new List<object>();
 		public int Rk15P = 1000, Rk15Cnt = 5, Rs15RkCnt = 1;
@@ -41,7 +42,11 @@ namespace GameServer
 						Units = new Dictionary<int, OwnedUnit> { { 1, new OwnedUnit { MonIdx = 1, MonLv = i } }, { 2, new OwnedUnit { MonIdx = 2, MonLv = i } }, { 3, new OwnedUnit { MonIdx = 3, MonLv = i } } } });
 			}
 			List<Player> lst = new List<Player>();
-			foreach (Player o in m_players.Values) if (o != p) lst.Add(o);
+			foreach (Player o in m_players.Values.OrderBy(o => o.UserID))
+			{
+				if (o.RkNum == 0) o.RkNum = 1 + Math.Max(m_rivals.Max(x => x.RkNum), m_players.Values.Max(x => x.RkNum));
+				if (o != p) lst.Add(o);
+			}
 			lst.AddRange(m_rivals);
 			return lst;
 		}
@@ -263,6 +268,7 @@ namespace GameServer
 			switch (name)
 			{
 				case "Enter":
+					rivals(p);
 					r = ok();
 					r["RkNum"] = p.RkNum; r["FreeRsCnt"] = p.FreeRsCnt; r["TopRkIdx"] = p.TopRkIdx;
 					r["RkRsTm"] = time(DateTime.Today); r["DayRkCnt"] = p.DayRkCnt; r["PtnRkInfos"] = rankRows(p);
@@ -286,8 +292,14 @@ namespace GameServer
 					int before = p.RkNum;
 					// A win over a better-ranked rival swaps the two ranks.
 					if (win && o.RkNum < p.RkNum) { p.RkNum = o.RkNum; o.RkNum = before; }
-					int gobell = win ? 10 : 2;
-					p.PvpActPw += win ? 10 : 5;
+					// The rank table's row for the rank now held (the last row below it for a rank past
+					// the table): a win takes its gems and activity points, a loss a fifth and a half.
+					List<object> row = null;
+					foreach (object o2 in (List<object>)table(30)["Rows"])
+						if (Convert.ToInt32(((List<object>)o2)[0]) <= p.RkNum) row = (List<object>)o2;
+					int gobell = row == null ? 0 : Convert.ToInt32(row[3]) / (win ? 1 : 5);
+					p.GoBell += gobell;
+					p.PvpActPw += row == null ? 0 : Convert.ToInt32(row[5]) / (win ? 1 : 2);
 					p.TopRkIdx = Math.Min(p.TopRkIdx, p.RkNum);
 					p.RkHis.Insert(0, new List<object> { p.RkHis.Count + 1, win ? 1 : 0, before - p.RkNum, o.UserID, o.NickName, time(DateTime.Now) });
 					p.RkPartner = 0;
