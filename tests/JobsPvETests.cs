@@ -9,20 +9,14 @@ public class JobsPvETests
 	[Fact]
 	public void CaptureStageShowsEntriesAndResetsThemForGems()
 	{
-		// A guild member with world 1 cleared (stars on its last stage): the world map's capture tab
-		// and its first stage.
+		// A guild member with world 1 cleared (stars on its last stage), heroes at level 30: the world
+		// map's capture tab and its first stage.
 		Harness.ToLobby();
 		Harness.s_web.FoundGuild(Harness.Record, "Holders");
 		Harness.Record.StageStars[67] = 3;
+		foreach (var u in Harness.Record.Units.Values) u.MonLv = 30;
 		Harness.Restart(true);
-		Assert.True(Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase()).m_StoryBtn.SimulateClick());
-		Settle();
-		Assert.True(Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase()).m_CaptureStageBtn.SimulateClick());
-		Settle();
-		var icon = System.Array.Find(UnityEngine.Object.FindObjectOfType<WorldObj>().aStageObj, o => o != null && o.m_nStageIndex == 32833);
-		Assert.True((icon.m_NormalStageBtn != null ? icon.m_NormalStageBtn : icon.m_BossStageBtn).SimulateClick());
-		Settle();
-		var ui = Assert.IsType<UI_CaptureStgInfo>(UIManager.instance.NowUiBase());
+		var ui = CaptureStageInfo();
 		Assert.Equal("Stage 32833", ui.m_TitleText.text);
 		Assert.Equal(DefineClass.MAX_CAPTURECNT, GuildManager.instance.dayCaptureCtn);
 		Assert.False(ui.m_ResetPriceObj.activeSelf);
@@ -53,6 +47,33 @@ public class JobsPvETests
 		Assert.Equal("Stage 32833", stage.m_StageTitle.text);
 		stage.m_StageStart.SimulateClick();
 		StartStageWithFirstHero(DungeonType.CaptureDungeon);
+
+		// The clear makes the player's guild the world's holder: after the next login the screen
+		// shows it, its income (a black coin a clear) and the guild first in the week's ranking.
+		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is Result_Clear, 6000), "" + BattleManager.instance.battleState);
+		Harness.Restart(true);
+		ui = CaptureStageInfo();
+		Assert.True(ui.m_CaptureGuildObj.activeSelf);
+		Assert.Equal(("Holders", "1"), (ui.m_CaptureGuildName.text, ui.m_IncomBlkNumText.text));
+		// The guild's own row and its ranking row: rank 1, one clear.
+		var rows = ui.GetComponentsInChildren<CaptureGuildRnkListItem>(true);
+		Assert.Equal(2, rows.Length);
+		Assert.All(rows, r => Assert.Equal(("1", "Holders", "1"), (r.m_RankText.text, r.m_GuildNameText.text, r.m_EnterCountText.text)));
+	}
+
+	/// <summary>
+	/// From the lobby: Story, the world map's capture tab, world 1's capture stage (32833).
+	/// </summary>
+	static UI_CaptureStgInfo CaptureStageInfo()
+	{
+		Assert.True(Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase()).m_StoryBtn.SimulateClick());
+		Settle();
+		Assert.True(Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase()).m_CaptureStageBtn.SimulateClick());
+		Settle();
+		var icon = System.Array.Find(UnityEngine.Object.FindObjectOfType<WorldObj>().aStageObj, o => o != null && o.m_nStageIndex == 32833);
+		Assert.True((icon.m_NormalStageBtn != null ? icon.m_NormalStageBtn : icon.m_BossStageBtn).SimulateClick());
+		Settle();
+		return Assert.IsType<UI_CaptureStgInfo>(UIManager.instance.NowUiBase());
 	}
 
 	[Fact]
@@ -219,13 +240,16 @@ public class JobsPvETests
 	[Fact]
 	public void ElbaTowerBeatFloorOpenChestThenReset()
 	{
-		// Floor 1's team is the first other player on the server (a player made here if none), its
-		// units filled up to the party screen's five rival slots by the server. The player (level
-		// 25, its starting heroes chosen: the tutorial's choice, 1 << 17) has its three heroes at level 10.
+		// Floor 1's team is the first other player on the server (a player made here if none) with
+		// three heroes at level 1, repeated by the server to fill the party screen's five rival slots.
+		// The player (level 25, its starting heroes chosen: the tutorial's choice, 1 << 17) has its
+		// three heroes at level 10.
 		Harness.ToLobby();
 		Harness.ToLobby();
 		GameServer.Player first = null;
 		for (long id = 10001; id < Harness.Record.UserID && first == null; id++) first = Harness.s_web.FindPlayer(id);
+		first.Units.Clear();
+		foreach (int id in new[] { 1, 2, 3 }) first.Units[id] = new GameServer.OwnedUnit { MonIdx = id };
 		foreach (var u in Harness.Record.Units.Values) u.MonLv = 10;
 		Harness.Record.Level = 25;
 		Harness.Restart(true);
@@ -250,7 +274,7 @@ public class JobsPvETests
 		Assert.Equal(first.NickName, setParty.m_RivalName.text);
 		Harness.RunUntil(() => false, 1);
 		Assert.Equal(5, setParty.m_aRivalPartyList.Count(r => r.unitIconObj?.m_Data != null));
-		Assert.Equal(first.Units.Keys.Take(5), ((ElbaMonsterData)em.elbaDataList[0]).monsterDataList.Take(System.Math.Min(5, first.Units.Count)).Select(u => u.unitTableID));
+		Assert.Equal(new[] { 1, 2, 3, 1, 2 }, ((ElbaMonsterData)em.elbaDataList[0]).monsterDataList.Select(u => u.unitTableID));
 		foreach (var icon in setParty.m_List.GetComponentsInChildren<ElbaUnitIconObj>()) icon.unitIconObj.m_UnitIconObj.SimulateClick();
 		Assert.Equal(3, setParty.partyUnitTableList.Count);
 		setParty.m_Btn_Start.SimulateClick();

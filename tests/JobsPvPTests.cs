@@ -59,9 +59,10 @@ public class JobsPvPTests
 		var rec = ToLobbyAt(20);
 		Gate<RankBattle_Select>(DungeonMapType.RankBattle).BtnRank5Enter.SimulateClick();
 		var main = Now<RankBattle_Main>();
-		// A new record takes the next free rank, after the stored teams (1 to 3) and the players before it.
+		// A new record takes the next free rank, after the stored teams (1 to 3) and the players before
+		// it, within the rank table's rows (the screen shows the row of the rank held).
 		int rank = rec.RkNum;
-		Assert.True(rank > 3);
+		Assert.InRange(rank, 3, TableDataManager.instance.Lst_UserBattleRankerTable.Max(t => t.RkNum));
 		Assert.Equal(rank.ToString(), main.m_RankingPoint.text);
 		long gems = rec.GoBell;
 

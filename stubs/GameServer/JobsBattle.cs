@@ -190,7 +190,7 @@ namespace GameServer
 			List<object> kinds = list(9);
 			int gold = kinds.Contains((long)StageMoneyGold) ? Convert.ToInt32(row[4]) * stars : 0;
 			p.Gold += gold;
-			run["DrGo"] = gold;
+			run["DrGo"] = gold; run["ClrTk"] = 0;
 			r["Goods"] = new List<object> { new List<object> { StageMoneyGold, p.Gold } };
 			foreach (object k in kinds)
 			{

@@ -46,12 +46,21 @@ namespace GameServer
 			switch (name)
 			{
 				case "OcptRkLst":
+				{
+					// The world's guilds by their capture clears; the holder's income is a black coin a clear.
+					int world = (int)num(req, "WrdIdx"), holder;
+					m_ocptHolder.TryGetValue(world, out holder);
+					List<KeyValuePair<int, int>> order = pveOcptOrder(world);
+					List<object> rows = new List<object>();
+					foreach (KeyValuePair<int, int> kv in order) rows.Add(new List<object> { rows.Count + 1, kv.Key, kv.Value, guild(kv.Key).Name });
+					int mine = order.FindIndex(kv => kv.Key == p.GuildIdx);
 					r = ok();
-					r["OcptGudIdx"] = 0; r["AdBlkCo"] = 0;
-					r["MyOcptRkVw"] = p.OcptClrCnt > 0 ? 1 : 0; r["MyStgClrCnt"] = p.OcptClrCnt;
+					r["OcptGudIdx"] = holder; r["AdBlkCo"] = order.Find(kv => kv.Key == holder).Value;
+					r["MyOcptRkVw"] = mine + 1; r["MyStgClrCnt"] = mine < 0 ? 0 : order[mine].Value;
 					r["OcptCnt"] = p.OcptCnt; r["RsOcptCnt"] = p.RsOcptCnt;
-					r["OcptRkLst"] = dataList(); r["LastOcptRkLst"] = dataList();
+					r["OcptRkLst"] = new Dictionary<string, object> { { "Data", rows } }; r["LastOcptRkLst"] = dataList();
 					return r;
+				}
 				case "RsOcptCnt":
 				{
 					if (p.RsOcptCnt <= 0) return rc(2);
@@ -459,13 +468,11 @@ namespace GameServer
 			for (int i = 1; i <= PvEElbaFloors; i++)
 			{
 				Player rival = rivals[(i - 1) % rivals.Count];
-				// The party screen reads five rival slots: the floor's rival's units, filled up with the
-				// next rivals' (other kinds first, then repeats).
-				List<object> pool = new List<object>(), team = new List<object>();
-				for (int j = 0; j < rivals.Count; j++) pool.AddRange(monList(rivals[(i - 1 + j) % rivals.Count]));
-				foreach (object u in pool)
-					if (team.Count < 5 && !team.Exists(t => Convert.ToInt32(((Dictionary<string, object>)t)["MonIdx"]) == Convert.ToInt32(((Dictionary<string, object>)u)["MonIdx"]))) team.Add(u);
-				for (int k = 0; team.Count < 5 && pool.Count > 0; k++) team.Add(pool[k % pool.Count]);
+				// The party screen reads five rival slots: the floor's rival's units (the next rival's if
+				// it has none), repeated in order to fill the five.
+				List<object> pool = monList(rival), team = new List<object>();
+				for (int j = 1; pool.Count == 0 && j < rivals.Count; j++) pool = monList(rivals[(i - 1 + j) % rivals.Count]);
+				for (int k = 0; k < 5 && pool.Count > 0; k++) team.Add(pool[k % pool.Count]);
 				// The next floor's team at full HP (seven cooldowns, then HP of 10000), until a fight leaves it hurt.
 				if (i == pveElbaNext(p))
 					foreach (object u in team) fresh.Add(new List<object> { 0, 0, 0, 0, 0, 0, 0, 10000 });
@@ -515,9 +522,47 @@ namespace GameServer
 		{
 			pveDaily(p);
 			int type = stg >> 12;
-			if (type == 8) { p.OcptCnt = Math.Max(0, p.OcptCnt - 1); p.OcptClrCnt++; }
+			if (type == 8)
+			{
+				p.OcptCnt = Math.Max(0, p.OcptCnt - 1); p.OcptClrCnt++;
+				// A guild's capture clear makes it the world's holder and counts for its ranking.
+				if (p.GuildIdx != 0)
+				{
+					int world = stg & ~63, n;
+					m_ocptHolder[world] = p.GuildIdx;
+					if (!m_ocptClears.ContainsKey(world)) m_ocptClears[world] = new Dictionary<int, int>();
+					m_ocptClears[world].TryGetValue(p.GuildIdx, out n);
+					m_ocptClears[world][p.GuildIdx] = n + 1;
+				}
+			}
 			else if (type == PvEElite || type == PvETribe) { int n; p.StgEnter.TryGetValue(stg, out n); p.StgEnter[stg] = n + 1; }
 			else if (type == 2 || type == 3 || type == 5) p.DgnCnt[pveDgnKey(stg)] = Math.Max(0, pveDgnCnt(p, stg) - 1);
+		}
+
+		// Capture worlds: each guild's clears by world index, and the world's holder guild.
+		readonly Dictionary<int, Dictionary<int, int>> m_ocptClears = new Dictionary<int, Dictionary<int, int>>();
+		readonly Dictionary<int, int> m_ocptHolder = new Dictionary<int, int>();
+
+		/// <summary>
+		/// A capture world's guilds (index, clears), most clears first.
+		/// </summary>
+		List<KeyValuePair<int, int>> pveOcptOrder(int world)
+		{
+			List<KeyValuePair<int, int>> order = new List<KeyValuePair<int, int>>();
+			if (m_ocptClears.ContainsKey(world)) order.AddRange(m_ocptClears[world]);
+			order.Sort((a, b) => b.Value.CompareTo(a.Value));
+			return order;
+		}
+
+		/// <summary>
+		/// GetOcptGud's holder list: [world index, guild index, its clears there, guild name] a held world.
+		/// </summary>
+		Dictionary<string, object> pveOcptHolders()
+		{
+			List<object> rows = new List<object>();
+			foreach (KeyValuePair<int, int> kv in m_ocptHolder)
+				rows.Add(new List<object> { kv.Key, kv.Value, m_ocptClears[kv.Key][kv.Value], guild(kv.Value).Name });
+			return new Dictionary<string, object> { { "Data", rows } };
 		}
 
 		/// <summary>

@@ -8,7 +8,7 @@ namespace GameServer
 {
 	public partial class Player
 	{
-		// RkNum 0: not ranked yet; the record takes the next free rank when ranks are first read.
+		// RkNum 0: not ranked yet; the record takes the next free rank (within the rank table) when ranks are first read.
 		public int RkNum, DayRkCnt = 5, FreeRsCnt = 1, TopRkIdx = 100, PvpActPw, PtnNum;
 		public long RkPartner;
 		public List<object> RkHis = new List<object>();
@@ -44,7 +44,9 @@ namespace GameServer
 			List<Player> lst = new List<Player>();
 			foreach (Player o in m_players.Values.OrderBy(o => o.UserID))
 			{
-				if (o.RkNum == 0) o.RkNum = 1 + Math.Max(m_rivals.Max(x => x.RkNum), m_players.Values.Max(x => x.RkNum));
+				// The screen reads the rank table's row of the rank held: past its last row, ranks share that one.
+				if (o.RkNum == 0) o.RkNum = Math.Min(((List<object>)table(30)["Rows"]).Max(x => Convert.ToInt32(((List<object>)x)[0])),
+					1 + Math.Max(m_rivals.Max(x => x.RkNum), m_players.Values.Max(x => x.RkNum)));
 				if (o != p) lst.Add(o);
 			}
 			lst.AddRange(m_rivals);

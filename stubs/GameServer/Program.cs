@@ -324,7 +324,7 @@ namespace GameServer
 					r["ComStgLst"] = p.StageStars.Select(st => (object)new List<object> { st.Key, st.Value }).ToList(); r["EnterStgLst"] = pveStageCounts(p, p.StgEnter);
 					r["RstStgLst"] = pveStageCounts(p, p.StgEnterRs); r["GetBnsLst"] = new List<object>();
 					return r;
-				case "GetOcptGud": r = ok(); r["LastOcptGudLst"] = dataList(); r["OcptRkRwdTm"] = time(DateTime.Today); return r;
+				case "GetOcptGud": r = ok(); r["LastOcptGudLst"] = pveOcptHolders(); r["OcptRkRwdTm"] = time(DateTime.Today); return r;
 			}
 
 			p = sessionPlayer(req);
