@@ -241,10 +241,18 @@ public class JobsPvPTests
 		var main = Now<RealRaidMainUI>();
 		Assert.True(Harness.RunUntil(() => NetSockets.instance.Check_RaidConnect(), 600));
 
-		// A private room on the socket: the player is its master in a room of one and picks hero 1.
+		// The second raid (its row: entry level 20, world 2); a private room on the socket: the player
+		// is its master in a room of one and picks hero 1. The room's boss is world 2's RealRaidBoss of
+		// the unit table, with 2000 HP a level of the raid's entry level.
+		var raid = main.GetComponentsInChildren<RealRaidBossListItem>()[1];
+		raid.m_BtnSelect.SimulateClick();
 		main.m_RoomMakeBtn.SimulateClick();
 		var room = Now<RealRaidEnterUI>();
 		Assert.True(Harness.RunUntil(() => RaidManager.instance.ConnectCount == 1, 600));
+		var bosses = TableDataManager.instance.Dic_UnitTable.Values.Where(u => u.monGroupType == MonGroupType.RealRaidBoss).ToList();
+		Assert.Equal(raid.realRaidTableData.index, RaidManager.instance.RaidStageIndex);
+		Assert.Equal((bosses[(raid.realRaidTableData.worldNum - 1) % bosses.Count].tableID, raid.realRaidTableData.enterUserLevel * 2000),
+			(RaidManager.instance.BossTableID, RaidManager.instance.BossMaxHp));
 		Assert.Equal(RaidManager.instance.RoomMasterIdx, RaidManager.instance.MyUnitIndex);
 		room.GetComponentsInChildren<RealRaidEnterListItem>()[RaidManager.instance.MyUnitIndex].m_UnitChangeBtn.SimulateClick();
 		var hero = Now<RealRaidHeroChangeUI>();
@@ -258,9 +266,11 @@ public class JobsPvPTests
 		var result = Fight<Result_RealRaidWin>(MainState.LoadRealRaid, UI_InfoType.InGameRealRaidUI);
 		Assert.Equal(4, rec.CbrFreCnt);
 		Assert.Equal(MonGroupType.RealRaidBoss, UnitManager.instance.monUnitList.Single().get_UnitTable().monGroupType);
+		Assert.Equal(RaidManager.instance.BossMaxHp, UnitManager.instance.monUnitList.Single().get_UnitData(StatType.MaxHp));
 		// The win's end request gives the raid row's team experience.
-		Assert.Equal(exp + 100, rec.Exp);
-		Assert.Equal(TextData.FormatText(TextData.StatInfoText[4], 100), result.m_GetTeamExpText.text);
+		int teamExp = raid.realRaidTableData.userExp;
+		Assert.Equal(exp + teamExp, rec.Exp);
+		Assert.Equal(TextData.FormatText(TextData.StatInfoText[4], teamExp), result.m_GetTeamExpText.text);
 	}
 
 	[Fact]

@@ -176,6 +176,31 @@ namespace GameServer
 
 		static int s_reqIdx;
 
+		const int RaidBossHpPerLevel = 2000;
+
+		/// <summary>
+		/// The live co-op raid's boss, for the socket's room packets: the raid's row (RealRaid table;
+		/// index = entry level << 4 + world) picks its world's RealRaidBoss of the unit table (monster
+		/// group 7, in table order), with RaidBossHpPerLevel HP a level of the raid's entry level.
+		/// </summary>
+		public (int unit, int hp) RealRaidBoss(int raidIdx)
+		{
+			lock (m_lock)
+			{
+				List<int> bosses = new List<int>();
+				foreach (object o in (List<object>)table(1)["Rows"])
+					if (Convert.ToInt32(((List<object>)o)[8]) == 7) bosses.Add(Convert.ToInt32(((List<object>)o)[0]));
+				foreach (object o in (List<object>)table(27)["Rows"])
+				{
+					// A row below type 3 starts with its type; the live PvP's row has none.
+					List<object> row = (List<object>)o;
+					int at = Convert.ToInt32(row[0]) < 3 ? 1 : 0, level = Convert.ToInt32(row[at]), world = Convert.ToInt32(row[at + 1]);
+					if ((level << 4) + world == raidIdx && bosses.Count > 0) return (bosses[(world - 1) % bosses.Count], level * RaidBossHpPerLevel);
+				}
+				return (0, 0);
+			}
+		}
+
 		/// <summary>
 		/// A clear's drops by the stage row: its drop list (column 9) names the kinds. Gold: the
 		/// stage's recommended power (column 4) a star; soul stones (28, of a unit held), unit

@@ -329,7 +329,7 @@ namespace GameServer
 					int sum = 0;
 					if (c.room == null || c.room.ended) break;
 					foreach (Client o in c.room.Members()) sum += o.damage;
-					if (sum >= RaidBossHP) { c.room.ended = true; toAll(c.room.Members(), new Packet(Kind.RAID_RESULT).B(1).Bytes()); }
+					if (sum >= Web.RealRaidBoss(c.room.raidIdx).hp) { c.room.ended = true; toAll(c.room.Members(), new Packet(Kind.RAID_RESULT).B(1).Bytes()); }
 					break;
 				}
 				case Kind.PVP_MATCH_JOIN:
@@ -453,16 +453,15 @@ namespace GameServer
 			c.Send(new Packet(Kind.PVP_GAME_RESULT).S(Json.Write(r)).Bytes());
 		}
 
-		const int RaidBossTableID = 134, RaidBossHP = 20000;
-
 		void sendRoom(Room room, Kind kind)
 		{
+			// The raid boss and its HP, from the raid's rows.
+			(int unit, int hp) boss = Web.RealRaidBoss(room.raidIdx);
 			for (int i = 0; i < room.slots.Length; i++)
 			{
 				Client to = room.slots[i];
 				if (to == null) continue;
-				// The raid boss: the unit table's RealRaidBoss (134) and its HP.
-				Packet p = new Packet(kind).B(room.state).I(room.raidIdx).I(RaidBossTableID).I(RaidBossHP).B((byte)room.master).B((byte)i).B((byte)room.slots.Length);
+				Packet p = new Packet(kind).B(room.state).I(room.raidIdx).I(boss.unit).I(boss.hp).B((byte)room.master).B((byte)i).B((byte)room.slots.Length);
 				foreach (Client o in room.slots)
 				{
 					p.Z(o != null);
