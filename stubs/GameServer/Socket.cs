@@ -73,6 +73,8 @@ namespace GameServer
 	class Room
 	{
 		public int raidIdx;
+		// The raid's boss (unit, HP) from its rows, read when the room is first sent.
+		public (int unit, int hp) boss;
 		public byte state = 1;		// GAME_RECRUIT
 		public bool pvp, ai, ended;
 		public Client[] slots = new Client[5];
@@ -329,7 +331,7 @@ namespace GameServer
 					int sum = 0;
 					if (c.room == null || c.room.ended) break;
 					foreach (Client o in c.room.Members()) sum += o.damage;
-					if (sum >= Web.RealRaidBoss(c.room.raidIdx).hp) { c.room.ended = true; toAll(c.room.Members(), new Packet(Kind.RAID_RESULT).B(1).Bytes()); }
+					if (sum >= c.room.boss.hp) { c.room.ended = true; toAll(c.room.Members(), new Packet(Kind.RAID_RESULT).B(1).Bytes()); }
 					break;
 				}
 				case Kind.PVP_MATCH_JOIN:
@@ -455,13 +457,12 @@ namespace GameServer
 
 		void sendRoom(Room room, Kind kind)
 		{
-			// The raid boss and its HP, from the raid's rows.
-			(int unit, int hp) boss = Web.RealRaidBoss(room.raidIdx);
+			if (room.boss.unit == 0) room.boss = Web.RealRaidBoss(room.raidIdx);
 			for (int i = 0; i < room.slots.Length; i++)
 			{
 				Client to = room.slots[i];
 				if (to == null) continue;
-				Packet p = new Packet(kind).B(room.state).I(room.raidIdx).I(boss.unit).I(boss.hp).B((byte)room.master).B((byte)i).B((byte)room.slots.Length);
+				Packet p = new Packet(kind).B(room.state).I(room.raidIdx).I(room.boss.unit).I(room.boss.hp).B((byte)room.master).B((byte)i).B((byte)room.slots.Length);
 				foreach (Client o in room.slots)
 				{
 					p.Z(o != null);
