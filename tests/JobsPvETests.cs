@@ -513,17 +513,19 @@ public class JobsPvETests
 		// Three hours on (the server's clock runs 3 h 1 min ahead; the player comes back and the login
 		// takes its time), the town shows the room done; collecting pays 100 gold a hero an hour.
 		Harness.s_web.ClockAhead = System.TimeSpan.FromMinutes(181);
-		try { Harness.Restart(true); }
-		finally { Harness.s_web.ClockAhead = System.TimeSpan.Zero; }
-		town = OpenTown();
-		room = town.m_TownRoomObjArr[1];
-		Assert.True(room.bMake);
-		Assert.True(room.m_EndTimeText.gameObject.activeSelf);
-		Assert.True(Harness.RunUntil(() => room.m_ComObj.activeSelf, 10));
-		long gold = UserMain.instance.playerPoint(MoneyType.Gold);
-		// Collected on the server's own clock.
-		Harness.s_web.ClockAhead = System.TimeSpan.FromMinutes(181);
-		try { room.m_MakeComBtn.SimulateClick(); Settle(); }
+		long gold;
+		try
+		{
+			Harness.Restart(true);
+			town = OpenTown();
+			room = town.m_TownRoomObjArr[1];
+			Assert.True(room.bMake);
+			Assert.True(room.m_EndTimeText.gameObject.activeSelf);
+			Assert.True(Harness.RunUntil(() => room.m_ComObj.activeSelf, 10));
+			gold = UserMain.instance.playerPoint(MoneyType.Gold);
+			room.m_MakeComBtn.SimulateClick();
+			Settle();
+		}
 		finally { Harness.s_web.ClockAhead = System.TimeSpan.Zero; }
 		PopUpManager.instance.getLastPopUp().TouchOkButton();
 		Assert.Equal(gold + 300, UserMain.instance.playerPoint(MoneyType.Gold));
