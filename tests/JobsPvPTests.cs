@@ -59,7 +59,12 @@ public class JobsPvPTests
 		var rec = ToLobbyAt(20);
 		Gate<RankBattle_Select>(DungeonMapType.RankBattle).BtnRank5Enter.SimulateClick();
 		var main = Now<RankBattle_Main>();
-		Assert.Equal("3", main.m_RankingPoint.text);
+		// A new record takes the next free rank, after the stored teams (1 to 3) and the players before
+		// it, within the rank table's rows (the screen shows the row of the rank held).
+		int rank = rec.RkNum;
+		Assert.InRange(rank, 3, TableDataManager.instance.Lst_UserBattleRankerTable.Max(t => t.RkNum));
+		Assert.Equal(rank.ToString(), main.m_RankingPoint.text);
+		long gems = rec.GoBell;
 
 		// Challenge Rival1 (rank 1) with heroes 1 and 2: the party is saved, an entry is spent.
 		var item = main.GetComponentsInChildren<RankBattle_RivalListItem>().First(i => i.userData.NkNm == "Rival1");
@@ -72,12 +77,17 @@ public class JobsPvPTests
 		Assert.Equal(new List<int> { 1, 2 }, rec.Parties[0][0].OrderBy(i => i).ToList());
 		Assert.Equal(4, rec.DayRkCnt);
 
-		// The win takes Rival1's rank 1; he drops to 3.
+		// The win takes Rival1's rank 1; he drops to the player's. Rank 1's table row gives its gems
+		// (to the record) and activity points.
 		Assert.Equal(UI_InfoType.RankBattle_Win, result.uiInfoType);
-		Assert.Equal(string.Format(TextData.StatInfoText[14], 1, 2), result.m_getExp.text);
+		Assert.Equal(string.Format(TextData.StatInfoText[14], 1, rank - 1), result.m_getExp.text);
 		Assert.Equal(1, rec.RkNum);
-		Assert.Equal(3, Harness.s_web.FindRival(90001).RkNum);
-		Assert.Equal(new List<object> { 1, 1, 2, 90001L, "Rival1" }, ((List<object>)rec.RkHis[0]).Take(5));
+		Assert.Equal(rank, Harness.s_web.FindRival(90001).RkNum);
+		var row = TableDataManager.instance.getUserBattleTable(1);
+		Assert.Equal((gems + row.GoBell, row.GoBell), (rec.GoBell, RankBattleManager.instance.m_nRewardGoBell));
+		Assert.Equal((long)row.ActPw, rec.PvpActPw);
+		Assert.Equal(rec.PvpActPw, UserMain.instance.playerPoint(MoneyType.ActPw));
+		Assert.Equal(new List<object> { 1, 1, rank - 1, 90001L, "Rival1" }, ((List<object>)rec.RkHis[0]).Take(5));
 	}
 
 	[Fact]
@@ -234,10 +244,18 @@ public class JobsPvPTests
 		var main = Now<RealRaidMainUI>();
 		Assert.True(Harness.RunUntil(() => NetSockets.instance.Check_RaidConnect(), 600));
 
-		// A private room on the socket: the player is its master in a room of one and picks hero 1.
+		// The second raid (its row: entry level 20, world 2); a private room on the socket: the player
+		// is its master in a room of one and picks hero 1. The room's boss is world 2's RealRaidBoss of
+		// the unit table, with 2000 HP a level of the raid's entry level.
+		var raid = main.GetComponentsInChildren<RealRaidBossListItem>()[1];
+		raid.m_BtnSelect.SimulateClick();
 		main.m_RoomMakeBtn.SimulateClick();
 		var room = Now<RealRaidEnterUI>();
 		Assert.True(Harness.RunUntil(() => RaidManager.instance.ConnectCount == 1, 600));
+		var bosses = TableDataManager.instance.Dic_UnitTable.Values.Where(u => u.monGroupType == MonGroupType.RealRaidBoss).ToList();
+		Assert.Equal(raid.realRaidTableData.index, RaidManager.instance.RaidStageIndex);
+		Assert.Equal((bosses[(raid.realRaidTableData.worldNum - 1) % bosses.Count].tableID, raid.realRaidTableData.enterUserLevel * 2000),
+			(RaidManager.instance.BossTableID, RaidManager.instance.BossMaxHp));
 		Assert.Equal(RaidManager.instance.RoomMasterIdx, RaidManager.instance.MyUnitIndex);
 		room.GetComponentsInChildren<RealRaidEnterListItem>()[RaidManager.instance.MyUnitIndex].m_UnitChangeBtn.SimulateClick();
 		var hero = Now<RealRaidHeroChangeUI>();
@@ -251,9 +269,11 @@ public class JobsPvPTests
 		var result = Fight<Result_RealRaidWin>(MainState.LoadRealRaid, UI_InfoType.InGameRealRaidUI);
 		Assert.Equal(4, rec.CbrFreCnt);
 		Assert.Equal(MonGroupType.RealRaidBoss, UnitManager.instance.monUnitList.Single().get_UnitTable().monGroupType);
+		Assert.Equal(RaidManager.instance.BossMaxHp, UnitManager.instance.monUnitList.Single().get_UnitData(StatType.MaxHp));
 		// The win's end request gives the raid row's team experience.
-		Assert.Equal(exp + 100, rec.Exp);
-		Assert.Equal(TextData.FormatText(TextData.StatInfoText[4], 100), result.m_GetTeamExpText.text);
+		int teamExp = raid.realRaidTableData.userExp;
+		Assert.Equal(exp + teamExp, rec.Exp);
+		Assert.Equal(TextData.FormatText(TextData.StatInfoText[4], teamExp), result.m_GetTeamExpText.text);
 	}
 
 	[Fact]

@@ -46,12 +46,21 @@ namespace GameServer
 			switch (name)
 			{
 				case "OcptRkLst":
+				{
+					// The world's guilds by their capture clears; the holder's income is a black coin a clear.
+					int world = (int)num(req, "WrdIdx"), holder;
+					m_ocptHolder.TryGetValue(world, out holder);
+					List<KeyValuePair<int, int>> order = pveOcptOrder(world);
+					List<object> rows = new List<object>();
+					foreach (KeyValuePair<int, int> kv in order) rows.Add(new List<object> { rows.Count + 1, kv.Key, kv.Value, guild(kv.Key).Name });
+					int mine = order.FindIndex(kv => kv.Key == p.GuildIdx);
 					r = ok();
-					r["OcptGudIdx"] = 0; r["AdBlkCo"] = 0;
-					r["MyOcptRkVw"] = p.OcptClrCnt > 0 ? 1 : 0; r["MyStgClrCnt"] = p.OcptClrCnt;
+					r["OcptGudIdx"] = holder; r["AdBlkCo"] = order.Find(kv => kv.Key == holder).Value;
+					r["MyOcptRkVw"] = mine + 1; r["MyStgClrCnt"] = mine < 0 ? 0 : order[mine].Value;
 					r["OcptCnt"] = p.OcptCnt; r["RsOcptCnt"] = p.RsOcptCnt;
-					r["OcptRkLst"] = dataList(); r["LastOcptRkLst"] = dataList();
+					r["OcptRkLst"] = new Dictionary<string, object> { { "Data", rows } }; r["LastOcptRkLst"] = dataList();
 					return r;
+				}
 				case "RsOcptCnt":
 				{
 					if (p.RsOcptCnt <= 0) return rc(2);
@@ -277,7 +286,7 @@ namespace GameServer
 					int idx = (int)num(req, "AlbaIdx"), kind = (int)num(req, "AlbaKind"), hour = (int)num(req, "AlbaHour");
 					if (pveTownSlots(p, idx) < 1 || kind < 1 || kind > 4 || (hour != 1 && hour != 3 && hour != 6)) return rc(2);
 					if (p.Town.ContainsKey(idx)) return rc(3);
-					TownRoom room = new TownRoom { Kind = kind, Hour = hour, Start = DateTime.Now };
+					TownRoom room = new TownRoom { Kind = kind, Hour = hour, Start = DateTime.Now + ClockAhead };
 					if (req.TryGetValue("MonLst", out object mons) && mons is List<object> ml)
 						foreach (object m in ml) room.Mons.Add(Convert.ToInt32(m));
 					if (room.Mons.Count == 0 || room.Mons.Count > pveTownSlots(p, idx)) return rc(4);
@@ -289,7 +298,7 @@ namespace GameServer
 				{
 					int idx = (int)num(req, "AlbaIdx");
 					TownRoom room;
-					if (!p.Town.TryGetValue(idx, out room) || DateTime.Now < room.Start.AddHours(room.Hour)) return rc(2);
+					if (!p.Town.TryGetValue(idx, out room) || DateTime.Now + ClockAhead < room.Start.AddHours(room.Hour)) return rc(2);
 					p.Town.Remove(idx);
 					// Gold mine: 100 gold a hero an hour; exp and enchant mines: item 1 or 2 a hero an hour.
 					int made = room.Hour * room.Mons.Count;
@@ -452,16 +461,18 @@ namespace GameServer
 		/// </summary>
 		Dictionary<string, object> pveElba(Player p)
 		{
-			List<Player> rivals = new List<Player>();
-			foreach (Player o in m_players.Values) if (o != p) rivals.Add(o);
+			// The other players by id, then the stored rival teams.
+			List<Player> rivals = this.rivals(p);
 			rivals.Sort((a, b) => a.UserID.CompareTo(b.UserID));
-			if (rivals.Count == 0) rivals.Add(p);
 			List<object> lst = new List<object>(), fresh = new List<object>();
 			for (int i = 1; i <= PvEElbaFloors; i++)
 			{
 				Player rival = rivals[(i - 1) % rivals.Count];
-				List<object> team = monList(rival);
-				if (team.Count > 5) team = team.GetRange(0, 5);
+				// The party screen reads five rival slots: the floor's rival's units (the next rival's if
+				// it has none), repeated in order to fill the five.
+				List<object> pool = monList(rival), team = new List<object>();
+				for (int j = 1; pool.Count == 0 && j < rivals.Count; j++) pool = monList(rivals[(i - 1 + j) % rivals.Count]);
+				for (int k = 0; k < 5 && pool.Count > 0; k++) team.Add(pool[k % pool.Count]);
 				// The next floor's team at full HP (seven cooldowns, then HP of 10000), until a fight leaves it hurt.
 				if (i == pveElbaNext(p))
 					foreach (object u in team) fresh.Add(new List<object> { 0, 0, 0, 0, 0, 0, 0, 10000 });
@@ -511,9 +522,47 @@ namespace GameServer
 		{
 			pveDaily(p);
 			int type = stg >> 12;
-			if (type == 8) { p.OcptCnt = Math.Max(0, p.OcptCnt - 1); p.OcptClrCnt++; }
+			if (type == 8)
+			{
+				p.OcptCnt = Math.Max(0, p.OcptCnt - 1); p.OcptClrCnt++;
+				// A guild's capture clear makes it the world's holder and counts for its ranking.
+				if (p.GuildIdx != 0)
+				{
+					int world = stg & ~63, n;
+					m_ocptHolder[world] = p.GuildIdx;
+					if (!m_ocptClears.ContainsKey(world)) m_ocptClears[world] = new Dictionary<int, int>();
+					m_ocptClears[world].TryGetValue(p.GuildIdx, out n);
+					m_ocptClears[world][p.GuildIdx] = n + 1;
+				}
+			}
 			else if (type == PvEElite || type == PvETribe) { int n; p.StgEnter.TryGetValue(stg, out n); p.StgEnter[stg] = n + 1; }
 			else if (type == 2 || type == 3 || type == 5) p.DgnCnt[pveDgnKey(stg)] = Math.Max(0, pveDgnCnt(p, stg) - 1);
+		}
+
+		// Capture worlds: each guild's clears by world index, and the world's holder guild.
+		readonly Dictionary<int, Dictionary<int, int>> m_ocptClears = new Dictionary<int, Dictionary<int, int>>();
+		readonly Dictionary<int, int> m_ocptHolder = new Dictionary<int, int>();
+
+		/// <summary>
+		/// A capture world's guilds (index, clears), most clears first.
+		/// </summary>
+		List<KeyValuePair<int, int>> pveOcptOrder(int world)
+		{
+			List<KeyValuePair<int, int>> order = new List<KeyValuePair<int, int>>();
+			if (m_ocptClears.ContainsKey(world)) order.AddRange(m_ocptClears[world]);
+			order.Sort((a, b) => b.Value.CompareTo(a.Value));
+			return order;
+		}
+
+		/// <summary>
+		/// GetOcptGud's holder list: [world index, guild index, its clears there, guild name] a held world.
+		/// </summary>
+		Dictionary<string, object> pveOcptHolders()
+		{
+			List<object> rows = new List<object>();
+			foreach (KeyValuePair<int, int> kv in m_ocptHolder)
+				rows.Add(new List<object> { kv.Key, kv.Value, m_ocptClears[kv.Key][kv.Value], guild(kv.Value).Name });
+			return new Dictionary<string, object> { { "Data", rows } };
 		}
 
 		/// <summary>
