@@ -207,7 +207,7 @@ public class JobsUnitsTests
 		Harness.RunUntil(() => false, 2);
 		Assert.True(win.m_MaxBtn.SimulateClick());
 		Assert.True(win.m_Btn_Sell.SimulateClick());
-		Assert.True(Until(() => Harness.Record.EtcIt[1] == 0));
+		Assert.True(Until(() => Harness.Record.EtcIt[1] == 0 && !NetManager.instance.bConnecting));
 		Assert.True(Harness.Record.Gold > gold);
 
 		// A hero's soul stones (hero 1 holds 30) sell from their tab the same way, for SvBell.
