@@ -95,13 +95,13 @@ public class ServerAnswersTests
 		}
 		(string, int, long)[] Rows(List<RankingData> list) => list.Select(r => (r.isMyRank ? "me" : r.NkNm, r.UserRk, r.RkVal)).ToArray();
 
-		// RankBattle by rank, with team power: the player's row first (rank 3, heroes at levels 10,
-		// 1 and 1), then the others; those sharing the player's rank are left to its own row.
-		Assert.Equal(new[] { ("me", 3, 1200L), ("Rival1", 1, 300L), ("Rival2", 2, 600L) }, Rows(Tab(RankingTabType.RankBattle, RankingSmallTabType.RealTimeRanking)));
+		// RankBattle by rank, with team power: the player's row first (the next free rank, 4, heroes at
+		// levels 10, 1 and 1), then the others by rank.
+		Assert.Equal(new[] { ("me", 4, 1200L), ("Rival1", 1, 300L), ("Rival2", 2, 600L), ("Rival3", 3, 900L), ("Lead", 5, 1200L) }, Rows(Tab(RankingTabType.RankBattle, RankingSmallTabType.RealTimeRanking)));
 		Assert.Equal(me.NickName, ui.m_ListTrans.GetComponentsInChildren<RankingList_Obj>()[0].m_UserNickName.text);
 		// The top hundred lists everyone.
 		var top = Tab(RankingTabType.RankBattle, RankingSmallTabType.TOP100);
-		Assert.Equal(new[] { 1, 2, 3, 3, 3 }, top.Select(r => r.UserRk));
+		Assert.Equal(new[] { 1, 2, 3, 4, 5 }, top.Select(r => r.UserRk));
 		Assert.Contains(top, r => r.UserID == me.UserID && r.RkVal == 1200 && r.GuildName == "");
 		Assert.Contains(top, r => r.NkNm == "Lead" && r.GuildName == "Owls");
 
