@@ -71,7 +71,15 @@ public class JobsBattleTests
 		Assert.True(Harness.RunUntil(() => Harness.Record.GambleGold == 0, 300));
 		Assert.Equal(gold + 600, Harness.Record.Gold);
 		Assert.True(Harness.RunUntil(() => game == null && UserMain.instance.playerPoint(MoneyType.Gold) == Harness.Record.Gold, 300));
-		Assert.IsType<Result_Clear>(UIManager.instance.NowUiBase());
+		// Job 35: the clear screen's Retry leads through the stage's info screen back to its party
+		// screen, the party in its slots.
+		var clear = Assert.IsType<Result_Clear>(UIManager.instance.NowUiBase());
+		Assert.True(Harness.RunUntil(() => clear.m_Btn_Retry.SimulateClick(), 300));
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu, 100));
+		Harness.RunUntil(() => false, 3);
+		var party = Assert.IsType<UI_NormalStgEnterSetParty>(UIManager.instance.NowUiBase());
+		Assert.Equal((UI_InfoType.StageSetParty, 67), (party.uiInfoType, GameData.SelectStage.stageIndex));
+		Assert.Equal(new List<int> { 1, 2, 3 }, party.partyUnitTableList.OrderBy(u => u).ToList());
 	}
 
 	// Job 62 with the player's buffs and taps, on the boss stage (67: round 1 brings units 128 and
@@ -265,12 +273,15 @@ public class JobsBattleTests
 		Harness.RunUntil(() => false, 3);
 		StartFrom(Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase()));
 		var clear = FightToClear();
-		Assert.True(Harness.RunUntil(() => clear.m_Btn_Ok.SimulateClick(), 300));
-		// From the world map the game returns to, the top bar's back button leads to the lobby.
-		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu && UIManager.instance.NowUiBase() is WorldMapUI, 300));
+		// Job 35: Retry leads back to the elite party screen, the party in its slots; the top bar's
+		// back button leads from there to the lobby.
+		Assert.True(Harness.RunUntil(() => clear.m_Btn_Retry.SimulateClick(), 300));
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu, 300));
 		Harness.RunUntil(() => false, 3);
-		Assert.True(UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick());
-		Harness.RunUntil(() => false, 3);
+		var party = Assert.IsType<UI_NormalStgEnterSetParty>(UIManager.instance.NowUiBase());
+		Assert.Equal((UI_InfoType.EliteStageSetParty, 4161), (party.uiInfoType, GameData.SelectStage.stageIndex));
+		Assert.Equal(new List<int> { 1, 2, 3 }, party.partyUnitTableList.OrderBy(u => u).ToList());
+		Harness.BackToLobby();
 		Assert.True(((LobbyUI3)UIManager.instance.NowUiBase()).m_StgRequestBtn.SimulateClick());
 		Harness.RunUntil(() => false, 3);
 		board = Assert.IsType<StgRequestUI>(UIManager.instance.NowUiBase());
