@@ -286,6 +286,12 @@ public class JobsBattleTests
 		Harness.RunUntil(() => false, 3);
 		board = Assert.IsType<StgRequestUI>(UIManager.instance.NowUiBase());
 		Assert.True(Harness.RunUntil(() => board.m_MyRequestObj.activeSelf, 300));
+		// The board's tabs name the dungeon types; the Elite tab lists that type's requests.
+		Assert.Equal(3, board.m_RequestTabBtn.Length);
+		Assert.StartsWith(TextData.get_ReqDungeonTypeText(DungeonType.Elite), board.m_RequestTabBtn[1].m_RequestTabBtnText.text);
+		Assert.True(board.m_RequestTabBtn[1].m_RequestTabBtn.SimulateClick());
+		Assert.Equal((1, Color.white, Color.gray), (GameData.SelRequestDgnTabIndex, board.m_RequestTabBtn[1].m_RequestBtnImg.color, board.m_RequestTabBtn[0].m_RequestBtnImg.color));
+		Harness.Settle(3);
 		board.m_MyRequestCancel.SimulateClick();
 		PopUpManager.instance.getLastPopUp().TouchYesButton();
 		Assert.True(Harness.RunUntil(() => !board.m_MyRequestObj.activeSelf, 300));
