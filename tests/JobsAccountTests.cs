@@ -396,9 +396,20 @@ public class JobsAccountTests
 		history.m_btn.SimulateClick();
 		Assert.Same(op, UIManager.instance.NowUiBase());
 
+		// Push settings: six rows named from the table; a row's switch turns it off; OK leads back.
+		op.m_NotiSetBtn.SimulateClick();
+		var push = Assert.IsType<PushOptionWindow>(UIManager.instance.NowUiBase());
+		Assert.Equal(TextData.NotificationText[25], push.m_PushText[5].text);
+		Assert.True(push.m_PushBtn[0].SimulateClick());
+		Assert.Equal((TextData.ButtonText_off, TextData.ButtonText_on), (push.m_OnOffText[0].CurrentSprite.name, push.m_OnOffText[1].CurrentSprite.name));
+		Assert.True(push.m_OkBtn.SimulateClick());
+		op = Assert.IsType<OptionSetting_Window>(UIManager.instance.NowUiBase());
+
+		// The language popup names the languages; the player taps Chinese and OK.
 		op.m_languageBtn.SimulateClick();
 		var pop = Assert.IsType<LanguagePopControl>(PopUpManager.instance.getLastPopUp());
-		pop.m_toggleGroub.SelectedIndex = (int)SupportLanguage.zh_cn;
+		Assert.Equal(TextData.LanguageText[2 + (int)SupportLanguage.zh_cn], pop.m_langaugeText[(int)SupportLanguage.zh_cn].text);
+		Assert.True(pop.m_toggleGroub.toggleBtns[(int)SupportLanguage.zh_cn].uiItem.SimulateClick());
 		pop.m_BtnOK.SimulateClick();
 		Assert.True(Replied(() => PopUpManager.instance.getLastPopUp()?.popupData?.subtext == TextData.PopUpText[20]));
 		Assert.Equal((int)SupportLanguage.zh_cn, rec.LggCd);
