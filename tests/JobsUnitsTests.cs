@@ -73,6 +73,15 @@ public class JobsUnitsTests
 		Assert.Equal(table.Count(t => t.monGroupType == 0 && t.jobType == JobType.Supporter), book.ScrollParent.Cast<Transform>().Count(t => t.gameObject.activeSelf));
 		Assert.Equal("CommonButton_nOn", book.JobBtnLst[2].GetComponent<tk2dSlicedSprite>().CurrentSprite.name);
 		Assert.Equal("CommonButton_nOff", book.JobBtnLst[3].GetComponent<tk2dSlicedSprite>().CurrentSprite.name);
+		// Job 10: a hero's icon opens where to get its pieces: its name and source rows.
+		Harness.RunUntil(() => false, 2);
+		var icon = book.ScrollParent.GetComponentsInChildren<Unit_IconObj>().First(i => i.gameObject.activeSelf);
+		Assert.True(icon.m_UnitIconObj.SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		var navi = Assert.IsType<SoStone_NaviWindow>(UIManager.instance.NowUiBase());
+		var unit = TableDataManager.instance.get_UnitTable(icon.tableID);
+		Assert.Contains(unit.name, navi.m_UnitName.text);
+		Assert.Equal(System.Math.Max(1, unit.sellShopList.Count + unit.dropStageList.Count), navi.m_aList.Count);
 	}
 
 	[Fact]
