@@ -70,6 +70,18 @@ public class JobsShopsTests
 		foreach (var kv in Harness.Record.PmtMtr) { mtr += kv.Value; Assert.Equal(kv.Value, UserMain.instance.get_ItemCount(MoneyType.PmtMtr, kv.Key)); }
 		Assert.Equal(mtrBefore + 10, mtr);
 
+		// The drop-rate button lists the nine prizes with their rates and counts; Exit closes it.
+		Assert.True(gacha.BtnGachaProductBtn.SimulateClick());
+		Frames(2);
+		var rates = UnityEngine.Object.FindObjectOfType<UI_GachaProductInfo>();
+		var rows = rates.ListTr.GetComponentsInChildren<GachaProductInfoItem>();
+		Assert.Equal(9, rows.Length);
+		Assert.Equal(("60%", "5~8"), (rows[1].TxtPer.text, rows[1].TxtCount.text));
+		Assert.Equal(TextData.NewGachaUIText[13], rates.TxtTitleList[0].text);
+		Assert.True(rates.BtnExit.SimulateClick());
+		Frames(1);
+		Assert.Null(UnityEngine.Object.FindObjectOfType<UI_GachaProductInfo>());
+
 		// The premium draw button shows the units it can give.
 		gacha.m_PremiumBtn.SimulateClick();
 		var prm = Assert.IsType<PrmDrawItemUI>(UIManager.instance.NowUiBase());
