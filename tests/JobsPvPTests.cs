@@ -113,6 +113,14 @@ public class JobsPvPTests
 		main.GetComponentsInChildren<RankBattle15_RivalListItem>().First(i => i.userData.nickName == "Rival2").m_Btn_Challenge.SimulateClick();
 		var enter = Now<UI_RankBattle15Enter>();
 		Assert.Equal("Rival2", enter.m_EnemyInfo.m_NickName.text);
+		// The party screen puts each round's team in its slots with its power; Out leads back.
+		enter.m_PartySetBtn.SimulateClick();
+		var set = Now<UI_RankBattle15PartySet>();
+		var round1 = UserMain.instance.get_PartyInfo(DungeonType.Rank15, 0);
+		Assert.Equal(round1.First(), set.m_aRound1PartyTr[0].GetComponentInChildren<Unit_IconObj>().m_Data.unitTableID);
+		Assert.Equal(round1.Sum(u => UserMain.instance.get_UnitData(u).power).ToString(), set.m_BPNumText[0].text);
+		set.m_OutBtn.SimulateClick();
+		enter = Now<UI_RankBattle15Enter>();
 		int rivalPoints = Harness.s_web.FindRival(90002).Rk15P;
 		enter.m_StartBtn.SimulateClick();
 		var result = Fight<Result_RankBattle15>(MainState.LoadRankBattle15, UI_InfoType.InGameRankBattle15UI);
@@ -123,6 +131,13 @@ public class JobsPvPTests
 		Assert.Equal((1030, rivalPoints - 30), (rec.Rk15P, Harness.s_web.FindRival(90002).Rk15P));
 		Assert.Equal(string.Format(TextData.StatInfoText[14], 1030, 30), result.m_getPoint.text);
 		Assert.Equal("1,1,1", ((List<object>)rec.Rk15His[0])[1]);
+		// Back on the mode's screen, the history lists the match: three round wins against Rival2.
+		result.m_Btn_Ok.SimulateClick();
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu, 300));
+		Now<RankBattle15_Main>().m_Btn_BattleHistory.SimulateClick();
+		var his = Assert.Single(Now<RankBattle15_BattleHistory>().GetComponentsInChildren<RankBattle15History_Obj>());
+		Assert.Equal(("Rival2", "30"), (his.m_PtnNickName.text, his.m_Point.text));
+		Assert.All(his.m_RoundResultIcon, i => Assert.Equal(TextData.getSpriteName(TextData.ImageText, 244), i.CurrentSprite.name));
 	}
 
 	[Fact]
