@@ -62,6 +62,24 @@ public class JobsUnitsTests
 		Assert.Equal(new[] { 1, 2, 3 }, list.Get_UnitList.Select(c => c.m_Data.unitTableID).OrderBy(i => i));
 		Assert.Equal(table.Where(t => t.tableID < 128 && t.tableID > 3).Select(t => t.tableID).OrderBy(i => i), list.m_aUnsummonedList.Select(c => c.m_TableData.tableID).OrderBy(i => i));
 		Assert.Equal("Unit 1", list.Get_UnitList.Find(c => c.m_Data.unitTableID == 1).m_UnitName.text);
+		// The combos book lists the two-hero combos (table 16: combo 2, heroes 1 and 2), its other
+		// tab the three-hero ones.
+		Assert.True(list.m_unitCombieBtn.SimulateClick());
+		var combos = Assert.IsType<UnitCombieBookPopup>(PopUpManager.instance.getLastPopUp());
+		Assert.Equal("Unit 1,Unit 2", Assert.Single(combos.m_2PartyTr.GetComponentsInChildren<UnitCombieListItem>()).m_unitText.text);
+		Assert.True(combos.m_3PartyBtn.SimulateClick());
+		Assert.Equal("Unit 1,Unit 2,Unit 3", Assert.Single(combos.m_3PartyTr.GetComponentsInChildren<UnitCombieListItem>()).m_unitText.text);
+		Assert.True(combos.m_OutBtn.SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		// A hero's combos tab lists its combos, the hero first.
+		Assert.True(list.Get_UnitList.Find(c => c.m_Data.unitTableID == 2).m_UnitCardObj.SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		var main = Assert.IsType<UI_UnitMain>(UIManager.instance.NowUiBase());
+		Assert.True(main.m_aBtn_Tab[3].SimulateClick());
+		Assert.Equal("Unit 2,Unit 1,Unit 3", Assert.Single(main.GetComponentInChildren<UI_UnitCombieData>().m_ListTrans.GetComponentsInChildren<UnitCombieListItem>(), r => r.gameObject.activeSelf).m_unitText.text);
+		Assert.True(UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		Assert.Same(list, UIManager.instance.NowUiBase());
 		// The first role filter (Tanker) hides the other roles' cards.
 		Assert.True(list.m_aBtn_Type[0].SimulateClick());
 		Assert.Equal(table.Where(t => t.tableID < 128 && t.jobType == JobType.Tanker).Select(t => t.tableID).OrderBy(i => i),
