@@ -109,7 +109,19 @@ public class JobsUnitsTests
 		UnitData unit = main.m_UnitData;
 		long gold = UserMain.instance.playerPoint(MoneyType.Gold);
 		Assert.Equal("Lv.10", main.m_unitLv.text);
-		// Recipe of grow type 1 at rank 1: materials 5, 6, 1, 2, 3, 4, all in the bag: fill all at once.
+		// Recipe of grow type 1 at rank 1: materials 5, 6, 1, 2, 3, 4, all in the bag. The first
+		// slot's window shows its material; Equip fills that slot.
+		Assert.True(main.m_aMaterial[0].SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		var mat = Assert.IsType<Material_InfoWindow>(UIManager.instance.NowUiBase());
+		Assert.StartsWith(unit.upgradeUnitMat[0].table.name, mat.m_MatNameText.text);
+		int first = unit.upgradeUnitMat[0].tableID, have = Harness.Record.PmtMtr[first];
+		Assert.True(mat.m_Btn_MainEquip.SimulateClick());
+		Assert.True(Until(() => unit.upgradeUnitMat[0].state == UpgradeMatState.SET));
+		Assert.Equal(have - 1, Harness.Record.PmtMtr[first]);
+		Harness.RunUntil(() => false, 2);
+		Assert.Same(main, UIManager.instance.NowUiBase());
+		// The rest at once.
 		Assert.True(main.m_Btn_AllEquip.SimulateClick());
 		Yes();
 		Assert.True(Until(() => unit.upgradeUnitMat.All(m => m.state == UpgradeMatState.SET)));
