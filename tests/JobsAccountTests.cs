@@ -520,6 +520,25 @@ public class JobsAccountTests
 		Assert.Equal(UserMain.instance.playerNickName, me.NickName);
 		Assert.Equal(strongest, me.MonIdx);
 		Assert.Equal(UserMain.instance.playerLv, me.playerLv);
+
+		// A tap on the ground walks the player's unit there over the frames.
+		LobbyUnit mine = null;
+		Assert.True(Replied(() => (mine = Array.Find(UnityEngine.Object.FindObjectsOfType<LobbyUnit>(), u => u.unitdata == me)) != null));
+		Vector3 spot = new Vector3(120, 101, 150);
+		Input.Tap(CameraManager.instance.mainCamera.WorldToScreenPoint(spot));
+		Assert.True(Replied(() => Vector3.Distance(me.endPos, spot) < 0.5f));
+		Assert.True(Replied(() => Vector3.Distance(mine.transform.position, me.endPos) < 0.5f));
+
+		// Another player's LOBBY_MOVE shows its unit at the start, and it walks to the end.
+		using var other = new JobsSocialTests.SockUser(99, "Walker");
+		Vector3 from = new Vector3(60, 101, 120), to = new Vector3(100, 101, 180);
+		other.LobbyMove(1, from, to);
+		LobbyUnit walker = null;
+		Assert.True(Replied(() => (walker = Array.Find(UnityEngine.Object.FindObjectsOfType<LobbyUnit>(), u => u.unitdata.UserID == 99)) != null));
+		float before = Vector3.Distance(walker.transform.position, to);
+		Frames(2);
+		Assert.True(Vector3.Distance(walker.transform.position, to) < before);
+		Assert.True(Replied(() => Vector3.Distance(walker.transform.position, to) < 0.5f));
 	}
 
 	[Fact]

@@ -74,11 +74,13 @@ public class JobsSocialTests
 	}
 
 	/// <summary>A second chat client on the socket: LOGIN, then frames of int size | int kind | fields.</summary>
-	sealed class SockUser : IDisposable
+	internal sealed class SockUser : IDisposable
 	{
 		readonly TcpClient m_tcp = new TcpClient();
+		readonly string m_nick;
 		public SockUser(int userId, string nick)
 		{
+			m_nick = nick;
 			m_tcp.Connect(SocketData.ServerIp, SocketData.ServerPort);
 			Send(NETKIND.LOGIN, w => { w.Write(3u); w.Write(userId); Str(w, nick); w.Write((byte)10); w.Write(1); });
 		}
@@ -93,6 +95,12 @@ public class JobsSocialTests
 			m_tcp.GetStream().Write(b, 0, b.Length);
 		}
 		public void Say(string msg) => Send(NETKIND.CHANEL_MESSAGE, w => Str(w, msg));
+		/// <summary>Its lobby unit (hero, 1 star, no skin, level 10) walks from one point to another.</summary>
+		public void LobbyMove(byte mon, Vector3 from, Vector3 to) => Send(NETKIND.LOBBY_MOVE, w =>
+		{
+			w.Write(mon); w.Write((byte)1); w.Write((byte)0); w.Write((byte)10); Str(w, m_nick);
+			foreach (Vector3 v in new[] { from, to }) { w.Write(v.x); w.Write(v.y); w.Write(v.z); }
+		});
 		public void Dispose() => m_tcp.Close();
 	}
 

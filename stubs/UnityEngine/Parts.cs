@@ -299,7 +299,7 @@ namespace UnityEngine
 			return true;
 		}
 	}
-	// Moves straight toward its destination at speed each frame.
+	// Moves straight toward its destination at speed each frame; a new destination resumes a stopped agent.
 	public class NavMeshAgent : Behaviour
 	{
 		Vector3 m_Destination;
@@ -321,7 +321,7 @@ namespace UnityEngine
 		public NavMeshPathStatus pathStatus => NavMeshPathStatus.PathComplete;
 		public Vector3 destination { get => m_Destination; set => SetDestination(value); }
 		public float remainingDistance => m_HasPath ? Vector3.Distance(transform.position, m_Destination) : 0f;
-		public bool SetDestination(Vector3 target) { m_Destination = target; m_HasPath = true; return true; }
+		public bool SetDestination(Vector3 target) { m_Destination = target; m_HasPath = true; m_Stopped = false; return true; }
 		public bool Warp(Vector3 newPosition) { transform.position = newPosition; m_HasPath = false; velocity = Vector3.zero; return true; }
 		public void Stop() { m_Stopped = true; velocity = Vector3.zero; }
 		public void Stop(bool stopUpdates) => Stop();
