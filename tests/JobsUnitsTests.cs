@@ -100,6 +100,15 @@ public class JobsUnitsTests
 		var unit = TableDataManager.instance.get_UnitTable(icon.tableID);
 		Assert.Contains(unit.name, navi.m_UnitName.text);
 		Assert.Equal(System.Math.Max(1, unit.sellShopList.Count + unit.dropStageList.Count), navi.m_aList.Count);
+		// A row jumps to its source; the top bar's back leads into the window again.
+		Assert.True(navi.m_aList[0].m_Btn_StageEnter.SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		Assert.IsType<UI_LobbyShop>(UIManager.instance.NowUiBase());
+		Assert.True(UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		navi = Assert.IsType<SoStone_NaviWindow>(UIManager.instance.NowUiBase());
+		Assert.Contains(unit.name, navi.m_UnitName.text);
+		Assert.Equal(unit.sellShopList.Count + unit.dropStageList.Count, navi.m_aList.Count);
 	}
 
 	[Fact]
