@@ -114,23 +114,38 @@ public class JobsUnitsTests
 	[Fact]
 	public void PromoteUnitFillsSlotsThenRanksUp()
 	{
-		var main = OpenUnit(1);
+		// Material 5 is not in the bag; two of 1 and one of 2 (table 7's recipe) beyond the rank's own.
+		var main = OpenUnit(1, account => { account.PmtMtr[5] = 0; account.PmtMtr[1] = 7; account.PmtMtr[2] = 6; });
 		UnitData unit = main.m_UnitData;
-		long gold = UserMain.instance.playerPoint(MoneyType.Gold);
 		Assert.Equal("Lv.10", main.m_unitLv.text);
-		// Recipe of grow type 1 at rank 1: materials 5, 6, 1, 2, 3, 4, all in the bag. The first
-		// slot's window shows its material; Equip fills that slot.
+		// Recipe of grow type 1 at rank 1: materials 5, 6, 1, 2, 3, 4. The first slot's window
+		// shows material 5; its recipe view combines it from 1 and 2, then Equip fills the slot.
 		Assert.True(main.m_aMaterial[0].SimulateClick());
 		Harness.RunUntil(() => false, 2);
 		var mat = Assert.IsType<Material_InfoWindow>(UIManager.instance.NowUiBase());
-		Assert.StartsWith(unit.upgradeUnitMat[0].table.name, mat.m_MatNameText.text);
-		int first = unit.upgradeUnitMat[0].tableID, have = Harness.Record.PmtMtr[first];
+		Assert.StartsWith("PmtMtr 5", mat.m_MatNameText.text);
+		Assert.True(mat.m_Btn_MainSubMenu.SimulateClick());
+		Assert.True(mat.m_Sub_Combine.activeSelf);
+		Assert.Equal(("7 / 2", "6 / 1"), (mat.m_aUnderItem[0].text, mat.m_aUnderItem[2].text));
+		// Material 1 is not made: its icon shows the stages that drop it; Back returns to the recipe.
+		Harness.RunUntil(() => false, 2);
+		Assert.True(mat.m_aCombineListItem[0].m_Collider.SimulateClick());
+		Assert.True(mat.m_Sub_Navigation.activeSelf && !mat.m_Sub_Combine.activeSelf);
+		var drop = Assert.Single(TableDataManager.instance.get_UpgradeUnitMatTableData(1).dropStageList);
+		Assert.StartsWith(TableDataManager.instance.get_StageTableData(drop.stageIndex).stageName, Assert.Single(mat.m_aNavigationListItem).m_StageName.text);
+		Assert.True(mat.m_Btn_Back.SimulateClick());
+		Assert.True(mat.m_Sub_Combine.activeSelf);
+		Assert.True(mat.m_Btn_Combine.SimulateClick());
+		Assert.True(Until(() => UserMain.instance.get_UpgradeUnitMatCount(5) == 1));
+		Assert.Equal((1, 5, 5), (Harness.Record.PmtMtr[5], Harness.Record.PmtMtr[1], Harness.Record.PmtMtr[2]));
+		Harness.RunUntil(() => false, 2);
 		Assert.True(mat.m_Btn_MainEquip.SimulateClick());
 		Assert.True(Until(() => unit.upgradeUnitMat[0].state == UpgradeMatState.SET));
-		Assert.Equal(have - 1, Harness.Record.PmtMtr[first]);
+		Assert.Equal(0, Harness.Record.PmtMtr[5]);
 		Harness.RunUntil(() => false, 2);
 		Assert.Same(main, UIManager.instance.NowUiBase());
 		// The rest at once.
+		long gold = UserMain.instance.playerPoint(MoneyType.Gold);
 		Assert.True(main.m_Btn_AllEquip.SimulateClick());
 		Yes();
 		Assert.True(Until(() => unit.upgradeUnitMat.All(m => m.state == UpgradeMatState.SET)));
