@@ -529,7 +529,7 @@ public class JobsAccountTests
 		Assert.True(Replied(() => Vector3.Distance(me.endPos, spot) < 0.5f));
 		Assert.True(Replied(() => Vector3.Distance(mine.transform.position, me.endPos) < 0.5f));
 
-		// Another player's LOBBY_MOVE shows its unit at the start, and it walks to the end.
+		// Another player's LOBBY_MOVE brings its unit, which walks to the end over the frames.
 		using var other = new JobsSocialTests.SockUser(99, "Walker");
 		Vector3 from = new Vector3(60, 101, 120), to = new Vector3(100, 101, 180);
 		other.LobbyMove(1, from, to);
