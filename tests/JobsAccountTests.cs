@@ -442,9 +442,20 @@ public class JobsAccountTests
 		history.m_btn.SimulateClick();
 		Assert.Same(op, UIManager.instance.NowUiBase());
 
+		// Push settings: six rows named from the table; a row's switch turns it off; OK leads back.
+		op.m_NotiSetBtn.SimulateClick();
+		var push = Assert.IsType<PushOptionWindow>(UIManager.instance.NowUiBase());
+		Assert.Equal(TextData.NotificationText[25], push.m_PushText[5].text);
+		Assert.True(push.m_PushBtn[0].SimulateClick());
+		Assert.Equal((TextData.ButtonText_off, TextData.ButtonText_on), (push.m_OnOffText[0].CurrentSprite.name, push.m_OnOffText[1].CurrentSprite.name));
+		Assert.True(push.m_OkBtn.SimulateClick());
+		op = Assert.IsType<OptionSetting_Window>(UIManager.instance.NowUiBase());
+
+		// The language popup names the languages; the player taps Chinese and OK.
 		op.m_languageBtn.SimulateClick();
 		var pop = Assert.IsType<LanguagePopControl>(PopUpManager.instance.getLastPopUp());
-		pop.m_toggleGroub.SelectedIndex = (int)SupportLanguage.zh_cn;
+		Assert.Equal(TextData.LanguageText[2 + (int)SupportLanguage.zh_cn], pop.m_langaugeText[(int)SupportLanguage.zh_cn].text);
+		Assert.True(pop.m_toggleGroub.toggleBtns[(int)SupportLanguage.zh_cn].uiItem.SimulateClick());
 		pop.m_BtnOK.SimulateClick();
 		Assert.True(Replied(() => PopUpManager.instance.getLastPopUp()?.popupData?.subtext == TextData.PopUpText[20]));
 		Assert.Equal((int)SupportLanguage.zh_cn, rec.LggCd);
@@ -559,6 +570,25 @@ public class JobsAccountTests
 		Assert.Equal(UserMain.instance.playerNickName, me.NickName);
 		Assert.Equal(strongest, me.MonIdx);
 		Assert.Equal(UserMain.instance.playerLv, me.playerLv);
+
+		// A tap on the ground walks the player's unit there over the frames.
+		LobbyUnit mine = null;
+		Assert.True(Replied(() => (mine = Array.Find(UnityEngine.Object.FindObjectsOfType<LobbyUnit>(), u => u.unitdata == me)) != null));
+		Vector3 spot = new Vector3(120, 101, 150);
+		Input.Tap(CameraManager.instance.mainCamera.WorldToScreenPoint(spot));
+		Assert.True(Replied(() => Vector3.Distance(me.endPos, spot) < 0.5f));
+		Assert.True(Replied(() => Vector3.Distance(mine.transform.position, me.endPos) < 0.5f));
+
+		// Another player's LOBBY_MOVE brings its unit, which walks to the end over the frames.
+		using var other = new JobsSocialTests.SockUser(99, "Walker");
+		Vector3 from = new Vector3(60, 101, 120), to = new Vector3(100, 101, 180);
+		other.LobbyMove(1, from, to);
+		LobbyUnit walker = null;
+		Assert.True(Replied(() => (walker = Array.Find(UnityEngine.Object.FindObjectsOfType<LobbyUnit>(), u => u.unitdata.UserID == 99)) != null));
+		float before = Vector3.Distance(walker.transform.position, to);
+		Frames(2);
+		Assert.True(Vector3.Distance(walker.transform.position, to) < before);
+		Assert.True(Replied(() => Vector3.Distance(walker.transform.position, to) < 0.5f));
 	}
 
 	[Fact]

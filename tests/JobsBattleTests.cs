@@ -92,7 +92,15 @@ public class JobsBattleTests
 		Assert.True(Harness.RunUntil(() => Harness.Record.GambleGold == 0, 300));
 		Assert.Equal(gold + (Harness.Record.GambleMax >= 2 ? 2 * stake : 0), Harness.Record.Gold);
 		Assert.True(Harness.RunUntil(() => game == null && UserMain.instance.playerPoint(MoneyType.Gold) == Harness.Record.Gold, 300));
-		Assert.IsType<Result_Clear>(UIManager.instance.NowUiBase());
+		// Job 35: the clear screen's Retry leads through the stage's info screen back to its party
+		// screen, the party in its slots.
+		var clear = Assert.IsType<Result_Clear>(UIManager.instance.NowUiBase());
+		Assert.True(Harness.RunUntil(() => clear.m_Btn_Retry.SimulateClick(), 300));
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu, 100));
+		Harness.RunUntil(() => false, 3);
+		var party = Assert.IsType<UI_NormalStgEnterSetParty>(UIManager.instance.NowUiBase());
+		Assert.Equal((UI_InfoType.StageSetParty, 67), (party.uiInfoType, GameData.SelectStage.stageIndex));
+		Assert.Equal(new List<int> { 1, 2, 3 }, party.partyUnitTableList.OrderBy(u => u).ToList());
 	}
 
 	// Job 62 with the player's buffs and taps, on the boss stage (67: round 1 brings units 128 and
@@ -329,16 +337,25 @@ public class JobsBattleTests
 		Harness.RunUntil(() => false, 3);
 		StartFrom(Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase()));
 		var clear = FightToClear();
-		Assert.True(Harness.RunUntil(() => clear.m_Btn_Ok.SimulateClick(), 300));
-		// From the world map the game returns to, the top bar's back button leads to the lobby.
-		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu && UIManager.instance.NowUiBase() is WorldMapUI, 300));
+		// Job 35: Retry leads back to the elite party screen, the party in its slots; the top bar's
+		// back button leads from there to the lobby.
+		Assert.True(Harness.RunUntil(() => clear.m_Btn_Retry.SimulateClick(), 300));
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu, 300));
 		Harness.RunUntil(() => false, 3);
-		Assert.True(UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick());
-		Harness.RunUntil(() => false, 3);
+		var party = Assert.IsType<UI_NormalStgEnterSetParty>(UIManager.instance.NowUiBase());
+		Assert.Equal((UI_InfoType.EliteStageSetParty, 4161), (party.uiInfoType, GameData.SelectStage.stageIndex));
+		Assert.Equal(new List<int> { 1, 2, 3 }, party.partyUnitTableList.OrderBy(u => u).ToList());
+		Harness.BackToLobby();
 		Assert.True(((LobbyUI3)UIManager.instance.NowUiBase()).m_StgRequestBtn.SimulateClick());
 		Harness.RunUntil(() => false, 3);
 		board = Assert.IsType<StgRequestUI>(UIManager.instance.NowUiBase());
 		Assert.True(Harness.RunUntil(() => board.m_MyRequestObj.activeSelf, 300));
+		// The board's tabs name the dungeon types; the Elite tab lists that type's requests.
+		Assert.Equal(3, board.m_RequestTabBtn.Length);
+		Assert.StartsWith(TextData.get_ReqDungeonTypeText(DungeonType.Elite), board.m_RequestTabBtn[1].m_RequestTabBtnText.text);
+		Assert.True(board.m_RequestTabBtn[1].m_RequestTabBtn.SimulateClick());
+		Assert.Equal((1, Color.white, Color.gray), (GameData.SelRequestDgnTabIndex, board.m_RequestTabBtn[1].m_RequestBtnImg.color, board.m_RequestTabBtn[0].m_RequestBtnImg.color));
+		Harness.Settle(3);
 		board.m_MyRequestCancel.SimulateClick();
 		PopUpManager.instance.getLastPopUp().TouchYesButton();
 		Assert.True(Harness.RunUntil(() => !board.m_MyRequestObj.activeSelf, 300));

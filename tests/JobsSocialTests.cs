@@ -76,11 +76,13 @@ public class JobsSocialTests
 	}
 
 	/// <summary>A second chat client on the socket: LOGIN, then frames of int size | int kind | fields.</summary>
-	sealed class SockUser : IDisposable
+	internal sealed class SockUser : IDisposable
 	{
 		readonly TcpClient m_tcp = new TcpClient();
+		readonly string m_nick;
 		public SockUser(int userId, string nick)
 		{
+			m_nick = nick;
 			m_tcp.Connect(SocketData.ServerIp, SocketData.ServerPort);
 			Send(NETKIND.LOGIN, w => { w.Write(3u); w.Write(userId); Str(w, nick); w.Write((byte)10); w.Write(1); });
 		}
@@ -95,6 +97,12 @@ public class JobsSocialTests
 			m_tcp.GetStream().Write(b, 0, b.Length);
 		}
 		public void Say(string msg) => Send(NETKIND.CHANEL_MESSAGE, w => Str(w, msg));
+		/// <summary>Its lobby unit (hero, 1 star, no skin, level 10) walks from one point to another.</summary>
+		public void LobbyMove(byte mon, Vector3 from, Vector3 to) => Send(NETKIND.LOBBY_MOVE, w =>
+		{
+			w.Write(mon); w.Write((byte)1); w.Write((byte)0); w.Write((byte)10); Str(w, m_nick);
+			foreach (Vector3 v in new[] { from, to }) { w.Write(v.x); w.Write(v.y); w.Write(v.z); }
+		});
 		public void Dispose() => m_tcp.Close();
 	}
 
@@ -182,6 +190,16 @@ public class JobsSocialTests
 		Type(chat.m_InputText, "mine");
 		Assert.True(SockWait(() => HasLine(ChattingKind.Chanel, "mine")));
 		Assert.False(HasLine(ChattingKind.Chanel, "second"));
+
+		// The block list shows him; his row's button unblocks him and empties the list.
+		Tap(chat.m_BlkListBtn);
+		Idle();
+		var blocked = UnityEngine.Object.FindObjectOfType<Chatting_BlockList>();
+		var row = Assert.Single(blocked.ScrollParent.GetComponentsInChildren<BlockListItem>());
+		Assert.Equal(other.NickName, row.BlockText.text);
+		Tap(row.BlockBtn);
+		Assert.True(SockWait(() => !NetSockets.instance.Check_BlockUser(other.UserID) && blocked.ScrollParent.GetComponentsInChildren<BlockListItem>().Length == 0));
+		Assert.Empty(Harness.Record.ChatBlocks);
 	}
 
 	[Fact]

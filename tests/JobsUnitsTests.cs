@@ -62,6 +62,23 @@ public class JobsUnitsTests
 		Assert.Equal(new[] { 1, 2, 3, 26 }, list.Get_UnitList.Select(c => c.m_Data.unitTableID).OrderBy(i => i));
 		Assert.Equal(table.Where(t => t.tableID < 128 && t.tableID > 3 && t.tableID != 26).Select(t => t.tableID).OrderBy(i => i), list.m_aUnsummonedList.Select(c => c.m_TableData.tableID).OrderBy(i => i));
 		Assert.Equal("Unit 1", list.Get_UnitList.Find(c => c.m_Data.unitTableID == 1).m_UnitName.text);
+		// The combos book lists the two-hero combos (table 16: combo 2, heroes 1 and 2), its other
+		// tab the three-hero ones.
+		Assert.True(list.m_unitCombieBtn.SimulateClick());
+		var combos = Assert.IsType<UnitCombieBookPopup>(PopUpManager.instance.getLastPopUp());
+		Assert.Equal("Unit 1,Unit 2", Assert.Single(combos.m_2PartyTr.GetComponentsInChildren<UnitCombieListItem>()).m_unitText.text);
+		Assert.True(combos.m_3PartyBtn.SimulateClick());
+		Assert.Equal("Unit 1,Unit 2,Unit 3", Assert.Single(combos.m_3PartyTr.GetComponentsInChildren<UnitCombieListItem>()).m_unitText.text);
+		Assert.True(combos.m_OutBtn.SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		// A hero's combos tab lists its combos, the hero first.
+		Assert.True(list.Get_UnitList.Find(c => c.m_Data.unitTableID == 2).m_UnitCardObj.SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		var main = Assert.IsType<UI_UnitMain>(UIManager.instance.NowUiBase());
+		Assert.True(main.m_aBtn_Tab[3].SimulateClick());
+		Assert.Equal("Unit 2,Unit 1,Unit 3", Assert.Single(main.GetComponentInChildren<UI_UnitCombieData>().m_ListTrans.GetComponentsInChildren<UnitCombieListItem>(), r => r.gameObject.activeSelf).m_unitText.text);
+		Assert.True(UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick());
+		Harness.RunUntil(() => false, 2);
 		// Hero 26's screen shows its base skin's name.
 		Assert.True(list.Get_UnitList.Find(c => c.m_Data.unitTableID == 26).m_UnitCardObj.SimulateClick());
 		Harness.RunUntil(() => false, 2);
@@ -80,16 +97,61 @@ public class JobsUnitsTests
 		Assert.Equal(table.Count(t => t.monGroupType == 0 && t.jobType == JobType.Supporter), book.ScrollParent.Cast<Transform>().Count(t => t.gameObject.activeSelf));
 		Assert.Equal("CommonButton_nOn", book.JobBtnLst[2].GetComponent<tk2dSlicedSprite>().CurrentSprite.name);
 		Assert.Equal("CommonButton_nOff", book.JobBtnLst[3].GetComponent<tk2dSlicedSprite>().CurrentSprite.name);
+		// Job 10: a hero's icon opens where to get its pieces: its name and source rows.
+		Harness.RunUntil(() => false, 2);
+		var icon = book.ScrollParent.GetComponentsInChildren<Unit_IconObj>().First(i => i.gameObject.activeSelf);
+		Assert.True(icon.m_UnitIconObj.SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		var navi = Assert.IsType<SoStone_NaviWindow>(UIManager.instance.NowUiBase());
+		var unit = TableDataManager.instance.get_UnitTable(icon.tableID);
+		Assert.Contains(unit.name, navi.m_UnitName.text);
+		Assert.Equal(System.Math.Max(1, unit.sellShopList.Count + unit.dropStageList.Count), navi.m_aList.Count);
+		// A row jumps to its source; the top bar's back leads into the window again.
+		Assert.True(navi.m_aList[0].m_Btn_StageEnter.SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		Assert.IsType<UI_LobbyShop>(UIManager.instance.NowUiBase());
+		Assert.True(UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		navi = Assert.IsType<SoStone_NaviWindow>(UIManager.instance.NowUiBase());
+		Assert.Contains(unit.name, navi.m_UnitName.text);
+		Assert.Equal(unit.sellShopList.Count + unit.dropStageList.Count, navi.m_aList.Count);
 	}
 
 	[Fact]
 	public void PromoteUnitFillsSlotsThenRanksUp()
 	{
-		var main = OpenUnit(1);
+		// Material 5 is not in the bag; two of 1 and one of 2 (table 7's recipe) beyond the rank's own.
+		var main = OpenUnit(1, account => { account.PmtMtr[5] = 0; account.PmtMtr[1] = 7; account.PmtMtr[2] = 6; });
 		UnitData unit = main.m_UnitData;
-		long gold = UserMain.instance.playerPoint(MoneyType.Gold);
 		Assert.Equal("Lv.10", main.m_unitLv.text);
-		// Recipe of grow type 1 at rank 1: materials 5, 6, 1, 2, 3, 4, all in the bag: fill all at once.
+		// Recipe of grow type 1 at rank 1: materials 5, 6, 1, 2, 3, 4. The first slot's window
+		// shows material 5; its recipe view combines it from 1 and 2, then Equip fills the slot.
+		Assert.True(main.m_aMaterial[0].SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		var mat = Assert.IsType<Material_InfoWindow>(UIManager.instance.NowUiBase());
+		Assert.StartsWith("PmtMtr 5", mat.m_MatNameText.text);
+		Assert.True(mat.m_Btn_MainSubMenu.SimulateClick());
+		Assert.True(mat.m_Sub_Combine.activeSelf);
+		Assert.Equal(("7 / 2", "6 / 1"), (mat.m_aUnderItem[0].text, mat.m_aUnderItem[2].text));
+		// Material 1 is not made: its icon shows the stages that drop it; Back returns to the recipe.
+		Harness.RunUntil(() => false, 2);
+		Assert.True(mat.m_aCombineListItem[0].m_Collider.SimulateClick());
+		Assert.True(mat.m_Sub_Navigation.activeSelf && !mat.m_Sub_Combine.activeSelf);
+		var drop = TableDataManager.instance.get_UpgradeUnitMatTableData(1).dropStageList[0];
+		Assert.StartsWith(TableDataManager.instance.get_StageTableData(drop.stageIndex).stageName, mat.m_aNavigationListItem[0].m_StageName.text);
+		Assert.True(mat.m_Btn_Back.SimulateClick());
+		Assert.True(mat.m_Sub_Combine.activeSelf);
+		Assert.True(mat.m_Btn_Combine.SimulateClick());
+		Assert.True(Until(() => UserMain.instance.get_UpgradeUnitMatCount(5) == 1));
+		Assert.Equal((1, 5, 5), (Harness.Record.PmtMtr[5], Harness.Record.PmtMtr[1], Harness.Record.PmtMtr[2]));
+		Harness.RunUntil(() => false, 2);
+		Assert.True(mat.m_Btn_MainEquip.SimulateClick());
+		Assert.True(Until(() => unit.upgradeUnitMat[0].state == UpgradeMatState.SET));
+		Assert.Equal(0, Harness.Record.PmtMtr[5]);
+		Harness.RunUntil(() => false, 2);
+		Assert.Same(main, UIManager.instance.NowUiBase());
+		// The rest at once.
+		long gold = UserMain.instance.playerPoint(MoneyType.Gold);
 		Assert.True(main.m_Btn_AllEquip.SimulateClick());
 		Yes();
 		Assert.True(Until(() => unit.upgradeUnitMat.All(m => m.state == UpgradeMatState.SET)));
