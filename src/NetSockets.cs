@@ -598,6 +598,10 @@ public class NetSockets : MonoBehaviour
 					AddSystemText(NETKIND.ALLMESSAGESEND, string.IsNullOrEmpty(_nick) ? _text : _nick + " : " + _text);
 				}
 				break;
+			case NETKIND.CALL_SHOUT_MESSAGE:
+				// The gems left after the shout's price.
+				UserMain.instance.updateSeverPoint(MoneyType.GoBell, _net.Getint());
+				break;
 			case NETKIND.CHANEL_MOVE:
 				ChanelPosSave = _net.Getint();
 				if (delChanelMove != null)

@@ -202,18 +202,26 @@ public class JobsAccountTests
 	[Fact]
 	public void TickerShowsServerNoticesAndEachRareDrawOnce()
 	{
-		Harness.ToLobby();
-		Harness.s_web.TickerNotices.Add("Maintenance at 4:00");
-		Harness.s_web.AddDrawLog("Rival", 27, 1, 5);
-		Harness.s_web.AddDrawLog("Rival", 3, 2, 5);
+		// A server of its own, so only this test's draws are logged.
+		var web = Harness.NewServer();
+		Harness.StartGame();
+		Harness.Launch(web);
+		Harness.SignIn();
+		web.TickerNotices.Add("Maintenance at 4:00");
+		// Another player draws a hero new to him with gems (the log's rare draw), then materials with gold.
+		var rival = ServerAnswersTests.Other(web, "Rival");
+		rival.Units.Clear();
+		ServerAnswersTests.PostAs(web, rival, "DrawItem", "\"DrawCnt\":1,\"ItTp\":2,\"FreeFlg\":0");
+		ServerAnswersTests.PostAs(web, rival, "DrawItem", "\"DrawCnt\":1,\"ItTp\":3,\"FreeFlg\":0");
+		int hero = Assert.Single(rival.Units.Keys);
 		NoticeUIControl ticker = UIManager.instance.NoticeUiCont;
 		ticker.GetNoticeList();
 		Assert.True(Replied(() => ticker.m_NoticeText.text == "Maintenance at 4:00"));
 		Assert.True(ticker.m_NoticeObj.activeSelf);
-		// 8 seconds an entry: then the draw of kind 27 (the kind-3 entry is not announced), then hidden.
+		// 8 seconds an entry: then the hero drawn, then hidden.
 		Assert.True(Harness.RunUntil(() => ticker.m_NoticeText.text != "Maintenance at 4:00", 2000));
 		Assert.Contains("Rival", ticker.m_NoticeText.text);
-		Assert.Contains(TableDataManager.instance.get_UnitTable(1).name, ticker.m_NoticeText.text);
+		Assert.Contains(TableDataManager.instance.get_UnitTable(hero).name, ticker.m_NoticeText.text);
 		Assert.True(Harness.RunUntil(() => !ticker.m_NoticeObj.activeSelf, 2000));
 
 		// Asked again: the notice comes back, the draw already announced does not.

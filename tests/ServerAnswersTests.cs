@@ -45,7 +45,7 @@ public class ServerAnswersTests
 	static readonly HttpClient s_http = new HttpClient();
 
 	// Another player of a server, playing from elsewhere: signed up and in through its web API.
-	static GameServer.Player Other(GameServer.WebServer web, string nick)
+	internal static GameServer.Player Other(GameServer.WebServer web, string nick)
 	{
 		string kakao = "S" + Guid.NewGuid().ToString("N");
 		Post(web, "SetMemberJoin", "{\"KakaoID\":\"" + kakao + "\",\"NickName\":\"" + nick + "\"}");
@@ -59,7 +59,7 @@ public class ServerAnswersTests
 		return s_http.PostAsync(web.WebURL + "/Any/" + request + "/", form).Result.Content.ReadAsStringAsync().Result;
 	}
 
-	static string PostAs(GameServer.WebServer web, GameServer.Player p, string request, string json) =>
+	internal static string PostAs(GameServer.WebServer web, GameServer.Player p, string request, string json) =>
 		Post(web, request, "{\"UserID\":" + p.UserID + ",\"SessionID\":\"" + p.SessionID + "\"" + (json == "" ? "" : "," + json) + "}");
 
 	// Job 61: every ranking tab asks its own list; the rows are the server's standings. A server of

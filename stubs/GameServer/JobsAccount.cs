@@ -24,7 +24,8 @@ namespace GameServer
 		public readonly Dictionary<string, int> Coupons = new Dictionary<string, int> { { "WELCOME2026", 300 } };
 
 		/// <summary>
-		/// The ticker: notices posted by the operator and the rare-draw log (kind 27 is a unit draw).
+		/// The ticker: notices posted by the operator and the rare-draw log that the gacha's draws fill
+		/// (kind 27 is a unit draw).
 		/// </summary>
 		public readonly List<string> TickerNotices = new List<string>();
 		public readonly List<object> DrawLog = new List<object>();
@@ -49,11 +50,6 @@ namespace GameServer
 			foreach (int[] n in NoticePages) lst.Add(new Dictionary<string, object> { { "Idx", n[0] }, { "SubIdx", n[1] } });
 			Dictionary<string, object> r = ok(); r["NoticeCnt"] = lst.Count; r["NoticeLst"] = lst;
 			return r;
-		}
-
-		public void AddDrawLog(string nick, int kind, int unitIdx, int value)
-		{
-			lock (m_lock) DrawLog.Add(new List<object> { DrawLog.Count + 1, nick, kind, unitIdx, value });
 		}
 
 		object answerAccount(string name, Dictionary<string, object> req, Player p)

@@ -244,15 +244,17 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The raid runs through the day (00:00 to 24:00).
+		/// The raid runs from noon to midnight by the server's clock; before noon the guild's boss
+		/// list is up, to pick the boss of the raid.
 		/// </summary>
 		Dictionary<string, object> guildRaidInfo(GuildRaid g, Player p)
 		{
+			DateTime day = (DateTime.Now + ClockAhead).Date;
 			List<object> dmg = new List<object>();
 			foreach (KeyValuePair<long, long> kv in g.Dmg) dmg.Add(new List<object> { kv.Key.ToString(), kv.Value });
 			Dictionary<string, object> r = ok();
 			r["SetStgIdx"] = g.SetStg; r["OpenStgIdx"] = g.OpenStg; r["BossHp"] = g.BossHp; r["RaidEnterCnt"] = p.GrLeft;
-			r["RaidEnterMemCnt"] = g.Dmg.Count; r["JinUserID"] = g.JinUser; r["StartTm"] = time(DateTime.Today); r["EndTm"] = time(DateTime.Today.AddDays(1));
+			r["RaidEnterMemCnt"] = g.Dmg.Count; r["JinUserID"] = g.JinUser; r["StartTm"] = time(day.AddHours(12)); r["EndTm"] = time(day.AddDays(1));
 			r["DmgLst"] = dmg;
 			return r;
 		}

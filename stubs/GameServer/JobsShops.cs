@@ -455,6 +455,8 @@ namespace GameServer
 						u = p.Units[id] = new OwnedUnit { MonIdx = id, EvIdx = 1 + m_rand.Next(3) };
 						log.Add(new List<object> { TpMon, TpMon, id, 1, u.EvIdx });
 						monLst.Add(new List<object> { id, u.EvIdx });
+						// A new hero is the rare draw the lobby's ticker announces: name, kind, hero, stars.
+						DrawLog.Add(new List<object> { DrawLog.Count + 1, p.NickName, TpMon, id, u.EvIdx });
 					}
 				}
 				else

@@ -50,7 +50,8 @@ namespace GameServer
 		public List<Post> Posts = new List<Post>();
 		public Dictionary<long, string> ChatBlocks = new Dictionary<long, string>();
 		public List<Bro> Bros = new List<Bro>();
-		public List<string> BroHistory = new List<string>();
+		/// <summary>Friend history rows: number, the other's id, name and level, text, time.</summary>
+		public List<List<object>> BroHistory = new List<List<object>>();
 		public int GuildIdx;
 		public DateTime GuildJoined;
 		public int CheerPoints;
@@ -60,6 +61,9 @@ namespace GameServer
 		public List<Dictionary<string, object>> CheerHistory = new List<Dictionary<string, object>>();
 		public int GbTickets = 3, GbResets, GbEnterResets, GbKillsToday, GbKills, GbShift;
 		public List<int> GbMatch = new List<int>();
+		/// <summary>The unit dispatched to the guild (0: none, the representative hero stands) and since when.</summary>
+		public int DspMonIdx;
+		public DateTime DspTime;
 
 		static long s_nextPost = 1;
 		public Post AddPost(string from, int pasIdx, params long[] typeIndexNum)
@@ -78,7 +82,7 @@ namespace GameServer
 
 	public partial class WebServer
 	{
-		const int GuildCreateCost = 1000;
+		const int GuildCreateCost = 1000, GuildRenameCost = 50;
 		readonly List<Guild> m_guilds = new List<Guild>();
 		int m_nextBroCon = 1;
 
@@ -150,15 +154,48 @@ namespace GameServer
 			b.Bros.Add(new Bro { ConIdx = con, UserID = a.UserID, StartLv = a.Level });
 		}
 
-		List<object> memberRow(Guild g, Player o)
+		static List<object> broHis(Player p, Player other, string text)
 		{
-			return new List<object> { o.UserID, g.Members.IndexOf(o.UserID) + 1, 0, o.NickName, o.RepMonIdx != 0 ? o.RepMonIdx : 1, 1, 0, 0, 1, o.VIPLv, o.Level, o.GbKillsToday, time(DateTime.Now), o.GbKills, time(DateTime.Now.AddDays(-1)), 0, 0 };
+			return new List<object> { p.BroHistory.Count + 1, other != null ? other.UserID : 0, other != null ? other.NickName : "", other != null ? other.Level : 0, text, time(DateTime.Now) };
 		}
 
-		/// <summary>List row: idx, rank, points, join flag, name, intro, members, power, level, min level.</summary>
-		static List<object> guildRow(Guild g, bool search)
+		/// <summary>
+		/// Member row: id, list number, base coins, name, the guild unit (dispatched, else the
+		/// representative hero: index, level, intimacy, exp, grade), VIP, level, kills today, last
+		/// login, kills, dispatch time, points made today, looted.
+		/// </summary>
+		List<object> memberRow(Guild g, Player o)
 		{
-			List<object> row = new List<object> { g.Idx, 0, g.Points, g.JoinType, g.Name, g.Intro, g.Members.Count, 0 };
+			OwnedUnit u = guildUnit(o);
+			DateTime now = DateTime.Now + ClockAhead;
+			return new List<object> { o.UserID, g.Members.IndexOf(o.UserID) + 1, 0, o.NickName, u.MonIdx, u.MonLv, 0, u.MonExp, u.PmtRare, o.VIPLv, o.Level, o.GbKillsToday, time(now), o.GbKills, time(o.DspMonIdx != 0 ? o.DspTime : now.AddDays(-1)), madeToday(o), 0 };
+		}
+
+		static OwnedUnit guildUnit(Player o) { return o.Units.TryGetValue(o.DspMonIdx, out OwnedUnit u) ? u : repUnit(o); }
+
+		/// <summary>Guild points a dispatched unit made today: its level for each whole hour it has stood since midnight.</summary>
+		int madeToday(Player o)
+		{
+			if (o.DspMonIdx == 0) return 0;
+			DateTime now = DateTime.Now + ClockAhead;
+			DateTime from = o.DspTime > now.Date ? o.DspTime : now.Date;
+			return Math.Max(0, (int)(now - from).TotalHours) * guildUnit(o).MonLv;
+		}
+
+		int guildMade(Guild g)
+		{
+			int n = 0;
+			foreach (long id in g.Members) { Player o = byID(id); if (o != null && o.Units.Count > 0) n += madeToday(o); }
+			return n;
+		}
+
+		/// <summary>The guild's place by guild points (ties by age), as the guild ranking lists them.</summary>
+		int guildRank(Guild g) { return 1 + m_guilds.FindAll(x => x.Points > g.Points || x.Points == g.Points && x.Idx < g.Idx).Count; }
+
+		/// <summary>List row: idx, rank, points, join flag, name, intro, members, power, level, min level.</summary>
+		List<object> guildRow(Guild g, bool search)
+		{
+			List<object> row = new List<object> { g.Idx, guildRank(g), g.Points, g.JoinType, g.Name, g.Intro, g.Members.Count, guildPower(g) };
 			if (!search) row.Add(g.Lv);
 			row.Add(g.MinLv);
 			return row;
@@ -195,7 +232,8 @@ namespace GameServer
 						}
 						else if (flag == 0)
 						{
-							if (idx == "-1" && Array.TrueForAll(o.Type, t => t == 0)) continue;
+							// A letter without goods is only read; Delete (flag 1) removes it.
+							if (Array.TrueForAll(o.Type, t => t == 0)) { if (idx != "-1") o.Read = true; continue; }
 							for (int i = 0; i < 5; i++) if (o.Type[i] != 0) totals[o.Type[i]] = addGoods(p, o.Type[i], o.Num[i]);
 						}
 						p.Posts.Remove(o);
@@ -271,8 +309,8 @@ namespace GameServer
 						if (b == null || b.GiftDay == DateTime.Today) continue;
 						b.GiftDay = DateTime.Today;
 						Player o = byID(b.UserID);
-						if (o != null) { o.AddPost(p.NickName, 1, 8, 0, 20); o.BroHistory.Add(p.NickName + " sent a gift"); }
-						p.BroHistory.Add("gift to " + (o != null ? o.NickName : ""));
+						if (o != null) { o.AddPost(p.NickName, 1, 8, 0, 20); o.BroHistory.Add(broHis(o, p, p.NickName + " sent a gift")); }
+						p.BroHistory.Add(broHis(p, o, "gift to " + (o != null ? o.NickName : "")));
 						done.Add(b.ConIdx);
 					}
 					r = ok(); r["ApprntInfo"] = done;
@@ -281,7 +319,7 @@ namespace GameServer
 				case "BroHis":
 				{
 					List<object> lst = new List<object>();
-					foreach (string s in p.BroHistory) lst.Add(new List<object> { s, time(DateTime.Now) });
+					foreach (List<object> row in p.BroHistory) lst.Add(row);
 					r = ok(); r["ApprntHis"] = new Dictionary<string, object> { { "Data", lst } };
 					return r;
 				}
@@ -331,7 +369,7 @@ namespace GameServer
 					r = ok();
 					r["MatchBldAlcLst"] = new List<object> { new Dictionary<string, object>
 					{
-						{ "PtnNum", 0 }, { "GudIdx", g.Idx }, { "GudRk", 0 }, { "GudMonFP", 0 }, { "GudNm", g.Name },
+						{ "PtnNum", 0 }, { "GudIdx", g.Idx }, { "GudRk", guildRank(g) }, { "GudMonFP", guildPower(g) }, { "GudNm", g.Name },
 						{ "GudMonNum", g.Members.Count }, { "GudP", g.Points }, { "VgdInfo", vgd }, { "GudLv", g.Lv },
 					} };
 					return r;
@@ -366,23 +404,28 @@ namespace GameServer
 					List<object> mem = new List<object>();
 					foreach (long id in g.Members) { Player o = byID(id); if (o != null) mem.Add(memberRow(g, o)); }
 					r = ok();
-					r["GudNm"] = g.Name; r["GudDec"] = g.Intro; r["GudNoti"] = g.Notice; r["GudRk"] = 0; r["GudP"] = g.Points;
+					r["GudNm"] = g.Name; r["GudDec"] = g.Intro; r["GudNoti"] = g.Notice; r["GudRk"] = guildRank(g); r["GudP"] = g.Points;
 					r["NowJoinFlg"] = g.JoinType; r["MinUserLv"] = g.MinLv; r["GudUserID"] = g.Leader; r["Sub1UserID"] = g.Subs[0]; r["Sub2UserID"] = g.Subs[1];
 					r["RefBlkCo"] = 0; r["AllVgdLst"] = g.PackedVanguard(); r["GudMemLst"] = mem; r["GudWspP"] = p.CheerPoints; r["EncgLst"] = cheeredToday(p);
+					r["TotDayGudP"] = guildMade(g); r["TotGetGudP"] = g.BattleGot; r["TotLosGudP"] = g.BattleLost;
 					r["GudExp"] = g.Exp; r["GudLv"] = g.Lv; r["IsTodayJoinGuild"] = p.GuildJoined.Date == DateTime.Today;
 					return r;
 				}
 				case "BldAlcChgOpt":
 				{
-					// Leader or sub-leader only; the reply echoes the stored options.
+					// Leader or sub-leader only; a new name is refused as at creation and costs 50 gems
+					// (the option window's price); the reply echoes the stored options and the gems.
 					Guild g = guild(p.GuildIdx);
 					if (g == null) return rc(809);
 					if (g.Leader != p.UserID && Array.IndexOf(g.Subs, p.UserID) < 0) return rc(810);
 					string gname = str(req, "GudNm");
-					if (gname != g.Name && m_guilds.Exists(x => x.Name == gname)) return rc(803);
+					bool rename = gname != g.Name;
+					if (gname == "" || rename && m_guilds.Exists(x => x.Name == gname)) return rc(803);
+					if (rename && p.GoBell < GuildRenameCost) return rc(2);
+					if (rename) p.GoBell -= GuildRenameCost;
 					g.Name = gname; g.Intro = str(req, "GudDec"); g.Notice = str(req, "GudNoti");
 					g.JoinType = (int)num(req, "NowJoinFlg"); g.MinLv = (int)num(req, "MinUserLv");
-					r = ok(); r["GudNm"] = g.Name; r["GudDec"] = g.Intro; r["GudNoti"] = g.Notice; r["NowJoinFlg"] = g.JoinType; r["MinUserLv"] = g.MinLv;
+					r = ok(); r["GudNm"] = g.Name; r["GudDec"] = g.Intro; r["GudNoti"] = g.Notice; r["NowJoinFlg"] = g.JoinType; r["MinUserLv"] = g.MinLv; r["GoBell"] = p.GoBell;
 					return r;
 				}
 				case "BldAlcJoinLst":
@@ -437,8 +480,15 @@ namespace GameServer
 					return ok();
 				}
 				case "MonDsp":
-					r = ok(); r["Status"] = 0; r["DspTm"] = time(DateTime.Now);
+				{
+					// The unit the member stands in the guild with (listed in the member row).
+					if (guild(p.GuildIdx) == null) return rc(809);
+					int mon = (int)num(req, "MonIdx");
+					if (!p.Units.ContainsKey(mon)) return rc(2);
+					p.DspMonIdx = mon; p.DspTime = DateTime.Now + ClockAhead;
+					r = ok(); r["Status"] = 0; r["DspTm"] = time(p.DspTime);
 					return r;
+				}
 				case "BldAlcRank":
 				{
 					// Guild ranking by guild points (GudRkFlg 1): top 100 rows of rank, idx, name, points, level.
@@ -529,12 +579,12 @@ namespace GameServer
 						foreach (long id in o.Members) { Player m = byID(id); if (m != null) vgd.Add(new List<object> { m.NickName, repUnit(m).MonIdx, repUnit(m).MonLv, 0, repUnit(m).PmtRare }); }
 						lst[i.ToString()] = new Dictionary<string, object>
 						{
-							{ "PtnNum", p.GbMatch.Count }, { "GudIdx", o.Idx }, { "GudRk", 0 }, { "GudMonFP", 0 }, { "GudNm", o.Name },
+							{ "PtnNum", p.GbMatch.Count }, { "GudIdx", o.Idx }, { "GudRk", guildRank(o) }, { "GudMonFP", guildPower(o) }, { "GudNm", o.Name },
 							{ "GudMonNum", o.Members.Count }, { "GudP", o.Points }, { "VgdInfo", vgd }, { "GudLv", o.Lv },
 						};
 					}
 					r["MyGudLv"] = g.Lv; r["MyGudExp"] = g.Exp; r["GudRkTk"] = p.GbTickets; r["RsCnt"] = p.GbResets; r["RsGudRkTk"] = p.GbEnterResets;
-					r["TotDayGudP"] = 0; r["TotGetGudP"] = g.BattleGot; r["TotLosGudP"] = g.BattleLost; r["MatchBldAlcLst"] = lst;
+					r["TotDayGudP"] = guildMade(g); r["TotGetGudP"] = g.BattleGot; r["TotLosGudP"] = g.BattleLost; r["MatchBldAlcLst"] = lst;
 					return r;
 				}
 				case "RsGudRkCnt":

@@ -189,16 +189,15 @@ namespace GameServer
 			return req;
 		}
 
+		/// <summary>
+		/// The servers of servers.json beside the tables (Index, Name, JoinOnOff, Status, SortNum, and
+		/// for a closed one, Status 2, its Msg and Len); each one's web and socket addresses are this server's.
+		/// </summary>
 		List<object> serverList()
 		{
-			return new List<object>
-			{
-				new Dictionary<string, object>
-				{
-					{ "Index", ServerIndex }, { "Name", "Local@$Server" }, { "JoinOnOff", 1 }, { "Status", 0 },
-					{ "WebUrl", WebURL }, { "SocketIP", "127.0.0.1" }, { "SocketPort", m_socketPort }, { "SortNum", 1 },
-				}
-			};
+			List<object> lst = (List<object>)Json.Read(File.ReadAllText(Path.Combine(m_tableDir, "servers.json")));
+			foreach (Dictionary<string, object> s in lst) { s["WebUrl"] = WebURL; s["SocketIP"] = "127.0.0.1"; s["SocketPort"] = m_socketPort; }
+			return lst;
 		}
 
 		static string str(Dictionary<string, object> req, string key) { object v; return req.TryGetValue(key, out v) && v != null ? v.ToString() : ""; }

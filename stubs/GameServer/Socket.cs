@@ -23,6 +23,7 @@ namespace GameServer
 		PVP_MATCH_LOADEND = 44, PVP_MATCH_GAMEDATA = 45, PVP_GAME_RESULT = 46, PVP_MATCH_OUT = 47, PVP_AIGAME_RESULT = 48, PVP_MATCH_GIVEUP = 55,
 		GUILD_CONNECT_CHECK = 54, CHAT_NTC_SHOUT = 56, LOBBY_MOVE = 57, LOBBY_CHANEL_MESSAGE = 59,
 		GUILD_LOGIN_LOGOUT = 61, DGN_SUPOORT_REQUEST = 62,
+		CALL_SHOUT_MESSAGE = 20,
 	}
 
 	class Packet
@@ -229,7 +230,17 @@ namespace GameServer
 				case Kind.CHANEL_MESSAGE: toAll(where(o => o.channel == c.channel), chat(kind, c, r.S())); break;
 				case Kind.LOBBY_CHANEL_MESSAGE: { byte[] b = chat(kind, c, r.S()); toAll(where(o => o.inLobby && o != c), b); c.Send(b); } break;
 				case Kind.GUILD_MESSAGE: toAll(where(o => o.guild != null && o.guild == c.guild || o == c), chat(kind, c, r.S())); break;
-				case Kind.SHOUT_MESSAGE: toAll(m_clients, chat(kind, c, r.S())); break;
+				case Kind.SHOUT_MESSAGE:
+				{
+					// A shout costs the sender 10 gems from the record (refused under 10); the sender
+					// gets the gems left (CALL_SHOUT_MESSAGE).
+					Player p = Web.FindPlayer(c.userId);
+					if (p == null || p.GoBell < 10) { c.Send(system("not enough gems to shout")); break; }
+					p.GoBell -= 10;
+					c.Send(new Packet(Kind.CALL_SHOUT_MESSAGE).I(p.GoBell).Bytes());
+					toAll(m_clients, chat(kind, c, r.S()));
+					break;
+				}
 				case Kind.USER_SECRET_TALK:
 				{
 					string toNick = r.S(), msg = r.S();
