@@ -129,7 +129,7 @@ public class JobsSocialTests
 	[Fact]
 	public void ChatLineSentThroughSocketComesBackToSendersChatList()
 	{
-		LobbyAt(10);
+		LobbyAt(10, p => p.GoBell = 15);
 		Assert.True(SockWait(() => NetSockets.instance.ConnectCheck()));
 		var chat = OpenChat();
 		Type(chat.m_InputText, "hello channel");
@@ -149,12 +149,21 @@ public class JobsSocialTests
 		Type(chat.m_SubInputText, "7");
 		Assert.True(SockWait(() => NetSockets.instance.ChanelPosSave == 7));
 
-		// The paid shout popup sends to every user; it lands in the channel tab.
+		// The paid shout popup sends to every user; it lands in the channel tab. The server takes
+		// its 10 gems and the top bar follows; with 5 left the next shout is refused.
 		Tap(chat.m_ShotBtn);
 		var shout = UnityEngine.Object.FindObjectOfType<Chatting_Shout>();
 		Type(shout.m_InputText, "hear me");
 		Tap(shout.m_ShoutBtn);
 		Assert.True(SockWait(() => NetSockets.instance.GetListData(ChattingKind.Chanel).Exists(c => c.Message == "hear me" && c.NetKind == NETKIND.SHOUT_MESSAGE)));
+		Assert.True(SockWait(() => UserMain.instance.playerPoint(MoneyType.GoBell) == 5));
+		Assert.Equal(5, Harness.Record.GoBell);
+		Tap(chat.m_ShotBtn);
+		var again = Array.Find(UnityEngine.Object.FindObjectsOfType<Chatting_Shout>(), x => x != shout);
+		Type(again.m_InputText, "hear me again");
+		Tap(again.m_ShoutBtn);
+		Assert.Equal(PopUpUI.TimePop, PopUpManager.instance.getLastPopUp().popupID);
+		Assert.Equal(5, Harness.Record.GoBell);
 	}
 
 	[Fact]
@@ -205,6 +214,18 @@ public class JobsSocialTests
 		// The letter without rewards stays; the list is reloaded after the claim.
 		Assert.True(Harness.RunUntil(() => UserMain.instance.get_PostDataList().Count == 1, 300));
 		Assert.Single(Harness.Record.Posts);
+
+		// Opened, it is read and kept; its window's Delete removes it.
+		Tap(((RewardPopUp)PopUpManager.instance.getLastPopUp()).m_OkBtn);
+		PostListItem_Obj row = null;
+		Assert.True(Harness.RunUntil(() => (row = Array.Find(UnityEngine.Object.FindObjectsOfType<PostListItem_Obj>(), r => r.postData != null)) != null, 300));
+		Tap(row.m_Obj);
+		Post_InfoWindow letter = null;
+		Assert.True(Harness.RunUntil(() => (letter = PopUpManager.instance.getLastPopUp() as Post_InfoWindow) != null, 300));
+		Idle();
+		Assert.True(Assert.Single(Harness.Record.Posts).Read);
+		Tap(letter.m_Btn_Delete);
+		Assert.True(Harness.RunUntil(() => Harness.Record.Posts.Count == 0 && row == null, 300));
 	}
 
 	/// <summary>The mailbox's friend invite letter, opened and accepted.</summary>
@@ -235,12 +256,16 @@ public class JobsSocialTests
 		Assert.Empty(Harness.Record.Posts);
 
 		// Back in the lobby, the friends screen's friends tab: the daily gift to every friend not yet
-		// gifted, then the send-all button hides.
+		// gifted, then the send-all button hides. The friend gifted first: the history shows it.
+		PostAs(other, "BroActPwGift", "\"ConIdx\":\"" + other.Bros[0].ConIdx + "\"");
 		Tap(ui.m_BtnClose);
 		var bro = OpenFriends();
 		Assert.True(Harness.RunUntil(() => BroManager.instance.myBroDataList.Count == 1, 300));
 		Tap(bro.m_aBotBtn[1]);
 		var my = (MyBroUI)bro.m_aBroUIBase[1];
+		string[] History() => Array.ConvertAll(UnityEngine.Object.FindObjectsOfType<BroHistoryListItem>(), h => h.m_MsgTextLabel.text);
+		Assert.True(Harness.RunUntil(() => History().Length == 1, 300));
+		Assert.Equal("Inviter sent a gift", History()[0]);
 		MyBroListItem item = null;
 		Assert.True(Harness.RunUntil(() => (item = UnityEngine.Object.FindObjectOfType<MyBroListItem>()) != null && item.broData != null, 300));
 		Assert.True(my.m_AllSendWtBell.gameObject.activeSelf);
@@ -249,6 +274,12 @@ public class JobsSocialTests
 		Assert.True(Harness.RunUntil(() => BroManager.instance.myBroDataList[0].TodayPresent, 300));
 		Assert.False(my.m_AllSendWtBell.gameObject.activeSelf);
 		Assert.Contains(other.Posts, p => p.Type[0] == (int)MoneyType.WtBell && p.Num[0] == 20);
+		// The tab opened again lists both gifts.
+		Tap(bro.m_aBotBtn[0]);
+		Tap(bro.m_aBotBtn[1]);
+		Assert.True(Harness.RunUntil(() => History().Length == 2, 300));
+		Assert.Contains("gift to Inviter", History());
+		Assert.True(Harness.RunUntil(() => (item = UnityEngine.Object.FindObjectOfType<MyBroListItem>()) != null && item.broData != null, 300));
 
 		// Removed from the friends tab: no longer friends on either side.
 		Tap(item.m_BroCutBtn);
