@@ -594,7 +594,9 @@ public class GuildUserData
             nPotentialCount = System.Convert.ToInt32(data[n++]);
 
         m_GuildUnitData = new GuildUnitData();
-        guildUnitData.unitData = new UnitData(unitID, unitLvl, nPotentialCount, intimacy, exp, pmtRare);
+        // The icon-only unit form: table id, evolution, grade (upgrade), level; then its exp.
+        guildUnitData.unitData = new UnitData(unitID, 1, pmtRare, unitLvl, 0, 0);
+        guildUnitData.unitData.exp = exp;
         m_bMyUnit = m_lUserID == UserMain.instance.UserID;
 
         set_LeaderInfo(_leaderID, _subLeaderID);

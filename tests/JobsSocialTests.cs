@@ -404,14 +404,38 @@ public class JobsSocialTests
 	[Fact]
 	public void GuildCreatedThenLeaderSetsApprovalAcceptsAndRejectsApplicantsAndSeesMembersOnline()
 	{
-		LobbyAt(20);
+		// Out of the guild battle hours (20:00 to 22:00), when a unit may be dispatched.
+		try { GuildManagedAtTen(); }
+		finally { Harness.s_web.ClockAhead = TimeSpan.Zero; }
+	}
+
+	static void GuildManagedAtTen()
+	{
+		LobbyAt(20, p => Harness.s_web.ClockAhead = DateTime.Today.AddHours(10) - DateTime.Now);
 		var guild = CreateGuildThroughList("Hawks");
 		Assert.True(GuildManager.instance.myGuildData.isLeader);
 
-		// Options: the join type goes from open (1) to approval (0).
+		// Options: the join type goes from open (1) to approval (0). A new name is refused when
+		// taken or empty, as at creation; one free costs 50 gems.
 		Tap(guild.m_GuildOptionBtn);
 		var option = UnityEngine.Object.FindObjectOfType<GuildOption>();
 		Tap(option.m_JoinType_RB);
+		PostAs(NewPlayer("Namer"), "CreateBldAlc", "\"GudNm\":\"Taken\"");
+		long gems = UserMain.instance.playerPoint(MoneyType.GoBell);
+		Tap(option.m_ChangeNameBtn);
+		PopUpManager.instance.getLastPopUp().TouchYesButton();
+		var rename = UnityEngine.Object.FindObjectOfType<ChangeGuildInfoWindow>();
+		foreach (string refused in new[] { "Taken", "" })
+		{
+			rename.m_InputText.text = refused;
+			Tap(rename.m_OKBtn);
+			Idle();
+			Assert.Equal(NetManager.instance.ErrText.getResultCodeMsg(803), PopUpManager.instance.getLastPopUp().popupData.subtext);
+		}
+		rename.m_InputText.text = "Falcons";
+		Tap(rename.m_OKBtn);
+		Assert.True(Harness.RunUntil(() => GuildManager.instance.myGuildData.name == "Falcons", 300));
+		Assert.Equal((gems - 50, gems - 50), (UserMain.instance.playerPoint(MoneyType.GoBell), (long)Harness.Record.GoBell));
 		Tap(option.m_OutBtn);
 		Assert.True(Harness.RunUntil(() => GuildManager.instance.myGuildData.joinType == 0, 300));
 
@@ -437,6 +461,21 @@ public class JobsSocialTests
 		Tap(recruits.m_OutBtn);
 		Assert.True(Harness.RunUntil(() => GuildManager.instance.myGuildData.guildUserList.Count == 2, 300));
 		Assert.True(Harness.RunUntil(() => GuildManager.instance.GuildContLst.ContainsKey((int)UserMain.instance.UserID), 700));
+
+		// The own card: hero 2 dispatched in the guild, and the card still shows it after a restart,
+		// at its level.
+		Tap(Array.Find(UnityEngine.Object.FindObjectsOfType<GuildUnitIconObj>(), c => c.userData != null && c.userData.bMyUnit).m_Collider);
+		var mine = Front<GuildMyInfoWindow>();
+		Tap(Array.Find(mine.GetComponentsInChildren<Unit_IconObj>(), u => u.m_Data != null && u.m_Data.unitTableID == 2).m_UnitIconObj);
+		Tap(mine.m_OKBtn);
+		PopUpManager.instance.getLastPopUp().TouchYesButton();
+		Assert.True(Harness.RunUntil(() => Harness.Record.DspMonIdx == 2, 300));
+		Harness.Record.Units[2].MonLv = 7;
+		Harness.Restart(true);
+		JobsShopsTests.Gate(DungeonMapType.Guild);
+		Assert.True(Harness.RunUntil(() => GuildManager.instance.myGuildData?.get_MyGuildUserData() != null, 300));
+		UnitData unit = GuildManager.instance.myGuildData.get_MyGuildUserData().guildUnitData.unitData;
+		Assert.Equal((2, 7), (unit.unitTableID, (int)unit.level));
 	}
 
 	[Fact]
