@@ -193,7 +193,14 @@ public class JobsPvPTests
 	[Fact]
 	public void GuildBossRaidIsFoughtAndItsHpFallsOnTheServer()
 	{
-		var rec = ToLobbyAt(20);
+		try { GuildBossRaidFromMorningToAfternoon(); }
+		finally { Harness.s_web.ClockAhead = System.TimeSpan.Zero; }
+	}
+
+	static void GuildBossRaidFromMorningToAfternoon()
+	{
+		// At 9:00 by the server's clock the raid (noon to midnight) has not begun. Hero 1 leads.
+		var rec = ToLobbyAt(20, r => { r.Units[1].MonLv = 60; Harness.s_web.ClockAhead = System.DateTime.Today.AddHours(9) - System.DateTime.Now; });
 		// Found a guild from the guild gate's list, then the guild menu's boss raid tab.
 		var list = Gate<UI_GuildList>(DungeonMapType.Guild);
 		list.m_NameInputText.inputLabel.text = "Raiders";
@@ -201,6 +208,17 @@ public class JobsPvPTests
 		Assert.True(Harness.RunUntil(() => GuildManager.instance.myGuildData?.name == "Raiders", 300));
 		Assert.IsType<UI_Guild>(UIManager.instance.NowUiBase()).m_GuildTopMenu.m_aBtn[2].SimulateClick();
 		var raid = Now<UI_GuildBossRaidRH>();
+		// The boss list, to pick the raid's boss: those within the guild's power (its one member's
+		// representative hero, at level 60: 2217 against the second boss's 2000) can be picked.
+		Assert.False(raid.m_BattleTimeObj.activeSelf);
+		var bosses = Object.FindObjectsOfType<BossRaidSelectListItemRH>().OrderBy(b => b.raidTableData.StgIDX).Select(b => b.btnState).ToArray();
+		Assert.Equal(new[] { BossRaidBtnState.Select, BossRaidBtnState.Change, BossRaidBtnState.NeedBattlePoint }, bosses.Take(3));
+
+		// At 13:00 the raid is on.
+		Harness.s_web.ClockAhead = System.DateTime.Today.AddHours(13) - System.DateTime.Now;
+		Harness.Restart(true);
+		Gate<UI_Guild>(DungeonMapType.Guild).m_GuildTopMenu.m_aBtn[2].SimulateClick();
+		raid = Now<UI_GuildBossRaidRH>();
 		GuildRaidData data = GuildManager.instance.guildRaidData;
 		Assert.True(raid.m_BattleTimeObj.activeSelf);
 		Assert.Equal((24641, 100000, 3), (data.OpenStgIdx, data.BossHp, data.RaidEnterCnt));

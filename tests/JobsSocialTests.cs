@@ -571,21 +571,26 @@ public class JobsSocialTests
 	[Fact]
 	public void GuildBattleListsRivalsSetsTheOrderAndAFightLootsTheirPoints()
 	{
-		// A main party needs five units: the record holds two more. Battles run 20:00 to 22:00 by the
-		// client's clock, which the server's sets at sign-in.
-		try
-		{
-			LobbyAt(20, p =>
-			{
-				p.Units[12] = new GameServer.OwnedUnit { MonIdx = 12 };
-				p.Units[26] = new GameServer.OwnedUnit { MonIdx = 26 };
-				Harness.s_web.ClockAhead = DateTime.Today.AddHours(20.5) - DateTime.Now;
-			});
-		}
+		try { GuildBattleAtHalfPastEight(); }
 		finally { Harness.s_web.ClockAhead = TimeSpan.Zero; }
+	}
+
+	static void GuildBattleAtHalfPastEight()
+	{
+		// A main party needs five units: the record holds two more. Battles run 20:00 to 22:00 by the
+		// client's clock, which the server's sets at sign-in. Hero 1 (level 10) has stood in the
+		// guild since 17:30.
+		LobbyAt(20, p =>
+		{
+			p.Units[12] = new GameServer.OwnedUnit { MonIdx = 12 };
+			p.Units[26] = new GameServer.OwnedUnit { MonIdx = 26 };
+			p.DspMonIdx = 1;
+			p.DspTime = DateTime.Today.AddHours(17.5);
+			Harness.s_web.ClockAhead = DateTime.Today.AddHours(20.5) - DateTime.Now;
+		});
 		var rival = NewPlayer("Raider");
 		PostAs(rival, "CreateBldAlc", "\"GudNm\":\"Ravens\"");
-		Harness.s_web.FindGuild("Ravens").Points = 40;
+		Harness.s_web.FindGuild("Ravens").Points = 4000;
 		var guild = CreateGuildThroughList("Owls");
 
 		Tap(guild.m_GuildTopMenu.m_aBtn[1]);
@@ -594,6 +599,11 @@ public class JobsSocialTests
 		// Guilds of earlier tests on the shared server may be listed too: the rival's row is looked up by name.
 		Assert.True(Harness.RunUntil(() => (row = System.Array.Find(UnityEngine.Object.FindObjectsOfType<GuildBattleListItem>(), x => x.m_GuildName.text.StartsWith("Ravens"))) != null, 300));
 		Assert.Equal(3, GuildManager.instance.guildBattleCount);
+		// The rival's place by its points and its power (its member's heroes: levels 10, 1 and 1); the
+		// points the guild made today: hero 1's level for each of its three hours.
+		GuildData ravens = GuildManager.instance.battleEnemyList.Find(x => x.name == "Ravens");
+		Assert.Equal((1, 1200), (ravens.rankNum, ravens.totalBattlePoint));
+		Assert.Equal(30, GuildManager.instance.makeBlk);
 		// A list refresh costs the first tier of shop 16 (20 gems).
 		long gems = UserMain.instance.playerPoint(MoneyType.GoBell);
 		Assert.Equal("20", ui.m_ResetPointText.text);
@@ -625,7 +635,7 @@ public class JobsSocialTests
 		// point and a black coin for the kill.
 		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is Result_GuildBattle, 6000), "" + BattleManager.instance.battleState);
 		Assert.Equal(1, BattleManager.instance.m_nGuildBattleKillCount);
-		Assert.Equal(39, Harness.s_web.FindGuild("Ravens").Points);
+		Assert.Equal(3999, Harness.s_web.FindGuild("Ravens").Points);
 		Assert.Equal((1L, 1), (UserMain.instance.playerPoint(MoneyType.BlkCo), GuildManager.instance.getGuildPoint));
 
 		// Back in the lobby the guild battle screen comes back; its third menu button opens the log.
