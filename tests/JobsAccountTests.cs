@@ -62,6 +62,51 @@ public class JobsAccountTests
 
 	static void Frames(int n = 3) { Harness.RunUntil(() => false, n); }
 
+	[Fact]
+	public void ServerListFromItsFileOffersTwoServersAndAClosedOneIsRetried()
+	{
+		// The server's own copy of the tables with two servers in its list.
+		string tables = Directory.CreateTempSubdirectory("tables").FullName;
+		foreach (string f in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "tables")))
+			File.Copy(f, Path.Combine(tables, Path.GetFileName(f)));
+		string servers = Path.Combine(tables, "servers.json");
+		File.WriteAllText(servers, "[{\"Index\":1,\"Name\":\"North\",\"JoinOnOff\":1,\"Status\":1,\"SortNum\":1},{\"Index\":2,\"Name\":\"South\",\"JoinOnOff\":1,\"Status\":0,\"SortNum\":2}]");
+		var web = Harness.NewServer(tables);
+		Harness.StartGame();
+		Harness.Launch(web);
+		Assert.True(Replied(() => TitleManager.instance != null && TitleManager.instance.state == TITLESTATE.PlatformLogin));
+		Frames(5);
+		var title = UnityEngine.Object.FindObjectOfType<TitleUIControl>();
+		Assert.True(title.m_GuestLogin.SimulateClick());
+		PopUpManager.instance.getLastPopUp().TouchYesButton();
+		Assert.True(Replied(() => TitleManager.instance.state == TITLESTATE.GameLoginWait));
+		// The server button: two servers take the two-slot picker; the second one is picked.
+		Assert.True(title.m_ServerButton.SimulateClick());
+		var pick = Assert.IsType<UI_SelectServer2>(UIManager.instance.NowUiBase());
+		Assert.Equal(new[] { 1, 2 }, pick.m_ServerList.Select(x => x.serverData.Index));
+		Frames(5);
+		Assert.True(pick.m_ServerList[1].m_btn.SimulateClick());
+		Assert.True(pick.m_OkBtn.SimulateClick());
+		Assert.Equal("South", URLData.ServerData.Name);
+		Harness.SignIn();
+		Assert.Equal(2, URLData.LastPlayServer);
+
+		// Closed (status 2) with a message: Start shows it; the list is asked again every 30 seconds,
+		// and once the server is open Start goes in.
+		File.WriteAllText(servers, "[{\"Index\":2,\"Name\":\"South\",\"JoinOnOff\":1,\"Status\":2,\"Msg\":\"Back@$at@$noon\",\"Len\":600}]");
+		Harness.Launch(web);
+		Assert.True(Replied(() => TitleManager.instance != null && TitleManager.instance.state == TITLESTATE.GameLoginWait));
+		Frames(5);
+		title = UnityEngine.Object.FindObjectOfType<TitleUIControl>();
+		Assert.True(title.m_GameStartButton.SimulateClick());
+		Assert.Equal("Back at noon", PopUpManager.instance.getLastPopUp().popupData.subtext);
+		File.WriteAllText(servers, "[{\"Index\":2,\"Name\":\"South\",\"JoinOnOff\":1,\"Status\":0}]");
+		Assert.False(Harness.RunUntil(() => URLData.ServerData.Status != 2, 600));
+		Assert.True(Harness.RunUntil(() => URLData.ServerData.Status == 0, 400));
+		PopUpManager.instance.getLastPopUp().TouchYesButton();
+		Harness.SignIn();
+	}
+
 	static bool Replied(Func<bool> done) { return Harness.RunUntil(done, 600); }
 
 	// The option window, from the lobby's top bar.
