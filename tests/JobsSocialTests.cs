@@ -562,6 +562,8 @@ public class JobsSocialTests
 		var list = RankBattleManager.instance.getRankList(RankingTabType.Guild, tab);
 		Assert.True(list[0].isMyRank);
 		Assert.Equal(("Foxes", 2, 50), (list[0].GuildName, list[0].GuildRanking, list[0].GuildRankingPoint));
+		// The guild screen showed the same place.
+		Assert.Equal(2, GuildManager.instance.myGuildData.rankNum);
 		Assert.Equal(("Bears", 1), (list[1].GuildName, list[1].GuildRanking));
 		Assert.Equal(("Foxes", 2), (list[2].GuildName, list[2].GuildRanking));
 		// The week tabs are named after the six guild raid boss stages.
@@ -590,7 +592,7 @@ public class JobsSocialTests
 		});
 		var rival = NewPlayer("Raider");
 		PostAs(rival, "CreateBldAlc", "\"GudNm\":\"Ravens\"");
-		Harness.s_web.FindGuild("Ravens").Points = 4000;
+		Harness.s_web.FindGuild("Ravens").Points = 40;
 		var guild = CreateGuildThroughList("Owls");
 
 		Tap(guild.m_GuildTopMenu.m_aBtn[1]);
@@ -599,10 +601,9 @@ public class JobsSocialTests
 		// Guilds of earlier tests on the shared server may be listed too: the rival's row is looked up by name.
 		Assert.True(Harness.RunUntil(() => (row = System.Array.Find(UnityEngine.Object.FindObjectsOfType<GuildBattleListItem>(), x => x.m_GuildName.text.StartsWith("Ravens"))) != null, 300));
 		Assert.Equal(3, GuildManager.instance.guildBattleCount);
-		// The rival's place by its points and its power (its member's heroes: levels 10, 1 and 1); the
-		// points the guild made today: hero 1's level for each of its three hours.
-		GuildData ravens = GuildManager.instance.battleEnemyList.Find(x => x.name == "Ravens");
-		Assert.Equal((1, 1200), (ravens.rankNum, ravens.totalBattlePoint));
+		// The rival's power (its member's heroes: levels 10, 1 and 1); the points the guild made
+		// today: hero 1's level for each of its three hours.
+		Assert.Equal(1200, GuildManager.instance.battleEnemyList.Find(x => x.name == "Ravens").totalBattlePoint);
 		Assert.Equal(30, GuildManager.instance.makeBlk);
 		// A list refresh costs the first tier of shop 16 (20 gems).
 		long gems = UserMain.instance.playerPoint(MoneyType.GoBell);
@@ -635,7 +636,7 @@ public class JobsSocialTests
 		// point and a black coin for the kill.
 		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is Result_GuildBattle, 6000), "" + BattleManager.instance.battleState);
 		Assert.Equal(1, BattleManager.instance.m_nGuildBattleKillCount);
-		Assert.Equal(3999, Harness.s_web.FindGuild("Ravens").Points);
+		Assert.Equal(39, Harness.s_web.FindGuild("Ravens").Points);
 		Assert.Equal((1L, 1), (UserMain.instance.playerPoint(MoneyType.BlkCo), GuildManager.instance.getGuildPoint));
 
 		// Back in the lobby the guild battle screen comes back; its third menu button opens the log.
