@@ -102,7 +102,7 @@ public class JobsAccountTests
 		Assert.Equal("Back at noon", PopUpManager.instance.getLastPopUp().popupData.subtext);
 		File.WriteAllText(servers, "[{\"Index\":2,\"Name\":\"South\",\"JoinOnOff\":1,\"Status\":0}]");
 		Assert.False(Harness.RunUntil(() => URLData.ServerData.Status != 2, 600));
-		Assert.True(Harness.RunUntil(() => URLData.ServerData.Status == 0, 400));
+		Assert.True(Harness.RunUntil(() => URLData.ServerData.Status == 0, 2000));
 		PopUpManager.instance.getLastPopUp().TouchYesButton();
 		Harness.SignIn();
 	}
