@@ -185,7 +185,7 @@ namespace GameServer
 		int guildMade(Guild g)
 		{
 			int n = 0;
-			foreach (long id in g.Members) { Player o = byID(id); if (o != null && o.Units.Count > 0) n += madeToday(o); }
+			foreach (long id in g.Members) { Player o = byID(id); if (o != null) n += madeToday(o); }
 			return n;
 		}
 
