@@ -62,6 +62,51 @@ public class JobsAccountTests
 
 	static void Frames(int n = 3) { Harness.RunUntil(() => false, n); }
 
+	[Fact]
+	public void ServerListFromItsFileOffersTwoServersAndAClosedOneIsRetried()
+	{
+		// The server's own copy of the tables with two servers in its list.
+		string tables = Directory.CreateTempSubdirectory("tables").FullName;
+		foreach (string f in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "tables")))
+			File.Copy(f, Path.Combine(tables, Path.GetFileName(f)));
+		string servers = Path.Combine(tables, "servers.json");
+		File.WriteAllText(servers, "[{\"Index\":1,\"Name\":\"North\",\"JoinOnOff\":1,\"Status\":1,\"SortNum\":1},{\"Index\":2,\"Name\":\"South\",\"JoinOnOff\":1,\"Status\":0,\"SortNum\":2}]");
+		var web = Harness.NewServer(tables);
+		Harness.StartGame();
+		Harness.Launch(web);
+		Assert.True(Replied(() => TitleManager.instance != null && TitleManager.instance.state == TITLESTATE.PlatformLogin));
+		Frames(5);
+		var title = UnityEngine.Object.FindObjectOfType<TitleUIControl>();
+		Assert.True(title.m_GuestLogin.SimulateClick());
+		PopUpManager.instance.getLastPopUp().TouchYesButton();
+		Assert.True(Replied(() => TitleManager.instance.state == TITLESTATE.GameLoginWait));
+		// The server button: two servers take the two-slot picker; the second one is picked.
+		Assert.True(title.m_ServerButton.SimulateClick());
+		var pick = Assert.IsType<UI_SelectServer2>(UIManager.instance.NowUiBase());
+		Assert.Equal(new[] { 1, 2 }, pick.m_ServerList.Select(x => x.serverData.Index));
+		Frames(5);
+		Assert.True(pick.m_ServerList[1].m_btn.SimulateClick());
+		Assert.True(pick.m_OkBtn.SimulateClick());
+		Assert.Equal("South", URLData.ServerData.Name);
+		Harness.SignIn();
+		Assert.Equal(2, URLData.LastPlayServer);
+
+		// Closed (status 2) with a message: Start shows it; the list is asked again every 30 seconds,
+		// and once the server is open Start goes in.
+		File.WriteAllText(servers, "[{\"Index\":2,\"Name\":\"South\",\"JoinOnOff\":1,\"Status\":2,\"Msg\":\"Back@$at@$noon\",\"Len\":600}]");
+		Harness.Launch(web);
+		Assert.True(Replied(() => TitleManager.instance != null && TitleManager.instance.state == TITLESTATE.GameLoginWait));
+		Frames(5);
+		title = UnityEngine.Object.FindObjectOfType<TitleUIControl>();
+		Assert.True(title.m_GameStartButton.SimulateClick());
+		Assert.Equal("Back at noon", PopUpManager.instance.getLastPopUp().popupData.subtext);
+		File.WriteAllText(servers, "[{\"Index\":2,\"Name\":\"South\",\"JoinOnOff\":1,\"Status\":0}]");
+		Assert.False(Harness.RunUntil(() => URLData.ServerData.Status != 2, 600));
+		Assert.True(Harness.RunUntil(() => URLData.ServerData.Status == 0, 2000));
+		PopUpManager.instance.getLastPopUp().TouchYesButton();
+		Harness.SignIn();
+	}
+
 	static bool Replied(Func<bool> done) { return Harness.RunUntil(done, 600); }
 
 	// The option window, from the lobby's top bar.
@@ -198,25 +243,28 @@ public class JobsAccountTests
 	[Fact]
 	public void TickerShowsServerNoticesAndRareDrawsAsTheLobbyIsEntered()
 	{
-		// The server's ticker notice and two draws are there before the sign-in.
+		// A server of its own, so only this test's draws are logged. The server's ticker notice and
+		// another player's draws are there before the sign-in: a hero new to him with gems (the log's
+		// rare draw), then materials with gold.
+		var web = Harness.NewServer();
 		Harness.StartGame();
-		Harness.s_web.TickerNotices.Add("Maintenance at 4:00");
-		Harness.s_web.AddDrawLog("Rival", 27, 1, 5);
-		Harness.s_web.AddDrawLog("Rival", 3, 2, 5);
-		try
-		{
-			Harness.SignIn();
-			NoticeUIControl ticker = UIManager.instance.NoticeUiCont;
-			Assert.True(Replied(() => ticker.m_NoticeText.text == "Maintenance at 4:00"));
-			Assert.True(ticker.m_NoticeObj.activeSelf);
-			// 8 seconds an entry: then the draw of kind 27 (the kind-3 entry is not announced), then hidden.
-			Assert.True(Harness.RunUntil(() => ticker.m_NoticeText.text != "Maintenance at 4:00", 2000));
-			Assert.Contains("Rival", ticker.m_NoticeText.text);
-			Assert.Contains(TableDataManager.instance.get_UnitTable(1).name, ticker.m_NoticeText.text);
-			Assert.True(Harness.RunUntil(() => !ticker.m_NoticeObj.activeSelf, 2000));
-			Assert.Contains("Rival", ticker.m_NoticeText.text);
-		}
-		finally { Harness.s_web.TickerNotices.Clear(); Harness.s_web.DrawLog.Clear(); }
+		Harness.Launch(web);
+		web.TickerNotices.Add("Maintenance at 4:00");
+		var rival = ServerAnswersTests.Other(web, "Rival");
+		rival.Units.Clear();
+		ServerAnswersTests.PostAs(web, rival, "DrawItem", "\"DrawCnt\":1,\"ItTp\":2,\"FreeFlg\":0");
+		ServerAnswersTests.PostAs(web, rival, "DrawItem", "\"DrawCnt\":1,\"ItTp\":3,\"FreeFlg\":0");
+		int hero = Assert.Single(rival.Units.Keys);
+		Harness.SignIn();
+		NoticeUIControl ticker = UIManager.instance.NoticeUiCont;
+		Assert.True(Replied(() => ticker.m_NoticeText.text == "Maintenance at 4:00"));
+		Assert.True(ticker.m_NoticeObj.activeSelf);
+		// 8 seconds an entry: then the hero drawn, then hidden.
+		Assert.True(Harness.RunUntil(() => ticker.m_NoticeText.text != "Maintenance at 4:00", 2000));
+		Assert.Contains("Rival", ticker.m_NoticeText.text);
+		Assert.Contains(TableDataManager.instance.get_UnitTable(hero).name, ticker.m_NoticeText.text);
+		Assert.True(Harness.RunUntil(() => !ticker.m_NoticeObj.activeSelf, 2000));
+		Assert.Contains("Rival", ticker.m_NoticeText.text);
 	}
 
 	[Fact]

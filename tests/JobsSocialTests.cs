@@ -139,7 +139,7 @@ public class JobsSocialTests
 	[Fact]
 	public void ChatLineSentThroughSocketComesBackToSendersChatList()
 	{
-		LobbyAt(10);
+		LobbyAt(10, p => p.GoBell = 15);
 		Assert.True(SockWait(() => NetSockets.instance.ConnectCheck()));
 		var chat = OpenChat();
 		Type(chat.m_InputText, "hello channel");
@@ -159,12 +159,21 @@ public class JobsSocialTests
 		Type(chat.m_SubInputText, "7");
 		Assert.True(SockWait(() => NetSockets.instance.ChanelPosSave == 7));
 
-		// The paid shout popup sends to every user; it lands in the channel tab.
+		// The paid shout popup sends to every user; it lands in the channel tab. The server takes
+		// its 10 gems and the top bar follows; with 5 left the next shout is refused.
 		Tap(chat.m_ShotBtn);
 		var shout = UnityEngine.Object.FindObjectOfType<Chatting_Shout>();
 		Type(shout.m_InputText, "hear me");
 		Tap(shout.m_ShoutBtn);
 		Assert.True(SockWait(() => NetSockets.instance.GetListData(ChattingKind.Chanel).Exists(c => c.Message == "hear me" && c.NetKind == NETKIND.SHOUT_MESSAGE)));
+		Assert.True(SockWait(() => UserMain.instance.playerPoint(MoneyType.GoBell) == 5));
+		Assert.Equal(5, Harness.Record.GoBell);
+		Tap(chat.m_ShotBtn);
+		var again = Array.Find(UnityEngine.Object.FindObjectsOfType<Chatting_Shout>(), x => x != shout);
+		Type(again.m_InputText, "hear me again");
+		Tap(again.m_ShoutBtn);
+		Assert.Equal(PopUpUI.TimePop, PopUpManager.instance.getLastPopUp().popupID);
+		Assert.Equal(5, Harness.Record.GoBell);
 	}
 
 	[Fact]
@@ -225,6 +234,18 @@ public class JobsSocialTests
 		// The letter without rewards stays; the list is reloaded after the claim.
 		Assert.True(Harness.RunUntil(() => UserMain.instance.get_PostDataList().Count == 1, 300));
 		Assert.Single(Harness.Record.Posts);
+
+		// Opened, it is read and kept; its window's Delete removes it.
+		Tap(((RewardPopUp)PopUpManager.instance.getLastPopUp()).m_OkBtn);
+		PostListItem_Obj row = null;
+		Assert.True(Harness.RunUntil(() => (row = Array.Find(UnityEngine.Object.FindObjectsOfType<PostListItem_Obj>(), r => r.postData != null)) != null, 300));
+		Tap(row.m_Obj);
+		Post_InfoWindow letter = null;
+		Assert.True(Harness.RunUntil(() => (letter = PopUpManager.instance.getLastPopUp() as Post_InfoWindow) != null, 300));
+		Idle();
+		Assert.True(Assert.Single(Harness.Record.Posts).Read);
+		Tap(letter.m_Btn_Delete);
+		Assert.True(Harness.RunUntil(() => Harness.Record.Posts.Count == 0 && row == null, 300));
 	}
 
 	/// <summary>The mailbox's friend invite letter, opened and accepted.</summary>
@@ -255,12 +276,16 @@ public class JobsSocialTests
 		Assert.Empty(Harness.Record.Posts);
 
 		// Back in the lobby, the friends screen's friends tab: the daily gift to every friend not yet
-		// gifted, then the send-all button hides.
+		// gifted, then the send-all button hides. The friend gifted first: the history shows it.
+		PostAs(other, "BroActPwGift", "\"ConIdx\":\"" + other.Bros[0].ConIdx + "\"");
 		Tap(ui.m_BtnClose);
 		var bro = OpenFriends();
 		Assert.True(Harness.RunUntil(() => BroManager.instance.myBroDataList.Count == 1, 300));
 		Tap(bro.m_aBotBtn[1]);
 		var my = (MyBroUI)bro.m_aBroUIBase[1];
+		string[] History() => Array.ConvertAll(UnityEngine.Object.FindObjectsOfType<BroHistoryListItem>(), h => h.m_MsgTextLabel.text);
+		Assert.True(Harness.RunUntil(() => History().Length == 1, 300));
+		Assert.Equal("Inviter sent a gift", History()[0]);
 		MyBroListItem item = null;
 		Assert.True(Harness.RunUntil(() => (item = UnityEngine.Object.FindObjectOfType<MyBroListItem>()) != null && item.broData != null, 300));
 		Assert.True(my.m_AllSendWtBell.gameObject.activeSelf);
@@ -269,6 +294,12 @@ public class JobsSocialTests
 		Assert.True(Harness.RunUntil(() => BroManager.instance.myBroDataList[0].TodayPresent, 300));
 		Assert.False(my.m_AllSendWtBell.gameObject.activeSelf);
 		Assert.Contains(other.Posts, p => p.Type[0] == (int)MoneyType.WtBell && p.Num[0] == 20);
+		// The tab opened again lists both gifts.
+		Tap(bro.m_aBotBtn[0]);
+		Tap(bro.m_aBotBtn[1]);
+		Assert.True(Harness.RunUntil(() => History().Length == 2, 300));
+		Assert.Contains("gift to Inviter", History());
+		Assert.True(Harness.RunUntil(() => (item = UnityEngine.Object.FindObjectOfType<MyBroListItem>()) != null && item.broData != null, 300));
 
 		// Removed from the friends tab: no longer friends on either side.
 		Tap(item.m_BroCutBtn);
@@ -393,21 +424,39 @@ public class JobsSocialTests
 	[Fact]
 	public void GuildCreatedThenLeaderSetsApprovalAcceptsAndRejectsApplicantsAndSeesMembersOnline()
 	{
-		LobbyAt(20);
+		// Out of the guild battle hours (20:00 to 22:00), when a unit may be dispatched.
+		try { GuildManagedAtTen(); }
+		finally { Harness.s_web.ClockAhead = TimeSpan.Zero; }
+	}
+
+	static void GuildManagedAtTen()
+	{
+		LobbyAt(20, p => Harness.s_web.ClockAhead = DateTime.Today.AddHours(10) - DateTime.Now);
 		var guild = CreateGuildThroughList("Hawks");
 		Assert.True(GuildManager.instance.myGuildData.isLeader);
 
-		// Options: a rename (confirmed) and an intro are typed and stored as typed; the join type goes
-		// from open (1) to approval (0).
+		// Options: a rename (confirmed) is refused when the typed name is taken or empty, as at
+		// creation; a free one is stored as typed for 50 gems. An intro is stored as typed; the join
+		// type goes from open (1) to approval (0).
 		Tap(guild.m_GuildOptionBtn);
 		var option = UnityEngine.Object.FindObjectOfType<GuildOption>();
+		PostAs(NewPlayer("Namer"), "CreateBldAlc", "\"GudNm\":\"Taken\"");
+		long gems = UserMain.instance.playerPoint(MoneyType.GoBell);
 		Tap(option.m_ChangeNameBtn);
 		PopUpManager.instance.getLastPopUp().TouchYesButton();
 		var win = UnityEngine.Object.FindObjectOfType<ChangeGuildInfoWindow>();
+		foreach (string refused in new[] { "Taken", "" })
+		{
+			Type(win.m_SearchText, refused);
+			Tap(win.m_OKBtn);
+			Idle();
+			Assert.Equal(NetManager.instance.ErrText.getResultCodeMsg(803), PopUpManager.instance.getLastPopUp().popupData.subtext);
+		}
 		Type(win.m_SearchText, "Kites");
 		Tap(win.m_OKBtn);
 		Assert.True(Harness.RunUntil(() => GuildManager.instance.myGuildData.name == "Kites", 300));
 		Assert.Equal("Kites", option.m_GuildNameText.text);
+		Assert.Equal((gems - 50, gems - 50), (UserMain.instance.playerPoint(MoneyType.GoBell), (long)Harness.Record.GoBell));
 		Tap(option.m_ChangeIntroBtn);
 		win = UnityEngine.Object.FindObjectOfType<ChangeGuildInfoWindow>();
 		Type(win.m_SearchText, "We fly high");
@@ -439,6 +488,21 @@ public class JobsSocialTests
 		Tap(recruits.m_OutBtn);
 		Assert.True(Harness.RunUntil(() => GuildManager.instance.myGuildData.guildUserList.Count == 2, 300));
 		Assert.True(Harness.RunUntil(() => GuildManager.instance.GuildContLst.ContainsKey((int)UserMain.instance.UserID), 700));
+
+		// The own card: hero 2 dispatched in the guild, and the card still shows it after a restart,
+		// at its level.
+		Tap(Array.Find(UnityEngine.Object.FindObjectsOfType<GuildUnitIconObj>(), c => c.userData != null && c.userData.bMyUnit).m_Collider);
+		var mine = Front<GuildMyInfoWindow>();
+		Tap(Array.Find(mine.GetComponentsInChildren<Unit_IconObj>(), u => u.m_Data != null && u.m_Data.unitTableID == 2).m_UnitIconObj);
+		Tap(mine.m_OKBtn);
+		PopUpManager.instance.getLastPopUp().TouchYesButton();
+		Assert.True(Harness.RunUntil(() => Harness.Record.DspMonIdx == 2, 300));
+		Harness.Record.Units[2].MonLv = 7;
+		Harness.Restart(true);
+		JobsShopsTests.Gate(DungeonMapType.Guild);
+		Assert.True(Harness.RunUntil(() => GuildManager.instance.myGuildData?.get_MyGuildUserData() != null, 300));
+		UnitData unit = GuildManager.instance.myGuildData.get_MyGuildUserData().guildUnitData.unitData;
+		Assert.Equal((2, 7), (unit.unitTableID, (int)unit.level));
 	}
 
 	[Fact]
@@ -525,6 +589,8 @@ public class JobsSocialTests
 		var list = RankBattleManager.instance.getRankList(RankingTabType.Guild, tab);
 		Assert.True(list[0].isMyRank);
 		Assert.Equal(("Foxes", 2, 50), (list[0].GuildName, list[0].GuildRanking, list[0].GuildRankingPoint));
+		// The guild screen showed the same place.
+		Assert.Equal(2, GuildManager.instance.myGuildData.rankNum);
 		Assert.Equal(("Bears", 1), (list[1].GuildName, list[1].GuildRanking));
 		Assert.Equal(("Foxes", 2), (list[2].GuildName, list[2].GuildRanking));
 		// The week tabs are named after the six guild raid boss stages.
@@ -534,18 +600,23 @@ public class JobsSocialTests
 	[Fact]
 	public void GuildBattleListsRivalsSetsTheOrderAndAFightLootsTheirPoints()
 	{
-		// A main party needs five units: the record holds two more. Battles run 20:00 to 22:00 by the
-		// client's clock, which the server's sets at sign-in.
-		try
-		{
-			LobbyAt(20, p =>
-			{
-				p.Units[12] = new GameServer.OwnedUnit { MonIdx = 12 };
-				p.Units[26] = new GameServer.OwnedUnit { MonIdx = 26 };
-				Harness.s_web.ClockAhead = DateTime.Today.AddHours(20.5) - DateTime.Now;
-			});
-		}
+		try { GuildBattleAtHalfPastEight(); }
 		finally { Harness.s_web.ClockAhead = TimeSpan.Zero; }
+	}
+
+	static void GuildBattleAtHalfPastEight()
+	{
+		// A main party needs five units: the record holds two more. Battles run 20:00 to 22:00 by the
+		// client's clock, which the server's sets at sign-in. Hero 1 (level 10) has stood in the
+		// guild since 17:30.
+		LobbyAt(20, p =>
+		{
+			p.Units[12] = new GameServer.OwnedUnit { MonIdx = 12 };
+			p.Units[26] = new GameServer.OwnedUnit { MonIdx = 26 };
+			p.DspMonIdx = 1;
+			p.DspTime = DateTime.Today.AddHours(17.5);
+			Harness.s_web.ClockAhead = DateTime.Today.AddHours(20.5) - DateTime.Now;
+		});
 		var rival = NewPlayer("Raider");
 		PostAs(rival, "CreateBldAlc", "\"GudNm\":\"Ravens\"");
 		Harness.s_web.FindGuild("Ravens").Points = 40;
@@ -557,6 +628,10 @@ public class JobsSocialTests
 		// Guilds of earlier tests on the shared server may be listed too: the rival's row is looked up by name.
 		Assert.True(Harness.RunUntil(() => (row = System.Array.Find(UnityEngine.Object.FindObjectsOfType<GuildBattleListItem>(), x => x.m_GuildName.text.StartsWith("Ravens"))) != null, 300));
 		Assert.Equal(3, GuildManager.instance.guildBattleCount);
+		// The rival's power (its member's heroes: levels 10, 1 and 1); the points the guild made
+		// today: hero 1's level for each of its three hours.
+		Assert.Equal(1200, GuildManager.instance.battleEnemyList.Find(x => x.name == "Ravens").totalBattlePoint);
+		Assert.Equal(30, GuildManager.instance.makeBlk);
 		// A list refresh costs the first tier of shop 16 (20 gems).
 		long gems = UserMain.instance.playerPoint(MoneyType.GoBell);
 		Assert.Equal("20", ui.m_ResetPointText.text);
