@@ -220,7 +220,7 @@ namespace GameServer
 			foreach (object k in kinds)
 			{
 				int kind = Convert.ToInt32(k), col = kind == 28 ? 12 : kind == 29 ? 10 : kind == 30 ? 11 : kind == 35 ? 13 : 0;
-				if (kind == StageMoneyClrTk) { int t = m_rand.Next(2); p.ClrTk += t; run["ClrTk"] = t; }
+				if (kind == StageMoneyClrTk) { int t = m_rand.Next(2); p.ClrTk += t; run["ClrTk"] = t; ((List<object>)r["Goods"]).Add(new List<object> { StageMoneyClrTk, p.ClrTk }); }
 				if (col == 0) continue;
 				List<int> ids = new List<int>();
 				foreach (object m in list(col)) if (Convert.ToInt32(m) != 0) ids.Add(Convert.ToInt32(m));
