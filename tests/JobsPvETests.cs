@@ -166,6 +166,7 @@ public class JobsPvETests
 	[Fact]
 	public void DungeonOpenAndCloseTimesFollowDayAndHourBits()
 	{
+		Harness.ToLobby();
 		var tm = TimeManager.instance;
 		var now = tm.Now;
 		int today = 1 << (((int)now.DayOfWeek + 6) % 7);

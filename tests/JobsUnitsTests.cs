@@ -281,7 +281,7 @@ public class JobsUnitsTests
 		Harness.RunUntil(() => false, 2);
 		Assert.True(win.m_MaxBtn.SimulateClick());
 		Assert.True(win.m_Btn_Sell.SimulateClick());
-		Assert.True(Until(() => Harness.Record.Units[1].SoStn == 0));
+		Assert.True(Until(() => Harness.Record.Units[1].SoStn == 0 && !NetManager.instance.bConnecting));
 		Assert.Equal(svBell + 30 * DefineClass.UNIT_PIECE_SELL_PRICE_SVBELL, Harness.Record.SvBell);
 		Assert.Equal(Harness.Record.SvBell, UserMain.instance.playerPoint(MoneyType.SvBell));
 
