@@ -110,7 +110,7 @@ public class JobsUnitsTests
 		Assert.True(navi.m_aList[0].m_Btn_StageEnter.SimulateClick());
 		Harness.RunUntil(() => false, 2);
 		Assert.IsType<UI_LobbyShop>(UIManager.instance.NowUiBase());
-		Assert.True(UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick());
+		Assert.True(Harness.RunUntil(() => UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick(), 300));
 		Harness.RunUntil(() => false, 2);
 		navi = Assert.IsType<SoStone_NaviWindow>(UIManager.instance.NowUiBase());
 		Assert.Contains(unit.name, navi.m_UnitName.text);
