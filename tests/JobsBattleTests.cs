@@ -309,6 +309,8 @@ public class JobsBattleTests
 		Harness.ToLobby();
 		foreach (int stg in new[] { 65, 66, 67 }) Harness.Record.StageStars[stg] = 3;
 		Harness.Record.Level = 15;
+		// Heroes of its level, so that elite 4161 is cleared with all three alive (3 stars).
+		foreach (var u in Harness.Record.Units.Values) u.MonLv = 15;
 		Harness.Restart(true);
 		Assert.False(FirstStageInfo().m_RequestBtn.gameObject.activeSelf);
 		Assert.True(UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick());
@@ -346,6 +348,9 @@ public class JobsBattleTests
 		Assert.Equal((UI_InfoType.EliteStageSetParty, 4161), (party.uiInfoType, GameData.SelectStage.stageIndex));
 		Assert.Equal(new List<int> { 1, 2, 3 }, party.partyUnitTableList.OrderBy(u => u).ToList());
 		Harness.BackToLobby();
+		// Another player asks for help on elite stage 4161.
+		var other = ServerAnswersTests.Other(Harness.s_web, "Asker" + Harness.Record.UserID);
+		ServerAnswersTests.PostAs(Harness.s_web, other, "SetReqBrd", "\"StgIdx\":4161");
 		Assert.True(((LobbyUI3)UIManager.instance.NowUiBase()).m_StgRequestBtn.SimulateClick());
 		Harness.RunUntil(() => false, 3);
 		board = Assert.IsType<StgRequestUI>(UIManager.instance.NowUiBase());
@@ -356,6 +361,33 @@ public class JobsBattleTests
 		Assert.True(board.m_RequestTabBtn[1].m_RequestTabBtn.SimulateClick());
 		Assert.Equal((1, Color.white, Color.gray), (GameData.SelRequestDgnTabIndex, board.m_RequestTabBtn[1].m_RequestBtnImg.color, board.m_RequestTabBtn[0].m_RequestBtnImg.color));
 		Harness.Settle(3);
+
+		// The Elite tab lists the other player's request; the player's help button checks it and
+		// enters its stage, and the player's clear fulfils it, with the stage's drops.
+		var row = board.m_Scroll.contentContainer.GetComponentsInChildren<RequestListItem>().Single(r => r.requestData.requestUserID == other.UserID);
+		Assert.Contains(other.NickName, row.m_NickNameText.text);
+		Assert.Contains(TableDataManager.instance.get_StageTableData(4161).stageName, row.m_RequestAreaName.text);
+		long gold = Harness.Record.Gold;
+		Assert.True(row.m_HelpBtn.SimulateClick());
+		Harness.Settle(3);
+		StartFrom(Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase()));
+		clear = FightToClear();
+		Assert.True(Harness.RunUntil(() => Harness.Record.StartedStage == 0, 300));
+		Assert.Equal(1, other.ReqFlg);
+		Assert.True(Harness.Record.Gold > gold);
+		Assert.True(Harness.RunUntil(() => UserMain.instance.playerPoint(MoneyType.Gold) == Harness.Record.Gold, 100));
+		// The clear screen's OK leads back to the board, where the request shows cleared.
+		Assert.True(Harness.RunUntil(() => clear.m_Btn_Ok.SimulateClick(), 300));
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu, 300));
+		Harness.Settle(3);
+		board = Assert.IsType<StgRequestUI>(UIManager.instance.NowUiBase());
+		row = board.m_Scroll.contentContainer.GetComponentsInChildren<RequestListItem>().Single(r => r.requestData.requestUserID == other.UserID);
+		Assert.Equal((true, false), (row.m_ComObj.activeSelf, row.m_HelpBtn.gameObject.activeSelf));
+		// The asker's board shows it cleared; its claim closes it.
+		Assert.Contains("\"ReqFlg\":1", ServerAnswersTests.PostAs(Harness.s_web, other, "NewReqBrdLst", "\"DgnTp\":1"));
+		ServerAnswersTests.PostAs(Harness.s_web, other, "ClrReqBrd", "");
+		Assert.Equal(0, other.ReqIdx);
+
 		board.m_MyRequestCancel.SimulateClick();
 		PopUpManager.instance.getLastPopUp().TouchYesButton();
 		Assert.True(Harness.RunUntil(() => !board.m_MyRequestObj.activeSelf, 300));

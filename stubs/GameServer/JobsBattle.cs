@@ -50,6 +50,16 @@ namespace GameServer
 					p.StartedStage = 0;
 					int stars = (int)Math.Clamp(num(req, "StgClr"), 0, 3);
 					r = ok();
+					// Each party unit gains the same experience (none without a star); the result screen lists them in party order.
+					List<object> mons = new List<object>();
+					foreach (int id in p.StageParty)
+					{
+						OwnedUnit u;
+						if (!p.Units.TryGetValue(id, out u)) continue;
+						if (stars > 0) u.MonExp += Convert.ToInt32(row[2]) * 10;
+						mons.Add(new Dictionary<string, object> { { "MonIdx", u.MonIdx }, { "MonExp", u.MonExp }, { "MonLv", u.MonLv } });
+					}
+					r["MonLst"] = mons;
 					if (stars > 0)
 					{
 						int old;
@@ -61,16 +71,6 @@ namespace GameServer
 						Player o = req.ContainsKey("ReqIdx") ? FindPlayer(num(req, "ReqUserID")) : null;
 						if (o != null && o != p && o.ReqIdx == (int)num(req, "ReqIdx") && o.ReqStg == stg) o.ReqFlg = 1;
 						p.Exp += Convert.ToInt32(row[2]) * 10;
-						// Each party unit gains the same experience; the result screen lists them in party order.
-						List<object> mons = new List<object>();
-						foreach (int id in p.StageParty)
-						{
-							OwnedUnit u;
-							if (!p.Units.TryGetValue(id, out u)) continue;
-							u.MonExp += Convert.ToInt32(row[2]) * 10;
-							mons.Add(new Dictionary<string, object> { { "MonIdx", u.MonIdx }, { "MonExp", u.MonExp }, { "MonLv", u.MonLv } });
-						}
-						r["MonLst"] = mons;
 						int gold = stageDrops(p, row, stars, new Dictionary<string, object>(), r);
 						// A boss stage's (type column, low 2 bits = 1) boss drops the stage's gold again, staked
 						// in the double-up card game (Result_Gamble). The server draws each pick (even odds, at
