@@ -374,7 +374,7 @@ public class JobsBattleTests
 		clear = FightToClear();
 		Assert.True(Harness.RunUntil(() => Harness.Record.StartedStage == 0, 300));
 		Assert.Equal(1, other.ReqFlg);
-		Assert.True(Harness.Record.Gold > gold);
+		Assert.Equal(gold + 3 * TableDataManager.instance.get_StageTableData(4161).recommendBattlePoint, Harness.Record.Gold);
 		Assert.True(Harness.RunUntil(() => UserMain.instance.playerPoint(MoneyType.Gold) == Harness.Record.Gold, 100));
 		// The clear screen's OK leads back to the board, where the request shows cleared.
 		Assert.True(Harness.RunUntil(() => clear.m_Btn_Ok.SimulateClick(), 300));
