@@ -290,7 +290,7 @@ public class JobsPvPTests
 		Assert.Equal((bosses[(raid.realRaidTableData.worldNum - 1) % bosses.Count].tableID, raid.realRaidTableData.enterUserLevel * 2000),
 			(RaidManager.instance.BossTableID, RaidManager.instance.BossMaxHp));
 		Assert.Equal(RaidManager.instance.RoomMasterIdx, RaidManager.instance.MyUnitIndex);
-		room.GetComponentsInChildren<RealRaidEnterListItem>()[RaidManager.instance.MyUnitIndex].m_UnitChangeBtn.SimulateClick();
+		Assert.True(Harness.RunUntil(() => room.GetComponentsInChildren<RealRaidEnterListItem>()[RaidManager.instance.MyUnitIndex].m_UnitChangeBtn.SimulateClick(), 300));
 		var hero = Now<RealRaidHeroChangeUI>();
 		hero.GetComponentsInChildren<Unit_IconObj>().First(u => u.m_Data?.unitTableID == 1).m_UnitIconObj.SimulateClick();
 		hero.m_ChangeBtn.SimulateClick();
