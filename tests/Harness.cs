@@ -57,13 +57,22 @@ public static class Harness
 	/// </summary>
 	public static void Launch(GameServer.WebServer web)
 	{
+		Quit();
+		URLData.m_BaseURL = web.ControlURL;
+		new GameObject("Main").AddComponent<Main>();
+	}
+
+	/// <summary>
+	/// The running app (the last test's) quits: its last frame, then the engine and every static of
+	/// the game as at first, so nothing of it runs on state a later test has changed.
+	/// </summary>
+	public static void Quit()
+	{
 		EngineHost.QuitRequested = true;
 		EngineHost.Step();
 		EngineHost.Reset();
 		ResetStatics(typeof(Main).Assembly);
 		ResetStatics(typeof(tk2dUIItem).Assembly);
-		URLData.m_BaseURL = web.ControlURL;
-		new GameObject("Main").AddComponent<Main>();
 	}
 
 	/// <summary>

@@ -4,9 +4,12 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Rules that the first commit's comments state, checked through its own classes.
+// Rules that the first commit's comments state, checked through its own classes, with the last
+// test's game quit first (these change the game's statics and objects it would still read).
 public class RuleTests
 {
+	public RuleTests() => Harness.Quit();
+
 	static List<object> StageRow(int type, string monsters) =>
 		new List<object> { 8391, type, 6, 1, 100, "name", "info", 0, monsters, "0", "0", "0", "0", "0" };
 
