@@ -290,7 +290,13 @@ public class JobsPvPTests
 		Assert.Equal((bosses[(raid.realRaidTableData.worldNum - 1) % bosses.Count].tableID, raid.realRaidTableData.enterUserLevel * 2000),
 			(RaidManager.instance.BossTableID, RaidManager.instance.BossMaxHp));
 		Assert.Equal(RaidManager.instance.RoomMasterIdx, RaidManager.instance.MyUnitIndex);
-		Assert.True(Harness.RunUntil(() => room.GetComponentsInChildren<RealRaidEnterListItem>()[RaidManager.instance.MyUnitIndex].m_UnitChangeBtn.SimulateClick(), 300));
+		// The player's slot is tapped (again, as a player does, until the room has set it up).
+		Assert.True(Harness.RunUntil(() =>
+		{
+			room.GetComponentsInChildren<RealRaidEnterListItem>()[RaidManager.instance.MyUnitIndex].m_UnitChangeBtn.SimulateClick();
+			Settle();
+			return UIManager.instance.NowUiBase() is RealRaidHeroChangeUI;
+		}, 20));
 		var hero = Now<RealRaidHeroChangeUI>();
 		hero.GetComponentsInChildren<Unit_IconObj>().First(u => u.m_Data?.unitTableID == 1).m_UnitIconObj.SimulateClick();
 		hero.m_ChangeBtn.SimulateClick();
