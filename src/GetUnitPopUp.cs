@@ -130,12 +130,6 @@ public class GetUnitPopUp : PopupControl
             TutoManager.instance.TutoNext();
     }
 
-    // The device back closes as the mask does.
-    public override void TouchBackButton()
-    {
-        OutEvent();
-    }
-
     // 도감 정보 받기.
     private void TouchUnitBoard()
     {

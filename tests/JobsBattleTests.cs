@@ -94,12 +94,17 @@ public class JobsBattleTests
 		Assert.True(Harness.RunUntil(() => game == null && UserMain.instance.playerPoint(MoneyType.Gold) == Harness.Record.Gold, 300));
 		// Job 35: the clear screen's Retry leads through the stage's info screen back to its party
 		// screen, the party in its slots.
-		var clear = Assert.IsType<Result_Clear>(UIManager.instance.NowUiBase());
+		RetryToParty(Assert.IsType<Result_Clear>(UIManager.instance.NowUiBase()), UI_InfoType.StageSetParty, 67);
+	}
+
+	// The clear screen's Retry: back in the lobby's state on the stage's party screen, the party in its slots.
+	static void RetryToParty(Result_Clear clear, UI_InfoType screen, int stage)
+	{
 		Assert.True(Harness.RunUntil(() => clear.m_Btn_Retry.SimulateClick(), 300));
-		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu, 100));
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu, 300));
 		Harness.RunUntil(() => false, 3);
 		var party = Assert.IsType<UI_NormalStgEnterSetParty>(UIManager.instance.NowUiBase());
-		Assert.Equal((UI_InfoType.StageSetParty, 67), (party.uiInfoType, GameData.SelectStage.stageIndex));
+		Assert.Equal((screen, stage), (party.uiInfoType, GameData.SelectStage.stageIndex));
 		Assert.Equal(new List<int> { 1, 2, 3 }, party.partyUnitTableList.OrderBy(u => u).ToList());
 	}
 
@@ -341,12 +346,7 @@ public class JobsBattleTests
 		var clear = FightToClear();
 		// Job 35: Retry leads back to the elite party screen, the party in its slots; the top bar's
 		// back button leads from there to the lobby.
-		Assert.True(Harness.RunUntil(() => clear.m_Btn_Retry.SimulateClick(), 300));
-		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu, 300));
-		Harness.RunUntil(() => false, 3);
-		var party = Assert.IsType<UI_NormalStgEnterSetParty>(UIManager.instance.NowUiBase());
-		Assert.Equal((UI_InfoType.EliteStageSetParty, 4161), (party.uiInfoType, GameData.SelectStage.stageIndex));
-		Assert.Equal(new List<int> { 1, 2, 3 }, party.partyUnitTableList.OrderBy(u => u).ToList());
+		RetryToParty(clear, UI_InfoType.EliteStageSetParty, 4161);
 		Harness.BackToLobby();
 		// Another player asks for help on elite stage 4161.
 		var other = ServerAnswersTests.Other(Harness.s_web, "Asker" + Harness.Record.UserID);
