@@ -127,6 +127,40 @@ public class JobsShopsTests
 		shop.m_aTabBtn[2].SimulateClick();
 		Assert.Equal(pops + 1, PopUpManager.instance.get_PopNum());
 		Assert.Equal(Vector3.one, shop.m_aTapObj[0].transform.localScale);
+
+		// At level 10 the SoStn shop sells its sale heroes' soul stones (10 pieces) for SvBell, the
+		// coin short for a second slot; the rank shop refreshes for activity points, once.
+		Harness.Record.Level = 10; Harness.Record.SvBell = 399; Harness.Record.PvpActPw = 10;
+		Harness.Restart(true);
+		Gate(DungeonMapType.Market);
+		shop = Assert.IsType<UI_LobbyShop>(UIManager.instance.NowUiBase());
+		shop.m_aTabBtn[1].SimulateClick();
+		Assert.True(Harness.RunUntil(() => Harness.Record.ShopSlots.ContainsKey((int)ShopType.SoStnShop) && Idle(), 300));
+		Frames(2);
+		var stones = Harness.Record.ShopSlots[(int)ShopType.SoStnShop].FindAll(s => Convert.ToInt32(s[1]) == (int)MoneyType.SoStn);
+		Assert.Equal(new[] { 2, 3 }, stones.ConvertAll(s => Convert.ToInt32(s[2])));
+		ShopListItem Item(List<object> s) => Array.Find(shop.m_ListTr.GetComponentsInChildren<ShopListItem>(), i => i.shopIDX == Convert.ToInt32(s[0]));
+		Assert.Equal("200", Item(stones[0]).m_NeedGoods.text);
+		Item(stones[0]).m_BuyBtn.SimulateClick();
+		Assert.True(Harness.RunUntil(() => Item(stones[0]).m_SoldOutIcon.activeSelf && Idle(), 300));
+		Assert.Equal((199L, 199), (UserMain.instance.playerPoint(MoneyType.SvBell), Harness.Record.SvBell));
+		Assert.Equal((10, 10), (Harness.Record.Units[2].SoStn, UserMain.instance.get_ItemCount(MoneyType.SoStn, 2)));
+		Item(stones[1]).m_BuyBtn.SimulateClick();
+		Frames(10);
+		Assert.False(Item(stones[1]).m_SoldOutIcon.activeSelf);
+		Assert.Equal((199, 0), (Harness.Record.SvBell, Harness.Record.Units[3].SoStn));
+		shop.m_aTabBtn[2].SimulateClick();
+		Assert.True(Harness.RunUntil(() => Harness.Record.ShopSlots.ContainsKey((int)ShopType.RankShop) && Idle(), 300));
+		for (int i = 0; i < 2; i++) { shop.m_RefreshBtn.SimulateClick(); Frames(10); }
+		Assert.Equal((0L, 0, 1), (UserMain.instance.playerPoint(MoneyType.ActPw), Harness.Record.PvpActPw, Harness.Record.ShopResets[(int)ShopType.RankShop]));
+		// The unit screen shows hero 2's new pieces.
+		UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick();
+		Frames(5);
+		Assert.True(UIManager.instance.BotUiCont.m_aMenu_ListButton[1].SimulateClick());
+		Frames(2);
+		Assert.True(Assert.IsType<UI_UnitList>(UIManager.instance.NowUiBase()).Get_UnitList.Find(c => c.m_Data.unitTableID == 2).m_UnitCardObj.SimulateClick());
+		Frames(2);
+		Assert.StartsWith("10 / ", Assert.IsType<UI_UnitMain>(UIManager.instance.NowUiBase()).m_HaveSoStone.text);
 	}
 
 	[Fact]

@@ -221,7 +221,9 @@ namespace GameServer
 			return null;
 		}
 
-		const int WtBellTrade = 120, ShopSlotNum = 6;
+		const int WtBellTrade = 120, ShopSlotNum = 6, ShopNormal = 1, TpSoStn = 28;
+		// A soul stone's price as the client's UNIT_PIECE_BUY_DIA_PRICE, UNIT_PRICE_BUY_GOLD_PRICE and UNIT_PIECE_BUY_OTHER_PRICE.
+		const int PieceGoBellPrice = 10, PieceGoldPrice = 1000, PieceOtherPrice = 20;
 
 		List<object> tableRow(int id, int key)
 		{
@@ -259,8 +261,10 @@ namespace GameServer
 
 		/// <summary>
 		/// A shop's slots ([ShopIdx, ItTp, ItIdx, ItNum, BuyItTp, ItKind, SaleRate, Multiple]): promotion
-		/// materials from table 7, paid alternately in gold and gems; a refresh draws new ones for the
-		/// shop row's reset price.
+		/// materials from table 7, the last slots the soul stones of the shop row's sale heroes (its
+		/// last five columns) that the player holds; the normal shop sells alternately for gold and
+		/// gems, the coin shops (4-7) for the coin they refresh for, the one their screen shows; a
+		/// refresh draws new ones for the shop row's reset price.
 		/// </summary>
 		object shopList(int tp, Player p, bool refresh)
 		{
@@ -280,9 +284,14 @@ namespace GameServer
 			if (!p.ShopSlots.ContainsKey(tp))
 			{
 				List<int> mtrs = tableIds(7, x => true);
+				List<int> heroes = row.GetRange(16, 5).ConvertAll(Convert.ToInt32).FindAll(p.Units.ContainsKey);
 				List<List<object>> slots = new List<List<object>>();
 				for (int i = 0; i < ShopSlotNum; i++)
-					slots.Add(new List<object> { i + 1, TpPmtMtr, mtrs[m_rand.Next(mtrs.Count)], 1 + m_rand.Next(3), i % 2 == 0 ? TpGold : TpGoBell, 0, 0, 1 });
+				{
+					int coin = tp == ShopNormal ? (i % 2 == 0 ? TpGold : TpGoBell) : Convert.ToInt32(row[5]), stone = i - (ShopSlotNum - heroes.Count);
+					slots.Add(stone >= 0 ? new List<object> { i + 1, TpSoStn, heroes[stone], DupSoStn, coin, 0, 0, 1 }
+						: new List<object> { i + 1, TpPmtMtr, mtrs[m_rand.Next(mtrs.Count)], 1 + m_rand.Next(3), coin, 0, 0, 1 });
+				}
 				// The shop sale's material takes the first slot while it has stock.
 				if (tp == ShopEventShop && shopEventLeft(p) > 0) slots[0] = new List<object> { 1, TpPmtMtr, ShopEventItem, ShopEventNum, TpGold, 0, 0, 1 };
 				p.ShopSlots[tp] = slots;
@@ -301,15 +310,17 @@ namespace GameServer
 			if (slot == null) return rc(628);
 			int itIdx = Convert.ToInt32(slot[2]), itNum = Convert.ToInt32(slot[3]), buyTp = Convert.ToInt32(slot[4]);
 			if (itNum == 0) return rc(5);
-			List<object> mtr = tableRow(7, itIdx);
-			long price = Convert.ToInt64(mtr[buyTp == TpGold ? 12 : 13]) * itNum;
+			// The unit price ShopListItem shows for the slot's kind and coin, times the count.
+			bool stone = Convert.ToInt32(slot[1]) == TpSoStn;
+			long price = (stone ? (buyTp == TpGoBell ? PieceGoBellPrice : buyTp == TpGold ? PieceGoldPrice : PieceOtherPrice)
+				: Convert.ToInt64(tableRow(7, itIdx)[buyTp == TpGold ? 12 : 13])) * itNum;
 			if (money(p, buyTp) < price) return rc(3);
 			addMoney(p, buyTp, -price);
-			p.PmtMtr[itIdx] = (p.PmtMtr.ContainsKey(itIdx) ? p.PmtMtr[itIdx] : 0) + itNum;
+			int total = stone ? (p.Units[itIdx].SoStn += itNum) : (p.PmtMtr[itIdx] = (p.PmtMtr.ContainsKey(itIdx) ? p.PmtMtr[itIdx] : 0) + itNum);
 			if (tp == ShopEventShop && idx == 1 && itIdx == ShopEventItem && itNum == ShopEventNum && shopEventLeft(p) > 0) p.ShopEvBought++;
 			slot[3] = 0;
 			Dictionary<string, object> r = ok();
-			r["ItIdx"] = itIdx; r["BuyItCnt"] = p.PmtMtr[itIdx]; r["ItTp"] = buyTp; r["ItNum"] = money(p, buyTp);
+			r["ItIdx"] = itIdx; r["BuyItCnt"] = total; r["ItTp"] = buyTp; r["ItNum"] = money(p, buyTp);
 			return r;
 		}
 
