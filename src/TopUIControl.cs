@@ -109,6 +109,7 @@ public class TopUIControl : MonoBehaviour
         m_Btn_WtBell.OnClick += Touch_WtBell;
 
         m_UserInfoBtn.OnClick += pop_UserInfoWindow;
+        m_TeamSkillBtn.OnClick += pop_TeamSkill;
 
         m_menuBackBtn.OnClick += Touch_MenuBack;
 
@@ -518,6 +519,11 @@ public class TopUIControl : MonoBehaviour
     void pop_UserInfoWindow()
     {
         UIManager.instance.addUIMenu(UI_InfoType.User_InfoWindow);
+    }
+
+    void pop_TeamSkill()
+    {
+        UIManager.instance.addUIMenu(UI_InfoType.TeamSkillUI);
     }
 
     /// <summary>

@@ -610,6 +610,7 @@ public class UIManager : MonoBehaviour
 		case UI_InfoType.PushOptionWindow:			return add<PushOptionWindow>(_obj);
 		case UI_InfoType.HistoryUI:					return add<HistoryUI>(_obj);
 		case UI_InfoType.User_InfoWindow:			return add<User_InfoWindow>(_obj);
+		case UI_InfoType.TeamSkillUI:				return add<TeamSkillUI>(_obj);
 		case UI_InfoType.GameGuideUI:				return add<GameGuideUI>(_obj);
 		case UI_InfoType.SoStone_NaviWindow:		return add<SoStone_NaviWindow>(_obj);
 		case UI_InfoType.ChattingUI:				return add<Chatting_Window>(_obj);

@@ -185,7 +185,8 @@ public enum UI_InfoType
 	PackageUI1 = 176,
 	UseEtcItemWindow = 177,
 	ChargeTeamExpWindow = 178,
-	Max = 179,
+	TeamSkillUI = 179,
+	Max = 180,
 }
 
 public enum UI_Type

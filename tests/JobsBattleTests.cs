@@ -117,14 +117,14 @@ public class JobsBattleTests
 	public void BossStageFoughtWithATeamSkillBuffTapsAndAHerosSkill()
 	{
 		Harness.ToLobby();
-		// Test input, read at the next login: level 10 with team skill row 1's top (AD +5%) on, tap
-		// damage learned to level 2 and tap heal to 1.
+		// Test input, read at the next login: level 10, tap damage learned to level 2 and tap heal
+		// to 1; then the player learns team skill row 1's top (AD +5%) on the tree's screen.
 		var rec = Harness.Record;
 		rec.Level = 10;
-		rec.TeamSkTree = new List<object> { new List<object> { 1, 0 } };
 		rec.TapLv[1] = 2;
 		rec.TapLv[2] = 1;
-		Harness.Restart();
+		Harness.Restart(true);
+		JobsUnitsTests.LearnTeamSkill(JobsUnitsTests.OpenTeamSkills()[0], TeamSkillPosType.Top);
 		int ad = UserMain.instance.get_UnitData(1).AD;
 		FightToTheBossStage();
 		Assert.True(Harness.RunUntil(() => BattleManager.instance.battleState == BattleState.Battle && UnitManager.instance.monUnitList.Count > 0, 600));

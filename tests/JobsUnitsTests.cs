@@ -647,17 +647,62 @@ public class JobsUnitsTests
 		Assert.Single(Harness.Record.Acms);
 	}
 
-	// The team skill tree's rule (job 23 is partial: src has no screen that opens the tree or sends
-	// Send_SetTeamSkill; the battle test shows its buff from the record): of a row's two halves the
-	// bottom one gives its second buff, both on give the top one's.
-	[Fact]
-	public void TeamSkillTreeRowGivesItsBottomBuffAndTheTopOneWhenBothAreOn()
+	// The top bar's team skill button: the tree's rows, one a table row.
+	internal static TeamSkillListItem[] OpenTeamSkills()
 	{
-		Harness.ToLobby();
-		var tree = new TeamSkillTree(new Dictionary<string, object> { { JsonKey.TeamSkTreeLst, new List<object> { new List<object> { 0, 1 } } } });
-		// Table 17 row 1: AD 5 on top, AP 5 below.
-		Assert.Equal((5, 0), (tree.get_TeamSkillValue(StageEventType.AP), tree.get_TeamSkillValue(StageEventType.AD)));
-		tree.set_TeamSkillTree(new Dictionary<string, object> { { JsonKey.TeamSkTreeLst, new List<object> { new List<object> { 1, 1 } } } });
+		Harness.RunUntil(() => false, 2);
+		Assert.True(UIManager.instance.TopUiCont.m_TeamSkillBtn.SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		return Assert.IsType<TeamSkillUI>(UIManager.instance.NowUiBase()).m_ListTr.GetComponentsInChildren<TeamSkillListItem>();
+	}
+
+	static TeamSkillIcon SkillIcon(TeamSkillListItem row, TeamSkillPosType pos)
+	{
+		return row.GetComponentsInChildren<TeamSkillIcon>().Single(i => i.skillPosType == pos);
+	}
+
+	// A side of a row learned: its icon asks, the popup's Yes sends the tree, the row shows it on.
+	internal static void LearnTeamSkill(TeamSkillListItem row, TeamSkillPosType pos)
+	{
+		Assert.True(SkillIcon(row, pos).m_TeamSkillIconBtn.SimulateClick());
+		Assert.True(Assert.IsType<TeamSkillSetPop>(PopUpManager.instance.getLastPopUp()).m_YesBtn.SimulateClick());
+		Assert.True(Until(() => SkillIcon(row, pos).bSkillOn));
+	}
+
+	// Job 23, the team skill tree (table 17: rows open at levels 10, 30 and 50; row 1 has AD 5 on
+	// top, AP 5 below): at level 30 the first two rows can be learned, one side a row. The row's
+	// other side and a row above the level only show their buff's info window. Of a row's two
+	// halves the bottom one gives its second buff, both on give the top one's; the battle test
+	// fights with a buff learned here.
+	[Fact]
+	public void TeamSkillTreeIsLearnedByTapsAndARowGivesItsBottomBuffOrTheTopOneWhenBothAreOn()
+	{
+		ToLobbyAs(account => account.Level = 30);
+		Harness.BackToLobby();
+		var tree = new TeamSkillTree(new Dictionary<string, object> { { JsonKey.TeamSkTreeLst, new List<object> { new List<object> { 1, 1 } } } });
 		Assert.Equal((0, 5), (tree.get_TeamSkillValue(StageEventType.AP), tree.get_TeamSkillValue(StageEventType.AD)));
+
+		var rows = OpenTeamSkills();
+		Assert.Equal(new[] { Color.white, Color.white, Color.red }, rows.Select(r => r.m_LearnLevel.color));
+		Assert.Equal(new[] { true, true, false }, rows.Select(r => SkillIcon(r, TeamSkillPosType.Top).m_PossibleLearnEffect.activeSelf));
+		LearnTeamSkill(rows[0], TeamSkillPosType.Bottom);
+		Assert.Equal(new[] { "0,1", "0,0", "0,0" }, Harness.Record.TeamSkTree.Select(r => string.Join(",", (List<object>)r)));
+		Assert.False(SkillIcon(rows[0], TeamSkillPosType.Top).bSkillOn);
+		Assert.Equal((5, 0), (UserMain.instance.get_TeamSkillValue(StageEventType.AP), UserMain.instance.get_TeamSkillValue(StageEventType.AD)));
+		var screen = (TeamSkillUI)UIManager.instance.NowUiBase();
+		foreach (var (row, name) in new[] { (rows[0], "TeamSkill 1a"), (rows[2], "TeamSkill 3a") })
+		{
+			Assert.True(SkillIcon(row, TeamSkillPosType.Top).m_TeamSkillIconBtn.SimulateClick());
+			Assert.Null(PopUpManager.instance.getLastPopUp());
+			Assert.True(screen.m_InfoWindow.gameObject.activeSelf);
+			Assert.Equal(name, screen.m_InfoWindow.m_TitleText.text);
+		}
+		Harness.Settle(5);
+		Assert.Equal("0,1", string.Join(",", (List<object>)Harness.Record.TeamSkTree[0]));
+
+		Harness.Restart(true);
+		rows = OpenTeamSkills();
+		Assert.Equal((false, true), (SkillIcon(rows[0], TeamSkillPosType.Top).bSkillOn, SkillIcon(rows[0], TeamSkillPosType.Bottom).bSkillOn));
+		Assert.Equal(5, UserMain.instance.get_TeamSkillValue(StageEventType.AP));
 	}
 }

@@ -532,6 +532,27 @@ namespace GameServer
 					r = ok(); r["SkPo"] = p.SkPo; r["GoBell"] = p.GoBell; r["BuySkPCnt"] = p.BuySkPCnt;
 					return r;
 				}
+				case "SetTeamSkill":
+				{
+					// The tree, one [top, bottom] pair a team skill row (table 17: open level in column 1):
+					// a row it changes must be open at the player's level and not learned yet.
+					List<object> tree = req.TryGetValue("TeamSkillLst", out object v) ? v as List<object> : null;
+					List<object> rows = rowsOf(17);
+					if (tree == null || tree.Count > rows.Count) return rc(2);
+					List<object> set = new List<object>();
+					for (int i = 0; i < tree.Count; i++)
+					{
+						List<object> now = i < p.TeamSkTree.Count ? (List<object>)p.TeamSkTree[i] : new List<object> { 0, 0 };
+						List<object> row = (List<object>)tree[i];
+						if (I(row[0]) == I(now[0]) && I(row[1]) == I(now[1])) { set.Add(now); continue; }
+						if (I(now[0]) + I(now[1]) > 0) return rc(3);
+						if (I(((List<object>)rows[i])[1]) > p.Level) return rc(4);
+						set.Add(new List<object> { I(row[0]), I(row[1]) });
+					}
+					p.TeamSkTree = set;
+					r = ok(); r["TeamSkTreeLst"] = p.TeamSkTree;
+					return r;
+				}
 			}
 			return null;
 		}
