@@ -228,7 +228,7 @@ public class JobsPvPTests
 	static void GuildBossRaidFromMorningToAfternoon()
 	{
 		// At 9:00 by the server's clock the raid (noon to midnight) has not begun. Hero 1 leads.
-		var rec = ToLobbyAt(20, r => { r.Units[1].MonLv = 60; Harness.s_web.ClockAhead = System.DateTime.Today.AddHours(9) - System.DateTime.Now; });
+		var rec = ToLobbyAt(20, r => { r.Units[1].MonLv = 85; Harness.s_web.ClockAhead = System.DateTime.Today.AddHours(9) - System.DateTime.Now; });
 		// Found a guild from the guild gate's list, then the guild menu's boss raid tab.
 		var list = Gate<UI_GuildList>(DungeonMapType.Guild);
 		JobsSocialTests.Type(list.m_NameInputText, "Raiders");
@@ -237,35 +237,63 @@ public class JobsPvPTests
 		Assert.IsType<UI_Guild>(UIManager.instance.NowUiBase()).m_GuildTopMenu.m_aBtn[2].SimulateClick();
 		var raid = Now<UI_GuildBossRaidRH>();
 		// The boss list, to pick the raid's boss: those within the guild's power (its one member's
-		// representative hero, at level 60: 2217 against the second boss's 2000) can be picked.
+		// representative hero, at level 85: 3024 against the third boss's 3000) can be picked.
 		Assert.False(raid.m_BattleTimeObj.activeSelf);
-		var bosses = Object.FindObjectsOfType<BossRaidSelectListItemRH>().OrderBy(b => b.raidTableData.StgIDX).Select(b => b.btnState).ToArray();
-		Assert.Equal(new[] { BossRaidBtnState.Select, BossRaidBtnState.Change, BossRaidBtnState.NeedBattlePoint }, bosses.Take(3));
+		var bosses = Object.FindObjectsOfType<BossRaidSelectListItemRH>().OrderBy(b => b.raidTableData.StgIDX).ToArray();
+		Assert.Equal(new[] { BossRaidBtnState.Select, BossRaidBtnState.Change, BossRaidBtnState.Change, BossRaidBtnState.NeedBattlePoint }, bosses.Take(4).Select(b => b.btnState));
+		// The third boss is picked for the next raid day; its stronger form's price is offered.
+		bosses[2].m_cmdBtn.SimulateClick();
+		Settle();
+		Assert.Equal((24643, "1500"), (GuildManager.instance.guildRaidData.SetStgIdx, raid.m_BossRaidUpgradeWindow.m_JinOpenPrice.text));
 
-		// At 13:00 the raid is on.
-		Harness.s_web.ClockAhead = System.DateTime.Today.AddHours(13) - System.DateTime.Now;
+		// At 13:00 the next day by the server's clock the raid is on, on the picked boss.
+		Harness.s_web.ClockAhead = System.DateTime.Today.AddDays(1).AddHours(13) - System.DateTime.Now;
 		Harness.Restart(true);
 		Gate<UI_Guild>(DungeonMapType.Guild).m_GuildTopMenu.m_aBtn[2].SimulateClick();
 		raid = Now<UI_GuildBossRaidRH>();
 		GuildRaidData data = GuildManager.instance.guildRaidData;
 		Assert.True(raid.m_BattleTimeObj.activeSelf);
-		Assert.Equal((24641, 100000, 3), (data.OpenStgIdx, data.BossHp, data.RaidEnterCnt));
+		Assert.Equal((24643, 300000, 3), (data.OpenStgIdx, data.BossHp, data.RaidEnterCnt));
 
 		// Start: heroes 1 and 2 fight the open stage's RaidBoss unit with one of three entries.
 		raid.m_StartBtn.SimulateClick();
 		var enter = Now<UI_BossRaidEnterRH>();
 		foreach (int id in new[] { 1, 2 }) enter.m_aUnitList.First(u => u.m_Data.unitTableID == id).m_UnitIconObj.SimulateClick();
 		enter.m_StageStart.SimulateClick();
-		var result = Fight<Result_BossRaid>(MainState.LoadRaidBattle, UI_InfoType.InGameRaidUI);
+		Assert.True(Harness.RunUntil(() => BattleManager.instance.battleState == BattleState.GuildRaid, 3000));
 		Assert.Equal(2, rec.GrLeft);
-		Assert.Equal(MonGroupType.RaidBoss, BattleManager.instance.m_pRaidBossCon.get_UnitTable().monGroupType);
+		var boss = BattleManager.instance.m_pRaidBossCon;
+		Assert.Equal((MonGroupType.RaidBoss, UI_InfoType.InGameRaidUI), (boss.get_UnitTable().monGroupType, UIManager.instance.m_pGameUI.inGameUI.uiInfoType));
+
+		// The heroes and the boss stand apart on the ground, in the camera's view.
+		var cam = CameraManager.instance.mainCamera;
+		var heroes = UnitManager.instance.heroUnitList;
+		Assert.All(heroes.Append(boss), u => Assert.True(cam.WorldToViewportPoint(u.get_Pos()) is var v && v.x > 0 && v.x < 1 && v.y > 0 && v.y < 1 && v.z > 0));
+		Assert.All(heroes, h => Assert.True(Vector3.Distance(h.get_Pos(), boss.get_Pos()) > 30f));
+		// A tap reaches the boss: its target arrow marks it; no kill has filled the tap gauge for tap damage.
+		Input.Tap(cam.WorldToScreenPoint(boss.get_Pos()));
+		Harness.RunUntil(() => false, 2);
+		Assert.Contains(boss.get_Obj().GetComponentsInChildren<Transform>(), t => t.name.StartsWith("TargetArrow"));
+		Assert.Equal((0, 0), (TapManager.instance.nowTapGauge, TapManager.instance.getAtkCnt));
+		// A hero dragged over the ground walks there.
+		var hero = heroes[0];
+		Vector3 from = hero.get_Pos(), to = from + new Vector3(from.x > 0 ? -30f : 30f, 0f, -20f);
+		Input.Press(cam.WorldToScreenPoint(from));
+		Input.Press(Vector3.Lerp(cam.WorldToScreenPoint(from), cam.WorldToScreenPoint(to), 0.5f));
+		Input.Press(cam.WorldToScreenPoint(to));
+		Input.Release();
+		Harness.RunUntil(() => false, 5);
+		Assert.Equal(AIState.ControlHero, hero.get_AIState());
+		Assert.True(Harness.RunUntil(() => Vector3.Distance(hero.get_Pos(), to) < Vector3.Distance(from, to) - 10f, 300));
+		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is Result_BossRaid, 15000));
+		var result = Now<Result_BossRaid>();
 
 		// The end request takes the damage on the screen off the guild's boss on the server.
 		Settle();
 		int dmg = int.Parse(result.totalDmgText.text);
 		Assert.True(dmg > 0);
-		Assert.Equal(100000 - dmg, Harness.s_web.GuildBossHp(rec.GuildIdx));
-		Assert.Equal(100000 - dmg, GuildManager.instance.guildRaidData.BossHp);
+		Assert.Equal(300000 - dmg, Harness.s_web.GuildBossHp(rec.GuildIdx));
+		Assert.Equal(300000 - dmg, GuildManager.instance.guildRaidData.BossHp);
 	}
 
 	[Fact]

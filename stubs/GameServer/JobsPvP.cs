@@ -198,7 +198,7 @@ namespace GameServer
 		{
 			public int SetStg, OpenStg, BossHp;
 			public long JinUser;
-			public DateTime Day = DateTime.Today, Week = raidWeek(DateTime.Today);
+			public DateTime Day, Week;
 			public Dictionary<long, long> Dmg = new Dictionary<long, long>();
 			// Yesterday's raid (YesterdayStg 0: none): its stage, whether the boss fell, each member's damage.
 			public int YesterdayStg;
@@ -228,25 +228,27 @@ namespace GameServer
 
 		GuildRaid guildRaid(Player p)
 		{
+			// The raid's days go by the server's clock.
+			DateTime today = (DateTime.Now + ClockAhead).Date;
 			if (!m_guildRaids.TryGetValue(p.GuildIdx, out GuildRaid g))
 			{
 				List<object> first = (List<object>)((List<object>)table(23)["Rows"])[0];
 				int stg = Convert.ToInt32(first[0]);
-				g = m_guildRaids[p.GuildIdx] = new GuildRaid { SetStg = stg, OpenStg = stg, BossHp = Convert.ToInt32(first[3]) };
+				g = m_guildRaids[p.GuildIdx] = new GuildRaid { SetStg = stg, OpenStg = stg, BossHp = Convert.ToInt32(first[3]), Day = today, Week = raidWeek(today) };
 			}
 			// A new day opens the stage set for it; the day before is kept for its ranking.
-			if (g.Day != DateTime.Today)
+			if (g.Day != today)
 			{
-				bool yesterday = g.Day == DateTime.Today.AddDays(-1);
+				bool yesterday = g.Day == today.AddDays(-1);
 				g.YesterdayStg = yesterday ? g.OpenStg : 0;
 				g.YesterdayClear = yesterday && g.BossHp == 0;
 				g.YesterdayDmg = new Dictionary<long, long>(g.Dmg);
 				g.OpenStg = g.SetStg;
 				g.BossHp = Convert.ToInt32(guildRaidRow(g.SetStg)[3]);
 				g.Dmg.Clear();
-				g.Day = DateTime.Today;
+				g.Day = today;
 			}
-			if (g.Week != raidWeek(DateTime.Today)) { g.WeekDmg.Clear(); g.WeekKills.Clear(); g.Week = raidWeek(DateTime.Today); }
+			if (g.Week != raidWeek(today)) { g.WeekDmg.Clear(); g.WeekKills.Clear(); g.Week = raidWeek(today); }
 			return g;
 		}
 
@@ -758,7 +760,7 @@ namespace GameServer
 		{
 			List<KeyValuePair<int, long>> order = new List<KeyValuePair<int, long>>();
 			foreach (KeyValuePair<int, GuildRaid> kv in m_guildRaids)
-				if (kv.Value.Week == raidWeek(DateTime.Today) && kv.Value.WeekDmg.GetValueOrDefault(stg) > 0 && guild(kv.Key) != null)
+				if (kv.Value.Week == raidWeek((DateTime.Now + ClockAhead).Date) && kv.Value.WeekDmg.GetValueOrDefault(stg) > 0 && guild(kv.Key) != null)
 					order.Add(new KeyValuePair<int, long>(kv.Key, kv.Value.WeekDmg[stg]));
 			order.Sort((a, b) => b.Value.CompareTo(a.Value));
 			return order;
