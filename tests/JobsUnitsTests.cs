@@ -79,10 +79,15 @@ public class JobsUnitsTests
 		Assert.Equal("Unit 2,Unit 1,Unit 3", Assert.Single(main.GetComponentInChildren<UI_UnitCombieData>().m_ListTrans.GetComponentsInChildren<UnitCombieListItem>(), r => r.gameObject.activeSelf).m_unitText.text);
 		Assert.True(UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick());
 		Harness.RunUntil(() => false, 2);
-		// Hero 26's screen shows its base skin's name.
+		// Hero 26's screen shows its base skin's name, its skill tab its four skills, its combos tab
+		// none (table 16 names heroes 1-3 only).
 		Assert.True(list.Get_UnitList.Find(c => c.m_Data.unitTableID == 26).m_UnitCardObj.SimulateClick());
 		Harness.RunUntil(() => false, 2);
-		Assert.Equal("Skin 6", Assert.IsType<UI_UnitMain>(UIManager.instance.NowUiBase()).m_UnitName.text);
+		main = Assert.IsType<UI_UnitMain>(UIManager.instance.NowUiBase());
+		Assert.Equal("Skin 6", main.m_UnitName.text);
+		Assert.Equal(4, SkillRows(main).Length);
+		Assert.True(main.m_aBtn_Tab[3].SimulateClick());
+		Assert.DoesNotContain(main.GetComponentInChildren<UI_UnitCombieData>().m_ListTrans.GetComponentsInChildren<UnitCombieListItem>(), r => r.gameObject.activeSelf);
 		Assert.True(UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick());
 		Harness.RunUntil(() => false, 2);
 		Assert.Same(list, UIManager.instance.NowUiBase());
