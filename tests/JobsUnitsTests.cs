@@ -135,6 +135,7 @@ public class JobsUnitsTests
 		Harness.RunUntil(() => false, 2);
 		var mat = Assert.IsType<Material_InfoWindow>(UIManager.instance.NowUiBase());
 		Assert.StartsWith("PmtMtr 5", mat.m_MatNameText.text);
+		Assert.False(mat.m_Btn_Combine.SimulateClick());
 		Assert.True(mat.m_Btn_MainSubMenu.SimulateClick());
 		Assert.True(mat.m_Sub_Combine.activeSelf);
 		Assert.Equal(("7 / 2", "6 / 1"), (mat.m_aUnderItem[0].text, mat.m_aUnderItem[2].text));
