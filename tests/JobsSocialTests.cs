@@ -512,6 +512,8 @@ public class JobsSocialTests
 		LobbyAt(20, p => p.VIPLv = 2);
 		var mate = NewPlayer("Mate");
 		PostAs(mate, "CreateBldAlc", "\"GudNm\":\"Crows\"");
+		// Three cheers short of level 2 (table 21's level 1 row).
+		Harness.s_web.FindGuild("Crows").Exp = 997;
 		var hen = NewPlayer("Hen");
 		PostAs(hen, "BldAlcJoin", "\"GudIdx\":" + mate.GuildIdx);
 		var guild = JoinThroughList(mate.GuildIdx, 2);
@@ -564,8 +566,16 @@ public class JobsSocialTests
 		// Hidden from its first frame until the list is in.
 		Harness.Settle(5);
 		Assert.True(ratio.gameObject.activeSelf);
-		Assert.StartsWith("3/", ratio.TxtExp.text);
+		// The guild reached level 2 (1000 exp on the server) and counts to level 3's 3000.
+		Assert.Equal(("1000/3000", "2", 2), (ratio.TxtExp.text, ratio.TxtLevel.text, Harness.s_web.FindGuild("Crows").Lv));
 		Assert.Equal(3, UnityEngine.Object.FindObjectsOfType<ContributionRatioItem>().Length);
+		// Its buff screen lists level 2's seven effects, level 1's five (table 21).
+		Tap(ratio.BtnCheckBuff);
+		var buff = UnityEngine.Object.FindObjectOfType<UI_GuildBuffCheck>();
+		Assert.Equal("- " + string.Format(TextData.GuildBuffText[5], 2f), buff.TxtEffList[0].text);
+		Assert.All(buff.TxtEffList, t => Assert.NotEmpty(t.text));
+		Tap(buff.BtnLeft);
+		Assert.Equal(5, buff.TxtEffList.FindAll(t => t.text != "").Count);
 	}
 
 	[Fact]

@@ -523,6 +523,8 @@ namespace GameServer
 						p.GuildExp++; g.Exp++;
 						m.CheerHistory.Add(new Dictionary<string, object> { { "NkNm", p.NickName }, { "BdIdx", 0 }, { "RepMonIdx", p.RepMonIdx }, { "EncgKind", gold ? 1 : 2 }, { "EncgTm", time(DateTime.Now) } });
 					}
+					// The guild levels up table 21 (a level's row names the exp that ends it) up to its last row.
+					for (List<object> lv; (lv = rowOf(21, row => I(row[0]) == g.Lv)) != null && g.Exp >= I(lv[1]) && rowOf(21, row => I(row[0]) == g.Lv + 1) != null; ) g.Lv++;
 					r = ok(); r["Gold"] = p.Gold; r["GoBell"] = p.GoBell; r["WtBell"] = p.WtBell; r["EncgLst"] = cheeredToday(p);
 					return r;
 				}
