@@ -200,14 +200,14 @@ public class JobsSocialTests
 		Assert.True(SockWait(() => HasLine(ChattingKind.Chanel, "mine")));
 		Assert.False(HasLine(ChattingKind.Chanel, "second"));
 
-		// The block list shows him; his row's button unblocks him and empties the list.
+		// The block list shows him, its only row; his row's button unblocks him and empties the list.
 		Tap(chat.m_BlkListBtn);
 		Idle();
 		var blocked = UnityEngine.Object.FindObjectOfType<Chatting_BlockList>();
-		var row = Assert.Single(blocked.ScrollParent.GetComponentsInChildren<BlockListItem>());
-		Assert.Equal(other.NickName, row.BlockText.text);
+		var row = Assert.Single(blocked.GetComponentsInChildren<BlockListItem>());
+		Assert.Equal((other.NickName, blocked.ScrollParent), (row.BlockText.text, row.transform.parent));
 		Tap(row.BlockBtn);
-		Assert.True(SockWait(() => !NetSockets.instance.Check_BlockUser(other.UserID) && blocked.ScrollParent.GetComponentsInChildren<BlockListItem>().Length == 0));
+		Assert.True(SockWait(() => !NetSockets.instance.Check_BlockUser(other.UserID) && blocked.GetComponentsInChildren<BlockListItem>().Length == 0));
 		Assert.Empty(Harness.Record.ChatBlocks);
 	}
 
