@@ -612,16 +612,22 @@ public class JobsAccountTests
 		Assert.NotEqual(0, strongest);
 		Assert.Equal(strongest, LobbyManager.instance.UnitIdx);
 
-		// With no unit of the player's own on the map yet, the lobby asks the server to place it.
+		// With no unit of the player's own on the map yet, the lobby asks the server to place it: on
+		// the lobby's ground, in the camera's view.
 		Assert.True(Replied(() => LobbyManager.instance.lobbyUnitLst.ContainsKey(UserMain.instance.UserID)));
 		LobbyUnitData me = LobbyManager.instance.lobbyUnitLst[UserMain.instance.UserID];
 		Assert.Equal(UserMain.instance.playerNickName, me.NickName);
 		Assert.Equal(strongest, me.MonIdx);
 		Assert.Equal(UserMain.instance.playerLv, me.playerLv);
-
-		// A tap on the ground walks the player's unit there over the frames.
 		LobbyUnit mine = null;
 		Assert.True(Replied(() => (mine = Array.Find(UnityEngine.Object.FindObjectsOfType<LobbyUnit>(), u => u.unitdata == me)) != null));
+		Vector3 seen = CameraManager.instance.mainCamera.WorldToScreenPoint(mine.transform.position);
+		Assert.True(seen.x > 0 && seen.x < Screen.width && seen.y > 0 && seen.y < Screen.height, seen.ToString());
+		Assert.True(Physics.Raycast(CameraManager.instance.mainCamera.ScreenPointToRay(seen), out RaycastHit ground));
+		Assert.Equal("Dimension_Ter_Pre", ground.collider.name);
+		Assert.True(Vector3.Distance(ground.point, mine.transform.position) < 0.5f, mine.transform.position.ToString());
+
+		// A tap on the ground walks the player's unit there over the frames.
 		Vector3 spot = new Vector3(120, 101, 150);
 		Input.Tap(CameraManager.instance.mainCamera.WorldToScreenPoint(spot));
 		Assert.True(Replied(() => Vector3.Distance(me.endPos, spot) < 0.5f));

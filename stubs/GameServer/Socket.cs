@@ -260,7 +260,12 @@ namespace GameServer
 				case Kind.DGN_SUPOORT_REQUEST:
 					toAll(where(o => o != c && (c.guild == null || o.guild == c.guild)), notice(kind, c, "asks for help on " + stageName(r.I())));
 					break;
-				case Kind.LOBBY_MOVE: c.inLobby = true; c.lobbyState = body; sendLobby(); break;
+				case Kind.LOBBY_MOVE:
+					// An empty move (both spots zero, the last 24 bytes) asks for a place: the middle of the
+					// top of Map_1's ground (Dimension_Ter_Pre, a 300x2x200 box at 90,100,150).
+					if (Array.TrueForAll(body[(body.Length - 24)..], b => b == 0))
+						for (int i = 0; i < 6; i++) BitConverter.GetBytes(new[] { 90f, 101f, 150f }[i % 3]).CopyTo(body, body.Length - 24 + i * 4);
+					c.inLobby = true; c.lobbyState = body; sendLobby(); break;
 				// The client waits for no reply; the guild's other members see the member come and go.
 				case Kind.GUILD_JOIN:
 					c.guild = r.S();
