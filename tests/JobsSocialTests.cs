@@ -200,14 +200,14 @@ public class JobsSocialTests
 		Assert.True(SockWait(() => HasLine(ChattingKind.Chanel, "mine")));
 		Assert.False(HasLine(ChattingKind.Chanel, "second"));
 
-		// The block list shows him; his row's button unblocks him and empties the list.
+		// The block list shows him, its only row; his row's button unblocks him and empties the list.
 		Tap(chat.m_BlkListBtn);
 		Idle();
 		var blocked = UnityEngine.Object.FindObjectOfType<Chatting_BlockList>();
-		var row = Assert.Single(blocked.ScrollParent.GetComponentsInChildren<BlockListItem>());
-		Assert.Equal(other.NickName, row.BlockText.text);
+		var row = Assert.Single(blocked.GetComponentsInChildren<BlockListItem>());
+		Assert.Equal((other.NickName, blocked.ScrollParent), (row.BlockText.text, row.transform.parent));
 		Tap(row.BlockBtn);
-		Assert.True(SockWait(() => !NetSockets.instance.Check_BlockUser(other.UserID) && blocked.ScrollParent.GetComponentsInChildren<BlockListItem>().Length == 0));
+		Assert.True(SockWait(() => !NetSockets.instance.Check_BlockUser(other.UserID) && blocked.GetComponentsInChildren<BlockListItem>().Length == 0));
 		Assert.Empty(Harness.Record.ChatBlocks);
 	}
 
@@ -512,6 +512,8 @@ public class JobsSocialTests
 		LobbyAt(20, p => p.VIPLv = 2);
 		var mate = NewPlayer("Mate");
 		PostAs(mate, "CreateBldAlc", "\"GudNm\":\"Crows\"");
+		// Three cheers short of level 2 (table 21's level 1 row).
+		Harness.s_web.FindGuild("Crows").Exp = 997;
 		var hen = NewPlayer("Hen");
 		PostAs(hen, "BldAlcJoin", "\"GudIdx\":" + mate.GuildIdx);
 		var guild = JoinThroughList(mate.GuildIdx, 2);
@@ -564,8 +566,16 @@ public class JobsSocialTests
 		// Hidden from its first frame until the list is in.
 		Harness.Settle(5);
 		Assert.True(ratio.gameObject.activeSelf);
-		Assert.StartsWith("3/", ratio.TxtExp.text);
+		// The guild reached level 2 (1000 exp on the server) and counts to level 3's 3000.
+		Assert.Equal(("1000/3000", "2", 2), (ratio.TxtExp.text, ratio.TxtLevel.text, Harness.s_web.FindGuild("Crows").Lv));
 		Assert.Equal(3, UnityEngine.Object.FindObjectsOfType<ContributionRatioItem>().Length);
+		// Its buff screen lists level 2's seven effects, level 1's five (table 21).
+		Tap(ratio.BtnCheckBuff);
+		var buff = UnityEngine.Object.FindObjectOfType<UI_GuildBuffCheck>();
+		Assert.Equal("- " + string.Format(TextData.GuildBuffText[5], 2f), buff.TxtEffList[0].text);
+		Assert.All(buff.TxtEffList, t => Assert.NotEmpty(t.text));
+		Tap(buff.BtnLeft);
+		Assert.Equal(5, buff.TxtEffList.FindAll(t => t.text != "").Count);
 	}
 
 	[Fact]
