@@ -145,6 +145,23 @@ public static class Harness
 	/// </summary>
 	public static GameServer.Player Record => s_web.FindPlayer(UserMain.instance.UserID);
 
+	/// <summary>
+	/// A hero pressed, dragged over the ground to a spot beside it and let go: the player controls
+	/// it and it walks toward that spot.
+	/// </summary>
+	public static void DragHero(ComponentController hero)
+	{
+		var cam = CameraManager.instance.mainCamera;
+		Vector3 from = hero.get_Pos(), to = from + new Vector3(from.x > 0 ? -30f : 30f, 0f, -20f);
+		Input.Press(cam.WorldToScreenPoint(from));
+		Input.Press(Vector3.Lerp(cam.WorldToScreenPoint(from), cam.WorldToScreenPoint(to), 0.5f));
+		Input.Press(cam.WorldToScreenPoint(to));
+		Input.Release();
+		RunUntil(() => false, 5);
+		Xunit.Assert.Equal(AIState.ControlHero, hero.get_AIState());
+		Xunit.Assert.True(RunUntil(() => Vector3.Distance(hero.get_Pos(), to) < Vector3.Distance(from, to) - 10f, 300));
+	}
+
 	public static bool RunUntil(Func<bool> done, int maxFrames = 3000)
 	{
 		for (int i = 0; i < maxFrames; i++)

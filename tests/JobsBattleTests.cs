@@ -194,17 +194,7 @@ public class JobsBattleTests
 		Assert.Equal(1, TapManager.instance.getAtkCnt);
 		Assert.True(mon.get_UnitHpInt() < hp);
 
-		var hero = UnitManager.instance.heroUnitList.First(u => u.check_UnitLive());
-		var cam = CameraManager.instance.mainCamera;
-		Vector3 from = hero.get_Pos(), to = from + new Vector3(from.x > 0 ? -30f : 30f, 0f, -20f);
-		Input.Press(cam.WorldToScreenPoint(from));
-		Input.Press(Vector3.Lerp(cam.WorldToScreenPoint(from), cam.WorldToScreenPoint(to), 0.5f));
-		Input.Press(cam.WorldToScreenPoint(to));
-		Input.Release();
-		Harness.RunUntil(() => false, 5);
-		Assert.Equal(AIState.ControlHero, hero.get_AIState());
-		float start = Vector3.Distance(from, to);
-		Assert.True(Harness.RunUntil(() => Vector3.Distance(hero.get_Pos(), to) < start - 10f, 300));
+		Harness.DragHero(UnitManager.instance.heroUnitList.First(u => u.check_UnitLive()));
 	}
 
 	// Job 62: the HUD's speed button steps x1 → x2 → x3 → x1 through TimeManager's states; pause

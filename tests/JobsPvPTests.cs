@@ -276,15 +276,7 @@ public class JobsPvPTests
 		Assert.Contains(boss.get_Obj().GetComponentsInChildren<Transform>(), t => t.name.StartsWith("TargetArrow"));
 		Assert.Equal((0, 0), (TapManager.instance.nowTapGauge, TapManager.instance.getAtkCnt));
 		// A hero dragged over the ground walks there.
-		var hero = heroes[0];
-		Vector3 from = hero.get_Pos(), to = from + new Vector3(from.x > 0 ? -30f : 30f, 0f, -20f);
-		Input.Press(cam.WorldToScreenPoint(from));
-		Input.Press(Vector3.Lerp(cam.WorldToScreenPoint(from), cam.WorldToScreenPoint(to), 0.5f));
-		Input.Press(cam.WorldToScreenPoint(to));
-		Input.Release();
-		Harness.RunUntil(() => false, 5);
-		Assert.Equal(AIState.ControlHero, hero.get_AIState());
-		Assert.True(Harness.RunUntil(() => Vector3.Distance(hero.get_Pos(), to) < Vector3.Distance(from, to) - 10f, 300));
+		Harness.DragHero(heroes[0]);
 		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is Result_BossRaid, 15000));
 		var result = Now<Result_BossRaid>();
 
