@@ -1165,7 +1165,7 @@ public class Result_Clear : UIBase
 				// 스테이지 정보창을 거쳐 파티 설정창으로 간다.
 				UIManager.instance.addUIMenu(check_EliteUI() ? UI_InfoType.EliteStgInfo : UI_InfoType.StageInfo);
 				UIManager.instance.Dismiss_UI();
-				UIManager.instance.addUIMenu(check_EliteUI() ? UI_InfoType.EliteStageSetParty : UI_InfoType.StageSetParty);
+				UIManager.instance.addUIMenu(check_EliteUI() ? UI_InfoType.EliteStageSetPartyEnter : UI_InfoType.StageSetParty);
 			}
 		}
 	}

@@ -70,12 +70,24 @@ public class JobsBattleTests
 	[Fact]
 	public void BossDropIsDoubledByTheCardGameAfterABossStageClear()
 	{
+		// Test input, read at the next login: a level-15 player 10 short of level 16 (the exp table's
+		// team column), hero 2 50 short of its level 2, who has cleared up to stage 130: the map
+		// opens on world 2, whose boss stage 131 is the last of the last world.
 		Harness.ToLobby();
-		FightToTheBossStage();
+		var rec = Harness.Record;
+		foreach (int stg in new[] { 65, 66, 67, 129, 130 }) rec.StageStars[stg] = 3;
+		(rec.StgIdx, rec.Level, rec.Exp, rec.Units[2].MonExp) = (130, 15, TableDataManager.instance.get_ExpTableData(15).teamExp - 10, 50);
+		Harness.Restart(true);
+		((LobbyUI3)UIManager.instance.NowUiBase()).m_StoryBtn.SimulateClick();
+		Harness.RunUntil(() => false, 3);
+		Assert.True(Object.FindObjectOfType<WorldObj>().aStageObj[2].m_BossStageBtn.SimulateClick());
+		StartFrom(Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase()));
 		Assert.True(Harness.RunUntil(() => Object.FindObjectOfType<Result_Gamble>() != null, 6000), "" + BattleManager.instance.battleState + " " + BattleManager.instance.battleRound);
 		var game = Object.FindObjectOfType<Result_Gamble>();
+		// The clear's exp (stage 131's stamina times 10) levels the player and hero 2 up by the exp table.
+		Assert.Equal((16, 2), (rec.Level, rec.Units[2].MonLv));
 		// The boss drops the stage's gold (its row's recommended power a star) as the stake.
-		int stake = TableDataManager.instance.get_StageTableData(67).recommendBattlePoint * 3;
+		int stake = TableDataManager.instance.get_StageTableData(131).recommendBattlePoint * 3;
 		Assert.Equal(stake, Harness.Record.GambleGold);
 		Assert.Equal(Harness.Record.GambleMax, GameData.GambleData.maxGambleNum);
 		long gold = Harness.Record.Gold;
@@ -92,12 +104,14 @@ public class JobsBattleTests
 		Assert.True(Harness.RunUntil(() => Harness.Record.GambleGold == 0, 300));
 		Assert.Equal(gold + (Harness.Record.GambleMax >= 2 ? 2 * stake : 0), Harness.Record.Gold);
 		Assert.True(Harness.RunUntil(() => game == null && UserMain.instance.playerPoint(MoneyType.Gold) == Harness.Record.Gold, 300));
+		Assert.Equal((16, 2), (UserMain.instance.playerLv, (int)UserMain.instance.get_UnitData(2).level));
 		// Job 35: the clear screen's Retry leads through the stage's info screen back to its party
 		// screen, the party in its slots.
-		RetryToParty(Assert.IsType<Result_Clear>(UIManager.instance.NowUiBase()), UI_InfoType.StageSetParty, 67);
+		RetryToParty(Assert.IsType<Result_Clear>(UIManager.instance.NowUiBase()), UI_InfoType.StageSetParty, 131);
 	}
 
-	// The clear screen's Retry: back in the lobby's state on the stage's party screen, the party in its slots.
+	// The clear screen's Retry: back in the lobby's state on the stage's party screen, the party in
+	// its slots; its Start starts the stage again.
 	static void RetryToParty(Result_Clear clear, UI_InfoType screen, int stage)
 	{
 		Assert.True(Harness.RunUntil(() => clear.m_Btn_Retry.SimulateClick(), 300));
@@ -106,6 +120,8 @@ public class JobsBattleTests
 		var party = Assert.IsType<UI_NormalStgEnterSetParty>(UIManager.instance.NowUiBase());
 		Assert.Equal((screen, stage), (party.uiInfoType, GameData.SelectStage.stageIndex));
 		Assert.Equal(new List<int> { 1, 2, 3 }, party.partyUnitTableList.OrderBy(u => u).ToList());
+		Assert.True(party.m_StageStart.SimulateClick());
+		Assert.True(Harness.RunUntil(() => Harness.Record.StartedStage == stage && BattleManager.instance.battleState == BattleState.Battle, 600));
 	}
 
 	// Job 62 with the player's buffs and taps, on the boss stage (67: round 1 brings units 128 and
@@ -314,7 +330,9 @@ public class JobsBattleTests
 		Harness.ToLobby();
 		foreach (int stg in new[] { 65, 66, 67 }) Harness.Record.StageStars[stg] = 3;
 		Harness.Record.Level = 15;
-		// Heroes of its level, so that elite 4161 is cleared with all three alive (3 stars).
+		// Stamina for its three runs of elite 4161 (12 each), heroes of its level, so that the stage
+		// is cleared with all three alive (3 stars).
+		Harness.Record.WtBell = 36;
 		foreach (var u in Harness.Record.Units.Values) u.MonLv = 15;
 		Harness.Restart(true);
 		Assert.False(FirstStageInfo().m_RequestBtn.gameObject.activeSelf);
@@ -344,9 +362,14 @@ public class JobsBattleTests
 		Harness.RunUntil(() => false, 3);
 		StartFrom(Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase()));
 		var clear = FightToClear();
-		// Job 35: Retry leads back to the elite party screen, the party in its slots; the top bar's
-		// back button leads from there to the lobby.
-		RetryToParty(clear, UI_InfoType.EliteStageSetParty, 4161);
+		// Job 35: Retry leads back to the elite party screen, the party in its slots, with one of the
+		// stage's entries used; the retried clear uses the second.
+		RetryToParty(clear, UI_InfoType.EliteStageSetPartyEnter, 4161);
+		clear = FightToClear();
+		Assert.True(Harness.RunUntil(() => Harness.Record.StartedStage == 0, 300));
+		Assert.Equal((2, 2), (Harness.Record.StgEnter[4161], UserMain.instance.get_EliteTribeStageEnterCount(4161)));
+		Assert.True(Harness.RunUntil(() => clear.m_Btn_Ok.SimulateClick(), 300));
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu, 300));
 		Harness.BackToLobby();
 		// Another player asks for help on elite stage 4161.
 		var other = ServerAnswersTests.Other(Harness.s_web, "Asker" + Harness.Record.UserID);
@@ -383,9 +406,9 @@ public class JobsBattleTests
 		board = Assert.IsType<StgRequestUI>(UIManager.instance.NowUiBase());
 		row = board.m_Scroll.contentContainer.GetComponentsInChildren<RequestListItem>().Single(r => r.requestData.requestUserID == other.UserID);
 		Assert.Equal((true, false), (row.m_ComObj.activeSelf, row.m_HelpBtn.gameObject.activeSelf));
-		// The asker's board shows it cleared; its claim closes it.
+		// The asker's board shows it cleared; its claim closes it and names the helper.
 		Assert.Contains("\"ReqFlg\":1", ServerAnswersTests.PostAs(Harness.s_web, other, "NewReqBrdLst", "\"DgnTp\":1"));
-		ServerAnswersTests.PostAs(Harness.s_web, other, "ClrReqBrd", "");
+		Assert.Contains("\"ClrNkNm\":\"" + Harness.Record.NickName + "\"", ServerAnswersTests.PostAs(Harness.s_web, other, "ClrReqBrd", ""));
 		Assert.Equal(0, other.ReqIdx);
 
 		board.m_MyRequestCancel.SimulateClick();

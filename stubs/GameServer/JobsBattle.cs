@@ -13,8 +13,9 @@ namespace GameServer
 		public List<int> StageParty = new List<int>();
 		public int ClrTk = 10;
 		public int GambleGold, GambleMax;
-		// The posted help request (ReqIdx 0: none); ReqFlg 1 once it is cleared.
+		// The posted help request (ReqIdx 0: none); ReqFlg 1 once it is cleared, by ReqHelper (a nickname).
 		public int ReqIdx, ReqStg, ReqFlg;
+		public string ReqHelper;
 		public DateTime ReqEnd;
 	}
 
@@ -50,13 +51,14 @@ namespace GameServer
 					p.StartedStage = 0;
 					int stars = (int)Math.Clamp(num(req, "StgClr"), 0, 3);
 					r = ok();
+					if (stars > 0) { p.Exp += Convert.ToInt32(row[2]) * 10; levelUp(p); }
 					// Each party unit gains the same experience (none without a star); the result screen lists them in party order.
 					List<object> mons = new List<object>();
 					foreach (int id in p.StageParty)
 					{
 						OwnedUnit u;
 						if (!p.Units.TryGetValue(id, out u)) continue;
-						if (stars > 0) u.MonExp += Convert.ToInt32(row[2]) * 10;
+						if (stars > 0) { u.MonExp += Convert.ToInt32(row[2]) * 10; levelUp(p, u); }
 						mons.Add(new Dictionary<string, object> { { "MonIdx", u.MonIdx }, { "MonExp", u.MonExp }, { "MonLv", u.MonLv } });
 					}
 					r["MonLst"] = mons;
@@ -69,8 +71,7 @@ namespace GameServer
 						pveStageCleared(p, stg);
 						// A clear of another player's request stage (Send_ReqStageEnd) fulfils that request.
 						Player o = req.ContainsKey("ReqIdx") ? FindPlayer(num(req, "ReqUserID")) : null;
-						if (o != null && o != p && o.ReqIdx == (int)num(req, "ReqIdx") && o.ReqStg == stg) o.ReqFlg = 1;
-						p.Exp += Convert.ToInt32(row[2]) * 10;
+						if (o != null && o != p && o.ReqIdx == (int)num(req, "ReqIdx") && o.ReqStg == stg) { o.ReqFlg = 1; o.ReqHelper = p.NickName; }
 						int gold = stageDrops(p, row, stars, new Dictionary<string, object>(), r);
 						// A boss stage's (type column, low 2 bits = 1) boss drops the stage's gold again, staked
 						// in the double-up card game (Result_Gamble). The server draws each pick (even odds, at
@@ -109,6 +110,7 @@ namespace GameServer
 						stageDrops(p, row, stars, run, r);
 						runs.Add(run);
 					}
+					levelUp(p);
 					r["ClkList"] = runs; r["Goods"] = new List<object> { new List<object> { StageMoneyGold, p.Gold }, new List<object> { StageMoneyClrTk, p.ClrTk } };
 					r["UserInfo"] = new Dictionary<string, object> { { "UserLv", p.Level }, { "UserExp", p.Exp }, { "WtBell", p.WtBell }, { "Gold", p.Gold }, { "ClrTk", p.ClrTk } };
 					return r;
@@ -155,10 +157,10 @@ namespace GameServer
 				}
 				case "ClrReqBrd":
 				{
-					// A cleared request is closed.
+					// A cleared request is closed; the answer names its helper.
 					if (p.ReqIdx == 0 || p.ReqFlg != 1) return rc(1);
 					p.ReqIdx = 0;
-					r = ok(); r["UserReqInfos"] = myRequest(p);
+					r = ok(); r["UserReqInfos"] = myRequest(p); r["ClrNkNm"] = p.ReqHelper;
 					return r;
 				}
 				case "RdCho":
@@ -175,6 +177,25 @@ namespace GameServer
 		}
 
 		static int s_reqIdx;
+
+		/// <summary>
+		/// The player levels up the exp table's (5) team column (the total that ends a level) to its last level.
+		/// </summary>
+		void levelUp(Player p)
+		{
+			for (List<object> lv; (lv = rowOf(5, row => I(row[0]) == p.Level)) != null && p.Exp >= I(lv[3]) && rowOf(5, row => I(row[0]) == p.Level + 1) != null; ) p.Level++;
+		}
+
+		/// <summary>
+		/// A unit levels up the exp table's (5) unit column to the player's level plus five a
+		/// transcendence; at the cap exp stops one short.
+		/// </summary>
+		void levelUp(Player p, OwnedUnit u)
+		{
+			int cap = p.Level + u.TrsCnt * 5;
+			for (List<object> lv; (lv = rowOf(5, row => I(row[0]) == u.MonLv)) != null && u.MonExp >= I(lv[2]); u.MonLv++)
+				if (u.MonLv >= cap) { u.MonExp = I(lv[2]) - 1; break; }
+		}
 
 		const int RaidBossHpPerLevel = 2000;
 

@@ -366,17 +366,15 @@ namespace GameServer
 					{
 						// The unit levels up the exp table (5) to the player's level plus five a
 						// transcendence; at the cap exp stops one short.
-						int cap = p.Level + u.TrsCnt * 5;
 						u.MonExp += n * I(it[4]);
-						for (List<object> lv; (lv = rowOf(5, row => I(row[0]) == u.MonLv)) != null && u.MonExp >= I(lv[2]); u.MonLv++)
-							if (u.MonLv >= cap) { u.MonExp = I(lv[2]) - 1; break; }
+						levelUp(p, u);
 						r["TarGrd"] = u.MonLv; r["TarExp"] = u.MonExp;
 					}
 					else if (kind == 3)
 					{
 						// The player levels up the exp table's team column (the total that ends a level).
 						p.Exp += (long)n * I(it[4]);
-						for (List<object> lv; (lv = rowOf(5, row => I(row[0]) == p.Level)) != null && p.Exp >= I(lv[3]) && rowOf(5, row => I(row[0]) == p.Level + 1) != null; ) p.Level++;
+						levelUp(p);
 						r["TarGrd"] = p.Level; r["TarExp"] = p.Exp;
 					}
 					else if (kind == 2)
