@@ -154,6 +154,16 @@ public class JobsPvETests
 			Assert.True(Harness.RunUntil(() => ((Result_Clear)UIManager.instance.NowUiBase()).m_Btn_Ok.SimulateClick(), 300));
 			// Back on the level window, then the lobby.
 			Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu && UIManager.instance.NowUiBase() is Dungeon_SelectLevel, 600));
+			if (type == DungeonType.TimeTower)
+			{
+				// The tower's second floor lists its level, which opens its stage.
+				Assert.True(UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick());
+				Settle();
+				Assert.True(Assert.IsType<TimeTowerUI>(UIManager.instance.NowUiBase()).m_listTrans[1].GetComponentInChildren<TowerListItem>().m_btn.SimulateClick());
+				Harness.RunUntil(() => false, 1);
+				Assert.True(Assert.IsType<Dungeon_SelectLevel>(UIManager.instance.NowUiBase()).m_LevelBtnTrans.GetComponentsInChildren<SelectLevelBtn>()[0].m_Btn.SimulateClick());
+				Assert.Equal(21057, GameData.SelectStage.stageIndex);
+			}
 			Harness.BackToLobby();
 		}
 	}

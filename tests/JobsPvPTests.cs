@@ -88,6 +88,11 @@ public class JobsPvPTests
 		Assert.Equal((long)row.ActPw, rec.PvpActPw);
 		Assert.Equal(rec.PvpActPw, UserMain.instance.playerPoint(MoneyType.ActPw));
 		Assert.Equal(new List<object> { 1, 1, rank - 1, 90001L, "Rival1" }, ((List<object>)rec.RkHis[0]).Take(5));
+		// On a server of their own, eleven new records each take a rank of their own after the stored teams'.
+		var web = Harness.NewServer();
+		var ranked = Enumerable.Range(0, 11).Select(i => ServerAnswersTests.Other(web, "Ranked" + i)).ToList();
+		ServerAnswersTests.PostAs(web, ranked[0], "Enter", "");
+		Assert.Equal(Enumerable.Range(4, 11), ranked.Select(o => o.RkNum));
 	}
 
 	[Fact]
