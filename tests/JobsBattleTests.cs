@@ -128,7 +128,7 @@ public class JobsBattleTests
 	// 129, round 3 the boss 129): the team skill tree's AD buff raises the heroes' AD in battle; in
 	// manual mode the player taps a hero's skill when its icon is ready; a tap on a monster deals the
 	// tap damage and one on a hero heals, at the tap skills' learned levels, each for 20 of the gauge
-	// that kills fill by 10.
+	// that kills fill by 10; the healer's skill goes to the most hurt hero.
 	[Fact]
 	public void BossStageFoughtWithATeamSkillBuffTapsAndAHerosSkill()
 	{
@@ -178,6 +178,13 @@ public class JobsBattleTests
 		Assert.Equal((1, 0), (TapManager.instance.getHealCnt, TapManager.instance.nowTapGauge));
 		Assert.Contains(Object.FindObjectsOfType<DamageNumControl>(), d => d.m_DamageTextMesh.text == "55");
 		Assert.True(hurt.get_UnitHpInt() > hp);
+		// The healer's (hero 3) skill, tapped when ready, goes to the most hurt hero (the lowest HP share).
+		var healer = UnitManager.instance.heroUnitList.Single(u => u.get_UnitTable().tableID == 3);
+		icon = Object.FindObjectsOfType<InGameBotUnitIconObj>().Single(i => i.con == healer);
+		Assert.True(Harness.RunUntil(() => icon.m_ReadyImgObj.activeSelf, 1500));
+		var heroes = UnitManager.instance.heroUnitList.Where(u => u.check_UnitLive()).OrderBy(u => u.get_UnitData(StatType.HpPer)).ToList();
+		Assert.True(icon.m_SkillBtn.SimulateClick());
+		Assert.Same(heroes[0], healer.get_TargetUnit());
 		// The stage clears through its boss: the boss's drop goes to the card game.
 		Assert.True(Harness.RunUntil(() => !mon.check_UnitLive(), 3000));
 		Assert.True(Harness.RunUntil(() => Object.FindObjectOfType<Result_Gamble>() != null, 3000));
@@ -317,6 +324,9 @@ public class JobsBattleTests
 		result = Assert.IsType<Result_Sweep>(UIManager.instance.NowUiBase());
 		Assert.True(Harness.RunUntil(() => result.m_OkBtn.gameObject.activeSelf, 600));
 		Assert.Equal(runs, Object.FindObjectsOfType<SweepListItem>().Length);
+		// Every clear and run gives the stage's stamina times 10 exp: 60 * (3 + 1 + runs) levels the
+		// player up by the exp table's team column (level 2 ends at 250, level 3 at 450).
+		Assert.Equal((1, 3, 3), (runs, Harness.Record.Level, UserMain.instance.playerLv));
 	}
 
 	// Job 38: a help request is posted from a stage's info screen (its Yes on the price popup), the
