@@ -51,8 +51,9 @@ namespace GameServer
 					p.StartedStage = 0;
 					int stars = (int)Math.Clamp(num(req, "StgClr"), 0, 3);
 					r = ok();
+					// The player and each party unit gain the same experience (none without a star) and level up by
+					// the exp table; the result screen lists the units in party order.
 					if (stars > 0) { p.Exp += Convert.ToInt32(row[2]) * 10; levelUp(p); }
-					// Each party unit gains the same experience (none without a star); the result screen lists them in party order.
 					List<object> mons = new List<object>();
 					foreach (int id in p.StageParty)
 					{
