@@ -232,8 +232,8 @@ public class JobsPvPTests
 
 	static void GuildBossRaidFromMorningToAfternoon()
 	{
-		// At 9:00 by the server's clock the raid (noon to midnight) has not begun. Hero 1 leads.
-		var rec = ToLobbyAt(20, r => { r.Units[1].MonLv = 85; Harness.s_web.ClockAhead = System.DateTime.Today.AddHours(9) - System.DateTime.Now; });
+		// At 9:00 by the server's clock the raid (noon to midnight) has not begun. Hero 1 leads; 2000 gems.
+		var rec = ToLobbyAt(20, r => { r.Units[1].MonLv = 85; r.GoBell = 2000; Harness.s_web.ClockAhead = System.DateTime.Today.AddHours(9) - System.DateTime.Now; });
 		// Found a guild from the guild gate's list, then the guild menu's boss raid tab.
 		var list = Gate<UI_GuildList>(DungeonMapType.Guild);
 		JobsSocialTests.Type(list.m_NameInputText, "Raiders");
@@ -250,6 +250,13 @@ public class JobsPvPTests
 		bosses[2].m_cmdBtn.SimulateClick();
 		Settle();
 		Assert.Equal((24643, "1500"), (GuildManager.instance.guildRaidData.SetStgIdx, raid.m_BossRaidUpgradeWindow.m_JinOpenPrice.text));
+		// Its stronger form is bought for that price in gems: the next raid day's boss.
+		long gems = rec.GoBell;
+		raid.m_BossRaidUpgradeWindow.m_JinOpenBtn.SimulateClick();
+		PopUpManager.instance.getLastPopUp().TouchYesButton();
+		Settle();
+		Assert.Equal((28739, gems - 1500), (GuildManager.instance.guildRaidData.SetStgIdx, rec.GoBell));
+		Assert.True(raid.m_BossRaidUpgradeWindow.m_JinObj.activeSelf);
 
 		// At 13:00 the next day by the server's clock the raid is on, on the picked boss.
 		Harness.s_web.ClockAhead = System.DateTime.Today.AddDays(1).AddHours(13) - System.DateTime.Now;
@@ -258,7 +265,7 @@ public class JobsPvPTests
 		raid = Now<UI_GuildBossRaidRH>();
 		GuildRaidData data = GuildManager.instance.guildRaidData;
 		Assert.True(raid.m_BattleTimeObj.activeSelf);
-		Assert.Equal((24643, 300000, 3), (data.OpenStgIdx, data.BossHp, data.RaidEnterCnt));
+		Assert.Equal((28739, 450000, 3), (data.OpenStgIdx, data.BossHp, data.RaidEnterCnt));
 
 		// Start: heroes 1 and 2 fight the open stage's RaidBoss unit with one of three entries.
 		raid.m_StartBtn.SimulateClick();
@@ -289,8 +296,8 @@ public class JobsPvPTests
 		Settle();
 		int dmg = int.Parse(result.totalDmgText.text);
 		Assert.True(dmg > 0);
-		Assert.Equal(300000 - dmg, Harness.s_web.GuildBossHp(rec.GuildIdx));
-		Assert.Equal(300000 - dmg, GuildManager.instance.guildRaidData.BossHp);
+		Assert.Equal(450000 - dmg, Harness.s_web.GuildBossHp(rec.GuildIdx));
+		Assert.Equal(450000 - dmg, GuildManager.instance.guildRaidData.BossHp);
 	}
 
 	[Fact]
