@@ -174,8 +174,9 @@ public class JobsBattleTests
 		Assert.True(Harness.RunUntil(() => (hurt = UnitManager.instance.heroUnitList.FirstOrDefault(u => u.check_UnitLive()
 			&& u.get_UnitData(StatType.MaxHp) - u.get_UnitHpInt() > 100)) != null, 1500));
 		hp = hurt.get_UnitHpInt();
+		int gauge = TapManager.instance.nowTapGauge;
 		Tap(hurt);
-		Assert.Equal((1, 0), (TapManager.instance.getHealCnt, TapManager.instance.nowTapGauge));
+		Assert.Equal((1, gauge - 20), (TapManager.instance.getHealCnt, TapManager.instance.nowTapGauge));
 		Assert.Contains(Object.FindObjectsOfType<DamageNumControl>(), d => d.m_DamageTextMesh.text == "55");
 		Assert.True(hurt.get_UnitHpInt() > hp);
 		// The healer's (hero 3) skill, tapped when ready, goes to the most hurt hero (the lowest HP share).
@@ -366,8 +367,8 @@ public class JobsBattleTests
 		// stage's entries used; the retried clear uses the second.
 		RetryToParty(clear, UI_InfoType.EliteStageSetPartyEnter, 4161);
 		clear = FightToClear();
-		Assert.True(Harness.RunUntil(() => Harness.Record.StartedStage == 0, 300));
-		Assert.Equal((2, 2), (Harness.Record.StgEnter[4161], UserMain.instance.get_EliteTribeStageEnterCount(4161)));
+		Assert.True(Harness.RunUntil(() => Harness.Record.StartedStage == 0 && UserMain.instance.get_EliteTribeStageEnterCount(4161) == 2, 300));
+		Assert.Equal(2, Harness.Record.StgEnter[4161]);
 		Assert.True(Harness.RunUntil(() => clear.m_Btn_Ok.SimulateClick(), 300));
 		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu, 300));
 		Harness.BackToLobby();
