@@ -331,9 +331,7 @@ public class JobsBattleTests
 		Harness.ToLobby();
 		foreach (int stg in new[] { 65, 66, 67 }) Harness.Record.StageStars[stg] = 3;
 		Harness.Record.Level = 15;
-		// Stamina for its three runs of elite 4161 (12 each), heroes of its level, so that the stage
-		// is cleared with all three alive (3 stars).
-		Harness.Record.WtBell = 36;
+		// Heroes of its level, so that elite 4161 is cleared with all three alive (3 stars).
 		foreach (var u in Harness.Record.Units.Values) u.MonLv = 15;
 		Harness.Restart(true);
 		Assert.False(FirstStageInfo().m_RequestBtn.gameObject.activeSelf);
@@ -387,17 +385,17 @@ public class JobsBattleTests
 		Harness.Settle(3);
 
 		// The Elite tab lists the other player's request; the player's help button checks it and
-		// enters its stage, and the player's clear fulfils it, with the stage's drops.
+		// enters its stage for no stamina, and the player's clear fulfils it, with the stage's drops.
 		var row = board.m_Scroll.contentContainer.GetComponentsInChildren<RequestListItem>().Single(r => r.requestData.requestUserID == other.UserID);
 		Assert.Contains(other.NickName, row.m_NickNameText.text);
 		Assert.Contains(TableDataManager.instance.get_StageTableData(4161).stageName, row.m_RequestAreaName.text);
-		long gold = Harness.Record.Gold;
+		(long gold, int wtBell) = (Harness.Record.Gold, Harness.Record.WtBell);
 		Assert.True(row.m_HelpBtn.SimulateClick());
 		Harness.Settle(3);
 		StartFrom(Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase()));
 		clear = FightToClear();
 		Assert.True(Harness.RunUntil(() => Harness.Record.StartedStage == 0, 300));
-		Assert.Equal(1, other.ReqFlg);
+		Assert.Equal((1, wtBell), (other.ReqFlg, Harness.Record.WtBell));
 		Assert.Equal(gold + 3 * TableDataManager.instance.get_StageTableData(4161).recommendBattlePoint, Harness.Record.Gold);
 		Assert.True(Harness.RunUntil(() => UserMain.instance.playerPoint(MoneyType.Gold) == Harness.Record.Gold, 100));
 		// The clear screen's OK leads back to the board, where the request shows cleared.

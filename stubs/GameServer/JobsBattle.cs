@@ -33,7 +33,8 @@ namespace GameServer
 				{
 					List<object> row = stageRow((int)num(req, "StgIdx"));
 					if (row == null || pveStageClosed(p, (int)num(req, "StgIdx"))) return rc(1);
-					int need = Convert.ToInt32(row[2]);
+					// A run on another player's help request (ReqIdx) costs no stamina, as its party screen shows.
+					int need = req.ContainsKey("ReqIdx") ? 0 : Convert.ToInt32(row[2]);
 					if (p.WtBell < need) return rc(1);
 					p.WtBell -= need;
 					p.StartedStage = Convert.ToInt32(row[0]);
