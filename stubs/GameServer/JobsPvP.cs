@@ -77,7 +77,8 @@ namespace GameServer
 
 		/// <summary>
 		/// A live PvP match's end on the player's record (WinFlg 1 win, 0 loss, 2 draw): a ticket
-		/// spent, team experience (100 a win, 20 otherwise) and two stamina bells for a win.
+		/// spent, team experience (100 a win, 20 otherwise; the player levels by the exp table) and
+		/// two stamina bells for a win.
 		/// </summary>
 		public Dictionary<string, object> RealPvpResult(long userId, int winFlg)
 		{
@@ -87,6 +88,7 @@ namespace GameServer
 				Player p = rival(null, userId);
 				p.PvpTk = Math.Max(0, p.PvpTk - 1);
 				p.Exp += winFlg == 1 ? 100 : 20;
+				levelUp(p);
 				if (winFlg == 1) p.WtBell += 2;
 				Dictionary<string, object> r = ok();
 				r["WinFlg"] = winFlg; r["PvpTk"] = p.PvpTk; r["WtBell"] = p.WtBell; r["UserLv"] = p.Level; r["UserExp"] = p.Exp;
@@ -494,13 +496,15 @@ namespace GameServer
 					return r;
 				case "CbrEnd":
 				{
-					// A win gives the raid row's team experience (RealRaid table: type, level, world, week, hour, exp).
+					// A win gives the raid row's team experience (RealRaid table: type, level, world, week, hour, exp);
+					// the player levels by the exp table.
 					if (num(req, "WinFlg") == 1)
 						foreach (object row in (List<object>)table(27)["Rows"])
 						{
 							List<object> v = (List<object>)row;
 							if (Convert.ToInt64(v[1]) == num(req, "InUserLv") && Convert.ToInt64(v[2]) == num(req, "CbrIdx")) p.Exp += Convert.ToInt64(v[5]);
 						}
+					levelUp(p);
 					r = ok(); r["UserLv"] = p.Level; r["UserExp"] = p.Exp;
 					return r;
 				}
