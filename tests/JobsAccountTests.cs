@@ -621,16 +621,29 @@ public class JobsAccountTests
 		Assert.Equal(UserMain.instance.playerLv, me.playerLv);
 		LobbyUnit mine = null;
 		Assert.True(Replied(() => (mine = Array.Find(UnityEngine.Object.FindObjectsOfType<LobbyUnit>(), u => u.unitdata == me)) != null));
-		Vector3 seen = CameraManager.instance.mainCamera.WorldToScreenPoint(mine.transform.position);
-		Assert.True(seen.x > 0 && seen.x < Screen.width && seen.y > 0 && seen.y < Screen.height, seen.ToString());
-		Assert.True(Physics.Raycast(CameraManager.instance.mainCamera.ScreenPointToRay(seen), out RaycastHit ground));
-		Assert.Equal("Dimension_Ter_Pre", ground.collider.name);
-		Assert.True(Vector3.Distance(ground.point, mine.transform.position) < 0.5f, mine.transform.position.ToString());
+		void InView()
+		{
+			Vector3 seen = CameraManager.instance.mainCamera.WorldToScreenPoint(mine.transform.position);
+			Assert.True(seen.x > 0 && seen.x < Screen.width && seen.y > 0 && seen.y < Screen.height, seen.ToString());
+			Assert.True(Physics.Raycast(CameraManager.instance.mainCamera.ScreenPointToRay(seen), out RaycastHit ground));
+			Assert.Equal("Dimension_Ter_Pre", ground.collider.name);
+			Assert.True(Vector3.Distance(ground.point, mine.transform.position) < 0.5f, mine.transform.position.ToString());
+		}
+		InView();
+
+		// Back from another screen (the unit list), the lobby's camera looks down on the ground from above.
+		Assert.True(UIManager.instance.BotUiCont.m_aMenu_ListButton[1].SimulateClick());
+		Frames();
+		Assert.True(UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick());
+		Assert.True(Replied(() => UIManager.instance.NowUiBase() is LobbyUI3 && !UIManager.instance.GetLoadingUIActive()));
+		Frames();
+		Assert.True(CameraManager.instance.mainCamera.transform.position.y > 101, CameraManager.instance.mainCamera.transform.position.ToString());
+		InView();
 
 		// A tap on the ground walks the player's unit there over the frames.
-		Vector3 spot = new Vector3(120, 101, 150);
+		Vector3 spot = new Vector3(10, 101, 200);
 		Input.Tap(CameraManager.instance.mainCamera.WorldToScreenPoint(spot));
-		Assert.True(Replied(() => Vector3.Distance(me.endPos, spot) < 0.5f));
+		Assert.True(Replied(() => Vector3.Distance(me.endPos, spot) < 0.5f), me.endPos.ToString());
 		Assert.True(Replied(() => Vector3.Distance(mine.transform.position, me.endPos) < 0.5f));
 
 		// Another player's LOBBY_MOVE brings its unit, which walks to the end over the frames.
