@@ -549,6 +549,9 @@ public class JobsPvETests
 		Assert.True(room.bMake);
 		Assert.True(room.m_EndTimeText.gameObject.activeSelf);
 		Assert.False(room.m_MakeObj.activeSelf);
+		// Its collect button sits under the done mark, hidden until the run is done: no early tap.
+		Assert.False(room.m_ComObj.activeSelf);
+		Assert.False(room.m_MakeComBtn.SimulateClick());
 		Assert.Equal(TownType.GoldMine, TownManager.instance.get_UserTownData(1).townType);
 		Assert.True(TownManager.instance.check_UseUnit(hero.tableID));
 		Assert.Equal(new List<int> { hero.tableID }, Harness.Record.Town[1].Mons);
