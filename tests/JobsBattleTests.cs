@@ -170,22 +170,27 @@ public class JobsBattleTests
 		Assert.Equal((1, 20), (TapManager.instance.getAtkCnt, TapManager.instance.nowTapGauge));
 		Assert.True(hp - mon.get_UnitHpInt() >= 50);
 		Assert.Contains(Object.FindObjectsOfType<DamageNumControl>(), d => d.m_DamageTextMesh.text == "50");
-		ComponentController hurt = null;
-		Assert.True(Harness.RunUntil(() => (hurt = UnitManager.instance.heroUnitList.FirstOrDefault(u => u.check_UnitLive()
-			&& u.get_UnitData(StatType.MaxHp) - u.get_UnitHpInt() > 100)) != null, 1500));
-		hp = hurt.get_UnitHpInt();
+		// Hero 1 (level 10: the highest max HP) fights in front; the boss hurts it.
+		Assert.True(Harness.RunUntil(() => hero.get_UnitData(StatType.MaxHp) - hero.get_UnitHpInt() > 100, 1500));
+		hp = hero.get_UnitHpInt();
 		int gauge = TapManager.instance.nowTapGauge;
-		Tap(hurt);
+		Tap(hero);
 		Assert.Equal((1, gauge - 20), (TapManager.instance.getHealCnt, TapManager.instance.nowTapGauge));
 		Assert.Contains(Object.FindObjectsOfType<DamageNumControl>(), d => d.m_DamageTextMesh.text == "55");
-		Assert.True(hurt.get_UnitHpInt() > hp);
-		// The healer's (hero 3) skill, tapped when ready, goes to the most hurt hero (the lowest HP share).
+		Assert.True(hero.get_UnitHpInt() > hp);
+		// The healer's (hero 3) skill, tapped when ready, goes to the most hurt hero (the lowest HP
+		// share): hero 1, not the one of the lowest max HP.
 		var healer = UnitManager.instance.heroUnitList.Single(u => u.get_UnitTable().tableID == 3);
 		icon = Object.FindObjectsOfType<InGameBotUnitIconObj>().Single(i => i.con == healer);
 		Assert.True(Harness.RunUntil(() => icon.m_ReadyImgObj.activeSelf, 1500));
 		var heroes = UnitManager.instance.heroUnitList.Where(u => u.check_UnitLive()).OrderBy(u => u.get_UnitData(StatType.HpPer)).ToList();
+		Assert.Same(hero, heroes[0]);
+		Assert.True(hero.get_UnitData(StatType.HpPer) < heroes[1].get_UnitData(StatType.HpPer));
+		Assert.True(heroes.Min(u => u.get_UnitData(StatType.MaxHp)) < hero.get_UnitData(StatType.MaxHp));
+		hp = hero.get_UnitHpInt();
 		Assert.True(icon.m_SkillBtn.SimulateClick());
-		Assert.Same(heroes[0], healer.get_TargetUnit());
+		Assert.Same(hero, healer.get_TargetUnit());
+		Assert.True(Harness.RunUntil(() => hero.get_UnitHpInt() > hp, 300));
 		// The stage clears through its boss: the boss's drop goes to the card game.
 		Assert.True(Harness.RunUntil(() => !mon.check_UnitLive(), 3000));
 		Assert.True(Harness.RunUntil(() => Object.FindObjectOfType<Result_Gamble>() != null, 3000));
@@ -322,12 +327,25 @@ public class JobsBattleTests
 
 	// Job 38: a help request is posted from a stage's info screen (its Yes on the price popup), the
 	// request board then shows it with its stage; withdrawing waits until the stage is cleared or
-	// REQ_NOCANCEL_MIN has passed, then ChgReqBrd(2) takes it off the board.
+	// REQ_NOCANCEL_MIN has passed, then ChgReqBrd(2) takes it off the board. Another player's
+	// request, cleared by the player, is claimed on that player's own board, which names the helper.
 	[Fact]
 	public void HelpRequestIsPostedShownOnTheBoardAndWithdrawn()
 	{
-		// A level-15 player who cleared world 1 (its elite tab opens). Normal world 1 offers no
-		// request button; other worlds' stages do from level 15: elite world 1's, its Yes on the price popup.
+		// The asker, on a client of its own: a level-15 player who cleared world 1 (its elite tab
+		// opens) asks for help on elite stage 4161.
+		Harness.ToLobby();
+		var asker = Harness.Record;
+		string askerData = System.Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
+		foreach (int stg in new[] { 65, 66, 67 }) asker.StageStars[stg] = 3;
+		asker.Level = 15;
+		Harness.Restart(true);
+		((LobbyUI3)UIManager.instance.NowUiBase()).m_StoryBtn.SimulateClick();
+		Harness.RunUntil(() => false, 3);
+		PostRequest();
+
+		// The player, a new guest on this device, the same. Normal world 1 offers no request button;
+		// other worlds' stages do from level 15: elite world 1's, its Yes on the price popup.
 		Harness.ToLobby();
 		foreach (int stg in new[] { 65, 66, 67 }) Harness.Record.StageStars[stg] = 3;
 		Harness.Record.Level = 15;
@@ -337,19 +355,7 @@ public class JobsBattleTests
 		Assert.False(FirstStageInfo().m_RequestBtn.gameObject.activeSelf);
 		Assert.True(UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick());
 		Harness.RunUntil(() => false, 3);
-		Assert.True(Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase()).m_EliteStageBtn.SimulateClick());
-		Harness.RunUntil(() => false, 3);
-		var icon = System.Array.Find(Object.FindObjectOfType<WorldObj>().aStageObj, o => o != null && o.m_nStageIndex == 4161);
-		Assert.True((icon.m_NormalStageBtn != null ? icon.m_NormalStageBtn : icon.m_BossStageBtn).SimulateClick());
-		var info = Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase());
-		Assert.True(info.m_RequestBtn.SimulateClick());
-		PopUpManager.instance.getLastPopUp().TouchYesButton();
-		Assert.True(Harness.RunUntil(() => UserMain.instance.isMyRequestData(), 300));
-		Assert.Equal((4161, Harness.Record.ReqIdx), (Harness.Record.ReqStg, UserMain.instance.myRequestData.requestIdx));
-		PopUpManager.instance.getLastPopUp().TouchYesButton();
-		Harness.RunUntil(() => false, 3);
-		var board = Assert.IsType<StgRequestUI>(UIManager.instance.NowUiBase());
-		Assert.True(Harness.RunUntil(() => board.m_MyRequestObj.activeSelf, 300));
+		var board = PostRequest();
 		Assert.Contains(TableDataManager.instance.get_StageTableData(4161).stageName, board.m_MyRequestAreaName.text);
 		Assert.Equal(TextData.RequestText[10], board.m_MyRequestState.text);
 		board.m_MyRequestCancel.SimulateClick();
@@ -370,9 +376,6 @@ public class JobsBattleTests
 		Assert.True(Harness.RunUntil(() => clear.m_Btn_Ok.SimulateClick(), 300));
 		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu, 300));
 		Harness.BackToLobby();
-		// Another player asks for help on elite stage 4161.
-		var other = ServerAnswersTests.Other(Harness.s_web, "Asker" + Harness.Record.UserID);
-		ServerAnswersTests.PostAs(Harness.s_web, other, "SetReqBrd", "\"StgIdx\":4161");
 		Assert.True(((LobbyUI3)UIManager.instance.NowUiBase()).m_StgRequestBtn.SimulateClick());
 		Harness.RunUntil(() => false, 3);
 		board = Assert.IsType<StgRequestUI>(UIManager.instance.NowUiBase());
@@ -384,10 +387,10 @@ public class JobsBattleTests
 		Assert.Equal((1, Color.white, Color.gray), (GameData.SelRequestDgnTabIndex, board.m_RequestTabBtn[1].m_RequestBtnImg.color, board.m_RequestTabBtn[0].m_RequestBtnImg.color));
 		Harness.Settle(3);
 
-		// The Elite tab lists the other player's request; the player's help button checks it and
+		// The Elite tab lists the asker's request; the player's help button checks it and
 		// enters its stage for no stamina, and the player's clear fulfils it, with the stage's drops.
-		var row = board.m_Scroll.contentContainer.GetComponentsInChildren<RequestListItem>().Single(r => r.requestData.requestUserID == other.UserID);
-		Assert.Contains(other.NickName, row.m_NickNameText.text);
+		var row = board.m_Scroll.contentContainer.GetComponentsInChildren<RequestListItem>().Single(r => r.requestData.requestUserID == asker.UserID);
+		Assert.Contains(asker.NickName, row.m_NickNameText.text);
 		Assert.Contains(TableDataManager.instance.get_StageTableData(4161).stageName, row.m_RequestAreaName.text);
 		(long gold, int wtBell) = (Harness.Record.Gold, Harness.Record.WtBell);
 		Assert.True(row.m_HelpBtn.SimulateClick());
@@ -395,7 +398,7 @@ public class JobsBattleTests
 		StartFrom(Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase()));
 		clear = FightToClear();
 		Assert.True(Harness.RunUntil(() => Harness.Record.StartedStage == 0, 300));
-		Assert.Equal((1, wtBell), (other.ReqFlg, Harness.Record.WtBell));
+		Assert.Equal((1, wtBell), (asker.ReqFlg, Harness.Record.WtBell));
 		Assert.Equal(gold + 3 * TableDataManager.instance.get_StageTableData(4161).recommendBattlePoint, Harness.Record.Gold);
 		Assert.True(Harness.RunUntil(() => UserMain.instance.playerPoint(MoneyType.Gold) == Harness.Record.Gold, 100));
 		// The clear screen's OK leads back to the board, where the request shows cleared.
@@ -403,18 +406,48 @@ public class JobsBattleTests
 		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu, 300));
 		Harness.Settle(3);
 		board = Assert.IsType<StgRequestUI>(UIManager.instance.NowUiBase());
-		row = board.m_Scroll.contentContainer.GetComponentsInChildren<RequestListItem>().Single(r => r.requestData.requestUserID == other.UserID);
+		row = board.m_Scroll.contentContainer.GetComponentsInChildren<RequestListItem>().Single(r => r.requestData.requestUserID == asker.UserID);
 		Assert.Equal((true, false), (row.m_ComObj.activeSelf, row.m_HelpBtn.gameObject.activeSelf));
-		// The asker's board shows it cleared; its claim closes it and names the helper.
-		Assert.Contains("\"ReqFlg\":1", ServerAnswersTests.PostAs(Harness.s_web, other, "NewReqBrdLst", "\"DgnTp\":1"));
-		Assert.Contains("\"ClrNkNm\":\"" + Harness.Record.NickName + "\"", ServerAnswersTests.PostAs(Harness.s_web, other, "ClrReqBrd", ""));
-		Assert.Equal(0, other.ReqIdx);
-
 		board.m_MyRequestCancel.SimulateClick();
 		PopUpManager.instance.getLastPopUp().TouchYesButton();
 		Assert.True(Harness.RunUntil(() => !board.m_MyRequestObj.activeSelf, 300));
 		Assert.Equal(0, Harness.Record.ReqIdx);
 		Assert.False(UserMain.instance.isMyRequestData());
+
+		// The asker's client: its board shows its request cleared; its claim closes it and names the helper.
+		string helper = Harness.Record.NickName;
+		System.Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", askerData);
+		Harness.Restart(true);
+		Assert.True(((LobbyUI3)UIManager.instance.NowUiBase()).m_StgRequestBtn.SimulateClick());
+		Harness.RunUntil(() => false, 3);
+		board = Assert.IsType<StgRequestUI>(UIManager.instance.NowUiBase());
+		Assert.True(Harness.RunUntil(() => board.m_MyRequestObj.activeSelf, 300));
+		Assert.Equal(TextData.RequestText[12], board.m_MyRequestState.text);
+		Assert.True(board.m_MyRequestCom.SimulateClick());
+		Assert.True(Harness.RunUntil(() => PopUpManager.instance.getLastPopUp() is NormalPopControl, 300));
+		Assert.Equal(TextData.FormatText(TextData.RequestText[18], TextData.Green(helper), TextData.Green(TableDataManager.instance.get_StageTableData(4161).stageName)),
+			((NormalPopControl)PopUpManager.instance.getLastPopUp()).mainText.text);
+		Assert.Equal(0, asker.ReqIdx);
+	}
+
+	// World map → the elite tab → elite 4161's info screen: its request button, Yes on the price
+	// popup, then Yes to the board, which shows the posted request.
+	static StgRequestUI PostRequest()
+	{
+		Assert.True(Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase()).m_EliteStageBtn.SimulateClick());
+		Harness.RunUntil(() => false, 3);
+		var icon = System.Array.Find(Object.FindObjectOfType<WorldObj>().aStageObj, o => o != null && o.m_nStageIndex == 4161);
+		Assert.True((icon.m_NormalStageBtn != null ? icon.m_NormalStageBtn : icon.m_BossStageBtn).SimulateClick());
+		var info = Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase());
+		Assert.True(info.m_RequestBtn.SimulateClick());
+		PopUpManager.instance.getLastPopUp().TouchYesButton();
+		Assert.True(Harness.RunUntil(() => UserMain.instance.isMyRequestData(), 300));
+		Assert.Equal((4161, Harness.Record.ReqIdx), (Harness.Record.ReqStg, UserMain.instance.myRequestData.requestIdx));
+		PopUpManager.instance.getLastPopUp().TouchYesButton();
+		Harness.RunUntil(() => false, 3);
+		var board = Assert.IsType<StgRequestUI>(UIManager.instance.NowUiBase());
+		Assert.True(Harness.RunUntil(() => board.m_MyRequestObj.activeSelf, 300));
+		return board;
 	}
 
 	// StageManager's rules for the server's wave list: each entry goes to its round, endRound is the
