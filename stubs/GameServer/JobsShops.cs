@@ -493,8 +493,8 @@ namespace GameServer
 			Dictionary<string, object> r = ok();
 			r["Gold"] = p.Gold; r["GoBell"] = p.GoBell; r["DiaDwTk"] = p.DiaDwTk; r["GoldTwTk"] = p.DwTk;
 			r["Gage"] = p.DrawGage; r["SaleDrawGoBell"] = 0; r["Log"] = log;
-			r["GoldFreeTime"] = time(p.GoldFreeTime < DateTime.Now ? DateTime.Now : p.GoldFreeTime);
-			r["GoBellFreeTime"] = time(p.GoBellFreeTime < DateTime.Now ? DateTime.Now : p.GoBellFreeTime);
+			r["GoldFreeTime"] = time(p.GoldFreeTime);
+			r["GoBellFreeTime"] = time(p.GoBellFreeTime);
 			if (monLst.Count > 0) r["MonLst"] = monLst;
 			if (mtrLst.Count > 0) r["PmtMtrLst"] = mtrLst;
 			if (stnLst.Count > 0) r["SoStn"] = stnLst;
