@@ -71,12 +71,12 @@ public class JobsUnitsTests
 		Assert.Equal("Unit 1,Unit 2,Unit 3", Assert.Single(combos.m_3PartyTr.GetComponentsInChildren<UnitCombieListItem>()).m_unitText.text);
 		Assert.True(combos.m_OutBtn.SimulateClick());
 		Harness.RunUntil(() => false, 2);
-		// A hero's combos tab lists its combos, the hero first.
+		// A hero's combos tab lists its combos (1 and 2), the hero first.
 		Assert.True(list.Get_UnitList.Find(c => c.m_Data.unitTableID == 2).m_UnitCardObj.SimulateClick());
 		Harness.RunUntil(() => false, 2);
 		var main = Assert.IsType<UI_UnitMain>(UIManager.instance.NowUiBase());
 		Assert.True(main.m_aBtn_Tab[3].SimulateClick());
-		Assert.Equal("Unit 2,Unit 1,Unit 3", Assert.Single(main.GetComponentInChildren<UI_UnitCombieData>().m_ListTrans.GetComponentsInChildren<UnitCombieListItem>(), r => r.gameObject.activeSelf).m_unitText.text);
+		Assert.Equal(new[] { "Unit 2,Unit 1,Unit 3", "Unit 2,Unit 1" }, main.GetComponentInChildren<UI_UnitCombieData>().m_ListTrans.GetComponentsInChildren<UnitCombieListItem>().Where(r => r.gameObject.activeSelf).Select(r => r.m_unitText.text));
 		Assert.True(UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick());
 		Harness.RunUntil(() => false, 2);
 		// Hero 26's screen shows its base skin's name, its skill tab its four skills, its combos tab
