@@ -128,9 +128,9 @@ public class JobsShopsTests
 		Assert.Equal(pops + 1, PopUpManager.instance.get_PopNum());
 		Assert.Equal(Vector3.one, shop.m_aTapObj[0].transform.localScale);
 
-		// At level 10 the SoStn shop sells its sale heroes' soul stones (10 pieces) for SvBell, the
-		// coin short for a second slot; the rank shop refreshes for activity points, once.
-		Harness.Record.Level = 10; Harness.Record.SvBell = 399; Harness.Record.PvpActPw = 10;
+		// At level 10 the SoStn shop sells its sale heroes' soul stones (10 pieces) for SvBell, also of
+		// hero 3, not held; the coin short for a second slot; the rank shop refreshes for activity points, once.
+		Harness.Record.Level = 10; Harness.Record.SvBell = 399; Harness.Record.PvpActPw = 10; Harness.Record.Units.Remove(3);
 		Harness.Restart(true);
 		Gate(DungeonMapType.Market);
 		shop = Assert.IsType<UI_LobbyShop>(UIManager.instance.NowUiBase());
@@ -140,27 +140,37 @@ public class JobsShopsTests
 		var stones = Harness.Record.ShopSlots[(int)ShopType.SoStnShop].FindAll(s => Convert.ToInt32(s[1]) == (int)MoneyType.SoStn);
 		Assert.Equal(new[] { 2, 3 }, stones.ConvertAll(s => Convert.ToInt32(s[2])));
 		ShopListItem Item(List<object> s) => Array.Find(shop.m_ListTr.GetComponentsInChildren<ShopListItem>(), i => i.shopIDX == Convert.ToInt32(s[0]));
-		Assert.Equal("200", Item(stones[0]).m_NeedGoods.text);
-		Item(stones[0]).m_BuyBtn.SimulateClick();
-		Assert.True(Harness.RunUntil(() => Item(stones[0]).m_SoldOutIcon.activeSelf && Idle(), 300));
-		Assert.Equal((199L, 199), (UserMain.instance.playerPoint(MoneyType.SvBell), Harness.Record.SvBell));
-		Assert.Equal((10, 10), (Harness.Record.Units[2].SoStn, UserMain.instance.get_ItemCount(MoneyType.SoStn, 2)));
+		Assert.Equal("200", Item(stones[1]).m_NeedGoods.text);
 		Item(stones[1]).m_BuyBtn.SimulateClick();
+		Assert.True(Harness.RunUntil(() => Item(stones[1]).m_SoldOutIcon.activeSelf && Idle(), 300));
+		Assert.Equal((199L, 199), (UserMain.instance.playerPoint(MoneyType.SvBell), Harness.Record.SvBell));
+		Assert.Equal((10, 10), (Harness.Record.Pieces[3], UserMain.instance.get_ItemCount(MoneyType.SoStn, 3)));
+		Item(stones[0]).m_BuyBtn.SimulateClick();
 		Frames(10);
-		Assert.False(Item(stones[1]).m_SoldOutIcon.activeSelf);
-		Assert.Equal((199, 0), (Harness.Record.SvBell, Harness.Record.Units[3].SoStn));
+		Assert.False(Item(stones[0]).m_SoldOutIcon.activeSelf);
+		Assert.Equal((199, 0), (Harness.Record.SvBell, Harness.Record.Units[2].SoStn));
 		shop.m_aTabBtn[2].SimulateClick();
 		Assert.True(Harness.RunUntil(() => Harness.Record.ShopSlots.ContainsKey((int)ShopType.RankShop) && Idle(), 300));
 		for (int i = 0; i < 2; i++) { shop.m_RefreshBtn.SimulateClick(); Frames(10); }
 		Assert.Equal((0L, 0, 1), (UserMain.instance.playerPoint(MoneyType.ActPw), Harness.Record.PvpActPw, Harness.Record.ShopResets[(int)ShopType.RankShop]));
-		// The unit screen shows hero 2's new pieces.
+		// The unit list shows hero 3 ready to summon from its new pieces; Summon (1000 gold) makes it
+		// held, and held it stays after a restart.
 		UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick();
 		Frames(5);
+		Unit_CardObj Card() => Assert.IsType<UI_UnitList>(UIManager.instance.NowUiBase()).Get_UnitList.Find(c => c.m_Data.unitTableID == 3);
 		Assert.True(UIManager.instance.BotUiCont.m_aMenu_ListButton[1].SimulateClick());
 		Frames(2);
-		Assert.True(Assert.IsType<UI_UnitList>(UIManager.instance.NowUiBase()).Get_UnitList.Find(c => c.m_Data.unitTableID == 2).m_UnitCardObj.SimulateClick());
+		var card = Card();
+		Assert.True(!card.m_bIsHave && card.m_SummonText.gameObject.activeSelf);
+		long gold = Harness.Record.Gold;
+		Assert.True(card.m_SummonBtn.SimulateClick());
+		PopUpManager.instance.getLastPopUp().TouchYesButton();
+		Assert.True(Harness.RunUntil(() => card.m_bIsHave && Idle(), 300));
+		Assert.Equal((gold - 1000, 1, 1, 0), (Harness.Record.Gold, Harness.Record.Units[3].EvIdx, Harness.Record.Units[3].PmtRare, Harness.Record.Units[3].SoStn));
+		Harness.Restart(true);
+		Assert.True(UIManager.instance.BotUiCont.m_aMenu_ListButton[1].SimulateClick());
 		Frames(2);
-		Assert.StartsWith("10 / ", Assert.IsType<UI_UnitMain>(UIManager.instance.NowUiBase()).m_HaveSoStone.text);
+		Assert.True(Card().m_bIsHave);
 	}
 
 	[Fact]

@@ -226,7 +226,7 @@ namespace GameServer
 
 		/// <summary>
 		/// A clear's drops by the stage row: its drop list (column 9) names the kinds. Gold: the
-		/// stage's recommended power (column 4) a star; soul stones (28, of a unit held), unit
+		/// stage's recommended power (column 4) a star; soul stones (28, held or not), unit
 		/// materials (29), equipment materials (30) and other items (35): one drawn from the row's
 		/// column of that kind (12, 10, 11, 13); a clear ticket (26): drawn, one in two. The run's row
 		/// gets each drop (DrGo, ClrTk, {index: count}); the answer each new total. Returns the gold.
@@ -247,10 +247,9 @@ namespace GameServer
 				if (col == 0) continue;
 				List<int> ids = new List<int>();
 				foreach (object m in list(col)) if (Convert.ToInt32(m) != 0) ids.Add(Convert.ToInt32(m));
-				if (kind == 28) ids.RemoveAll(id => !p.Units.ContainsKey(id));
 				if (ids.Count == 0) continue;
 				int idx = ids[m_rand.Next(ids.Count)], total;
-				if (kind == 28) total = ++p.Units[idx].SoStn;
+				if (kind == 28) total = addPieces(p, idx, 1);
 				else
 				{
 					Dictionary<int, int> bag = kind == 29 ? p.PmtMtr : kind == 30 ? p.UpMtr : p.EtcIt;

@@ -262,7 +262,7 @@ namespace GameServer
 		/// <summary>
 		/// A shop's slots ([ShopIdx, ItTp, ItIdx, ItNum, BuyItTp, ItKind, SaleRate, Multiple]): promotion
 		/// materials from table 7, the last slots the soul stones of the shop row's sale heroes (its
-		/// last five columns) that the player holds; the normal shop sells alternately for gold and
+		/// last five columns), held or not; the normal shop sells alternately for gold and
 		/// gems, the coin shops (4-7) for the coin they refresh for, the one their screen shows; a
 		/// refresh draws new ones for the shop row's reset price.
 		/// </summary>
@@ -284,7 +284,7 @@ namespace GameServer
 			if (!p.ShopSlots.ContainsKey(tp))
 			{
 				List<int> mtrs = tableIds(7, x => true);
-				List<int> heroes = row.GetRange(16, 5).ConvertAll(Convert.ToInt32).FindAll(p.Units.ContainsKey);
+				List<int> heroes = row.GetRange(16, 5).ConvertAll(Convert.ToInt32).FindAll(id => id != 0);
 				List<List<object>> slots = new List<List<object>>();
 				for (int i = 0; i < ShopSlotNum; i++)
 				{
@@ -316,7 +316,7 @@ namespace GameServer
 				: Convert.ToInt64(tableRow(7, itIdx)[buyTp == TpGold ? 12 : 13])) * itNum;
 			if (money(p, buyTp) < price) return rc(3);
 			addMoney(p, buyTp, -price);
-			int total = stone ? (p.Units[itIdx].SoStn += itNum) : (p.PmtMtr[itIdx] = (p.PmtMtr.ContainsKey(itIdx) ? p.PmtMtr[itIdx] : 0) + itNum);
+			int total = stone ? addPieces(p, itIdx, itNum) : (p.PmtMtr[itIdx] = (p.PmtMtr.ContainsKey(itIdx) ? p.PmtMtr[itIdx] : 0) + itNum);
 			if (tp == ShopEventShop && idx == 1 && itIdx == ShopEventItem && itNum == ShopEventNum && shopEventLeft(p) > 0) p.ShopEvBought++;
 			slot[3] = 0;
 			Dictionary<string, object> r = ok();
@@ -473,7 +473,8 @@ namespace GameServer
 					}
 					else
 					{
-						u = p.Units[id] = new OwnedUnit { MonIdx = id, EvIdx = 1 + m_rand.Next(3) };
+						u = p.Units[id] = new OwnedUnit { MonIdx = id, EvIdx = 1 + m_rand.Next(3), SoStn = count(p.Pieces, id) };
+						p.Pieces.Remove(id);
 						log.Add(new List<object> { TpMon, TpMon, id, 1, u.EvIdx });
 						monLst.Add(new List<object> { id, u.EvIdx });
 						// A new hero is the rare draw the lobby's ticker announces: name, kind, hero, stars.

@@ -37,6 +37,8 @@ namespace GameServer
 	public partial class Player
 	{
 		public Dictionary<int, OwnedUnit> Units = new Dictionary<int, OwnedUnit>();
+		// Pieces (soul stones) of heroes not held, by hero: listed at login at evolution 0 until summoned.
+		public Dictionary<int, int> Pieces = new Dictionary<int, int>();
 		public Dictionary<int, int> PmtMtr = new Dictionary<int, int> { { 1, 5 }, { 2, 5 }, { 3, 5 }, { 4, 5 }, { 5, 1 }, { 6, 1 } };
 		public Dictionary<int, int> EtcIt = new Dictionary<int, int> { { 1, 5 }, { 2, 5 }, { 3, 3 } };
 		public Dictionary<int, int> UpMtr = new Dictionary<int, int> { { 1, 10 }, { 2, 10 }, { 3, 2 }, { 4, 10 } };
@@ -87,6 +89,11 @@ namespace GameServer
 		static List<object> L(object o) { return o is string ? (List<object>)Json.Read((string)o) : (List<object>)o; }
 
 		static int count(Dictionary<int, int> d, int id) { int c; return d.TryGetValue(id, out c) ? c : 0; }
+
+		/// <summary>
+		/// Gives pieces of a hero, held or not; the hero's new count.
+		/// </summary>
+		static int addPieces(Player p, int id, int n) { OwnedUnit u; return p.Units.TryGetValue(id, out u) ? (u.SoStn += n) : (p.Pieces[id] = count(p.Pieces, id) + n); }
 
 		static Dictionary<string, object> pair(string idKey, int id, string cntKey, int cnt) { return new Dictionary<string, object> { { idKey, id }, { cntKey, cnt } }; }
 
@@ -177,6 +184,9 @@ namespace GameServer
 				case "MonEv":
 				{
 					// Evolution (table 6): the next star's pieces and gold; any-soul-stones are not kept here.
+					// A hero held only in pieces is summoned (evolution 1) and held from then on (promotion 1).
+					int id = (int)num(req, "MonIdx");
+					if (u == null && p.Pieces.ContainsKey(id)) u = new OwnedUnit { MonIdx = id, EvIdx = 0, SoStn = p.Pieces[id] };
 					List<object> ev = u == null ? null : rowOf(6, row => I(row[0]) == u.EvIdx + 1);
 					if (ev == null) return rc(2);
 					if (u.SoStn < I(ev[1])) return rc(3);
@@ -184,6 +194,7 @@ namespace GameServer
 					u.SoStn -= I(ev[1]);
 					p.Gold -= I(ev[3]);
 					u.EvIdx++;
+					if (p.Pieces.Remove(id)) p.Units[id] = u;
 					r = ok(); r["Gold"] = p.Gold; r["EvIdx"] = u.EvIdx; r["SoStn"] = u.SoStn;
 					return r;
 				}
