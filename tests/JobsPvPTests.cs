@@ -191,6 +191,9 @@ public class JobsPvPTests
 		screen.BtnStartLeagueUp.SimulateClick();
 		var enter = Now<ColosseumOfBloodGameEnter>();
 		Assert.Equal(mng.RivalData.NkNm, enter.m_RivalName.text);
+		// The partner's power is its party's as the server rates rivals (Rival3's three heroes at level 3,
+		// 100 a level); the screen adds its heroes' own power.
+		Assert.Equal(string.Format(TextData.StatInfoText[12], TextData.RankBattleUIText[7], 900 + mng.RivalData.unitList.Sum(u => u?.power ?? 0)), enter.TxtRivalPowerTitle.text);
 		Assert.Equal(9, rec.BldRkCnt);
 		var result = Fight<PvpResult_Clear>(MainState.LoadColosseumOfBloodBattle, UI_InfoType.InGameColosseumUI);
 
@@ -232,8 +235,8 @@ public class JobsPvPTests
 
 	static void GuildBossRaidFromMorningToAfternoon()
 	{
-		// At 9:00 by the server's clock the raid (noon to midnight) has not begun. Hero 1 leads; 2000 gems.
-		var rec = ToLobbyAt(20, r => { r.Units[1].MonLv = 85; r.GoBell = 2000; Harness.s_web.ClockAhead = System.DateTime.Today.AddHours(9) - System.DateTime.Now; });
+		// At 9:00 by the server's clock the raid (noon to midnight) has not begun. Heroes 1 (the leader) and 2 at level 85; 2000 gems.
+		var rec = ToLobbyAt(20, r => { r.Units[1].MonLv = 85; r.Units[2].MonLv = 85; r.GoBell = 2000; Harness.s_web.ClockAhead = System.DateTime.Today.AddHours(9) - System.DateTime.Now; });
 		// Found a guild from the guild gate's list, then the guild menu's boss raid tab.
 		var list = Gate<UI_GuildList>(DungeonMapType.Guild);
 		JobsSocialTests.Type(list.m_NameInputText, "Raiders");
@@ -298,6 +301,34 @@ public class JobsPvPTests
 		Assert.True(dmg > 0);
 		Assert.Equal(450000 - dmg, Harness.s_web.GuildBossHp(rec.GuildIdx));
 		Assert.Equal(450000 - dmg, GuildManager.instance.guildRaidData.BossHp);
+
+		// A second entry's fight brings the boss down: its black coins go to the player.
+		result.m_btnOk.SimulateClick();
+		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is UI_GuildBossRaidRH, 3000));
+		Now<UI_GuildBossRaidRH>().m_StartBtn.SimulateClick();
+		Now<UI_BossRaidEnterRH>().m_StageStart.SimulateClick();
+		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is Result_BossRaid, 15000));
+		Settle();
+		Assert.Equal((0, 1, 45), (Harness.s_web.GuildBossHp(rec.GuildIdx), rec.GrLeft, rec.BlkCo));
+		// The week screen gives the stronger form's damage and kill to its normal boss.
+		Now<Result_BossRaid>().m_btnOk.SimulateClick();
+		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is UI_GuildBossRaidRH, 3000));
+		Now<UI_GuildBossRaidRH>().m_WeekRewardBtn.SimulateClick();
+		var week = Now<GuildBossWeekRankInfo>().GetComponentsInChildren<BossRaidWeekInfoListItem>().Single(b => b.raidTableData.StgIDX == 24643);
+		Assert.Equal((TextData.FormatText(TextData.WorldBossText[2], 450000), "1"), (week.m_TotalDamageText.text, week.m_ComboCtnText.text));
+
+		// The next raid day: yesterday's rank lists the player's damage with the stronger form's rank 1 reward,
+		// and the player has all entries again.
+		Harness.s_web.ClockAhead = System.DateTime.Today.AddDays(2).AddHours(13) - System.DateTime.Now;
+		Harness.Restart(true);
+		Gate<UI_Guild>(DungeonMapType.Guild).m_GuildTopMenu.m_aBtn[2].SimulateClick();
+		Now<UI_GuildBossRaidRH>().m_YesterDayRankBtn.SimulateClick();
+		var row = Now<GuildRaid_YesterdayRank>().GetComponentsInChildren<BossRaidYesterdayRankListItem>().Single();
+		Assert.Equal((rec.NickName, TextData.FormatText(TextData.GuildUIText[98], 450000), "450", "4500"),
+			(row.m_NickName.text, row.m_DmgInfo.text, row.m_RewardBlkNumText.text, row.m_RewardGoldNumText.text));
+		Now<GuildRaid_YesterdayRank>().m_OutBtn.SimulateClick();
+		Now<UI_GuildBossRaidRH>().m_StartBtn.SimulateClick();
+		Assert.Equal(TextData.FormatText(TextData.StatInfoText[9], 3, 3), Now<UI_BossRaidEnterRH>().m_EnterCountText.text);
 	}
 
 	[Fact]

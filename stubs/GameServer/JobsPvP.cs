@@ -22,6 +22,7 @@ namespace GameServer
 		public long WbTotalDmg, WbTodayDmg;
 		public List<int> WbAttacked = new List<int>();
 		public int CbrFreCnt = 5, BlkCo, GrLeft = 3, PvpTk = 5;
+		public DateTime GrDay;
 		public List<List<int>>[] Parties = new List<List<int>>[8];
 	}
 
@@ -206,7 +207,7 @@ namespace GameServer
 			public int YesterdayStg;
 			public bool YesterdayClear;
 			public Dictionary<long, long> YesterdayDmg = new Dictionary<long, long>();
-			// This week's damage and kills by boss stage.
+			// This week's damage and kills by boss stage (a stronger form's go to its normal boss).
 			public Dictionary<int, long> WeekDmg = new Dictionary<int, long>();
 			public Dictionary<int, int> WeekKills = new Dictionary<int, int>();
 		}
@@ -251,6 +252,8 @@ namespace GameServer
 				g.Day = today;
 			}
 			if (g.Week != raidWeek(today)) { g.WeekDmg.Clear(); g.WeekKills.Clear(); g.Week = raidWeek(today); }
+			// A new raid day gives the player DefineClass.MAX_BossRaidNUM entries again.
+			if (p.GrDay != today) { p.GrLeft = 3; p.GrDay = today; }
 			return g;
 		}
 
@@ -413,7 +416,7 @@ namespace GameServer
 					foreach (OwnedUnit u in best.Units.Values) part[(slot++).ToString()] = u.form();
 					r = ok();
 					r["PtnID"] = best.UserID; r["PtnNkNm"] = best.NickName; r["PtnRepMonIdx"] = best.RepMonIdx; r["BdIdx"] = 0;
-					r["PtnBldCls"] = best.BldCls; r["PtnBldP"] = best.BldP; r["PtnMonFP"] = 0; r["PtnSerIdx"] = ServerIndex;
+					r["PtnBldCls"] = best.BldCls; r["PtnBldP"] = best.BldP; r["PtnMonFP"] = power(best); r["PtnSerIdx"] = ServerIndex;
 					r["PartMonLst"] = part;
 					return r;
 				}
@@ -530,8 +533,9 @@ namespace GameServer
 					long dmg = Math.Min(num(req, "RaidDmg"), g.BossHp);
 					g.BossHp -= (int)dmg;
 					g.Dmg[p.UserID] = (g.Dmg.ContainsKey(p.UserID) ? g.Dmg[p.UserID] : 0) + dmg;
-					g.WeekDmg[g.OpenStg] = g.WeekDmg.GetValueOrDefault(g.OpenStg) + dmg;
-					if (dmg > 0 && g.BossHp == 0) g.WeekKills[g.OpenStg] = g.WeekKills.GetValueOrDefault(g.OpenStg) + 1;
+					int boss = g.OpenStg >> 12 == JinRaidBoss ? g.OpenStg - (1 << 12) : g.OpenStg;
+					g.WeekDmg[boss] = g.WeekDmg.GetValueOrDefault(boss) + dmg;
+					if (dmg > 0 && g.BossHp == 0) g.WeekKills[boss] = g.WeekKills.GetValueOrDefault(boss) + 1;
 					// The boss's black coins go to the one who brings its HP to zero.
 					if (g.BossHp == 0) p.BlkCo += Convert.ToInt32(guildRaidRow(g.OpenStg)[1]);
 					r = guildRaidInfo(g, p); r.Remove("DmgLst"); r["BlkCo"] = p.BlkCo;
