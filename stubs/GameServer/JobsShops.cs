@@ -427,10 +427,13 @@ namespace GameServer
 			int tp = (int)num(req, "ItTp");
 			bool free = flag(req, "FreeFlg");
 			if (cnt != 1 && cnt != 10) return rc(2);
+			// The server's clock in whole seconds, as the client reads it, so a free time it shows as passed has passed here.
+			DateTime now = DateTime.Now + ClockAhead;
+			now = now.AddTicks(-(now.Ticks % TimeSpan.TicksPerSecond));
 			if (tp == TpGoBell)
 			{
 				if (p.DiaDwTk >= cnt) p.DiaDwTk -= cnt;
-				else if (free && cnt == 1 && DateTime.Now >= p.GoBellFreeTime) p.GoBellFreeTime = DateTime.Now.AddHours(24);
+				else if (free && cnt == 1 && now >= p.GoBellFreeTime) p.GoBellFreeTime = now.AddHours(24);
 				else
 				{
 					int price = cnt == 1 ? GachaDia : GachaDia10;
@@ -441,7 +444,7 @@ namespace GameServer
 			else if (tp == TpGold)
 			{
 				if (free && cnt == 10 && p.DwTk >= 14) p.DwTk -= 14;
-				else if (free && cnt == 1 && DateTime.Now >= p.GoldFreeTime) p.GoldFreeTime = DateTime.Now.AddMinutes(10);
+				else if (free && cnt == 1 && now >= p.GoldFreeTime) p.GoldFreeTime = now.AddMinutes(10);
 				else if (free && cnt == 1 && p.DwTk >= 5) p.DwTk -= 5;
 				else
 				{
