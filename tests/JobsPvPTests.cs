@@ -303,8 +303,8 @@ public class JobsPvPTests
 	[Fact]
 	public void RealRaidRoomFightsTheBossToItsResult()
 	{
-		// A player past the first raid visit's tutorial.
-		var rec = ToLobbyAt(28, r => r.TtlFlg |= (int)TutoBitFlag.TUTO_FIRST_RAID_ENTER);
+		// A player past the first raid visit's tutorial, hero 1 a few levels below him.
+		var rec = ToLobbyAt(28, r => { r.TtlFlg |= (int)TutoBitFlag.TUTO_FIRST_RAID_ENTER; r.Units[1].MonLv = 25; });
 		Gate<NetworkDungeonMain>(DungeonMapType.NetMode).m_RealRaid.m_Btn.SimulateClick();
 		var main = Now<RealRaidMainUI>();
 		Assert.True(Harness.RunUntil(() => NetSockets.instance.Check_RaidConnect(), 600));
@@ -333,6 +333,8 @@ public class JobsPvPTests
 		hero.GetComponentsInChildren<Unit_IconObj>().First(u => u.m_Data?.unitTableID == 1).m_UnitIconObj.SimulateClick();
 		hero.m_ChangeBtn.SimulateClick();
 		Assert.True(Harness.RunUntil(() => RaidManager.instance.RoomUser[RaidManager.instance.MyUnitIndex]?.unit?.unitTableID == 1, 600));
+		// The room shows the hero as the record holds it.
+		Assert.Equal(TextData.FormatText(TextData.StatInfoText[16], 25), Now<RealRaidEnterUI>().GetComponentsInChildren<RealRaidEnterListItem>()[RaidManager.instance.MyUnitIndex].m_UnitLevelText.text);
 
 		// Start = the master's ready: the room loads, CbrStart spends an entry, the raid is fought.
 		long exp = rec.Exp;

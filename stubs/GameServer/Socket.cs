@@ -116,7 +116,10 @@ namespace GameServer
 			{
 				while (true)
 				{
+					// No Nagle delay: a room update sent while the member's last one waits for its
+					// (delayed) ack would otherwise wait 40 ms or more.
 					Client c = new Client { tcp = m_listener.AcceptTcpClient() };
+					c.tcp.NoDelay = true;
 					new Thread(() => run(c)) { IsBackground = true }.Start();
 				}
 			}) { IsBackground = true }.Start();
@@ -485,9 +488,11 @@ namespace GameServer
 				{
 					p.Z(o != null);
 					if (o == null) continue;
-					// The chosen hero (unit flag 1): table id, the user's level, evolution 1, upgrade 1, transcend 0, 7 skill levels of 1.
-					p.I(o.userId).Z(o.ready).Z(false).B(o.level).S(o.nick).Z(false).I(o.unitTableId != 0 ? 1 : 0);
-					if (o.unitTableId != 0) { p.I(o.unitTableId).I(o.level).I(1).I(1).I(0); for (int k = 0; k < 7; k++) p.I(1); }
+					// The chosen hero (unit flag 1) as the member's record holds it: table id, level, evolution, upgrade, transcend, 7 skill levels.
+					OwnedUnit u = null;
+					if (o.unitTableId != 0) Web.FindRival(o.userId)?.Units.TryGetValue(o.unitTableId, out u);
+					p.I(o.userId).Z(o.ready).Z(false).B(o.level).S(o.nick).Z(false).I(u != null ? 1 : 0);
+					if (u != null) { p.I(u.MonIdx).I(u.MonLv).I(u.EvIdx).I(u.PmtRare).I(u.TrsCnt); foreach (int sk in u.SkLv) p.I(sk); }
 				}
 				to.Send(p.Bytes());
 			}
