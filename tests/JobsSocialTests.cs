@@ -555,6 +555,8 @@ public class JobsSocialTests
 		var his = Front<UI_GuildEncourageHis>();
 		Assert.True(Harness.RunUntil(() => UnityEngine.Object.FindObjectOfType<EncourageHisListItem>() != null, 300));
 		Assert.False(his.m_EmptyText.gameObject.activeSelf);
+		// The mate's gem cheer, by name.
+		Assert.Contains(mate.NickName, UnityEngine.Object.FindObjectOfType<EncourageHisListItem>().m_InfoText.text);
 
 		// Back on the guild screen: each cheer brought the guild one exp; the contribution list ranks
 		// members by it.
