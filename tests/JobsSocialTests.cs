@@ -683,6 +683,12 @@ public class JobsSocialTests
 		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is UI_GuildBattle, 300));
 		Tap(Front<UI_GuildBattle>().m_BtnArr[2]);
 		Assert.True(Harness.RunUntil(() => UnityEngine.Object.FindObjectOfType<GuildBattleHistoryListItem>() != null, 300));
+		// The guild screen loads its members again: the battle's reward rows show the point looted.
+		Back();
+		Back();
+		Tap(Front<UI_Guild>().m_GuildTopMenu.m_aBtn[1]);
+		Tap(Front<UI_GuildBattle>().m_RewardRuleBtn);
+		Assert.Equal("1", Assert.Single(UnityEngine.Object.FindObjectsOfType<GuildBattleUserRewardListItem>()).m_LootNumText.text);
 	}
 
 	[Fact]

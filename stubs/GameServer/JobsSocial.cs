@@ -59,7 +59,7 @@ namespace GameServer
 		public DateTime CheerDay;
 		public List<long> Cheered = new List<long>();
 		public List<Dictionary<string, object>> CheerHistory = new List<Dictionary<string, object>>();
-		public int GbTickets = 3, GbResets, GbEnterResets, GbKillsToday, GbKills, GbShift;
+		public int GbTickets = 3, GbResets, GbEnterResets, GbKillsToday, GbKills, GbShift, GbLooted;
 		public List<int> GbMatch = new List<int>();
 		/// <summary>The unit dispatched to the guild (0: none, the representative hero stands) and since when.</summary>
 		public int DspMonIdx;
@@ -162,13 +162,13 @@ namespace GameServer
 		/// <summary>
 		/// Member row: id, list number, base coins, name, the guild unit (dispatched, else the
 		/// representative hero: index, level, intimacy, exp, grade), VIP, level, kills today, last
-		/// login, kills, dispatch time, points made today, looted.
+		/// login, kills, dispatch time, points made today, points looted in guild battles.
 		/// </summary>
 		List<object> memberRow(Guild g, Player o)
 		{
 			OwnedUnit u = guildUnit(o);
 			DateTime now = DateTime.Now + ClockAhead;
-			return new List<object> { o.UserID, g.Members.IndexOf(o.UserID) + 1, 0, o.NickName, u.MonIdx, u.MonLv, 0, u.MonExp, u.PmtRare, o.VIPLv, o.Level, o.GbKillsToday, time(now), o.GbKills, time(o.DspMonIdx != 0 ? o.DspTime : now.AddDays(-1)), madeToday(o), 0 };
+			return new List<object> { o.UserID, g.Members.IndexOf(o.UserID) + 1, 0, o.NickName, u.MonIdx, u.MonLv, 0, u.MonExp, u.PmtRare, o.VIPLv, o.Level, o.GbKillsToday, time(now), o.GbKills, time(o.DspMonIdx != 0 ? o.DspTime : now.AddDays(-1)), madeToday(o), o.GbLooted };
 		}
 
 		static OwnedUnit guildUnit(Player o) { return o.Units.TryGetValue(o.DspMonIdx, out OwnedUnit u) ? u : repUnit(o); }
@@ -365,7 +365,7 @@ namespace GameServer
 					Guild g = guild((int)num(req, "GudIdx"));
 					if (g == null) return rc(812);
 					List<object> vgd = new List<object>();
-					foreach (long id in g.Members) { Player o = byID(id); if (o != null) vgd.Add(new List<object> { o.NickName, o.RepMonIdx, 1, 0, 1 }); }
+					foreach (long id in g.Members) { Player o = byID(id); if (o != null) vgd.Add(new List<object> { o.NickName, repUnit(o).MonIdx, repUnit(o).MonLv, 0, repUnit(o).PmtRare }); }
 					r = ok();
 					r["MatchBldAlcLst"] = new List<object> { new Dictionary<string, object>
 					{
@@ -643,7 +643,7 @@ namespace GameServer
 					int kills = (int)Math.Min(Math.Max(0, num(req, "KillMonCnt")), o.Members.Count);
 					int got = Math.Min(kills, o.Points);
 					o.Points -= got; o.BattleLost += got; g.Points += got; g.BattleGot += got;
-					p.BlkCo += kills; p.GbKills += kills; p.GbKillsToday += kills;
+					p.BlkCo += kills; p.GbKills += kills; p.GbKillsToday += kills; p.GbLooted += got;
 					OwnedUnit u = repUnit(p);
 					List<object> his = new List<object> { g.BattleHis.Count + 1, kills == o.Members.Count ? 1 : 0, 0, p.NickName, u.MonIdx, 0, u.PmtRare, kills, got, 0 };
 					g.BattleHis.Add(new List<object>(his) { o.Name, time(DateTime.Now), 1 });
