@@ -620,6 +620,8 @@ public class JobsPvETests
 		var row = System.Array.Find(list.GetComponentsInChildren<TownAttackListItem>(), r => r.m_UserNameText.text == rival.NickName);
 		Assert.Equal("3000", row.m_AverageBattlePointText.text);
 		Assert.Equal(TownType.GoldMine, tm.townAttackDataList.Find(t => t.userID == rival.UserID).townTypeArr[0]);
+		// The mine's make: 100 gold for its hero for each of its six hours.
+		Assert.Equal("600", row.m_TownGetItemCountText[0].text);
 
 		// The raid: the battle screen plays each room's fight.
 		long gold = UserMain.instance.playerPoint(MoneyType.Gold);

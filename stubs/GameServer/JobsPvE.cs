@@ -323,7 +323,12 @@ namespace GameServer
 						if (o == p || o.Town.Count == 0) continue;
 						int types = 0;
 						foreach (KeyValuePair<int, TownRoom> kv in o.Town) types |= kv.Value.Kind << 3 * kv.Key;
-						lst.Add(new List<object> { o.UserID, pveTownPower(o), types, 100, 1, 1, o.NickName, o.Level, 0, o.RepMonIdx });
+						List<object> row = new List<object> { o.UserID, pveTownPower(o), types };
+						// Each room's make when done, as AlbaReward pays it: 100 gold or one item a hero an hour.
+						for (int i = 1; i <= PvETownRooms; i++)
+							row.Add(o.Town.TryGetValue(i, out TownRoom t) ? (t.Kind == 2 ? 100 : t.Kind > 2 ? 1 : 0) * t.Hour * t.Mons.Count : 0);
+						row.AddRange(new object[] { o.NickName, o.Level, 0, o.RepMonIdx });
+						lst.Add(row);
 					}
 					r = ok(); r["PlunderLst"] = lst;
 					return r;
