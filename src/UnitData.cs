@@ -434,7 +434,12 @@ public class UnitData
 		unitTableID = _tableID;
 		evolutionNum = _evolutionNum;
 		level = Mathf.Max( 1, level );
+		// A new hero (drawn or summoned) is held at promotion 1 with the Normal equipment, as the server keeps it.
+		upgradeNum = Mathf.Max( 1, upgradeNum );
 		init_Default();
+		foreach( EquipmentTableData t in TableDataManager.instance.get_EquipmentTableList() )
+			if( t.grade == EquipmentGrade.Normal && equipmentArr[ (int)t.equipmentType ].tableID == 0 )
+				equipmentArr[ (int)t.equipmentType ] = new EquipmentData( (int)t.equipmentType, t.tableID, 0 );
 		reset_UpgradeUnitMat( null );
 		reset_UnitData();
 	}

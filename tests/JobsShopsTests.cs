@@ -167,6 +167,7 @@ public class JobsShopsTests
 		PopUpManager.instance.getLastPopUp().TouchYesButton();
 		Assert.True(Harness.RunUntil(() => card.m_bIsHave && Idle(), 300));
 		Assert.Equal((gold - 1000, 1, 1, 0), (Harness.Record.Gold, Harness.Record.Units[3].EvIdx, Harness.Record.Units[3].PmtRare, Harness.Record.Units[3].SoStn));
+		Assert.True(card.m_UnitCardObj.SimulateClick() && UserMain.instance.get_UnitData(3).upgradeNum == 1);
 		Harness.Restart(true);
 		Assert.True(UIManager.instance.BotUiCont.m_aMenu_ListButton[1].SimulateClick());
 		Frames(2);
