@@ -152,10 +152,7 @@ public class UnitData
 		upgradeNum = _upgrade;
 		init_Default();
 		set_SkillLevel( _skillLevel );
-		if( _equipGrade > 0 )
-			foreach( EquipmentTableData t in TableDataManager.instance.get_EquipmentTableList() )
-				if( (int)t.grade == _equipGrade && equipmentArr[ (int)t.equipmentType ].tableID == 0 )
-					equipmentArr[ (int)t.equipmentType ] = new EquipmentData( (int)t.equipmentType, t.tableID, _equipUpgrade );
+		if( _equipGrade > 0 )	fill_Equipment( _equipGrade, _equipUpgrade );
 		for( int i = 0; i < _polishing; ++i )	polishingList.Add( 1 );
 		if( _spSkill != null )
 		{
@@ -216,6 +213,14 @@ public class UnitData
 		reset_UpgradeUnitMat( null );
 		for( int i = 0; i < skillLevelArr.Length; ++i )
 			if( skillLevelArr[i] == 0 )	skillLevelArr[i] = 1;
+	}
+
+	// Each empty equipment slot gets that grade's equipment of its type.
+	void fill_Equipment( int _grade, long _upgrade )
+	{
+		foreach( EquipmentTableData t in TableDataManager.instance.get_EquipmentTableList() )
+			if( (int)t.grade == _grade && equipmentArr[ (int)t.equipmentType ].tableID == 0 )
+				equipmentArr[ (int)t.equipmentType ] = new EquipmentData( (int)t.equipmentType, t.tableID, _upgrade );
 	}
 
 	void set_SkillLevel( ObscuredInt[] _skillLevel )
@@ -437,9 +442,7 @@ public class UnitData
 		// A new hero (drawn or summoned) is held at promotion 1 with the Normal equipment, as the server keeps it.
 		upgradeNum = Mathf.Max( 1, upgradeNum );
 		init_Default();
-		foreach( EquipmentTableData t in TableDataManager.instance.get_EquipmentTableList() )
-			if( t.grade == EquipmentGrade.Normal && equipmentArr[ (int)t.equipmentType ].tableID == 0 )
-				equipmentArr[ (int)t.equipmentType ] = new EquipmentData( (int)t.equipmentType, t.tableID, 0 );
+		fill_Equipment( (int)EquipmentGrade.Normal, 0 );
 		reset_UpgradeUnitMat( null );
 		reset_UnitData();
 	}

@@ -286,9 +286,8 @@ namespace GameServer
 					int idx = (int)num(req, "AlbaIdx"), kind = (int)num(req, "AlbaKind"), hour = (int)num(req, "AlbaHour");
 					if (pveTownSlots(p, idx) < 1 || kind < 1 || kind > 4 || (hour != 1 && hour != 3 && hour != 6)) return rc(2);
 					if (p.Town.ContainsKey(idx)) return rc(3);
-					// Started in whole seconds of the server's clock, as the client reads it, so a run it shows done is done here.
-					DateTime now = DateTime.Now + ClockAhead;
-					TownRoom room = new TownRoom { Kind = kind, Hour = hour, Start = now.AddTicks(-(now.Ticks % TimeSpan.TicksPerSecond)) };
+					// Started in whole seconds of the server's clock, so a run the client shows done is done here.
+					TownRoom room = new TownRoom { Kind = kind, Hour = hour, Start = nowSeconds() };
 					if (req.TryGetValue("MonLst", out object mons) && mons is List<object> ml)
 						foreach (object m in ml) room.Mons.Add(Convert.ToInt32(m));
 					if (room.Mons.Count == 0 || room.Mons.Count > pveTownSlots(p, idx)) return rc(4);

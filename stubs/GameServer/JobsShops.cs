@@ -427,9 +427,8 @@ namespace GameServer
 			int tp = (int)num(req, "ItTp");
 			bool free = flag(req, "FreeFlg");
 			if (cnt != 1 && cnt != 10) return rc(2);
-			// The server's clock in whole seconds, as the client reads it, so a free time it shows as passed has passed here.
-			DateTime now = DateTime.Now + ClockAhead;
-			now = now.AddTicks(-(now.Ticks % TimeSpan.TicksPerSecond));
+			// Free times on the server's clock in whole seconds: a free time the client shows as passed has passed here.
+			DateTime now = nowSeconds();
 			if (tp == TpGoBell)
 			{
 				if (p.DiaDwTk >= cnt) p.DiaDwTk -= cnt;

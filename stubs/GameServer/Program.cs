@@ -203,6 +203,8 @@ namespace GameServer
 		static string str(Dictionary<string, object> req, string key) { object v; return req.TryGetValue(key, out v) && v != null ? v.ToString() : ""; }
 		static long num(Dictionary<string, object> req, string key) { long l; return long.TryParse(str(req, key), out l) ? l : 0; }
 		static string time(DateTime t) { return t.ToString("yyyy-MM-dd HH:mm:ss"); }
+		// The server's clock in whole seconds, as the client reads it from time().
+		DateTime nowSeconds() { DateTime now = DateTime.Now + ClockAhead; return now.AddTicks(-(now.Ticks % TimeSpan.TicksPerSecond)); }
 		static Dictionary<string, object> ok() { return new Dictionary<string, object> { { "ResultCode", 0 } }; }
 		static Dictionary<string, object> rc(int code) { return new Dictionary<string, object> { { "ResultCode", code } }; }
 		static Dictionary<string, object> dataList() { return new Dictionary<string, object> { { "Data", new List<object>() } }; }
