@@ -120,6 +120,27 @@ public class JobsUnitsTests
 		navi = Assert.IsType<SoStone_NaviWindow>(UIManager.instance.NowUiBase());
 		Assert.Contains(unit.name, navi.m_UnitName.text);
 		Assert.Equal(unit.sellShopList.Count + unit.dropStageList.Count, navi.m_aList.Count);
+		// The first stage's party screen with heroes 1 and 2: combo 2's icon (table 16: stat 3), its
+		// row while the combo-info button is held, and the combos book opens with a clean log.
+		Harness.BackToLobby();
+		Assert.True(Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase()).m_StoryBtn.SimulateClick());
+		Harness.RunUntil(() => false, 5);
+		Assert.True(Object.FindObjectOfType<WorldObj>().aStageObj[0].m_NormalStageBtn.SimulateClick());
+		Assert.True(Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase()).m_StageStart.SimulateClick());
+		Harness.RunUntil(() => false, 5);
+		var party = Assert.IsType<UI_NormalStgEnterSetParty>(UIManager.instance.NowUiBase());
+		foreach (var u in party.m_aUnitList.Where(u => u.m_Data.unitTableID < 3)) Assert.True(u.m_UnitIconObj.SimulateClick());
+		Assert.Equal("PC_3", Assert.Single(party.m_aCombieIcon, i => i.gameObject.activeSelf).CurrentSprite.name);
+		Assert.True(party.m_combieInfoBtn.SimulateDown(Vector2.zero));
+		Assert.Equal(new[] { "StatTypeText 3 5%" }, party.m_combieInfoTrans.GetComponentInChildren<PartyCombieInfo>().m_info.Where(t => t.gameObject.activeSelf).Select(t => t.text));
+		party.m_combieInfoBtn.SimulateRelease();
+		var console = System.Console.Out;
+		var log = new System.IO.StringWriter();
+		System.Console.SetOut(log);
+		try { Assert.True(party.m_unitCombieBtn.SimulateClick()); }
+		finally { System.Console.SetOut(console); }
+		Assert.DoesNotContain("[Exception]", log.ToString());
+		Assert.Equal("Unit 1,Unit 2", Assert.IsType<UnitPartyCombieBookPopup>(PopUpManager.instance.getLastPopUp()).UsingListGridObj.GetComponentsInChildren<UnitCombieListItem>()[0].m_unitText.textMesh.text);
 	}
 
 	[Fact]
