@@ -72,6 +72,10 @@ public class DeviceTests
 		// The camera turns to the gate for 0.8 s, then the lobby gives way to the daily dungeons.
 		Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
 		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is Dungeon_Daily, 60));
+		// The hero walks on the ground's top (101) toward the spot before the gate (at 120), not up into the air.
+		Transform hero = Object.FindObjectOfType<LobbyUnit>().transform;
+		Assert.True(hero.position.z < 150f, "hero at " + hero.position);
+		Assert.Equal(101f, hero.position.y, 2);
 	}
 
 	[Fact]

@@ -299,7 +299,7 @@ namespace UnityEngine
 			return true;
 		}
 	}
-	// Moves straight toward its destination at speed each frame; a new destination resumes a stopped agent.
+	// Moves straight toward its destination (on the ground under it) at speed each frame; a new destination resumes a stopped agent.
 	public class NavMeshAgent : Behaviour
 	{
 		Vector3 m_Destination;
@@ -321,7 +321,14 @@ namespace UnityEngine
 		public NavMeshPathStatus pathStatus => NavMeshPathStatus.PathComplete;
 		public Vector3 destination { get => m_Destination; set => SetDestination(value); }
 		public float remainingDistance => m_HasPath ? Vector3.Distance(transform.position, m_Destination) : 0f;
-		public bool SetDestination(Vector3 target) { m_Destination = target; m_HasPath = true; m_Stopped = false; return true; }
+		public bool SetDestination(Vector3 target) { m_Destination = Ground(target); m_HasPath = true; m_Stopped = false; return true; }
+		// The nav mesh's nearest point: the top of the nearest solid collider under the point (as given if none).
+		static Vector3 Ground(Vector3 p)
+		{
+			RaycastHit g = new RaycastHit { point = p, distance = Mathf.Infinity };
+			foreach (RaycastHit h in Physics.RaycastAll(p, Vector3.down)) if (!h.collider.isTrigger && h.distance < g.distance) g = h;
+			return g.point;
+		}
 		public bool Warp(Vector3 newPosition) { transform.position = newPosition; m_HasPath = false; velocity = Vector3.zero; return true; }
 		public void Stop() { m_Stopped = true; velocity = Vector3.zero; }
 		public void Stop(bool stopUpdates) => Stop();
