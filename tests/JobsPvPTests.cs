@@ -191,9 +191,8 @@ public class JobsPvPTests
 		screen.BtnStartLeagueUp.SimulateClick();
 		var enter = Now<ColosseumOfBloodGameEnter>();
 		Assert.Equal(mng.RivalData.NkNm, enter.m_RivalName.text);
-		// The partner's power is its party's as the server rates rivals (Rival3's three heroes at level 3,
-		// 100 a level); the screen adds its heroes' own power.
-		Assert.Equal(string.Format(TextData.StatInfoText[12], TextData.RankBattleUIText[7], 900 + mng.RivalData.unitList.Sum(u => u?.power ?? 0)), enter.TxtRivalPowerTitle.text);
+		// The partner's power is its heroes' own power, counted once.
+		Assert.Equal(string.Format(TextData.StatInfoText[12], TextData.RankBattleUIText[7], mng.RivalData.unitList.Sum(u => u?.power ?? 0)), enter.TxtRivalPowerTitle.text);
 		Assert.Equal(9, rec.BldRkCnt);
 		var result = Fight<PvpResult_Clear>(MainState.LoadColosseumOfBloodBattle, UI_InfoType.InGameColosseumUI);
 

@@ -414,9 +414,11 @@ namespace GameServer
 					Dictionary<string, object> part = new Dictionary<string, object>();
 					int slot = 1;
 					foreach (OwnedUnit u in best.Units.Values) part[(slot++).ToString()] = u.form();
+					// The client adds each partner hero's own power to PtnMonFP; the rest would be their combo
+					// points, which the stand-in keeps for no other player.
 					r = ok();
 					r["PtnID"] = best.UserID; r["PtnNkNm"] = best.NickName; r["PtnRepMonIdx"] = best.RepMonIdx; r["BdIdx"] = 0;
-					r["PtnBldCls"] = best.BldCls; r["PtnBldP"] = best.BldP; r["PtnMonFP"] = power(best); r["PtnSerIdx"] = ServerIndex;
+					r["PtnBldCls"] = best.BldCls; r["PtnBldP"] = best.BldP; r["PtnMonFP"] = 0; r["PtnSerIdx"] = ServerIndex;
 					r["PartMonLst"] = part;
 					return r;
 				}
