@@ -283,7 +283,7 @@ namespace UnityEngine
 		}
 	}
 
-	// ---- nav mesh: the whole plane is walkable ----
+	// ---- nav mesh: a sampled point is kept as given; an agent walks on the ground under its destination ----
 	public struct NavMeshHit
 	{
 		public Vector3 position { get; set; }
