@@ -328,21 +328,22 @@ public class JobsBattleTests
 	// Job 38: a help request is posted from a stage's info screen (its Yes on the price popup), the
 	// request board then shows it with its stage; withdrawing waits until the stage is cleared or
 	// REQ_NOCANCEL_MIN has passed, then ChgReqBrd(2) takes it off the board. Another player's
-	// request, cleared by the player, is claimed on that player's own board, which names the helper.
+	// request, cleared by the player, is claimed on that player's own board, which names the helper
+	// and counts it as that player's 3-star clear.
 	[Fact]
 	public void HelpRequestIsPostedShownOnTheBoardAndWithdrawn()
 	{
-		// The asker, on a client of its own: a level-15 player who cleared world 1 (its elite tab
-		// opens) asks for help on elite stage 4161.
+		// The asker, on a client of its own: a level-15 player who cleared world 1 (its map opens on
+		// world 2) asks for help on normal stage 129.
 		Harness.ToLobby();
 		var asker = Harness.Record;
 		string askerData = System.Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
 		foreach (int stg in new[] { 65, 66, 67 }) asker.StageStars[stg] = 3;
-		asker.Level = 15;
+		(asker.Level, asker.StgIdx) = (15, 67);
 		Harness.Restart(true);
 		((LobbyUI3)UIManager.instance.NowUiBase()).m_StoryBtn.SimulateClick();
 		Harness.RunUntil(() => false, 3);
-		PostRequest();
+		PostRequest(129);
 
 		// The player, a new guest on this device, the same. Normal world 1 offers no request button;
 		// other worlds' stages do from level 15: elite world 1's, its Yes on the price popup.
@@ -355,7 +356,7 @@ public class JobsBattleTests
 		Assert.False(FirstStageInfo().m_RequestBtn.gameObject.activeSelf);
 		Assert.True(UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick());
 		Harness.RunUntil(() => false, 3);
-		var board = PostRequest();
+		var board = PostRequest(4161);
 		Assert.Contains(TableDataManager.instance.get_StageTableData(4161).stageName, board.m_MyRequestAreaName.text);
 		Assert.Equal(TextData.RequestText[10], board.m_MyRequestState.text);
 		board.m_MyRequestCancel.SimulateClick();
@@ -375,23 +376,28 @@ public class JobsBattleTests
 		Assert.Equal(2, Harness.Record.StgEnter[4161]);
 		Assert.True(Harness.RunUntil(() => clear.m_Btn_Ok.SimulateClick(), 300));
 		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu, 300));
-		Harness.BackToLobby();
+		// The player, having also cleared normal stage 129, starts again and goes to the board.
+		(Harness.Record.StgIdx, Harness.Record.StageStars[129]) = (129, 3);
+		Harness.Restart(true);
 		Assert.True(((LobbyUI3)UIManager.instance.NowUiBase()).m_StgRequestBtn.SimulateClick());
 		Harness.RunUntil(() => false, 3);
 		board = Assert.IsType<StgRequestUI>(UIManager.instance.NowUiBase());
 		Assert.True(Harness.RunUntil(() => board.m_MyRequestObj.activeSelf, 300));
-		// The board's tabs name the dungeon types; the Elite tab lists that type's requests.
+		// The board's tabs name the dungeon types; the Elite tab, then the Normal tab lists that type's requests.
 		Assert.Equal(3, board.m_RequestTabBtn.Length);
 		Assert.StartsWith(TextData.get_ReqDungeonTypeText(DungeonType.Elite), board.m_RequestTabBtn[1].m_RequestTabBtnText.text);
 		Assert.True(board.m_RequestTabBtn[1].m_RequestTabBtn.SimulateClick());
 		Assert.Equal((1, Color.white, Color.gray), (GameData.SelRequestDgnTabIndex, board.m_RequestTabBtn[1].m_RequestBtnImg.color, board.m_RequestTabBtn[0].m_RequestBtnImg.color));
 		Harness.Settle(3);
+		Assert.DoesNotContain(board.m_Scroll.contentContainer.GetComponentsInChildren<RequestListItem>(), r => r.requestData.requestUserID == asker.UserID);
+		Assert.True(board.m_RequestTabBtn[0].m_RequestTabBtn.SimulateClick());
+		Harness.Settle(3);
 
-		// The Elite tab lists the asker's request; the player's help button checks it and
+		// The Normal tab lists the asker's request; the player's help button checks it and
 		// enters its stage for no stamina, and the player's clear fulfils it, with the stage's drops.
 		var row = board.m_Scroll.contentContainer.GetComponentsInChildren<RequestListItem>().Single(r => r.requestData.requestUserID == asker.UserID);
 		Assert.Contains(asker.NickName, row.m_NickNameText.text);
-		Assert.Contains(TableDataManager.instance.get_StageTableData(4161).stageName, row.m_RequestAreaName.text);
+		Assert.Contains(TableDataManager.instance.get_StageTableData(129).stageName, row.m_RequestAreaName.text);
 		(long gold, int wtBell) = (Harness.Record.Gold, Harness.Record.WtBell);
 		Assert.True(row.m_HelpBtn.SimulateClick());
 		Harness.Settle(3);
@@ -399,7 +405,7 @@ public class JobsBattleTests
 		clear = FightToClear();
 		Assert.True(Harness.RunUntil(() => Harness.Record.StartedStage == 0, 300));
 		Assert.Equal((1, wtBell), (asker.ReqFlg, Harness.Record.WtBell));
-		Assert.Equal(gold + 3 * TableDataManager.instance.get_StageTableData(4161).recommendBattlePoint, Harness.Record.Gold);
+		Assert.Equal(gold + 3 * TableDataManager.instance.get_StageTableData(129).recommendBattlePoint, Harness.Record.Gold);
 		Assert.True(Harness.RunUntil(() => UserMain.instance.playerPoint(MoneyType.Gold) == Harness.Record.Gold, 100));
 		// The clear screen's OK leads back to the board, where the request shows cleared.
 		Assert.True(Harness.RunUntil(() => clear.m_Btn_Ok.SimulateClick(), 300));
@@ -414,7 +420,8 @@ public class JobsBattleTests
 		Assert.Equal(0, Harness.Record.ReqIdx);
 		Assert.False(UserMain.instance.isMyRequestData());
 
-		// The asker's client: its board shows its request cleared; its claim closes it and names the helper.
+		// The asker's client: its board shows its request cleared; its claim closes it, names the helper
+		// and hides the own-request panel with its claim button; after a restart the stage keeps 3 stars.
 		string helper = Harness.Record.NickName;
 		System.Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", askerData);
 		Harness.Restart(true);
@@ -425,24 +432,29 @@ public class JobsBattleTests
 		Assert.Equal(TextData.RequestText[12], board.m_MyRequestState.text);
 		Assert.True(board.m_MyRequestCom.SimulateClick());
 		Assert.True(Harness.RunUntil(() => PopUpManager.instance.getLastPopUp() is NormalPopControl, 300));
-		Assert.Equal(TextData.FormatText(TextData.RequestText[18], TextData.Green(helper), TextData.Green(TableDataManager.instance.get_StageTableData(4161).stageName)),
+		Assert.Equal(TextData.FormatText(TextData.RequestText[18], TextData.Green(helper), TextData.Green(TableDataManager.instance.get_StageTableData(129).stageName)),
 			((NormalPopControl)PopUpManager.instance.getLastPopUp()).mainText.text);
 		Assert.Equal(0, asker.ReqIdx);
+		PopUpManager.instance.getLastPopUp().TouchYesButton();
+		Harness.RunUntil(() => false, 3);
+		Assert.False(board.m_MyRequestCom.SimulateClick());
+		Harness.Restart(true);
+		Assert.Equal((3, 129), (UserMain.instance.get_StageStarNum(129), UserMain.instance.normalStageIndex));
 	}
 
-	// World map → the elite tab → elite 4161's info screen: its request button, Yes on the price
-	// popup, then Yes to the board, which shows the posted request.
-	static StgRequestUI PostRequest()
+	// World map (its elite tab for an elite stage) → the stage's info screen: its request button, Yes
+	// on the price popup, then Yes to the board, which shows the posted request.
+	static StgRequestUI PostRequest(int stg)
 	{
-		Assert.True(Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase()).m_EliteStageBtn.SimulateClick());
+		Assert.True(stg >> 12 == 0 || Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase()).m_EliteStageBtn.SimulateClick());
 		Harness.RunUntil(() => false, 3);
-		var icon = System.Array.Find(Object.FindObjectOfType<WorldObj>().aStageObj, o => o != null && o.m_nStageIndex == 4161);
+		var icon = System.Array.Find(Object.FindObjectOfType<WorldObj>().aStageObj, o => o != null && o.m_nStageIndex == stg);
 		Assert.True((icon.m_NormalStageBtn != null ? icon.m_NormalStageBtn : icon.m_BossStageBtn).SimulateClick());
 		var info = Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase());
 		Assert.True(info.m_RequestBtn.SimulateClick());
 		PopUpManager.instance.getLastPopUp().TouchYesButton();
 		Assert.True(Harness.RunUntil(() => UserMain.instance.isMyRequestData(), 300));
-		Assert.Equal((4161, Harness.Record.ReqIdx), (Harness.Record.ReqStg, UserMain.instance.myRequestData.requestIdx));
+		Assert.Equal((stg, Harness.Record.ReqIdx), (Harness.Record.ReqStg, UserMain.instance.myRequestData.requestIdx));
 		PopUpManager.instance.getLastPopUp().TouchYesButton();
 		Harness.RunUntil(() => false, 3);
 		var board = Assert.IsType<StgRequestUI>(UIManager.instance.NowUiBase());

@@ -1,6 +1,7 @@
 // The stand-in game server's answers for the story stage battles and in-battle play (jobs 35-38 and 62).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace GameServer
 {
@@ -66,10 +67,7 @@ namespace GameServer
 					r["MonLst"] = mons;
 					if (stars > 0)
 					{
-						int old;
-						p.StageStars.TryGetValue(stg, out old);
-						p.StageStars[stg] = Math.Max(old, stars);
-						if (stg >> 12 == 0) p.StgIdx = Math.Max(p.StgIdx, stg);
+						recordClear(p, stg, stars);
 						pveStageCleared(p, stg);
 						// A clear of another player's request stage (Send_ReqStageEnd) fulfils that request.
 						Player o = req.ContainsKey("ReqIdx") ? FindPlayer(num(req, "ReqUserID")) : null;
@@ -159,10 +157,13 @@ namespace GameServer
 				}
 				case "ClrReqBrd":
 				{
-					// A cleared request is closed; the answer names its helper.
+					// A cleared request is closed and counts as the player's 3-star clear of its stage; the answer
+					// names its helper, with the player's last normal and elite stages cleared.
 					if (p.ReqIdx == 0 || p.ReqFlg != 1) return rc(1);
 					p.ReqIdx = 0;
+					recordClear(p, p.ReqStg, 3);
 					r = ok(); r["UserReqInfos"] = myRequest(p); r["ClrNkNm"] = p.ReqHelper;
+					r["StgIdx"] = p.StgIdx; r["EltStgIdx"] = p.StageStars.Keys.Where(s => s >> 12 == PvEElite).DefaultIfEmpty().Max();
 					return r;
 				}
 				case "RdCho":
@@ -179,6 +180,17 @@ namespace GameServer
 		}
 
 		static int s_reqIdx;
+
+		/// <summary>
+		/// A clear's record: the stage's best stars, and a normal stage's progress (StgIdx).
+		/// </summary>
+		void recordClear(Player p, int stg, int stars)
+		{
+			int old;
+			p.StageStars.TryGetValue(stg, out old);
+			p.StageStars[stg] = Math.Max(old, stars);
+			if (stg >> 12 == 0) p.StgIdx = Math.Max(p.StgIdx, stg);
+		}
 
 		/// <summary>
 		/// The player levels up the exp table's (5) team column (the total that ends a level) to its last level.
