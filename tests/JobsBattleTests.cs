@@ -376,9 +376,10 @@ public class JobsBattleTests
 		Assert.Equal(2, Harness.Record.StgEnter[4161]);
 		Assert.True(Harness.RunUntil(() => clear.m_Btn_Ok.SimulateClick(), 300));
 		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu, 300));
-		// The player, having also cleared normal stage 129, starts again and goes to the board.
+		// The player, having also cleared normal stage 129, starts again (its elite clear kept) and goes to the board.
 		(Harness.Record.StgIdx, Harness.Record.StageStars[129]) = (129, 3);
 		Harness.Restart(true);
+		Assert.Equal(4161, UserMain.instance.eliteStageIndex);
 		Assert.True(((LobbyUI3)UIManager.instance.NowUiBase()).m_StgRequestBtn.SimulateClick());
 		Harness.RunUntil(() => false, 3);
 		board = Assert.IsType<StgRequestUI>(UIManager.instance.NowUiBase());

@@ -10,6 +10,8 @@ namespace GameServer
 		public Dictionary<int, int> StageStars = new Dictionary<int, int>();
 		// The last normal stage cleared (UserInfo StgIdx; 0 before the first clear).
 		public int StgIdx;
+		// The last elite stage cleared (UserInfo EltStgIdx): the highest elite stage with stars.
+		public int EltStgIdx => StageStars.Keys.Where(s => s >> 12 == WebServer.PvEElite).DefaultIfEmpty().Max();
 		public int StartedStage;
 		public List<int> StageParty = new List<int>();
 		public int ClrTk = 10;
@@ -163,7 +165,7 @@ namespace GameServer
 					p.ReqIdx = 0;
 					recordClear(p, p.ReqStg, 3);
 					r = ok(); r["UserReqInfos"] = myRequest(p); r["ClrNkNm"] = p.ReqHelper;
-					r["StgIdx"] = p.StgIdx; r["EltStgIdx"] = p.StageStars.Keys.Where(s => s >> 12 == PvEElite).DefaultIfEmpty().Max();
+					r["StgIdx"] = p.StgIdx; r["EltStgIdx"] = p.EltStgIdx;
 					return r;
 				}
 				case "RdCho":
