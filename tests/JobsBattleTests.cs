@@ -207,10 +207,12 @@ public class JobsBattleTests
 		Harness.Restart(true);
 		((LobbyUI3)UIManager.instance.NowUiBase()).m_StoryBtn.SimulateClick();
 		Harness.RunUntil(() => false, 3);
+		// A tap on cleared stage 65's icon (not the next stage) opens nothing: the map stays.
+		Assert.All(Object.FindObjectOfType<WorldObj>().aStageObj.First(o => o != null && o.m_nStageIndex == 65).GetComponentsInChildren<tk2dUIItem>(), b => b.SimulateClick());
 		Assert.True(Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase()).m_EliteStageBtn.SimulateClick());
 		Harness.RunUntil(() => false, 3);
 		var stage = Object.FindObjectOfType<WorldObj>().aStageObj.First(o => o != null && o.m_nStageIndex == 4161);
-		Assert.True((stage.m_NormalStageBtn != null ? stage.m_NormalStageBtn : stage.m_BossStageBtn).SimulateClick());
+		Assert.True((stage.m_BossStageObj.activeSelf ? stage.m_BossStageBtn : stage.m_NormalStageBtn).SimulateClick());
 		StartFrom(Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase()));
 		Assert.True(Harness.RunUntil(() => BattleManager.instance.battleState == BattleState.Battle && UnitManager.instance.monUnitList.Count > 0, 600));
 		Assert.Equal(11, TableDataManager.instance.get_StageTableData(4161).mapID);
@@ -450,7 +452,7 @@ public class JobsBattleTests
 		Assert.True(stg >> 12 == 0 || Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase()).m_EliteStageBtn.SimulateClick());
 		Harness.RunUntil(() => false, 3);
 		var icon = System.Array.Find(Object.FindObjectOfType<WorldObj>().aStageObj, o => o != null && o.m_nStageIndex == stg);
-		Assert.True((icon.m_NormalStageBtn != null ? icon.m_NormalStageBtn : icon.m_BossStageBtn).SimulateClick());
+		Assert.True((icon.m_BossStageObj.activeSelf ? icon.m_BossStageBtn : icon.m_NormalStageBtn).SimulateClick());
 		var info = Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase());
 		Assert.True(info.m_RequestBtn.SimulateClick());
 		PopUpManager.instance.getLastPopUp().TouchYesButton();

@@ -71,7 +71,7 @@ public class JobsPvETests
 		Assert.True(Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase()).m_CaptureStageBtn.SimulateClick());
 		Settle();
 		var icon = System.Array.Find(UnityEngine.Object.FindObjectOfType<WorldObj>().aStageObj, o => o != null && o.m_nStageIndex == 32833);
-		Assert.True((icon.m_NormalStageBtn != null ? icon.m_NormalStageBtn : icon.m_BossStageBtn).SimulateClick());
+		Assert.True((icon.m_BossStageObj.activeSelf ? icon.m_BossStageBtn : icon.m_NormalStageBtn).SimulateClick());
 		Settle();
 		return Assert.IsType<UI_CaptureStgInfo>(UIManager.instance.NowUiBase());
 	}

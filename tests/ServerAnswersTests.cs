@@ -289,7 +289,7 @@ public class ServerAnswersTests
 		Frames(3);
 		// The elite map keeps the normal map's places; its stage takes the boss's place.
 		var stage = Array.Find(UnityEngine.Object.FindObjectOfType<WorldObj>().aStageObj, o => o != null && o.m_nStageIndex == 4161);
-		Assert.True((stage.m_NormalStageBtn != null ? stage.m_NormalStageBtn : stage.m_BossStageBtn).SimulateClick());
+		Assert.True((stage.m_BossStageObj.activeSelf ? stage.m_BossStageBtn : stage.m_NormalStageBtn).SimulateClick());
 		var info = Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase());
 		Frames(2);
 		Assert.Equal(3, UserMain.instance.get_EliteTribeStageEnterCount(4161));
