@@ -5,6 +5,8 @@ public class ChangeNickName_Window : UIBase
 {
 	public GameObject m_Window;
 	public TextMesh m_InputText;
+	public tk2dUIItem m_InputBtn;
+	TouchScreenKeyboard m_Keyboard;
 	public TextMesh m_MainText;
 	public TextLabel m_SubText;
 	
@@ -22,6 +24,8 @@ public class ChangeNickName_Window : UIBase
 		{
 			m_OKBtn.OnClick += check_ChangeNickName;
 			m_CancelBtn.OnClick += OutEvent;
+			// A tap on the box opens the device keyboard; Update shows what is typed in m_InputText.
+			m_InputBtn.OnClick += () => m_Keyboard = TouchScreenKeyboard.Open(m_InputText.text, TouchScreenKeyboardType.Default);
 
 
 			m_MainText.text = TextData.UserInfoText[8];
@@ -46,6 +50,11 @@ public class ChangeNickName_Window : UIBase
 		AnimateScale.Do(m_Window, EZAnimation.ANIM_MODE.FromTo, DefineClass.g0_1Vector, Vector3.one, EZAnimation.spring, 0.3f, 0, null);
 	}
 	
+	void Update()
+	{
+		if (m_Keyboard != null) m_InputText.text = m_Keyboard.text;
+	}
+
 	void check_ChangeNickName()
 	{
 		// The request is sent only if the name passes the nick check and, outside the first free

@@ -7,6 +7,8 @@ public class CouponPopControl : PopupControl {
 	public TextMesh m_MainText;
 	public TextMesh m_SubText;
 	public TextLabel m_InputText;
+	public tk2dUIItem m_InputBtn;
+	TouchScreenKeyboard m_Keyboard;
 
 	public TextLabel m_DefaultText;
 	public tk2dUIItem m_BtnOK;
@@ -19,6 +21,8 @@ public class CouponPopControl : PopupControl {
 		
 		m_BtnOK.OnClick += TouchOkButton;
 		m_BtnCancel.OnClick += TouchNoButton;
+		// A tap on the box opens the device keyboard; Update shows what is typed in m_InputText.
+		m_InputBtn.OnClick += () => m_Keyboard = TouchScreenKeyboard.Open(m_InputText.text, TouchScreenKeyboardType.Default);
 		
 		m_TitleText.text = _popupData.title;
 		m_MainText.text = _popupData.infotext;
@@ -29,6 +33,11 @@ public class CouponPopControl : PopupControl {
 		{
 			m_DefaultText.text = _popupData.InputBoxDefaultText;
 		}
+	}
+
+	void Update()
+	{
+		if (m_Keyboard != null) m_InputText.text = m_Keyboard.text;
 	}
 
 	public override void TouchOkButton()

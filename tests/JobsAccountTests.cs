@@ -162,6 +162,15 @@ public class JobsAccountTests
 		Assert.Null(Harness.s_web.FindPlayer(uid));
 	}
 
+	/// <summary>The box tapped, the text typed on the device keyboard and Done, shown once no request is out.</summary>
+	static void Type(tk2dUIItem box, string text)
+	{
+		Assert.True(box.SimulateClick());
+		TouchScreenKeyboard.current.text = text;
+		TouchScreenKeyboard.current.Done();
+		Harness.Settle(2);
+	}
+
 	[Fact]
 	public void CouponIsRedeemedOnceForItsGems()
 	{
@@ -174,7 +183,7 @@ public class JobsAccountTests
 		Frames(30);
 		Assert.Same(pop, PopUpManager.instance.getLastPopUp());
 
-		pop.m_InputText.text = "welcome2026";
+		Type(pop.m_InputBtn, "welcome2026");
 		pop.m_BtnOK.SimulateClick();
 		Assert.True(Replied(() => pop == null));
 		Assert.Equal(TextData.PopUpText[43], PopUpManager.instance.getLastPopUp().popupData.subtext);
@@ -193,7 +202,7 @@ public class JobsAccountTests
 		op = Options();
 		Assert.True(op.m_couponBtn.SimulateClick());
 		pop = Assert.IsType<CouponPopControl>(PopUpManager.instance.getLastPopUp());
-		pop.m_InputText.text = "WELCOME2026";
+		Type(pop.m_InputBtn, "WELCOME2026");
 		pop.m_BtnOK.SimulateClick();
 		Assert.True(Replied(() => PopUpManager.instance.getLastPopUp() != pop));
 		Assert.Equal(NetManager.instance.ErrText.getResultCodeMsg(1), PopUpManager.instance.getLastPopUp().popupData.subtext);
@@ -212,7 +221,7 @@ public class JobsAccountTests
 
 		info.m_NickBtn.SimulateClick();
 		var nick = Assert.IsType<ChangeNickName_Window>(UIManager.instance.NowUiBase());
-		nick.m_InputText.text = "Ayla";
+		Type(nick.m_InputBtn, "Ayla");
 		nick.m_OKBtn.SimulateClick();
 		Assert.True(Replied(() => UIManager.instance.NowUiBase() == info));
 		Assert.Equal("Ayla", UserMain.instance.playerNickName);
@@ -224,7 +233,7 @@ public class JobsAccountTests
 		Harness.Record.NickChangeTime = DateTime.Now.AddDays(-8);
 		info.m_NickBtn.SimulateClick();
 		nick = Assert.IsType<ChangeNickName_Window>(UIManager.instance.NowUiBase());
-		nick.m_InputText.text = "Brann";
+		Type(nick.m_InputBtn, "Brann");
 		nick.m_OKBtn.SimulateClick();
 		Assert.True(Replied(() => UIManager.instance.NowUiBase() == info));
 		Assert.Equal("Brann", Harness.Record.NickName);
@@ -233,7 +242,7 @@ public class JobsAccountTests
 
 		info.m_NickBtn.SimulateClick();
 		nick = Assert.IsType<ChangeNickName_Window>(UIManager.instance.NowUiBase());
-		nick.m_InputText.text = "Cyrus";
+		Type(nick.m_InputBtn, "Cyrus");
 		nick.m_OKBtn.SimulateClick();
 		Frames(60);
 		Assert.Equal("Brann", Harness.Record.NickName);
