@@ -245,24 +245,29 @@ public class JobsUnitsTests
 	[Fact]
 	public void EquipmentEvolvesIntoNextGrade()
 	{
-		var main = OpenUnit(1);
+		// No material 1 (row 102's), only the materials of the row Equip 102 evolves into.
+		var main = OpenUnit(1, account => account.UpMtr[1] = 0);
 		UnitData unit = main.m_UnitData;
-		long gold = UserMain.instance.playerPoint(MoneyType.Gold);
-		Assert.True(main.m_aEquipment[0].SimulateClick());
+		long gold = Harness.Record.Gold;
+		Assert.True(main.m_aEquipment[1].SimulateClick());
 		var win = Assert.IsType<Equipment_InfoWindow>(UIManager.instance.NowUiBase());
-		Assert.StartsWith("Equip 101", win.m_EquipNameText.text);
-		// Row 101 evolves into 201 for two of material 1 and 500 gold.
+		Assert.StartsWith("Equip 102", win.m_EquipNameText.text);
+		// The window shows row 202's price and materials (held / needed): 1000 gold, two of 2, one of 3.
 		Assert.True(win.m_Btn_MainSubMenu.SimulateClick());
+		Assert.Equal("1000", win.m_ComPrice.text);
+		Assert.Equal(new[] { (2, "10/2"), (3, "2/1") }, win.m_aCombineListItem.Select(i => (i.EquipMatData.tableID, win.m_aUnderItem[i.m_nListIdx].text)));
 		Assert.True(win.m_Btn_Combine.SimulateClick());
 		Assert.True(Until(() => PopUpManager.instance.getLastPopUp() is UpgradeSuccessPopControl));
 		var pop = (UpgradeSuccessPopControl)PopUpManager.instance.getLastPopUp();
-		Assert.Equal("Equip 201", pop.m_EquipName.text);
+		Assert.Equal("Equip 202", pop.m_EquipName.text);
 		Assert.True(pop.m_Btn_OK.SimulateClick());
-		Assert.True(Until(() => unit.equipmentArr[0].tableID == 201));
-		Assert.Equal(201, Harness.Record.Units[1].EquiGrds[0]);
-		Assert.Equal(8, UserMain.instance.get_EquipmentMatCount(1));
-		Assert.Equal(8, Harness.Record.UpMtr[1]);
-		Assert.Equal(gold - 500, UserMain.instance.playerPoint(MoneyType.Gold));
+		Assert.True(Until(() => unit.equipmentArr[1].tableID == 202));
+		// The record loses what the window showed.
+		Assert.Equal(202, Harness.Record.Units[1].EquiGrds[1]);
+		Assert.Equal((0, 8, 1), (Harness.Record.UpMtr[1], Harness.Record.UpMtr[2], Harness.Record.UpMtr[3]));
+		Assert.Equal(8, UserMain.instance.get_EquipmentMatCount(2));
+		Assert.Equal(gold - 1000, Harness.Record.Gold);
+		Assert.Equal(gold - 1000, UserMain.instance.playerPoint(MoneyType.Gold));
 	}
 
 	[Fact]

@@ -246,11 +246,13 @@ namespace GameServer
 				}
 				case "EquiUp":
 				{
-					// Evolves the (1-based) slot's equipment into its next table row for its materials and cost.
+					// Evolves the (1-based) slot's equipment into its next table row (nextTableID) for that
+					// row's materials and cost, as the client's window shows and checks them.
 					int slot = (int)num(req, "EquiSlotIdx") - 1;
 					if (u == null || slot < 0 || slot >= 6) return rc(2);
-					List<object> eq = rowOf(9, row => I(row[0]) == u.EquiGrds[slot]);
-					if (eq == null || I(eq[5]) == 0) return rc(2);
+					List<object> cur = rowOf(9, row => I(row[0]) == u.EquiGrds[slot]);
+					List<object> eq = cur == null ? null : rowOf(9, row => I(row[0]) == I(cur[5]));
+					if (eq == null) return rc(2);
 					List<object> mats = L(eq[9]);
 					foreach (object m in mats) if (count(p.UpMtr, I(((List<object>)m)[0])) < I(((List<object>)m)[1])) return rc(3);
 					if (p.Gold < I(eq[6])) return rc(4);
@@ -262,7 +264,7 @@ namespace GameServer
 						changed.Add(pair("UpMtrIdx", id, "UpMtrCnt", p.UpMtr[id]));
 					}
 					p.Gold -= I(eq[6]);
-					u.EquiGrds[slot] = I(eq[5]);
+					u.EquiGrds[slot] = I(eq[0]);
 					u.EquiRefs[slot] = 0;
 					r = ok(); r["UpMtrLst"] = changed; r["Gold"] = p.Gold; r["EtcItLst"] = new Dictionary<string, object>();
 					return r;
