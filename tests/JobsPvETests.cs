@@ -361,9 +361,10 @@ public class JobsPvETests
 	[Fact]
 	public void ChallengeTowerWinsPortalBuysInShopAndResetsPortals()
 	{
-		// A level-40 player comes back.
+		// A level-40 player comes back holding 5 eternity stones.
 		Harness.ToLobby();
 		Harness.Record.Level = 40;
+		Harness.Record.EternityStone = 5;
 		foreach (var u in Harness.Record.Units.Values) u.MonLv = 10;
 		Harness.Restart(true);
 		var ct = ChallengeTowerManager.instance;
@@ -373,7 +374,7 @@ public class JobsPvETests
 			if (UIManager.instance.NowUiBase() is LobbyUI3 lobby)
 			{
 				lobby.m_CounterAttackBtn.SimulateClick();
-				UnityEngine.Object.FindObjectOfType<UICounterAttackIntro>().BtnSkip.SimulateClick();
+				UnityEngine.Object.FindObjectOfType<UICounterAttackIntro>()?.BtnSkip.SimulateClick();
 				Assert.True(Harness.RunUntil(() => UnityEngine.PlayerPrefs.HasKey("CntAtkIntro"), 300));
 			}
 			Assert.IsType<UICounterAttack>(UIManager.instance.NowUiBase()).MenuBtns[2].SimulateClick();
@@ -381,6 +382,7 @@ public class JobsPvETests
 			return Assert.IsType<UIChallengeTower>(UIManager.instance.NowUiBase());
 		}
 		var tower = OpenTower();
+		Assert.Equal(5, UserMain.instance.playerPoint(MoneyType.EternityStone));
 		Assert.Equal(5, UserMain.instance.playerPoint(MoneyType.ChallegeStone));
 		Assert.Equal(1, UserMain.instance.playerPoint(MoneyType.ChallegePortalReset));
 		Assert.Equal(1, ct.GetConceptData(1).StageNo);
@@ -415,13 +417,16 @@ public class JobsPvETests
 		Assert.Equal(1, Harness.Record.ChlTwWin[0]);
 		Assert.True(ct.IsComplete(1));
 		Assert.Equal(4, UserMain.instance.playerPoint(MoneyType.ChallegeStone));
-		Assert.Equal(10, UserMain.instance.playerPoint(MoneyType.EternityStone));
+		Assert.Equal(15, UserMain.instance.playerPoint(MoneyType.EternityStone));
 		Assert.Equal(10, ct.RewardItemNum);
 		// Its OK: EndGame, and back in the menu the game puts back the screens saved before the
 		// fight, the lobby and the hub.
 		((PvpResult_Clear)UIManager.instance.NowUiBase()).m_Btn_Ok.SimulateClick();
 		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu, 100));
 		Assert.IsType<UICounterAttack>(UIManager.instance.NowUiBase());
+		// The player comes back again, still holding the 15 (the intro is not shown twice).
+		Harness.Restart(true);
+		ct = ChallengeTowerManager.instance;
 		tower = OpenTower();
 		tower.BtnShop.SimulateClick();
 		Settle();
@@ -432,7 +437,8 @@ public class JobsPvETests
 		int mats = UserMain.instance.get_UpgradeUnitMatCount(1);
 		item.BtnBuy.SimulateClick();
 		Settle();
-		Assert.Equal(0, UserMain.instance.playerPoint(MoneyType.EternityStone));
+		Assert.Equal(5, UserMain.instance.playerPoint(MoneyType.EternityStone));
+		Assert.Equal(5, Harness.Record.EternityStone);
 		Assert.Equal(mats + 5, UserMain.instance.get_UpgradeUnitMatCount(1));
 		Assert.Equal(Harness.Record.PmtMtr[1], UserMain.instance.get_UpgradeUnitMatCount(1));
 		Assert.True(item.TxtAlreadyBuy.gameObject.activeSelf);
@@ -612,6 +618,9 @@ public class JobsPvETests
 		MakeGoldMine();
 		var rival = Harness.Record;
 		long rivalGold = rival.Gold;
+		// Its room 2, an exp mine for 3 hours with another hero, and 5 of the exp item (EtcIt 1) held.
+		rival.Town[2] = new GameServer.TownRoom { Kind = 3, Hour = 3, Start = System.DateTime.Now, Mons = { rival.Units.Keys.First(k => !rival.Town[1].Mons.Contains(k)) } };
+		rival.EtcIt[1] = 5;
 
 		// The raider's own room must work too (the list only offers towns to raid with it).
 		ToLobbyAtLevel30();
@@ -625,9 +634,11 @@ public class JobsPvETests
 		Assert.Equal(TownType.GoldMine, tm.townAttackDataList.Find(t => t.userID == rival.UserID).townTypeArr[0]);
 		// The mine's make: 100 gold for its hero for each of its six hours.
 		Assert.Equal("600", row.m_TownGetItemCountText[0].text);
+		Assert.Equal("3", row.m_TownGetItemCountText[1].text);
 
 		// The raid: the battle screen plays each room's fight.
 		long gold = UserMain.instance.playerPoint(MoneyType.Gold);
+		int exp = UserMain.instance.get_EtcItemCount(1);
 		Harness.RunUntil(() => false, 1);
 		row.m_AttackBtn.SimulateClick();
 		Settle();
@@ -637,10 +648,16 @@ public class JobsPvETests
 		Assert.Equal(TownBattleResult.Win, room.townBattleData.townResult);
 		Assert.Equal("3000", room.m_EnemyBattlePointText.text);
 		Assert.Equal(tm.get_TownBattlePointForIndex(1).ToString(), room.m_MyBattlePointText.text);
-		Assert.Equal(gold + 10, UserMain.instance.playerPoint(MoneyType.Gold));
-		Assert.Equal(10, tm.getItemDataList[0].itemCount);
+		Assert.Equal(TownBattleResult.Win, battle.m_TownRoomObjArr[2].townBattleData.townResult);
+		// Each won room pays what the list showed, taken from the rival.
+		Assert.Equal("600", battle.RewardTextLst[1].text);
+		Assert.Equal("3", battle.RewardTextLst[2].text);
+		Assert.Equal(gold + 600, UserMain.instance.playerPoint(MoneyType.Gold));
+		Assert.Equal(exp + 3, UserMain.instance.get_EtcItemCount(1));
+		Assert.Equal(new long[] { 600, 3 }, tm.getItemDataList.Select(i => i.itemCount));
 		Assert.Equal(4, UserMain.instance.playerPoint(MoneyType.PdCnt));
-		Assert.Equal(rivalGold - 10, rival.Gold);
+		Assert.Equal(rivalGold - 600, rival.Gold);
+		Assert.Equal(2, rival.EtcIt[1]);
 
 		// Once the fights are over the result pops up; its OK, then Receive: back in town, the
 		// defence button lists the raid (the raider's own row names the defender).
@@ -657,7 +674,7 @@ public class JobsPvETests
 		Assert.Equal(rival.NickName, log.userNickName);
 		// bAllWin holds only when no room was won by the raider.
 		Assert.False(log.bAllWin);
-		Assert.Equal(10, log.lostValueArr[0]);
+		Assert.Equal(new[] { 600, 3, 0 }, log.lostValueArr);
 		Assert.Equal(Harness.Record.NickName, rival.PdLog.Count == 1 ? (string)((List<object>)rival.PdLog[0])[2] : null);
 	}
 }

@@ -301,19 +301,9 @@ namespace GameServer
 					TownRoom room;
 					if (!p.Town.TryGetValue(idx, out room) || DateTime.Now + ClockAhead < room.Start.AddHours(room.Hour)) return rc(2);
 					p.Town.Remove(idx);
-					// Gold mine: 100 gold a hero an hour; exp and enchant mines: item 1 or 2 a hero an hour.
-					int made = room.Hour * room.Mons.Count;
-					r = ok();
-					if (room.Kind == 2) p.Gold += 100 * made;
 					List<object> items = new List<object>();
-					if (room.Kind == 3 || room.Kind == 4)
-					{
-						int it = room.Kind - 2, have;
-						p.EtcIt.TryGetValue(it, out have);
-						p.EtcIt[it] = have + made;
-						items.Add(new List<object> { it, have + made });
-					}
-					r["Gold"] = p.Gold; r["GoBell"] = p.GoBell; r["EtcItLst"] = items;
+					pveTownPay(p, null, room, items);
+					r = ok(); r["Gold"] = p.Gold; r["GoBell"] = p.GoBell; r["EtcItLst"] = items;
 					return r;
 				}
 				case "PlunderLst":
@@ -325,9 +315,7 @@ namespace GameServer
 						int types = 0;
 						foreach (KeyValuePair<int, TownRoom> kv in o.Town) types |= kv.Value.Kind << 3 * kv.Key;
 						List<object> row = new List<object> { o.UserID, pveTownPower(o), types };
-						// Each room's make when done, as AlbaReward pays it: 100 gold or one item a hero an hour.
-						for (int i = 1; i <= PvETownRooms; i++)
-							row.Add(o.Town.TryGetValue(i, out TownRoom t) ? (t.Kind == 2 ? 100 : t.Kind > 2 ? 1 : 0) * t.Hour * t.Mons.Count : 0);
+						for (int i = 1; i <= PvETownRooms; i++) row.Add(o.Town.TryGetValue(i, out TownRoom t) ? pveTownMake(t) : 0);
 						row.AddRange(new object[] { o.NickName, o.Level, 0, o.RepMonIdx });
 						lst.Add(row);
 					}
@@ -341,8 +329,10 @@ namespace GameServer
 					if (p.PdCnt <= 0) return rc(3);
 					p.PdCnt--;
 					// Room by room: the raid's power (the raider's own rooms) against the room's heroes.
-					int power = pveTownPower(p), resultBits = 0, types = 0, lostGold = 0;
-					Dictionary<string, object> rooms = new Dictionary<string, object>();
+					int power = pveTownPower(p), resultBits = 0, types = 0;
+					int[] lost = new int[PvETownRooms];
+					List<object> items = new List<object>();
+					Dictionary<string, object> rooms = new Dictionary<string, object>(), points = new Dictionary<string, object>();
 					for (int i = 1; i <= PvETownRooms; i++)
 					{
 						TownRoom room;
@@ -353,14 +343,13 @@ namespace GameServer
 						rooms[i.ToString()] = new Dictionary<string, object> { { "AlbaKind", room.Kind }, { "MonLst", team }, { "RivalPower", def }, { "WinLose", win } };
 						resultBits |= (win ? 1 : 2) << 2 * i;
 						types |= room.Kind << 3 * i;
-						// A won gold mine gives up a tenth of its hour's make.
-						if (win && room.Kind == 2) lostGold += 10 * room.Mons.Count;
+						// A won room gives up its make, as the raid list showed it, from the rival to the raider.
+						if (win) { pveTownPay(p, target, room, items); points[i.ToString()] = lost[i - 1] = pveTownMake(room); }
 					}
-					p.Gold += lostGold; target.Gold = Math.Max(0, target.Gold - lostGold);
 					// Both towns log the raid: the defender's row names the raider (Def), the raider's the defender (Atk).
-					target.PdLog.Add(new List<object> { p.UserID, p.Level, p.NickName, types, lostGold, 0, 0, resultBits, 0, p.RepMonIdx, 0, power, time(DateTime.Now) });
-					p.PdLog.Add(new List<object> { target.UserID, target.Level, target.NickName, types, lostGold, 0, 0, resultBits, 1, target.RepMonIdx, 0, pveTownPower(target), time(DateTime.Now) });
-					r = ok(); r["Gold"] = p.Gold; r["GoBell"] = p.GoBell; r["EtcItLst"] = new List<object>();
+					target.PdLog.Add(new List<object> { p.UserID, p.Level, p.NickName, types, lost[0], lost[1], lost[2], resultBits, 0, p.RepMonIdx, 0, power, time(DateTime.Now) });
+					p.PdLog.Add(new List<object> { target.UserID, target.Level, target.NickName, types, lost[0], lost[1], lost[2], resultBits, 1, target.RepMonIdx, 0, pveTownPower(target), time(DateTime.Now) });
+					r = ok(); r["Gold"] = p.Gold; r["GoBell"] = p.GoBell; r["EtcItLst"] = items; r["RewardPointLst"] = points;
 					r["PlunderLst"] = rooms; r["PdCnt"] = p.PdCnt; r["PdTime"] = time(DateTime.Now);
 					return r;
 				}
@@ -398,6 +387,26 @@ namespace GameServer
 				{ "MonLst", room.Mons.ConvertAll(x => (object)x) }, { "StartTime", time(room.Start) }, { "AlbaHour", room.Hour },
 				{ "AlbaKind", room.Kind }, { "PdTm", time(room.Start) }, { "DefCnt", 0 },
 			};
+		}
+
+		/// <summary>
+		/// A room's make when done: a gold mine 100 gold a hero an hour; exp and enchant mines item 1 or 2 a hero an hour.
+		/// </summary>
+		static int pveTownMake(TownRoom t) { return (t.Kind == 2 ? 100 : t.Kind > 2 ? 1 : 0) * t.Hour * t.Mons.Count; }
+
+		/// <summary>
+		/// Pays a room's make to a player, taken from another's purse or bag (a raid; down to none), and
+		/// adds the item's new count to items.
+		/// </summary>
+		static void pveTownPay(Player to, Player from, TownRoom room, List<object> items)
+		{
+			int n = pveTownMake(room), it = room.Kind - 2, have;
+			if (room.Kind == 2) { to.Gold += n; if (from != null) from.Gold = Math.Max(0, from.Gold - n); }
+			if (room.Kind < 3) return;
+			to.EtcIt.TryGetValue(it, out have);
+			to.EtcIt[it] = have + n;
+			items.Add(new List<object> { it, have + n });
+			if (from != null && from.EtcIt.TryGetValue(it, out have)) from.EtcIt[it] = Math.Max(0, have - n);
 		}
 
 		/// <summary>
