@@ -264,6 +264,42 @@ public class JobsBattleTests
 		Assert.False(Harness.Record.StageStars.ContainsKey(65));
 	}
 
+	// Job 35, tribe stages: once elite world 1 is cleared, the world map's tribe tab opens tribe
+	// world 1, its stage (53315) in the normal world's boss slot; fought to its result, it uses one
+	// of its three daily entries (PvETribe) on the server and on the client, with a clean log.
+	[Fact]
+	public void TribeTabOpensOnceEliteWorld1IsClearedAndItsStageIsFought()
+	{
+		Harness.ToLobby();
+		// Test input, read at the next login: a level-15 player, heroes of its level, who cleared
+		// normal world 1 and elite world 1.
+		foreach (int stg in new[] { 65, 66, 67, 4161 }) Harness.Record.StageStars[stg] = 3;
+		foreach (var u in Harness.Record.Units.Values) u.MonLv = 15;
+		(Harness.Record.StgIdx, Harness.Record.Level) = (67, 15);
+		Harness.Restart(true);
+		var console = System.Console.Out;
+		var log = new System.IO.StringWriter();
+		System.Console.SetOut(System.IO.TextWriter.Synchronized(log));
+		try
+		{
+			((LobbyUI3)UIManager.instance.NowUiBase()).m_StoryBtn.SimulateClick();
+			Harness.RunUntil(() => false, 3);
+			Assert.True(Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase()).m_TribeBtn.SimulateClick());
+			Harness.RunUntil(() => false, 3);
+			var stages = Object.FindObjectOfType<WorldObj>().aStageObj.Where(o => o != null).ToList();
+			Assert.Equal(new[] { 65, 66, 53315 }, stages.Select(o => o.m_nStageIndex));
+			Assert.True(stages[2].m_BossStageBtn.SimulateClick());
+			var info = Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase());
+			Assert.Equal((53315, TextData.FormatText(TextData.StatInfoText[11], 3, 3)), (GameData.SelectStage.stageIndex, info.m_LimitEnterText.text));
+			StartFrom(info);
+			FightToClear();
+			Assert.True(Harness.RunUntil(() => Harness.Record.StartedStage == 0 && UserMain.instance.get_EliteTribeStageEnterCount(53315) == 1, 300));
+			Assert.Equal(1, Harness.Record.StgEnter[53315]);
+		}
+		finally { System.Console.SetOut(console); }
+		Assert.DoesNotContain("[Exception]", log.ToString());
+	}
+
 	// Job 37: a cleared world's stage is swept from its info screen: x1 spends one clear ticket and
 	// the stage's stamina on the server, and the result popup lists one row per run and the totals.
 	[Fact]
