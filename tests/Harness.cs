@@ -162,6 +162,19 @@ public static class Harness
 		Xunit.Assert.True(RunUntil(() => Vector3.Distance(hero.get_Pos(), to) < Vector3.Distance(from, to) - 10f, 300));
 	}
 
+	/// <summary>
+	/// What the game and the in-process server print while run runs.
+	/// </summary>
+	public static string Logged(Action run)
+	{
+		TextWriter console = Console.Out;
+		var log = new StringWriter();
+		Console.SetOut(TextWriter.Synchronized(log));
+		try { run(); }
+		finally { Console.SetOut(console); }
+		return log.ToString();
+	}
+
 	public static bool RunUntil(Func<bool> done, int maxFrames = 3000)
 	{
 		for (int i = 0; i < maxFrames; i++)

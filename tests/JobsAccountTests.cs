@@ -10,13 +10,8 @@ public class JobsAccountTests
 	// The table lists the client asked the server for, from the stand-in server's request log.
 	static List<string> TableRequests(Action run)
 	{
-		TextWriter console = Console.Out;
-		var log = new StringWriter();
-		Console.SetOut(TextWriter.Synchronized(log));
-		try { run(); }
-		finally { Console.SetOut(console); }
 		var lists = new List<string>();
-		foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(log.ToString(), "GetReferenceDB/ \\{\"TableLst\":\"([0-9,]+)\""))
+		foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(Harness.Logged(run), "GetReferenceDB/ \\{\"TableLst\":\"([0-9,]+)\""))
 			lists.Add(m.Groups[1].Value);
 		return lists;
 	}

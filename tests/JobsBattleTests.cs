@@ -279,10 +279,7 @@ public class JobsBattleTests
 		foreach (var u in Harness.Record.Units.Values) u.MonLv = 15;
 		(Harness.Record.StgIdx, Harness.Record.Level) = (67, 15);
 		Harness.Restart(true);
-		var console = System.Console.Out;
-		var log = new System.IO.StringWriter();
-		System.Console.SetOut(System.IO.TextWriter.Synchronized(log));
-		try
+		Assert.DoesNotContain("[Exception]", Harness.Logged(() =>
 		{
 			((LobbyUI3)UIManager.instance.NowUiBase()).m_StoryBtn.SimulateClick();
 			Harness.RunUntil(() => false, 3);
@@ -297,9 +294,7 @@ public class JobsBattleTests
 			FightToClear();
 			Assert.True(Harness.RunUntil(() => Harness.Record.StartedStage == 0 && UserMain.instance.get_EliteTribeStageEnterCount(53315) == 1, 300));
 			Assert.Equal(1, Harness.Record.StgEnter[53315]);
-		}
-		finally { System.Console.SetOut(console); }
-		Assert.DoesNotContain("[Exception]", log.ToString());
+		}));
 	}
 
 	// Job 37: a cleared world's stage is swept from its info screen: x1 spends one clear ticket and

@@ -134,12 +134,7 @@ public class JobsUnitsTests
 		Assert.True(party.m_combieInfoBtn.SimulateDown(Vector2.zero));
 		Assert.Equal(new[] { "StatTypeText 3 5%" }, party.m_combieInfoTrans.GetComponentInChildren<PartyCombieInfo>().m_info.Where(t => t.gameObject.activeSelf).Select(t => t.text));
 		party.m_combieInfoBtn.SimulateRelease();
-		var console = System.Console.Out;
-		var log = new System.IO.StringWriter();
-		System.Console.SetOut(log);
-		try { Assert.True(party.m_unitCombieBtn.SimulateClick()); }
-		finally { System.Console.SetOut(console); }
-		Assert.DoesNotContain("[Exception]", log.ToString());
+		Assert.DoesNotContain("[Exception]", Harness.Logged(() => Assert.True(party.m_unitCombieBtn.SimulateClick())));
 		Assert.Equal("Unit 1,Unit 2", Assert.IsType<UnitPartyCombieBookPopup>(PopUpManager.instance.getLastPopUp()).UsingListGridObj.GetComponentsInChildren<UnitCombieListItem>()[0].m_unitText.textMesh.text);
 	}
 
