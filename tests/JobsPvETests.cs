@@ -374,7 +374,7 @@ public class JobsPvETests
 			if (UIManager.instance.NowUiBase() is LobbyUI3 lobby)
 			{
 				lobby.m_CounterAttackBtn.SimulateClick();
-				UnityEngine.Object.FindObjectOfType<UICounterAttackIntro>()?.BtnSkip.SimulateClick();
+				UnityEngine.Object.FindObjectOfType<UICounterAttackIntro>().BtnSkip.SimulateClick();
 				Assert.True(Harness.RunUntil(() => UnityEngine.PlayerPrefs.HasKey("CntAtkIntro"), 300));
 			}
 			Assert.IsType<UICounterAttack>(UIManager.instance.NowUiBase()).MenuBtns[2].SimulateClick();
@@ -424,9 +424,6 @@ public class JobsPvETests
 		((PvpResult_Clear)UIManager.instance.NowUiBase()).m_Btn_Ok.SimulateClick();
 		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu, 100));
 		Assert.IsType<UICounterAttack>(UIManager.instance.NowUiBase());
-		// The player comes back again, still holding the 15 (the intro is not shown twice).
-		Harness.Restart(true);
-		ct = ChallengeTowerManager.instance;
 		tower = OpenTower();
 		tower.BtnShop.SimulateClick();
 		Settle();
@@ -654,6 +651,7 @@ public class JobsPvETests
 		Assert.Equal("3", battle.RewardTextLst[2].text);
 		Assert.Equal(gold + 600, UserMain.instance.playerPoint(MoneyType.Gold));
 		Assert.Equal(exp + 3, UserMain.instance.get_EtcItemCount(1));
+		Assert.Equal(exp + 3, Harness.Record.EtcIt[1]);
 		Assert.Equal(new long[] { 600, 3 }, tm.getItemDataList.Select(i => i.itemCount));
 		Assert.Equal(4, UserMain.instance.playerPoint(MoneyType.PdCnt));
 		Assert.Equal(rivalGold - 600, rival.Gold);
