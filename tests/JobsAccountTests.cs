@@ -157,15 +157,6 @@ public class JobsAccountTests
 		Assert.Null(Harness.s_web.FindPlayer(uid));
 	}
 
-	/// <summary>The box tapped, the text typed on the device keyboard and Done, shown once no request is out.</summary>
-	static void Type(tk2dUIItem box, string text)
-	{
-		Assert.True(box.SimulateClick());
-		TouchScreenKeyboard.current.text = text;
-		TouchScreenKeyboard.current.Done();
-		Harness.Settle(2);
-	}
-
 	[Fact]
 	public void CouponIsRedeemedOnceForItsGems()
 	{
@@ -178,7 +169,7 @@ public class JobsAccountTests
 		Frames(30);
 		Assert.Same(pop, PopUpManager.instance.getLastPopUp());
 
-		Type(pop.m_InputBtn, "welcome2026");
+		JobsSocialTests.Type(pop.m_InputBtn, "welcome2026");
 		pop.m_BtnOK.SimulateClick();
 		Assert.True(Replied(() => pop == null));
 		Assert.Equal(TextData.PopUpText[43], PopUpManager.instance.getLastPopUp().popupData.subtext);
@@ -197,7 +188,7 @@ public class JobsAccountTests
 		op = Options();
 		Assert.True(op.m_couponBtn.SimulateClick());
 		pop = Assert.IsType<CouponPopControl>(PopUpManager.instance.getLastPopUp());
-		Type(pop.m_InputBtn, "WELCOME2026");
+		JobsSocialTests.Type(pop.m_InputBtn, "WELCOME2026");
 		pop.m_BtnOK.SimulateClick();
 		Assert.True(Replied(() => PopUpManager.instance.getLastPopUp() != pop));
 		Assert.Equal(NetManager.instance.ErrText.getResultCodeMsg(1), PopUpManager.instance.getLastPopUp().popupData.subtext);
@@ -216,7 +207,7 @@ public class JobsAccountTests
 
 		info.m_NickBtn.SimulateClick();
 		var nick = Assert.IsType<ChangeNickName_Window>(UIManager.instance.NowUiBase());
-		Type(nick.m_InputBtn, "Ayla");
+		JobsSocialTests.Type(nick.m_InputBtn, "Ayla");
 		nick.m_OKBtn.SimulateClick();
 		Assert.True(Replied(() => UIManager.instance.NowUiBase() == info));
 		Assert.Equal("Ayla", UserMain.instance.playerNickName);
@@ -228,7 +219,7 @@ public class JobsAccountTests
 		Harness.Record.NickChangeTime = DateTime.Now.AddDays(-8);
 		info.m_NickBtn.SimulateClick();
 		nick = Assert.IsType<ChangeNickName_Window>(UIManager.instance.NowUiBase());
-		Type(nick.m_InputBtn, "Brann");
+		JobsSocialTests.Type(nick.m_InputBtn, "Brann");
 		nick.m_OKBtn.SimulateClick();
 		Assert.True(Replied(() => UIManager.instance.NowUiBase() == info));
 		Assert.Equal("Brann", Harness.Record.NickName);
@@ -237,7 +228,7 @@ public class JobsAccountTests
 
 		info.m_NickBtn.SimulateClick();
 		nick = Assert.IsType<ChangeNickName_Window>(UIManager.instance.NowUiBase());
-		Type(nick.m_InputBtn, "Cyrus");
+		JobsSocialTests.Type(nick.m_InputBtn, "Cyrus");
 		nick.m_OKBtn.SimulateClick();
 		Frames(60);
 		Assert.Equal("Brann", Harness.Record.NickName);

@@ -54,10 +54,12 @@ public class JobsSocialTests
 	}
 
 	/// <summary>The box tapped, the text typed on the device keyboard, which closes with Done.</summary>
-	internal static void Type(tk2dUITextInput box, string text)
+	internal static void Type(tk2dUITextInput box, string text) => Type(box.selectionBtn, text);
+
+	internal static void Type(tk2dUIItem box, string text)
 	{
 		Idle();
-		Assert.True(box.selectionBtn.SimulateClick());
+		Assert.True(box.SimulateClick());
 		TouchScreenKeyboard.current.text = text;
 		TouchScreenKeyboard.current.Done();
 		Harness.RunUntil(() => false, 2);
