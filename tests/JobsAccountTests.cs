@@ -207,6 +207,11 @@ public class JobsAccountTests
 
 		info.m_NickBtn.SimulateClick();
 		var nick = Assert.IsType<ChangeNickName_Window>(UIManager.instance.NowUiBase());
+		// An empty name is refused on the screen: nothing is sent.
+		nick.m_OKBtn.SimulateClick();
+		Frames(30);
+		Assert.Same(nick, UIManager.instance.NowUiBase());
+		Assert.NotEmpty(Harness.Record.NickName);
 		JobsSocialTests.Type(nick.m_InputBtn, "Ayla");
 		nick.m_OKBtn.SimulateClick();
 		Assert.True(Replied(() => UIManager.instance.NowUiBase() == info));
