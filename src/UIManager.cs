@@ -210,7 +210,8 @@ public class UIManager : MonoBehaviour
 
 	/// <summary>
 	/// After a battle: the saved screens open again in their order, under anything already open,
-	/// and the front one is brought in. Main calls it on return to the lobby.
+	/// each brought in (its first bring-in sets it up) before Load_UI restores what it saved, and
+	/// the front one is brought in. Main calls it on return to the lobby.
 	/// </summary>
 	public void Load_SaveUI()
 	{
@@ -222,6 +223,7 @@ public class UIManager : MonoBehaviour
 		{
 			UIBase ui = open_UI(UI_Type.MenuUI, pair.Key, pair.Value.UIObject);
 			ui.m_SaveFormData = pair.Value;
+			ui.BringIn();
 			ui.Load_UI();
 			ui.Dismiss();
 		}

@@ -294,6 +294,12 @@ public class JobsBattleTests
 			FightToClear();
 			Assert.True(Harness.RunUntil(() => Harness.Record.StartedStage == 0 && UserMain.instance.get_EliteTribeStageEnterCount(53315) == 1, 300));
 			Assert.Equal(1, Harness.Record.StgEnter[53315]);
+			// The result's OK leads back to the tribe map, the only world map.
+			var clear = (Result_Clear)UIManager.instance.NowUiBase();
+			Assert.True(Harness.RunUntil(() => clear.m_Btn_Ok.SimulateClick(), 300));
+			Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu && UIManager.instance.NowUiBase() is WorldMapUI, 100));
+			Assert.Equal(DungeonType.TribeDungeon, ((WorldMapUI)UIManager.instance.NowUiBase()).dungeonType);
+			Assert.Equal(new[] { 65, 66, 53315 }, Assert.Single(Object.FindObjectsOfType<WorldObj>()).aStageObj.Where(o => o != null).Select(o => o.m_nStageIndex));
 		}));
 	}
 

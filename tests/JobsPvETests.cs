@@ -156,7 +156,9 @@ public class JobsPvETests
 			Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu && UIManager.instance.NowUiBase() is Dungeon_SelectLevel, 600));
 			if (type == DungeonType.TimeTower)
 			{
-				// The tower's second floor lists its level, which opens its stage.
+				// The tower's second floor lists its level, which opens its stage (once the tower's
+				// list, asked again on the return, has come).
+				Settle();
 				Assert.True(UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick());
 				Settle();
 				Assert.True(Assert.IsType<TimeTowerUI>(UIManager.instance.NowUiBase()).m_listTrans[1].GetComponentInChildren<TowerListItem>().m_btn.SimulateClick());
