@@ -208,7 +208,7 @@ public class JobsBattleTests
 		((LobbyUI3)UIManager.instance.NowUiBase()).m_StoryBtn.SimulateClick();
 		Harness.RunUntil(() => false, 3);
 		// A tap on cleared stage 65's icon (not the next stage) opens nothing: the map stays.
-		Assert.All(Object.FindObjectOfType<WorldObj>().aStageObj.First(o => o != null && o.m_nStageIndex == 65).GetComponentsInChildren<tk2dUIItem>(), b => b.SimulateClick());
+		foreach (var b in Object.FindObjectOfType<WorldObj>().aStageObj.First(o => o != null && o.m_nStageIndex == 65).GetComponentsInChildren<tk2dUIItem>()) b.SimulateClick();
 		Assert.True(Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase()).m_EliteStageBtn.SimulateClick());
 		Harness.RunUntil(() => false, 3);
 		var stage = Object.FindObjectOfType<WorldObj>().aStageObj.First(o => o != null && o.m_nStageIndex == 4161);
