@@ -227,6 +227,9 @@ public class UIManager : MonoBehaviour
 			ui.Load_UI();
 			ui.Dismiss();
 		}
+		// A window's bring-in may bring in the screen under it (BringIn_PreUI): all stay hidden
+		// until the front one is brought in.
+		Dismiss_AllUI();
 		GameData.UISaveQueue.Clear();
 		m_UIList.AddRange(opened);
 		BringIn_UI();
