@@ -101,8 +101,10 @@ public partial class Main
 
             case MainState.EndGame:
                 // The battle's objects are destroyed at the end of this frame; the lobby comes
-                // back on the next one.
+                // back on the next one. The mode's screens close with it, as a battle's release
+                // closes them (FreeCompany's does not); a result opens its next screen after this.
                 m_loadBattleState = BattleState.Init;
+                UIManager.instance.release_AllUI();
                 memoryGC();
                 break;
 

@@ -209,16 +209,17 @@ public class UIManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// After a battle: the saved screens open again in their order, under anything already open,
-	/// each brought in (its first bring-in sets it up) before Load_UI restores what it saved, and
-	/// the front one is brought in. Main calls it on return to the lobby.
+	/// After a battle: the saved screens open again in their order, under anything else already open
+	/// (an open screen of a saved kind is taken as that one, as open_UI takes any open screen, not
+	/// built twice), each brought in (its first bring-in sets it up) before Load_UI restores what it
+	/// saved, and the front one is brought in. Main calls it on return to the lobby.
 	/// </summary>
 	public void Load_SaveUI()
 	{
 		if (GameData.UISaveQueue.Count == 0)
 			return;
-		List<UIBase> opened = new List<UIBase>(m_UIList);
-		m_UIList.Clear();
+		List<UIBase> opened = m_UIList.FindAll(ui => !GameData.UISaveQueue.ContainsKey(ui.uiInfoType));
+		m_UIList.RemoveAll(opened.Contains);
 		foreach (KeyValuePair<UI_InfoType, UISaveForm> pair in GameData.UISaveQueue)
 		{
 			UIBase ui = open_UI(UI_Type.MenuUI, pair.Key, pair.Value.UIObject);

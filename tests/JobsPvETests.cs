@@ -506,6 +506,13 @@ public class JobsPvETests
 		Assert.Equal(gold + 200, Harness.Record.Gold);
 		Assert.Equal(Harness.Record.Gold, UserMain.instance.playerPoint(MoneyType.Gold));
 		Assert.Equal(2, fc.rewardItemList.Count);
+
+		// The result's OK, then one back: the mode ends and the lobby is in front, its screen gone.
+		Assert.IsType<UI_FreeCompanyResult>(UIManager.instance.NowUiBase()).m_GetItemBtn.SimulateClick();
+		ui.m_BackBtn.SimulateClick();
+		Settle();
+		Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
+		Assert.Empty(UnityEngine.Object.FindObjectsOfType<FreeCompanyUI_2>());
 	}
 
 	/// <summary>

@@ -418,6 +418,12 @@ public class JobsPvPTests
 		Assert.Equal((2, exp + 100, bells + 2), (rec.PvpTk, rec.Exp, rec.WtBell));
 		Assert.Equal(TextData.FormatText(TextData.StatInfoText[4], 100), result.m_GetTeamExpText.text);
 		Assert.Equal(2, UserMain.instance.get_RealPVPFreeCnt());
+
+		// The result's OK returns to the live mode's screen as saved, one lobby under it.
+		result.m_BtnOk.SimulateClick();
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu, 300));
+		Now<NetworkDungeonMain>();
+		Assert.Single(UIManager.instance.GetComponentsInChildren<LobbyUI3>(true));
 	}
 
 	/// <summary>
