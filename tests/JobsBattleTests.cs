@@ -40,7 +40,7 @@ public class JobsBattleTests
 		Assert.Equal(3, UserMain.instance.get_StageStarNum(65));
 		Assert.True(Harness.RunUntil(() => UserMain.instance.playerPoint(MoneyType.Gold) == Harness.Record.Gold, 100));
 		// Stage 65's row: gold (its drop list) at its recommended power (100) a star, and one unit
-		// material (29) of its column's 1 and 2.
+		// material of its column 10's 1 and 2 (and one of each other listed item).
 		Assert.Equal(gold + 300, Harness.Record.Gold);
 		Assert.Equal(mtr + 1, Harness.Record.PmtMtr[1] + Harness.Record.PmtMtr[2]);
 		Assert.Equal(Harness.Record.PmtMtr[1], UserMain.instance.get_ItemCount(MoneyType.PmtMtr, 1));
@@ -312,6 +312,7 @@ public class JobsBattleTests
 		// x10 sweeps from VIP 1 (purchases worth 100 VIP points): test input on the record, read at login.
 		Harness.Record.VIPLv = 1;
 		Harness.Restart();
+		int pieces = Harness.Record.Units[1].SoStn;
 		// The world's boss stage stays open once cleared (a cleared normal stage's icon does not):
 		// the player fights through to it, claims the boss's drop, and opens it again from the map.
 		FightToTheBossStage();
@@ -322,6 +323,7 @@ public class JobsBattleTests
 		Assert.True(Harness.RunUntil(() => game == null || game.m_ComBtn.SimulateClick(), 300));
 		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is Result_Clear, 300));
 		var clear = (Result_Clear)UIManager.instance.NowUiBase();
+		Assert.True(Harness.RunUntil(() => clear.m_RewardListTr.GetComponentsInChildren<Item_IconObj>(true).Any(i => i.type == MoneyType.SoStn && i.tableID == 1), 300));
 		Assert.True(Harness.RunUntil(() => clear.m_Btn_Ok.SimulateClick(), 300));
 		// After the clear the game is back on the world map.
 		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu && UIManager.instance.NowUiBase() is WorldMapUI, 100));
@@ -329,6 +331,9 @@ public class JobsBattleTests
 		Assert.True(Object.FindObjectOfType<WorldObj>().aStageObj[2].m_BossStageBtn.SimulateClick());
 		var info = Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase());
 		Assert.Equal((67, 3), (GameData.SelectStage.stageIndex, UserMain.instance.get_StageStarNum(67)));
+		// Its info lists hero 1's soul stone (column 12), and its clear gave one piece of it.
+		Assert.Contains(info.m_aGetItemList, i => i.type == MoneyType.SoStn && i.tableID == 1);
+		Assert.Equal((pieces + 1, pieces + 1L), (Harness.Record.Units[1].SoStn, UserMain.instance.get_ItemCount(MoneyType.SoStn, 1)));
 		long tickets = UserMain.instance.playerPoint(MoneyType.ClrTk), gold = Harness.Record.Gold, wtBell = Harness.Record.WtBell;
 		int need = TableDataManager.instance.get_StageTableData(67).needPoint;
 		Assert.Equal(Harness.Record.ClrTk, tickets);
@@ -339,9 +344,10 @@ public class JobsBattleTests
 		var result = Assert.IsType<Result_Sweep>(UIManager.instance.NowUiBase());
 		Assert.Equal(wtBell - need, Harness.Record.WtBell);
 		Assert.Equal(Harness.Record.WtBell, UserMain.instance.playerPoint(MoneyType.WtBell));
-		// A run is a 3-star clear: stage 67's row drops gold only (its recommended power a star).
+		// A run is a 3-star clear: stage 67's row drops gold (its recommended power a star) and one
+		// of each item its info lists, hero 1's piece among them.
 		int runGold = TableDataManager.instance.get_StageTableData(67).recommendBattlePoint * 3;
-		Assert.Equal(gold + runGold, Harness.Record.Gold);
+		Assert.Equal((gold + runGold, pieces + 2), (Harness.Record.Gold, Harness.Record.Units[1].SoStn));
 		Assert.Equal(Harness.Record.Gold, UserMain.instance.playerPoint(MoneyType.Gold));
 		Assert.Single(Object.FindObjectsOfType<SweepListItem>());
 		Assert.True(Harness.RunUntil(() => result.m_OkBtn.gameObject.activeSelf, 600));

@@ -239,11 +239,12 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// A clear's drops by the stage row: its drop list (column 9) names the kinds. Gold: the
-		/// stage's recommended power (column 4) a star; soul stones (28, held or not), unit
-		/// materials (29), equipment materials (30) and other items (35): one drawn from the row's
-		/// column of that kind (12, 10, 11, 13); a clear ticket (26): drawn, one in two. The run's row
-		/// gets each drop (DrGo, ClrTk, {index: count}); the answer each new total. Returns the gold.
+		/// A clear's drops by the stage row, as its info screen lists them: its drop list (column 9)
+		/// names the money kinds, gold (3: the stage's recommended power, column 4, a star) and a clear
+		/// ticket (26: drawn, one in two); each of its non-empty item columns, unit materials (10),
+		/// equipment materials (11), soul stones (12, held or not) and other items (13), gives one
+		/// drawn from it. The run's row gets each drop (DrGo, ClrTk, {index: count}); the answer each
+		/// new total. Returns the gold.
 		/// </summary>
 		int stageDrops(Player p, List<object> row, int stars, Dictionary<string, object> run, Dictionary<string, object> r)
 		{
@@ -254,11 +255,10 @@ namespace GameServer
 			p.Gold += gold;
 			run["DrGo"] = gold; run["ClrTk"] = 0;
 			r["Goods"] = new List<object> { new List<object> { StageMoneyGold, p.Gold } };
-			foreach (object k in kinds)
+			if (kinds.Contains((long)StageMoneyClrTk)) { int t = m_rand.Next(2); p.ClrTk += t; run["ClrTk"] = t; ((List<object>)r["Goods"]).Add(new List<object> { StageMoneyClrTk, p.ClrTk }); }
+			foreach (int kind in new[] { 28, 29, 30, 35 })
 			{
-				int kind = Convert.ToInt32(k), col = kind == 28 ? 12 : kind == 29 ? 10 : kind == 30 ? 11 : kind == 35 ? 13 : 0;
-				if (kind == StageMoneyClrTk) { int t = m_rand.Next(2); p.ClrTk += t; run["ClrTk"] = t; ((List<object>)r["Goods"]).Add(new List<object> { StageMoneyClrTk, p.ClrTk }); }
-				if (col == 0) continue;
+				int col = kind == 28 ? 12 : kind == 29 ? 10 : kind == 30 ? 11 : 13;
 				List<int> ids = new List<int>();
 				foreach (object m in list(col)) if (Convert.ToInt32(m) != 0) ids.Add(Convert.ToInt32(m));
 				if (ids.Count == 0) continue;
