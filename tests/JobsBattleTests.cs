@@ -303,14 +303,14 @@ public class JobsBattleTests
 		}));
 	}
 
-	// Job 35: on each world map tab (normal, elite, tribe, capture) the right arrow, tapped through
-	// every world it offers, opens each one with a clean log and hides at the tab's last world.
+	// Job 35: on each world map tab (normal, elite, tribe; capture in the capture test) the right
+	// arrow, tapped through every world it offers, opens each one with a clean log and hides at the
+	// tab's last world.
 	[Fact]
 	public void RightArrowOpensEachWorldItOffersOnEveryTab()
 	{
 		Harness.ToLobby();
-		// Test input: a guild member who cleared normal world 1 and elite world 1.
-		Harness.s_web.FoundGuild(Harness.Record, "Holders");
+		// Test input: a player who cleared normal world 1 and elite world 1.
 		foreach (int stg in new[] { 65, 66, 67, 4161 }) Harness.Record.StageStars[stg] = 3;
 		(Harness.Record.StgIdx, Harness.Record.Level) = (67, 15);
 		Harness.Restart(true);
@@ -319,14 +319,18 @@ public class JobsBattleTests
 			((LobbyUI3)UIManager.instance.NowUiBase()).m_StoryBtn.SimulateClick();
 			Harness.RunUntil(() => false, 3);
 			var map = Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase());
-			// Each tab's last world (normal and elite 10, tribe 5, capture 10) by its title, the world row's name.
-			foreach (var (tab, last) in new[] { (map.m_NormalStageBtn, 640), (map.m_EliteStageBtn, 4736), (map.m_TribeBtn, 53568), (map.m_CaptureStageBtn, 33408) })
-			{
-				Assert.True(tab.SimulateClick());
-				for (int i = 0; i < 10 && map.m_RightWorldBtn.gameObject.activeSelf; i++) { map.m_RightWorldBtn.SimulateClick(); Harness.RunUntil(() => false, 1); }
-				Assert.Equal((false, "World " + last), (map.m_RightWorldBtn.gameObject.activeSelf, map.m_TitleNameText.text));
-			}
+			// Each tab's last world (normal and elite 10, tribe 5) by its title, the world row's name.
+			foreach (var (tab, last) in new[] { (map.m_NormalStageBtn, 640), (map.m_EliteStageBtn, 4736), (map.m_TribeBtn, 53568) })
+				ToLastWorld(map, tab, last);
 		}));
+	}
+
+	/// <summary>Taps a world map tab, then its right arrow until it hides, at the tab's last world.</summary>
+	internal static void ToLastWorld(WorldMapUI map, tk2dUIItem tab, int last)
+	{
+		Assert.True(tab.SimulateClick());
+		for (int i = 0; i < 10 && map.m_RightWorldBtn.gameObject.activeSelf; i++) { map.m_RightWorldBtn.SimulateClick(); Harness.RunUntil(() => false, 1); }
+		Assert.Equal((false, "World " + last), (map.m_RightWorldBtn.gameObject.activeSelf, map.m_TitleNameText.text));
 	}
 
 	// Job 37: a cleared world's stage is swept from its info screen: x1 spends one clear ticket and

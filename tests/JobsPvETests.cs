@@ -59,6 +59,11 @@ public class JobsPvETests
 		var rows = ui.GetComponentsInChildren<CaptureGuildRnkListItem>(true);
 		Assert.Equal(2, rows.Length);
 		Assert.All(rows, r => Assert.Equal(("1", "Holders", "1"), (r.m_RankText.text, r.m_GuildNameText.text, r.m_EnterCountText.text)));
+		// Out to the map: the capture tab's right arrow leads through its worlds to world 10.
+		ui.m_OutBtn.SimulateClick();
+		Settle();
+		var map = Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase());
+		JobsBattleTests.ToLastWorld(map, map.m_CaptureStageBtn, 33408);
 	}
 
 	/// <summary>
