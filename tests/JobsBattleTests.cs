@@ -15,7 +15,11 @@ public class JobsBattleTests
 		Harness.ToLobby();
 		long wtBell = UserMain.instance.playerPoint(MoneyType.WtBell), gold = UserMain.instance.playerPoint(MoneyType.Gold);
 		int mtr = Harness.Record.PmtMtr[1] + Harness.Record.PmtMtr[2];
-		StartFrom(FirstStageInfo());
+		var info = FirstStageInfo();
+		// Its info lists the items of its row's item columns; its drop list names gold alone.
+		Assert.Equal(4, info.m_aGetItemList.Count(i => i.tableID != 0));
+		Assert.All(info.m_aGetItemList, i => Assert.NotEqual(0, i.tableID));
+		StartFrom(info);
 
 		Assert.True(Harness.RunUntil(() => BattleManager.instance.battleState == BattleState.Battle && UnitManager.instance.monUnitList.Count > 0, 600));
 		Assert.Equal(wtBell - TableDataManager.instance.get_StageTableData(65).needPoint, UserMain.instance.playerPoint(MoneyType.WtBell));
@@ -341,6 +345,8 @@ public class JobsBattleTests
 		Harness.ToLobby();
 		// x10 sweeps from VIP 1 (purchases worth 100 VIP points): test input on the record, read at login.
 		Harness.Record.VIPLv = 1;
+		// Stamina for the fights to stage 67, a sweep and two more runs.
+		Harness.Record.WtBell = 36;
 		Harness.Restart();
 		int pieces = Harness.Record.Units[1].SoStn;
 		// The world's boss stage stays open once cleared (a cleared normal stage's icon does not):
@@ -395,9 +401,13 @@ public class JobsBattleTests
 		result = Assert.IsType<Result_Sweep>(UIManager.instance.NowUiBase());
 		Assert.True(Harness.RunUntil(() => result.m_OkBtn.gameObject.activeSelf, 600));
 		Assert.Equal(runs, Object.FindObjectsOfType<SweepListItem>().Length);
+		// The totals show each item once, for all the runs.
+		var totals = Object.FindObjectOfType<SweepTotalListItem>().GetComponentsInChildren<Item_IconObj>(true);
+		Assert.Equal(totals.Length, totals.Select(i => (i.type, i.tableID)).Distinct().Count());
+		Assert.Contains(totals, i => i.type == MoneyType.SoStn && i.tableID == 1);
 		// Every clear and run gives the stage's stamina times 10 exp: 60 * (3 + 1 + runs) levels the
 		// player up by the exp table's team column (level 2 ends at 250, level 3 at 450).
-		Assert.Equal((1, 3, 3), (runs, Harness.Record.Level, UserMain.instance.playerLv));
+		Assert.Equal((2, 3, 3), (runs, Harness.Record.Level, UserMain.instance.playerLv));
 	}
 
 	// Job 38: a help request is posted from a stage's info screen (its Yes on the price popup), the

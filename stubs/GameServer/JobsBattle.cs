@@ -244,7 +244,7 @@ namespace GameServer
 		/// ticket (26: drawn, one in two); each of its non-empty item columns, unit materials (10),
 		/// equipment materials (11), soul stones (12, held or not) and other items (13), gives one
 		/// drawn from it. The run's row gets each drop (DrGo, ClrTk, {index: count}); the answer each
-		/// new total. Returns the gold.
+		/// item's new total once. Returns the gold.
 		/// </summary>
 		int stageDrops(Player p, List<object> row, int stars, Dictionary<string, object> run, Dictionary<string, object> r)
 		{
@@ -273,6 +273,8 @@ namespace GameServer
 				string key = kind == 28 ? "SoStn" : kind == 29 ? "PmtMtrLst" : kind == 30 ? "UpMtrLst" : "EtcItLst";
 				run[key] = new Dictionary<string, object> { { idx.ToString(), 1 } };
 				if (!r.ContainsKey(key)) r[key] = new List<object>();
+				// One entry an item: a sweep's later run replaces its total.
+				((List<object>)r[key]).RemoveAll(e => Convert.ToInt32(((List<object>)e)[0]) == idx);
 				((List<object>)r[key]).Add(new List<object> { idx, total });
 			}
 			return gold;
