@@ -209,19 +209,21 @@ public class UIManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// After a battle: the saved screens open again in their order, under anything else already open
-	/// (an open screen of a saved kind is taken as that one, as open_UI takes any open screen, not
-	/// built twice), each brought in (its first bring-in sets it up) before Load_UI restores what it
+	/// After a battle: the saved screens open again in their order, under anything already open (a
+	/// result's next screen, kept in front and not built twice; an open lobby, the bottom screen, is
+	/// the saved one), each brought in (its first bring-in sets it up) before Load_UI restores what it
 	/// saved, and the front one is brought in. Main calls it on return to the lobby.
 	/// </summary>
 	public void Load_SaveUI()
 	{
 		if (GameData.UISaveQueue.Count == 0)
 			return;
-		List<UIBase> opened = m_UIList.FindAll(ui => !GameData.UISaveQueue.ContainsKey(ui.uiInfoType));
+		List<UIBase> opened = m_UIList.FindAll(ui => ui.uiInfoType != UI_InfoType.Lobby_Menu);
 		m_UIList.RemoveAll(opened.Contains);
 		foreach (KeyValuePair<UI_InfoType, UISaveForm> pair in GameData.UISaveQueue)
 		{
+			if (opened.Exists(ui => ui.uiInfoType == pair.Key))
+				continue;
 			UIBase ui = open_UI(UI_Type.MenuUI, pair.Key, pair.Value.UIObject);
 			ui.m_SaveFormData = pair.Value;
 			ui.BringIn();
