@@ -318,7 +318,7 @@ public class JobsBattleTests
 		foreach (int stg in new[] { 65, 66, 67, 4161 }) Harness.Record.StageStars[stg] = 3;
 		(Harness.Record.StgIdx, Harness.Record.Level) = (67, 15);
 		Harness.Restart(true);
-		Assert.DoesNotContain("[Exception]", Harness.Logged(() =>
+		string log = Harness.Logged(() =>
 		{
 			((LobbyUI3)UIManager.instance.NowUiBase()).m_StoryBtn.SimulateClick();
 			Harness.RunUntil(() => false, 3);
@@ -326,7 +326,10 @@ public class JobsBattleTests
 			// Each tab's last world (normal and elite 10, tribe 5) by its title, the world row's name.
 			foreach (var (tab, last) in new[] { (map.m_NormalStageBtn, 640), (map.m_EliteStageBtn, 4736), (map.m_TribeBtn, 53568) })
 				ToLastWorld(map, tab, last);
-		}));
+		});
+		Assert.DoesNotContain("[Exception]", log);
+		// Elite and tribe world 2 each put a stage of their own in normal boss 131's slot.
+		Assert.DoesNotContain("Over StageCount", log);
 	}
 
 	/// <summary>Taps a world map tab, then its right arrow until it hides, at the tab's last world.</summary>
