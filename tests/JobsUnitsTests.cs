@@ -732,4 +732,43 @@ public class JobsUnitsTests
 		Assert.Equal((false, true), (SkillIcon(rows[0], TeamSkillPosType.Top).bSkillOn, SkillIcon(rows[0], TeamSkillPosType.Bottom).bSkillOn));
 		Assert.Equal(5, UserMain.instance.get_TeamSkillValue(StageEventType.AP));
 	}
+
+	// Job 10: a stage reached from a hero's where-to-get window and lost: the failed result's unit
+	// link opens the unit list in front of the screens brought back, one of each.
+	[Fact]
+	public void LostStageFromWhereToGetLinksToTheUnitListInFront()
+	{
+		Harness.ToLobby();
+		// Test input: a player at stage 67 whose hero 3 (level 1), which can evolve, fights alone.
+		var rec = Harness.Record;
+		(rec.StageStars[65], rec.StageStars[66], rec.StgIdx, rec.Level, rec.Units[3].MonLv, rec.Units[3].SoStn) = (3, 3, 66, 10, 1, 1000);
+		Harness.Restart(true);
+		Assert.True(UIManager.instance.BotUiCont.m_aMenu_ListButton[1].SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		Assert.True(Assert.IsType<UI_UnitList>(UIManager.instance.NowUiBase()).Get_UnitList.Find(c => c.m_Data.unitTableID == 1).m_UnitCardObj.SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		Assert.True(Assert.IsType<UI_UnitMain>(UIManager.instance.NowUiBase()).m_Btn_Navigation.SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		Assert.True(Assert.IsType<SoStone_NaviWindow>(UIManager.instance.NowUiBase()).m_aList.First(r => r.m_StageName.text.StartsWith("Stage 67")).m_Btn_StageEnter.SimulateClick());
+		Harness.RunUntil(() => false, 5);
+		Assert.True(Object.FindObjectOfType<WorldObj>().aStageObj[2].m_BossStageBtn.SimulateClick());
+		Assert.True(Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase()).m_StageStart.SimulateClick());
+		Harness.RunUntil(() => false, 3);
+		var party = Assert.IsType<UI_NormalStgEnterSetParty>(UIManager.instance.NowUiBase());
+		foreach (var u in party.m_aUnitList.Where(u => (u.tableID == 3) != party.partyUnitTableList.Contains(u.tableID)).ToList())
+			Assert.True(u.m_UnitIconObj.SimulateClick());
+		Assert.True(party.m_StageStart.SimulateClick());
+		// A party short of heroes is asked about first.
+		Harness.RunUntil(() => false, 2);
+		PopUpManager.instance.getLastPopUp().TouchYesButton();
+		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is Result_Fail, 9000), "" + BattleManager.instance.battleState);
+		Harness.Settle(10);
+		var link = ((Result_Fail)UIManager.instance.NowUiBase()).GetComponentsInChildren<ResultNavigationObj>(true).First(n => n.type == NavitaionGuideType.UnitEvolution);
+		Assert.True(link.m_LinkBtn.SimulateClick());
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu, 300));
+		Harness.RunUntil(() => false, 3);
+		Assert.IsType<UI_UnitList>(UIManager.instance.NowUiBase());
+		Assert.Single(UIManager.instance.GetComponentsInChildren<UI_UnitList>(true));
+		Assert.Single(UIManager.instance.GetComponentsInChildren<WorldMapUI>(true));
+	}
 }
