@@ -540,7 +540,7 @@ public class TableDataManager
 	}
 
 	/// <summary>
-	/// The first boss stage at or after the given stage in the same dungeon, in stage index order;
+	/// The first boss stage after the given stage in the same dungeon, in stage index order;
 	/// the given stage when none follows.
 	/// </summary>
 	public StageData get_NextBossStage( StageData _stage )
@@ -548,7 +548,7 @@ public class TableDataManager
 		StageTableData best = null;
 		foreach( StageTableData t in m_DicStageTable.Values )
 		{
-			if( t.dungeonType != _stage.dungeonType || t.stageIndex < _stage.stageIndex || t.stageType != StageType.Boss )	continue;
+			if( t.dungeonType != _stage.dungeonType || t.stageIndex <= _stage.stageIndex || t.stageType != StageType.Boss )	continue;
 			if( best == null || t.stageIndex < best.stageIndex )	best = t;
 		}
 		return best != null ? best.stageData : _stage;

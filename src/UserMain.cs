@@ -2532,7 +2532,7 @@ StringBuilder SkPoCntStringBuilder = new StringBuilder();
 			newData = TableDataManager.instance.get_NextBossStage(newData);
 			newData = new StageData(DungeonType.Elite, newData.worldNum,newData.stageNum);
 			
-			if(_stageData == newData)
+			if(_stageData.stageIndex == newData.stageIndex)
 			{
 				return null;
 			}
@@ -2549,7 +2549,7 @@ StringBuilder SkPoCntStringBuilder = new StringBuilder();
 			newData = TableDataManager.instance.get_NextBossStage(newData);
 			newData = new StageData(DungeonType.TribeDungeon, newData.worldNum,newData.stageNum);
 			
-			if(_stageData == newData)
+			if(_stageData.stageIndex == newData.stageIndex)
 			{
 				return null;
 			}
@@ -2566,7 +2566,7 @@ StringBuilder SkPoCntStringBuilder = new StringBuilder();
 			newData = TableDataManager.instance.get_NextBossStage(newData);
 			newData = new StageData(DungeonType.CaptureDungeon, newData.worldNum,newData.stageNum);
 			
-			if(_stageData == newData)
+			if(_stageData.stageIndex == newData.stageIndex)
 			{
 				return null;
 			}

@@ -200,7 +200,7 @@ public class JobsBattleTests
 		Assert.True(Harness.RunUntil(() => Object.FindObjectOfType<Result_Gamble>() != null, 3000));
 	}
 
-	// Job 62 on elite stage 4161, fought on a battle map: a tap on a monster deals the tap damage; a
+	// Job 62 on elite stage 4163, fought on a battle map: a tap on a monster deals the tap damage; a
 	// hero pressed and dragged over the ground is sent to where the pointer is let go.
 	[Fact]
 	public void EliteStageMonsterIsTappedAndAHeroDraggedOverTheGround()
@@ -215,11 +215,11 @@ public class JobsBattleTests
 		foreach (var b in Object.FindObjectOfType<WorldObj>().aStageObj.First(o => o != null && o.m_nStageIndex == 65).GetComponentsInChildren<tk2dUIItem>()) b.SimulateClick();
 		Assert.True(Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase()).m_EliteStageBtn.SimulateClick());
 		Harness.RunUntil(() => false, 3);
-		var stage = Object.FindObjectOfType<WorldObj>().aStageObj.First(o => o != null && o.m_nStageIndex == 4161);
+		var stage = Object.FindObjectOfType<WorldObj>().aStageObj.First(o => o != null && o.m_nStageIndex == 4163);
 		Assert.True((stage.m_BossStageObj.activeSelf ? stage.m_BossStageBtn : stage.m_NormalStageBtn).SimulateClick());
 		StartFrom(Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase()));
 		Assert.True(Harness.RunUntil(() => BattleManager.instance.battleState == BattleState.Battle && UnitManager.instance.monUnitList.Count > 0, 600));
-		Assert.Equal(11, TableDataManager.instance.get_StageTableData(4161).mapID);
+		Assert.Equal(11, TableDataManager.instance.get_StageTableData(4163).mapID);
 
 		// Two kills fill the gauge for a tap.
 		ComponentController mon = null;
@@ -279,7 +279,7 @@ public class JobsBattleTests
 		Harness.ToLobby();
 		// Test input, read at the next login: a level-15 player, heroes of its level, who cleared
 		// normal world 1 and elite world 1.
-		foreach (int stg in new[] { 65, 66, 67, 4161 }) Harness.Record.StageStars[stg] = 3;
+		foreach (int stg in new[] { 65, 66, 67, 4163 }) Harness.Record.StageStars[stg] = 3;
 		foreach (var u in Harness.Record.Units.Values) u.MonLv = 15;
 		(Harness.Record.StgIdx, Harness.Record.Level) = (67, 15);
 		Harness.Restart(true);
@@ -307,6 +307,69 @@ public class JobsBattleTests
 		}));
 	}
 
+	// Job 35 past world 1, on the elite, tribe and capture tabs in turn: world 1's stage (in normal
+	// boss 67's place) fought to a clear, the result's Next opens world 2's (boss 131's place); back
+	// on the tab, now on world 2, that stage's icon opens it and it is fought to a clear, after which
+	// Next is hidden (no stage follows). The record keeps each clear's 3 stars, with a clean log.
+	[Fact]
+	public void EliteTribeAndCaptureGoOnToWorld2ByTheResultsNext()
+	{
+		// A server of its own, so that the guild founded here holds no capture world on the shared one.
+		var web = Harness.NewServer();
+		Harness.StartGame();
+		Harness.Launch(web);
+		Harness.SignIn();
+		// Test input, read at the next login: a level-100 guild member, heroes of its level, who
+		// cleared normal worlds 1 and 2, with stamina for six stages.
+		var rec = web.FindPlayer(UserMain.instance.UserID);
+		foreach (int stg in new[] { 65, 66, 67, 129, 130, 131 }) rec.StageStars[stg] = 3;
+		foreach (var u in rec.Units.Values) u.MonLv = 100;
+		(rec.StgIdx, rec.Level, rec.WtBell) = (131, 100, 100);
+		web.FoundGuild(rec, "Holders");
+		Harness.Restart(true, web);
+		Assert.DoesNotContain("[Exception]", Harness.Logged(() =>
+		{
+			((LobbyUI3)UIManager.instance.NowUiBase()).m_StoryBtn.SimulateClick();
+			Harness.RunUntil(() => false, 3);
+			// The tab on the map in front (a result's OK builds the map again).
+			foreach (var (tab, first, next) in new (System.Func<WorldMapUI, tk2dUIItem>, int, int)[] { (m => m.m_EliteStageBtn, 4163, 4227), (m => m.m_TribeBtn, 53315, 53379), (m => m.m_CaptureStageBtn, 32835, 32899) })
+			{
+				Assert.True(tab(Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase())).SimulateClick());
+				Harness.RunUntil(() => false, 3);
+				StartFrom(StageWindow(first));
+				var clear = FightToClear();
+				Assert.True(Harness.RunUntil(() => clear.m_Btn_Next.SimulateClick(), 300));
+				Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is UI_NormalStgEnterInfo && Main.instance.mainState == MainState.Menu, 300));
+				Assert.Equal(next, GameData.SelectStage.stageIndex);
+				Assert.True(((UI_NormalStgEnterInfo)UIManager.instance.NowUiBase()).m_BackBtn.SimulateClick());
+				Harness.RunUntil(() => false, 3);
+				Assert.Equal(new[] { 129, 130, next }, Object.FindObjectOfType<WorldObj>().aStageObj.Where(o => o != null).Select(o => o.m_nStageIndex));
+				StartFrom(StageWindow(next));
+				clear = FightToClear();
+				Assert.Equal((true, false), (clear.m_Btn_Retry.gameObject.activeSelf, clear.m_Btn_Next.gameObject.activeSelf));
+				Assert.True(Harness.RunUntil(() => rec.StartedStage == 0 && clear.m_Btn_Ok.SimulateClick(), 300));
+				Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu && UIManager.instance.NowUiBase() is WorldMapUI, 300));
+				Assert.Equal((3, 3), (rec.StageStars[first], rec.StageStars[next]));
+			}
+		}));
+		Assert.Equal((4227, 4227, 53379, 32899), (rec.EltStgIdx, UserMain.instance.eliteStageIndex, UserMain.instance.tribeStageIndex, UserMain.instance.captureStageIndex));
+	}
+
+	// A stage's icon on the world map → its window (a capture stage's through its guild screen's button).
+	static UI_NormalStgEnterInfo StageWindow(int stg)
+	{
+		Assert.True(Object.FindObjectOfType<WorldObj>().aStageObj.First(o => o != null && o.m_nStageIndex == stg).m_BossStageBtn.SimulateClick());
+		Harness.Settle(5);
+		if (UIManager.instance.NowUiBase() is UI_CaptureStgInfo capture)
+		{
+			Assert.True(capture.m_CmdBtn.SimulateClick());
+			Harness.Settle(5);
+		}
+		var info = Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase());
+		Assert.Equal(stg, GameData.SelectStage.stageIndex);
+		return info;
+	}
+
 	// Job 35: on each world map tab (normal, elite, tribe; capture in the capture test) the right
 	// arrow, tapped through every world it offers, opens each one with a clean log and hides at the
 	// tab's last world.
@@ -315,7 +378,7 @@ public class JobsBattleTests
 	{
 		Harness.ToLobby();
 		// Test input: a player who cleared normal world 1 and elite world 1.
-		foreach (int stg in new[] { 65, 66, 67, 4161 }) Harness.Record.StageStars[stg] = 3;
+		foreach (int stg in new[] { 65, 66, 67, 4163 }) Harness.Record.StageStars[stg] = 3;
 		(Harness.Record.StgIdx, Harness.Record.Level) = (67, 15);
 		Harness.Restart(true);
 		string log = Harness.Logged(() =>
@@ -438,14 +501,14 @@ public class JobsBattleTests
 		Harness.ToLobby();
 		foreach (int stg in new[] { 65, 66, 67 }) Harness.Record.StageStars[stg] = 3;
 		Harness.Record.Level = 15;
-		// Heroes of its level, so that elite 4161 is cleared with all three alive (3 stars).
+		// Heroes of its level, so that elite 4163 is cleared with all three alive (3 stars).
 		foreach (var u in Harness.Record.Units.Values) u.MonLv = 15;
 		Harness.Restart(true);
 		Assert.False(FirstStageInfo().m_RequestBtn.gameObject.activeSelf);
 		Assert.True(UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick());
 		Harness.RunUntil(() => false, 3);
-		var board = PostRequest(4161);
-		Assert.Contains(TableDataManager.instance.get_StageTableData(4161).stageName, board.m_MyRequestAreaName.text);
+		var board = PostRequest(4163);
+		Assert.Contains(TableDataManager.instance.get_StageTableData(4163).stageName, board.m_MyRequestAreaName.text);
 		Assert.Equal(TextData.RequestText[10], board.m_MyRequestState.text);
 		board.m_MyRequestCancel.SimulateClick();
 		Assert.Equal(TextData.RequestText[27], PopUpManager.instance.getLastPopUp().popupData.subtext);
@@ -458,16 +521,16 @@ public class JobsBattleTests
 		var clear = FightToClear();
 		// Job 35: Retry leads back to the elite party screen, the party in its slots, with one of the
 		// stage's entries used; the retried clear uses the second.
-		RetryToParty(clear, UI_InfoType.EliteStageSetPartyEnter, 4161);
+		RetryToParty(clear, UI_InfoType.EliteStageSetPartyEnter, 4163);
 		clear = FightToClear();
-		Assert.True(Harness.RunUntil(() => Harness.Record.StartedStage == 0 && UserMain.instance.get_EliteTribeStageEnterCount(4161) == 2, 300));
-		Assert.Equal(2, Harness.Record.StgEnter[4161]);
+		Assert.True(Harness.RunUntil(() => Harness.Record.StartedStage == 0 && UserMain.instance.get_EliteTribeStageEnterCount(4163) == 2, 300));
+		Assert.Equal(2, Harness.Record.StgEnter[4163]);
 		Assert.True(Harness.RunUntil(() => clear.m_Btn_Ok.SimulateClick(), 300));
 		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu, 300));
 		// The player, having also cleared normal stage 129, starts again (its elite clear kept) and goes to the board.
 		(Harness.Record.StgIdx, Harness.Record.StageStars[129]) = (129, 3);
 		Harness.Restart(true);
-		Assert.Equal(4161, UserMain.instance.eliteStageIndex);
+		Assert.Equal(4163, UserMain.instance.eliteStageIndex);
 		Assert.True(((LobbyUI3)UIManager.instance.NowUiBase()).m_StgRequestBtn.SimulateClick());
 		Harness.RunUntil(() => false, 3);
 		board = Assert.IsType<StgRequestUI>(UIManager.instance.NowUiBase());

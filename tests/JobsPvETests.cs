@@ -17,7 +17,7 @@ public class JobsPvETests
 		foreach (var u in Harness.Record.Units.Values) u.MonLv = 30;
 		Harness.Restart(true);
 		var ui = CaptureStageInfo();
-		Assert.Equal("Stage 32833", ui.m_TitleText.text);
+		Assert.Equal("Stage 32835", ui.m_TitleText.text);
 		Assert.Equal(DefineClass.MAX_CAPTURECNT, GuildManager.instance.dayCaptureCtn);
 		Assert.False(ui.m_ResetPriceObj.activeSelf);
 		Assert.False(ui.m_CaptureGuildObj.activeSelf);
@@ -44,7 +44,7 @@ public class JobsPvETests
 		// With entries again the button opens the stage window, whose party screen starts the fight.
 		ui.m_CmdBtn.SimulateClick();
 		var stage = Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase());
-		Assert.Equal("Stage 32833", stage.m_StageTitle.text);
+		Assert.Equal("Stage 32835", stage.m_StageTitle.text);
 		stage.m_StageStart.SimulateClick();
 		StartStageWithFirstHero(DungeonType.CaptureDungeon);
 
@@ -67,7 +67,7 @@ public class JobsPvETests
 	}
 
 	/// <summary>
-	/// From the lobby: Story, the world map's capture tab, world 1's capture stage (32833).
+	/// From the lobby: Story, the world map's capture tab, world 1's capture stage (32835).
 	/// </summary>
 	static UI_CaptureStgInfo CaptureStageInfo()
 	{
@@ -75,7 +75,7 @@ public class JobsPvETests
 		Settle();
 		Assert.True(Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase()).m_CaptureStageBtn.SimulateClick());
 		Settle();
-		var icon = System.Array.Find(UnityEngine.Object.FindObjectOfType<WorldObj>().aStageObj, o => o != null && o.m_nStageIndex == 32833);
+		var icon = System.Array.Find(UnityEngine.Object.FindObjectOfType<WorldObj>().aStageObj, o => o != null && o.m_nStageIndex == 32835);
 		Assert.True((icon.m_BossStageObj.activeSelf ? icon.m_BossStageBtn : icon.m_NormalStageBtn).SimulateClick());
 		Settle();
 		return Assert.IsType<UI_CaptureStgInfo>(UIManager.instance.NowUiBase());

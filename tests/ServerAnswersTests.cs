@@ -278,7 +278,7 @@ public class ServerAnswersTests
 			record.StgIdx = 67;
 			record.Level = 15;
 			record.PvEDay = DateTime.Today;
-			record.StgEnter[4161] = 3;
+			record.StgEnter[4163] = 3;
 		});
 		Assert.True(lobby.m_StoryBtn.SimulateClick());
 		Frames(3);
@@ -288,21 +288,21 @@ public class ServerAnswersTests
 		Assert.True(map.m_EliteStageBtn.SimulateClick());
 		Frames(3);
 		// The elite map keeps the normal map's places; its stage takes the boss's place.
-		var stage = Array.Find(UnityEngine.Object.FindObjectOfType<WorldObj>().aStageObj, o => o != null && o.m_nStageIndex == 4161);
+		var stage = Array.Find(UnityEngine.Object.FindObjectOfType<WorldObj>().aStageObj, o => o != null && o.m_nStageIndex == 4163);
 		Assert.True((stage.m_BossStageObj.activeSelf ? stage.m_BossStageBtn : stage.m_NormalStageBtn).SimulateClick());
 		var info = Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase());
 		Frames(2);
-		Assert.Equal(3, UserMain.instance.get_EliteTribeStageEnterCount(4161));
+		Assert.Equal(3, UserMain.instance.get_EliteTribeStageEnterCount(4163));
 		Assert.Equal(TextData.FormatText(TextData.StatInfoText[11], 0, DefineClass.MAX_ELITENUM), info.m_LimitEnterText.text);
 
 		long gems = UserMain.instance.playerPoint(MoneyType.GoBell);
 		Assert.True(info.m_StageStart.SimulateClick());
 		PopUpManager.instance.getLastPopUp().TouchYesButton();
-		Assert.True(Until(() => Harness.Record.StgEnterRs.ContainsKey(4161) && Idle()));
+		Assert.True(Until(() => Harness.Record.StgEnterRs.ContainsKey(4163) && Idle()));
 		Frames(2);
 		Assert.Equal(TextData.FormatText(TextData.StatInfoText[11], DefineClass.MAX_ELITENUM, DefineClass.MAX_ELITENUM), info.m_LimitEnterText.text);
-		Assert.Equal(0, Harness.Record.StgEnter[4161]);
-		Assert.Equal(1, UserMain.instance.EliteStgResetCnt(4161));
+		Assert.Equal(0, Harness.Record.StgEnter[4163]);
+		Assert.Equal(1, UserMain.instance.EliteStgResetCnt(4163));
 		Assert.Equal(gems - TableDataManager.instance.get_ShopTableData(ShopType.RsElCnt).get_ResetNum(0), UserMain.instance.playerPoint(MoneyType.GoBell));
 		Assert.Equal(Harness.Record.GoBell, UserMain.instance.playerPoint(MoneyType.GoBell));
 	}
