@@ -345,9 +345,10 @@ public class UIManager : MonoBehaviour
 		}
 		if (m_botUICont != null && m_botUICont.gameObject.activeSelf)
 			m_botUICont.update_ListButton();
-		// the screen left in front shows the change made by the one closed above it
+		// the screen left in front shows the change made by the one closed above it; the material
+		// window's refresh restarts its trail of materials, so it comes back as it was left
 		UIBase ui = NowUiBase();
-		if (ui != null && ui.gameObject.activeSelf)
+		if (ui != null && ui.gameObject.activeSelf && !(ui is Material_InfoWindow))
 			ui.refreshValue();
 	}
 

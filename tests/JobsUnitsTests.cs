@@ -161,7 +161,15 @@ public class JobsUnitsTests
 		Assert.True(mat.m_Sub_Navigation.activeSelf && !mat.m_Sub_Combine.activeSelf);
 		var drop = TableDataManager.instance.get_UpgradeUnitMatTableData(1).dropStageList[0];
 		Assert.StartsWith(TableDataManager.instance.get_StageTableData(drop.stageIndex).stageName, mat.m_aNavigationListItem[0].m_StageName.text);
-		Assert.True(mat.m_Btn_Back.SimulateClick());
+		// Its row opens the world map; the top bar's back brings the window back as it was left.
+		Assert.True(mat.m_aNavigationListItem[0].m_Btn_StageEnter.SimulateClick());
+		Harness.RunUntil(() => false, 5);
+		Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase());
+		Assert.True(UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		Assert.Same(mat, UIManager.instance.NowUiBase());
+		Assert.True(mat.m_Sub_Navigation.activeSelf);
+		Assert.DoesNotContain("[Exception]", Harness.Logged(() => Assert.True(mat.m_Btn_Back.SimulateClick())));
 		Assert.True(mat.m_Sub_Combine.activeSelf);
 		Assert.True(mat.m_Btn_Combine.SimulateClick());
 		Assert.True(Until(() => UserMain.instance.get_UpgradeUnitMatCount(5) == 1));
