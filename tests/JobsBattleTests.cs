@@ -352,7 +352,9 @@ public class JobsBattleTests
 				Assert.Equal((3, 3), (rec.StageStars[first], rec.StageStars[next]));
 			}
 		}));
-		Assert.Equal((4227, 4227, 53379, 32899), (rec.EltStgIdx, UserMain.instance.eliteStageIndex, UserMain.instance.tribeStageIndex, UserMain.instance.captureStageIndex));
+		// The progress is the record's: a restart keeps it.
+		Harness.Restart(true, web);
+		Assert.Equal((4227, 53379, 32899), (UserMain.instance.eliteStageIndex, UserMain.instance.tribeStageIndex, UserMain.instance.captureStageIndex));
 	}
 
 	// A stage's icon on the world map → its window (a capture stage's through its guild screen's button).

@@ -11,7 +11,9 @@ namespace GameServer
 		// The last normal stage cleared (UserInfo StgIdx; 0 before the first clear).
 		public int StgIdx;
 		// The last elite stage cleared (UserInfo EltStgIdx): the highest elite stage with stars.
-		public int EltStgIdx => StageStars.Keys.Where(s => s >> 12 == WebServer.PvEElite).DefaultIfEmpty().Max();
+		public int EltStgIdx => LastStage(WebServer.PvEElite);
+		// The last stage cleared of a dungeon type (UserInfo EltStgIdx, TribStgIdx, OcptStgIdx): the highest with stars.
+		public int LastStage(int type) => StageStars.Keys.Where(s => s >> 12 == type).DefaultIfEmpty().Max();
 		public int StartedStage;
 		public List<int> StageParty = new List<int>();
 		public int ClrTk = 10;
