@@ -346,10 +346,16 @@ public class UIManager : MonoBehaviour
 		if (m_botUICont != null && m_botUICont.gameObject.activeSelf)
 			m_botUICont.update_ListButton();
 		// the screen left in front shows the change made by the one closed above it; the material
-		// window's refresh restarts its trail of materials, so it comes back as it was left
+		// window's refresh restarts its trail of materials, so an open trail is saved before and
+		// replayed after: the window comes back as it was left, its counts new
 		UIBase ui = NowUiBase();
-		if (ui != null && ui.gameObject.activeSelf && !(ui is Material_InfoWindow))
-			ui.refreshValue();
+		if (ui == null || !ui.gameObject.activeSelf)
+			return;
+		Material_InfoWindow mat = ui as Material_InfoWindow;
+		bool trail = mat != null && mat.m_aListItem.Count > 0;
+		if (trail) { ui.Save_UI(); GameData.UISaveQueue.Remove(ui.uiInfoType); }
+		ui.refreshValue();
+		if (trail) ui.Load_UI();
 	}
 
 	public void updatePlayerInfo(TopUIControl.UpdateUserInfo _type = TopUIControl.UpdateUserInfo.All)
