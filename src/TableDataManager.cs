@@ -367,6 +367,8 @@ public class TableDataManager
 		for( int s = 0; s < stageKeys.Count; ++s )
 		{
 			StageTableData stage = m_DicStageTable[ stageKeys[s] ];
+			// Only the stages a drop row can name (Navigation_Obj.set_StageData).
+			if( stage.dungeonType != DungeonType.Normal && stage.dungeonType != DungeonType.Elite && stage.dungeonType != DungeonType.CaptureDungeon )	continue;
 			int[] a = stage.aUpgradeUnitMat;
 			for( int i = 0; i < a.Length; ++i )
 			{

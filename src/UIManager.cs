@@ -174,8 +174,13 @@ public class UIManager : MonoBehaviour
 		ReleaseAlchemyOptionInfo();
 	}
 
+	/// <summary>
+	/// Back: closes the front screen and brings in the one under it. The lobby stays.
+	/// </summary>
 	public void TouchBackUIBtn()
 	{
+		if (NowUiBase() != null && NowUiBase().uiInfoType == UI_InfoType.Lobby_Menu)
+			return;
 		release_UI();
 		BringIn_UI();
 		refreshMenuControl();

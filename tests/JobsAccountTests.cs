@@ -322,6 +322,14 @@ public class JobsAccountTests
 		Assert.True(top.gameObject.activeSelf);
 		Assert.Equal(Harness.Record.GoBell.ToString(), top.m_GoBell.text);
 		Assert.Equal(Harness.Record.Gold.ToString(), top.m_Gold.text);
+		// Its back button leaves the lobby in front, and the lobby's Story gate still opens the map.
+		var lobby = Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
+		Assert.DoesNotContain("[Exception]", Harness.Logged(() => Assert.True(top.m_menuBackBtn.SimulateClick())));
+		Harness.RunUntil(() => false, 2);
+		Assert.Same(lobby, UIManager.instance.NowUiBase());
+		Assert.True(lobby.m_StoryBtn.SimulateClick());
+		Harness.RunUntil(() => false, 5);
+		Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase());
 	}
 
 	[Fact]

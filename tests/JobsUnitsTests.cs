@@ -77,6 +77,14 @@ public class JobsUnitsTests
 		var main = Assert.IsType<UI_UnitMain>(UIManager.instance.NowUiBase());
 		Assert.True(main.m_aBtn_Tab[3].SimulateClick());
 		Assert.Equal(new[] { "Unit 2,Unit 1,Unit 3", "Unit 2,Unit 1" }, main.GetComponentInChildren<UI_UnitCombieData>().m_ListTrans.GetComponentsInChildren<UnitCombieListItem>().Where(r => r.gameObject.activeSelf).Select(r => r.m_unitText.text));
+		// Job 10: its where-to-get window names each stage row after the shop rows.
+		Assert.True(main.m_Btn_Navigation.SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		var stageRows = Assert.IsType<SoStone_NaviWindow>(UIManager.instance.NowUiBase()).m_aList.Skip(TableDataManager.instance.get_UnitTable(2).sellShopList.Count).ToList();
+		Assert.NotEmpty(stageRows);
+		Assert.All(stageRows, r => Assert.StartsWith("Stage ", r.m_StageName.text));
+		Assert.True(UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick());
+		Harness.RunUntil(() => false, 2);
 		Assert.True(UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick());
 		Harness.RunUntil(() => false, 2);
 		// Hero 26's screen shows its base skin's name, its skill tab its four skills, its combos tab
@@ -259,6 +267,18 @@ public class JobsUnitsTests
 		Assert.True(win.m_Btn_MainSubMenu.SimulateClick());
 		Assert.Equal("1000", win.m_ComPrice.text);
 		Assert.Equal(new[] { (2, "10/2"), (3, "2/1") }, win.m_aCombineListItem.Select(i => (i.EquipMatData.tableID, win.m_aUnderItem[i.m_nListIdx].text)));
+		// Job 18: each material's icon shows the stages that drop it, each row named; Back returns to
+		// the recipe.
+		for (int i = 0; i < 2; i++)
+		{
+			Harness.RunUntil(() => false, 2);
+			Assert.DoesNotContain("[Exception]", Harness.Logged(() => Assert.True(win.m_aCombineListItem[i].m_Collider.SimulateClick())));
+			Assert.True(win.m_Sub_Navigation.activeSelf);
+			Assert.NotEmpty(win.m_aNavigationListItem);
+			Assert.All(win.m_aNavigationListItem, r => Assert.StartsWith("Stage ", r.m_StageName.text));
+			Assert.True(win.m_Btn_Back.SimulateClick());
+			Assert.True(win.m_Sub_Combine.activeSelf);
+		}
 		Assert.True(win.m_Btn_Combine.SimulateClick());
 		Assert.True(Until(() => PopUpManager.instance.getLastPopUp() is UpgradeSuccessPopControl));
 		var pop = (UpgradeSuccessPopControl)PopUpManager.instance.getLastPopUp();
