@@ -80,7 +80,7 @@ public class UIManager : MonoBehaviour
 	/// </summary>
 	public void addBotUIMenu(UI_InfoType _type)
 	{
-		while (m_UIList.Count > 0 && NowUiBase() != null && NowUiBase().uiInfoType != UI_InfoType.Lobby_Menu)
+		while (m_UIList.Count > 0 && NowUiBase() != null && !(NowUiBase() is LobbyUI3))
 			release_UI();
 		Dismiss_UI();
 		addUIMenu(_type);
@@ -179,7 +179,7 @@ public class UIManager : MonoBehaviour
 	/// </summary>
 	public void TouchBackUIBtn()
 	{
-		if (NowUiBase() != null && NowUiBase().uiInfoType == UI_InfoType.Lobby_Menu)
+		if (NowUiBase() is LobbyUI3)
 			return;
 		release_UI();
 		BringIn_UI();
@@ -195,7 +195,7 @@ public class UIManager : MonoBehaviour
 		if (PopUpManager.instance.TouchDeviceBackBtn())
 			return;
 		UIBase ui = NowUiBase();
-		if (ui == null || ui.uiInfoType == UI_InfoType.Lobby_Menu)
+		if (ui == null || ui is LobbyUI3)
 			return;
 		ui.DeviceBackBtn();
 		if (ui.Check_BackKeyEvent())
@@ -223,7 +223,7 @@ public class UIManager : MonoBehaviour
 	{
 		if (GameData.UISaveQueue.Count == 0)
 			return;
-		List<UIBase> opened = m_UIList.FindAll(ui => ui.uiInfoType != UI_InfoType.Lobby_Menu);
+		List<UIBase> opened = m_UIList.FindAll(ui => !(ui is LobbyUI3));
 		m_UIList.RemoveAll(opened.Contains);
 		foreach (KeyValuePair<UI_InfoType, UISaveForm> pair in GameData.UISaveQueue)
 		{

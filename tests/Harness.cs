@@ -77,19 +77,20 @@ public static class Harness
 
 	/// <summary>
 	/// The start as a player plays it: guest sign-in, confirm, Start on the server panel, then the
-	/// login chain up to the lobby.
+	/// login chain up to the lobby (its day's offers kept open with keepOffers).
 	/// </summary>
-	public static void ToLobby()
+	public static void ToLobby(bool keepOffers = false)
 	{
 		StartGame();
-		SignIn();
+		SignIn(keepOffers);
 	}
 
 	/// <summary>
 	/// The title's taps: guest sign-in (confirmed) where the device has none saved, Start on the
-	/// server panel, then the login chain up to the lobby once its map has loaded.
+	/// server panel, then the login chain up to the lobby once its map has loaded; unless keepOffers,
+	/// the player then closes the day's offers that the lobby opens by itself.
 	/// </summary>
-	public static void SignIn()
+	public static void SignIn(bool keepOffers = false)
 	{
 		Xunit.Assert.True(RunUntil(() => TitleManager.instance != null && (TitleManager.instance.state == TITLESTATE.PlatformLogin || TitleManager.instance.state == TITLESTATE.GameLoginWait), 600));
 		RunUntil(() => false, 5);
@@ -104,6 +105,28 @@ public static class Harness
 		Xunit.Assert.True(RunUntil(() => Main.instance.mainState == MainState.Menu), "state " + TitleManager.instance?.state + " " + Main.instance.mainState);
 		// The lobby's map loads behind the loading view; then the lobby is the player's.
 		Xunit.Assert.True(RunUntil(() => CastleManager.instance.isMapInfo() && !UIManager.instance.GetLoadingUIActive(), 600));
+		if (!keepOffers) CloseDaysOffers();
+	}
+
+	/// <summary>
+	/// The day's offers closed as a player does: the 7-step challenge by its back button, then the
+	/// login calendar (its tile claimed as it opens) by its reward's close and its out button.
+	/// </summary>
+	public static void CloseDaysOffers()
+	{
+		if (UIManager.instance.NowUiBase() is UI_Challenge7EventRH challenge)
+		{
+			challenge.m_BackBtn.SimulateClick();
+			RunUntil(() => false, 5);
+		}
+		if (PopUpManager.instance.getLastPopUp() is DailyEvent calendar)
+		{
+			Settle(5);
+			UnityEngine.Object.FindObjectOfType<LoginMissionGetItemInfo>()?.CloseBtnObj.SimulateClick();
+			Settle(5);
+			calendar.m_OutBtn.SimulateClick();
+			RunUntil(() => false, 5);
+		}
 	}
 
 	/// <summary>
@@ -111,10 +134,10 @@ public static class Harness
 	/// by itself, Start, and the login reads the server's record (web, else the shared one) as it
 	/// is now; with closeOffers the lobby's first-entry offers are closed.
 	/// </summary>
-	public static void Restart(bool closeOffers = false, GameServer.WebServer web = null)
+	public static void Restart(bool closeOffers = false, GameServer.WebServer web = null, bool keepOffers = false)
 	{
 		Launch(web ?? s_web);
-		SignIn();
+		SignIn(keepOffers);
 		Settle(5);
 		if (closeOffers) BackToLobby();
 	}

@@ -330,6 +330,27 @@ public class JobsAccountTests
 		Assert.True(lobby.m_StoryBtn.SimulateClick());
 		Harness.RunUntil(() => false, 5);
 		Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase());
+		Harness.BackToLobby();
+
+		// Over the profile's nickname window, back closes the window and leaves the profile in front.
+		top.m_UserInfoBtn.SimulateClick();
+		var info = Assert.IsType<User_InfoWindow>(UIManager.instance.NowUiBase());
+		info.m_NickBtn.SimulateClick();
+		var nick = Assert.IsType<ChangeNickName_Window>(UIManager.instance.NowUiBase());
+		top.m_menuBackBtn.SimulateClick();
+		Harness.RunUntil(() => false, 2);
+		Assert.Same(info, UIManager.instance.NowUiBase());
+		Assert.True(nick == null);
+		// A bottom-bar menu opened over the window closes it and the profile: back shows the lobby.
+		info.m_NickBtn.SimulateClick();
+		Assert.IsType<ChangeNickName_Window>(UIManager.instance.NowUiBase());
+		UIManager.instance.BotUiCont.m_aMenu_ListButton[1].SimulateClick();
+		Harness.RunUntil(() => false, 2);
+		Assert.IsType<UI_UnitList>(UIManager.instance.NowUiBase());
+		top.m_menuBackBtn.SimulateClick();
+		Harness.RunUntil(() => false, 2);
+		Assert.Same(lobby, UIManager.instance.NowUiBase());
+		Assert.True(info == null);
 	}
 
 	[Fact]
@@ -393,18 +414,18 @@ public class JobsAccountTests
 	[Fact]
 	public void LobbyShowsTheLoginCalendarOnceWithItsBadge()
 	{
-		Harness.ToLobby();
-		// Today's login tile is due (index = 6 << 13 | main << 7 | day; main 2 in even months, 3 in odd).
+		// The day's first sign-in gives the calendar's open row, day 1 of this month's set, its count
+		// (index = 6 << 13 | main << 7 | day; main 2 in even months, 3 in odd).
+		Harness.ToLobby(keepOffers: true);
 		int day1 = (6 << 13) | ((TimeManager.instance.Now.Month % 2 == 0 ? 2 : 3) << 7) | 1;
-		Harness.Record.MsnCnt[day1] = 1;
-		Harness.Restart();
-		var lobby = (LobbyUI3)UIManager.instance.NowUiBase();
-		Assert.NotNull(MissionManager.instance.getLoginDayMissionData());
+		var lobby = UnityEngine.Object.FindObjectOfType<LobbyUI3>();
+		Assert.Equal(day1, MissionManager.instance.getLoginDayMissionData().idx);
 		Assert.True(lobby.m_DailyEventAlarm.activeSelf);
 		Assert.False(UIManager.instance.BotUiCont.m_AlarmIcons[1].activeSelf);
 
-		// A player past the onboarding (the heroes chosen, the first stage cleared) gets it on entering
-		// the lobby; opening it claims today's tile.
+		// The 7-step challenge opens first. Once it is closed, the lobby opens the calendar, and
+		// opening it claims today's tile.
+		Assert.IsType<UI_Challenge7EventRH>(UIManager.instance.NowUiBase()).m_BackBtn.SimulateClick();
 		Assert.True(Replied(() => PopUpManager.instance.getLastPopUp() is DailyEvent));
 		var calendar = (DailyEvent)PopUpManager.instance.getLastPopUp();
 		Assert.True(Replied(() => Harness.Record.MsnDone.Contains(day1)));
@@ -419,6 +440,19 @@ public class JobsAccountTests
 		Frames(30);
 		Assert.Null(PopUpManager.instance.getLastPopUp());
 		Assert.True(GameData.OpenDailyEvent);
+
+		// The lobby's calendar button opens it whole, a tile a day of the month with today's checked;
+		// it claims nothing more, and its out button closes it.
+		string log = Harness.Logged(() => { lobby.m_DailyEventBtn.SimulateClick(); Frames(30); });
+		Assert.DoesNotContain("[Exception]", log);
+		calendar = Assert.IsType<DailyEvent>(PopUpManager.instance.getLastPopUp());
+		var tiles = calendar.GetComponentsInChildren<DailyEventListItem>();
+		Assert.Equal(DateTime.DaysInMonth(TimeManager.instance.Now.Year, TimeManager.instance.Now.Month), tiles.Length);
+		Assert.True(Array.Find(tiles, t => t.missionData.subCategory == 1).m_CheckMark.activeSelf);
+		Assert.Single(Harness.Record.MsnDone, i => i >> 13 == 6);
+		Assert.True(calendar.m_OutBtn.SimulateClick());
+		Frames(30);
+		Assert.Null(PopUpManager.instance.getLastPopUp());
 	}
 
 	[Fact]
@@ -555,10 +589,11 @@ public class JobsAccountTests
 		Assert.Equal(string.Format(TextData.PopUpText[92], new StageData(69).stageNum), PopUpManager.instance.getLastPopUp().popupData.subtext);
 		PopUpManager.instance.getLastPopUp().TouchYesButton();
 
-		// The tap-skill point link jumps: the guide and the map close and the tap skill screen opens.
-		Array.Find(rows, r => r.type == NavitaionGuideType.HaveTapSkPoint).m_LinkBtn.SimulateClick();
-		var tap = Assert.IsType<UI_TapMain>(UIManager.instance.NowUiBase());
-		Assert.Equal(3, tap.GetComponentsInChildren<TapSkillListItem>(true).Length);
+		// The clear made daily mission 129 claimable: its link jumps, the guide and the map close and the mission list opens.
+		Array.Find(rows, r => r.type == NavitaionGuideType.GetMissionReward).m_LinkBtn.SimulateClick();
+		var missions = Assert.IsType<MissionMainUI>(UIManager.instance.NowUiBase());
+		Frames(2);
+		Assert.True(missions.listItems.Find(i => i.missionData.idx == 129).completeObj.activeSelf);
 		Assert.True(GameData.WorldMapGuideUIOn);
 		Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<WorldMapUI>(), m => m.gameObject.activeInHierarchy);
 	}

@@ -178,13 +178,14 @@ public class JobsShopsTests
 	public void ExchangeGemsForGoldKeepsALogAndForStaminaUpToTheVipLimit()
 	{
 		Lobby();
+		long held = Harness.Record.Gold;
 		UIManager.instance.TopUiCont.m_Btn_Gold.SimulateClick();
 		var gold = Assert.IsType<ChargePopUp>(PopUpManager.instance.getLastPopUp());
 		gold.m_TradeBtn.SimulateClick();
 		Assert.True(Harness.RunUntil(() => UserMain.instance.GoldGooseCount == 1 && Idle(), 300));
-		Assert.Equal(10000 + 50000 + 1000, UserMain.instance.playerPoint(MoneyType.Gold));
+		Assert.Equal(held + 50000 + 1000, UserMain.instance.playerPoint(MoneyType.Gold));
 		Assert.Equal(290, UserMain.instance.playerPoint(MoneyType.GoBell));
-		Assert.Equal(61000, Harness.Record.Gold);
+		Assert.Equal(held + 51000, Harness.Record.Gold);
 		Assert.Equal("56000", gold.m_Goods.text);
 		gold.m_OutBtn.SimulateClick();
 		// A new exchange popup reads the saved log back.
@@ -246,9 +247,20 @@ public class JobsShopsTests
 	public void MissionListClaimsAClearedDailyMissionAndItsGoShortcutChecksTheTarget()
 	{
 		Lobby();
-		Harness.Record.MsnCnt[129] = 1;
-		Harness.Record.MsnCnt[130] = 1;
-		Harness.Restart();
+		// A won normal stage (65) counts for the daily mission of normal stages (129, code 1) only; the
+		// clear's reply carries the count.
+		JobsBattleTests.StartFrom(JobsBattleTests.FirstStageInfo());
+		var clear = JobsBattleTests.FightToClear();
+		Assert.True(Harness.RunUntil(() => Harness.Record.MsnCnt.ContainsKey(129) && Idle(), 300));
+		Assert.Equal(1, Harness.Record.MsnCnt[129]);
+		Assert.False(Harness.Record.MsnCnt.ContainsKey(130));
+		Assert.Equal(1, MissionManager.instance.getDialyMissionData(MissionType.Daily, 129).Count);
+		Assert.True(Harness.RunUntil(() => clear.m_Btn_Ok.SimulateClick(), 300));
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu, 100));
+		Frames(3);
+		Harness.BackToLobby();
+		// The lobby's to-do panel shows it done.
+		Assert.Equal("1/1", UnityEngine.Object.FindObjectOfType<UILobbyToDoList>().TxtMissionProcess.text.Replace(" ", ""));
 		// The bottom menu's mission button.
 		UIManager.instance.BotUiCont.m_aMenu_ListButton[2].SimulateClick();
 		var ui = Assert.IsType<MissionMainUI>(UIManager.instance.NowUiBase());
@@ -274,17 +286,35 @@ public class JobsShopsTests
 		Assert.Equal(pops + 1, PopUpManager.instance.get_PopNum());
 		Assert.Equal(PopUpUI.TimePop, PopUpManager.instance.getLastPopUp().popupID);
 		Assert.IsType<MissionMainUI>(UIManager.instance.NowUiBase());
+
+		// Daily missions start again the next day (the server's clock a day on): 129 is listed at 0/1.
+		Harness.s_web.ClockAhead = TimeSpan.FromDays(1);
+		try
+		{
+			Harness.Restart(true);
+			UIManager.instance.BotUiCont.m_aMenu_ListButton[2].SimulateClick();
+			ui = Assert.IsType<MissionMainUI>(UIManager.instance.NowUiBase());
+			Frames(2);
+			Assert.Equal("0/1", ui.listItems.Find(i => i.missionData.idx == 129).missionProcessText.text.Replace(" ", ""));
+		}
+		finally { Harness.s_web.ClockAhead = TimeSpan.Zero; }
 	}
 
 	[Fact]
 	public void StarRewardIsClaimedOnceTheWorldHasTheStars()
 	{
 		Lobby();
-		Harness.Record.AchiStars[1] = 4;
-		Harness.Restart();
-		Assert.Equal(4, UserMain.instance.get_ClearWorldStarAchieveCount(DungeonType.Normal, 1));
+		// Stage 65 won with three stars gives world 1 three stars: on the record, and on the client by
+		// the clear's reply.
+		JobsBattleTests.StartFrom(JobsBattleTests.FirstStageInfo());
+		var clear = JobsBattleTests.FightToClear();
+		Assert.True(Harness.RunUntil(() => Harness.Record.AchiStars.ContainsKey(1) && Idle(), 300));
+		Assert.Equal(3, Harness.Record.AchiStars[1]);
+		Assert.Equal(3, UserMain.instance.get_ClearWorldStarAchieveCount(DungeonType.Normal, 1));
+		Assert.True(Harness.RunUntil(() => clear.m_Btn_Ok.SimulateClick(), 300));
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu, 100));
+		Frames(3);
 		// The world map's star button.
-		Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase()).m_StoryBtn.SimulateClick();
 		Assert.True(Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase()).m_StarAchieveBtn.SimulateClick());
 		var pop = Assert.IsType<ClearStarAchievePopControl>(PopUpManager.instance.getLastPopUp());
 		Frames(2);
@@ -308,29 +338,44 @@ public class JobsShopsTests
 	[Fact]
 	public void LoginCalendarClaimsTodaysTileOnOpeningAndOnlyOnce()
 	{
-		Lobby();
+		Harness.ToLobby(keepOffers: true);
 		// The month's calendar: even months use main category 2, odd months 3 (index = 6 << 13 | main << 7 | day).
-		int main = TimeManager.instance.Now.Month % 2 == 0 ? 2 : 3;
-		int day1 = (6 << 13) | (main << 7) | 1;
-		Harness.Record.MsnCnt[day1] = 1;
+		int Tile(DateTime month, int day) => (6 << 13) | ((month.Month % 2 == 0 ? 2 : 3) << 7) | day;
+		DateTime today = TimeManager.instance.Now.Date;
 		long gold = Harness.Record.Gold;
-		// The lobby opens it on entering, which claims today's tile.
-		Harness.Restart();
-		var calendar = Assert.IsType<DailyEvent>(PopUpManager.instance.getLastPopUp());
-		Assert.True(Harness.RunUntil(() => Harness.Record.MsnDone.Contains(day1) && MissionManager.instance.getLoginDayMissionData()?.idx == day1 + 1 && Idle(), 300));
+		// The day's first sign-in gave day 1 its count: once the challenge is closed the lobby opens the
+		// calendar, which claims the tile.
+		Assert.IsType<UI_Challenge7EventRH>(UIManager.instance.NowUiBase()).m_BackBtn.SimulateClick();
+		Assert.True(Harness.RunUntil(() => PopUpManager.instance.getLastPopUp() is DailyEvent, 300));
+		var calendar = (DailyEvent)PopUpManager.instance.getLastPopUp();
+		Assert.True(Harness.RunUntil(() => Harness.Record.MsnDone.Contains(Tile(today, 1)) && MissionManager.instance.getLoginDayMissionData()?.idx == Tile(today, 2) && Idle(), 300));
 		Frames(3);
 		Assert.Equal(gold + 1000, UserMain.instance.playerPoint(MoneyType.Gold));
 		Assert.Equal(Harness.Record.Gold, UserMain.instance.playerPoint(MoneyType.Gold));
 		var tiles = calendar.GetComponentsInChildren<DailyEventListItem>();
-		Assert.Equal(3, tiles.Length);
+		Assert.Equal(DateTime.DaysInMonth(today.Year, today.Month), tiles.Length);
 		Assert.True(System.Array.Find(tiles, t => t.missionData.subCategory == 1).m_CheckMark.activeSelf);
 		Assert.False(System.Array.Find(tiles, t => t.missionData.subCategory == 2).m_CheckMark.activeSelf);
 
 		// Closing the reward popup tries the next claim: tomorrow's tile is not claimable today.
 		UnityEngine.Object.FindObjectOfType<LoginMissionGetItemInfo>().CloseBtnObj.SimulateClick();
 		Frames(10);
-		Assert.Single(Harness.Record.MsnDone);
+		Assert.Single(Harness.Record.MsnDone, i => i >> 13 == 6);
 		Assert.Equal(gold + 1000, Harness.Record.Gold);
+
+		// The next day's first sign-in (the server's clock a day on) gives the next row its count, and the
+		// lobby's calendar claims it: day 2, or in a new month day 1 of its set.
+		Harness.s_web.ClockAhead = TimeSpan.FromDays(1);
+		try
+		{
+			Harness.Restart(keepOffers: true);
+			DateTime next = today.AddDays(1);
+			int tile = next.Month == today.Month ? Tile(today, 2) : Tile(next, 1);
+			Assert.IsType<UI_Challenge7EventRH>(UIManager.instance.NowUiBase()).m_BackBtn.SimulateClick();
+			Assert.True(Harness.RunUntil(() => Harness.Record.MsnDone.Contains(tile) && Idle(), 300));
+			Assert.NotNull(UnityEngine.Object.FindObjectOfType<DailyEvent>());
+		}
+		finally { Harness.s_web.ClockAhead = TimeSpan.Zero; }
 	}
 
 	[Fact]
@@ -550,22 +595,19 @@ public class JobsShopsTests
 	[Fact]
 	public void ChallengeStepsAreClaimedInOrderFromTheirDay()
 	{
-		Lobby();
-		// Seven steps, one a day from the join day (index = 9 << 13 | day << 7 | 1); days 1 and 2 are done.
+		Harness.ToLobby(keepOffers: true);
+		Frames(5);
+		// Seven steps, one a day from the join day (index = 9 << 13 | day << 7 | 1); the join day's
+		// sign-in gave day 1 its count.
 		int Step(int day) => (9 << 13) | (day << 7) | 1;
-		Harness.Record.MsnCnt[Step(1)] = 1;
-		Harness.Record.MsnCnt[Step(2)] = 1;
-		Harness.Restart();
 		Assert.Equal(7, MissionManager.instance.get_MissionList(MissionType.Challenge7).Count);
-		// Back in the lobby, the challenge button shows, and past the onboarding the challenge opens
-		// by itself as the lobby is entered.
+		// In the lobby the challenge button shows, and past the onboarding the challenge opens by itself
+		// as the lobby is entered.
 		Assert.True(UnityEngine.Object.FindObjectOfType<LobbyUI3>().m_Challenge7Btn.gameObject.activeSelf);
-		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is UI_Challenge7EventRH, 300));
-		var ui = (UI_Challenge7EventRH)UIManager.instance.NowUiBase();
+		var ui = Assert.IsType<UI_Challenge7EventRH>(UIManager.instance.NowUiBase());
 		Frames(2);
-		// Day 2 is done but opens tomorrow (the team joined today).
 		Assert.Equal(MissionSta.Clear, ui.m_ChallengeList[0].missionData.sta);
-		Assert.Equal(MissionSta.Close, ui.m_ChallengeList[1].missionData.sta);
+		Assert.Equal(MissionSta.Open, ui.m_ChallengeList[1].missionData.sta);
 		Assert.True(ui.m_RewardBtn.gameObject.activeSelf);
 		long gems = UserMain.instance.playerPoint(MoneyType.GoBell);
 
@@ -578,7 +620,27 @@ public class JobsShopsTests
 		Assert.True(ui.m_ChallengeList[0].m_CheckIcon.activeSelf);
 		// Nothing else to claim today: the screen closes.
 		Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
-		Assert.DoesNotContain(Step(2), Harness.Record.MsnDone);
+		Assert.False(Harness.Record.MsnCnt.ContainsKey(Step(2)));
+
+		// The next day's first sign-in (the server's clock a day on) gives day 2 its count: the challenge
+		// opens again and its step is claimed; day 3's waits.
+		Harness.s_web.ClockAhead = TimeSpan.FromDays(1);
+		try
+		{
+			Harness.Restart(keepOffers: true);
+			ui = Assert.IsType<UI_Challenge7EventRH>(UIManager.instance.NowUiBase());
+			Frames(2);
+			// The claimed step is no longer listed.
+			Assert.Equal((Step(2), MissionSta.Clear), (ui.m_ChallengeList[0].missionData.idx, ui.m_ChallengeList[0].missionData.sta));
+			Assert.Equal(MissionSta.Open, ui.m_ChallengeList[1].missionData.sta);
+			ui.m_RewardBtn.SimulateClick();
+			Assert.True(Harness.RunUntil(() => Harness.Record.MsnDone.Contains(Step(2)) && Idle(), 300));
+			Frames(2);
+			Assert.Equal(gems + 10 + 20, Harness.Record.GoBell);
+			Assert.Equal(Harness.Record.GoBell, UserMain.instance.playerPoint(MoneyType.GoBell));
+			Assert.DoesNotContain(Step(3), Harness.Record.MsnDone);
+		}
+		finally { Harness.s_web.ClockAhead = TimeSpan.Zero; }
 	}
 
 	[Fact]

@@ -71,8 +71,9 @@ namespace GameServer
 					r["MonLst"] = mons;
 					if (stars > 0)
 					{
-						recordClear(p, stg, stars);
+						r["AchiLst"] = recordClear(p, stg, stars);
 						pveStageCleared(p, stg);
+						countStage(p, stg, 1, r);
 						// A clear of another player's request stage (Send_ReqStageEnd) fulfils that request.
 						Player o = req.ContainsKey("ReqIdx") ? FindPlayer(num(req, "ReqUserID")) : null;
 						if (o != null && o != p && o.ReqIdx == (int)num(req, "ReqIdx") && o.ReqStg == stg) { o.ReqFlg = 1; o.ReqHelper = p.NickName; }
@@ -106,6 +107,7 @@ namespace GameServer
 					for (int i = 0; i < cnt; i++) pveStageCleared(p, stg);
 					List<object> runs = new List<object>();
 					r = ok();
+					countStage(p, stg, cnt, r);
 					for (int i = 0; i < cnt; i++)
 					{
 						p.Exp += need * 10;
@@ -165,8 +167,7 @@ namespace GameServer
 					// names its helper, with the player's last normal and elite stages cleared.
 					if (p.ReqIdx == 0 || p.ReqFlg != 1) return rc(1);
 					p.ReqIdx = 0;
-					recordClear(p, p.ReqStg, 3);
-					r = ok(); r["UserReqInfos"] = myRequest(p); r["ClrNkNm"] = p.ReqHelper;
+					r = ok(); r["AchiLst"] = recordClear(p, p.ReqStg, 3); r["UserReqInfos"] = myRequest(p); r["ClrNkNm"] = p.ReqHelper;
 					r["StgIdx"] = p.StgIdx; r["EltStgIdx"] = p.EltStgIdx;
 					return r;
 				}
@@ -186,14 +187,20 @@ namespace GameServer
 		static int s_reqIdx;
 
 		/// <summary>
-		/// A clear's record: the stage's best stars, and a normal stage's progress (StgIdx).
+		/// A clear's record: the stage's best stars, and a normal stage's progress (StgIdx). Stars gained go to
+		/// the world's star count (AchiIdx: achievement type * 1000 + world, the type as
+		/// UserMain.get_DungeonTypeToAchieveType names it); the answer is its AchiLst entry.
 		/// </summary>
-		void recordClear(Player p, int stg, int stars)
+		List<object> recordClear(Player p, int stg, int stars)
 		{
-			int old;
+			int old, kind = stg >> 12;
 			p.StageStars.TryGetValue(stg, out old);
 			p.StageStars[stg] = Math.Max(old, stars);
-			if (stg >> 12 == 0) p.StgIdx = Math.Max(p.StgIdx, stg);
+			if (kind == 0) p.StgIdx = Math.Max(p.StgIdx, stg);
+			int achi = Array.IndexOf(new[] { 0, PvEElite, PvECapture, PvECtAtk, PvETribe }, kind), key = achi * 1000 + ((stg & 0xFFF) >> 6);
+			if (achi < 0 || stars <= old) return new List<object>();
+			p.AchiStars[key] = (p.AchiStars.ContainsKey(key) ? p.AchiStars[key] : 0) + stars - old;
+			return new List<object> { achiEntry(p, key) };
 		}
 
 		/// <summary>

@@ -505,7 +505,7 @@ namespace GameServer
 			return r;
 		}
 
-		internal const int PvEDgnMax = 3, PvEElite = 1, PvETribe = 13, PvECapture = 8, PvEEliteMax = 3, PvEEliteReset = 11;
+		internal const int PvEDgnMax = 3, PvEElite = 1, PvEDaily = 2, PvETribe = 13, PvECapture = 8, PvECtAtk = 10, PvEEliteMax = 3, PvEEliteReset = 11;
 
 		/// <summary>
 		/// Adv's entry lists: [stage, count] of today's elite and tribe entries and of their resets.

@@ -29,6 +29,8 @@ namespace GameServer
 		public bool MsnEvDone;
 		public int ShopEvBought, PkgBuys;
 		public DateTime ShopEvDay;
+		// The day the mission periods were last checked, and the player's last sign-in day (the server's clock).
+		public DateTime MsnDay, SignInDay;
 	}
 
 	public partial class WebServer
@@ -75,13 +77,8 @@ namespace GameServer
 				case "GetMsnLst": r = ok(); r["InitMsnLst"] = new Dictionary<string, object> { { "Data", missions(p, (int)num(req, "MsnTp")) } }; return r;
 				case "GetMissionReward": return missionReward((int)num(req, "MsnIdx"), p);
 				case "GetAchiLst":
-				{
-					List<object> lst = new List<object>();
-					foreach (KeyValuePair<int, int> kv in p.AchiStars)
-						lst.Add(new Dictionary<string, object> { { "AchiIdx", kv.Key }, { "RwdAchiIdx", p.AchiRwd.ContainsKey(kv.Key) ? p.AchiRwd[kv.Key] : 0 }, { "ExeCnt", kv.Value } });
-					r = ok(); r["AchiLst"] = lst;
+					r = ok(); r["AchiLst"] = p.AchiStars.Keys.Select(key => achiEntry(p, key)).ToList<object>();
 					return r;
-				}
 				case "GetAchiReward": return achiReward((int)num(req, "AchiIdx"), p);
 				case "GetAllMsnEvLst":
 				{
@@ -525,14 +522,16 @@ namespace GameServer
 		/// </summary>
 		List<object> missions(Player p, int type)
 		{
+			missionPeriods(p);
 			List<object> lst = new List<object>();
 			foreach (object o in (List<object>)table(18)["Rows"])
 			{
 				List<object> row = (List<object>)o;
 				int idx = Convert.ToInt32(row[0]), before = Convert.ToInt32(row[2]);
 				if (type >= 0 && (idx >> 13) != type) continue;
-				// Calendar and challenge missions are listed to the players enrolled in them.
-				if (((idx >> 13) == MsnLogin || (idx >> 13) == MsnChallenge7 || (idx >> 13) == MsnGrow) && !enrolled(p, idx >> 13)) continue;
+				// The calendar lists this month's set; the growth pass's rows are listed to the players enrolled in it.
+				if ((idx >> 13) == MsnLogin && ((idx >> 7) & 0x3F) != (today.Month % 2 == 0 ? LoginEven : LoginOdd)) continue;
+				if ((idx >> 13) == MsnGrow && !enrolled(p, MsnGrow)) continue;
 				if (p.MsnDone.Contains(idx) || (before != 0 && !p.MsnDone.Contains(before))) continue;
 				int cnt = p.MsnCnt.ContainsKey(idx) ? p.MsnCnt[idx] : 0;
 				lst.Add(new List<object> { idx, cnt, cnt >= Convert.ToInt32(row[3]) ? 1 : 0 });
@@ -588,6 +587,63 @@ namespace GameServer
 			return new Dictionary<string, object> { { "ItIdx", 1 }, { "MsnIdx", GrowCategory }, { "UserGwFlg", p.GrowOwned ? 1 : 0 }, { "RwdMsnIdx", p.GrowRwdIdx }, { "ExeCnt", p.Level } };
 		}
 
+		// The server's day; the calendar's sets (main category 2 in even months, 3 in odd ones, as DailyEvent reads them).
+		DateTime today => (DateTime.Now + ClockAhead).Date;
+		const int LoginEven = 2, LoginOdd = 3;
+
+		/// <summary>
+		/// Daily missions (type 0) start again each day, weekly ones (1) each week and monthly ones (2) each month.
+		/// </summary>
+		void missionPeriods(Player p)
+		{
+			DateTime last = p.MsnDay;
+			p.MsnDay = today;
+			bool[] anew = { last != today, raidWeek(last) != raidWeek(today), last.Month != today.Month || last.Year != today.Year };
+			foreach (int idx in p.MsnCnt.Keys.Concat(p.MsnDone).Where(i => (i >> 13) < anew.Length && anew[i >> 13]).ToList())
+			{
+				p.MsnCnt.Remove(idx); p.MsnDone.Remove(idx);
+			}
+		}
+
+		/// <summary>
+		/// The first sign-in of a day: the calendar starts again from day 1 in a new month and its open row gets
+		/// its count; each challenge step whose day has come (from the join day, day 1) gets its count.
+		/// </summary>
+		void signIn(Player p)
+		{
+			if (p.SignInDay == today) return;
+			if (p.SignInDay.Month != today.Month || p.SignInDay.Year != today.Year)
+				foreach (int idx in p.MsnCnt.Keys.Concat(p.MsnDone).Where(i => (i >> 13) == MsnLogin).ToList())
+				{
+					p.MsnCnt.Remove(idx); p.MsnDone.Remove(idx);
+				}
+			p.SignInDay = today;
+			foreach (List<object> m in missions(p, MsnLogin)) p.MsnCnt[I(m[0])] = I(m[1]) + 1;
+			foreach (List<object> m in missions(p, MsnChallenge7))
+				if (((I(m[0]) >> 7) & 0x3F) <= challengeDay(p) && I(m[1]) == 0) p.MsnCnt[I(m[0])] = 1;
+		}
+
+		// The challenge's day: the join day is day 1.
+		int challengeDay(Player p) { return (today - p.JoinTime.Date).Days + 1; }
+
+		/// <summary>
+		/// A won fight or sweep run of a stage counts for every listed mission whose code names the stage's kind
+		/// (1 normal, 2 elite, 3 daily dungeon, as MissionManager.moveTermMissionUI opens them); the reply
+		/// carries the new counts in MsnLst.
+		/// </summary>
+		void countStage(Player p, int stg, int runs, Dictionary<string, object> r)
+		{
+			int kind = stg >> 12, code = kind == 0 ? 1 : kind == PvEElite ? 2 : kind == PvEDaily ? 3 : 0;
+			List<object> lst = new List<object>();
+			foreach (List<object> m in missions(p, -1))
+				if (code != 0 && I(tableRow(18, I(m[0]))[1]) == code)
+				{
+					p.MsnCnt[I(m[0])] = I(m[1]) + runs;
+					lst.Add(new List<object> { m[0], p.MsnCnt[I(m[0])] });
+				}
+			if (lst.Count > 0) r["MsnLst"] = lst;
+		}
+
 		static bool enrolled(Player p, int type)
 		{
 			foreach (int k in p.MsnCnt.Keys) if ((k >> 13) == type) return true;
@@ -596,6 +652,7 @@ namespace GameServer
 
 		object missionReward(int idx, Player p)
 		{
+			missionPeriods(p);
 			List<object> row = tableRow(18, idx);
 			if (row == null || p.MsnDone.Contains(idx)) return rc(2);
 			int cnt = p.MsnCnt.ContainsKey(idx) ? p.MsnCnt[idx] : 0;
@@ -609,7 +666,7 @@ namespace GameServer
 			{
 				// A step opens on its day counted from the join day (day 1), after the steps before it.
 				int day = (idx >> 7) & 0x3F;
-				if (day > (DateTime.Today - p.JoinTime.Date).Days + 1) return rc(3);
+				if (day > challengeDay(p)) return rc(3);
 				foreach (object o in (List<object>)table(18)["Rows"])
 				{
 					int other = Convert.ToInt32(((List<object>)o)[0]);
@@ -637,6 +694,11 @@ namespace GameServer
 		/// A world's star reward (table 20: idx, type, dungeon, world, step, stars, ItTp, ItIdx, ItNum):
 		/// given once the world's stars reach the step's count; its bit (idx & 31) marks it taken.
 		/// </summary>
+		static Dictionary<string, object> achiEntry(Player p, int key)
+		{
+			return new Dictionary<string, object> { { "AchiIdx", key }, { "RwdAchiIdx", p.AchiRwd.ContainsKey(key) ? p.AchiRwd[key] : 0 }, { "ExeCnt", p.AchiStars[key] } };
+		}
+
 		object achiReward(int achiIdx, Player p)
 		{
 			List<object> row = tableRow(20, achiIdx);

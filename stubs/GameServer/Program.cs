@@ -267,6 +267,7 @@ namespace GameServer
 					if (!m_players.TryGetValue(str(req, "KakaoID"), out p)) return rc(105);
 					p.SessionID = Guid.NewGuid().ToString("N");
 					p.LgnChn = (int)num(req, "LgnChn");
+					signIn(p);
 					r = ok(); r["UserID"] = p.UserID; r["SessionID"] = p.SessionID;
 					return r;
 
