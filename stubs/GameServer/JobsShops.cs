@@ -691,14 +691,17 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// A world's star reward (table 20: idx, type, dungeon, world, step, stars, ItTp, ItIdx, ItNum):
-		/// given once the world's stars reach the step's count; its bit (idx & 31) marks it taken.
+		/// A world's star count as AchiLst lists it: the world's key, its rewards taken (a bit each) and its stars.
 		/// </summary>
 		static Dictionary<string, object> achiEntry(Player p, int key)
 		{
 			return new Dictionary<string, object> { { "AchiIdx", key }, { "RwdAchiIdx", p.AchiRwd.ContainsKey(key) ? p.AchiRwd[key] : 0 }, { "ExeCnt", p.AchiStars[key] } };
 		}
 
+		/// <summary>
+		/// A world's star reward (table 20: idx, type, dungeon, world, step, stars, ItTp, ItIdx, ItNum):
+		/// given once the world's stars reach the step's count; its bit (idx & 31) marks it taken.
+		/// </summary>
 		object achiReward(int achiIdx, Player p)
 		{
 			List<object> row = tableRow(20, achiIdx);
