@@ -627,17 +627,21 @@ public class JobsShopsTests
 		Harness.s_web.ClockAhead = TimeSpan.FromDays(1);
 		try
 		{
-			Harness.Restart(keepOffers: true);
-			ui = Assert.IsType<UI_Challenge7EventRH>(UIManager.instance.NowUiBase());
-			Frames(2);
-			// The claimed step is no longer listed.
-			Assert.Equal((Step(2), MissionSta.Clear), (ui.m_ChallengeList[0].missionData.idx, ui.m_ChallengeList[0].missionData.sta));
-			Assert.Equal(MissionSta.Open, ui.m_ChallengeList[1].missionData.sta);
-			ui.m_RewardBtn.SimulateClick();
-			Assert.True(Harness.RunUntil(() => Harness.Record.MsnDone.Contains(Step(2)) && Idle(), 300));
-			Frames(2);
+			string log = Harness.Logged(() =>
+			{
+				Harness.Restart(keepOffers: true);
+				ui = Assert.IsType<UI_Challenge7EventRH>(UIManager.instance.NowUiBase());
+				Frames(2);
+				// The claimed step stays listed as complete.
+				Assert.Equal(new[] { MissionSta.Complete, MissionSta.Clear, MissionSta.Open }, ui.m_ChallengeList.GetRange(0, 3).ConvertAll(r => r.missionData.sta));
+				ui.m_RewardBtn.SimulateClick();
+				Assert.True(Harness.RunUntil(() => Harness.Record.MsnDone.Contains(Step(2)) && Idle(), 300));
+				Frames(2);
+			});
+			Assert.DoesNotContain("[Exception]", log);
 			Assert.Equal(gems + 10 + 20, Harness.Record.GoBell);
 			Assert.Equal(Harness.Record.GoBell, UserMain.instance.playerPoint(MoneyType.GoBell));
+			Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
 			Assert.DoesNotContain(Step(3), Harness.Record.MsnDone);
 		}
 		finally { Harness.s_web.ClockAhead = TimeSpan.Zero; }

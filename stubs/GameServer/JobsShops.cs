@@ -532,8 +532,14 @@ namespace GameServer
 				// The calendar lists this month's set; the growth pass's rows are listed to the players enrolled in it.
 				if ((idx >> 13) == MsnLogin && ((idx >> 7) & 0x3F) != (today.Month % 2 == 0 ? LoginEven : LoginOdd)) continue;
 				if ((idx >> 13) == MsnGrow && !enrolled(p, MsnGrow)) continue;
-				if (p.MsnDone.Contains(idx) || (before != 0 && !p.MsnDone.Contains(before))) continue;
 				int cnt = p.MsnCnt.ContainsKey(idx) ? p.MsnCnt[idx] : 0;
+				// Claimed challenge steps stay listed as complete (its screen fills its seven rows) until every step is claimed.
+				if ((idx >> 13) == MsnChallenge7 && p.MsnDone.Contains(idx))
+				{
+					if (!tableIds(18, x => I(x[0]) >> 13 == MsnChallenge7).All(p.MsnDone.Contains)) lst.Add(new List<object> { idx, cnt, MsnComplete });
+					continue;
+				}
+				if (p.MsnDone.Contains(idx) || (before != 0 && !p.MsnDone.Contains(before))) continue;
 				lst.Add(new List<object> { idx, cnt, cnt >= Convert.ToInt32(row[3]) ? 1 : 0 });
 			}
 			return lst;
@@ -589,7 +595,7 @@ namespace GameServer
 
 		// The server's day; the calendar's sets (main category 2 in even months, 3 in odd ones, as DailyEvent reads them).
 		DateTime today => (DateTime.Now + ClockAhead).Date;
-		const int LoginEven = 2, LoginOdd = 3;
+		const int LoginEven = 2, LoginOdd = 3, MsnComplete = 2;
 
 		/// <summary>
 		/// Daily missions (type 0) start again each day, weekly ones (1) each week and monthly ones (2) each month.
