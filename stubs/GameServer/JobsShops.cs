@@ -605,7 +605,13 @@ namespace GameServer
 			DateTime last = p.MsnDay;
 			p.MsnDay = today;
 			bool[] anew = { last != today, raidWeek(last) != raidWeek(today), last.Month != today.Month || last.Year != today.Year };
-			foreach (int idx in p.MsnCnt.Keys.Concat(p.MsnDone).Where(i => (i >> 13) < anew.Length && anew[i >> 13]).ToList())
+			forget(p, i => (i >> 13) < anew.Length && anew[i >> 13]);
+		}
+
+		// The counts and claims of the missions that start again.
+		static void forget(Player p, Func<int, bool> anew)
+		{
+			foreach (int idx in p.MsnCnt.Keys.Concat(p.MsnDone).Where(anew).ToList())
 			{
 				p.MsnCnt.Remove(idx); p.MsnDone.Remove(idx);
 			}
@@ -618,11 +624,7 @@ namespace GameServer
 		void signIn(Player p)
 		{
 			if (p.SignInDay == today) return;
-			if (p.SignInDay.Month != today.Month || p.SignInDay.Year != today.Year)
-				foreach (int idx in p.MsnCnt.Keys.Concat(p.MsnDone).Where(i => (i >> 13) == MsnLogin).ToList())
-				{
-					p.MsnCnt.Remove(idx); p.MsnDone.Remove(idx);
-				}
+			if (p.SignInDay.Month != today.Month || p.SignInDay.Year != today.Year) forget(p, i => (i >> 13) == MsnLogin);
 			p.SignInDay = today;
 			foreach (List<object> m in missions(p, MsnLogin)) p.MsnCnt[I(m[0])] = I(m[1]) + 1;
 			foreach (List<object> m in missions(p, MsnChallenge7))
@@ -640,9 +642,10 @@ namespace GameServer
 		void countStage(Player p, int stg, int runs, Dictionary<string, object> r)
 		{
 			int kind = stg >> 12, code = kind == 0 ? 1 : kind == PvEElite ? 2 : kind == PvEDaily ? 3 : 0;
+			if (code == 0) return;
 			List<object> lst = new List<object>();
 			foreach (List<object> m in missions(p, -1))
-				if (code != 0 && I(tableRow(18, I(m[0]))[1]) == code)
+				if (I(tableRow(18, I(m[0]))[1]) == code)
 				{
 					p.MsnCnt[I(m[0])] = I(m[1]) + runs;
 					lst.Add(new List<object> { m[0], p.MsnCnt[I(m[0])] });
