@@ -26,10 +26,15 @@ public class ChangeCharacter_Window : UIBase
     {
         base.BringIn();
 		
-        m_OutBtn.OnClick += OutEvent;
+		// The handler and the lists are set once; a bring-in after a screen over it keeps them.
+		if(!m_bInit)
+		{
+			m_bInit = true;
+			m_OutBtn.OnClick += OutEvent;
 
-        set_UnitList();
-        set_SpecialIconList();
+			set_UnitList();
+			set_SpecialIconList();
+		}
 
         AnimateScale.Do(m_Window, EZAnimation.ANIM_MODE.FromTo, DefineClass.g0_1Vector, Vector3.one, EZAnimation.spring, 0.3f, 0f);
     }

@@ -22,9 +22,14 @@ public class ChangeFrame_Window : UIBase
 	{
 		base.BringIn ();
 
-		m_OutBtn.OnClick += OutEvent;
+		// The handler and the list are set once; a bring-in after a screen over it keeps them.
+		if(!m_bInit)
+		{
+			m_bInit = true;
+			m_OutBtn.OnClick += OutEvent;
 
-		set_FrameList ();
+			set_FrameList ();
+		}
 		
 		AnimateScale.Do(m_Window, EZAnimation.ANIM_MODE.FromTo, DefineClass.g0_1Vector, Vector3.one, EZAnimation.spring, 0.3f, 0, null);
 	}

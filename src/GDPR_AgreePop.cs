@@ -44,6 +44,11 @@ public class GDPR_AgreePop : PopupControl
         TitleManager.instance.setState( TITLESTATE.PlatformLogin );
     }
 
+    // The back key is answered by Update alone, so the device back doesn't close this popup too.
+    public override void TouchBackButton()
+    {
+    }
+
     void Update()
     {
         if ( Input.GetKeyDown( KeyCode.Escape ) )

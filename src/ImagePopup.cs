@@ -46,6 +46,11 @@ public class ImagePopup : PopupControl
 		}
     }
 
+	// The back key is answered by Update alone, so the device back doesn't close this popup too.
+	public override void TouchBackButton()
+	{
+	}
+
 	private void Update()
 	{
 		// Back key closes this popup only while a tutorial is playing.

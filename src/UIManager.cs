@@ -57,6 +57,15 @@ public class UIManager : MonoBehaviour
 			m_Instance = this;
 	}
 
+	/// <summary>
+	/// The device's back key (Escape): each press goes once to TouchDeviceBackBtn.
+	/// </summary>
+	void Update()
+	{
+		if (Input.GetKeyDown(KeyCode.Escape))
+			TouchDeviceBackBtn();
+	}
+
 	#region screens
 
 	public void addUIMenu(UI_InfoType _type, object _obj = null)
@@ -118,11 +127,18 @@ public class UIManager : MonoBehaviour
 		return null;
 	}
 
+	/// <summary>
+	/// Brings in the front screen; a window that stands in the screen under it (addUIWindow) brings
+	/// that screen in first, so it shows over it as it was left.
+	/// </summary>
 	public void BringIn_UI()
 	{
 		UIBase ui = NowUiBase();
-		if (ui != null)
-			ui.BringIn();
+		if (ui == null)
+			return;
+		if (m_UIList.Count > 1 && ui.transform.parent == m_UIList[m_UIList.Count - 2].transform)
+			BringIn_PreUI();
+		ui.BringIn();
 	}
 
 	/// <summary>

@@ -351,6 +351,45 @@ public class JobsAccountTests
 		Harness.RunUntil(() => false, 2);
 		Assert.Same(lobby, UIManager.instance.NowUiBase());
 		Assert.True(info == null);
+
+		// Back from the cash shop over the portrait window shows the window over its profile as it
+		// was left: its icons once, its out button closing it.
+		top.m_UserInfoBtn.SimulateClick();
+		info = Assert.IsType<User_InfoWindow>(UIManager.instance.NowUiBase());
+		info.m_CharacterBtn.SimulateClick();
+		var portrait = Assert.IsType<ChangeCharacter_Window>(UIManager.instance.NowUiBase());
+		int icons = portrait.m_ListTr.childCount;
+		top.m_Btn_GoBell.SimulateClick();
+		Assert.IsType<CashShopUI>(UIManager.instance.NowUiBase());
+		top.m_menuBackBtn.SimulateClick();
+		Harness.RunUntil(() => false, 2);
+		Assert.Same(portrait, UIManager.instance.NowUiBase());
+		Assert.True(portrait.gameObject.activeInHierarchy && info.gameObject.activeSelf);
+		Assert.Equal(icons, portrait.m_ListTr.childCount);
+		Assert.True(portrait.m_OutBtn.SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		Assert.Same(info, UIManager.instance.NowUiBase());
+		Assert.True(portrait == null);
+
+		// The device's back key: the popup in front first, then the screen, and on the lobby nothing.
+		top.m_Btn_Gold.SimulateClick();
+		Assert.IsType<ChargePopUp>(PopUpManager.instance.getLastPopUp());
+		string log = Harness.Logged(() =>
+		{
+			Input.PressKey(KeyCode.Escape);
+			Harness.RunUntil(() => false, 2);
+			Assert.Null(PopUpManager.instance.getLastPopUp());
+			Assert.Same(info, UIManager.instance.NowUiBase());
+			Input.PressKey(KeyCode.Escape);
+			Harness.RunUntil(() => false, 2);
+			Assert.Same(lobby, UIManager.instance.NowUiBase());
+			Input.PressKey(KeyCode.Escape);
+			Harness.RunUntil(() => false, 2);
+		});
+		Assert.Same(lobby, UIManager.instance.NowUiBase());
+		Assert.True(lobby.gameObject.activeSelf);
+		Assert.Null(PopUpManager.instance.getLastPopUp());
+		Assert.DoesNotContain("[Exception]", log);
 	}
 
 	[Fact]

@@ -273,10 +273,14 @@ namespace UnityEngine
 		struct Sample { public bool held; public Vector3 position; }
 		static readonly Queue<Sample> s_Queue = new Queue<Sample>();
 		static Sample s_Prev, s_Cur, s_Last;
+		static readonly Queue<KeyCode> s_Keys = new Queue<KeyCode>();
+		static KeyCode s_KeyDown;
 
 		public static void Press(Vector3 screenPoint) => Add(true, screenPoint);
 		public static void Release() => Add(false, s_Last.position);
 		public static void Tap(Vector3 screenPoint) { Press(screenPoint); Release(); }
+		// A key pressed by the host: down for one frame, the next one without a pressed key.
+		public static void PressKey(KeyCode key) => s_Keys.Enqueue(key);
 		static void Add(bool held, Vector3 p)
 		{
 			s_Last = new Sample { held = held, position = new Vector3(p.x, p.y, 0f) };
@@ -287,8 +291,9 @@ namespace UnityEngine
 		{
 			s_Prev = s_Cur;
 			if (s_Queue.Count > 0) s_Cur = s_Queue.Dequeue();
+			s_KeyDown = s_Keys.Count > 0 ? s_Keys.Dequeue() : KeyCode.None;
 		}
-		internal static void Reset() { s_Queue.Clear(); s_Prev = s_Cur = s_Last = new Sample(); }
+		internal static void Reset() { s_Queue.Clear(); s_Keys.Clear(); s_KeyDown = KeyCode.None; s_Prev = s_Cur = s_Last = new Sample(); }
 
 		public static Vector3 mousePosition => s_Cur.position;
 		public static bool GetMouseButton(int button) => button == 0 && s_Cur.held;
@@ -306,7 +311,7 @@ namespace UnityEngine
 				return new[] { new Touch { position = s_Cur.position, deltaPosition = phase == TouchPhase.Began ? Vector2.zero : (Vector2)d, phase = phase } };
 			}
 		}
-		public static bool GetKeyDown(KeyCode key) => false;
+		public static bool GetKeyDown(KeyCode key) => key != KeyCode.None && key == s_KeyDown;
 		// "Mouse X"/"Mouse Y": the pointer's move this frame.
 		public static float GetAxis(string axisName) => axisName == "Mouse X" ? s_Cur.position.x - s_Prev.position.x
 			: axisName == "Mouse Y" ? s_Cur.position.y - s_Prev.position.y : 0f;
