@@ -90,6 +90,17 @@ public class FreeCompanyUI_2 : UIBase
 		FreeCompanyManager_2.instance.Send_TapDamage();
     }
 
+    // The device back leaves as the back button does.
+    public override void DeviceBackBtn()
+    {
+        BackBtnUI();
+    }
+
+    public override bool Check_BackKeyEvent()
+    {
+        return false;
+    }
+
     // btnEvent
     void BackBtnUI()
     {

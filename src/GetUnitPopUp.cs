@@ -130,6 +130,12 @@ public class GetUnitPopUp : PopupControl
             TutoManager.instance.TutoNext();
     }
 
+    // The device back closes it as its mask does.
+    public override void TouchBackButton()
+    {
+        OutEvent();
+    }
+
     // 도감 정보 받기.
     private void TouchUnitBoard()
     {

@@ -58,11 +58,12 @@ public class UIManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The device's back key (Escape): each press goes once to TouchDeviceBackBtn.
+	/// The device's back key (Escape): each press goes once to TouchDeviceBackBtn, while taps are
+	/// taken (not during a request or a loading).
 	/// </summary>
 	void Update()
 	{
-		if (Input.GetKeyDown(KeyCode.Escape))
+		if (Input.GetKeyDown(KeyCode.Escape) && tk2dUIManager.Instance.InputEnabled)
 			TouchDeviceBackBtn();
 	}
 
@@ -204,7 +205,7 @@ public class UIManager : MonoBehaviour
 
 	/// <summary>
 	/// Device back: the front popup first, else the front screen unless it handles the key itself
-	/// (Check_BackKeyEvent false). The lobby stays.
+	/// (Check_BackKeyEvent false) or closed itself on it. The lobby and the battle HUD stay.
 	/// </summary>
 	public void TouchDeviceBackBtn()
 	{
@@ -214,7 +215,7 @@ public class UIManager : MonoBehaviour
 		if (ui == null || ui is LobbyUI3)
 			return;
 		ui.DeviceBackBtn();
-		if (ui.Check_BackKeyEvent())
+		if (ui == NowUiBase() && ui.uiType != UI_Type.GameUI && ui.Check_BackKeyEvent())
 			TouchBackUIBtn();
 	}
 

@@ -100,6 +100,24 @@ public class DeviceTests
 	}
 
 	[Fact]
+	public void BackKeyInTheGuardianFightClosesOneScreenAPressThenLeaves()
+	{
+		ToFreeCompanyFight();
+		var fight = (FreeCompanyUI_2)UIManager.instance.NowUiBase();
+		Assert.True(fight.m_GetItemBtn.SimulateClick());
+		Assert.IsType<FreeCompanyGetItemPopup>(UIManager.instance.NowUiBase());
+		// The loot window closes itself on the key; the fight stays under it.
+		Harness.Settle(3);
+		Input.PressKey(KeyCode.Escape);
+		Harness.RunUntil(() => false, 2);
+		Assert.Same(fight, UIManager.instance.NowUiBase());
+		// On the fight the key leaves as its back button does, back to the lobby.
+		Harness.Settle(3);
+		Input.PressKey(KeyCode.Escape);
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu && UIManager.instance.NowUiBase() is LobbyUI3, 600), "state " + Main.instance.mainState);
+	}
+
+	[Fact]
 	public void MemoryEditedValueShowsHackWarningAndQuits()
 	{
 		var fc = ToFreeCompanyFight();

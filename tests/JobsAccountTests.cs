@@ -374,6 +374,7 @@ public class JobsAccountTests
 		// The device's back key: the popup in front first, then the screen, and on the lobby nothing.
 		top.m_Btn_Gold.SimulateClick();
 		Assert.IsType<ChargePopUp>(PopUpManager.instance.getLastPopUp());
+		Harness.Settle(3);
 		string log = Harness.Logged(() =>
 		{
 			Input.PressKey(KeyCode.Escape);

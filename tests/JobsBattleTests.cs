@@ -259,6 +259,10 @@ public class JobsBattleTests
 		Assert.True(pause.m_ContinueBtn.SimulateClick());
 		Assert.Equal(1f, Time.timeScale);
 		Assert.True(Harness.RunUntil(() => mon.get_UnitHpInt() < hp, 300));
+		// The device's back key leaves the HUD to the fight.
+		Input.PressKey(KeyCode.Escape);
+		Harness.RunUntil(() => false, 2);
+		Assert.Same(hud, UIManager.instance.NowUiBase());
 
 		Assert.True(hud.m_PauseBtn.SimulateClick());
 		pause = Assert.IsType<GamePausePopControl>(PopUpManager.instance.getLastPopUp());
