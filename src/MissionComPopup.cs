@@ -92,6 +92,13 @@ public class MissionComPopup : PopupControl
 		}
 	}
 
+	// The device back closes it as a click does.
+	public override void TouchBackButton()
+	{
+		if (run_Time > m_fClickTime)
+			closeUI();
+	}
+
 	private void closeUI()
 	{
 		// 미션달성팝업 뜬 후 확인창 바로 처리.

@@ -439,6 +439,17 @@ public class RealRaidEnterUI : UIBase {
 		}
 	}
 
+	// The device back leaves as the out button does (not while the raid loads).
+	public override void DeviceBackBtn()
+	{
+		OutBtnUI();
+	}
+
+	public override bool Check_BackKeyEvent()
+	{
+		return false;
+	}
+
 	//--------------------------------
 	private void OutBtnUI()
 	{

@@ -23,6 +23,12 @@ public class RealRaidInvitePopUp : PopupControl
 		BringIn();
 	}
 
+	// The device back closes it as its out button does.
+	public override void TouchBackButton()
+	{
+		TouchNoButton();
+	}
+
 	public override void TouchOkButton()
 	{
 		if (m_pPopupData.TextCheckDel == null)

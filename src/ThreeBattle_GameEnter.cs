@@ -226,6 +226,11 @@ public class ThreeBattle_GameEnter : UIBase
 	}
 	#endregion
 
+	// The countdown leads to the battle: the device back doesn't leave it.
+	public override bool Check_BackKeyEvent()
+	{
+		return false;
+	}
 
 	void Update()
 	{

@@ -460,6 +460,17 @@ public class UI_RankBattle15PartySet : UIBase
 		sort_UnitList();
 	}
 	
+	// The device back leaves as the out button does (the party saved, each round filled).
+	public override void DeviceBackBtn()
+	{
+		TouchOutBtnUI();
+	}
+
+	public override bool Check_BackKeyEvent()
+	{
+		return false;
+	}
+
 	/*===================================================================================================================*/
 	private void TouchOutBtnUI()
 	{

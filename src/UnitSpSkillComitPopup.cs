@@ -167,6 +167,11 @@ public class UnitSpSkillComitPopup : PopupControl
 
 
     #region Touch_Func
+    // The rolled skill waits for the player's choice: the device back doesn't answer it.
+    public override void TouchBackButton()
+    {
+    }
+
     void Touch_YesSkill()
     {
         NetManager.instance.Send_CmtSpcIdx(m_nUnitData.unitTableID, m_nSpcSkIdx, Recv_CmtSpcIdx );
