@@ -169,6 +169,9 @@ public class ServerAnswersTests
 		Assert.Equal(rolled, (int)UserMain.instance.get_UnitData(1).SvSpSkillIdx[0]);
 		Assert.Equal(300 - DefineClass.get_SPC_SK_PRICE(0), UserMain.instance.playerPoint(MoneyType.GoBell));
 		Assert.Equal(Harness.Record.GoBell, UserMain.instance.playerPoint(MoneyType.GoBell));
+		// The device's back key leaves the choice open.
+		Assert.DoesNotContain("[Exception]", Harness.Logged(() => { Input.PressKey(KeyCode.Escape); Frames(2); }));
+		Assert.Same(pop, PopUpManager.instance.getLastPopUp());
 
 		Assert.True(pop.ComitBtn.SimulateClick());
 		Assert.True(Until(() => Harness.Record.Units[1].SpcLst[0] == rolled && Idle()));
