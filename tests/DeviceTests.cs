@@ -68,13 +68,18 @@ public class DeviceTests
 	public void DailyGateOpensItsDungeonScreen()
 	{
 		ToLobbyAtLevel(20);
+		// The hero comes with the lobby socket's reply to the lobby's entry.
+		Transform hero = null;
+		Assert.True(Harness.RunUntil(() => (hero = Object.FindObjectOfType<LobbyUnit>()?.transform) != null, 30000));
 		Tap(Gate(DungeonMapType.DayDungeon));
 		// The camera turns to the gate for 0.8 s, then the lobby gives way to the daily dungeons.
 		Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
+		// The hero walks on the ground's top (101) toward the spot before the gate (at 120), not up into
+		// the air, once the socket's reply to its move is in: that takes real time, so the camera turns at
+		// a device's pace (30 frames a second) until the walk has begun; the lobby moves no unit behind
+		// the daily dungeons.
+		Assert.True(Harness.RunUntil(() => { System.Threading.Thread.Sleep(33); return hero.position.z < 150f; }, 60), "hero at " + hero.position);
 		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is Dungeon_Daily, 60));
-		// The hero walks on the ground's top (101) toward the spot before the gate (at 120), not up into the air.
-		Transform hero = Object.FindObjectOfType<LobbyUnit>().transform;
-		Assert.True(hero.position.z < 150f, "hero at " + hero.position);
 		Assert.Equal(101f, hero.position.y, 2);
 	}
 

@@ -107,7 +107,7 @@ public class JobsAccountTests
 	// The option window, from the lobby's top bar.
 	static OptionSetting_Window Options()
 	{
-		Frames();
+		Harness.Settle(3);
 		Assert.True(UIManager.instance.TopUiCont.m_pRightUI.m_OptionBtn.SimulateClick());
 		return Assert.IsType<OptionSetting_Window>(UIManager.instance.NowUiBase());
 	}
@@ -656,8 +656,8 @@ public class JobsAccountTests
 		Assert.Equal(strongest, LobbyManager.instance.UnitIdx);
 
 		// With no unit of the player's own on the map yet, the lobby asks the server to place it: on
-		// the lobby's ground, in the camera's view.
-		Assert.True(Replied(() => LobbyManager.instance.lobbyUnitLst.ContainsKey(UserMain.instance.UserID)));
+		// the lobby's ground, in the camera's view. The socket's reply takes real time, not frames.
+		Assert.True(Harness.RunUntil(() => LobbyManager.instance.lobbyUnitLst.ContainsKey(UserMain.instance.UserID), 30000));
 		LobbyUnitData me = LobbyManager.instance.lobbyUnitLst[UserMain.instance.UserID];
 		Assert.Equal(UserMain.instance.playerNickName, me.NickName);
 		Assert.Equal(strongest, me.MonIdx);
@@ -686,7 +686,7 @@ public class JobsAccountTests
 		// A tap on the ground walks the player's unit there over the frames.
 		Vector3 spot = new Vector3(10, 101, 200);
 		Input.Tap(CameraManager.instance.mainCamera.WorldToScreenPoint(spot));
-		Assert.True(Replied(() => Vector3.Distance(me.endPos, spot) < 0.5f), me.endPos.ToString());
+		Assert.True(Harness.RunUntil(() => Vector3.Distance(me.endPos, spot) < 0.5f, 30000), me.endPos.ToString());
 		Assert.True(Replied(() => Vector3.Distance(mine.transform.position, me.endPos) < 0.5f));
 
 		// Another player's LOBBY_MOVE brings its unit, which walks to the end over the frames.
@@ -694,7 +694,7 @@ public class JobsAccountTests
 		Vector3 from = new Vector3(60, 101, 120), to = new Vector3(100, 101, 180);
 		other.LobbyMove(1, from, to);
 		LobbyUnit walker = null;
-		Assert.True(Replied(() => (walker = Array.Find(UnityEngine.Object.FindObjectsOfType<LobbyUnit>(), u => u.unitdata.UserID == 99)) != null));
+		Assert.True(Harness.RunUntil(() => (walker = Array.Find(UnityEngine.Object.FindObjectsOfType<LobbyUnit>(), u => u.unitdata.UserID == 99)) != null, 30000));
 		float before = Vector3.Distance(walker.transform.position, to);
 		Frames(2);
 		Assert.True(Vector3.Distance(walker.transform.position, to) < before);

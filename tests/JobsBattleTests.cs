@@ -534,7 +534,7 @@ public class JobsBattleTests
 		Harness.Restart(true);
 		Assert.Equal(4163, UserMain.instance.eliteStageIndex);
 		Assert.True(((LobbyUI3)UIManager.instance.NowUiBase()).m_StgRequestBtn.SimulateClick());
-		Harness.RunUntil(() => false, 3);
+		Harness.Settle(3);
 		board = Assert.IsType<StgRequestUI>(UIManager.instance.NowUiBase());
 		Assert.True(Harness.RunUntil(() => board.m_MyRequestObj.activeSelf, 300));
 		// The board's tabs name the dungeon types; the Elite tab, then the Normal tab lists that type's requests.
@@ -580,7 +580,7 @@ public class JobsBattleTests
 		System.Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", askerData);
 		Harness.Restart(true);
 		Assert.True(((LobbyUI3)UIManager.instance.NowUiBase()).m_StgRequestBtn.SimulateClick());
-		Harness.RunUntil(() => false, 3);
+		Harness.Settle(3);
 		board = Assert.IsType<StgRequestUI>(UIManager.instance.NowUiBase());
 		Assert.True(Harness.RunUntil(() => board.m_MyRequestObj.activeSelf, 300));
 		Assert.Equal(TextData.RequestText[12], board.m_MyRequestState.text);
@@ -610,7 +610,7 @@ public class JobsBattleTests
 		Assert.True(Harness.RunUntil(() => UserMain.instance.isMyRequestData(), 300));
 		Assert.Equal((stg, Harness.Record.ReqIdx), (Harness.Record.ReqStg, UserMain.instance.myRequestData.requestIdx));
 		PopUpManager.instance.getLastPopUp().TouchYesButton();
-		Harness.RunUntil(() => false, 3);
+		Harness.Settle(3);
 		var board = Assert.IsType<StgRequestUI>(UIManager.instance.NowUiBase());
 		Assert.True(Harness.RunUntil(() => board.m_MyRequestObj.activeSelf, 300));
 		return board;

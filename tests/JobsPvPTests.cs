@@ -46,10 +46,10 @@ public class JobsPvPTests
 	/// </summary>
 	static T Fight<T>(MainState load, UI_InfoType hud) where T : UIBase
 	{
-		Assert.True(Harness.RunUntil(() => Main.instance.mainState == load, 3000));
-		Assert.True(Harness.RunUntil(() => Main.instance.mainState == load + 1, 300), "" + BattleManager.instance.battleState);
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == load, 60000));
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == load + 1, 60000), "" + BattleManager.instance.battleState);
 		Assert.Equal(hud, UIManager.instance.m_pGameUI.inGameUI.uiInfoType);
-		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is T, 15000), BattleManager.instance.battleState + " " + BattleManager.instance.battleRound);
+		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is T, 60000), BattleManager.instance.battleState + " " + BattleManager.instance.battleRound);
 		return Now<T>();
 	}
 
@@ -346,7 +346,7 @@ public class JobsPvPTests
 		raid.m_BtnSelect.SimulateClick();
 		main.m_RoomMakeBtn.SimulateClick();
 		var room = Now<RealRaidEnterUI>();
-		Assert.True(Harness.RunUntil(() => RaidManager.instance.ConnectCount == 1, 600));
+		Assert.True(Harness.RunUntil(() => RaidManager.instance.ConnectCount == 1, 60000));
 		var bosses = TableDataManager.instance.Dic_UnitTable.Values.Where(u => u.monGroupType == MonGroupType.RealRaidBoss).ToList();
 		Assert.Equal(raid.realRaidTableData.index, RaidManager.instance.RaidStageIndex);
 		Assert.Equal((bosses[(raid.realRaidTableData.worldNum - 1) % bosses.Count].tableID, raid.realRaidTableData.enterUserLevel * 2000),
@@ -362,7 +362,7 @@ public class JobsPvPTests
 		var hero = Now<RealRaidHeroChangeUI>();
 		hero.GetComponentsInChildren<Unit_IconObj>().First(u => u.m_Data?.unitTableID == 1).m_UnitIconObj.SimulateClick();
 		hero.m_ChangeBtn.SimulateClick();
-		Assert.True(Harness.RunUntil(() => RaidManager.instance.RoomUser[RaidManager.instance.MyUnitIndex]?.unit?.unitTableID == 1, 600));
+		Assert.True(Harness.RunUntil(() => RaidManager.instance.RoomUser[RaidManager.instance.MyUnitIndex]?.unit?.unitTableID == 1, 60000));
 		// The room shows the hero as the record holds it.
 		Assert.Equal(TextData.FormatText(TextData.StatInfoText[16], 25), Now<RealRaidEnterUI>().GetComponentsInChildren<RealRaidEnterListItem>()[RaidManager.instance.MyUnitIndex].m_UnitLevelText.text);
 

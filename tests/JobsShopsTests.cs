@@ -151,7 +151,7 @@ public class JobsShopsTests
 		Assert.Equal((199, 0), (Harness.Record.SvBell, Harness.Record.Units[2].SoStn));
 		shop.m_aTabBtn[2].SimulateClick();
 		Assert.True(Harness.RunUntil(() => Harness.Record.ShopSlots.ContainsKey((int)ShopType.RankShop) && Idle(), 300));
-		for (int i = 0; i < 2; i++) { shop.m_RefreshBtn.SimulateClick(); Frames(10); }
+		for (int i = 0; i < 2; i++) { shop.m_RefreshBtn.SimulateClick(); Harness.Settle(10); }
 		Assert.Equal((0L, 0, 1), (UserMain.instance.playerPoint(MoneyType.ActPw), Harness.Record.PvpActPw, Harness.Record.ShopResets[(int)ShopType.RankShop]));
 		// The unit list shows hero 3 ready to summon from its new pieces; Summon (1000 gold) makes it
 		// held, and held it stays after a restart.

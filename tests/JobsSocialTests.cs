@@ -489,7 +489,7 @@ public class JobsSocialTests
 		// the player.
 		Tap(recruits.m_OutBtn);
 		Assert.True(Harness.RunUntil(() => GuildManager.instance.myGuildData.guildUserList.Count == 2, 300));
-		Assert.True(Harness.RunUntil(() => GuildManager.instance.GuildContLst.ContainsKey((int)UserMain.instance.UserID), 700));
+		Assert.True(SockWait(() => GuildManager.instance.GuildContLst.ContainsKey((int)UserMain.instance.UserID)));
 
 		// The own card: hero 2 dispatched in the guild, and the card still shows it after a restart,
 		// at its level.

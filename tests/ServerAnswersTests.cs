@@ -37,8 +37,9 @@ public class ServerAnswersTests
 		Assert.True(Until(() => TitleManager.instance.state == TITLESTATE.UserInfo_PmtMtrList));
 		record(Harness.Record);
 		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu));
-		Frames(5);
+		Assert.True(Harness.RunUntil(() => CastleManager.instance.isMapInfo() && !UIManager.instance.GetLoadingUIActive(), 600));
 		Harness.BackToLobby();
+		Harness.Settle(5);
 		return Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
 	}
 
