@@ -325,7 +325,7 @@ public class JobsAccountTests
 		// Its back button leaves the lobby in front, and the lobby's Story gate still opens the map.
 		var lobby = Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
 		Assert.DoesNotContain("[Exception]", Harness.Logged(() => Assert.True(top.m_menuBackBtn.SimulateClick())));
-		Harness.RunUntil(() => false, 2);
+		Harness.Settle(2);
 		Assert.Same(lobby, UIManager.instance.NowUiBase());
 		Assert.True(lobby.m_StoryBtn.SimulateClick());
 		Harness.RunUntil(() => false, 5);
@@ -338,17 +338,17 @@ public class JobsAccountTests
 		info.m_NickBtn.SimulateClick();
 		var nick = Assert.IsType<ChangeNickName_Window>(UIManager.instance.NowUiBase());
 		top.m_menuBackBtn.SimulateClick();
-		Harness.RunUntil(() => false, 2);
+		Harness.Settle(2);
 		Assert.Same(info, UIManager.instance.NowUiBase());
 		Assert.True(nick == null);
 		// A bottom-bar menu opened over the window closes it and the profile: back shows the lobby.
 		info.m_NickBtn.SimulateClick();
 		Assert.IsType<ChangeNickName_Window>(UIManager.instance.NowUiBase());
 		UIManager.instance.BotUiCont.m_aMenu_ListButton[1].SimulateClick();
-		Harness.RunUntil(() => false, 2);
+		Harness.Settle(2);
 		Assert.IsType<UI_UnitList>(UIManager.instance.NowUiBase());
 		top.m_menuBackBtn.SimulateClick();
-		Harness.RunUntil(() => false, 2);
+		Harness.Settle(2);
 		Assert.Same(lobby, UIManager.instance.NowUiBase());
 		Assert.True(info == null);
 
@@ -362,12 +362,12 @@ public class JobsAccountTests
 		top.m_Btn_GoBell.SimulateClick();
 		Assert.IsType<CashShopUI>(UIManager.instance.NowUiBase());
 		top.m_menuBackBtn.SimulateClick();
-		Harness.RunUntil(() => false, 2);
+		Harness.Settle(2);
 		Assert.Same(portrait, UIManager.instance.NowUiBase());
 		Assert.True(portrait.gameObject.activeInHierarchy && info.gameObject.activeSelf);
 		Assert.Equal(icons, portrait.m_ListTr.childCount);
 		Assert.True(portrait.m_OutBtn.SimulateClick());
-		Harness.RunUntil(() => false, 2);
+		Harness.Settle(2);
 		Assert.Same(info, UIManager.instance.NowUiBase());
 		Assert.True(portrait == null);
 
@@ -378,14 +378,14 @@ public class JobsAccountTests
 		string log = Harness.Logged(() =>
 		{
 			Input.PressKey(KeyCode.Escape);
-			Harness.RunUntil(() => false, 2);
+			Harness.Settle(2);
 			Assert.Null(PopUpManager.instance.getLastPopUp());
 			Assert.Same(info, UIManager.instance.NowUiBase());
 			Input.PressKey(KeyCode.Escape);
-			Harness.RunUntil(() => false, 2);
+			Harness.Settle(2);
 			Assert.Same(lobby, UIManager.instance.NowUiBase());
 			Input.PressKey(KeyCode.Escape);
-			Harness.RunUntil(() => false, 2);
+			Harness.Settle(2);
 		});
 		Assert.Same(lobby, UIManager.instance.NowUiBase());
 		Assert.True(lobby.gameObject.activeSelf);

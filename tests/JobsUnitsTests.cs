@@ -33,6 +33,8 @@ public class JobsUnitsTests
 		Assert.True(Until(() => TitleManager.instance.state == TITLESTATE.UserInfo_PmtMtrList));
 		account(Harness.Record);
 		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu));
+		Assert.True(Harness.RunUntil(() => CastleManager.instance.isMapInfo() && !UIManager.instance.GetLoadingUIActive(), 600));
+		Harness.CloseDaysOffers();
 	}
 
 	// From the lobby: the bottom menu's unit button, then the unit's card.
@@ -212,6 +214,7 @@ public class JobsUnitsTests
 		// 200000 gold) and a first transcendence (table 32: 10 stones, 10000 gold).
 		var main = OpenUnit(1, account => { account.Units[1].EvIdx = 6; account.Units[1].SoStn = 310; account.Gold = 210000; });
 		UnitData unit = main.m_UnitData;
+		long gold = Harness.Record.Gold;
 		Assert.True(main.EvolutionObj.activeSelf);
 		Assert.False(main.TranscendObj.activeSelf);
 		// The seventh star, the top (MAX_UNIT_EVOLUTION_NUM): the transcend panel takes the evolution
@@ -246,7 +249,7 @@ public class JobsUnitsTests
 		Assert.True(Until(() => unit.TranscendCount == 1));
 		Assert.Equal(1, Harness.Record.Units[1].TrsCnt);
 		Assert.Equal(0, Harness.Record.TrdStn);
-		Assert.Equal(0, Harness.Record.Gold);
+		Assert.Equal(gold - 210000, Harness.Record.Gold);
 		Assert.Equal("+1", main.TxtTranscendCnt.text);
 		// The second needs 20 stones: the panel offers the stone exchange instead.
 		Assert.False(main.BtnTranscend.gameObject.activeSelf);
@@ -568,21 +571,22 @@ public class JobsUnitsTests
 		Assert.Equal("0", rows[0].m_SkillPrice.text);
 		// At level 5 with hero 1 at level 3: a skill levels while the hero's level is above its own.
 		rows = SkillRows(OpenUnit(1, account => { account.Level = 5; account.Units[1].MonLv = 3; }));
+		long gold = UserMain.instance.playerPoint(MoneyType.Gold);
 		Assert.True(rows[0].m_Btn_SkillUp.enabled);
 		Assert.True(rows[0].m_Btn_SkillUp.SimulateClick());
 		Assert.True(Until(() => UserMain.instance.get_UnitData(1).skillLevelArr[0] == 2));
 		Assert.Equal(string.Format(TextData.StatInfoText[16], 2), rows[0].m_SkillLevel.text);
 		Assert.Equal("100", rows[0].m_SkillPrice.text);
 		Assert.Equal(9, (int)UserMain.instance.playerPoint(MoneyType.SkPo));
-		Assert.Equal(10000, UserMain.instance.playerPoint(MoneyType.Gold));
+		Assert.Equal(gold, UserMain.instance.playerPoint(MoneyType.Gold));
 		// The rows stay locked half a second after a level-up.
 		Assert.True(Until(() => !rows[0].m_bSkillLock));
 		Assert.True(rows[0].m_Btn_SkillUp.SimulateClick());
 		Assert.True(Until(() => UserMain.instance.get_UnitData(1).skillLevelArr[0] == 3));
-		Assert.Equal(9900, UserMain.instance.playerPoint(MoneyType.Gold));
+		Assert.Equal(gold - 100, UserMain.instance.playerPoint(MoneyType.Gold));
 		Assert.Equal(3, Harness.Record.Units[1].SkLv[0]);
 		Assert.Equal(8, Harness.Record.SkPo);
-		Assert.Equal(9900, Harness.Record.Gold);
+		Assert.Equal(gold - 100, Harness.Record.Gold);
 		// Skill level 3 on a level-3 hero: refused.
 		Harness.RunUntil(() => false, 2);
 		Assert.False(rows[0].m_Btn_SkillUp.enabled);
@@ -675,7 +679,7 @@ public class JobsUnitsTests
 	{
 		// The counter attack hub (from level 40; its intro skipped) has the draw as its second menu.
 		ToLobbyAs(account => account.Level = 40);
-		Harness.RunUntil(() => false, 2);
+		Harness.BackToLobby();
 		Assert.True(Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase()).m_CounterAttackBtn.SimulateClick());
 		Assert.True(Object.FindObjectOfType<UICounterAttackIntro>().BtnSkip.SimulateClick());
 		Assert.True(Until(() => UIManager.instance.NowUiBase() is UICounterAttack));
