@@ -279,7 +279,7 @@ namespace UnityEngine
 		public static void Press(Vector3 screenPoint) => Add(true, screenPoint);
 		public static void Release() => Add(false, s_Last.position);
 		public static void Tap(Vector3 screenPoint) { Press(screenPoint); Release(); }
-		// A key pressed by the host: down for one frame, the next one without a pressed key.
+		// A key pressed by the host: down for one frame; presses queue, one a frame, as the pointer's do.
 		public static void PressKey(KeyCode key) => s_Keys.Enqueue(key);
 		static void Add(bool held, Vector3 p)
 		{
