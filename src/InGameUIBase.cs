@@ -170,6 +170,12 @@ public class InGameUI : UIBase
 	{
 	}
 
+	// The fight goes on: the device back doesn't close the HUD (its pause button pauses).
+	public override bool Check_BackKeyEvent()
+	{
+		return false;
+	}
+
 	public override void backPopUp()
 	{
 		base.backPopUp();

@@ -205,7 +205,7 @@ public class UIManager : MonoBehaviour
 
 	/// <summary>
 	/// Device back: the front popup first, else the front screen unless it handles the key itself
-	/// (Check_BackKeyEvent false) or closed itself on it. The lobby and the battle HUD stay.
+	/// (Check_BackKeyEvent false: the battle HUD) or closed itself on it. The lobby stays.
 	/// </summary>
 	public void TouchDeviceBackBtn()
 	{
@@ -215,7 +215,7 @@ public class UIManager : MonoBehaviour
 		if (ui == null || ui is LobbyUI3)
 			return;
 		ui.DeviceBackBtn();
-		if (ui == NowUiBase() && ui.uiType != UI_Type.GameUI && ui.Check_BackKeyEvent())
+		if (ui == NowUiBase() && ui.Check_BackKeyEvent())
 			TouchBackUIBtn();
 	}
 
