@@ -53,6 +53,23 @@ public class JobsPvPTests
 		return Now<T>();
 	}
 
+	/// <summary>
+	/// A team's alchemy info opened under a screen: a unit button with each hero's icon (the rest
+	/// hidden), the overall view empty with its note; a hero's button selects it; Exit closes it.
+	/// </summary>
+	internal static void AlchemyInfoShows(Component screen, List<UnitData> units)
+	{
+		var info = Assert.Single(screen.GetComponentsInChildren<UI_RankAlchemyInfo>());
+		Assert.Equal(units.Select(u => u.unitTableID), info.BtnUnit.Where(b => b.gameObject.activeSelf).Take(units.Count).Select(b => b.GetComponentsInChildren<Unit_IconObj>().Single().m_Data.unitTableID));
+		Assert.Equal(units.Count + 1, info.BtnUnit.Count(b => b.gameObject.activeSelf));
+		Assert.Equal((TextData.AlchemyUIText[21], true), (info.TxtEmptyAlchemy.text, info.TxtEmptyAlchemy.gameObject.activeSelf));
+		Assert.True(info.BtnUnit[0].SimulateClick());
+		Assert.Equal("CommonButton_nOn", info.BtnUnitBg[0].CurrentSprite.name);
+		Assert.True(info.BtnExit.SimulateClick());
+		Settle();
+		Assert.Empty(screen.GetComponentsInChildren<UI_RankAlchemyInfo>());
+	}
+
 	[Fact]
 	public void RankBattleRivalIsBeatenAndTheRanksSwap()
 	{
@@ -65,6 +82,13 @@ public class JobsPvPTests
 		Assert.InRange(rank, 3, TableDataManager.instance.Lst_UserBattleRankerTable.Max(t => t.RkNum));
 		Assert.Equal(rank.ToString(), main.m_RankingPoint.text);
 		long gems = rec.GoBell;
+		// The rank reward button lists ranks 1 to 5's gems, a gap (its three point icons hidden), then the rank held; its close leads back.
+		Assert.True(main.m_Btn_RankReward.SimulateClick());
+		var rewards = Now<RankBattle_RankReward>().GetComponentsInChildren<RankBattleRankReward_Obj>();
+		Assert.Equal(new[] { 1, 2, 3, 4, 5, 0, rank }.Select(k => TableDataManager.instance.getUserBattleTable(k)?.GoBell.ToString() ?? "...."), rewards.Select(r => r.m_GoBell.text));
+		Assert.Equal(3, rewards[5].m_aPointIcon.Count(i => !i.activeSelf));
+		Assert.True(Now<RankBattle_RankReward>().m_closeBtn.SimulateClick());
+		main = Now<RankBattle_Main>();
 
 		// Challenge Rival1 (rank 1) with heroes 1 and 2: the party is saved, an entry is spent.
 		var item = main.GetComponentsInChildren<RankBattle_RivalListItem>().First(i => i.userData.NkNm == "Rival1");
@@ -72,6 +96,9 @@ public class JobsPvPTests
 		var enter = Now<RankBattle_GameEnter>();
 		Assert.Equal("Rival1", enter.m_RivalName.text);
 		foreach (int id in new[] { 1, 2 }) enter.m_aUnitList.First(u => u.m_Data.unitTableID == id).m_UnitIconObj.SimulateClick();
+		// The rival's alchemy info: a button with each of his heroes, the overall view empty (none worn); Exit closes it.
+		Assert.True(enter.RivalBtnAlchemyInfo.SimulateClick());
+		AlchemyInfoShows(enter, RankBattleManager.instance.battleEnemyUser.unitList);
 		enter.m_Btn_Start.SimulateClick();
 		var result = Fight<PvpResult_Clear>(MainState.LoadUserBattle, UI_InfoType.InGamePvpUI);
 		Assert.Equal(new List<int> { 1, 2 }, rec.Parties[0][0].OrderBy(i => i).ToList());
@@ -126,11 +153,35 @@ public class JobsPvPTests
 		Gate<RankBattle_Select>(DungeonMapType.RankBattle).BtnRank15Enter.SimulateClick();
 		var main = Now<RankBattle15_Main>();
 		Assert.Contains("1000", main.m_MyPointText.text);
+		// The rank reward button lists the table's rank bands with their gems and gold columns; its close leads back.
+		Assert.True(main.m_Btn_RankReward.SimulateClick());
+		var reward = Now<RankBattle15_Reward>();
+		Assert.Equal(new[] { TextData.RankBattleUIText[3], TextData.UserPointText[2], TextData.UserPointText[3] }, reward.m_titleText.Take(3).Select(t => t.text));
+		Assert.Equal(new[] { (TextData.FormatText(TextData.StatInfoText[18], 1, 9), "100"), (TextData.FormatText(TextData.StatInfoText[18], 10, 99), "50"), (TextData.FormatText(TextData.StatInfoText[48], 100), "1000") },
+			reward.GetComponentsInChildren<RankBattle15Reward_Obj>().Select(r => (r.m_RankingText.text, r.m_ItemCount[0].text)));
+		Assert.True(reward.m_closeBtn.SimulateClick());
+		main = Now<RankBattle15_Main>();
+		// Rival2's info shows each round's heroes and power (the stored team stands in round 1); a round with
+		// heroes has an alchemy button, which shows that round's heroes.
+		var rival2 = main.GetComponentsInChildren<RankBattle15_RivalListItem>().First(i => i.userData.nickName == "Rival2");
+		Assert.DoesNotContain("[Exception]", Harness.Logged(() => { Assert.True(rival2.m_Btn_Info.SimulateClick()); Settle(); }));
+		var info = Now<UI_RankBattle15EnemyInfo>().m_EnemyInfoObj;
+		var rounds = rival2.userData.partyDataList;
+		Assert.Equal(rounds.Select(r => r.power.ToString()), info.m_PartyPowerText.Select(t => t.text));
+		Assert.Equal(rounds.SelectMany(r => r.unitLIst).Select(u => u.unitTableID), new[] { info.m_Round1Tr, info.m_Round2Tr, info.m_Round3Tr }.SelectMany(tr => tr.SelectMany(t => t.GetComponentsInChildren<Unit_IconObj>())).Select(i => i.m_Data.unitTableID));
+		Assert.Equal(rounds.Select(r => r.unitLIst.Count > 0), info.BtnsAlchemyInfo.Select(b => b.gameObject.activeSelf));
+		Assert.True(info.BtnsAlchemyInfo[0].SimulateClick());
+		AlchemyInfoShows(info.transform.parent, rounds[0].unitLIst);
+		Assert.True(Now<UI_RankBattle15EnemyInfo>().m_CloseBtn.SimulateClick());
+		main = Now<RankBattle15_Main>();
 
 		// Challenge Rival2: the entry screen shows both teams; Start spends an entry.
 		main.GetComponentsInChildren<RankBattle15_RivalListItem>().First(i => i.userData.nickName == "Rival2").m_Btn_Challenge.SimulateClick();
 		var enter = Now<UI_RankBattle15Enter>();
 		Assert.Equal("Rival2", enter.m_EnemyInfo.m_NickName.text);
+		// Both teams have an alchemy info button for each round that has heroes.
+		foreach (var (team, obj) in new[] { (RankBattle15Manager.instance.myRankData, enter.m_MyInfo), (rival2.userData, enter.m_EnemyInfo) })
+			Assert.Equal(team.partyDataList.Select(r => r.unitLIst.Count > 0), obj.BtnsAlchemyInfo.Select(b => b.gameObject.activeSelf));
 		// The party screen puts each round's team in its slots with its power; Out leads back.
 		enter.m_PartySetBtn.SimulateClick();
 		var set = Now<UI_RankBattle15PartySet>();
@@ -315,6 +366,14 @@ public class JobsPvPTests
 		Now<UI_GuildBossRaidRH>().m_WeekRewardBtn.SimulateClick();
 		var week = Now<GuildBossWeekRankInfo>().GetComponentsInChildren<BossRaidWeekInfoListItem>().Single(b => b.raidTableData.StgIDX == 24643);
 		Assert.Equal((TextData.FormatText(TextData.WorldBossText[2], 450000), "1"), (week.m_TotalDamageText.text, week.m_ComboCtnText.text));
+		// Its rank reward button lists the first boss's week rewards by rank band (black coins, gold); the close leads back.
+		Assert.True(Now<GuildBossWeekRankInfo>().m_RankRewardBtn.SimulateClick());
+		var weekReward = Now<GuildBossWeekRankReward>();
+		Assert.Equal(new[] { TableDataManager.instance.get_StageTableData(24641).stageName, TextData.UserPointText[6], TextData.UserPointText[3] }, new[] { weekReward.m_BossName, weekReward.m_titleText[1], weekReward.m_titleText[2] }.Select(t => t.text));
+		Assert.Equal(new[] { (TextData.FormatText(TextData.StatInfoText[18], 1, 9), "100"), (TextData.FormatText(TextData.StatInfoText[48], 10), "50") },
+			weekReward.GetComponentsInChildren<GuildRaidWeekRankReward_Obj>().Select(r => (r.m_RankingText.text, r.m_ItemCount[0].text)));
+		Assert.True(weekReward.m_closeBtn.SimulateClick());
+		Now<GuildBossWeekRankInfo>();
 
 		// The next raid day: yesterday's rank lists the player's damage with the stronger form's rank 1 reward,
 		// and the player has all entries again.

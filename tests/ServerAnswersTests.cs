@@ -100,6 +100,13 @@ public class ServerAnswersTests
 		// levels 10, 1 and 1), then the others by rank.
 		Assert.Equal(new[] { ("me", 4, 1200L), ("Rival1", 1, 300L), ("Rival2", 2, 600L), ("Rival3", 3, 900L), ("Lead", 5, 1200L) }, Rows(Tab(RankingTabType.RankBattle, RankingSmallTabType.RealTimeRanking)));
 		Assert.Equal(me.NickName, ui.m_ListTrans.GetComponentsInChildren<RankingList_Obj>()[0].m_UserNickName.text);
+		// A rival's detail button opens his profile; its alchemy button, his heroes' alchemy info.
+		Assert.True(ui.m_ListTrans.GetComponentsInChildren<RankingList_Obj>().First(r => r.m_UserNickName.text == "Rival1").m_userDetailBtn.SimulateClick());
+		Assert.True(Until(() => UIManager.instance.NowUiBase() is RankBattleEnemyInfo && Idle()));
+		var profile = (RankBattleEnemyInfo)UIManager.instance.NowUiBase();
+		Assert.True(profile.BtnAlchemyInfo.SimulateClick());
+		JobsPvPTests.AlchemyInfoShows(profile, RankBattleManager.instance.UIRankUIUserData.unitList);
+		Assert.True(profile.m_CloseBtn.SimulateClick());
 		// The top hundred lists everyone.
 		var top = Tab(RankingTabType.RankBattle, RankingSmallTabType.TOP100);
 		Assert.Equal(new[] { 1, 2, 3, 4, 5 }, top.Select(r => r.UserRk));
