@@ -395,6 +395,17 @@ public class JobsPvETests
 		Assert.Equal(1, ct.GetConceptData(1).StageNo);
 		Assert.Equal(2, ct.GetConceptData(2).StageNo);
 
+		// The rule: the rules text, then its second tab with the five modes; close.
+		Assert.DoesNotContain("[Exception]", Harness.Logged(() => Assert.True(tower.BtnRule.SimulateClick())));
+		var rule = Assert.IsType<ChallengeTowerRule>(UIManager.instance.NowUiBase());
+		Assert.Equal((TextData.RankBattleUIText[3], TextData.ChallengeTowerUIText[1]), (rule.TxtMonthColumTitle[0].text, rule.m_aSp_RuleTabText[1].text));
+		Assert.False(string.IsNullOrEmpty(rule.TxtBasicRule.text));
+		rule.m_aBtn_RuleTab[1].SimulateClick();
+		Assert.Equal((false, true, TextData.ChallengeTowerUIText[1]), (rule.m_aRuleTab[0].activeSelf, rule.m_aRuleTab[1].activeSelf, rule.TxtTitle.text));
+		Assert.Equal(TextData.ChallengeTowerUIText[6], rule.WeekRewardTr.GetComponentsInChildren<ChallengeTowerModeListItem>()[4].TxtMode.text);
+		rule.m_closeBtn.SimulateClick();
+		Assert.Same(tower, UIManager.instance.NowUiBase());
+
 		// Portal 1: the first slot opens the hero list; a hero takes the slot, the list's OK keeps
 		// the party, then Start (1 stone) loads the fight.
 		tower.GetComponentsInChildren<ChallengeTowerPortalListItem>()[0].BtnPortal.SimulateClick();
