@@ -186,6 +186,32 @@ public class JobsPvPTests
 		Assert.Same(screen, Now<UIColosseumOfBlood>());
 		Assert.Equal(new List<int> { 1, 2, 0, 0, 0 }, rec.Parties[4][0]);
 
+		// The rule: a row a league, then its rules tab; close.
+		Assert.DoesNotContain("[Exception]", Harness.Logged(() => Assert.True(screen.BtnRule.SimulateClick())));
+		var rule = Now<ColosseumOfBloodRule>();
+		var floors = rule.m_RankFloorTr.GetComponentsInChildren<RankBattleRankFloor_Obj>();
+		Assert.Equal((6, "FloorName 6"), (floors.Length, floors[5].m_RankFloor.text));
+		rule.m_aBtn_RuleTab[1].SimulateClick();
+		Assert.Equal((false, true, TextData.CounterAttackUIText[24]), (rule.m_aRuleTab[0].activeSelf, rule.m_aRuleTab[1].activeSelf, rule.m_aSp_RuleTabText[1].text));
+		Assert.False(string.IsNullOrEmpty(rule.m_BasicRule.text));
+		rule.m_closeBtn.SimulateClick();
+		Assert.Same(screen, Now<UIColosseumOfBlood>());
+
+		// The challengers' tab: the first one's details, its team's alchemy with a button a hero
+		// (none wears any); a hero's button, the popup's exit, close.
+		screen.BtnChallengerRank.SimulateClick();
+		screen.ChallengerRankListTr.GetComponentInChildren<ChallengerListItem>().BtnDetail.SimulateClick();
+		var foe = Now<ChallengerEnemyInfo>();
+		Assert.DoesNotContain("[Exception]", Harness.Logged(() => Assert.True(foe.BtnAlchemyInfo.SimulateClick())));
+		var alchemy = foe.GetComponentInChildren<ChallengerAlchemyInfo>();
+		Assert.Equal(mng.RankUiUserData.unitList.Take(7).Select(u => u.unitTableID), alchemy.BtnUnit.Take(7).Where(b => b.gameObject.activeSelf).Select(b => b.GetComponentInChildren<Unit_IconObj>().m_Data.unitTableID));
+		Assert.True(alchemy.TxtEmptyAlchemy.gameObject.activeSelf);
+		alchemy.BtnUnit[0].SimulateClick();
+		Assert.True(alchemy.TxtEmptyAlchemy.gameObject.activeSelf && !alchemy.UnitOptionObj.activeSelf);
+		alchemy.BtnExit.SimulateClick();
+		foe.m_CloseBtn.SimulateClick();
+		Assert.Same(screen, Now<UIColosseumOfBlood>());
+
 		// The series' button: a partner near the player's points, a ticket spent, the entry screen counts down.
 		Assert.Equal("O / ─ / ─", screen.TxtBtnLeagueUp_2.text);
 		screen.BtnStartLeagueUp.SimulateClick();
