@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
@@ -573,6 +574,21 @@ public class JobsSocialTests
 		// The guild reached level 2 (1000 exp on the server) and counts to level 3's 3000.
 		Assert.Equal(("1000/3000", "2", 2), (ratio.TxtExp.text, ratio.TxtLevel.text, Harness.s_web.FindGuild("Crows").Lv));
 		Assert.Equal(3, UnityEngine.Object.FindObjectsOfType<ContributionRatioItem>().Length);
+		// How guild exp is earned: five ways, one exp a deed; a member's row shows what each way
+		// brought (the mate: a cheer).
+		Tap(ratio.BtnGetExpMethod);
+		var ways = UnityEngine.Object.FindObjectOfType<UI_GuildExpGetMethod>();
+		Assert.Equal(new[] { "1", "1", "1", "1", "1" }, ways.TxtValueList.ConvertAll(t => t.text));
+		Assert.All(ways.TxtClassficationList.Concat(ways.TxtContentList), t => Assert.NotEmpty(t.text));
+		Tap(ways.BtnExit);
+		Assert.DoesNotContain("[Exception]", Harness.Logged(() =>
+		{
+			Tap(Array.Find(UnityEngine.Object.FindObjectsOfType<ContributionRatioItem>(), r => r.TxtNickname.text == mate.NickName).BtnDetailInfo);
+			Assert.True(Harness.RunUntil(() => (ways = UnityEngine.Object.FindObjectOfType<UI_GuildExpGetMethod>()) != null, 300));
+		}));
+		Assert.Contains(mate.NickName, ways.TxtUserInfo.text);
+		Assert.Equal(new[] { "1", "0", "0", "0", "0" }, ways.TxtValueList.ConvertAll(t => t.text));
+		Tap(ways.BtnExit);
 		// Its buff screen lists level 2's seven effects, level 1's five (table 21).
 		Tap(ratio.BtnCheckBuff);
 		var buff = UnityEngine.Object.FindObjectOfType<UI_GuildBuffCheck>();
@@ -646,6 +662,12 @@ public class JobsSocialTests
 		// today: hero 1's level for each of its three hours.
 		Assert.Equal(1200, GuildManager.instance.battleEnemyList.Find(x => x.name == "Ravens").totalBattlePoint);
 		Assert.Equal(30, GuildManager.instance.makeBlk);
+		// The coin button: coins made, looted and lost today and their net.
+		Tap(ui.m_BlkMakeInfoBtn[0]);
+		var coins = Assert.IsType<GuildBattleCoinInfoPopup>(PopUpManager.instance.getLastPopUp());
+		Assert.Equal(new[] { "30", "0", "0", "30" }, Array.ConvertAll(coins.m_BlkNumText, t => t.text));
+		Tap(coins.m_BackBtn);
+		Assert.Null(PopUpManager.instance.getLastPopUp());
 		// A list refresh costs the first tier of shop 16 (20 gems).
 		long gems = UserMain.instance.playerPoint(MoneyType.GoBell);
 		Assert.Equal("20", ui.m_ResetPointText.text);
@@ -679,6 +701,8 @@ public class JobsSocialTests
 		Assert.Equal(1, BattleManager.instance.m_nGuildBattleKillCount);
 		Assert.Equal(39, Harness.s_web.FindGuild("Ravens").Points);
 		Assert.Equal((1L, 1), (UserMain.instance.playerPoint(MoneyType.BlkCo), GuildManager.instance.getGuildPoint));
+		// And the fight brings the guild an exp, the fighter's by the guild battle way.
+		Assert.Equal((1, 1), (Harness.s_web.FindGuild("Owls").Exp, Harness.Record.GuildExpBy[1]));
 
 		// Back in the lobby the guild battle screen comes back; its third menu button opens the log.
 		Tap(((Result_GuildBattle)UIManager.instance.NowUiBase()).m_OkBtn);

@@ -55,7 +55,12 @@ namespace GameServer
 		public int GuildIdx;
 		public DateTime GuildJoined;
 		public int CheerPoints;
-		public int GuildExp;
+		/// <summary>
+		/// The guild exp the member brought, one a deed, by way (the exp window's five rows): cheers,
+		/// guild battle fights, guild boss raids, the fourth row's way, capture stages.
+		/// </summary>
+		public int[] GuildExpBy = new int[5];
+		public int GuildExp { get { int n = 0; foreach (int e in GuildExpBy) n += e; return n; } }
 		public DateTime CheerDay;
 		public List<long> Cheered = new List<long>();
 		public List<Dictionary<string, object>> CheerHistory = new List<Dictionary<string, object>>();
@@ -520,17 +525,15 @@ namespace GameServer
 						if (gold) { p.Gold -= 10000; p.WtBell += 5; } else { p.GoBell -= 50; p.WtBell += 20; }
 						p.Cheered.Add(id);
 						m.CheerPoints += gold ? 5 : 20;
-						p.GuildExp++; g.Exp++;
+						addGuildExp(p, g, 0);
 						m.CheerHistory.Add(new Dictionary<string, object> { { "NkNm", p.NickName }, { "BdIdx", 0 }, { "RepMonIdx", p.RepMonIdx }, { "EncgKind", gold ? 1 : 2 }, { "EncgTm", time(DateTime.Now) } });
 					}
-					// The guild levels up table 21 (a level's row names the exp that ends it) up to its last row.
-					for (List<object> lv; (lv = rowOf(21, row => I(row[0]) == g.Lv)) != null && g.Exp >= I(lv[1]) && rowOf(21, row => I(row[0]) == g.Lv + 1) != null; ) g.Lv++;
 					r = ok(); r["Gold"] = p.Gold; r["GoBell"] = p.GoBell; r["WtBell"] = p.WtBell; r["EncgLst"] = cheeredToday(p);
 					return r;
 				}
 				case "BldAclLvContributionLst":
 				{
-					// Members by the guild exp they brought (cheers), most first.
+					// Members by the guild exp they brought (cheers, guild battle fights), most first.
 					Guild g = guild(p.GuildIdx);
 					if (g == null) return rc(809);
 					List<Player> mem = g.Members.ConvertAll(byID).FindAll(o => o != null);
@@ -547,7 +550,10 @@ namespace GameServer
 					int at = (int)num(req, "GudMemIdx");
 					Player o = g != null && at >= 0 && at < g.Members.Count ? byID(g.Members[at]) : null;
 					if (o == null) return rc(809);
-					r = ok(); r["GudMemExp"] = new List<object> { o.GuildExp, o.GuildExp };
+					// The total, then the exp of each way (the window skips the first).
+					List<object> exp = new List<object> { o.GuildExp };
+					foreach (int e in o.GuildExpBy) exp.Add(e);
+					r = ok(); r["GudMemExp"] = exp;
 					return r;
 				}
 				case "BldAlcGetEncg":
@@ -644,6 +650,7 @@ namespace GameServer
 					int got = Math.Min(kills, o.Points);
 					o.Points -= got; o.BattleLost += got; g.Points += got; g.BattleGot += got;
 					p.BlkCo += kills; p.GbKills += kills; p.GbKillsToday += kills; p.GbLooted += got;
+					addGuildExp(p, g, 1);
 					OwnedUnit u = repUnit(p);
 					List<object> his = new List<object> { g.BattleHis.Count + 1, kills == o.Members.Count ? 1 : 0, 0, p.NickName, u.MonIdx, 0, u.PmtRare, kills, got, 0 };
 					g.BattleHis.Add(new List<object>(his) { o.Name, time(DateTime.Now), 1 });
@@ -665,6 +672,16 @@ namespace GameServer
 					return r;
 			}
 			return null;
+		}
+
+		/// <summary>
+		/// A guild exp that a member brings by a way (GuildExpBy's index); the guild levels up table 21
+		/// (a level's row names the exp that ends it) up to its last row.
+		/// </summary>
+		void addGuildExp(Player p, Guild g, int way)
+		{
+			p.GuildExpBy[way]++; g.Exp++;
+			for (List<object> lv; (lv = rowOf(21, row => I(row[0]) == g.Lv)) != null && g.Exp >= I(lv[1]) && rowOf(21, row => I(row[0]) == g.Lv + 1) != null; ) g.Lv++;
 		}
 
 		static OwnedUnit repUnit(Player p) { return p.Units.TryGetValue(p.RepMonIdx, out OwnedUnit u) ? u : new List<OwnedUnit>(p.Units.Values)[0]; }
