@@ -686,6 +686,18 @@ public class JobsUnitsTests
 		Assert.True(((UICounterAttack)UIManager.instance.NowUiBase()).MenuBtns[1].SimulateClick());
 		var gacha = Assert.IsType<UI_AlchemyGacha>(UIManager.instance.NowUiBase());
 		Assert.Equal(new[] { "100", "1000", "300", "2700" }, gacha.TxtPriceList.Select(t => t.text));
+		// The draw info: a row per option group (table 45: options 1-4 share their ranges, 5 has its
+		// own) with grades 1-6 of its first option; its odds tab, a row per grade of table 46.
+		Assert.True(gacha.BtnDrawInfo.SimulateClick());
+		var info = Object.FindObjectOfType<UI_AlchemyGachaProductInfo>();
+		var groups = info.AcmGrid.GetComponentsInChildren<AlchemyGachaProductInfoItem>();
+		Assert.Equal((2, 4), (groups.Length, groups[0].ImgOptionList.Count(i => i.gameObject.activeSelf)));
+		Assert.Equal(new[] { "1", "2", "4", "6", "9", "12" }, groups[0].TxtMinList.Select(t => t.text));
+		Assert.Equal(new[] { "2", "4", "6", "9", "12", "15" }, groups[1].TxtMaxList.Select(t => t.text));
+		Assert.True(info.BtnProbability.SimulateClick());
+		Assert.True(info.TabProbabilityObj.activeSelf && !info.TabEffectObj.activeSelf);
+		Assert.Equal(3, info.ProbabilityGrid.GetComponentsInChildren<AlchemyGachaProbabilityItem>().Length);
+		Assert.True(info.BtnExit.SimulateClick());
 		// The premium single draw (price 300) spends all of a new player's 300 GoBell on one stone.
 		Assert.True(gacha.Btns[2].SimulateClick());
 		Assert.True(Until(() => gacha.ResultObj.activeSelf && gacha.BtnAllOpen.gameObject.activeSelf));
