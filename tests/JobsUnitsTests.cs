@@ -79,6 +79,13 @@ public class JobsUnitsTests
 		var main = Assert.IsType<UI_UnitMain>(UIManager.instance.NowUiBase());
 		Assert.True(main.m_aBtn_Tab[3].SimulateClick());
 		Assert.Equal(new[] { "Unit 2,Unit 1,Unit 3", "Unit 2,Unit 1" }, main.GetComponentInChildren<UI_UnitCombieData>().m_ListTrans.GetComponentsInChildren<UnitCombieListItem>().Where(r => r.gameObject.activeSelf).Select(r => r.m_unitText.text));
+		// Its relation button opens those combos in a popup (name, bonus, heroes); its out button closes it.
+		Assert.DoesNotContain("[Exception]", Harness.Logged(() => Assert.True(main.m_TouchRelationBtn.SimulateClick())));
+		var relation = main.GetComponentInChildren<UnitPartyCombiePopup>();
+		Assert.Equal(new[] { "Unit 2,Unit 1,Unit 3|PartyCombie 1|StatTypeText 1 5%", "Unit 2,Unit 1|PartyCombie 2|StatTypeText 3 5%" }, relation.listGrid.GetComponentsInChildren<UnitCombieListItem>().Where(r => r.gameObject.activeSelf).Select(r => r.m_unitText.text + "|" + r.m_title.text + "|" + r.m_infoText.text));
+		Assert.True(relation.BtnOut.SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		Assert.True(relation == null);
 		// Job 10: its where-to-get window names each stage row after the shop rows.
 		Assert.True(main.m_Btn_Navigation.SimulateClick());
 		Harness.RunUntil(() => false, 2);
