@@ -39,6 +39,8 @@ public partial class Main
         if (CameraManager.instance == null) make_SceneObject<CameraManager>("Prefabs/CameraManager");
         if (TimeManager.instance == null) gameObject.AddComponent<TimeManager>();
         if (SkillManager.instance == null) gameObject.AddComponent<SkillManager>();
+        // UIManager reads the device's back key in its Update, from the title on.
+        UIManager.instance.enabled = true;
     }
 
     T make_SceneObject<T>(string _path) where T : Component

@@ -72,6 +72,12 @@ public class JobsAccountTests
 		Assert.True(Replied(() => TitleManager.instance != null && TitleManager.instance.state == TITLESTATE.PlatformLogin));
 		Frames(5);
 		var title = UnityEngine.Object.FindObjectOfType<TitleUIControl>();
+		// The device's back key answers the guest question No; asked again, Yes.
+		Assert.True(title.m_GuestLogin.SimulateClick());
+		Input.PressKey(KeyCode.Escape);
+		Frames(2);
+		Assert.Null(PopUpManager.instance.getLastPopUp());
+		Assert.Equal(TITLESTATE.PlatformLogin, TitleManager.instance.state);
 		Assert.True(title.m_GuestLogin.SimulateClick());
 		PopUpManager.instance.getLastPopUp().TouchYesButton();
 		Assert.True(Replied(() => TitleManager.instance.state == TITLESTATE.GameLoginWait));
