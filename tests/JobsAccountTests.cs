@@ -397,6 +397,24 @@ public class JobsAccountTests
 		Assert.True(lobby.gameObject.activeSelf);
 		Assert.Null(PopUpManager.instance.getLastPopUp());
 		Assert.DoesNotContain("[Exception]", log);
+
+		// A fresh gacha screen takes one press back to the lobby; after a draw, one press is the result's OK.
+		JobsShopsTests.Gate(DungeonMapType.DrawItem);
+		Assert.IsType<UI_Gacha>(UIManager.instance.NowUiBase());
+		Harness.Settle(3);
+		Input.PressKey(KeyCode.Escape);
+		Harness.Settle(2);
+		Assert.Same(lobby, UIManager.instance.NowUiBase());
+		JobsShopsTests.Gate(DungeonMapType.DrawItem);
+		var gacha = Assert.IsType<UI_Gacha>(UIManager.instance.NowUiBase());
+		Assert.True(gacha.m_DiaGacha_1.SimulateClick());
+		Assert.True(Harness.RunUntil(() => PopUpManager.instance.getLastPopUp() is GetUnitPopUp, 600));
+		Assert.True(((GetUnitPopUp)PopUpManager.instance.getLastPopUp()).m_Mask.SimulateClick());
+		Assert.True(Harness.RunUntil(() => gacha.m_OKBtn.gameObject.activeSelf, 600));
+		Input.PressKey(KeyCode.Escape);
+		Harness.Settle(2);
+		Assert.Same(gacha, UIManager.instance.NowUiBase());
+		Assert.False(gacha.m_Mask.activeSelf);
 	}
 
 	[Fact]
