@@ -72,6 +72,12 @@ public class JobsAccountTests
 		Assert.True(Replied(() => TitleManager.instance != null && TitleManager.instance.state == TITLESTATE.PlatformLogin));
 		Frames(5);
 		var title = UnityEngine.Object.FindObjectOfType<TitleUIControl>();
+		// The device's back key answers the guest question No; asked again, Yes.
+		Assert.True(title.m_GuestLogin.SimulateClick());
+		Input.PressKey(KeyCode.Escape);
+		Frames(2);
+		Assert.Null(PopUpManager.instance.getLastPopUp());
+		Assert.Equal(TITLESTATE.PlatformLogin, TitleManager.instance.state);
 		Assert.True(title.m_GuestLogin.SimulateClick());
 		PopUpManager.instance.getLastPopUp().TouchYesButton();
 		Assert.True(Replied(() => TitleManager.instance.state == TITLESTATE.GameLoginWait));
@@ -391,6 +397,24 @@ public class JobsAccountTests
 		Assert.True(lobby.gameObject.activeSelf);
 		Assert.Null(PopUpManager.instance.getLastPopUp());
 		Assert.DoesNotContain("[Exception]", log);
+
+		// A fresh gacha screen takes one press back to the lobby; after a draw, one press is the result's OK.
+		JobsShopsTests.Gate(DungeonMapType.DrawItem);
+		Assert.IsType<UI_Gacha>(UIManager.instance.NowUiBase());
+		Harness.Settle(3);
+		Input.PressKey(KeyCode.Escape);
+		Harness.Settle(2);
+		Assert.Same(lobby, UIManager.instance.NowUiBase());
+		JobsShopsTests.Gate(DungeonMapType.DrawItem);
+		var gacha = Assert.IsType<UI_Gacha>(UIManager.instance.NowUiBase());
+		Assert.True(gacha.m_DiaGacha_1.SimulateClick());
+		Assert.True(Harness.RunUntil(() => PopUpManager.instance.getLastPopUp() is GetUnitPopUp, 600));
+		Assert.True(((GetUnitPopUp)PopUpManager.instance.getLastPopUp()).m_Mask.SimulateClick());
+		Assert.True(Harness.RunUntil(() => gacha.m_OKBtn.gameObject.activeSelf, 600));
+		Input.PressKey(KeyCode.Escape);
+		Harness.Settle(2);
+		Assert.Same(gacha, UIManager.instance.NowUiBase());
+		Assert.False(gacha.m_Mask.activeSelf);
 	}
 
 	[Fact]
