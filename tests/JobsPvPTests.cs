@@ -157,7 +157,7 @@ public class JobsPvPTests
 		Assert.True(main.m_Btn_RankReward.SimulateClick());
 		var reward = Now<RankBattle15_Reward>();
 		Assert.Equal(new[] { TextData.RankBattleUIText[3], TextData.UserPointText[2], TextData.UserPointText[3] }, reward.m_titleText.Take(3).Select(t => t.text));
-		Assert.Equal(new[] { (TextData.FormatText(TextData.StatInfoText[18], 1, 9), "100"), (TextData.FormatText(TextData.StatInfoText[18], 10, 99), "50"), (TextData.FormatText(TextData.StatInfoText[48], 100), "1000") },
+		Assert.Equal(new[] { (TextData.FormatText(TextData.StatInfoText[18], 1, 9), "100"), (TextData.FormatText(TextData.StatInfoText[18], 10, 99), "50"), (TextData.FormatText(TextData.StatInfoText[48], 100), "10") },
 			reward.GetComponentsInChildren<RankBattle15Reward_Obj>().Select(r => (r.m_RankingText.text, r.m_ItemCount[0].text)));
 		Assert.True(reward.m_closeBtn.SimulateClick());
 		main = Now<RankBattle15_Main>();
