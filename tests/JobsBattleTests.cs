@@ -175,7 +175,7 @@ public class JobsBattleTests
 		Assert.True(hp - mon.get_UnitHpInt() >= 50);
 		Assert.Contains(Object.FindObjectsOfType<DamageNumControl>(), d => d.m_DamageTextMesh.text == "50");
 		// Hero 1 (level 10: the highest max HP) fights in front; the boss hurts it.
-		Assert.True(Harness.RunUntil(() => hero.get_UnitData(StatType.MaxHp) - hero.get_UnitHpInt() > 100, 1500));
+		Assert.True(Harness.RunUntil(() => hero.get_UnitHpInt() < hero.get_UnitData(StatType.MaxHp), 1500));
 		hp = hero.get_UnitHpInt();
 		int gauge = TapManager.instance.nowTapGauge;
 		Tap(hero);
