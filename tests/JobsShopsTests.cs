@@ -35,6 +35,9 @@ public class JobsShopsTests
 		Lobby();
 		Gate(DungeonMapType.DrawItem);
 		var gacha = Assert.IsType<UI_Gacha>(UIManager.instance.NowUiBase());
+		// OK and redraw are parts of the result view: a fresh screen and a screen after OK show neither.
+		Func<bool> resultButtons = () => gacha.m_OKBtn.gameObject.activeInHierarchy || gacha.m_ReGachaBtn.gameObject.activeInHierarchy;
+		Assert.False(resultButtons());
 		int gems = (int)UserMain.instance.playerPoint(MoneyType.GoBell);
 
 		var pieces = new Dictionary<int, int>();
@@ -48,8 +51,9 @@ public class JobsShopsTests
 			if (!pieces.ContainsKey(u.MonIdx) || pieces[u.MonIdx] != u.SoStn) { drawn++; Assert.Equal(u.SoStn, UserMain.instance.get_ItemCount(MoneyType.SoStn, u.MonIdx)); }
 		Assert.Equal(1, drawn);
 		Assert.True(((GetUnitPopUp)PopUpManager.instance.getLastPopUp()).m_Mask.SimulateClick());
-		Assert.True(Harness.RunUntil(() => gacha.m_OKBtn.gameObject.activeSelf, 600));
-		gacha.m_OKBtn.SimulateClick();
+		Assert.True(Harness.RunUntil(() => gacha.m_OKBtn.gameObject.activeInHierarchy, 600));
+		Assert.True(gacha.m_OKBtn.SimulateClick());
+		Assert.False(resultButtons());
 
 		int mtrBefore = 0;
 		foreach (int n in Harness.Record.PmtMtr.Values) mtrBefore += n;
@@ -62,8 +66,8 @@ public class JobsShopsTests
 		long gold = UserMain.instance.playerPoint(MoneyType.Gold);
 		gacha.m_GoldGacha_10.SimulateClick();
 		Assert.True(Harness.RunUntil(() => !gacha.m_OKBtn.gameObject.activeSelf, 300));
-		Assert.True(Harness.RunUntil(() => gacha.m_OKBtn.gameObject.activeSelf, 900));
-		Assert.True(gacha.m_ReGachaBtn.gameObject.activeSelf);
+		Assert.True(Harness.RunUntil(() => gacha.m_OKBtn.gameObject.activeInHierarchy, 900));
+		Assert.True(gacha.m_ReGachaBtn.gameObject.activeInHierarchy);
 		Assert.Equal(gold - 45000, UserMain.instance.playerPoint(MoneyType.Gold));
 		Assert.Equal(gold - 45000, Harness.Record.Gold);
 		int mtr = 0;
