@@ -371,7 +371,7 @@ public class UIManager : MonoBehaviour
 		// window's refresh restarts its trail of materials, so an open trail is saved before and
 		// replayed after: the window comes back as it was left, its counts new
 		UIBase ui = NowUiBase();
-		if (ui == null || !ui.gameObject.activeSelf)
+		if (ui == null)
 			return;
 		Material_InfoWindow mat = ui as Material_InfoWindow;
 		bool trail = mat != null && mat.m_aListItem.Count > 0;

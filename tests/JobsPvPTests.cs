@@ -188,8 +188,14 @@ public class JobsPvPTests
 		var round1 = UserMain.instance.get_PartyInfo(DungeonType.Rank15, 0);
 		Assert.Equal(round1.First(), set.m_aRound1PartyTr[0].GetComponentInChildren<Unit_IconObj>().m_Data.unitTableID);
 		Assert.Equal(round1.Sum(u => UserMain.instance.get_UnitData(u).power).ToString(), set.m_BPNumText[0].text);
-		set.m_OutBtn.SimulateClick();
+		// The three heroes stand one a round (1, 2, 3): 2 and 3 taken out and put back the other way round,
+		// Out saves them; the record and the entry screen's own card show the new rounds.
+		var roster = set.m_List.GetComponentsInChildren<Unit_IconObj>();
+		foreach (int id in new[] { 2, 3, 3, 2 }) roster.First(u => u.tableID == id).m_UnitIconObj.SimulateClick();
+		Assert.DoesNotContain("[Exception]", Harness.Logged(() => { set.m_OutBtn.SimulateClick(); Settle(); }));
 		enter = Now<UI_RankBattle15Enter>();
+		Assert.Equal(new[] { 1, 3, 2 }, rec.Parties[3].Select(r => r.Single()));
+		Assert.Equal(new[] { 1, 3, 2 }, new[] { enter.m_MyInfo.m_Round1Tr, enter.m_MyInfo.m_Round2Tr, enter.m_MyInfo.m_Round3Tr }.Select(tr => tr.SelectMany(t => t.GetComponentsInChildren<Unit_IconObj>()).Single().m_Data.unitTableID));
 		int rivalPoints = Harness.s_web.FindRival(90002).Rk15P;
 		enter.m_StartBtn.SimulateClick();
 		var result = Fight<Result_RankBattle15>(MainState.LoadRankBattle15, UI_InfoType.InGameRankBattle15UI);
