@@ -392,6 +392,9 @@ public class JobsPvPTests
 		Now<UI_GuildBossRaidRH>().m_WeekRewardBtn.SimulateClick();
 		var week = Now<GuildBossWeekRankInfo>().GetComponentsInChildren<BossRaidWeekInfoListItem>().Single(b => b.raidTableData.StgIDX == 24643);
 		Assert.Equal((TextData.FormatText(TextData.WorldBossText[2], 450000), "1"), (week.m_TotalDamageText.text, week.m_ComboCtnText.text));
+		// Only the boss chosen as the list opens (the first) shows the selection frame.
+		var weekList = Now<GuildBossWeekRankInfo>().GetComponentsInChildren<BossRaidWeekInfoListItem>();
+		Assert.Equal(weekList.Select(b => b.raidTableData.StgIDX == 24641), weekList.Select(b => b.m_SelectObj.activeInHierarchy));
 		// Its rank reward button lists the first boss's week rewards by rank band (black coins, gold); the close leads back.
 		Assert.True(Now<GuildBossWeekRankInfo>().m_RankRewardBtn.SimulateClick());
 		var weekReward = Now<GuildBossWeekRankReward>();
@@ -400,6 +403,9 @@ public class JobsPvPTests
 			weekReward.GetComponentsInChildren<GuildRaidWeekRankReward_Obj>().Select(r => (r.m_RankingText.text, r.m_ItemCount[0].text)));
 		Assert.True(weekReward.m_closeBtn.SimulateClick());
 		Now<GuildBossWeekRankInfo>();
+		// A tap on another boss moves the frame there.
+		Assert.True(week.m_BtnSelect.SimulateClick());
+		Assert.Equal(weekList.Select(b => b == week), weekList.Select(b => b.m_SelectObj.activeInHierarchy));
 
 		// The next raid day: yesterday's rank lists the player's damage with the stronger form's rank 1 reward,
 		// and the player has all entries again.
