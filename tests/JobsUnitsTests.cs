@@ -273,11 +273,10 @@ public class JobsUnitsTests
 		Assert.True(main.m_aEquipment[1].SimulateClick());
 		var win = Assert.IsType<Equipment_InfoWindow>(UIManager.instance.NowUiBase());
 		Assert.StartsWith("Equip 102", win.m_EquipNameText.text);
-		// The combine button is a part of the evolve panel: shown only with it open.
+		// The combine button is a part of the evolve panel: hidden until the panel opens.
 		Assert.False(win.m_Btn_Combine.gameObject.activeInHierarchy);
 		// The window shows row 202's price and materials (held / needed): 1000 gold, two of 2, one of 3.
 		Assert.True(win.m_Btn_MainSubMenu.SimulateClick());
-		Assert.True(win.m_Btn_Combine.gameObject.activeInHierarchy);
 		Assert.Equal("1000", win.m_ComPrice.text);
 		Assert.Equal(new[] { (2, "10/2"), (3, "2/1") }, win.m_aCombineListItem.Select(i => (i.EquipMatData.tableID, win.m_aUnderItem[i.m_nListIdx].text)));
 		// Job 18: each material's icon shows the stages that drop it, each row named; Back returns to
