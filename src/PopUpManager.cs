@@ -207,7 +207,7 @@ public class PopUpManager : MonoBehaviour
 		PopupControl under = getLastPopUp();
 		if (under == null)
 			m_backImg.gameObject.SetActive(false);
-		else if (_pop.popupID != PopUpUI.TimePop)
+		else if (_pop.popupID != PopUpUI.TimePop || !under.gameObject.activeSelf)
 			under.BringIn();
 
 		if (data != null && data.del != null)

@@ -179,9 +179,12 @@ public class JobsPvPTests
 		main.GetComponentsInChildren<RankBattle15_RivalListItem>().First(i => i.userData.nickName == "Rival2").m_Btn_Challenge.SimulateClick();
 		var enter = Now<UI_RankBattle15Enter>();
 		Assert.Equal("Rival2", enter.m_EnemyInfo.m_NickName.text);
-		// Both teams have an alchemy info button for each round that has heroes.
+		// Both teams show each round's power and have an alchemy info button for each round that has heroes.
 		foreach (var (team, obj) in new[] { (RankBattle15Manager.instance.myRankData, enter.m_MyInfo), (rival2.userData, enter.m_EnemyInfo) })
+		{
+			Assert.Equal(team.partyDataList.Select(r => r.power.ToString()), obj.m_PartyPowerText.Select(t => t.text));
 			Assert.Equal(team.partyDataList.Select(r => r.unitLIst.Count > 0), obj.BtnsAlchemyInfo.Select(b => b.gameObject.activeSelf));
+		}
 		// The party screen puts each round's team in its slots with its power; Out leads back.
 		enter.m_PartySetBtn.SimulateClick();
 		var set = Now<UI_RankBattle15PartySet>();
@@ -189,13 +192,14 @@ public class JobsPvPTests
 		Assert.Equal(round1.First(), set.m_aRound1PartyTr[0].GetComponentInChildren<Unit_IconObj>().m_Data.unitTableID);
 		Assert.Equal(round1.Sum(u => UserMain.instance.get_UnitData(u).power).ToString(), set.m_BPNumText[0].text);
 		// The three heroes stand one a round (1, 2, 3): 2 and 3 taken out and put back the other way round,
-		// Out saves them; the entry screen's own card shows the new rounds.
+		// Out saves them; the entry screen's own card shows the new rounds and their powers.
 		var roster = set.m_List.GetComponentsInChildren<Unit_IconObj>();
 		foreach (int id in new[] { 2, 3, 3, 2 }) roster.First(u => u.tableID == id).m_UnitIconObj.SimulateClick();
 		set.m_OutBtn.SimulateClick();
 		Settle();
 		enter = Now<UI_RankBattle15Enter>();
 		Assert.Equal(new[] { 1, 3, 2 }, new[] { enter.m_MyInfo.m_Round1Tr, enter.m_MyInfo.m_Round2Tr, enter.m_MyInfo.m_Round3Tr }.Select(tr => tr.SelectMany(t => t.GetComponentsInChildren<Unit_IconObj>()).Single().m_Data.unitTableID));
+		Assert.Equal(new[] { 1, 3, 2 }.Select(id => UserMain.instance.get_UnitData(id).power.ToString()), enter.m_MyInfo.m_PartyPowerText.Select(t => t.text));
 		int rivalPoints = Harness.s_web.FindRival(90002).Rk15P;
 		enter.m_StartBtn.SimulateClick();
 		var result = Fight<Result_RankBattle15>(MainState.LoadRankBattle15, UI_InfoType.InGameRankBattle15UI);

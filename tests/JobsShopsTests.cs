@@ -257,6 +257,10 @@ public class JobsShopsTests
 		Assert.True(cash.m_RefreshBtn.SimulateClick());
 		Assert.True(Harness.RunUntil(() => Harness.Record.ShopResets.ContainsKey((int)ShopType.SoStnShop) && Idle(), 300));
 		Assert.Equal((0L, 0), (UserMain.instance.playerPoint(MoneyType.SvBell), Harness.Record.SvBell));
+		// Back on the gem tab, the refresh's countdown and price are gone with its button.
+		cash.m_CashShopBtnArr[0].SimulateClick();
+		Assert.True(Harness.RunUntil(Idle, 300));
+		Assert.All(new Component[] { cash.m_RefreshTimeText, cash.m_RefreshPriceIcon, cash.m_RefreshPrice }, c => Assert.False(c.gameObject.activeInHierarchy));
 	}
 
 	[Fact]

@@ -251,13 +251,13 @@ public class JobsSocialTests
 		Assert.True(Harness.RunUntil(() => Harness.Record.Posts.Count == 0 && row == null, 300));
 	}
 
-	/// <summary>The mailbox's friend invite letter, opened and accepted.</summary>
-	static UI_Post AcceptInviteByMail()
+	/// <summary>The mailbox's friend invite letter from that player, opened and accepted.</summary>
+	static UI_Post AcceptInviteByMail(string from)
 	{
 		Tap(TopRight.m_PostBtn);
 		var ui = Front<UI_Post>();
 		PostListItem_Obj row = null;
-		Assert.True(Harness.RunUntil(() => (row = Array.Find(UnityEngine.Object.FindObjectsOfType<PostListItem_Obj>(), r => r.postData != null)) != null, 300));
+		Assert.True(Harness.RunUntil(() => (row = Array.Find(UnityEngine.Object.FindObjectsOfType<PostListItem_Obj>(), r => r.postData != null && r.postData.oriSendName == from)) != null, 300));
 		Assert.Equal(23, row.postData.pstPasIDX);
 		Tap(row.m_Obj);
 		Assert.True(Harness.RunUntil(() => PopUpManager.instance.getLastPopUp() is Post_BroInviteWindow, 300));
@@ -272,16 +272,26 @@ public class JobsSocialTests
 		Harness.ToLobby();
 		var other = NewPlayer("Inviter");
 		PostAs(other, "BroInvite", "\"SBUserID\":" + UserMain.instance.UserID);
+		PostAs(NewPlayer("Second"), "BroInvite", "\"SBUserID\":" + UserMain.instance.UserID);
 
-		var ui = AcceptInviteByMail();
+		var ui = AcceptInviteByMail("Inviter");
 		Assert.Equal(other.UserID, Harness.Record.Bros[0].UserID);
 		Assert.Equal(Harness.Record.UserID, Assert.Single(other.Bros).UserID);
+		// The second letter refused under the first toast: once both toasts have timed out no popup
+		// or backdrop is left, and one back key closes the mailbox.
+		PostListItem_Obj row = Array.Find(UnityEngine.Object.FindObjectsOfType<PostListItem_Obj>(), r => r.postData != null);
+		Tap(row.m_Obj);
+		Assert.True(Harness.RunUntil(() => PopUpManager.instance.getLastPopUp() is Post_BroInviteWindow, 300));
+		Tap(((Post_BroInviteWindow)PopUpManager.instance.getLastPopUp()).m_RejectBtn);
+		Assert.True(SockWait(() => PopUpManager.instance.getLastPopUp() == null));
+		Assert.False(PopUpManager.instance.m_backImg.gameObject.activeSelf);
 		Assert.Empty(Harness.Record.Posts);
+		Input.PressKey(KeyCode.Escape);
+		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() != ui, 300));
 
 		// Back in the lobby, the friends screen's friends tab: the daily gift to every friend not yet
 		// gifted, then the send-all button hides. The friend gifted first: the history shows it.
 		PostAs(other, "BroActPwGift", "\"ConIdx\":\"" + other.Bros[0].ConIdx + "\"");
-		Tap(ui.m_BtnClose);
 		var bro = OpenFriends();
 		Assert.True(Harness.RunUntil(() => BroManager.instance.myBroDataList.Count == 1, 300));
 		Tap(bro.m_aBotBtn[1]);
@@ -346,7 +356,7 @@ public class JobsSocialTests
 		Harness.ToLobby();
 		var buddy = NewPlayer("Bond");
 		PostAs(buddy, "BroInvite", "\"SBUserID\":" + UserMain.instance.UserID);
-		Tap(AcceptInviteByMail().m_BtnClose);
+		Tap(AcceptInviteByMail("Bond").m_BtnClose);
 		buddy.Level = 20;	// bond rewards at 10 (100 SvBell) and 20 (200) are open
 		// The friends screen loads the friends list; its bond tab.
 		var bro = OpenFriends();
