@@ -179,10 +179,10 @@ public class JobsPvPTests
 		main.GetComponentsInChildren<RankBattle15_RivalListItem>().First(i => i.userData.nickName == "Rival2").m_Btn_Challenge.SimulateClick();
 		var enter = Now<UI_RankBattle15Enter>();
 		Assert.Equal("Rival2", enter.m_EnemyInfo.m_NickName.text);
-		// Both teams show each round's power and have an alchemy info button for each round that has heroes.
+		// Both teams show each round's power, under its title, and have an alchemy info button for each round that has heroes.
 		foreach (var (team, obj) in new[] { (RankBattle15Manager.instance.myRankData, enter.m_MyInfo), (rival2.userData, enter.m_EnemyInfo) })
 		{
-			Assert.Equal(team.partyDataList.Select(r => r.power.ToString()), obj.m_PartyPowerText.Select(t => t.text));
+			Assert.Equal(team.partyDataList.Select(r => (TextData.StageUIText[3], r.power.ToString())), obj.m_PartyPowerTitle.Zip(obj.m_PartyPowerText, (a, b) => (a.text, b.text)));
 			Assert.Equal(team.partyDataList.Select(r => r.unitLIst.Count > 0), obj.BtnsAlchemyInfo.Select(b => b.gameObject.activeSelf));
 		}
 		// The party screen puts each round's team in its slots with its power; Out leads back.

@@ -257,10 +257,12 @@ public class JobsShopsTests
 		Assert.True(cash.m_RefreshBtn.SimulateClick());
 		Assert.True(Harness.RunUntil(() => Harness.Record.ShopResets.ContainsKey((int)ShopType.SoStnShop) && Idle(), 300));
 		Assert.Equal((0L, 0), (UserMain.instance.playerPoint(MoneyType.SvBell), Harness.Record.SvBell));
-		// Back on the gem tab, the refresh's countdown and price are gone with its button.
+		// The refresh's countdown and price show on that tab; back on the gem tab they are gone with its button.
+		var refresh = new Component[] { cash.m_RefreshTimeText, cash.m_RefreshPriceIcon, cash.m_RefreshPrice };
+		Assert.All(refresh, c => Assert.True(c.gameObject.activeInHierarchy));
 		cash.m_CashShopBtnArr[0].SimulateClick();
 		Assert.True(Harness.RunUntil(Idle, 300));
-		Assert.All(new Component[] { cash.m_RefreshTimeText, cash.m_RefreshPriceIcon, cash.m_RefreshPrice }, c => Assert.False(c.gameObject.activeInHierarchy));
+		Assert.All(refresh, c => Assert.False(c.gameObject.activeInHierarchy));
 	}
 
 	[Fact]

@@ -279,7 +279,7 @@ public class JobsSocialTests
 		Assert.Equal(Harness.Record.UserID, Assert.Single(other.Bros).UserID);
 		// The second letter refused under the first toast: once both toasts have timed out no popup
 		// or backdrop is left, and one back key closes the mailbox.
-		PostListItem_Obj row = Array.Find(UnityEngine.Object.FindObjectsOfType<PostListItem_Obj>(), r => r.postData != null);
+		PostListItem_Obj row = Array.Find(UnityEngine.Object.FindObjectsOfType<PostListItem_Obj>(), r => r.postData != null && r.postData.oriSendName == "Second");
 		Tap(row.m_Obj);
 		Assert.True(Harness.RunUntil(() => PopUpManager.instance.getLastPopUp() is Post_BroInviteWindow, 300));
 		Tap(((Post_BroInviteWindow)PopUpManager.instance.getLastPopUp()).m_RejectBtn);
