@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Opens popups over the screens. Popups stack: the newest is on top and the only one shown; the
-/// one it covers is Dismissed and brought in again when the top one answers. A popup answers once
+/// one it covers is Dismissed and brought in again when the top one closes. A popup answers once
 /// (sendPopResult): it is released first, then the caller's delegate runs, so a popup opened from
 /// that delegate comes up at once.
 /// </summary>
@@ -201,17 +201,26 @@ public class PopUpManager : MonoBehaviour
 	public void popResult(PopupControl _pop, PopResult _result, object _param)
 	{
 		PopupData data = _pop.popupData;
-		m_PopList.Remove(_pop);
 		_pop.Release();
+
+		if (data != null && data.del != null)
+			data.del(_result, _param);
+	}
+
+	/// <summary>
+	/// A popup's Release takes it out of the list, whether it answered or closed itself: the one
+	/// under it comes back, and the backdrop goes off with the last one.
+	/// </summary>
+	public void removePopUp(PopupControl _pop)
+	{
+		if (!m_PopList.Remove(_pop))
+			return;
 
 		PopupControl under = getLastPopUp();
 		if (under == null)
 			m_backImg.gameObject.SetActive(false);
 		else if (_pop.popupID != PopUpUI.TimePop || !under.gameObject.activeSelf)
 			under.BringIn();
-
-		if (data != null && data.del != null)
-			data.del(_result, _param);
 	}
 
 	/// <summary>

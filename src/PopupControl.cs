@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Base of every popup. PopUpManager makes it, sets popupID and calls initPopUp; the popup answers
-/// once through sendPopResult, which closes it and hands the result to the caller's delegate.
+/// once through sendPopResult, which closes it and hands the result to the caller's delegate, or
+/// closes itself by Release, with no answer.
 /// </summary>
 public class PopupControl : MonoBehaviour
 {
@@ -32,6 +33,7 @@ public class PopupControl : MonoBehaviour
 
 	public virtual void Release()
 	{
+		PopUpManager.instance.removePopUp(this);
 		Destroy(gameObject);
 	}
 

@@ -268,6 +268,7 @@ public class JobsBattleTests
 		pause = Assert.IsType<GamePausePopControl>(PopUpManager.instance.getLastPopUp());
 		Assert.True(pause.m_EndBtn.SimulateClick());
 		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu, 100));
+		Assert.Equal((0, false), (PopUpManager.instance.get_PopNum(), PopUpManager.instance.m_backImg.gameObject.activeSelf));
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Equal(BattleState.ReleaseBattle, BattleManager.instance.battleState);
 		Assert.Equal(65, Harness.Record.StartedStage);

@@ -249,6 +249,8 @@ public class JobsSocialTests
 		Assert.True(Assert.Single(Harness.Record.Posts).Read);
 		Tap(letter.m_Btn_Delete);
 		Assert.True(Harness.RunUntil(() => Harness.Record.Posts.Count == 0 && row == null, 300));
+		// The window closed itself: no popup is counted and the backdrop is off.
+		Assert.Equal((0, false), (PopUpManager.instance.get_PopNum(), PopUpManager.instance.m_backImg.gameObject.activeSelf));
 	}
 
 	/// <summary>The mailbox's friend invite letter from that player, opened and accepted.</summary>
