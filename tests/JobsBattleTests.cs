@@ -182,29 +182,33 @@ public class JobsBattleTests
 		Assert.Equal((1, gauge - 20), (TapManager.instance.getHealCnt, TapManager.instance.nowTapGauge));
 		Assert.Contains(Object.FindObjectsOfType<DamageNumControl>(), d => d.m_DamageTextMesh.text == "55");
 		Assert.True(hero.get_UnitHpInt() > hp);
-		// The healer's (hero 3) normal attacks heal nobody: over a swing of its, seen from its start
-		// past its hit, no hero's HP rises. Its skill, tapped when ready in the swing's last third,
-		// goes to the most hurt hero (the lowest HP share): hero 1, not the one of the lowest max HP.
+		// The healer's (hero 3) normal attacks hit the monsters and heal nobody: over a swing of its,
+		// seen from its start past its hit, no hero's HP rises. Its skill, tapped when ready late in
+		// the swing, plays at once and goes to the most hurt hero (the lowest HP share): hero 1, not
+		// the one of the lowest max HP.
 		var healer = UnitManager.instance.heroUnitList.Single(u => u.get_UnitTable().tableID == 3);
 		icon = Object.FindObjectsOfType<InGameBotUnitIconObj>().Single(i => i.con == healer);
 		var swing = healer.get_Obj().GetComponentInChildren<Animation>()["Atk1"];
 		var hps = UnitManager.instance.heroUnitList.ToDictionary(u => u, u => u.get_UnitHpInt());
+		int dealt = healer.damageMeter;
 		bool healed = false, seen = false;
 		Assert.True(Harness.RunUntil(() =>
 		{
 			foreach (var u in hps.Keys.ToList()) { healed |= u.get_UnitHpInt() > hps[u]; hps[u] = u.get_UnitHpInt(); }
 			seen = swing.enabled && (seen || swing.time < 0.3f);
-			return seen && swing.time > 0.67f && icon.m_ReadyImgObj.activeSelf;
+			return seen && swing.time > 0.8f && icon.m_ReadyImgObj.activeSelf;
 		}, 3000));
 		Assert.False(healed);
+		Assert.True(healer.damageMeter > dealt);
 		var heroes = UnitManager.instance.heroUnitList.Where(u => u.check_UnitLive()).OrderBy(u => u.get_UnitData(StatType.HpPer)).ToList();
 		Assert.Same(hero, heroes[0]);
 		Assert.True(hero.get_UnitData(StatType.HpPer) < heroes[1].get_UnitData(StatType.HpPer));
 		Assert.True(heroes.Min(u => u.get_UnitData(StatType.MaxHp)) < hero.get_UnitData(StatType.MaxHp));
 		hp = hero.get_UnitHpInt();
 		Assert.True(icon.m_SkillBtn.SimulateClick());
+		Assert.Equal((AIState.SKILL, AniState.MainSkill), (healer.get_AIState(), healer.get_AniState()));
 		Assert.Same(hero, healer.get_TargetUnit());
-		Assert.True(Harness.RunUntil(() => hero.get_UnitHpInt() > hp, 300));
+		Assert.True(Harness.RunUntil(() => hero.get_UnitHpInt() > hp, 30));
 		// The stage clears through its boss: the boss's drop goes to the card game.
 		Assert.True(Harness.RunUntil(() => !mon.check_UnitLive(), 3000));
 		Assert.True(Harness.RunUntil(() => Object.FindObjectOfType<Result_Gamble>() != null, 3000));
