@@ -566,10 +566,14 @@ public class JobsAccountTests
 		Assert.Equal("UserID:" + UserMain.instance.UserID, op.m_userIDText.text);
 		Assert.True(op.m_bindingBtn.gameObject.activeSelf);
 
-		// Link the guest account: the notice, the platform choice, Play Games, then setBinding.
+		// Link the guest account: the notice, the platform choice, Play Games, then setBinding. The
+		// platform buttons show only after the question's Yes.
+		var linkBtns = new[] { op.m_gpgsLoginBtn, op.m_fbLoginBtn, op.m_bindingCloseBtn };
+		Assert.DoesNotContain(linkBtns, b => b.gameObject.activeInHierarchy);
 		op.m_bindingBtn.SimulateClick();
 		PopUpManager.instance.getLastPopUp().TouchYesButton();
 		Assert.True(op.m_pBindingView.activeSelf);
+		Assert.All(linkBtns, b => Assert.True(b.gameObject.activeInHierarchy));
 		op.m_gpgsLoginBtn.SimulateClick();
 		Assert.True(Replied(() => !op.m_pBindingView.activeSelf));
 		Assert.Equal(TextData.PopUpText[34], PopUpManager.instance.getLastPopUp().popupData.subtext);

@@ -115,6 +115,12 @@ public class JobsPvPTests
 		Assert.Equal((long)row.ActPw, rec.PvpActPw);
 		Assert.Equal(rec.PvpActPw, UserMain.instance.playerPoint(MoneyType.ActPw));
 		Assert.Equal(new List<object> { 1, 1, rank - 1, 90001L, "Rival1" }, ((List<object>)rec.RkHis[0]).Take(5));
+		// The new best rank's popup is over the result; a tap on it closes it.
+		var best = PopUpManager.instance.getLastPopUp();
+		Assert.Equal(PopUpUI.RankBestPopUp, best.popupID);
+		Assert.True(best.GetComponentInChildren<tk2dUIItem>().SimulateClick());
+		Settle();
+		Assert.True(best == null && PopUpManager.instance.get_PopNum() == 0);
 		// On a server of their own, eleven new records each take a rank of their own after the stored teams'.
 		var web = Harness.NewServer();
 		var ranked = Enumerable.Range(0, 11).Select(i => ServerAnswersTests.Other(web, "Ranked" + i)).ToList();

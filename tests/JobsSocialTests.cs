@@ -228,6 +228,16 @@ public class JobsSocialTests
 		var ui = Front<UI_Post>();
 		Assert.True(Harness.RunUntil(() => UserMain.instance.get_PostDataList().Count == 3, 300));
 		Assert.False(ui.m_NullText.gameObject.activeSelf);
+		// The letter with gold, opened: no Delete beside its OK; its back closes it unclaimed.
+		PostListItem_Obj goldRow = null;
+		Assert.True(Harness.RunUntil(() => (goldRow = Array.Find(UnityEngine.Object.FindObjectsOfType<PostListItem_Obj>(), r => r.postData != null && r.postData.itemNum[0] == 500)) != null, 300));
+		Tap(goldRow.m_Obj);
+		Post_InfoWindow goldLetter = null;
+		Assert.True(Harness.RunUntil(() => (goldLetter = PopUpManager.instance.getLastPopUp() as Post_InfoWindow) != null, 300));
+		Assert.True(goldLetter.m_Btn_OK.gameObject.activeInHierarchy);
+		Assert.False(goldLetter.m_Btn_Delete.gameObject.activeInHierarchy);
+		Tap(goldLetter.m_Btn_Back);
+		Assert.Equal(0, PopUpManager.instance.get_PopNum());
 
 		Tap(ui.m_AllPostGetItemBtn);
 		Assert.True(Harness.RunUntil(() => UserMain.instance.playerPoint(MoneyType.Gold) == gold + 600, 300));
@@ -247,6 +257,7 @@ public class JobsSocialTests
 		Assert.True(Harness.RunUntil(() => (letter = PopUpManager.instance.getLastPopUp() as Post_InfoWindow) != null, 300));
 		Idle();
 		Assert.True(Assert.Single(Harness.Record.Posts).Read);
+		Assert.True(letter.m_Btn_OK.transform.localPosition.x < letter.m_Btn_Delete.transform.localPosition.x);
 		Tap(letter.m_Btn_Delete);
 		Assert.True(Harness.RunUntil(() => Harness.Record.Posts.Count == 0 && row == null, 300));
 		// The window closed itself: no popup is counted and the backdrop is off.

@@ -26,6 +26,9 @@ public class tk2dUIItem : MonoBehaviour
 	public event Action<tk2dUIItem> OnUpUIItem;
 	public event Action<tk2dUIItem> OnClickUIItem;
 	public event Action<tk2dUIItem> OnReleaseUIItem;
+	// A prefab's item can name a method that a click sends to a target object (prefab content).
+	public GameObject sendMessageTarget;
+	public string SendMessageOnClickMethodName = "";
 
 	bool isPressed;
 	tk2dUITouch touch;
@@ -61,6 +64,7 @@ public class tk2dUIItem : MonoBehaviour
 			if (OnUpUIItem != null) OnUpUIItem(this);
 			if (OnClick != null) OnClick();
 			if (OnClickUIItem != null) OnClickUIItem(this);
+			if (sendMessageTarget != null && SendMessageOnClickMethodName.Length > 0) sendMessageTarget.SendMessage(SendMessageOnClickMethodName, this, SendMessageOptions.RequireReceiver);
 		}
 		if (OnRelease != null) OnRelease();
 		if (OnReleaseUIItem != null) OnReleaseUIItem(this);
