@@ -696,7 +696,7 @@ public class JobsUnitsTests
 		var gacha = Assert.IsType<UI_AlchemyGacha>(UIManager.instance.NowUiBase());
 		Assert.Equal(new[] { "100", "1000", "300", "2700" }, gacha.TxtPriceList.Select(t => t.text));
 		// Before a draw no redraw, open-all or OK shows.
-		Assert.DoesNotContain(new[] { gacha.BtnReGacha, gacha.BtnAllOpen, gacha.BtnOk }, b => b.gameObject.activeInHierarchy);
+		Assert.DoesNotContain(new[] { gacha.BtnReGacha.gameObject, gacha.BtnAllOpen.gameObject, gacha.BtnOk.gameObject, gacha.IconReGachaDia }, b => b.activeInHierarchy);
 		// The draw info: a row per option group (table 45: options 1-4 share their ranges, 5 has its
 		// own) with grades 1-6 of its first option; its odds tab, a row per grade of table 46.
 		Assert.True(gacha.BtnDrawInfo.SimulateClick());
@@ -722,7 +722,9 @@ public class JobsUnitsTests
 		Assert.True(Until(() => gacha.BtnOk.gameObject.activeSelf));
 		Assert.False(gacha.BtnAllOpen.gameObject.activeSelf);
 		Assert.True(gacha.BtnOk.SimulateClick());
-		Assert.True(gacha.GachaObj.activeSelf && !gacha.BtnReGacha.gameObject.activeInHierarchy);
+		// OK: back to the draw view, no result button or drawn card left over it.
+		Assert.True(gacha.GachaObj.activeSelf);
+		Assert.DoesNotContain(new[] { gacha.BtnReGacha.gameObject, gacha.BtnAllOpen.gameObject, gacha.BtnOk.gameObject, gacha.ItemsParent.gameObject }, b => b.activeInHierarchy);
 		// With no GoBell left a second tap sends nothing.
 		Assert.True(gacha.Btns[2].SimulateClick());
 		Harness.RunUntil(() => false, 30);
