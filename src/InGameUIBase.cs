@@ -214,10 +214,11 @@ public class InGameUI : UIBase
 			m_NextBtnObj.SetActive(_bActive);
 	}
 
+	/// <summary>Called at each round's start; the debuff shows while the time tower's buff is on.</summary>
 	public void set_TimeTowerDebuff()
 	{
 		if (m_TimeTowerDebuffObj != null)
-			m_TimeTowerDebuffObj.SetActive(true);
+			m_TimeTowerDebuffObj.SetActive(UnitManager.instance.m_bTimeTowerBuff);
 	}
 
 	/// <summary>Icons of the monsters still waiting to enter this round.</summary>
