@@ -55,6 +55,8 @@ public class JobsBattleTests
 
 		// Job 62: the clear screen's damage ranking lists each hero's damage in this battle.
 		var clear = (Result_Clear)UIManager.instance.NowUiBase();
+		// Its hero icons show no kill mark (only a fallen guild battle hero's shows one).
+		Assert.Equal(3, clear.GetComponentsInChildren<StageClear_IconObj>().Count(i => !i.m_UnitIcon.m_KillIcon.gameObject.activeInHierarchy));
 		Assert.True(Harness.RunUntil(() => clear.m_BtnDamageInfo.SimulateClick(), 300));
 		var ranking = Assert.IsType<DamageRankingPopUp>(PopUpManager.instance.getLastPopUp());
 		var rows = ranking.m_ListTr.GetComponentsInChildren<DamageList_Obj>();
