@@ -404,7 +404,7 @@ public class UnitData
 	}
 
 	/// <summary>
-	/// Marks held promotion materials as HAVE; true when a slot can be filled.
+	/// Marks held or makeable promotion materials as HAVE; true when a slot can be filled.
 	/// </summary>
 	public bool reset_UpgradeUnitMatState()
 	{
@@ -413,7 +413,7 @@ public class UnitData
 		{
 			UpgradeUnitMatData mat = upgradeUnitMat[i];
 			if( mat.state == UpgradeMatState.SET || mat.tableID == 0 )	continue;
-			mat.state = UserMain.instance.get_UpgradeUnitMatCount( mat.tableID ) > 0 ? UpgradeMatState.HAVE : UpgradeMatState.None;
+			mat.state = UserMain.instance.get_UpgradeUnitMatCount( mat.tableID ) > 0 || UserMain.instance.check_MakeUpgradeUnitMat( mat.tableID ) ? UpgradeMatState.HAVE : UpgradeMatState.None;
 			if( mat.state == UpgradeMatState.HAVE )	ret = true;
 		}
 		return ret;

@@ -159,7 +159,7 @@ public class JobsUnitsTests
 	public void PromoteUnitFillsSlotsThenRanksUp()
 	{
 		// Material 5 is not in the bag; two of 1 and one of 2 (table 7's recipe) beyond the rank's own.
-		var main = OpenUnit(1, account => { account.PmtMtr[5] = 0; account.PmtMtr[1] = 7; account.PmtMtr[2] = 6; });
+		var main = OpenUnit(1, account => { account.PmtMtr[5] = 0; account.PmtMtr[1] = 7; account.PmtMtr[2] = 6; account.PmtMtr[6] = 0; });
 		UnitData unit = main.m_UnitData;
 		Assert.Equal("Lv.10", main.m_unitLv.text);
 		// Recipe of grow type 1 at rank 1: materials 5, 6, 1, 2, 3, 4. The first slot's window
@@ -195,6 +195,27 @@ public class JobsUnitsTests
 		Assert.True(mat.m_Btn_MainEquip.SimulateClick());
 		Assert.True(Until(() => unit.upgradeUnitMat[0].state == UpgradeMatState.SET));
 		Assert.Equal(0, Harness.Record.PmtMtr[5]);
+		Harness.RunUntil(() => false, 2);
+		Assert.Same(main, UIManager.instance.NowUiBase());
+		// Material 6 is not held but made from the held 3 and 4 (two and one): its slot shows the plus
+		// and "can be made"; quick equip asks its 300 gold (table 7), No takes nothing, Yes makes it on.
+		Assert.True(main.m_aSp_MatPlus[1].gameObject.activeSelf);
+		Assert.Equal(TextData.UI_Green(TextData.UnitUIText[14]), main.m_aTxt_Equip[1].text);
+		long before = Harness.Record.Gold;
+		Assert.True(main.m_aMaterial[1].SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		mat = Assert.IsType<Material_InfoWindow>(UIManager.instance.NowUiBase());
+		Assert.True(mat.m_Btn_QuickEquip.SimulateClick());
+		var ask = Assert.IsType<NormalPopControl>(PopUpManager.instance.getLastPopUp());
+		Assert.Equal(string.Format(TextData.PopUpText[66], 300), ask.popupData.subtext);
+		Assert.True(ask.btn_No.SimulateClick());
+		Harness.RunUntil(() => false, 5);
+		Assert.Equal((before, 5, 5, UpgradeMatState.HAVE), (Harness.Record.Gold, Harness.Record.PmtMtr[3], Harness.Record.PmtMtr[4], unit.upgradeUnitMat[1].state));
+		Assert.True(mat.m_Btn_QuickEquip.SimulateClick());
+		Yes();
+		Assert.True(Until(() => unit.upgradeUnitMat[1].state == UpgradeMatState.SET));
+		Assert.Equal((before - 300, 3, 4, 0, 2), (Harness.Record.Gold, Harness.Record.PmtMtr[3], Harness.Record.PmtMtr[4], Harness.Record.PmtMtr[6], Harness.Record.Units[1].PmtMtr[1]));
+		Assert.Equal((3, before - 300), (UserMain.instance.get_UpgradeUnitMatCount(3), UserMain.instance.playerPoint(MoneyType.Gold)));
 		Harness.RunUntil(() => false, 2);
 		Assert.Same(main, UIManager.instance.NowUiBase());
 		// The rest at once.
