@@ -209,7 +209,8 @@ public class PopUpManager : MonoBehaviour
 
 	/// <summary>
 	/// A popup's Release takes it out of the list, whether it answered or closed itself: the one
-	/// under it comes back, and the backdrop goes off with the last one.
+	/// under it comes back, and the backdrop is on while it uses one (a toast may open without) and
+	/// goes off with the last one.
 	/// </summary>
 	public void removePopUp(PopupControl _pop)
 	{
@@ -217,9 +218,8 @@ public class PopUpManager : MonoBehaviour
 			return;
 
 		PopupControl under = getLastPopUp();
-		if (under == null)
-			m_backImg.gameObject.SetActive(false);
-		else if (_pop.popupID != PopUpUI.TimePop || !under.gameObject.activeSelf)
+		m_backImg.gameObject.SetActive(under != null && (under.popupID != PopUpUI.TimePop || (bool)under.popupData.popupObj));
+		if (under != null && (_pop.popupID != PopUpUI.TimePop || !under.gameObject.activeSelf))
 			under.BringIn();
 	}
 

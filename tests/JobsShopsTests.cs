@@ -210,6 +210,11 @@ public class JobsShopsTests
 		// VIP 0 allows one stamina exchange a day: the button gives way to the VIP link.
 		Assert.False(wt.m_TradeBtn.gameObject.activeSelf);
 		Assert.True(wt.m_VIPLinkBtn.gameObject.activeSelf);
+		// The exchange's toast comes with no backdrop; when it is tapped away the backdrop is on under the exchange.
+		Assert.False(PopUpManager.instance.m_backImg.gameObject.activeSelf);
+		Assert.True(Assert.IsType<TimePopControl>(PopUpManager.instance.getLastPopUp()).m_Mask.SimulateClick());
+		Assert.Same(wt, PopUpManager.instance.getLastPopUp());
+		Assert.True(PopUpManager.instance.m_backImg.gameObject.activeSelf);
 	}
 
 	[Fact]
