@@ -294,15 +294,15 @@ public class JobsPvETests
 	{
 		// Floor 1's team is the first other player on the server (a player made here if none) with
 		// three heroes at level 1, repeated by the server to fill the party screen's five rival slots.
-		// The player (level 25, its starting heroes chosen: the tutorial's choice, 1 << 17) has its
-		// three heroes at level 10.
+		// The player (level 25, its starting heroes chosen: the tutorial's choice, 1 << 17) has hero 1
+		// at level 10, heroes 2 and 3 at 20.
 		Harness.ToLobby();
 		Harness.ToLobby();
 		GameServer.Player first = null;
 		for (long id = 10001; id < Harness.Record.UserID && first == null; id++) first = Harness.s_web.FindPlayer(id);
 		first.Units.Clear();
 		foreach (int id in new[] { 1, 2, 3 }) first.Units[id] = new GameServer.OwnedUnit { MonIdx = id };
-		foreach (var u in Harness.Record.Units.Values) u.MonLv = 10;
+		foreach (var u in Harness.Record.Units.Values) u.MonLv = u.MonIdx == 1 ? 10 : 20;
 		Harness.Record.Level = 25;
 		Harness.Restart(true);
 		// The lobby's Elba gate (level 25).
@@ -356,6 +356,26 @@ public class JobsPvETests
 		Assert.Equal(Harness.Record.Gold, UserMain.instance.playerPoint(MoneyType.Gold));
 		Assert.Equal(10, UserMain.instance.playerPoint(MoneyType.RedCo));
 		Assert.Equal(3, em.currentFloor);
+
+		// Floor 3 with heroes 2 and 3: hero 1 (hurt on floor 1), taken out of the kept party, sits the
+		// floor out and keeps its HP after a restart.
+		float hurt = System.Convert.ToInt32(Harness.Record.ElbaHeroes.Cast<List<object>>().Single(h => System.Convert.ToInt32(h[8]) == 1)[7]) / 10000f;
+		Assert.InRange(hurt, 0.01f, 0.99f);
+		elba.m_ElbaRoomUI.StartBtn.SimulateClick();
+		setParty = Assert.IsType<UI_ElbaEnterSetParty2>(UIManager.instance.NowUiBase());
+		Harness.RunUntil(() => false, 1);
+		setParty.m_List.GetComponentsInChildren<ElbaUnitIconObj>().Single(i => i.unitIconObj.m_Data.unitTableID == 1).unitIconObj.m_UnitIconObj.SimulateClick();
+		Assert.Equal(new[] { 2, 3 }, setParty.partyUnitTableList.OrderBy(i => i));
+		setParty.m_Btn_Start.SimulateClick();
+		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is ElbaResult_Clear, 6000), "" + BattleManager.instance.battleState);
+		Harness.Restart(true);
+		Tap(Gate(DungeonMapType.Elba));
+		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is ElbaUI, 120));
+		Settle();
+		elba = (ElbaUI)UIManager.instance.NowUiBase();
+		em = ElbaManager.instance;
+		Assert.Equal(4, em.currentFloor);
+		Assert.Equal(hurt, em.get_HeroElbaUnitData(1).hpPer, 3);
 
 		elba.m_ResetBtn.SimulateClick();
 		PopUpManager.instance.getLastPopUp().TouchYesButton();

@@ -131,7 +131,10 @@ namespace GameServer
 				{
 					int idx = (int)num(req, "ElbaIdx");
 					if (idx != pveElbaNext(p)) return rc(2);
-					p.ElbaHeroes = req.TryGetValue("MonStatus", out object h) && h is List<object> hl ? hl : new List<object>();
+					// Each hero sent (its table ID last) replaces its own entry; a hero not sent keeps its own.
+					List<object> sent = req.TryGetValue("MonStatus", out object h) && h is List<object> hl ? hl : new List<object>();
+					p.ElbaHeroes.RemoveAll(o => sent.Exists(e => I(L(e)[L(e).Count - 1]) == I(L(o)[L(o).Count - 1])));
+					p.ElbaHeroes.AddRange(sent);
 					p.ElbaMons = req.TryGetValue("ElbaMonStatus", out object m) && m is List<object> ml ? ml : new List<object>();
 					if (pveBool(req, "ElbaClr")) { p.ElbaCom[idx] = 1; p.ElbaIdx = idx; p.ElbaMons.Clear(); }
 					return pveElba(p);
