@@ -58,7 +58,8 @@ public class JobsUnitsTests
 	[Fact]
 	public void BrowseUnitsAndCatalogue()
 	{
-		var list = OpenUnitList(account => account.Units[26] = new GameServer.OwnedUnit { MonIdx = 26 });
+		// Material 6 neither held nor made from the bag (two of 3 needed, one held).
+		var list = OpenUnitList(account => { account.Units[26] = new GameServer.OwnedUnit { MonIdx = 26 }; account.PmtMtr[6] = 0; account.PmtMtr[3] = 1; });
 		var table = TableDataManager.instance.Dic_UnitTable.Values;
 		// Owned heroes get cards; the table's other heroes (below 128) unowned cards.
 		Assert.Equal(new[] { 1, 2, 3, 26 }, list.Get_UnitList.Select(c => c.m_Data.unitTableID).OrderBy(i => i));
@@ -77,6 +78,8 @@ public class JobsUnitsTests
 		Assert.True(list.Get_UnitList.Find(c => c.m_Data.unitTableID == 2).m_UnitCardObj.SimulateClick());
 		Harness.RunUntil(() => false, 2);
 		var main = Assert.IsType<UI_UnitMain>(UIManager.instance.NowUiBase());
+		// Its slot of material 6 is empty: no plus, "none".
+		Assert.Equal((false, TextData.GlovalText[47]), (main.m_aSp_MatPlus[1].gameObject.activeSelf, main.m_aTxt_Equip[1].text));
 		Assert.True(main.m_aBtn_Tab[3].SimulateClick());
 		Assert.Equal(new[] { "Unit 2,Unit 1,Unit 3", "Unit 2,Unit 1" }, main.GetComponentInChildren<UI_UnitCombieData>().m_ListTrans.GetComponentsInChildren<UnitCombieListItem>().Where(r => r.gameObject.activeSelf).Select(r => r.m_unitText.text));
 		// Its relation button opens those combos in a popup (name, bonus, heroes); its out button closes it.
