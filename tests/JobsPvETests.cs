@@ -369,6 +369,8 @@ public class JobsPvETests
 		setParty.m_Btn_Start.SimulateClick();
 		// Won or lost (the floor's rival is another player on the server), the end keeps hero 1's entry.
 		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is ElbaResult_Clear || UIManager.instance.NowUiBase() is Result_Fail, 6000), "" + BattleManager.instance.battleState);
+		Settle();
+		float[] fought = { em.get_HeroElbaUnitData(2).hpPer, em.get_HeroElbaUnitData(3).hpPer };
 		Harness.Restart(true);
 		Tap(Gate(DungeonMapType.Elba));
 		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is ElbaUI, 120));
@@ -376,6 +378,9 @@ public class JobsPvETests
 		elba = (ElbaUI)UIManager.instance.NowUiBase();
 		em = ElbaManager.instance;
 		Assert.Equal(hurt, em.get_HeroElbaUnitData(1).hpPer, 3);
+		// Heroes 2 and 3 come back as they left floor 3.
+		Assert.Equal(fought[0], em.get_HeroElbaUnitData(2).hpPer, 3);
+		Assert.Equal(fought[1], em.get_HeroElbaUnitData(3).hpPer, 3);
 
 		elba.m_ResetBtn.SimulateClick();
 		PopUpManager.instance.getLastPopUp().TouchYesButton();
