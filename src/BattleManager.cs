@@ -2998,7 +2998,7 @@ public class BattleManager
 		}else if(battleState == BattleState.RealRaidBattle){
 			// The boss's HP is kept by the server, which takes each member's damage and answers
 			// RAID_RESULT when it falls (NetSockets); the team down or the time up loses here.
-			NetSockets.instance.SendRaidDamage(RaidManager.instance.myDamage);
+			NetSockets.instance.SendRaidGameData();
 			if(m_nMyTeamCount <= 0 || roundPlayTime <= 0){
 				RaidManager.instance.result = RaidResult.LOSE;
 				set_RaidBattleEnd();

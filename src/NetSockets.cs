@@ -433,10 +433,25 @@ public class NetSockets : MonoBehaviour
 		SendEmpty(_kind);
 	}
 
-	/// <summary>The raid boss's HP is the server's: this member's damage so far.</summary>
-	public void SendRaidDamage(int _damage)
+	RaidPacketData m_RaidHeroPacket = new RaidPacketData();
+	RaidBossPacket m_RaidBossPacket = new RaidBossPacket();
+
+	/// <summary>
+	/// GAME_DATA (RaidBossState): this member's damage so far (the boss's HP is the server's) and
+	/// hero, and from the room master the boss.
+	/// </summary>
+	public void SendRaidGameData()
 	{
-		SendInt(NETKIND.GAME_DATA, _damage);
+		int i = Begin(NETKIND.GAME_DATA);
+		NETPACKET.InPutByte(m_SendBuf, ref i, RaidManager.instance.myDamage);
+		m_RaidHeroPacket.set_RaidPacketData(UnitManager.instance.get_NetHero(TeamType.Hero, RaidManager.instance.MyUnitIndex));
+		m_RaidHeroPacket.GetByteData(m_SendBuf, ref i);
+		if (RaidManager.instance.RoomMasterIdx == RaidManager.instance.MyUnitIndex)
+		{
+			m_RaidBossPacket.set_RaidBossPacket(BattleManager.instance.m_pBossCon);
+			m_RaidBossPacket.GetByteData(m_SendBuf, ref i);
+		}
+		Send(i);
 	}
 
 	public void RaidBossTargetChange(float _time)
@@ -652,6 +667,19 @@ public class NetSockets : MonoBehaviour
 					_net.OutPutVariable(ref _json);
 					ThreeBattleManager.instance.setPvpResult((Dictionary<string, object>)MiniJSON.Json.Deserialize(_json));
 				}
+				break;
+			case NETKIND.GAME_DATA:
+				// Another member's game data (RaidBossState): its slot, damage so far and hero.
+				if (BattleManager.instance.battleState == BattleState.RealRaidBattle)
+				{
+					int _slot = _net.Getbyte();
+					int _index = _net.index + 4;
+					UnitManager.instance.ReceiveRaidData(_slot, new RaidPacketData(_net.data, ref _index));
+				}
+				break;
+			case NETKIND.RAID_BOSS_TARGET:
+				if (BattleManager.instance.battleState == BattleState.RealRaidBattle)
+					RaidManager.instance.Recv_BossData(_net);
 				break;
 			case NETKIND.RAID_RESULT:
 				// The server keeps the boss's HP; its result ends a raid still being fought.

@@ -58,6 +58,36 @@ public class RaidManager
 	}
 
 	/// <summary>
+	/// The server's boss (RaidBossState): its HP and target, the members' damage and the skill
+	/// counters, then the room master's game data, whose boss packet the other members' boss follows.
+	/// </summary>
+	public void Recv_BossData(NETPACKET _net)
+	{
+		int _index = _net.index;
+		RaidBossState _state = new RaidBossState(_net.data, ref _index);
+		// The master's damage and hero come before its boss packet (the hero is relayed on its own).
+		_index += 4;
+		new RaidPacketData(_net.data, ref _index);
+		RaidBossPacket _boss = new RaidBossPacket(_net.data, ref _index);
+		_boss.set_HpData(_state.hp, BossMaxHp);
+		BattleManager.instance.m_pBossCon.ReceiveRaidBossData(RoomMasterIdx == MyUnitIndex, _state.targetSlot, _boss);
+		_state.skillCnt.CopyTo(BattleManager.instance.bossSkillCntArr, 0);
+		_state.skillIdx.CopyTo(BattleManager.instance.bossSkillIdxArr, 0);
+		_state.skillLevel.CopyTo(BattleManager.instance.bossSkillLevelArr, 0);
+		// Each member's rank by damage and its share of the boss's HP.
+		for (int i = 0; i < RaidBossState.SlotMax; i++)
+		{
+			if (UnitManager.instance.get_NetHero(TeamType.Hero, i) == null)
+				continue;
+			int _rank = 1;
+			foreach (int _damage in _state.damage)
+				if (_damage > _state.damage[i])
+					_rank++;
+			UIManager.instance.m_pGameUI.set_DamageRank(i, _rank, (int)(_state.damage[i] * 100L / BossMaxHp));
+		}
+	}
+
+	/// <summary>
 	/// Room packet: byte state, int raid index, int boss table id, int boss max hp, byte master
 	/// slot, byte own slot, byte slot count, then per slot a present flag and, when present,
 	/// int user id, bool ready and the RaidUserData fields. An empty body means we left the room.

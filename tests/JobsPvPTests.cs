@@ -434,8 +434,9 @@ public class JobsPvPTests
 	[Fact]
 	public void RealRaidRoomFightsTheBossToItsResult()
 	{
-		// A player past the first raid visit's tutorial, hero 1 a few levels below him.
-		var rec = ToLobbyAt(28, r => { r.TtlFlg |= (int)TutoBitFlag.TUTO_FIRST_RAID_ENTER; r.Units[1].MonLv = 25; });
+		// A player past the first raid visit's tutorial, hero 1 a few levels below him and strong enough
+		// to beat the boss alone.
+		var rec = ToLobbyAt(98, r => { r.TtlFlg |= (int)TutoBitFlag.TUTO_FIRST_RAID_ENTER; r.Units[1].MonLv = 95; });
 		Gate<NetworkDungeonMain>(DungeonMapType.NetMode).m_RealRaid.m_Btn.SimulateClick();
 		var main = Now<RealRaidMainUI>();
 		Assert.True(Harness.RunUntil(() => NetSockets.instance.Check_RaidConnect(), 600));
@@ -465,7 +466,7 @@ public class JobsPvPTests
 		hero.m_ChangeBtn.SimulateClick();
 		Assert.True(Harness.RunUntil(() => RaidManager.instance.RoomUser[RaidManager.instance.MyUnitIndex]?.unit?.unitTableID == 1, 60000));
 		// The room shows the hero as the record holds it.
-		Assert.Equal(TextData.FormatText(TextData.StatInfoText[16], 25), Now<RealRaidEnterUI>().GetComponentsInChildren<RealRaidEnterListItem>()[RaidManager.instance.MyUnitIndex].m_UnitLevelText.text);
+		Assert.Equal(TextData.FormatText(TextData.StatInfoText[16], 95), Now<RealRaidEnterUI>().GetComponentsInChildren<RealRaidEnterListItem>()[RaidManager.instance.MyUnitIndex].m_UnitLevelText.text);
 
 		// Start = the master's ready: the room loads, CbrStart spends an entry, the raid is fought.
 		long exp = rec.Exp;
@@ -474,6 +475,12 @@ public class JobsPvPTests
 		Assert.Equal(4, rec.CbrFreCnt);
 		Assert.Equal(MonGroupType.RealRaidBoss, UnitManager.instance.monUnitList.Single().get_UnitTable().monGroupType);
 		Assert.Equal(RaidManager.instance.BossMaxHp, UnitManager.instance.monUnitList.Single().get_UnitData(StatType.MaxHp));
+		// The boss fought back on the server's target and skill counters: it hurt the hero and cast
+		// its skills.
+		var hero1 = UnitManager.instance.get_NetHero(TeamType.Hero, RaidManager.instance.MyUnitIndex);
+		Assert.True(hero1.get_UnitData(StatType.Hp) < hero1.get_UnitData(StatType.MaxHp));
+		var bossAI = (RaidMonAIComponent)UnitManager.instance.monUnitList.Single().get_Component(ComponentType.AIComponent);
+		Assert.Contains(bossAI.skillCntArr, n => n > 0);
 		// The win's end request gives the raid row's team experience.
 		int teamExp = raid.realRaidTableData.userExp;
 		Assert.Equal(exp + teamExp, rec.Exp);

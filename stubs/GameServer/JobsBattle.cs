@@ -248,6 +248,25 @@ namespace GameServer
 		}
 
 		/// <summary>
+		/// The live raid boss's casting skills among its unit row's skills (column 26): the kinds that
+		/// RaidMonAIComponent casts (command Meteor 47, MultiLaser 48, RotateLaser 50, TimeBomb 82), each
+		/// with its cool time in seconds (column 7, in tenths).
+		/// </summary>
+		public List<(int idx, float cool)> RealRaidBossSkills(int unit)
+		{
+			lock (m_lock)
+			{
+				List<(int, float)> skills = new List<(int, float)>();
+				foreach (object id in L(rowOf(1, row => I(row[0]) == unit)[26]))
+				{
+					List<object> sk = rowOf(2, row => I(row[0]) == I(id));
+					if (sk != null && Array.IndexOf(new[] { 47, 48, 50, 82 }, I(sk[6])) >= 0) skills.Add((I(id), I(sk[7]) * 0.1f));
+				}
+				return skills;
+			}
+		}
+
+		/// <summary>
 		/// A clear's drops by the stage row, as its info screen lists them: its drop list (column 9)
 		/// names the money kinds, gold (3: the stage's recommended power, column 4, a star) and a clear
 		/// ticket (26: drawn, one in two); each of its non-empty item columns, unit materials (10),

@@ -65,7 +65,7 @@ namespace GameServer
 		public byte[] lobbyState;
 		public Room room;
 		public bool ready, loaded;
-		public int damage;
+		public int damage, heroHp;
 		public int unitTableId;
 		public byte level;
 		public void Send(byte[] b) { try { lock (this) tcp.GetStream().Write(b, 0, b.Length); } catch (Exception) { } }
@@ -80,6 +80,14 @@ namespace GameServer
 		public bool pvp, ai, ended;
 		public Client[] slots = new Client[5];
 		public int master;
+		// A live raid's boss once the master has sent game data: its last body, the state sent on
+		// each tick, a taunt's slot and end, and each casting skill's cool time and next raise.
+		public byte[] bossData;
+		public RaidBossState bossState;
+		public int tauntSlot;
+		public DateTime tauntEnd;
+		public List<(int idx, float cool)> bossSkills;
+		public DateTime[] nextCast;
 		public IEnumerable<Client> Members() { foreach (Client c in slots) if (c != null) yield return c; }
 	}
 
@@ -98,6 +106,10 @@ namespace GameServer
 
 		readonly string m_tableDir;
 
+		// The live raids' boss ticks (raidTick).
+		Timer m_raidTimer;
+		const int RaidTick = 100;
+
 		/// <summary>
 		/// The notices name units and stages from the data tables (tables/ beside the program by default).
 		/// </summary>
@@ -112,6 +124,7 @@ namespace GameServer
 		public void Start()
 		{
 			m_listener.Start();
+			m_raidTimer = new Timer(_ => { lock (m_lock) foreach (Room room in m_rooms) raidTick(room); }, null, RaidTick, RaidTick);
 			new Thread(() =>
 			{
 				while (true)
@@ -345,10 +358,15 @@ namespace GameServer
 					break;
 				case Kind.GAME_DATA:
 				{
-					// A raid member's damage so far: the boss falls when the room's add up to its HP.
-					c.damage = r.I();
+					// A raid member's damage so far and hero, the master's boss too (RaidBossState), for
+					// the room's others: the boss falls when the room's damage adds up to its HP.
+					c.damage = RaidBossState.Damage(body);
+					c.heroHp = RaidBossState.HeroHp(body);
 					int sum = 0;
 					if (c.room == null || c.room.ended) break;
+					int slot = Array.IndexOf(c.room.slots, c);
+					if (slot == c.room.master) c.room.bossData = body;
+					toAll(where(o => o.room == c.room && o != c), new Packet(kind).B((byte)slot).Raw(body).Bytes());
 					foreach (Client o in c.room.Members()) sum += o.damage;
 					if (sum >= c.room.boss.hp) { c.room.ended = true; toAll(c.room.Members(), new Packet(Kind.RAID_RESULT).B(1).Bytes()); }
 					break;
@@ -371,6 +389,9 @@ namespace GameServer
 					if (c.room != null && c.room.ai) { endPvp(c, r.B(), true); remove(c); }
 					break;
 				case Kind.RAID_BOSS_TARGET:
+					// A taunt: the boss attacks the taunter's slot for its time.
+					if (c.room != null) { c.room.tauntSlot = r.I(); c.room.tauntEnd = DateTime.Now.AddSeconds(r.F()); }
+					break;
 				case Kind.PVP_MATCH_GAMEDATA:
 					if (c.room != null) toAll(where(o => o.room == c.room && o != c), new Packet(kind).Raw(body).Bytes());
 					// Between two players the match ends when one's data shows the other's main tower down.
@@ -409,6 +430,7 @@ namespace GameServer
 			room.slots[slot] = c;
 			c.room = room;
 			c.ready = c.loaded = false;
+			c.damage = c.heroHp = 0;
 			if (room.slots[room.master] == null) room.master = slot;
 		}
 
@@ -474,6 +496,45 @@ namespace GameServer
 			Dictionary<string, object> r = Web.RealPvpResult(c.userId, winFlg);
 			r["Con"] = con;
 			c.Send(new Packet(Kind.PVP_GAME_RESULT).S(Json.Write(r)).Bytes());
+		}
+
+		/// <summary>
+		/// A live raid's boss, every RaidTick ms once its master has sent game data: HP from the room's
+		/// damage; its target, a taunt's slot for its time, else the live hero with the most damage;
+		/// its casting skills' counters, each raised at once and then whenever its cool time has
+		/// passed. Every member gets them (RAID_BOSS_TARGET) with the master's last game data.
+		/// </summary>
+		void raidTick(Room room)
+		{
+			if (room.pvp || room.ended || room.bossData == null) return;
+			DateTime now = DateTime.Now;
+			if (room.bossState == null)
+			{
+				room.bossState = new RaidBossState();
+				room.bossSkills = Web.RealRaidBossSkills(room.boss.unit);
+				room.nextCast = new DateTime[room.bossSkills.Count];
+			}
+			RaidBossState s = room.bossState;
+			int target = -1, sum = 0;
+			for (int i = 0; i < room.slots.Length; i++)
+			{
+				Client o = room.slots[i];
+				s.damage[i] = o != null ? o.damage : 0;
+				sum += s.damage[i];
+				if (o != null && o.heroHp > 0 && (target < 0 || o.damage > room.slots[target].damage)) target = i;
+			}
+			s.hp = Math.Max(0, room.boss.hp - sum);
+			if (room.tauntEnd > now && room.slots[room.tauntSlot] != null) s.targetSlot = room.tauntSlot;
+			else if (target >= 0) s.targetSlot = target;
+			for (int k = 0; k < room.bossSkills.Count && k < RaidBossState.SlotMax; k++)
+			{
+				if (now < room.nextCast[k]) continue;
+				room.nextCast[k] = now.AddSeconds(room.bossSkills[k].cool);
+				s.skillCnt[k]++;
+				s.skillIdx[k] = room.bossSkills[k].idx;
+				s.skillLevel[k] = 1;
+			}
+			toAll(room.Members(), new Packet(Kind.RAID_BOSS_TARGET).Raw(s.GetByteData()).Raw(room.bossData).Bytes());
 		}
 
 		void sendRoom(Room room, Kind kind)
