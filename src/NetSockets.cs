@@ -673,7 +673,7 @@ public class NetSockets : MonoBehaviour
 				if (BattleManager.instance.battleState == BattleState.RealRaidBattle)
 				{
 					int _slot = _net.Getbyte();
-					int _index = _net.index + 4;
+					int _index = _net.index + RaidBossState.DamageSize;
 					UnitManager.instance.ReceiveRaidData(_slot, new RaidPacketData(_net.data, ref _index));
 				}
 				break;

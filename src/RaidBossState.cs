@@ -21,8 +21,13 @@ public class RaidBossState
 	public int[] skillIdx = new int[SlotMax];
 	public int[] skillLevel = new int[SlotMax];
 
+	public const int DamageSize = 4;			// GAME_DATA body: int damage so far, then the hero
+	public const int HeroSize = 16;				// RaidPacketData.GetByteData's bytes, int HP first
+
 	public static int Damage(byte[] _body) { return BitConverter.ToInt32(_body, 0); }
-	public static int HeroHp(byte[] _body) { return BitConverter.ToInt32(_body, 4); }
+	public static int HeroHp(byte[] _body) { return BitConverter.ToInt32(_body, DamageSize); }
+	/// <summary>A body with the boss's RaidBossPacket after the hero (the room master's).</summary>
+	public static bool HasBoss(byte[] _body) { return _body.Length > DamageSize + HeroSize; }
 
 	public RaidBossState() { }
 

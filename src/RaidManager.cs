@@ -66,7 +66,7 @@ public class RaidManager
 		int _index = _net.index;
 		RaidBossState _state = new RaidBossState(_net.data, ref _index);
 		// The master's damage and hero come before its boss packet (the hero is relayed on its own).
-		_index += 4;
+		_index += RaidBossState.DamageSize;
 		new RaidPacketData(_net.data, ref _index);
 		RaidBossPacket _boss = new RaidBossPacket(_net.data, ref _index);
 		_boss.set_HpData(_state.hp, BossMaxHp);

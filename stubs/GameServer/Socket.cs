@@ -365,7 +365,7 @@ namespace GameServer
 					int sum = 0;
 					if (c.room == null || c.room.ended) break;
 					int slot = Array.IndexOf(c.room.slots, c);
-					if (slot == c.room.master) c.room.bossData = body;
+					if (slot == c.room.master && RaidBossState.HasBoss(body)) c.room.bossData = body;
 					toAll(where(o => o.room == c.room && o != c), new Packet(kind).B((byte)slot).Raw(body).Bytes());
 					foreach (Client o in c.room.Members()) sum += o.damage;
 					if (sum >= c.room.boss.hp) { c.room.ended = true; toAll(c.room.Members(), new Packet(Kind.RAID_RESULT).B(1).Bytes()); }
