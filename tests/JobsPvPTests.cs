@@ -434,15 +434,15 @@ public class JobsPvPTests
 	[Fact]
 	public void RealRaidRoomFightsTheBossToItsResult()
 	{
-		// A player past the first raid visit's tutorial, hero 1 a few levels below him and strong enough
+		// A player past the first raid visit's tutorial, hero 3 a few levels below him and strong enough
 		// to beat the boss alone.
-		var rec = ToLobbyAt(98, r => { r.TtlFlg |= (int)TutoBitFlag.TUTO_FIRST_RAID_ENTER; r.Units[1].MonLv = 95; });
+		var rec = ToLobbyAt(98, r => { r.TtlFlg |= (int)TutoBitFlag.TUTO_FIRST_RAID_ENTER; r.Units[3].MonLv = 95; });
 		Gate<NetworkDungeonMain>(DungeonMapType.NetMode).m_RealRaid.m_Btn.SimulateClick();
 		var main = Now<RealRaidMainUI>();
 		Assert.True(Harness.RunUntil(() => NetSockets.instance.Check_RaidConnect(), 600));
 
 		// The second raid (its row: entry level 20, world 2); a private room on the socket: the player
-		// is its master in a room of one and picks hero 1. The room's boss is world 2's RealRaidBoss of
+		// is its master in a room of one and picks hero 3. The room's boss is world 2's RealRaidBoss of
 		// the unit table, with 2000 HP a level of the raid's entry level.
 		var raid = main.GetComponentsInChildren<RealRaidBossListItem>()[1];
 		raid.m_BtnSelect.SimulateClick();
@@ -462,9 +462,9 @@ public class JobsPvPTests
 			return UIManager.instance.NowUiBase() is RealRaidHeroChangeUI;
 		}, 20));
 		var hero = Now<RealRaidHeroChangeUI>();
-		hero.GetComponentsInChildren<Unit_IconObj>().First(u => u.m_Data?.unitTableID == 1).m_UnitIconObj.SimulateClick();
+		hero.GetComponentsInChildren<Unit_IconObj>().First(u => u.m_Data?.unitTableID == 3).m_UnitIconObj.SimulateClick();
 		hero.m_ChangeBtn.SimulateClick();
-		Assert.True(Harness.RunUntil(() => RaidManager.instance.RoomUser[RaidManager.instance.MyUnitIndex]?.unit?.unitTableID == 1, 60000));
+		Assert.True(Harness.RunUntil(() => RaidManager.instance.RoomUser[RaidManager.instance.MyUnitIndex]?.unit?.unitTableID == 3, 60000));
 		// The room shows the hero as the record holds it.
 		Assert.Equal(TextData.FormatText(TextData.StatInfoText[16], 95), Now<RealRaidEnterUI>().GetComponentsInChildren<RealRaidEnterListItem>()[RaidManager.instance.MyUnitIndex].m_UnitLevelText.text);
 
@@ -475,12 +475,13 @@ public class JobsPvPTests
 		Assert.Equal(4, rec.CbrFreCnt);
 		Assert.Equal(MonGroupType.RealRaidBoss, UnitManager.instance.monUnitList.Single().get_UnitTable().monGroupType);
 		Assert.Equal(RaidManager.instance.BossMaxHp, UnitManager.instance.monUnitList.Single().get_UnitData(StatType.MaxHp));
-		// The boss fought back on the server's target and skill counters: it hurt the hero and cast
-		// its skills.
-		var hero1 = UnitManager.instance.get_NetHero(TeamType.Hero, RaidManager.instance.MyUnitIndex);
-		Assert.True(hero1.get_UnitData(StatType.Hp) < hero1.get_UnitData(StatType.MaxHp));
+		// The boss fought back on the server's target and skill counters: it cast its casting skills
+		// (the last one's damage row follows its casting row), whose hits hurt hero 3, out of reach
+		// of the boss's swing.
 		var bossAI = (RaidMonAIComponent)UnitManager.instance.monUnitList.Single().get_Component(ComponentType.AIComponent);
-		Assert.Contains(bossAI.skillCntArr, n => n > 0);
+		Assert.Contains(TableDataManager.instance.get_SkillTableData(bossAI.useSkillIndex - 1).cmdType, new[] { SkillCommandType.Meteor, SkillCommandType.MultiLaser, SkillCommandType.RotateLaser, SkillCommandType.TimeBomb });
+		var hero3 = UnitManager.instance.get_NetHero(TeamType.Hero, RaidManager.instance.MyUnitIndex);
+		Assert.True(hero3.get_UnitData(StatType.Hp) < hero3.get_UnitData(StatType.MaxHp));
 		// The win's end request gives the raid row's team experience.
 		int teamExp = raid.realRaidTableData.userExp;
 		Assert.Equal(exp + teamExp, rec.Exp);

@@ -169,6 +169,7 @@ namespace UnityEngine
 		internal bool m_Prefab;          // an asset (not part of the running scene)
 		internal bool m_Placeholder;     // stands for a missing prefab/asset: GetComponent adds a blank component
 		internal int m_PlaceholderDepth;
+		internal bool m_LookupPart;      // made for a lookup among a placeholder's children (a unit's shadow)
 		internal bool m_DontDestroyOnLoad;
 		string m_Tag = "Untagged";
 
@@ -278,8 +279,15 @@ namespace UnityEngine
 		public Component GetComponent(Type type)
 		{
 			Component c = FindComponent(type);
-			if (c == null && m_Placeholder && !m_Destroyed) c = AddComponent(type);
+			// A part made for a lookup holds no copy of a component that an object above it holds:
+			// the code finds that one on its parents (a hit on a unit's shadow goes to the unit).
+			if (c == null && m_Placeholder && !m_Destroyed && !(m_LookupPart && HeldAbove(type))) c = AddComponent(type);
 			return c;
+		}
+		bool HeldAbove(Type type)
+		{
+			for (Transform t = m_Transform.parent; t != null; t = t.parent) if (t.gameObject.FindComponent(type) != null) return true;
+			return false;
 		}
 		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
 		public Component GetComponent(string type)
@@ -301,7 +309,7 @@ namespace UnityEngine
 			// A part looked for among the children (a unit's shadow) is a blank child of the placeholder.
 			if (c == null && m_Placeholder && !m_Destroyed)
 			{
-				GameObject part = new GameObject(type.Name) { m_Placeholder = true, m_PlaceholderDepth = m_PlaceholderDepth + 1 };
+				GameObject part = new GameObject(type.Name) { m_Placeholder = true, m_PlaceholderDepth = m_PlaceholderDepth + 1, m_LookupPart = true };
 				part.m_Transform.SetParentRaw(m_Transform);
 				c = part.AddComponent(type);
 			}
@@ -496,6 +504,7 @@ namespace UnityEngine
 			g.layer = src.layer;
 			g.m_Placeholder = src.m_Placeholder;
 			g.m_PlaceholderDepth = src.m_PlaceholderDepth;
+			g.m_LookupPart = src.m_LookupPart;
 			Transform st = src.m_Transform, t = g.m_Transform;
 			t.m_LocalPosition = st.m_LocalPosition; t.m_LocalRotation = st.m_LocalRotation; t.m_LocalScale = st.m_LocalScale;
 			map[st] = t;
