@@ -252,6 +252,7 @@ namespace UnityEngine
 			{
 				foreach (MonoBehaviour b in all) if (b.m_Started && b.Live) b.Call("FixedUpdate");
 				RunCoroutines(Coroutine.Phase.Fixed);
+				Physics.Simulate();
 			}
 			s_Phase = Coroutine.Phase.Update;
 			foreach (MonoBehaviour b in all)
@@ -344,7 +345,7 @@ namespace UnityEngine
 					try { g.DestroyTree(true); } catch (Exception ex) { Debug.LogException(ex); }
 				}
 			s_Objects.Clear(); s_Behaviours.Clear(); s_Coroutines.Clear(); s_Invokes.Clear();
-			s_DestroyQueue.Clear(); s_Tickers.Clear(); s_EndOfFrame = null;
+			s_DestroyQueue.Clear(); s_Tickers.Clear(); Physics.s_Colliders.Clear(); s_EndOfFrame = null;
 			lock (s_Pending) s_Pending.Clear();
 			Time.ResetClock();
 			PlayerPrefs.ResetCache();

@@ -150,7 +150,7 @@ namespace UnityEngine
 		}
 	}
 
-	// ---- physics: rays hit the boxes of enabled colliders ----
+	// ---- physics: rays hit the boxes of enabled colliders; a trigger meeting another collider sends OnTriggerEnter/Stay ----
 	public struct RaycastHit
 	{
 		public Vector3 point { get; set; }
@@ -162,7 +162,8 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
-		public bool isTrigger { get; set; }
+		public bool isTrigger;
+		internal override void OnAttached() => Physics.s_Colliders.Add(this);
 		public virtual Bounds bounds
 		{
 			get
@@ -200,8 +201,8 @@ namespace UnityEngine
 	}
 	public class BoxCollider : Collider
 	{
-		public Vector3 center { get; set; }
-		public Vector3 size { get; set; } = Vector3.one;
+		public Vector3 center;
+		public Vector3 size = Vector3.one;
 		internal override Bounds LocalBounds => new Bounds(center, size);
 	}
 	public class MeshCollider : Collider
@@ -235,6 +236,42 @@ namespace UnityEngine
 	public static class Physics
 	{
 		public const int DefaultRaycastLayers = -5;
+		internal static readonly List<Collider> s_Colliders = new List<Collider>();
+		static HashSet<(Collider, Collider)> s_Touching = new HashSet<(Collider, Collider)>();
+		// The physics step: an enabled trigger and another enabled collider whose box meets it (the
+		// other's box taken into the trigger's own space) send OnTriggerEnter on the first step they
+		// meet and OnTriggerStay on each step, to both objects and to the objects of their rigidbodies.
+		internal static void Simulate()
+		{
+			s_Colliders.RemoveAll(c => c.m_Destroyed);
+			HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+			foreach (Collider t in s_Colliders.ToArray())
+			{
+				if (!t.isTrigger || !Live(t)) continue;
+				Matrix4x4 w2l = t.transform.worldToLocalMatrix;
+				foreach (Collider o in s_Colliders.ToArray())
+				{
+					if (o == t || !Live(t) || !Live(o) || touching.Contains((o, t))) continue;
+					Bounds ob = o.bounds, l = new Bounds(w2l.MultiplyPoint3x4(ob.min), Vector3.zero);
+					for (int i = 1; i < 8; i++)
+						l.Encapsulate(w2l.MultiplyPoint3x4(new Vector3((i & 1) != 0 ? ob.max.x : ob.min.x, (i & 2) != 0 ? ob.max.y : ob.min.y, (i & 4) != 0 ? ob.max.z : ob.min.z)));
+					if (!l.Intersects(t.LocalBounds)) continue;
+					touching.Add((t, o));
+					string msg = s_Touching.Contains((t, o)) ? "OnTriggerStay" : "OnTriggerEnter";
+					Send(t, msg, o); Send(o, msg, t);
+				}
+			}
+			s_Touching = touching;
+		}
+		static bool Live(Collider c) => !c.m_Destroyed && c.enabled && c.gameObject != null && c.gameObject.activeInHierarchy;
+		static void Send(Collider c, string msg, Collider other)
+		{
+			if (!Live(c)) return;
+			c.gameObject.SendMessage(msg, other, SendMessageOptions.DontRequireReceiver);
+			Transform r = c.transform;
+			while (r != null && r.gameObject.FindComponent(typeof(Rigidbody)) == null) r = r.parent;
+			if (r != null && r != c.transform) r.gameObject.SendMessage(msg, other, SendMessageOptions.DontRequireReceiver);
+		}
 		static IEnumerable<Collider> Colliders(int mask)
 		{
 			foreach (Object o in Object.FindObjectsOfType(typeof(Collider)))
