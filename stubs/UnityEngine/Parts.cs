@@ -251,7 +251,8 @@ namespace UnityEngine
 				Matrix4x4 w2l = t.transform.worldToLocalMatrix;
 				foreach (Collider o in s_Colliders.ToArray())
 				{
-					if (o == t || !Live(t) || !Live(o) || touching.Contains((o, t))) continue;
+					// colliders of one body (one rigidbody) never touch each other
+					if (o == t || !Live(t) || !Live(o) || touching.Contains((o, t)) || Body(o) != null && Body(o) == Body(t)) continue;
 					Bounds ob = o.bounds, l = new Bounds(w2l.MultiplyPoint3x4(ob.min), Vector3.zero);
 					for (int i = 1; i < 8; i++)
 						l.Encapsulate(w2l.MultiplyPoint3x4(new Vector3((i & 1) != 0 ? ob.max.x : ob.min.x, (i & 2) != 0 ? ob.max.y : ob.min.y, (i & 4) != 0 ? ob.max.z : ob.min.z)));
@@ -263,13 +264,19 @@ namespace UnityEngine
 			}
 			s_Touching = touching;
 		}
+		// the object of the rigidbody that a collider moves with (its own or a parent's)
+		static Transform Body(Collider c)
+		{
+			Transform r = c.transform;
+			while (r != null && r.gameObject.FindComponent(typeof(Rigidbody)) == null) r = r.parent;
+			return r;
+		}
 		static bool Live(Collider c) => !c.m_Destroyed && c.enabled && c.gameObject != null && c.gameObject.activeInHierarchy;
 		static void Send(Collider c, string msg, Collider other)
 		{
 			if (!Live(c)) return;
 			c.gameObject.SendMessage(msg, other, SendMessageOptions.DontRequireReceiver);
-			Transform r = c.transform;
-			while (r != null && r.gameObject.FindComponent(typeof(Rigidbody)) == null) r = r.parent;
+			Transform r = Body(c);
 			if (r != null && r != c.transform) r.gameObject.SendMessage(msg, other, SendMessageOptions.DontRequireReceiver);
 		}
 		static IEnumerable<Collider> Colliders(int mask)
