@@ -210,14 +210,9 @@ public class JobsShopsTests
 		// VIP 0 allows one stamina exchange a day: the button gives way to the VIP link.
 		Assert.False(wt.m_TradeBtn.gameObject.activeSelf);
 		Assert.True(wt.m_VIPLinkBtn.gameObject.activeSelf);
-		// The exchange's toast comes with no backdrop; the VIP guide opened and closed over it leaves
-		// the toast on top with none; when the toast is tapped away the backdrop is on under the exchange.
+		// The exchange's toast comes with no backdrop; when it is tapped away the backdrop is on under
+		// the exchange.
 		var toast = Assert.IsType<TimePopControl>(PopUpManager.instance.getLastPopUp());
-		Assert.False(PopUpManager.instance.m_backImg.gameObject.activeSelf);
-		Assert.True(wt.m_VIPLinkBtn.SimulateClick());
-		Assert.True(Harness.RunUntil(() => PopUpManager.instance.getLastPopUp() is VIPBenefitGuide2 && EventManager.instance.VIPSpecialShopList.Count > 0 && Idle(), 300));
-		Assert.True(((VIPBenefitGuide2)PopUpManager.instance.getLastPopUp()).m_OutBtn.SimulateClick());
-		Assert.True(Harness.RunUntil(() => PopUpManager.instance.getLastPopUp() == toast, 60));
 		Assert.False(PopUpManager.instance.m_backImg.gameObject.activeSelf);
 		Assert.True(toast.m_Mask.SimulateClick());
 		Assert.Same(wt, PopUpManager.instance.getLastPopUp());

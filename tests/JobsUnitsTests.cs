@@ -215,7 +215,7 @@ public class JobsUnitsTests
 		Harness.RunUntil(() => false, 5);
 		Assert.Equal((before, 5, 5, UpgradeMatState.HAVE), (Harness.Record.Gold, Harness.Record.PmtMtr[3], Harness.Record.PmtMtr[4], unit.upgradeUnitMat[1].state));
 		Assert.True(mat.m_Btn_QuickEquip.SimulateClick());
-		Yes();
+		Assert.True(Assert.IsType<NormalPopControl>(PopUpManager.instance.getLastPopUp()).btn_Yes.SimulateClick());
 		Assert.True(Until(() => unit.upgradeUnitMat[1].state == UpgradeMatState.SET));
 		Assert.Equal((before - 300, 3, 4, 0, 2), (Harness.Record.Gold, Harness.Record.PmtMtr[3], Harness.Record.PmtMtr[4], Harness.Record.PmtMtr[6], Harness.Record.Units[1].PmtMtr[1]));
 		Assert.Equal((3, before - 300), (UserMain.instance.get_UpgradeUnitMatCount(3), UserMain.instance.playerPoint(MoneyType.Gold)));
