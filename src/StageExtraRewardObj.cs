@@ -2,12 +2,14 @@ using UnityEngine;
 
 /// <summary>
 /// Marker of a stage's unclaimed extra reward on the world map: the reward icon placed on the
-/// side of the stage that the table names, hidden once the reward is taken.
+/// side of the stage that the table names, hidden once the reward is taken. A tap opens the
+/// world's extra rewards (StageExtraRewardPopup).
 /// </summary>
 public class StageExtraRewardObj : MonoBehaviour
 {
 	public Transform m_IconTr;
 	public Item_IconObj m_ItemIcon;
+	public tk2dUIItem m_Btn;
 
 	const float IconGap = 60f;
 
@@ -33,6 +35,7 @@ public class StageExtraRewardObj : MonoBehaviour
 				m_ItemIcon.set_HaveNum(_table.itemCount);
 			}
 		}
+		m_Btn.OnClick += TouchIcon;
 		transform.localPosition = _pos;
 		transform.localScale = Vector3.one;
 		refresh_State();
@@ -41,6 +44,13 @@ public class StageExtraRewardObj : MonoBehaviour
 	public void refresh_State()
 	{
 		gameObject.SetActive(!UserMain.instance.get_StageExtraReward(m_nStageIndex));
+	}
+
+	void TouchIcon()
+	{
+		PopupData data = new PopupData(PopupType.Notice, string.Empty);
+		data.set_Object(TableDataManager.instance.get_StageExtraReward(m_nStageIndex));
+		PopUpManager.instance.addPopDialog(PopUpUI.StageExtraRewardPopup, data);
 	}
 
 	public void Release()

@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Extra rewards of a chapter (popupObj: list of StageExtraRewardTable): one reward row each with
-/// its item; OK closes.
+/// Extra rewards of a chapter (popupObj: the StageExtraRewardTable of the tapped marker): a
+/// StageExtraRewardListItem for each reward of its world; Get claims one (Send_GetStgBns); OK closes.
 /// </summary>
 public class StageExtraRewardPopup : PopupControl
 {
@@ -12,29 +12,53 @@ public class StageExtraRewardPopup : PopupControl
 
 	const float LIST_GAP = 100f;
 
-	List<Item_IconObj> m_IconList = new List<Item_IconObj>();
+	List<StageExtraRewardListItem> m_ItemList = new List<StageExtraRewardListItem>();
+	StageExtraRewardTable m_GetTable;
+	StageExtraRewardListItem m_GetItem;
 
 	public override void initPopUp(PopupData _popupData)
 	{
 		base.initPopUp(_popupData);
 		m_Btn_OK.OnClick += TouchOkButton;
 
-		List<StageExtraRewardTable> list = m_pPopupData.popupObj as List<StageExtraRewardTable>;
-		for (int i = 0; list != null && i < list.Count; ++i)
+		StageExtraRewardTable tapped = m_pPopupData.popupObj as StageExtraRewardTable;
+		Object itemObj = Resources.Load("UI_RH/ListItem/StageExtraRewardListItem");
+		foreach (int stage in TableDataManager.instance.get_WorldStageList(tapped.dungeonType, tapped.worldNum))
 		{
-			Item_IconObj icon = UIManager.instance.MakeItemIconObj(m_ListTr, new Vector3(0f, -LIST_GAP * i, 0f));
-			icon.set_IconData(list[i].moneyType, list[i].itemIndex);
-			icon.set_HaveNum(list[i].itemCount);
-			m_IconList.Add(icon);
+			StageExtraRewardTable table = TableDataManager.instance.get_StageExtraReward(stage);
+			if (table == null) continue;
+			StageExtraRewardListItem item = (Instantiate(itemObj) as GameObject).GetComponent<StageExtraRewardListItem>();
+			item.transform.parent = m_ListTr;
+			item.transform.localPosition = new Vector3(0f, -LIST_GAP * m_ItemList.Count, 0f);
+			item.set_ExtraRewardListItem(table, () => GetBtnDel(table, item));
+			m_ItemList.Add(item);
 		}
 		BringIn();
 	}
 
+	void GetBtnDel(StageExtraRewardTable _table, StageExtraRewardListItem _item)
+	{
+		m_GetTable = _table;
+		m_GetItem = _item;
+		NetManager.instance.Send_GetStgBns(_table.stageIndex, receive_GetStgBns);
+	}
+
+	void receive_GetStgBns(Dictionary<string, object> data)
+	{
+		UserMain.instance.set_StageExtraReward(m_GetTable.stageIndex);
+		UserMain.instance.Receive_CommonGetItem(data, null);
+		UIManager.instance.make_GetItemPopup(new GetItemData(m_GetTable.moneyType, m_GetTable.itemIndex, m_GetTable.itemCount));
+		SoundManager.instance.playFxSound(SoundIndex.Menu_buy);
+		m_GetItem.RefreshBtn();
+		// The map's marker of the claimed stage goes.
+		UIManager.instance.NowUiBase().refreshValue();
+	}
+
 	public override void Release()
 	{
-		for (int i = 0; i < m_IconList.Count; ++i)
-			m_IconList[i].Release();
-		m_IconList.Clear();
+		for (int i = 0; i < m_ItemList.Count; ++i)
+			m_ItemList[i].Release();
+		m_ItemList.Clear();
 		base.Release();
 	}
 }

@@ -362,6 +362,28 @@ public class JobsShopsTests
 		Assert.Equal(Harness.Record.GoBell, UserMain.instance.playerPoint(MoneyType.GoBell));
 		Assert.False(first.m_GetBtn.enabled);
 		Assert.True(first.m_ComImg.activeSelf);
+
+		// The chapter's extra rewards, by the marker of stage 65 on the map: its reward (500 gold) is
+		// taken once; stage 66's, with no star yet, can't be.
+		pop.m_OkBtn.SimulateClick();
+		Frames(3);
+		var marker = System.Array.Find(UnityEngine.Object.FindObjectsOfType<StageExtraRewardObj>(), o => o.GetComponentInParent<StageObj>().m_nStageIndex == 65);
+		Assert.True(marker.m_Btn.SimulateClick());
+		var extra = Assert.IsType<StageExtraRewardPopup>(PopUpManager.instance.getLastPopUp());
+		Frames(2);
+		var rows = extra.GetComponentsInChildren<StageExtraRewardListItem>();
+		Assert.Equal(3, rows.Length);
+		Assert.False(rows[1].m_GetBtn.SimulateClick());
+		long gold = UserMain.instance.playerPoint(MoneyType.Gold);
+		rows[0].m_GetBtn.SimulateClick();
+		Assert.True(Harness.RunUntil(() => Harness.Record.StgBns.Contains(65) && Idle(), 300));
+		Frames(2);
+		Assert.Equal(new[] { 65 }, Harness.Record.StgBns);
+		Assert.Equal(gold + 500, UserMain.instance.playerPoint(MoneyType.Gold));
+		Assert.Equal(Harness.Record.Gold, UserMain.instance.playerPoint(MoneyType.Gold));
+		Assert.False(rows[0].m_GetBtn.enabled);
+		Assert.True(rows[0].m_ComImg.activeSelf);
+		Assert.False(marker.gameObject.activeSelf);
 	}
 
 	[Fact]

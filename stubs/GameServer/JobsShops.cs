@@ -20,6 +20,8 @@ namespace GameServer
 		public HashSet<int> MsnDone = new HashSet<int>();
 		public Dictionary<int, int> AchiStars = new Dictionary<int, int>();
 		public Dictionary<int, int> AchiRwd = new Dictionary<int, int>();
+		// The stages whose extra reward is taken.
+		public HashSet<int> StgBns = new HashSet<int>();
 		public Dictionary<string, DateTime> VipBought = new Dictionary<string, DateTime>();
 		public DateTime LoginEventDay = DateTime.MinValue;
 		public DateTime AtdDrawDay = DateTime.MinValue;
@@ -80,6 +82,7 @@ namespace GameServer
 					r = ok(); r["AchiLst"] = p.AchiStars.Keys.Select(key => achiEntry(p, key)).ToList<object>();
 					return r;
 				case "GetAchiReward": return achiReward((int)num(req, "AchiIdx"), p);
+				case "GetStgBns": return stageBonus((int)num(req, "StgIdx"), p);
 				case "GetAllMsnEvLst":
 				{
 					// One attendance event runs this week: a reward a day, taken once a day.
@@ -719,12 +722,31 @@ namespace GameServer
 			int stars = p.AchiStars.ContainsKey(key) ? p.AchiStars[key] : 0, got = p.AchiRwd.ContainsKey(key) ? p.AchiRwd[key] : 0;
 			if (stars < Convert.ToInt32(row[5]) || (got & bit) != 0) return rc(3);
 			p.AchiRwd[key] = got | bit;
-			int tp = Convert.ToInt32(row[6]), it = Convert.ToInt32(row[7]);
-			long total = grant(p, tp, it, Convert.ToInt64(row[8]));
+			return rewardReply(p, Convert.ToInt32(row[6]), Convert.ToInt32(row[7]), Convert.ToInt64(row[8]));
+		}
+
+		/// <summary>
+		/// A reward granted; the reply has the new total in the key for its kind (PmtMtrLst or Goods).
+		/// </summary>
+		Dictionary<string, object> rewardReply(Player p, int tp, int it, long n)
+		{
+			long total = grant(p, tp, it, n);
 			Dictionary<string, object> r = ok();
 			if (tp == TpPmtMtr) r["PmtMtrLst"] = new List<object> { new List<object> { it, total } };
 			else r["Goods"] = new List<object> { new List<object> { tp, total } };
 			return r;
+		}
+
+		/// <summary>
+		/// A stage's extra reward (table 37: stage, side, ItTp, ItIdx, ItNum): given once the stage has a star, once.
+		/// </summary>
+		object stageBonus(int stg, Player p)
+		{
+			List<object> row = tableRow(37, stg);
+			int stars;
+			if (row == null) return rc(2);
+			if (!p.StageStars.TryGetValue(stg, out stars) || stars <= 0 || !p.StgBns.Add(stg)) return rc(3);
+			return rewardReply(p, Convert.ToInt32(row[2]), Convert.ToInt32(row[3]), Convert.ToInt64(row[4]));
 		}
 	}
 }

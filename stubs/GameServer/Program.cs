@@ -324,7 +324,7 @@ namespace GameServer
 				case "Adv":
 					r = ok();
 					r["ComStgLst"] = p.StageStars.Select(st => (object)new List<object> { st.Key, st.Value }).ToList(); r["EnterStgLst"] = pveStageCounts(p, p.StgEnter);
-					r["RstStgLst"] = pveStageCounts(p, p.StgEnterRs); r["GetBnsLst"] = new List<object>();
+					r["RstStgLst"] = pveStageCounts(p, p.StgEnterRs); r["GetBnsLst"] = p.StgBns.Select(stg => (object)new List<object> { stg, 1 }).ToList();
 					return r;
 				case "GetOcptGud": r = ok(); r["LastOcptGudLst"] = pveOcptHolders(); r["OcptRkRwdTm"] = time(DateTime.Today); return r;
 			}
