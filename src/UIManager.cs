@@ -270,8 +270,9 @@ public class UIManager : MonoBehaviour
 		}
 		else
 		{
-			// FreeCompany's boss and squad stand under the battle HUD's unit parents (UnitManager).
-			if (_type == UI_InfoType.InGameFreeCompanyUI_2 && m_pGameUI == null)
+			// FreeCompany's boss and squad, and the skill preview's units, stand under the battle HUD's
+			// unit parents (UnitManager).
+			if ((_type == UI_InfoType.InGameFreeCompanyUI_2 || _type == UI_InfoType.Skill_InfoWindow) && m_pGameUI == null)
 				m_pGameUI = load_Obj("GameUI", transform).GetComponent<GameUIControl>();
 			GameObject obj = load_Obj(_type.ToString(), transform);
 			ui = make_UIBase(_type, obj);
@@ -659,7 +660,7 @@ public class UIManager : MonoBehaviour
 		case UI_InfoType.UnitUI:					return add<UI_UnitList>(_obj);
 		case UI_InfoType.UnitBookLst:				return add<UI_UnitBookList>(_obj);
 		case UI_InfoType.Unit_Main:					return add<UI_UnitMain>(_obj);
-		case UI_InfoType.Skill_InfoWindow:			return add<Skill_InfoWindow>(_obj);
+		case UI_InfoType.Skill_InfoWindow:			return add<UI_UnitSkillView>(_obj);
 		case UI_InfoType.UnitBoard:					return add<UI_UnitBoard>(_obj);
 		case UI_InfoType.UI_SkinShop:				return add<UI_SkinShop>(_obj);
 		case UI_InfoType.TapMainUI:					return add<UI_TapMain>(_obj);

@@ -593,13 +593,13 @@ public class JobsUnitsTests
 	[Fact]
 	public void SkillLevelsUpFromSkillTab()
 	{
-		// Hero 1's skills 11 to 14, one row each; a new player (level 1) sees the buttons off (below level 5).
+		// Hero 1's skills 17 and 12 to 14, one row each; a new player (level 1) sees the buttons off (below level 5).
 		var rows = SkillRows(OpenUnit(1));
 		Assert.Equal(4, rows.Length);
 		Assert.False(rows[0].m_Btn_SkillUp.enabled);
 		Assert.False(rows[0].m_Btn_SkillUp.SimulateClick());
 		Assert.Equal(string.Format(TextData.StatInfoText[16], 1), rows[0].m_SkillLevel.text);
-		// Skill 11 tops out at 100, so levels are not shifted: level 1 costs nothing (table 56
+		// Skill 17 tops out at 100, so levels are not shifted: level 1 costs nothing (table 56
 		// starts at key 1), level 2 costs 100 gold.
 		Assert.Equal("0", rows[0].m_SkillPrice.text);
 		// At level 5 with hero 1 at level 3: a skill levels while the hero's level is above its own.
@@ -626,6 +626,19 @@ public class JobsUnitsTests
 		Assert.False(rows[0].m_Btn_SkillUp.SimulateClick());
 		Harness.RunUntil(() => false, 30);
 		Assert.Equal(3, Harness.Record.Units[1].SkLv[0]);
+
+		// The skill's preview (its info button): the hero on the preview map plays the skill on Play;
+		// Back returns to the hero screen.
+		Assert.True(rows[0].m_Btn_SkillInfo.SimulateClick());
+		var view = Assert.IsType<UI_UnitSkillView>(UIManager.instance.NowUiBase());
+		Assert.True(Until(() => !UIManager.instance.GetLoadingUIActive() && UnitManager.instance.heroUnitList.Count == 1));
+		var hero = UnitManager.instance.heroUnitList[0];
+		Assert.Equal(1, hero.get_UnitTable().tableID);
+		Assert.True(view.m_btnPlay.SimulateClick());
+		Assert.Equal(AIState.SKILL, hero.get_AIState());
+		Assert.True(Until(() => view.m_btnPlay.gameObject.activeSelf));
+		Assert.True(view.m_btnBack.SimulateClick());
+		Assert.True(Until(() => UIManager.instance.NowUiBase() is UI_UnitMain));
 	}
 
 	// The unit screen's exp-item button: the potion window lists the heroes; a tap on a card uses one potion on it.
