@@ -57,15 +57,15 @@ public class BroData
 	}
 
 	/// <summary>
-	/// The bro's party from the party info reply (MonLst).
+	/// The bro's party from the party info reply (MonPartLst: its slots "1" to "5").
 	/// </summary>
 	public void setUnitData( Dictionary<string, object> _data )
 	{
 		unitDataList.Clear();
-		if( _data == null || !_data.ContainsKey( JsonKey.MonLst ) )	return;
-		List<object> lst = _data[ JsonKey.MonLst ] as List<object>;
-		if( lst == null )	return;
-		for( int i = 0; i < lst.Count; ++i )
-			unitDataList.Add( new UnitData( (Dictionary<string, object>)lst[i] ) );
+		if( _data == null || !_data.ContainsKey( JsonKey.MonPartLst ) )	return;
+		Dictionary<string, object> slots = JsonDecode.toDic( JsonKey.MonPartLst, _data );
+		for( int i = 1; i <= 5; ++i )
+			if( slots.ContainsKey( i.ToString() ) )
+				unitDataList.Add( new UnitData( (Dictionary<string, object>)slots[ i.ToString() ] ) );
 	}
 }

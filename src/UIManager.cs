@@ -654,6 +654,7 @@ public class UIManager : MonoBehaviour
 		case UI_InfoType.ChattingUI:				return add<Chatting_Window>(_obj);
 		case UI_InfoType.Post_Main:					return add<UI_Post>(_obj);
 		case UI_InfoType.BroUI:						return add<UI_Bro>(_obj);
+		case UI_InfoType.BroDetailInfo:				return add<BroDetailInfo>(_obj);
 		case UI_InfoType.Ranking_Main:				return add<UI_Ranking>(_obj);
 
 		// units and items

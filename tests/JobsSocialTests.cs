@@ -327,6 +327,16 @@ public class JobsSocialTests
 		Assert.Contains("gift to Inviter", History());
 		Assert.True(Harness.RunUntil(() => (item = UnityEngine.Object.FindObjectOfType<MyBroListItem>()) != null && item.broData != null, 300));
 
+		// The friend's info button: his detail shows his name and his party's heroes; back closes it.
+		Tap(item.m_broInfoBtn);
+		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is BroDetailInfo, 300));
+		var detail = Front<BroDetailInfo>();
+		Assert.Equal("Inviter", detail.m_BroInfo.m_BroName.text);
+		Assert.Equal(new[] { 1, 2, 3 }, Array.ConvertAll(detail.m_UnitListTr.GetComponentsInChildren<Unit_IconObj>(), i => i.m_Data.unitTableID));
+		Tap(detail.m_BackBtn);
+		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() == bro, 300));
+		Assert.True(Harness.RunUntil(() => (item = UnityEngine.Object.FindObjectOfType<MyBroListItem>()) != null && item.broData != null, 300));
+
 		// Removed from the friends tab: no longer friends on either side.
 		Tap(item.m_BroCutBtn);
 		PopUpManager.instance.getLastPopUp().TouchYesButton();
