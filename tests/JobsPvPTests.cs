@@ -384,6 +384,12 @@ public class JobsPvPTests
 		Assert.Equal((0, 0), (TapManager.instance.nowTapGauge, TapManager.instance.getAtkCnt));
 		// A hero dragged over the ground walks there.
 		Harness.DragHero(heroes[0]);
+		// The HUD's boss panel counts the HP the boss has lost as it falls, and the guild's progress bar moves with it.
+		var panel = Object.FindObjectOfType<InGameRaidBossInfoUI>();
+		Assert.True(Harness.RunUntil(() => !string.IsNullOrEmpty(panel.m_bossTotalDmg.text), 3000));
+		int shown = int.Parse(panel.m_bossTotalDmg.text);
+		Assert.InRange(shown, 1, (int)boss.get_UnitData(StatType.MaxHp) - boss.get_UnitHpInt());
+		Assert.Equal(shown / 450000f, panel.m_progressbar.Value);
 		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is Result_BossRaid, 15000));
 		var result = Now<Result_BossRaid>();
 

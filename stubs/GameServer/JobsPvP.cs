@@ -266,6 +266,8 @@ namespace GameServer
 			DateTime day = (DateTime.Now + ClockAhead).Date;
 			List<object> dmg = new List<object>();
 			foreach (KeyValuePair<long, long> kv in g.Dmg) dmg.Add(new List<object> { kv.Key.ToString(), kv.Value });
+			// Members yet to hit the boss are ranked too, at 0 (the raid HUD's rank reads the player's row).
+			foreach (long m in guild(p.GuildIdx).Members) if (!g.Dmg.ContainsKey(m)) dmg.Add(new List<object> { m.ToString(), 0L });
 			Dictionary<string, object> r = ok();
 			r["SetStgIdx"] = g.SetStg; r["OpenStgIdx"] = g.OpenStg; r["BossHp"] = g.BossHp; r["RaidEnterCnt"] = p.GrLeft;
 			r["RaidEnterMemCnt"] = g.Dmg.Count; r["JinUserID"] = g.JinUser; r["StartTm"] = time(day.AddHours(12)); r["EndTm"] = time(day.AddDays(1));
