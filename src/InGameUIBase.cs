@@ -26,6 +26,8 @@ public class InGameUI : UIBase
 	public GameObject m_NextBtnObj;
 	public GameObject m_TimeTowerDebuffObj;
 	public Transform m_EnterMonIconTr;
+	// The versus panels of the PvP HUDs: the player's side, then the rival's.
+	public PvPPlayerInfo[] m_PlayerInfoArr;
 
 	protected float m_fResetIconPosTime = 0.3f;
 
@@ -91,6 +93,29 @@ public class InGameUI : UIBase
 		set_ItemText(MoneyType.None, 0);
 		set_ActiveNextBtn(false);
 		refresh_Buttons();
+		set_PlayerInfo();
+	}
+
+	/// <summary>Each side's versus panel, set with the mode's player data as the battle (or a RB15 round) starts.</summary>
+	void set_PlayerInfo()
+	{
+		if (m_PlayerInfoArr == null || m_PlayerInfoArr.Length < 2)
+			return;
+		switch (uiInfoType)
+		{
+		case UI_InfoType.InGamePvpUI:
+			m_PlayerInfoArr[0].setPlayer(RankBattleManager.instance.myRankData, TeamType.Hero);
+			m_PlayerInfoArr[1].setPlayer(RankBattleManager.instance.battleEnemyUser, TeamType.Monster);
+			break;
+		case UI_InfoType.InGameRankBattle15UI:
+			m_PlayerInfoArr[0].setPlayer(RankBattle15Manager.instance.myRankData, TeamType.Hero);
+			m_PlayerInfoArr[1].setPlayer(RankBattle15Manager.instance.battleEnemyUser, TeamType.Monster);
+			break;
+		case UI_InfoType.InGameThreeBattleUI:
+			m_PlayerInfoArr[0].setThreeBattlePlayer(ThreeBattleManager.instance.myRankData, TeamType.Hero);
+			m_PlayerInfoArr[1].setThreeBattlePlayer(ThreeBattleManager.instance.battleEnemyUser, TeamType.Monster);
+			break;
+		}
 	}
 
 	public virtual void set_HeroUnitIcon(List<ComponentController> _conList)
@@ -127,6 +152,8 @@ public class InGameUI : UIBase
 	{
 		if (m_HeroInfoObjUI != null && _con != null && _con.get_TeamType() == TeamType.Hero)
 			m_HeroInfoObjUI.update_Hp(_hp, _con);
+		if (m_PlayerInfoArr != null && m_PlayerInfoArr.Length > 1 && _con != null)
+			m_PlayerInfoArr[_con.get_TeamType() == TeamType.Hero ? 0 : 1].update_Hp();
 	}
 
 	public virtual void set_SkillCondiFailActive(bool _bActive, ComponentController _con)
@@ -206,6 +233,11 @@ public class InGameUI : UIBase
 	{
 		if (m_RoundText != null)
 			m_RoundText.text = ((int)_round + 1) + (_bUserWin ? " WIN" : " LOSE");
+		if (m_PlayerInfoArr != null && m_PlayerInfoArr.Length > 1)
+		{
+			m_PlayerInfoArr[0].set_RankBattle15RoundResult(_round, _bUserWin);
+			m_PlayerInfoArr[1].set_RankBattle15RoundResult(_round, !_bUserWin);
+		}
 	}
 
 	public void set_ActiveNextBtn(bool _bActive)

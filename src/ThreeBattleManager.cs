@@ -104,6 +104,7 @@ public class ThreeBattleManager
 	public void SetSocketData( NETPACKET _recv )
 	{
 		m_pBattleUser = new RankUserData();
+		m_pMyRankBattleData = new RankUserData( UserMain.instance.UserID, 0 );
 		_recv.OutPutVariable( ref m_bAIEnemy );
 		_recv.OutPutVariable( ref m_bHome );
 		m_pBattleUser.UserID = _recv.Getint();

@@ -101,6 +101,8 @@ public class JobsPvPTests
 		AlchemyInfoShows(enter, RankBattleManager.instance.battleEnemyUser.unitList);
 		enter.m_Btn_Start.SimulateClick();
 		var result = Fight<PvpResult_Clear>(MainState.LoadUserBattle, UI_InfoType.InGamePvpUI);
+		// The HUD's versus panels name the player and the rival.
+		Assert.Equal(new[] { rec.NickName, "Rival1" }, UIManager.instance.m_pGameUI.inGameUI.m_PlayerInfoArr.Select(p => p.m_userName.text));
 		Assert.Equal(new List<int> { 1, 2 }, rec.Parties[0][0].OrderBy(i => i).ToList());
 		Assert.Equal(4, rec.DayRkCnt);
 
