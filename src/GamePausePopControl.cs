@@ -74,6 +74,14 @@ public class GamePausePopControl : PopupControl
 	
 	private void EndBtnUI()
 	{
+		// PvP and boss battles are given up: the battle goes on to the mode's result.
+		if (isSurrenderBattle(BattleManager.instance.battleState))
+		{
+			Release();
+			BattleManager.instance.setSurrenderBattle();
+			return;
+		}
+
 		if (GameData.isRequestStage())
 		{
 			// Request stages tell the server the stage ended before the battle is torn down.
@@ -98,6 +106,24 @@ public class GamePausePopControl : PopupControl
 		}
 	}
 	
+	// The modes that BattleManager.setSurrenderBattle gives up.
+	static bool isSurrenderBattle(BattleState _state)
+	{
+		switch (_state)
+		{
+		case BattleState.UserBattle:
+		case BattleState.RankBattle15:
+		case BattleState.GuildBattle:
+		case BattleState.GuildRaid:
+		case BattleState.ServerWorldBossBattle:
+		case BattleState.ColosseumOfBloodBattle:
+		case BattleState.ChallengeTowerBattle:
+		case BattleState.ThreeBattle:
+			return true;
+		}
+		return false;
+	}
+
 	private void EndGame()
 	{
 		// Reports the user leaving only if the battle had not reached ClearBattle.

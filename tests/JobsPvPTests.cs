@@ -151,6 +151,18 @@ public class JobsPvPTests
 		Assert.Equal((5, gems - 20), (rec.DayRkCnt, (long)rec.GoBell));
 		Assert.Equal(rec.GoBell, UserMain.instance.playerPoint(MoneyType.GoBell));
 		Assert.False(main.m_priceObj.activeSelf);
+
+		// A fight left from its HUD's pause is given up: the server records the loss; the rank stays.
+		main.GetComponentsInChildren<RankBattle_RivalListItem>().First().m_Btn_Challenge.SimulateClick();
+		var enter = Now<RankBattle_GameEnter>();
+		enter.m_aUnitList.First(u => u.m_Data.unitTableID == 1).m_UnitIconObj.SimulateClick();
+		enter.m_Btn_Start.SimulateClick();
+		Assert.True(Harness.RunUntil(() => BattleManager.instance.battleState == BattleState.UserBattle, 60000));
+		Assert.True(UIManager.instance.m_pGameUI.inGameUI.m_PauseBtn.SimulateClick());
+		Assert.True(Assert.IsType<GamePausePopControl>(PopUpManager.instance.getLastPopUp()).m_EndBtn.SimulateClick());
+		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is PvpResult_Clear, 600));
+		Assert.Equal(UI_InfoType.RankBattle_Lose, Now<PvpResult_Clear>().uiInfoType);
+		Assert.Equal((4, 0), (rec.RkNum, ((List<object>)rec.RkHis[0])[1]));
 	}
 
 	[Fact]
