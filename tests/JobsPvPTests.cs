@@ -101,6 +101,8 @@ public class JobsPvPTests
 		AlchemyInfoShows(enter, RankBattleManager.instance.battleEnemyUser.unitList);
 		enter.m_Btn_Start.SimulateClick();
 		var result = Fight<PvpResult_Clear>(MainState.LoadUserBattle, UI_InfoType.InGamePvpUI);
+		// The HUD's versus panels name the player and the rival.
+		Assert.Equal(new[] { rec.NickName, "Rival1" }, UIManager.instance.m_pGameUI.inGameUI.m_PlayerInfoArr.Select(p => p.m_userName.text));
 		Assert.Equal(new List<int> { 1, 2 }, rec.Parties[0][0].OrderBy(i => i).ToList());
 		Assert.Equal(4, rec.DayRkCnt);
 
@@ -149,6 +151,18 @@ public class JobsPvPTests
 		Assert.Equal((5, gems - 20), (rec.DayRkCnt, (long)rec.GoBell));
 		Assert.Equal(rec.GoBell, UserMain.instance.playerPoint(MoneyType.GoBell));
 		Assert.False(main.m_priceObj.activeSelf);
+
+		// A fight left from its HUD's pause is given up: the server records the loss; the rank stays.
+		main.GetComponentsInChildren<RankBattle_RivalListItem>().First().m_Btn_Challenge.SimulateClick();
+		var enter = Now<RankBattle_GameEnter>();
+		enter.m_aUnitList.First(u => u.m_Data.unitTableID == 1).m_UnitIconObj.SimulateClick();
+		enter.m_Btn_Start.SimulateClick();
+		Assert.True(Harness.RunUntil(() => BattleManager.instance.battleState == BattleState.UserBattle, 60000));
+		Assert.True(UIManager.instance.m_pGameUI.inGameUI.m_PauseBtn.SimulateClick());
+		Assert.True(Assert.IsType<GamePausePopControl>(PopUpManager.instance.getLastPopUp()).m_EndBtn.SimulateClick());
+		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is PvpResult_Clear, 600));
+		Assert.Equal(UI_InfoType.RankBattle_Lose, Now<PvpResult_Clear>().uiInfoType);
+		Assert.Equal((4, 0), (rec.RkNum, ((List<object>)rec.RkHis[0])[1]));
 	}
 
 	[Fact]
@@ -384,6 +398,12 @@ public class JobsPvPTests
 		Assert.Equal((0, 0), (TapManager.instance.nowTapGauge, TapManager.instance.getAtkCnt));
 		// A hero dragged over the ground walks there.
 		Harness.DragHero(heroes[0]);
+		// The HUD's boss panel counts the HP the boss has lost as it falls, and the guild's progress bar moves with it.
+		var panel = Object.FindObjectOfType<InGameRaidBossInfoUI>();
+		Assert.True(Harness.RunUntil(() => !string.IsNullOrEmpty(panel.m_bossTotalDmg.text), 3000));
+		int shown = int.Parse(panel.m_bossTotalDmg.text);
+		Assert.InRange(shown, 1, (int)boss.get_UnitData(StatType.MaxHp) - boss.get_UnitHpInt());
+		Assert.Equal(shown / 450000f, panel.m_progressbar.Value);
 		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is Result_BossRaid, 15000));
 		var result = Now<Result_BossRaid>();
 
