@@ -118,6 +118,9 @@ public class JobsUnitsTests
 		Assert.True(list.m_UnitBookBtn.SimulateClick());
 		var book = Assert.IsType<UI_UnitBookList>(UIManager.instance.NowUiBase());
 		Assert.Equal(table.Count(t => t.monGroupType == 0), book.ScrollParent.childCount);
+		// Its icons show none of the parts an icon shows only on a condition (name, kill mark, arrow, attack type, tribe, guild team).
+		Assert.DoesNotContain(book.ScrollParent.GetComponentsInChildren<Unit_IconObj>(), i => new[] { i.m_UnitName.gameObject, i.m_KillIcon.gameObject,
+			i.m_upDownArrow.gameObject, i.m_atkTypeIcon.gameObject, i.m_TribeIcon.gameObject, i.m_GuildTeamTypeIcon.m_Obj }.Any(o => o.activeInHierarchy));
 		Assert.True(book.JobBtnLst[2].GetComponent<tk2dUIItem>().SimulateClick());
 		Assert.Equal(table.Count(t => t.monGroupType == 0 && t.jobType == JobType.Supporter), book.ScrollParent.Cast<Transform>().Count(t => t.gameObject.activeSelf));
 		Assert.Equal("CommonButton_nOn", book.JobBtnLst[2].GetComponent<tk2dSlicedSprite>().CurrentSprite.name);
