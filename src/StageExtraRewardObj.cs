@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Marker of a stage's unclaimed extra reward on the world map: the reward icon placed on the
-/// side of the stage that the table names, hidden once the reward is taken.
+/// side of the stage that the table names, shown only for a stage with an extra-reward row and
+/// hidden once the reward is taken.
 /// </summary>
 public class StageExtraRewardObj : MonoBehaviour
 {
@@ -40,7 +41,7 @@ public class StageExtraRewardObj : MonoBehaviour
 
 	public void refresh_State()
 	{
-		gameObject.SetActive(!UserMain.instance.get_StageExtraReward(m_nStageIndex));
+		gameObject.SetActive(TableDataManager.instance.get_StageExtraReward(m_nStageIndex) != null && !UserMain.instance.get_StageExtraReward(m_nStageIndex));
 	}
 
 	public void Release()
