@@ -223,10 +223,22 @@ public class JobsSocialTests
 		Harness.Record.AddPost("GM", 1, (int)MoneyType.Gold, 0, 500);
 		Harness.Record.AddPost("GM", 2, (int)MoneyType.GoBell, 0, 30, (int)MoneyType.Gold, 0, 100);
 		Harness.Record.AddPost("GM", 1);
+		Harness.Record.AddPost("GM", 1, (int)MoneyType.Mon, 12, 1);
+		Harness.Record.AddPost("GM", 1, (int)MoneyType.Mon, 12, 1);
 
 		Tap(TopRight.m_PostBtn);
 		var ui = Front<UI_Post>();
-		Assert.True(Harness.RunUntil(() => UserMain.instance.get_PostDataList().Count == 3, 300));
+		Assert.True(Harness.RunUntil(() => UserMain.instance.get_PostDataList().Count == 5, 300));
+		// A letter with hero 12, not held: its OK brings the hero to the record and the hero list and opens its new-unit popup.
+		PostListItem_Obj heroRow = null;
+		Assert.True(Harness.RunUntil(() => (heroRow = Array.Find(UnityEngine.Object.FindObjectsOfType<PostListItem_Obj>(), r => r.postData != null && r.postData.itemType[0] == MoneyType.Mon)) != null, 300));
+		Tap(heroRow.m_Obj);
+		Post_InfoWindow heroLetter = null;
+		Assert.True(Harness.RunUntil(() => (heroLetter = PopUpManager.instance.getLastPopUp() as Post_InfoWindow) != null, 300));
+		Tap(heroLetter.m_Btn_OK);
+		Assert.True(Harness.RunUntil(() => PopUpManager.instance.getLastPopUp() is GetUnitPopUp, 300));
+		Assert.True(Harness.Record.Units.ContainsKey(12) && UserMain.instance.get_UnitDataDic.ContainsKey(12));
+		Tap(((GetUnitPopUp)PopUpManager.instance.getLastPopUp()).m_Mask);
 		Assert.False(ui.m_NullText.gameObject.activeSelf);
 		// The letter with gold, opened: no Delete beside its OK; its back closes it unclaimed.
 		PostListItem_Obj goldRow = null;
@@ -239,9 +251,15 @@ public class JobsSocialTests
 		Tap(goldLetter.m_Btn_Back);
 		Assert.Equal(0, PopUpManager.instance.get_PopNum());
 
-		Tap(ui.m_AllPostGetItemBtn);
-		Assert.True(Harness.RunUntil(() => UserMain.instance.playerPoint(MoneyType.Gold) == gold + 600, 300));
+		// Claim-all takes the other letter with hero 12, now held, as its soul stones.
+		Assert.DoesNotContain("[Exception]", Harness.Logged(() =>
+		{
+			Tap(ui.m_AllPostGetItemBtn);
+			Assert.True(Harness.RunUntil(() => UserMain.instance.playerPoint(MoneyType.Gold) == gold + 600, 300));
+			Idle();
+		}));
 		Assert.Equal(gems + 30, UserMain.instance.playerPoint(MoneyType.GoBell));
+		Assert.Equal((10, 10L), (Harness.Record.Units[12].SoStn, UserMain.instance.get_ItemCount(MoneyType.SoStn, 12)));
 		Assert.Equal(gold + 600, Harness.Record.Gold);
 		Assert.Equal(PopUpUI.PostGetItemPop, PopUpManager.instance.getLastPopUp().popupID);
 		// The letter without rewards stays; the list is reloaded after the claim.

@@ -132,6 +132,38 @@ namespace GameServer
 			return n;
 		}
 
+		/// <summary>
+		/// A letter's attachment into the record by the server's grant rules, its new total in the
+		/// reply under the key that the claim's handler reads: a hero not held joins at the letter's
+		/// count of stars (MonLst), one held comes as soul stones as a draw gives them (SoStn); soul
+		/// stones, materials and items (SoStn, PmtMtrLst, UpMtrLst, EtcItLst); a currency that the
+		/// record keeps (Goods).
+		/// </summary>
+		void claimAttachment(Player p, int type, int idx, long n, Dictionary<string, object> r)
+		{
+			string key;
+			long total;
+			if (type == 27 && !p.Units.ContainsKey(idx))
+			{
+				p.Units[idx] = new OwnedUnit { MonIdx = idx, EvIdx = (int)n, SoStn = count(p.Pieces, idx) };
+				p.Pieces.Remove(idx);
+				key = "MonLst"; total = n;
+			}
+			else if (type == 27 || type == 28) { key = "SoStn"; total = addPieces(p, idx, type == 27 ? DupSoStn : (int)n); }
+			else if (type == 29 || type == 30 || type == 35)
+			{
+				Dictionary<int, int> bag = type == 29 ? p.PmtMtr : type == 30 ? p.UpMtr : p.EtcIt;
+				total = bag[idx] = count(bag, idx) + (int)n;
+				key = type == 29 ? "PmtMtrLst" : type == 30 ? "UpMtrLst" : "EtcItLst";
+			}
+			else if (type >= 2 && type <= 8) { key = "Goods"; idx = type; total = grant(p, type, 0, n); }
+			else return;
+			if (!r.ContainsKey(key)) r[key] = new List<object>();
+			// One entry an item: a later letter's replaces its total.
+			((List<object>)r[key]).RemoveAll(e => Convert.ToInt32(((List<object>)e)[0]) == idx);
+			((List<object>)r[key]).Add(new List<object> { idx, total });
+		}
+
 		static List<object> postRow(Post o)
 		{
 			List<object> row = new List<object> { o.Idx.ToString(), o.From, o.Text, o.PasIdx, o.Read ? 1 : 0 };
@@ -225,7 +257,7 @@ namespace GameServer
 					// invite (PasIdx 23) accepts it.
 					string idx = str(req, "GbPstIdx");
 					int flag = (int)num(req, "GetFlg");
-					Dictionary<int, long> totals = new Dictionary<int, long>();
+					r = ok();
 					foreach (Post o in p.Posts.ToArray())
 					{
 						if (idx != "-1" && o.Idx.ToString() != idx) continue;
@@ -239,14 +271,10 @@ namespace GameServer
 						{
 							// A letter without goods is only read; Delete (flag 1) removes it.
 							if (Array.TrueForAll(o.Type, t => t == 0)) { if (idx != "-1") o.Read = true; continue; }
-							for (int i = 0; i < 5; i++) if (o.Type[i] != 0) totals[o.Type[i]] = addGoods(p, o.Type[i], o.Num[i]);
+							for (int i = 0; i < 5; i++) if (o.Type[i] != 0) claimAttachment(p, o.Type[i], o.Index[i], o.Num[i], r);
 						}
 						p.Posts.Remove(o);
 					}
-					r = ok();
-					List<object> goods = new List<object>();
-					foreach (KeyValuePair<int, long> kv in totals) goods.Add(new List<object> { kv.Key, kv.Value });
-					if (goods.Count > 0) r["Goods"] = goods;
 					return r;
 				}
 				case "GetChatBlc":
