@@ -163,12 +163,13 @@ public class UnitData
 	}
 
 	/// <summary>
-	/// A guild member's unit as the guild list sends it.
+	/// A guild member's unit as the guild list sends it; its grade flag is the unit's upgrade.
 	/// </summary>
 	public UnitData( int _tableID, int _evolutionNum, int _pattern, int _skill, int _exp, ObscuredInt[] _skillLevel, int _intimacy, long _comeDate, int _gradeFlag, List<object> _equip, int _potentialFail, int _userLv, int[] _svSpSkill )
 	{
 		unitTableID = _tableID;
 		evolutionNum = _evolutionNum;
+		upgradeNum = _gradeFlag;
 		exp = _exp;
 		level = Mathf.Max( 1, _userLv );
 		init_Default();

@@ -689,6 +689,7 @@ public class JobsSocialTests
 			Harness.s_web.ClockAhead = DateTime.Today.AddHours(20.5) - DateTime.Now;
 		});
 		var rival = NewPlayer("Raider");
+		foreach (var u in rival.Units.Values) u.PmtRare = 3;
 		PostAs(rival, "CreateBldAlc", "\"GudNm\":\"Ravens\"");
 		Harness.s_web.FindGuild("Ravens").Points = 40;
 		var guild = CreateGuildThroughList("Owls");
@@ -740,6 +741,9 @@ public class JobsSocialTests
 		// point and a black coin for the kill.
 		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is Result_GuildBattle, 6000), "" + BattleManager.instance.battleState);
 		Assert.Equal(1, BattleManager.instance.m_nGuildBattleKillCount);
+		// The rival's hero shows its grade from the record: grade 3's frame and its level.
+		var foe = ((Result_GuildBattle)UIManager.instance.NowUiBase()).m_EnemyTeamUnitIconTr.GetComponentInChildren<Unit_IconObj>();
+		Assert.Equal(("Hero_thumbnail_3", true), (foe.m_Border.CurrentSprite.name, foe.m_Level.gameObject.activeSelf));
 		Assert.Equal(39, Harness.s_web.FindGuild("Ravens").Points);
 		Assert.Equal((1L, 1), (UserMain.instance.playerPoint(MoneyType.BlkCo), GuildManager.instance.getGuildPoint));
 		// And the fight brings the guild an exp, the fighter's by the guild battle way.

@@ -658,7 +658,7 @@ namespace GameServer
 						OwnedUnit u = repUnit(m);
 						List<object> row = new List<object> { u.MonIdx, u.MonExp, u.EvIdx, 0 };
 						foreach (int sk in u.SkLv) row.Add(sk);
-						row.AddRange(new object[] { 0, 0, 0 });
+						row.AddRange(new object[] { u.PmtRare, 0, 0 });
 						for (int i = 0; i < 12; i++) row.Add(i < 6 ? u.EquiGrds[i] : 0);
 						row.AddRange(new object[] { 0, o.Members.IndexOf(id) + 1, 0, m.NickName, m.Level, 0, 0, 0, 0, 0 });
 						units.Add(row);
