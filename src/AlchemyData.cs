@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// An alchemy stone. Bag row: [Index, Grade, [[option, value], ...]]. Equipped row: [unit Index,
-/// equipment type, SlotNo, Grade, [[option, value], ...]].
+/// equipment type, SlotNo (both from 1), Grade, [[option, value], ...]].
 /// </summary>
 public class AlchemyData
 {
@@ -20,8 +20,10 @@ public class AlchemyData
 		Index = Convert.ToInt32( _data[i++] );
 		if( !_isBag )
 		{
-			UnitEquipType = (EquipmentType)Convert.ToInt32( _data[i++] );
-			SlotNo = Convert.ToInt32( _data[i++] );
+			// The server counts the equipment type and the slot from 1, as the requests send them
+			// (NetManager.SendAlchemysWr/Strip add 1); the lookups (type * 10 + slot) count from 0.
+			UnitEquipType = (EquipmentType)( Convert.ToInt32( _data[i++] ) - 1 );
+			SlotNo = Convert.ToInt32( _data[i++] ) - 1;
 		}
 		Grade = (EquipmentGrade)Convert.ToInt32( _data[i++] );
 		if( i < _data.Count )

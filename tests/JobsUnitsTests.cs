@@ -80,9 +80,8 @@ public class JobsUnitsTests
 		var main = Assert.IsType<UI_UnitMain>(UIManager.instance.NowUiBase());
 		// Its slot of material 6 is empty: no plus, "none".
 		Assert.Equal((false, TextData.GlovalText[47]), (main.m_aSp_MatPlus[1].gameObject.activeSelf, main.m_aTxt_Equip[1].text));
-		Assert.True(main.m_aBtn_Tab[3].SimulateClick());
-		Assert.Equal(new[] { "Unit 2,Unit 1,Unit 3", "Unit 2,Unit 1" }, main.GetComponentInChildren<UI_UnitCombieData>().m_ListTrans.GetComponentsInChildren<UnitCombieListItem>().Where(r => r.gameObject.activeSelf).Select(r => r.m_unitText.text));
-		// Its relation button opens those combos in a popup (name, bonus, heroes); its out button closes it.
+		// Its relation button opens its combos (1 and 2, the hero first) in a popup (name, bonus,
+		// heroes); its out button closes it.
 		Assert.DoesNotContain("[Exception]", Harness.Logged(() => Assert.True(main.m_TouchRelationBtn.SimulateClick())));
 		var relation = main.GetComponentInChildren<UnitPartyCombiePopup>();
 		Assert.Equal(new[] { "Unit 2,Unit 1,Unit 3|PartyCombie 1|StatTypeText 1 5%", "Unit 2,Unit 1|PartyCombie 2|StatTypeText 3 5%" }, relation.listGrid.GetComponentsInChildren<UnitCombieListItem>().Where(r => r.gameObject.activeSelf).Select(r => r.m_unitText.text + "|" + r.m_title.text + "|" + r.m_infoText.text));
@@ -99,15 +98,18 @@ public class JobsUnitsTests
 		Harness.RunUntil(() => false, 2);
 		Assert.True(UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick());
 		Harness.RunUntil(() => false, 2);
-		// Hero 26's screen shows its base skin's name, its skill tab its four skills, its combos tab
-		// none (table 16 names heroes 1-3 only).
+		// Hero 26's screen shows its base skin's name, its skill tab its four skills, its relation
+		// popup no combo (table 16 names heroes 1-3 only).
 		Assert.True(list.Get_UnitList.Find(c => c.m_Data.unitTableID == 26).m_UnitCardObj.SimulateClick());
 		Harness.RunUntil(() => false, 2);
 		main = Assert.IsType<UI_UnitMain>(UIManager.instance.NowUiBase());
 		Assert.Equal("Skin 6", main.m_UnitName.text);
 		Assert.Equal(4, SkillRows(main).Length);
-		Assert.True(main.m_aBtn_Tab[3].SimulateClick());
-		Assert.DoesNotContain(main.GetComponentInChildren<UI_UnitCombieData>().m_ListTrans.GetComponentsInChildren<UnitCombieListItem>(), r => r.gameObject.activeSelf);
+		Assert.True(main.m_TouchRelationBtn.SimulateClick());
+		relation = main.GetComponentInChildren<UnitPartyCombiePopup>();
+		Assert.DoesNotContain(relation.listGrid.GetComponentsInChildren<UnitCombieListItem>(), r => r.gameObject.activeSelf);
+		Assert.True(relation.BtnOut.SimulateClick());
+		Harness.RunUntil(() => false, 2);
 		Assert.True(UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick());
 		Harness.RunUntil(() => false, 2);
 		Assert.Same(list, UIManager.instance.NowUiBase());
@@ -711,7 +713,8 @@ public class JobsUnitsTests
 	public void AlchemyDrawFlipsCardsIntoBag()
 	{
 		// The counter attack hub (from level 40; its intro skipped) has the draw as its second menu.
-		ToLobbyAs(account => account.Level = 40);
+		// The bag holds stone 1 (grade 1, option 1 at 2).
+		ToLobbyAs(account => { account.Level = 40; account.Acms.Add(new List<object> { 1, 1, new List<object> { new List<object> { 1, 2 } } }); account.AcmLastIdx = 1; });
 		Harness.BackToLobby();
 		Assert.True(Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase()).m_CounterAttackBtn.SimulateClick());
 		Assert.True(Object.FindObjectOfType<UICounterAttackIntro>().BtnSkip.SimulateClick());
@@ -738,8 +741,9 @@ public class JobsUnitsTests
 		Assert.True(Until(() => gacha.ResultObj.activeSelf && gacha.BtnAllOpen.gameObject.activeSelf));
 		Assert.Equal(0, UserMain.instance.playerPoint(MoneyType.GoBell));
 		Assert.Equal(0, Harness.Record.GoBell);
-		var stone = Assert.Single(UserMain.instance.GetBagAlchemyDic().Values);
-		Assert.Equal(System.Convert.ToInt32(Harness.Record.Acms[0][0]), stone.Index);
+		Assert.Equal(new[] { 1, 2 }, UserMain.instance.GetBagAlchemyDic().Keys);
+		var stone = UserMain.instance.GetBagAlchemyDic()[2];
+		Assert.Equal(2, System.Convert.ToInt32(Harness.Record.Acms[1][0]));
 		// As many distinct options as the grade (tables 45/46), each a row's value range.
 		Assert.Equal((int)stone.Grade, stone.OptionList.Select(o => o.Option).Distinct().Count());
 		Assert.True(gacha.BtnAllOpen.SimulateClick());
@@ -752,7 +756,58 @@ public class JobsUnitsTests
 		// With no GoBell left a second tap sends nothing.
 		Assert.True(gacha.Btns[2].SimulateClick());
 		Harness.RunUntil(() => false, 30);
-		Assert.Single(Harness.Record.Acms);
+		Assert.Equal(2, Harness.Record.Acms.Count);
+
+		// Hero 1's alchemy tab: a row an equipment piece, whose row (table 9: 101-106) opens one
+		// slot; the cursor starts on the weapon's. The second slot is locked: a tap says so and the
+		// cursor stays.
+		Harness.BackToLobby();
+		Assert.True(UIManager.instance.BotUiCont.m_aMenu_ListButton[1].SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		Assert.True(Assert.IsType<UI_UnitList>(UIManager.instance.NowUiBase()).Get_UnitList.Find(c => c.m_Data.unitTableID == 1).m_UnitCardObj.SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		var main = Assert.IsType<UI_UnitMain>(UIManager.instance.NowUiBase());
+		Assert.True(main.m_aBtn_Tab[3].SimulateClick());
+		var tab = main.GetComponentInChildren<UI_UnitBagAlchemyInfo>();
+		var weapon = tab.m_EquipRowList[0];
+		Assert.Equal((weapon, 0), (tab.selectRow, weapon.CurrentCursor));
+		Assert.True(weapon.SlotBtns[1].SimulateClick());
+		var toast = Assert.IsType<TimePopControl>(PopUpManager.instance.getLastPopUp());
+		Assert.Equal(string.Format(TextData.AlchemyUIText[46], TextData.FreeCompanyText[4]), toast.infoText.text);
+		Assert.True(toast.m_Mask.SimulateClick());
+		Assert.Equal(0, weapon.CurrentCursor);
+		// Stone 1 goes into the slot: the record wears it (type and slot from 1), the bag keeps
+		// stone 2, and the hero's option totals show its option.
+		Harness.RunUntil(() => false, 2);
+		System.Func<int, Item_IconObj> bagStone = id => tab.m_BagTr.GetComponentsInChildren<Item_IconObj>().Single(i => i.tableID == id);
+		Assert.True(bagStone(1).m_Collider.SimulateClick());
+		Assert.True(Until(() => Harness.Record.WornAcms.Count == 1 && !NetManager.instance.bConnecting));
+		var worn = Harness.Record.WornAcms[0];
+		Assert.Equal((1, 1, 1, 1), (worn.MonIdx, worn.TarIdx, worn.WrSlIdx, System.Convert.ToInt32(worn.Stone[0])));
+		Assert.Equal(new[] { 2 }, UserMain.instance.GetBagAlchemyDic().Keys);
+		Assert.Equal(2, UserMain.instance.GetEquipAlchemyOptionValue(1, (AlchemyOption)1));
+		Assert.True(weapon.ExistAlchemyToSelectSlot());
+		Assert.False(main.uiUnitAlchemyOptionInfo.TxtAlchemyEmpty.gameObject.activeSelf);
+		// Stone 2 over it: the compare window first, its rows the two stones' options; Change swaps
+		// them, stone 1 back in the bag.
+		Harness.RunUntil(() => false, 2);
+		Assert.True(bagStone(2).m_Collider.SimulateClick());
+		var change = Assert.IsType<UI_AlchemyChangeWindow>(UIManager.instance.NowUiBase());
+		Assert.Equal(stone.OptionList.Select(o => o.Option).Append((AlchemyOption)1).Distinct().Count(), change.alchemyChangeInfoList.Count(r => r.gameObject.activeSelf));
+		Assert.True(change.BtnChange.SimulateClick());
+		Assert.True(Until(() => Harness.Record.Acms.Count == 1 && System.Convert.ToInt32(Harness.Record.Acms[0][0]) == 1 && !NetManager.instance.bConnecting));
+		Assert.Same(main, UIManager.instance.NowUiBase());
+		Assert.Equal(2, System.Convert.ToInt32(Assert.Single(Harness.Record.WornAcms).Stone[0]));
+		Assert.Equal(new[] { 1 }, UserMain.instance.GetBagAlchemyDic().Keys);
+		Assert.Equal(stone.OptionList.Where(o => o.Option == (AlchemyOption)1).Sum(o => (int)o.Value), UserMain.instance.GetEquipAlchemyOptionValue(1, (AlchemyOption)1));
+		Assert.Equal(stone.Grade, UserMain.instance.GetAlchemyData(1, 0).Grade);
+		// Strip takes it off into the bag; no stone is left on the hero.
+		Assert.True(tab.m_Btn_Strip.SimulateClick());
+		Assert.True(Until(() => Harness.Record.WornAcms.Count == 0 && !NetManager.instance.bConnecting));
+		Assert.Equal(new[] { 1, 2 }, UserMain.instance.GetBagAlchemyDic().Keys.OrderBy(k => k));
+		Assert.Null(UserMain.instance.GetAlchemyData(1, 0));
+		Assert.False(weapon.ExistAlchemyToSelectSlot());
+		Assert.True(main.uiUnitAlchemyOptionInfo.TxtAlchemyEmpty.gameObject.activeSelf);
 	}
 
 	// The top bar's team skill button: the tree's rows, one a table row.

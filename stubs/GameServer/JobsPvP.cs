@@ -553,7 +553,7 @@ namespace GameServer
 					List<List<int>> own = tp >= 0 && tp < p.Parties.Length ? p.Parties[tp] : null;
 					if (o != p) foreach (OwnedUnit u in o.Units.Values) part[(slot++).ToString()] = u.form();
 					else if (own != null && own.Count > 0) foreach (int id in own[0]) if (p.Units.TryGetValue(id, out OwnedUnit u)) part[(slot++).ToString()] = u.form();
-					r = ok(); r["MonPartLst"] = part; r["WearAlchemys"] = new List<object>();
+					r = ok(); r["MonPartLst"] = part; r["WearAlchemys"] = wornRows(o, id => part.Values.Any(f => I(((Dictionary<string, object>)f)["MonIdx"]) == id));
 					return r;
 				}
 				case "SetParties":

@@ -622,12 +622,13 @@ namespace GameServer
 					if (o == null) return rc(812);
 					if (p.GbTickets <= 0) return rc(816);
 					p.GbTickets--;
-					List<object> units = new List<object>();
+					List<object> units = new List<object>(), worn = new List<object>();
 					foreach (long id in o.Members)
 					{
 						Player m = byID(id);
 						if (m == null) continue;
 						OwnedUnit u = repUnit(m);
+						worn.AddRange(wornRows(m, mon => mon == u.MonIdx));
 						List<object> row = new List<object> { u.MonIdx, u.MonExp, u.EvIdx, 0 };
 						foreach (int sk in u.SkLv) row.Add(sk);
 						row.AddRange(new object[] { 0, 0, 0 });
@@ -636,7 +637,7 @@ namespace GameServer
 						units.Add(row);
 					}
 					r = ok(); r["AllVgdLst"] = o.PackedVanguard(); r["GudPtnInfo"] = new Dictionary<string, object> { { "Data", units } };
-					r["WearAlchemys"] = new List<object>();
+					r["WearAlchemys"] = worn;
 					return r;
 				}
 				case "BldAlcFightEnd":

@@ -48,6 +48,7 @@ namespace GameServer
 		public Dictionary<string, object> PolHis = new Dictionary<string, object>();
 		public int AcmPwd, AcmLastIdx;
 		public List<List<object>> Acms = new List<List<object>>();
+		public List<WornStone> WornAcms = new List<WornStone>();
 		public List<object> TeamSkTree = new List<object>();
 		public int BuySkPCnt;
 	}
@@ -497,6 +498,44 @@ namespace GameServer
 					r = ok(); r["Gold"] = p.Gold; r["AcmPwd"] = p.AcmPwd;
 					return r;
 				}
+				case "AlchemysWr":
+				{
+					// A bag stone onto a held hero's equipment slot that the equipment's row (table 9,
+					// column 7) opens; a stone already there goes back to the bag.
+					int tar = (int)num(req, "TarIdx"), slot = (int)num(req, "WrSlIdx");
+					List<object> st = p.Acms.Find(x => I(x[0]) == (int)num(req, "AcmIdx"));
+					List<object> eq = u == null || tar < 1 || tar > 6 ? null : rowOf(9, row => I(row[0]) == u.EquiGrds[tar - 1]);
+					if (st == null || eq == null || slot < 1 || slot > I(eq[7])) return rc(2);
+					WornStone old = p.WornAcms.Find(w => w.MonIdx == u.MonIdx && w.TarIdx == tar && w.WrSlIdx == slot);
+					List<object> back = new List<object>();
+					if (old != null) { p.WornAcms.Remove(old); p.Acms.Add(old.Stone); back.Add(old.Stone); }
+					p.Acms.Remove(st);
+					p.WornAcms.Add(new WornStone { MonIdx = u.MonIdx, TarIdx = tar, WrSlIdx = slot, Stone = st });
+					r = ok(); r["WearAlchemys"] = wornRows(p, id => id == u.MonIdx); r["Alchemys"] = back;
+					return r;
+				}
+				case "AlchemysStrip":
+				{
+					// A worn stone back to the bag, while the bag has room.
+					WornStone w = u == null ? null : p.WornAcms.Find(x => x.MonIdx == u.MonIdx && x.TarIdx == (int)num(req, "TarIdx") && x.WrSlIdx == (int)num(req, "WrSlIdx"));
+					if (w == null) return rc(2);
+					if (p.Acms.Count >= p.AcmBagSize) return rc(3);
+					p.WornAcms.Remove(w);
+					p.Acms.Add(w.Stone);
+					r = ok(); r["Alchemys"] = new List<object> { w.Stone };
+					return r;
+				}
+				case "AlchemysBagUp":
+				{
+					// One more bag slot for AcmBagUpGoBell, up to MaxAcmBagUp above the VIP row's (14,
+					// column 16) slots.
+					if (p.AcmBagSize - vipRow(p, 16) >= MaxAcmBagUp) return rc(2);
+					if (p.GoBell < AcmBagUpGoBell) return rc(3);
+					p.GoBell -= AcmBagUpGoBell;
+					p.AcmBagSize++;
+					r = ok(); r["GoBell"] = p.GoBell; r["AcmBagSize"] = p.AcmBagSize;
+					return r;
+				}
 				case "MonRdSpcIdx":
 				{
 					// A special skill slot (1-based) opens at its unit level; RandKind 1 rolls for the slot's
@@ -569,6 +608,18 @@ namespace GameServer
 		}
 
 		const int TpAcmPwd = 79, ShopSkP = 10, SpSkillFirst = 50000;
+		// DefineClass.MAX_ACM_BAG_SIZE_UP and ACM_BAG_UP_PRICE: the bag's growth cap and a slot's gems.
+		const int MaxAcmBagUp = 10, AcmBagUpGoBell = 100;
+
+		/// <summary>
+		/// The worn stones of a player's heroes that match.
+		/// </summary>
+		static List<object> wornRows(Player o, Func<int, bool> hero)
+		{
+			List<object> rows = new List<object>();
+			foreach (WornStone w in o.WornAcms) if (hero(w.MonIdx)) rows.Add(w.row());
+			return rows;
+		}
 		// DefineClass.SPSKILL_OPEN_LV and SPC_SK_PRICE: the slots' unit levels and gem prices.
 		static readonly int[] SpcSkOpenLv = { 60, 70, 80 }, SpcSkPrice = { 100, 200, 300 };
 
@@ -678,6 +729,18 @@ namespace GameServer
 			foreach (int s in m_stars[mon].Values) sum += s;
 			return Math.Round(sum / m_stars[mon].Count, 1);
 		}
+	}
+
+	/// <summary>
+	/// A bag stone worn on a hero: the equipment type and the slot count from 1, as the requests
+	/// send them and the worn rows carry them ([MonIdx, TarIdx, WrSlIdx, Grade, options]).
+	/// </summary>
+	public class WornStone
+	{
+		public int MonIdx, TarIdx, WrSlIdx;
+		public List<object> Stone;
+
+		public List<object> row() { return new List<object> { MonIdx, TarIdx, WrSlIdx, Stone[1], Stone[2] }; }
 	}
 
 	/// <summary>

@@ -317,7 +317,7 @@ namespace GameServer
 				case "GetEtcItLst": r = ok(); r["EtcItLst"] = countRows(p.EtcIt); return r;
 				case "GetUpMtrList": r = ok(); r["UpMtrLst"] = countRows(p.UpMtr); return r;
 				case "GetMonLst": r = ok(); r["MonLst"] = monList(p).Concat(p.Pieces.Select(kv => (object)new OwnedUnit { MonIdx = kv.Key, EvIdx = 0, PmtRare = 0, SoStn = kv.Value }.form())).ToList(); return r;
-				case "GetAlchemys": r = ok(); r["Alchemys"] = p.Acms.Cast<object>().ToList(); r["WearAlchemys"] = new List<object>(); return r;
+				case "GetAlchemys": r = ok(); r["Alchemys"] = p.Acms.Cast<object>().ToList(); r["WearAlchemys"] = wornRows(p, id => true); return r;
 				case "GetUserInfo": r = ok(); r["UserInfo"] = userInfo(p); r["GudInfo"] = new Dictionary<string, object> { { "GudIdx", p.GuildIdx } }; r["CbrFreCnt"] = p.CbrFreCnt; r["GwEvt"] = growEvent(p); r["RwdUITcLst"] = uiRewards(p); return r;
 				case "SetUserInfo": p.LggCd = (int)num(req, "LggCd"); p.RepMonIdx = (int)num(req, "RepMonIdx"); p.BdIdx = (int)num(req, "BdIdx"); return ok();
 				case "GetMonParties" when num(req, "PtnID") == 0: r = ok(); r["MonPartLst"] = new Dictionary<string, object>(); return r;
