@@ -40,6 +40,7 @@ public static class DefineClass
 	public const int MAX_BROCOUNT = 30;
 	public const int MAX_ACM_BAG_SIZE_UP = 10;
 	public const int ACM_BAG_UP_PRICE = 100;	// GoBell for one more alchemy bag slot
+	public const int EQUIP_REF_EXP = 100;	// forge exp for each equipment reinforce level
 	public const int PVP15_LEVEL = 30;
 	public const int REQ_POSSIBLE_LV = 15;
 	#endregion

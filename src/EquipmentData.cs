@@ -1,14 +1,15 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// The equipment in one slot of a unit: its table row and reinforce count. Each reinforce step adds
-/// a tenth of every base option value.
+/// The equipment in one slot of a unit: its table row, reinforce count and the exp toward the next
+/// one. Each reinforce step adds a tenth of every base option value.
 /// </summary>
 public class EquipmentData
 {
 	public int idx;
 	public int tableID;
 	public long equipUpgradeNum;
+	public long equipUpgradeExp;
 
 	public EquipmentData( int _idx, int _tableID, long _upgradeNum )
 	{
@@ -20,12 +21,13 @@ public class EquipmentData
 	public EquipmentTableData table { get { return TableDataManager.instance.get_EquipmentTableData( tableID ); } }
 
 	/// <summary>
-	/// Resets the reinforce values (count, progress) after an evolution; the row stays until the
-	/// unit takes the next one (UnitData.setUpgradeEquipment).
+	/// Sets the reinforce values (count, exp): a forge's result, or 0 after an evolution, whose row
+	/// stays until the unit takes the next one (UnitData.setUpgradeEquipment).
 	/// </summary>
 	public void set_UpgradeEquipment( int _upgradeNum, long _upgradeExp )
 	{
 		equipUpgradeNum = _upgradeNum;
+		equipUpgradeExp = _upgradeExp;
 	}
 
 	/// <summary>

@@ -273,6 +273,9 @@ public class UnitData
 		for( int i = 0; i < equipmentArr.Length; ++i )
 			equipmentArr[i] = new EquipmentData( i, ( lst != null && i < lst.Count ) ? Convert.ToInt32( lst[i] ) : 0,
 				( refs != null && i < refs.Count ) ? Convert.ToInt64( refs[i] ) : 0 );
+		lst = get_List( _data, JsonKey.EquiRefExp );
+		for( int i = 0; lst != null && i < lst.Count && i < equipmentArr.Length; ++i )
+			equipmentArr[i].equipUpgradeExp = Convert.ToInt64( lst[i] );
 		lst = get_List( _data, JsonKey.MonPol );
 		if( lst != null )
 		{

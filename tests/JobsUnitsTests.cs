@@ -292,8 +292,9 @@ public class JobsUnitsTests
 	[Fact]
 	public void EquipmentEvolvesIntoNextGrade()
 	{
-		// No material 1 (row 102's), only the materials of the row Equip 102 evolves into.
-		var main = OpenUnit(1, account => account.UpMtr[1] = 0);
+		// No material 1 (row 102's), only the materials of the row Equip 102 evolves into; three
+		// reinforce stones (etc item 18: 50 forge exp each).
+		var main = OpenUnit(1, account => { account.UpMtr[1] = 0; account.EtcIt[18] = 3; });
 		UnitData unit = main.m_UnitData;
 		long gold = Harness.Record.Gold;
 		Assert.True(main.m_aEquipment[1].SimulateClick());
@@ -329,6 +330,39 @@ public class JobsUnitsTests
 		Assert.Equal(8, UserMain.instance.get_EquipmentMatCount(2));
 		Assert.Equal(gold - 1000, Harness.Record.Gold);
 		Assert.Equal(gold - 1000, UserMain.instance.playerPoint(MoneyType.Gold));
+		// The forge of Equip 202 (grade 2: two reinforce levels, 100 exp each) lists the held stones;
+		// Reinforce with none chosen is refused.
+		Harness.RunUntil(() => false, 2);
+		Assert.True(main.m_aEquipment[1].SimulateClick());
+		win = Assert.IsType<Equipment_InfoWindow>(UIManager.instance.NowUiBase());
+		Assert.StartsWith("Equip 202", win.m_EquipNameText.text);
+		Assert.True(win.m_Btn_ForgeBtn.SimulateClick());
+		var forge = win.m_pForgeWindow;
+		Assert.Equal(("0/2", "0/100"), (forge.m_LevelText.text, forge.m_ExpText.text));
+		Assert.True(forge.m_Btn_Reinforce.SimulateClick());
+		Assert.Equal(TextData.ForgeUIText[1], Assert.IsType<TimePopControl>(PopUpManager.instance.getLastPopUp()).infoText.text);
+		Harness.RunUntil(() => false, 30);
+		Assert.Equal(0, Harness.Record.Units[1].EquiRefs[1]);
+		// Each tap adds a stone up to the three held, minus takes one back: two go, one level.
+		Harness.RunUntil(() => false, 2);
+		var stoneIcon = Assert.Single(forge.m_MatGroupList[0].m_ListTr.GetComponentsInChildren<Item_IconObj>());
+		Assert.Equal((MoneyType.EtcIt, 18), (stoneIcon.type, stoneIcon.tableID));
+		for (int i = 0; i < 4; i++) Assert.True(stoneIcon.m_Collider.SimulateClick());
+		Assert.Equal("3/3", stoneIcon.m_SelectCount.Text);
+		Assert.True(stoneIcon.m_Btn_Minus.SimulateClick());
+		Assert.Equal(("2/3", "100/100"), (stoneIcon.m_SelectCount.Text, forge.m_ExpText.text));
+		Assert.True(forge.m_Btn_Reinforce.SimulateClick());
+		Assert.True(Until(() => unit.equipmentArr[1].equipUpgradeNum == 1));
+		Assert.Equal((1, 0, 1), (Harness.Record.Units[1].EquiRefs[1], Harness.Record.Units[1].EquiRefExp[1], Harness.Record.EtcIt[18]));
+		Assert.Equal(1, UserMain.instance.get_EtcItemCount(18));
+		// The item and its icons show the new level.
+		Assert.Equal(("1/2", "0/100"), (forge.m_LevelText.text, forge.m_ExpText.text));
+		Assert.Equal("1/2", win.m_aEquipIcon[0].m_ReinforceCountText.text);
+		Assert.False(stoneIcon.m_ForgeOption.activeSelf);
+		Assert.Equal(1, stoneIcon.have);
+		Assert.True(UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		Assert.Equal("1/2", Assert.IsType<UI_UnitMain>(UIManager.instance.NowUiBase()).m_EquipList[1].m_ReinforceCountText.text);
 	}
 
 	[Fact]

@@ -14,6 +14,7 @@ namespace GameServer
 		public int[] PmtMtr = new int[6];
 		public int[] EquiGrds = { 101, 102, 103, 104, 105, 106 };
 		public long[] EquiRefs = new long[6];
+		public long[] EquiRefExp = new long[6];
 		public List<int> MonPol = new List<int>();
 		// The three special skill slots (DefineClass.SPSKILL_OPEN_LV): the skill kept and the one rolled, 0 for none.
 		public List<int> SpcLst = new List<int> { 0, 0, 0 };
@@ -25,7 +26,7 @@ namespace GameServer
 			{
 				{ "MonIdx", MonIdx }, { "MonLv", MonLv }, { "MonExp", MonExp }, { "EvIdx", EvIdx }, { "PmtRare", PmtRare },
 				{ "SoStn", SoStn }, { "TrsCnt", TrsCnt }, { "SkLv", SkLv }, { "PmtMtrLst", PmtMtr }, { "EquiGrds", EquiGrds },
-				{ "EquiRefs", EquiRefs }, { "MonPol", MonPol }, { "SknNumLst", SknBits }, { "ApySknNum", ApySknNum },
+				{ "EquiRefs", EquiRefs }, { "EquiRefExp", EquiRefExp }, { "MonPol", MonPol }, { "SknNumLst", SknBits }, { "ApySknNum", ApySknNum },
 				{ "SpcLst", SpcLst }, { "SvSpcLst", SvSpcLst },
 			};
 		}
@@ -267,7 +268,36 @@ namespace GameServer
 					p.Gold -= I(eq[6]);
 					u.EquiGrds[slot] = I(eq[0]);
 					u.EquiRefs[slot] = 0;
+					u.EquiRefExp[slot] = 0;
 					r = ok(); r["UpMtrLst"] = changed; r["Gold"] = p.Gold; r["EtcItLst"] = new Dictionary<string, object>();
+					return r;
+				}
+				case "EquiRef":
+				{
+					// The forge: reinforce stones (table 12, type RefStone) give their value (column 4) in
+					// exp to the (1-based) slot's equipment; each EquipRefExp of it makes a reinforce level,
+					// up to the equipment's grade (EquipmentData.get_MaxUpgradeNum), where it stops.
+					int slot = (int)num(req, "TarIdx") - 1;
+					List<object> eq = u == null || slot < 0 || slot >= 6 ? null : rowOf(9, row => I(row[0]) == u.EquiGrds[slot]);
+					List<object> mats = req.TryGetValue("EtcItLst", out object v) ? v as List<object> : null;
+					if (eq == null || mats == null || mats.Count == 0 || L(req.GetValueOrDefault("UpMtrLst") ?? "[]").Count > 0 || L(req.GetValueOrDefault("PmtMtrLst") ?? "[]").Count > 0) return rc(2);
+					if (u.EquiRefs[slot] >= I(eq[3])) return rc(3);
+					Dictionary<int, int> take = new Dictionary<int, int>();
+					long exp = 0;
+					foreach (object m in mats)
+					{
+						int id = I(((List<object>)m)[0]), n = I(((List<object>)m)[1]);
+						List<object> it = rowOf(12, row => I(row[0]) == id);
+						if (it == null || I(it[1]) != RefStone || n <= 0 || count(p.EtcIt, id) < count(take, id) + n) return rc(2);
+						take[id] = count(take, id) + n;
+						exp += (long)n * I(it[4]);
+					}
+					Dictionary<string, object> changed = new Dictionary<string, object>();
+					foreach (KeyValuePair<int, int> t in take) changed[t.Key.ToString()] = p.EtcIt[t.Key] -= t.Value;
+					u.EquiRefExp[slot] += exp;
+					while (u.EquiRefs[slot] < I(eq[3]) && u.EquiRefExp[slot] >= EquipRefExp) { u.EquiRefs[slot]++; u.EquiRefExp[slot] -= EquipRefExp; }
+					if (u.EquiRefs[slot] >= I(eq[3])) u.EquiRefExp[slot] = 0;
+					r = ok(); r["EquiRefs"] = u.EquiRefs[slot]; r["EquiRefExp"] = u.EquiRefExp[slot]; r["EtcItLst"] = changed;
 					return r;
 				}
 				case "BuySkn":
@@ -610,6 +640,8 @@ namespace GameServer
 		const int TpAcmPwd = 79, ShopSkP = 10, SpSkillFirst = 50000;
 		// DefineClass.MAX_ACM_BAG_SIZE_UP and ACM_BAG_UP_PRICE: the bag's growth cap and a slot's gems.
 		const int MaxAcmBagUp = 10, AcmBagUpGoBell = 100;
+		// eEtcItemType.etItRef and DefineClass.EQUIP_REF_EXP: the reinforce stone's type, a level's exp.
+		const int RefStone = 4, EquipRefExp = 100;
 
 		/// <summary>
 		/// The worn stones of a player's heroes that match.
