@@ -301,14 +301,34 @@ public class JobsPvPTests
 	[Fact]
 	public void ServerWorldBossIsFoughtAndItsHpFallsOnTheServer()
 	{
-		var rec = ToLobbyAt(35);
+		// Hero 3 attacked today.
+		var rec = ToLobbyAt(35, r => r.WbAttacked.Add(3));
 		long hp = Harness.s_web.WorldBossHpLeft;
 		var title = Gate<ServerWorldBossUITitle>(DungeonMapType.ServerWorldBoss);
 		Assert.Equal("0", title.m_RankText.text);
+		// The title shows the boss's HP left and today's damage against today's reward threshold;
+		// the reward before the threshold is refused.
+		Assert.Equal((hp.ToString(), "0 / 10000"), (title.m_BossHpText.text, title.m_TodayDmgText.text));
+		title.m_RewardBtn.SimulateClick();
+		Settle();
+		Assert.Equal(TextData.WorldBossText[3], PopUpManager.instance.getLastPopUp().popupData.subtext);
+		long gems = rec.GoBell;
+		Assert.False(rec.WbRewarded);
 
-		// Start: the strongest heroes not used today fight the server's boss, a ServerWorldBoss unit.
+		// Hero 3 is masked and can't be picked; Start with none picked is refused.
+		var icons = title.GetComponentsInChildren<Unit_IconObj>();
+		Assert.Equal(new[] { false, false, true }, new[] { 1, 2, 3 }.Select(id => icons.Single(i => i.tableID == id).m_Mask2.activeSelf));
+		icons.Single(i => i.tableID == 3).m_UnitIconObj.SimulateClick();
+		title.m_StartBtn.SimulateClick();
+		Settle();
+		Assert.Equal(TextData.StageUIText[8], PopUpManager.instance.getLastPopUp().popupData.subtext);
+		Assert.Single(rec.WbAttacked);
+
+		// Heroes 1 and 2 picked fight the server's boss, a ServerWorldBoss unit.
+		foreach (int id in new[] { 1, 2 }) icons.Single(i => i.tableID == id).m_UnitIconObj.SimulateClick();
 		title.m_StartBtn.SimulateClick();
 		var result = Fight<Result_ServerWorldBoss>(MainState.ServerWorldBoss, UI_InfoType.InGameServerWorldBossUI);
+		Assert.Equal(new[] { 1, 2 }, UnitManager.instance.heroUnitList.Where(u => u.unitOwnerType == UNIT_OWNER.Player && !u.isTowerUnit).Select(u => u.get_UnitTable().tableID).OrderBy(i => i));
 		Assert.Equal(new List<int> { 1, 2, 3 }, rec.WbAttacked.OrderBy(i => i).ToList());
 		Assert.Equal(MonGroupType.ServerWorldBoss, BattleManager.instance.m_pRaidBossCon.get_UnitTable().monGroupType);
 
@@ -316,6 +336,32 @@ public class JobsPvPTests
 		Assert.True(rec.WbTotalDmg > 0);
 		Assert.Equal(hp - rec.WbTotalDmg, Harness.s_web.WorldBossHpLeft);
 		Assert.Equal(result.totalDmgText.text, rec.WbTotalDmg.ToString());
+
+		// Past its threshold today's reward is taken once (100 gems); the map's mark goes off.
+		Assert.True(rec.WbTodayDmg >= rec.WbRewardDmg, "" + rec.WbTodayDmg);
+		result.m_btnOk.SimulateClick();
+		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is LobbyUI3 && !UIManager.instance.GetLoadingUIActive(), 3000));
+		Settle();
+		var gate = CastleManager.instance.get_mapObj().GetComponent<DungeonMapPosData>().DungeonObjPos[(int)DungeonMapType.ServerWorldBoss].gameObject;
+		var mark = Assert.Single(Object.FindObjectsOfType<Dungeon_UIBtn>(), b => b.UIObj == gate).AlramIcon;
+		Assert.True(mark.activeSelf);
+		title = Gate<ServerWorldBossUITitle>(DungeonMapType.ServerWorldBoss);
+		title.m_RewardBtn.SimulateClick();
+		Settle();
+		Assert.Equal((gems + 100, true), (rec.GoBell, rec.WbRewarded));
+		Assert.Equal(PopUpUI.RewardPopUp, PopUpManager.instance.getLastPopUp().popupID);
+		title.m_RewardBtn.SimulateClick();
+		Settle();
+		Assert.Equal(gems + 100, rec.GoBell);
+		Harness.BackToLobby();
+		Assert.False(mark.activeSelf);
+
+		// Rank opens the ranking's world boss tab, the player ranked by total damage.
+		title = Gate<ServerWorldBossUITitle>(DungeonMapType.ServerWorldBoss);
+		Assert.True(title.m_RankBtn.SimulateClick());
+		var ui = Now<UI_Ranking>();
+		Assert.True(Harness.RunUntil(() => RankBattleManager.instance.haveRanking(RankingTabType.WorldBossRank, RankingSmallTabType.WorldBossRealTime) && ui.m_Scroll.gameObject.activeSelf, 300));
+		Assert.Equal(rec.WbTotalDmg, RankBattleManager.instance.getRankList(RankingTabType.WorldBossRank, RankingSmallTabType.WorldBossRealTime).Single(r => r.isMyRank).RkVal);
 	}
 
 	[Fact]

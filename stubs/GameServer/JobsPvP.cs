@@ -20,6 +20,9 @@ namespace GameServer
 		public List<int> BldClsWin = new List<int>();
 		public List<object> BldHis = new List<object>();
 		public long WbTotalDmg, WbTodayDmg;
+		// Today's damage reward: taken once today's damage reaches its threshold.
+		public long WbRewardDmg = 10000;
+		public bool WbRewarded;
 		public List<int> WbAttacked = new List<int>();
 		public int CbrFreCnt = 5, BlkCo, GrLeft = 3, PvpTk = 5;
 		public DateTime GrDay;
@@ -185,9 +188,9 @@ namespace GameServer
 			}
 			Dictionary<string, object> r = ok();
 			r["UserRk"] = p.WbTotalDmg > 0 ? rk : 0; r["RkLstCnt"] = cnt; r["UserTotalDmg"] = p.WbTotalDmg; r["UserTodayDmg"] = p.WbTodayDmg;
-			r["UserTodayAttackedMonIdxs"] = p.WbAttacked; r["RewardWorldBossDMG"] = false;
+			r["UserTodayAttackedMonIdxs"] = p.WbAttacked; r["RewardWorldBossDMG"] = p.WbRewarded;
 			r["WorldBossHp"] = WorldBossHp; r["WorldBossDmg"] = m_worldBossDmg; r["WorldBossDmgK"] = m_worldBossDmg / 1000;
-			r["WorldbBossTodayRewardDmg"] = 0; r["WorldBossBuffInfo"] = new List<object> { 0, 0 };
+			r["WorldbBossTodayRewardDmg"] = p.WbRewardDmg; r["WorldBossBuffInfo"] = new List<object> { 0, 0 };
 			r["WorldBossNextApperDay"] = time(DateTime.Today.AddDays(1)); r["StgIdx"] = 65;
 			// Unit 132 is the table's ServerWorldBoss.
 			r["WorldBossInfo"] = new Dictionary<string, object> { { "MonIdx", 132 } };
@@ -471,6 +474,11 @@ namespace GameServer
 				}
 				case "WorldBossEnter":
 					return worldBoss(p);
+				case "WorldBossTodayReward":
+					if (p.WbRewarded || p.WbTodayDmg < p.WbRewardDmg) return rc(2);
+					p.WbRewarded = true; p.GoBell += 100;
+					r = ok(); r["GetUserData"] = new List<object> { 2, 0, p.GoBell };
+					return r;
 				case "WorldBossCombatStart":
 				{
 					List<int> ids = new List<int>();
