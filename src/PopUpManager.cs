@@ -249,8 +249,8 @@ public class PopUpManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The popup class each PopUpUI prefab carries. Plain notices (BigPop, alerts, AgreePop,
-	/// PricePopControl, ...) are NormalPopControl.
+	/// The popup class each PopUpUI prefab carries. Plain notices (BigPop, alerts, AgreePop, ...)
+	/// are NormalPopControl; PricePopControl, one with a price, is its content's.
 	/// </summary>
 	static PopupControl get_PopupControl(PopUpUI _popUI, GameObject _obj)
 	{

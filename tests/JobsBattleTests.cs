@@ -627,7 +627,12 @@ public class JobsBattleTests
 		Assert.True((icon.m_BossStageObj.activeSelf ? icon.m_BossStageBtn : icon.m_NormalStageBtn).SimulateClick());
 		var info = Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase());
 		Assert.True(info.m_RequestBtn.SimulateClick());
-		PopUpManager.instance.getLastPopUp().TouchYesButton();
+		// The choice shows the world's request price, its icon and count.
+		var price = TableDataManager.instance.get_WorldTableData(new StageData(stg).worldIndex).requestPrice;
+		var pop = Assert.IsType<PricePopControl>(PopUpManager.instance.getLastPopUp());
+		var priceIcon = pop.GetComponentInChildren<Item_IconObj>();
+		Assert.Equal((price.itemIconType, price.itemID, price.itemCount.ToString()), (priceIcon.type, priceIcon.tableID, priceIcon.m_Have.text));
+		Assert.True(pop.btn_Yes.SimulateClick());
 		Assert.True(Harness.RunUntil(() => UserMain.instance.isMyRequestData(), 300));
 		Assert.Equal((stg, Harness.Record.ReqIdx), (Harness.Record.ReqStg, UserMain.instance.myRequestData.requestIdx));
 		PopUpManager.instance.getLastPopUp().TouchYesButton();
