@@ -59,6 +59,24 @@ public class JobsPvETests
 		var rows = ui.GetComponentsInChildren<CaptureGuildRnkListItem>(true);
 		Assert.Equal(2, rows.Length);
 		Assert.All(rows, r => Assert.Equal(("1", "Holders", "1"), (r.m_RankText.text, r.m_GuildNameText.text, r.m_EnterCountText.text)));
+		// The user button ranks the guild's members by their captures on this world: Mate (two) and
+		// the player (one) with the medals of ranks 1 and 2, Idle (none: "-"), each with its share.
+		var guild = Harness.s_web.FindGuild("Holders");
+		foreach (var (nick, clears) in new[] { ("Mate", 2), ("Idle", 0) })
+		{
+			var mate = ServerAnswersTests.Other(Harness.s_web, nick);
+			(mate.GuildIdx, mate.OcptClears[GameData.SelectStage.worldIndex]) = (guild.Idx, clears);
+			guild.Members.Add(mate.UserID);
+		}
+		ui.m_CaptureUserInfoBtn.SimulateClick();
+		Settle();
+		var pop = Assert.IsType<CaptureUserInfoPopup>(PopUpManager.instance.getLastPopUp());
+		var members = pop.GetComponentsInChildren<CaptureUserRankListItem>();
+		Assert.Equal(new[] { ("Mate", false, "2", TextData.FormatText(TextData.StatInfoText[3], 66)), (Harness.Record.NickName, false, "1", TextData.FormatText(TextData.StatInfoText[3], 33)), ("Idle", true, "0", TextData.FormatText(TextData.StatInfoText[3], 0)) },
+			members.Select(m => (m.m_NickName.text, m.m_RankNumText.gameObject.activeSelf, m.m_EnterCount.text, m.m_ContributePerText.text)));
+		Assert.Equal(TextData.Minus, members[2].m_RankNumText.text);
+		Assert.Equal(new[] { 43, 44 }.Select(i => TextData.getSpriteName(TextData.CommonIcon, i)), members.Take(2).Select(m => m.m_RankIcon.CurrentSprite.name));
+		Assert.True(pop.m_Btn_OK.SimulateClick());
 		// Out to the map: the capture tab's right arrow leads through its worlds to world 10.
 		ui.m_OutBtn.SimulateClick();
 		Settle();

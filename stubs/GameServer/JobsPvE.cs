@@ -8,6 +8,8 @@ namespace GameServer
 	{
 		public DateTime PvEDay;
 		public int OcptCnt, RsOcptCnt, OcptClrCnt;
+		// Capture clears for the guild by world index.
+		public Dictionary<int, int> OcptClears = new Dictionary<int, int>();
 		public Dictionary<long, int> DgnCnt = new Dictionary<long, int>();
 		public Dictionary<int, int> DgnRsTk = new Dictionary<int, int>();
 		// Elite and tribe stages: entries made today and entry resets bought today, per stage.
@@ -59,6 +61,22 @@ namespace GameServer
 					r["MyOcptRkVw"] = mine + 1; r["MyStgClrCnt"] = mine < 0 ? 0 : order[mine].Value;
 					r["OcptCnt"] = p.OcptCnt; r["RsOcptCnt"] = p.RsOcptCnt;
 					r["OcptRkLst"] = new Dictionary<string, object> { { "Data", rows } }; r["LastOcptRkLst"] = dataList();
+					return r;
+				}
+				case "GetOcptGudMem":
+				{
+					// The guild's members: name, representative hero (id, level, 0, grade), captures on the world.
+					int world = (int)num(req, "WrdIdx"), n;
+					List<object> rows = new List<object>();
+					if (p.GuildIdx != 0)
+						foreach (long id in guild(p.GuildIdx).Members)
+						{
+							Player o = byID(id);
+							if (o == null) continue;
+							o.OcptClears.TryGetValue(world, out n);
+							rows.Add(new List<object> { o.NickName, repUnit(o).MonIdx, repUnit(o).MonLv, 0, repUnit(o).PmtRare, n });
+						}
+					r = ok(); r["OcptMemLst"] = rows;
 					return r;
 				}
 				case "RsOcptCnt":
@@ -551,6 +569,8 @@ namespace GameServer
 					if (!m_ocptClears.ContainsKey(world)) m_ocptClears[world] = new Dictionary<int, int>();
 					m_ocptClears[world].TryGetValue(p.GuildIdx, out n);
 					m_ocptClears[world][p.GuildIdx] = n + 1;
+					p.OcptClears.TryGetValue(world, out n);
+					p.OcptClears[world] = n + 1;
 				}
 			}
 			else if (type == PvEElite || type == PvETribe) { int n; p.StgEnter.TryGetValue(stg, out n); p.StgEnter[stg] = n + 1; }
