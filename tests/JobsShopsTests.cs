@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -86,10 +87,30 @@ public class JobsShopsTests
 		Frames(1);
 		Assert.Null(UnityEngine.Object.FindObjectOfType<UI_GachaProductInfo>());
 
-		// The premium draw button shows the units it can give.
+		// The premium draw: its Dealer tab lists the dealer heroes; its draw (the week's, whose time
+		// has come) gives one of them, new or as soul stones, and the next comes in a week.
 		gacha.m_PremiumBtn.SimulateClick();
 		var prm = Assert.IsType<PrmDrawItemUI>(UIManager.instance.NowUiBase());
-		Assert.Equal(TableDataManager.instance.get_UnitTableDic().Count, prm.iconCount);
+		Assert.True(prm.m_JobBtns[(int)JobType.Dealer].SelectBtn.SimulateClick());
+		Frames(1);
+		var dealers = TableDataManager.instance.get_UnitTableDic().Values.Where(u => u.monGroupType == MonGroupType.Normal && u.jobType == JobType.Dealer).Select(u => u.tableID).ToList();
+		Assert.Equal(dealers, prm.m_ListTr.GetComponentsInChildren<Unit_IconObj>().Select(i => i.tableID));
+		Assert.Equal(new[] { "CommonButton_nOn", "CommonButton_18", "CommonButton_nOn" }, prm.m_JobBtns.Select(b => b.BackImg.CurrentSprite.name));
+		var stones = Harness.Record.Units.ToDictionary(u => u.Key, u => u.Value.SoStn);
+		Assert.True(prm.m_DrawBtn.SimulateClick());
+		Assert.True(Harness.RunUntil(() => PopUpManager.instance.getLastPopUp() is GetUnitPopUp, 600));
+		int hero = Assert.Single(Harness.Record.Units.Keys, id => !stones.ContainsKey(id) || stones[id] != Harness.Record.Units[id].SoStn);
+		Assert.Contains(hero, dealers);
+		Assert.Equal(TableDataManager.instance.get_UnitTable(hero).name, ((GetUnitPopUp)PopUpManager.instance.getLastPopUp()).m_unitName.text);
+		Assert.True(UserMain.instance.get_UnitDataDic.ContainsKey(hero));
+		Assert.True(Harness.Record.SelTime > System.DateTime.Now.AddDays(6));
+		Assert.Equal(Harness.Record.SelTime, UserMain.instance.PrmDrawItemTm);
+		Assert.True(((GetUnitPopUp)PopUpManager.instance.getLastPopUp()).m_Mask.SimulateClick());
+		// None left: the next draw is refused with the time to wait.
+		Assert.True(prm.m_DrawBtn.SimulateClick());
+		Frames(5);
+		Assert.Equal(prm.m_CountText.text, Assert.IsType<TimePopControl>(PopUpManager.instance.getLastPopUp()).popupData.subtext);
+		Assert.Equal(stones.Count + (stones.ContainsKey(hero) ? 0 : 1), Harness.Record.Units.Count);
 	}
 
 	[Fact]

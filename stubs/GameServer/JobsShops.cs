@@ -12,6 +12,9 @@ namespace GameServer
 		public int DrawGage = 0;
 		public DateTime GoldFreeTime = DateTime.MinValue;
 		public DateTime GoBellFreeTime = DateTime.MinValue;
+		// Premium select draws held, and when the next one comes (a week after the last one it gave).
+		public int SelCnt;
+		public DateTime SelTime = DateTime.MinValue;
 		public Dictionary<int, List<List<object>>> ShopSlots = new Dictionary<int, List<List<object>>>();
 		public Dictionary<int, int> ShopResets = new Dictionary<int, int>();
 		public int GoGsCnt, RsWtBellCnt;
@@ -59,6 +62,7 @@ namespace GameServer
 			{
 				case "DrawItemEventLst": r = ok(); r["EventLst"] = new List<object>(); return r;
 				case "DrawItem": return drawItem(req, p);
+				case "SelDrawItem": return selDrawItem(req, p);
 				case "ItemLst": return shopList((int)num(req, "ShopTp"), p, false);
 				case "RsShop": return shopList((int)num(req, "ShopTp"), p, true);
 				case "BuyItem": return buyShopItem(req, p);
@@ -411,6 +415,38 @@ namespace GameServer
 				if (tp == TpLevelPackage) r["LvPkg"] = p.LvPkgBits;
 				else r["EtcItLst"] = etc;
 			}
+			return r;
+		}
+
+		/// <summary>
+		/// A premium select draw: a unit of the asked group (MonCft) and job (JobTp), for a held draw,
+		/// else for the one whose time has come (the next a week later); a hero held comes as its soul stones.
+		/// </summary>
+		object selDrawItem(Dictionary<string, object> req, Player p)
+		{
+			int cft = (int)num(req, "MonCft"), job = (int)num(req, "JobTp");
+			List<int> pool = tableIds(1, row => Convert.ToInt32(row[8]) == cft && Convert.ToInt32(row[4]) == job);
+			DateTime now = nowSeconds();
+			if (pool.Count == 0) return rc(2);
+			if (p.SelCnt > 0) p.SelCnt--;
+			else if (now >= p.SelTime) p.SelTime = now.AddDays(7);
+			else return rc(3);
+			int id = pool[m_rand.Next(pool.Count)];
+			Dictionary<string, object> r = ok();
+			OwnedUnit u;
+			if (p.Units.TryGetValue(id, out u))
+			{
+				u.SoStn += DupSoStn;
+				r["SoStn"] = new List<object> { new List<object> { id, u.SoStn } };
+			}
+			else
+			{
+				u = p.Units[id] = new OwnedUnit { MonIdx = id, EvIdx = 1 + m_rand.Next(3), SoStn = count(p.Pieces, id) };
+				p.Pieces.Remove(id);
+				r["MonLst"] = new List<object> { new List<object> { id, u.EvIdx } };
+			}
+			r["Log"] = new List<object> { new List<object> { TpMon, TpMon, id, 1, u.EvIdx } };
+			r["SelCnt"] = p.SelCnt; r["SelTime"] = time(p.SelTime);
 			return r;
 		}
 

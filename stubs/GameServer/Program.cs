@@ -351,7 +351,7 @@ namespace GameServer
 				{ "PdCnt", p.PdCnt }, { "PdTime", time(DateTime.Now) }, { "ChShopBlc", true }, { "BuySkPCnt", p.BuySkPCnt },
 				{ "TapInfo", p.TapLv.Select(t => (object)new List<object> { t.Key, t.Value }).ToList() },
 				{ "GoldTwTk", p.DwTk }, { "DiaDwTk", p.DiaDwTk }, { "Gage", p.DrawGage }, { "GoGsCnt", p.GoGsCnt }, { "RsWtBellCnt", p.RsWtBellCnt },
-				{ "GoldFreeTime", time(p.GoldFreeTime) }, { "GoBellFreeTime", time(p.GoBellFreeTime) },
+				{ "GoldFreeTime", time(p.GoldFreeTime) }, { "GoBellFreeTime", time(p.GoBellFreeTime) }, { "SelCnt", p.SelCnt }, { "SelTime", time(p.SelTime) },
 				{ "BlkCo", p.BlkCo }, { "RedCo", p.RedCo }, { "PvpTk", p.PvpTk },
 			};
 		}
