@@ -59,10 +59,10 @@ public class JobsPvETests
 		var rows = ui.GetComponentsInChildren<CaptureGuildRnkListItem>(true);
 		Assert.Equal(2, rows.Length);
 		Assert.All(rows, r => Assert.Equal(("1", "Holders", "1"), (r.m_RankText.text, r.m_GuildNameText.text, r.m_EnterCountText.text)));
-		// The user button ranks the guild's members by their captures on this world: Mate (two) and
-		// the player (one) with the medals of ranks 1 and 2, Idle (none: "-"), each with its share.
+		// The user button ranks the guild's members by their captures on this world: Seizer (two) and
+		// the player (one) with the medals of ranks 1 and 2, Idler (none: "-"), each with its share.
 		var guild = Harness.s_web.FindGuild("Holders");
-		foreach (var (nick, clears) in new[] { ("Mate", 2), ("Idle", 0) })
+		foreach (var (nick, clears) in new[] { ("Seizer", 2), ("Idler", 0) })
 		{
 			var mate = ServerAnswersTests.Other(Harness.s_web, nick);
 			(mate.GuildIdx, mate.OcptClears[GameData.SelectStage.worldIndex]) = (guild.Idx, clears);
@@ -72,7 +72,7 @@ public class JobsPvETests
 		Settle();
 		var pop = Assert.IsType<CaptureUserInfoPopup>(PopUpManager.instance.getLastPopUp());
 		var members = pop.GetComponentsInChildren<CaptureUserRankListItem>();
-		Assert.Equal(new[] { ("Mate", false, "2", TextData.FormatText(TextData.StatInfoText[3], 66)), (Harness.Record.NickName, false, "1", TextData.FormatText(TextData.StatInfoText[3], 33)), ("Idle", true, "0", TextData.FormatText(TextData.StatInfoText[3], 0)) },
+		Assert.Equal(new[] { ("Seizer", false, "2", TextData.FormatText(TextData.StatInfoText[3], 66)), (Harness.Record.NickName, false, "1", TextData.FormatText(TextData.StatInfoText[3], 33)), ("Idler", true, "0", TextData.FormatText(TextData.StatInfoText[3], 0)) },
 			members.Select(m => (m.m_NickName.text, m.m_RankNumText.gameObject.activeSelf, m.m_EnterCount.text, m.m_ContributePerText.text)));
 		Assert.Equal(TextData.Minus, members[2].m_RankNumText.text);
 		Assert.Equal(new[] { 43, 44 }.Select(i => TextData.getSpriteName(TextData.CommonIcon, i)), members.Take(2).Select(m => m.m_RankIcon.CurrentSprite.name));
