@@ -684,12 +684,13 @@ public class TableDataManager
 	public UserBattleTableData getUserBattleTable( int _rkNum ) { return find( m_DicUserBattle, _rkNum ); }
 	public List<RankBattle15RewardTable> get_RankBattle15RewardList() { return m_LstRankBattle15Reward; }
 	/// <summary>
-	/// The first row whose rank bound reaches the rank; the last row past every bound.
+	/// The last row whose rank is at or below the rank (each row holds its rank up to the next row's);
+	/// an unranked player (0) gets the last row.
 	/// </summary>
 	public RankBattle15RewardTable get_RankBattle15RewardNowRank( int _rank )
 	{
-		for( int i = 0; i < m_LstRankBattle15Reward.Count; ++i )
-			if( m_LstRankBattle15Reward[i].rank >= _rank )	return m_LstRankBattle15Reward[i];
+		for( int i = m_LstRankBattle15Reward.Count - 1; i >= 0; --i )
+			if( m_LstRankBattle15Reward[i].rank <= _rank )	return m_LstRankBattle15Reward[i];
 		return m_LstRankBattle15Reward.Count > 0 ? m_LstRankBattle15Reward[ m_LstRankBattle15Reward.Count - 1 ] : null;
 	}
 	public List<ColosseumOfBloodWeekRewardData> get_ColosseumOfBloodWeekReward() { return m_LstColosseumWeekReward; }

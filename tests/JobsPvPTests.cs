@@ -159,6 +159,8 @@ public class JobsPvPTests
 		Gate<RankBattle_Select>(DungeonMapType.RankBattle).BtnRank15Enter.SimulateClick();
 		var main = Now<RankBattle15_Main>();
 		Assert.Contains("1000", main.m_MyPointText.text);
+		// Rank 4 lies in the band of rank 1's row (1-9): its reward is that row's.
+		Assert.Equal(("100", "10000"), (main.TxtGoBell.text, main.TxtGold.text));
 		// The rank reward button lists the table's rank bands with their gems and gold columns; its close leads back.
 		Assert.True(main.m_Btn_RankReward.SimulateClick());
 		var reward = Now<RankBattle15_Reward>();
