@@ -77,7 +77,7 @@ public class GuildBattleHistoryListItem : MonoBehaviour {
 		m_UnitIcon.transform.localScale = Vector3.one;
 		m_UnitIcon.transform.localPosition = Vector3.zero;
 
-        m_UnitIcon.set_UnitData(nickName, new UnitData(charNum, 0, 0, grade, upgradeCount, 0));
+        m_UnitIcon.set_UnitData(nickName, new UnitData(charNum, 0, grade, 1, upgradeCount, 0));
 		m_UnitIcon.m_NickBackTr.localPosition = TitlePos;
 
 		// Type 0 is offence; any other type uses the defence icon.

@@ -732,6 +732,8 @@ public class JobsSocialTests
 		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is UI_GuildBattle, 300));
 		Tap(Front<UI_GuildBattle>().m_BtnArr[2]);
 		Assert.True(Harness.RunUntil(() => UnityEngine.Object.FindObjectOfType<GuildBattleHistoryListItem>() != null, 300));
+		// The attacker's hero shows its promotion grade, as owned.
+		Assert.Equal(1, (int)UnityEngine.Object.FindObjectOfType<GuildBattleHistoryListItem>().GetComponentInChildren<Unit_IconObj>().m_Data.upgradeNum);
 		// The guild screen loads its members again: the battle's reward rows show the point looted.
 		Back();
 		Back();
