@@ -706,10 +706,13 @@ public class UnitData
 			for( int n = 0, max = equipmentArr[i].get_OptionLength(); n < max; ++n )
 				add_Stat( equipmentArr[i].get_OptionStatType( n ), equipmentArr[i].get_OptionNum( n ) + equipmentArr[i].get_RefOptionNum( n ) );
 
-		UnitPolishingTableData pol = TableDataManager.instance.get_unitPolishingData( t.growType, evolutionNum );
-		if( pol != null )
-			for( int i = 0; i < pol.statTypeList.Count; ++i )
-				add_Stat( pol.statTypeList[i], getUnitPolishingData( evolutionNum, i ) );
+		for( int e = DefineClass.SUnitPolishingStar; e <= evolutionNum; ++e )
+		{
+			UnitPolishingTableData pol = TableDataManager.instance.get_unitPolishingData( t.growType, e );
+			if( pol != null )
+				for( int i = 0; i < pol.statTypeList.Count; ++i )
+					add_Stat( pol.statTypeList[i], getUnitPolishingData( e, i ) );
+		}
 
 		if( _bPowerUp )
 		{

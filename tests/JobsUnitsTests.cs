@@ -674,33 +674,36 @@ public class JobsUnitsTests
 	[Fact]
 	public void PolishRollsThenCommits()
 	{
-		// Hero 1 (grow type 1) at four stars and two tickets (etc item 65): the polish tab's first row
+		// Hero 1 (grow type 1) at five stars and two tickets (etc item 65): the polish tab's first row
 		// is star 4 (SUnitPolishingStar), its stats 1, 3 and 16 capped at 10 (table 43); one ticket a roll.
-		var main = OpenUnit(1, account => { account.Units[1].EvIdx = 4; account.EtcIt[65] = 2; });
+		var main = OpenUnit(1, account => { account.Units[1].EvIdx = 5; account.EtcIt[65] = 2; });
 		Assert.True(main.m_aBtn_Tab[2].SimulateClick());
 		Harness.RunUntil(() => false, 2);
 		var rows = ((UI_UnitPolishing)main.m_aTab[2]).m_ListTr.GetComponentsInChildren<UnitPolishingListItem>();
 		Assert.Equal(4, rows.Length);
 		var row = rows[0];
 		Assert.False(row.m_lockMaskObj.gameObject.activeSelf);
-		Assert.True(rows[1].m_lockMaskObj.gameObject.activeSelf);
+		Assert.True(rows[2].m_lockMaskObj.gameObject.activeSelf);
 		Assert.True(row.m_polishingBtn.SimulateClick());
 		Assert.True(Until(() => row.m_applyBtn.gameObject.activeSelf));
 		Assert.Equal(1, UserMain.instance.get_PolishingTk(1));
 		var his = UserMain.instance.getUnitPolHis().UnitPolHisDic[4];
 		Assert.Equal(1, UserMain.instance.getUnitPolHis().MonIdx);
 		Assert.All(his.Take(3), v => Assert.InRange(v, 0, 10));
-		// The redraw after the roll reads every star's pending change: the locked stars show none.
+		// The redraw after the roll reads every star's pending change: the other stars show none.
 		Assert.Equal(new[] { 5, 6, 7 }, UserMain.instance.getUnitPolHis().UnitPolHisDic.Keys.Where(k => k > 4).OrderBy(k => k));
 		Assert.All(rows.Skip(1), r => Assert.False(r.m_applyBtn.gameObject.activeSelf));
 		Assert.Empty(Harness.Record.Units[1].MonPol);
 		UnitData unit = UserMain.instance.get_UnitData(1);
+		var stats = (unit.AD + his[0], unit.AdDefence + his[1], unit.maxHp + his[2]);
 		Assert.True(row.m_applyBtn.SimulateClick());
 		Assert.True(Until(() => Harness.Record.Units[1].MonPol.Count > 0));
 		Harness.Settle(5);
 		Assert.Equal(his.Take(3), Enumerable.Range(0, 3).Select(i => unit.getUnitPolishingData(4, i)));
 		Assert.Equal(his.Take(3), Harness.Record.Units[1].MonPol.Skip(40).Take(3));
-		// The commit leaves nothing pending, and the screen redrawn after it shows the new power.
+		// Star 4, below the hero's, counts in its stats; the commit leaves nothing pending, and the screen
+		// redrawn after it shows the new power.
+		Assert.Equal(stats, (unit.AD, unit.AdDefence, unit.maxHp));
 		Assert.False(row.m_applyBtn.gameObject.activeSelf);
 		Assert.All(UserMain.instance.getUnitPolHis().UnitPolHisDic.Values, v => Assert.All(v, x => Assert.Equal(0, x)));
 		Assert.Equal(unit.power.ToString(), main.m_bpText.text);
