@@ -420,11 +420,11 @@ public class UnitData
 	}
 
 	/// <summary>
-	/// True when the unit can be promoted or a material slot filled.
+	/// True when the unit can be promoted (every material set, below the top promotion) or a material slot filled.
 	/// </summary>
 	public bool check_ActiveAction()
 	{
-		bool allSet = true;
+		bool allSet = upgradeNum < DefineClass.MAX_UNIT_UPGRADE_NUM;
 		for( int i = 0; i < upgradeUnitMat.Length; ++i )
 			if( upgradeUnitMat[i].tableID != 0 && upgradeUnitMat[i].state != UpgradeMatState.SET )	allSet = false;
 		return allSet || reset_UpgradeUnitMatState() || Check_EvolutionHaveSoStn();

@@ -58,13 +58,15 @@ public class JobsUnitsTests
 	[Fact]
 	public void BrowseUnitsAndCatalogue()
 	{
-		// Material 6 neither held nor made from the bag (two of 3 needed, one held).
-		var list = OpenUnitList(account => { account.Units[26] = new GameServer.OwnedUnit { MonIdx = 26 }; account.PmtMtr[6] = 0; account.PmtMtr[3] = 1; });
+		// Material 6 neither held nor made from the bag (two of 3 needed, one held). Hero 26 is at the top promotion.
+		var list = OpenUnitList(account => { account.Units[26] = new GameServer.OwnedUnit { MonIdx = 26, PmtRare = DefineClass.MAX_UNIT_UPGRADE_NUM }; account.PmtMtr[6] = 0; account.PmtMtr[3] = 1; });
 		var table = TableDataManager.instance.Dic_UnitTable.Values;
 		// Owned heroes get cards; the table's other heroes (below 128) unowned cards.
 		Assert.Equal(new[] { 1, 2, 3, 26 }, list.Get_UnitList.Select(c => c.m_Data.unitTableID).OrderBy(i => i));
 		Assert.Equal(table.Where(t => t.tableID < 128 && t.tableID > 3 && t.tableID != 26).Select(t => t.tableID).OrderBy(i => i), list.m_aUnsummonedList.Select(c => c.m_TableData.tableID).OrderBy(i => i));
 		Assert.Equal("Unit 1", list.Get_UnitList.Find(c => c.m_Data.unitTableID == 1).m_UnitName.text);
+		// A hero at its top promotion has nothing to act on: its card shows no alarm.
+		Assert.False(list.Get_UnitList.Find(c => c.m_Data.unitTableID == 26).m_Alarm.activeSelf);
 		// The combos book lists the two-hero combos (table 16: combo 2, heroes 1 and 2), its other
 		// tab the three-hero ones.
 		Assert.True(list.m_unitCombieBtn.SimulateClick());
