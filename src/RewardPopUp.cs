@@ -28,10 +28,9 @@ public class RewardPopUp : PopupControl
 		if (items == null)
 			items = PopUpManager.instance.rewardItemList;
 
+		// A None entry is the unknown reward, drawn as its own icon.
 		for (int i = 0; i < items.Count; ++i)
 		{
-			if (items[i].itemIconType == MoneyType.None)
-				continue;
 			Item_IconObj icon = UIManager.instance.MakeItemIconObj(m_ItemIconTr, Vector3.zero);
 			icon.set_IconData(items[i].itemIconType, items[i].itemID);
 			icon.set_HaveNum(items[i].itemCount);
