@@ -98,7 +98,7 @@ public class GetItemData
 	}
 
 	/// <summary>
-	/// The gold one of this item sells for; 0 when it cannot be sold.
+	/// The gold one of this item sells for (a soul stone: silver bells); 0 when it cannot be sold.
 	/// </summary>
 	public int get_PriceNum()
 	{
@@ -120,6 +120,8 @@ public class GetItemData
 				EtcItemTableData t = TableDataManager.instance.get_EtcItemTableData( itemID );
 				return t != null ? t.sellPrice : 0;
 			}
+		case MoneyType.SoStn:
+			return DefineClass.UNIT_PIECE_SELL_PRICE_SVBELL;
 		}
 		return 0;
 	}
