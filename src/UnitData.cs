@@ -370,12 +370,13 @@ public class UnitData
 	public UnitStatData get_UnitStatData() { return new UnitStatData( this ); }
 
 	/// <summary>
-	/// True when the equipment slot is open at the promotion number: one slot per promotion step.
+	/// True when the equipment slot is open at the promotion number: from its DefineClass.UnLock_EquipUPGRADE
+	/// rank, the one the locked slot's message names and its unlock spin plays at.
 	/// </summary>
 	public bool check_UnLockEquipment( EquipmentType _type, int _upgradeNum )
 	{
 		UnitEvolutionTableData t = TableDataManager.instance.get_UnitEvolutionTableData( evolutionNum );
-		return (int)_type <= _upgradeNum || ( t != null && t.unlockEquipment >= _type );
+		return DefineClass.UnLock_EquipUPGRADE[(int)_type] <= _upgradeNum || ( t != null && t.unlockEquipment >= _type );
 	}
 
 	/// <summary>
