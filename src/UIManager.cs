@@ -166,12 +166,22 @@ public class UIManager : MonoBehaviour
 			m_UIList[i].Dismiss();
 	}
 
+	/// <summary>
+	/// Closes the front screen; one that still stands under others (a recycled screen) undoes one
+	/// recycle and is hidden there instead.
+	/// </summary>
 	public void release_UI()
 	{
 		UIBase ui = NowUiBase();
 		if (ui == null)
 			return;
 		m_UIList.RemoveAt(m_UIList.Count - 1);
+		if (m_UIList.Contains(ui))
+		{
+			ui.Recycle_Dismiss();
+			ui.Dismiss();
+			return;
+		}
 		close_UI(ui);
 	}
 
@@ -227,7 +237,8 @@ public class UIManager : MonoBehaviour
 		GameData.UISaveQueue.Clear();
 		clean_List();
 		for (int i = 0; i < m_UIList.Count; ++i)
-			m_UIList[i].Save_UI();
+			if (m_UIList.LastIndexOf(m_UIList[i]) == i)
+				m_UIList[i].Save_UI();
 	}
 
 	/// <summary>
@@ -261,12 +272,19 @@ public class UIManager : MonoBehaviour
 		refreshMenuControl();
 	}
 
+	/// <summary>
+	/// A screen already open under others is recycled: it stands in front too, keeping its place
+	/// under them, which its close goes back to.
+	/// </summary>
 	UIBase open_UI(UI_Type _uiType, UI_InfoType _type, object _obj)
 	{
 		UIBase ui = FindUIBase(_type);
 		if (ui != null)
 		{
-			m_UIList.Remove(ui);
+			if (ui != NowUiBase())
+				ui.Recycle_BringIn();
+			else
+				m_UIList.Remove(ui);
 		}
 		else
 		{

@@ -856,5 +856,26 @@ public class JobsUnitsTests
 		Assert.IsType<UI_UnitList>(UIManager.instance.NowUiBase());
 		Assert.Single(UIManager.instance.GetComponentsInChildren<UI_UnitList>(true));
 		Assert.Single(UIManager.instance.GetComponentsInChildren<WorldMapUI>(true));
+		// The map of world 1 stands under them: hero 1's where-to-get row of stage 131 brings it back on
+		// world 2, and backing out of each screen opened on the way leads to world 1 again.
+		Assert.True(Assert.IsType<UI_UnitList>(UIManager.instance.NowUiBase()).Get_UnitList.Find(c => c.m_Data.unitTableID == 1).m_UnitCardObj.SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		Assert.True(Assert.IsType<UI_UnitMain>(UIManager.instance.NowUiBase()).m_Btn_Navigation.SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		Assert.True(Assert.IsType<SoStone_NaviWindow>(UIManager.instance.NowUiBase()).m_aList.First(r => r.m_StageName.text.StartsWith("Stage 131")).m_Btn_StageEnter.SimulateClick());
+		Harness.RunUntil(() => false, 5);
+		var map = Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase());
+		Assert.Equal(2, map.worldNum);
+		Assert.DoesNotContain("[Exception]", Harness.Logged(() =>
+		{
+			foreach (var screen in new[] { typeof(SoStone_NaviWindow), typeof(UI_UnitMain), typeof(UI_UnitList), typeof(WorldMapUI) })
+			{
+				Assert.True(UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick());
+				Harness.RunUntil(() => false, 2);
+				Assert.IsType(screen, UIManager.instance.NowUiBase());
+			}
+		}));
+		Assert.Equal(1, map.worldNum);
+		Assert.Equal(new[] { 65, 66, 67 }, System.Array.ConvertAll(Object.FindObjectOfType<WorldObj>().aStageObj, o => o.m_nStageIndex));
 	}
 }
