@@ -440,16 +440,24 @@ public class EffectManager : MonoBehaviour
 			_particle.m_nDestroyTime *= _speedRatio;
 	}
 
+	/// <summary>
+	/// A kill's orb: it flies from the kill to the killer's icon, then brings its skill closer.
+	/// </summary>
 	public void make_SkillCoolTimeOrb(Vector3 _pos, ComponentController _owner)
 	{
-		makeOneShot(string.Format(EtcPath, "SkillCoolTimeOrb"), _pos, Quaternion.identity, OneShotTime);
+		GameObject _obj = make(string.Format(EtcPath, "SkillCoolTimeOrb"), _pos, Quaternion.identity);
+		if (_obj != null)
+			_obj.GetComponent<SkillCoollTimeSoulControl>().set_Soul(_pos, _owner);
 	}
 
+	/// <summary>
+	/// The town battle's loot orb, flying from _startPos to _endPos.
+	/// </summary>
 	public void make_TownGetOrb(Vector3 _startPos, Vector3 _endPos)
 	{
-		GameObject _obj = makeOneShot(string.Format(EtcPath, "TownGetOrb"), _startPos, Quaternion.identity, OneShotTime);
+		GameObject _obj = make(string.Format(EtcPath, "TownGetOrb"), _startPos, Quaternion.identity);
 		if (_obj != null)
-			_obj.transform.LookAt(_endPos);
+			_obj.GetComponent<SkillCoollTimeSoulControl>().set_TownSoul(_startPos, _endPos);
 	}
 	#endregion
 }

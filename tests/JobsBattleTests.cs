@@ -164,6 +164,17 @@ public class JobsBattleTests
 		Assert.Equal(AIState.SKILL, hero.get_AIState());
 		Assert.True(hero.get_SkillCoolTimeGaugeValue() > 0.9f);
 		Assert.True(Harness.RunUntil(() => !icon.m_ReadyImgObj.activeSelf, 10));
+		// The player taps each hero's skill once it is ready. Round 1's first kill sends an orb to the
+		// killer's icon; it lands in a second and the killer's skill, cooling, comes a kill's time closer.
+		var icons = Object.FindObjectsOfType<InGameBotUnitIconObj>();
+		var round1 = UnitManager.instance.monUnitList.ToList();
+		Assert.True(Harness.RunUntil(() => { foreach (var i in icons) if (i.m_ReadyImgObj.activeSelf) i.m_SkillBtn.SimulateClick(); return round1.Any(m => !m.check_UnitLive()); }, 1500));
+		var killer = round1.First(m => !m.check_UnitLive()).lastAttacker.get_unitOwner();
+		var orb = Object.FindObjectOfType<SkillCoollTimeSoulControl>();
+		Assert.NotNull(orb);
+		float left = 0;
+		Assert.True(Harness.RunUntil(() => { if (orb != null) left = killer.get_SkillCoolTime(false); return orb == null; }, 100));
+		Assert.True(left - killer.get_SkillCoolTime(false) >= DefineClass.UnitKillCoolTime);
 
 		// Round 1's two kills fill 20 of the gauge, round 2's 20 more; round 3 brings the boss.
 		Assert.True(Harness.RunUntil(() => BattleManager.instance.battleRound == BattleRound.Round3 && BattleManager.instance.battleState == BattleState.Battle, 3000));
