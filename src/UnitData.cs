@@ -374,12 +374,13 @@ public class UnitData
 	public UnitStatData get_UnitStatData() { return new UnitStatData( this ); }
 
 	/// <summary>
-	/// True when the equipment slot is open at the promotion number: one slot per promotion step.
+	/// True when the equipment slot is open at the promotion number: from its DefineClass.UnLock_EquipUPGRADE
+	/// rank, the one the locked slot's message names and its unlock spin plays at.
 	/// </summary>
 	public bool check_UnLockEquipment( EquipmentType _type, int _upgradeNum )
 	{
 		UnitEvolutionTableData t = TableDataManager.instance.get_UnitEvolutionTableData( evolutionNum );
-		return (int)_type <= _upgradeNum || ( t != null && t.unlockEquipment >= _type );
+		return DefineClass.UnLock_EquipUPGRADE[(int)_type] <= _upgradeNum || ( t != null && t.unlockEquipment >= _type );
 	}
 
 	/// <summary>
@@ -424,11 +425,11 @@ public class UnitData
 	}
 
 	/// <summary>
-	/// True when the unit can be promoted or a material slot filled.
+	/// True when the unit can be promoted (every material set, below the top promotion) or a material slot filled.
 	/// </summary>
 	public bool check_ActiveAction()
 	{
-		bool allSet = true;
+		bool allSet = upgradeNum < DefineClass.MAX_UNIT_UPGRADE_NUM;
 		for( int i = 0; i < upgradeUnitMat.Length; ++i )
 			if( upgradeUnitMat[i].tableID != 0 && upgradeUnitMat[i].state != UpgradeMatState.SET )	allSet = false;
 		return allSet || reset_UpgradeUnitMatState() || Check_EvolutionHaveSoStn();
@@ -710,10 +711,13 @@ public class UnitData
 			for( int n = 0, max = equipmentArr[i].get_OptionLength(); n < max; ++n )
 				add_Stat( equipmentArr[i].get_OptionStatType( n ), equipmentArr[i].get_OptionNum( n ) + equipmentArr[i].get_RefOptionNum( n ) );
 
-		UnitPolishingTableData pol = TableDataManager.instance.get_unitPolishingData( t.growType, evolutionNum );
-		if( pol != null )
-			for( int i = 0; i < pol.statTypeList.Count; ++i )
-				add_Stat( pol.statTypeList[i], getUnitPolishingData( evolutionNum, i ) );
+		for( int e = DefineClass.SUnitPolishingStar; e <= evolutionNum; ++e )
+		{
+			UnitPolishingTableData pol = TableDataManager.instance.get_unitPolishingData( t.growType, e );
+			if( pol != null )
+				for( int i = 0; i < pol.statTypeList.Count; ++i )
+					add_Stat( pol.statTypeList[i], getUnitPolishingData( e, i ) );
+		}
 
 		if( _bPowerUp )
 		{

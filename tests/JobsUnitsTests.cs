@@ -58,13 +58,15 @@ public class JobsUnitsTests
 	[Fact]
 	public void BrowseUnitsAndCatalogue()
 	{
-		// Material 6 neither held nor made from the bag (two of 3 needed, one held).
-		var list = OpenUnitList(account => { account.Units[26] = new GameServer.OwnedUnit { MonIdx = 26 }; account.PmtMtr[6] = 0; account.PmtMtr[3] = 1; });
+		// Material 6 neither held nor made from the bag (two of 3 needed, one held). Hero 26 is at the top promotion.
+		var list = OpenUnitList(account => { account.Units[26] = new GameServer.OwnedUnit { MonIdx = 26, PmtRare = DefineClass.MAX_UNIT_UPGRADE_NUM }; account.PmtMtr[6] = 0; account.PmtMtr[3] = 1; });
 		var table = TableDataManager.instance.Dic_UnitTable.Values;
 		// Owned heroes get cards; the table's other heroes (below 128) unowned cards.
 		Assert.Equal(new[] { 1, 2, 3, 26 }, list.Get_UnitList.Select(c => c.m_Data.unitTableID).OrderBy(i => i));
 		Assert.Equal(table.Where(t => t.tableID < 128 && t.tableID > 3 && t.tableID != 26).Select(t => t.tableID).OrderBy(i => i), list.m_aUnsummonedList.Select(c => c.m_TableData.tableID).OrderBy(i => i));
 		Assert.Equal("Unit 1", list.Get_UnitList.Find(c => c.m_Data.unitTableID == 1).m_UnitName.text);
+		// A hero at its top promotion has nothing to act on: its card shows no alarm.
+		Assert.False(list.Get_UnitList.Find(c => c.m_Data.unitTableID == 26).m_Alarm.activeSelf);
 		// The combos book lists the two-hero combos (table 16: combo 2, heroes 1 and 2), its other
 		// tab the three-hero ones.
 		Assert.True(list.m_unitCombieBtn.SimulateClick());
@@ -726,33 +728,36 @@ public class JobsUnitsTests
 	[Fact]
 	public void PolishRollsThenCommits()
 	{
-		// Hero 1 (grow type 1) at four stars and two tickets (etc item 65): the polish tab's first row
+		// Hero 1 (grow type 1) at five stars and two tickets (etc item 65): the polish tab's first row
 		// is star 4 (SUnitPolishingStar), its stats 1, 3 and 16 capped at 10 (table 43); one ticket a roll.
-		var main = OpenUnit(1, account => { account.Units[1].EvIdx = 4; account.EtcIt[65] = 2; });
+		var main = OpenUnit(1, account => { account.Units[1].EvIdx = 5; account.EtcIt[65] = 2; });
 		Assert.True(main.m_aBtn_Tab[2].SimulateClick());
 		Harness.RunUntil(() => false, 2);
 		var rows = ((UI_UnitPolishing)main.m_aTab[2]).m_ListTr.GetComponentsInChildren<UnitPolishingListItem>();
 		Assert.Equal(4, rows.Length);
 		var row = rows[0];
 		Assert.False(row.m_lockMaskObj.gameObject.activeSelf);
-		Assert.True(rows[1].m_lockMaskObj.gameObject.activeSelf);
+		Assert.True(rows[2].m_lockMaskObj.gameObject.activeSelf);
 		Assert.True(row.m_polishingBtn.SimulateClick());
 		Assert.True(Until(() => row.m_applyBtn.gameObject.activeSelf));
 		Assert.Equal(1, UserMain.instance.get_PolishingTk(1));
 		var his = UserMain.instance.getUnitPolHis().UnitPolHisDic[4];
 		Assert.Equal(1, UserMain.instance.getUnitPolHis().MonIdx);
 		Assert.All(his.Take(3), v => Assert.InRange(v, 0, 10));
-		// The redraw after the roll reads every star's pending change: the locked stars show none.
+		// The redraw after the roll reads every star's pending change: the other stars show none.
 		Assert.Equal(new[] { 5, 6, 7 }, UserMain.instance.getUnitPolHis().UnitPolHisDic.Keys.Where(k => k > 4).OrderBy(k => k));
 		Assert.All(rows.Skip(1), r => Assert.False(r.m_applyBtn.gameObject.activeSelf));
 		Assert.Empty(Harness.Record.Units[1].MonPol);
 		UnitData unit = UserMain.instance.get_UnitData(1);
+		var stats = (unit.AD + his[0], unit.AdDefence + his[1], unit.maxHp + his[2]);
 		Assert.True(row.m_applyBtn.SimulateClick());
 		Assert.True(Until(() => Harness.Record.Units[1].MonPol.Count > 0));
 		Harness.Settle(5);
 		Assert.Equal(his.Take(3), Enumerable.Range(0, 3).Select(i => unit.getUnitPolishingData(4, i)));
 		Assert.Equal(his.Take(3), Harness.Record.Units[1].MonPol.Skip(40).Take(3));
-		// The commit leaves nothing pending, and the screen redrawn after it shows the new power.
+		// Star 4, below the hero's, counts in its stats; the commit leaves nothing pending, and the screen
+		// redrawn after it shows the new power.
+		Assert.Equal(stats, (unit.AD, unit.AdDefence, unit.maxHp));
 		Assert.False(row.m_applyBtn.gameObject.activeSelf);
 		Assert.All(UserMain.instance.getUnitPolHis().UnitPolHisDic.Values, v => Assert.All(v, x => Assert.Equal(0, x)));
 		Assert.Equal(unit.power.ToString(), main.m_bpText.text);
@@ -956,5 +961,26 @@ public class JobsUnitsTests
 		Assert.IsType<UI_UnitList>(UIManager.instance.NowUiBase());
 		Assert.Single(UIManager.instance.GetComponentsInChildren<UI_UnitList>(true));
 		Assert.Single(UIManager.instance.GetComponentsInChildren<WorldMapUI>(true));
+		// The map of world 1 stands under them: hero 1's where-to-get row of stage 131 brings it back on
+		// world 2, and backing out of each screen opened on the way leads to world 1 again.
+		Assert.True(Assert.IsType<UI_UnitList>(UIManager.instance.NowUiBase()).Get_UnitList.Find(c => c.m_Data.unitTableID == 1).m_UnitCardObj.SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		Assert.True(Assert.IsType<UI_UnitMain>(UIManager.instance.NowUiBase()).m_Btn_Navigation.SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		Assert.True(Assert.IsType<SoStone_NaviWindow>(UIManager.instance.NowUiBase()).m_aList.First(r => r.m_StageName.text.StartsWith("Stage 131")).m_Btn_StageEnter.SimulateClick());
+		Harness.RunUntil(() => false, 5);
+		var map = Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase());
+		Assert.Equal(2, map.worldNum);
+		Assert.DoesNotContain("[Exception]", Harness.Logged(() =>
+		{
+			foreach (var screen in new[] { typeof(SoStone_NaviWindow), typeof(UI_UnitMain), typeof(UI_UnitList), typeof(WorldMapUI) })
+			{
+				Assert.True(UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick());
+				Harness.RunUntil(() => false, 2);
+				Assert.IsType(screen, UIManager.instance.NowUiBase());
+			}
+		}));
+		Assert.Equal(1, map.worldNum);
+		Assert.Equal(new[] { 65, 66, 67 }, System.Array.ConvertAll(Object.FindObjectOfType<WorldObj>().aStageObj, o => o.m_nStageIndex));
 	}
 }
