@@ -258,17 +258,18 @@ public enum SkillTargetCondi
 }
 
 /// <summary>
-/// 스킬 데미지 계산 방식. ADFixed and APFixed are flat values, the rest percentages.
+/// 스킬 데미지 계산 방식, one bit each (table 2's damage type column). ADFixed and APFixed are
+/// flat values, the rest percentages.
 /// </summary>
 public enum SkillDamageType
 {
-	ADFixed,
-	ADPer,
-	APFixed,
-	APPer,
-	TargetMaxHpPer,
-	ADTargetHpPer,
-	APTargetHpPer,
+	ADFixed = 1,
+	ADPer = 2,
+	APFixed = 4,
+	APPer = 8,
+	TargetMaxHpPer = 16,
+	ADTargetHpPer = 32,
+	APTargetHpPer = 64,
 }
 
 /// <summary>

@@ -43,7 +43,9 @@ public class UnitSkillCmdData
 	}
 
 	/// <summary>
-	/// Every skill carries the given damage, or one made from the caster's AD and AP.
+	/// Every skill carries the given damage as it is, or its power at its level by its damage type:
+	/// a percent of the caster's AD or AP, a fixed amount (all a skill with no caster carries), or
+	/// the HP percent as the damage's HP kind.
 	/// </summary>
 	void set_Damage( DamageData _damage )
 	{
@@ -52,10 +54,20 @@ public class UnitSkillCmdData
 		{
 			UnitSkillData skill = unitSkillDataList[i];
 			if( _damage != null )
+			{
 				skill.damageData = new DamageData( _damage, skill.tableID );
-			else if( con != null )
-				skill.damageData = new DamageData( con, (int)con.get_UnitData( StatType.AD ), (int)con.get_UnitData( StatType.AP ), m_bBlind, m_bNormalAttack,
-					con.get_SubDamageData(), attackData != null ? attackData.damageEffect : string.Empty, 1, DamageData.DamageType.Normal, m_nAtkCnt );
+				continue;
+			}
+			SkillDamageType type = skill.damageType;
+			DamageData.DamageType dmgType = DamageData.DamageType.Normal;
+			if( ( type & ( SkillDamageType.ADTargetHpPer | SkillDamageType.APTargetHpPer ) ) != 0 )
+				dmgType = DamageData.DamageType.TargetHpPer;
+			else if( ( type & SkillDamageType.TargetMaxHpPer ) != 0 )
+				dmgType = DamageData.DamageType.TargetMaxHpPer;
+			int ad = con != null ? (int)con.get_UnitData( StatType.AD ) : 0;
+			int ap = con != null ? (int)con.get_UnitData( StatType.AP ) : 0;
+			skill.damageData = new DamageData( con, skill.skilTable.get_ADSkillDamage( ad, skill.skillLv ), skill.skilTable.get_APSkillDamage( ap, skill.skillLv ), m_bBlind, m_bNormalAttack,
+				con != null ? con.get_SubDamageData() : new SubDamageData( 0, 0, 0, 0, 0 ), attackData != null ? attackData.damageEffect : string.Empty, 1, dmgType, m_nAtkCnt );
 		}
 	}
 

@@ -34,12 +34,13 @@ public class UnitSkillData
 	public float timeValue { get { return get_SkillValue( 0 ); } }
 
 	/// <summary>
-	/// The skill's power at its level: from the caster's damage when it carries one, else the table.
+	/// The skill's power at its level: the damage it carries (already converted by its damage
+	/// type), else the table.
 	/// </summary>
 	public int get_Damage()
 	{
 		if( damageData != null )
-			return skilTable.get_ADSkillDamage( damageData.AD, skillLv ) + skilTable.get_APSkillDamage( damageData.AP, skillLv );
+			return damageData.AD + damageData.AP;
 		return skilTable.get_SkillPowerPer( skillLv );
 	}
 

@@ -13,6 +13,9 @@ public class JobsBattleTests
 	public void StoryStageIsFoughtThroughItsWavesToTheClearScreen()
 	{
 		Harness.ToLobby();
+		// Test input, read at the next login: hero 1's skill at level 40.
+		Harness.Record.Units[1].SkLv[0] = 40;
+		Harness.Restart(true);
 		long wtBell = UserMain.instance.playerPoint(MoneyType.WtBell), gold = UserMain.instance.playerPoint(MoneyType.Gold);
 		int mtr = Harness.Record.PmtMtr[1] + Harness.Record.PmtMtr[2];
 		var info = FirstStageInfo();
@@ -37,6 +40,8 @@ public class JobsBattleTests
 		Assert.True(Harness.RunUntil(() => !mon.check_UnitLive(), 900));
 		Assert.True(Harness.RunUntil(() => BattleManager.instance.battleRound == BattleRound.Round2 && BattleManager.instance.battleState == BattleState.Battle, 900));
 		Assert.NotSame(mon, UnitManager.instance.monUnitList[0]);
+		// Job 13: hero 1's skill, at its level 40, hits by its power at that level.
+		SkillHitsByItsPowerAtItsLevel(UnitManager.instance.heroUnitList.Single(u => u.get_UnitTable().tableID == 1), 40);
 
 		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is Result_Clear, 1500), "" + BattleManager.instance.battleState);
 		Assert.True(Harness.RunUntil(() => Harness.Record.StartedStage == 0, 300));
@@ -77,12 +82,14 @@ public class JobsBattleTests
 	public void BossDropIsDoubledByTheCardGameAfterABossStageClear()
 	{
 		// Test input, read at the next login: a level-15 player 10 short of level 16 (the exp table's
-		// team column), hero 2 50 short of its level 2, who has cleared up to stage 130: the map
-		// opens on world 2, whose boss stage 131 is the last of the last world.
+		// team column), hero 2 50 short of its level 2, hero 1 of level 20 (it holds the front through
+		// the monsters' skills, so all three clear), who has cleared up to stage 130: the map opens on
+		// world 2, whose boss stage 131 is the last of the last world.
 		Harness.ToLobby();
 		var rec = Harness.Record;
 		foreach (int stg in new[] { 65, 66, 67, 129, 130 }) rec.StageStars[stg] = 3;
 		(rec.StgIdx, rec.Level, rec.Exp, rec.Units[2].MonExp) = (130, 15, TableDataManager.instance.get_ExpTableData(15).teamExp - 10, 50);
+		rec.Units[1].MonLv = 20;
 		Harness.Restart(true);
 		((LobbyUI3)UIManager.instance.NowUiBase()).m_StoryBtn.SimulateClick();
 		Harness.RunUntil(() => false, 3);
@@ -145,6 +152,7 @@ public class JobsBattleTests
 		rec.Level = 10;
 		rec.TapLv[1] = 2;
 		rec.TapLv[2] = 1;
+		rec.Units[1].SkLv[0] = 100;
 		Harness.Restart(true);
 		JobsUnitsTests.LearnTeamSkill(JobsUnitsTests.OpenTeamSkills()[0], TeamSkillPosType.Top);
 		int ad = UserMain.instance.get_UnitData(1).AD;
@@ -156,13 +164,11 @@ public class JobsBattleTests
 		int up = BattleManager.instance.bStagePowerUp ? (int)(ad * 1.1f) : ad;
 		Assert.Equal(up + (int)(up * 5f * 0.01f), hero.get_UnitData().AD);
 
-		// Manual mode: the skill waits for the player's tap on its ready icon, then cools down again.
+		// Manual mode: the skill waits for the player's tap on its ready icon, then cools down again;
+		// at its level 100 (test input) it hits by its power at that level.
 		Assert.False(BattleManager.instance.bAuto);
 		var icon = Object.FindObjectsOfType<InGameBotUnitIconObj>().Single(i => i.con == hero);
-		Assert.True(Harness.RunUntil(() => icon.m_ReadyImgObj.activeSelf, 1500));
-		Assert.True(icon.m_SkillBtn.SimulateClick());
-		Assert.Equal(AIState.SKILL, hero.get_AIState());
-		Assert.True(hero.get_SkillCoolTimeGaugeValue() > 0.9f);
+		SkillHitsByItsPowerAtItsLevel(hero, 100);
 		Assert.True(Harness.RunUntil(() => !icon.m_ReadyImgObj.activeSelf, 10));
 
 		// Round 1's two kills fill 20 of the gauge, round 2's 20 more; round 3 brings the boss.
@@ -211,6 +217,8 @@ public class JobsBattleTests
 		Assert.Equal((AIState.SKILL, AniState.MainSkill), (healer.get_AIState(), healer.get_AniState()));
 		Assert.Same(hero, healer.get_TargetUnit());
 		Assert.True(Harness.RunUntil(() => hero.get_UnitHpInt() > hp, 30));
+		// Its heal (skill 31: APPer, power 120 + 0.5 a level, at level 1) is its AP part alone.
+		Assert.Contains(Object.FindObjectsOfType<DamageNumControl>(), d => d.m_DamageTextMesh.text == Mathf.CeilToInt(healer.get_UnitData(StatType.AP) * 121 * 0.01f).ToString());
 		// The stage clears through its boss: the boss's drop goes to the card game.
 		Assert.True(Harness.RunUntil(() => !mon.check_UnitLive(), 3000));
 		Assert.True(Harness.RunUntil(() => Object.FindObjectOfType<Result_Gamble>() != null, 3000));
@@ -649,6 +657,38 @@ public class JobsBattleTests
 		Assert.Equal(new[] { 4, 1, 1 }, new[] { BattleRound.Round1, BattleRound.Round2, BattleRound.Round3 }.Select(r => stage.get_WaveList(r).Count));
 		Assert.Equal(new[] { 3f, 7f }, stage.get_waveTimeList(BattleRound.Round1).Select(w => w.delayTime));
 		Assert.Empty(stage.get_waveTimeList(BattleRound.Round2));
+	}
+
+	/// <summary>
+	/// The hero's skill (its first, ADPer in table 2), tapped when ready in manual mode, goes at once
+	/// and hits its target for the hero's AD times its power at its level (power + step a level),
+	/// through the target's defence as the hero's normal hits on it go: within rounding of the
+	/// lowest normal hit seen on it times that share (either of the two may be a crit, 1.5 times).
+	/// </summary>
+	static void SkillHitsByItsPowerAtItsLevel(ComponentController hero, int lv)
+	{
+		var icon = Object.FindObjectsOfType<InGameBotUnitIconObj>().Single(i => i.con == hero);
+		var row = TableDataManager.instance.get_SkillTableData(hero.get_UnitTable().aSkill[0]);
+		int ad = (int)hero.get_UnitData(StatType.AD);
+		float share = Mathf.CeilToInt(ad * (row.skillDamage + Mathf.CeilToInt(row.lvUpAddValue * lv)) * 0.01f) / (float)ad;
+		// The normal hits seen on each target (the lowest may be a crit).
+		var normal = new Dictionary<ComponentController, List<int>>();
+		int last = hero.damageMeter;
+		ComponentController target = null;
+		Assert.True(Harness.RunUntil(() =>
+		{
+			var t = hero.get_TargetUnit();
+			if (hero.damageMeter > last && t == target && t != null && t.check_UnitLive())
+				(normal.TryGetValue(t, out var l) ? l : normal[t] = new List<int>()).Add(hero.damageMeter - last);
+			(last, target) = (hero.damageMeter, t);
+			return icon.m_ReadyImgObj.activeSelf && t != null && normal.TryGetValue(t, out var n) && t.get_UnitHpInt() > n.Min();
+		}, 3000));
+		Assert.True(icon.m_SkillBtn.SimulateClick());
+		Assert.Equal(AIState.SKILL, hero.get_AIState());
+		Assert.True(hero.get_SkillCoolTimeGaugeValue() > 0.9f);
+		Assert.True(Harness.RunUntil(() => hero.damageMeter != last, 100));
+		int hit = hero.damageMeter - last, nor = normal[target].Min();
+		Assert.True(new[] { 1f, 1.5f, 1 / 1.5f }.Any(c => System.Math.Abs(hit - nor * share * c) <= 3), hit + " " + nor + " " + share);
 	}
 
 	/// <summary>
