@@ -224,14 +224,17 @@ public class JobsBattleTests
 		Assert.True(Harness.RunUntil(() => Object.FindObjectOfType<Result_Gamble>() != null, 3000));
 	}
 
-	// Job 62 on elite stage 4163, fought on a battle map: a tap on a monster deals the tap damage; a
-	// hero pressed and dragged over the ground is sent to where the pointer is let go.
+	// Job 62 on elite stage 4163 (five monsters a round), fought on a battle map: a tap on a monster
+	// deals the tap damage; a hero pressed and dragged over the ground is sent to where the pointer
+	// is let go; the HUD's tap panel fires the special tap skill once the gauge is full.
 	[Fact]
 	public void EliteStageMonsterIsTappedAndAHeroDraggedOverTheGround()
 	{
 		Harness.ToLobby();
+		// Test input, read at the next login: a level-10 player with heroes of its level.
 		foreach (int stg in new[] { 65, 66, 67 }) Harness.Record.StageStars[stg] = 3;
 		Harness.Record.Level = 10;
+		foreach (var u in Harness.Record.Units.Values) u.MonLv = 10;
 		Harness.Restart(true);
 		((LobbyUI3)UIManager.instance.NowUiBase()).m_StoryBtn.SimulateClick();
 		Harness.RunUntil(() => false, 3);
@@ -245,15 +248,34 @@ public class JobsBattleTests
 		Assert.True(Harness.RunUntil(() => BattleManager.instance.battleState == BattleState.Battle && UnitManager.instance.monUnitList.Count > 0, 600));
 		Assert.Equal(11, TableDataManager.instance.get_StageTableData(4163).mapID);
 
-		// Two kills fill the gauge for a tap.
+		// Two kills fill the gauge for a tap. The HUD's tap panel's special skill button, tapped
+		// before the gauge is full, casts nothing.
 		ComponentController mon = null;
 		Assert.True(Harness.RunUntil(() => TapManager.instance.nowTapGauge >= 20 && BattleManager.instance.battleState == BattleState.Battle && (mon = UnitManager.instance.monUnitList.FirstOrDefault(m => m.check_UnitLive())) != null, 3000));
+		var panel = Object.FindObjectOfType<TapInfoUI>();
+		int gauge = TapManager.instance.nowTapGauge;
+		Assert.True(panel.m_UseSpSkillBtn.SimulateClick());
+		Assert.Equal((gauge, 0), (TapManager.instance.nowTapGauge, Object.FindObjectsOfType<WideEnterSkillControl>().Length));
 		int hp = mon.get_UnitHpInt();
 		Tap(mon);
 		Assert.Equal(1, TapManager.instance.getAtkCnt);
 		Assert.True(mon.get_UnitHpInt() < hp);
+		// The panel follows the gauge and counts the tap; its button stays grey.
+		Assert.True(Harness.RunUntil(() => panel.m_tapGaugeText.text == TextData.FormatText(TextData.StatInfoText[11], TapManager.instance.nowTapGauge, 100), 100));
+		Assert.Equal(("1", "0", Color.gray), (panel.m_tapAtkCnt.text, panel.m_tapHealCnt.text, panel.m_spSkilIcon.color));
 
 		Harness.DragHero(UnitManager.instance.heroUnitList.First(u => u.check_UnitLive()));
+		// Job 22: kills fill the gauge to full and the panel's button lights; a tap on it casts the
+		// picked special skill (tap skill 1) at its spot, and the gauge is spent. Its hit (table 41's
+		// value at the learned level) lands on the monsters in its area: they lose more than the heroes deal.
+		Assert.True(Harness.RunUntil(() => TapManager.instance.isSpSkillOn && panel.m_spSkilIcon.color == Color.white, 3000));
+		var mons = UnitManager.instance.monUnitList.Where(m => m.check_UnitLive()).ToDictionary(m => m, m => m.get_UnitHpInt());
+		int dealt = UnitManager.instance.heroUnitList.Sum(h => (int)h.damageMeter);
+		Assert.True(panel.m_UseSpSkillBtn.SimulateClick());
+		Assert.Equal(0, TapManager.instance.nowTapGauge);
+		Assert.Single(Object.FindObjectsOfType<WideEnterSkillControl>());
+		Harness.RunUntil(() => false, 3);
+		Assert.True(mons.Sum(m => m.Value - m.Key.get_UnitHpInt()) > UnitManager.instance.heroUnitList.Sum(h => (int)h.damageMeter) - dealt);
 	}
 
 	// Job 62: the HUD's speed button steps x1 → x2 → x3 → x1 through TimeManager's states; pause
