@@ -13,6 +13,9 @@ public class JobsBattleTests
 	public void StoryStageIsFoughtThroughItsWavesToTheClearScreen()
 	{
 		Harness.ToLobby();
+		// Test input, read at the next login: hero 1's skill at level 40.
+		Harness.Record.Units[1].SkLv[0] = 40;
+		Harness.Restart(true);
 		long wtBell = UserMain.instance.playerPoint(MoneyType.WtBell), gold = UserMain.instance.playerPoint(MoneyType.Gold);
 		int mtr = Harness.Record.PmtMtr[1] + Harness.Record.PmtMtr[2];
 		var info = FirstStageInfo();
@@ -37,6 +40,8 @@ public class JobsBattleTests
 		Assert.True(Harness.RunUntil(() => !mon.check_UnitLive(), 900));
 		Assert.True(Harness.RunUntil(() => BattleManager.instance.battleRound == BattleRound.Round2 && BattleManager.instance.battleState == BattleState.Battle, 900));
 		Assert.NotSame(mon, UnitManager.instance.monUnitList[0]);
+		// Job 13: hero 1's skill, at its level 40, hits by its power at that level.
+		SkillHitsByItsPowerAtItsLevel(UnitManager.instance.heroUnitList.Single(u => u.get_UnitTable().tableID == 1), 40);
 
 		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is Result_Clear, 1500), "" + BattleManager.instance.battleState);
 		Assert.True(Harness.RunUntil(() => Harness.Record.StartedStage == 0, 300));
@@ -77,12 +82,14 @@ public class JobsBattleTests
 	public void BossDropIsDoubledByTheCardGameAfterABossStageClear()
 	{
 		// Test input, read at the next login: a level-15 player 10 short of level 16 (the exp table's
-		// team column), hero 2 50 short of its level 2, who has cleared up to stage 130: the map
-		// opens on world 2, whose boss stage 131 is the last of the last world.
+		// team column), hero 2 50 short of its level 2, hero 1 of level 20 (it holds the front through
+		// the monsters' skills, so all three clear), who has cleared up to stage 130: the map opens on
+		// world 2, whose boss stage 131 is the last of the last world.
 		Harness.ToLobby();
 		var rec = Harness.Record;
 		foreach (int stg in new[] { 65, 66, 67, 129, 130 }) rec.StageStars[stg] = 3;
 		(rec.StgIdx, rec.Level, rec.Exp, rec.Units[2].MonExp) = (130, 15, TableDataManager.instance.get_ExpTableData(15).teamExp - 10, 50);
+		rec.Units[1].MonLv = 20;
 		Harness.Restart(true);
 		((LobbyUI3)UIManager.instance.NowUiBase()).m_StoryBtn.SimulateClick();
 		Harness.RunUntil(() => false, 3);
@@ -145,6 +152,7 @@ public class JobsBattleTests
 		rec.Level = 10;
 		rec.TapLv[1] = 2;
 		rec.TapLv[2] = 1;
+		rec.Units[1].SkLv[0] = 100;
 		Harness.Restart(true);
 		JobsUnitsTests.LearnTeamSkill(JobsUnitsTests.OpenTeamSkills()[0], TeamSkillPosType.Top);
 		int ad = UserMain.instance.get_UnitData(1).AD;
@@ -156,13 +164,11 @@ public class JobsBattleTests
 		int up = BattleManager.instance.bStagePowerUp ? (int)(ad * 1.1f) : ad;
 		Assert.Equal(up + (int)(up * 5f * 0.01f), hero.get_UnitData().AD);
 
-		// Manual mode: the skill waits for the player's tap on its ready icon, then cools down again.
+		// Manual mode: the skill waits for the player's tap on its ready icon, then cools down again;
+		// at its level 100 (test input) it hits by its power at that level.
 		Assert.False(BattleManager.instance.bAuto);
 		var icon = Object.FindObjectsOfType<InGameBotUnitIconObj>().Single(i => i.con == hero);
-		Assert.True(Harness.RunUntil(() => icon.m_ReadyImgObj.activeSelf, 1500));
-		Assert.True(icon.m_SkillBtn.SimulateClick());
-		Assert.Equal(AIState.SKILL, hero.get_AIState());
-		Assert.True(hero.get_SkillCoolTimeGaugeValue() > 0.9f);
+		SkillHitsByItsPowerAtItsLevel(hero, 100);
 		Assert.True(Harness.RunUntil(() => !icon.m_ReadyImgObj.activeSelf, 10));
 		// The player taps each hero's skill once it is ready. Round 1's first kill sends an orb to the
 		// killer's icon; it lands in a second and the killer's skill, cooling, comes a kill's time closer.
@@ -222,19 +228,24 @@ public class JobsBattleTests
 		Assert.Equal((AIState.SKILL, AniState.MainSkill), (healer.get_AIState(), healer.get_AniState()));
 		Assert.Same(hero, healer.get_TargetUnit());
 		Assert.True(Harness.RunUntil(() => hero.get_UnitHpInt() > hp, 30));
+		// Its heal (skill 49: APPer, power 120 + 0.5 a level, at level 1) is its AP part alone.
+		Assert.Contains(Object.FindObjectsOfType<DamageNumControl>(), d => d.m_DamageTextMesh.text == Mathf.CeilToInt(healer.get_UnitData(StatType.AP) * 121 * 0.01f).ToString());
 		// The stage clears through its boss: the boss's drop goes to the card game.
 		Assert.True(Harness.RunUntil(() => !mon.check_UnitLive(), 3000));
 		Assert.True(Harness.RunUntil(() => Object.FindObjectOfType<Result_Gamble>() != null, 3000));
 	}
 
-	// Job 62 on elite stage 4163, fought on a battle map: a tap on a monster deals the tap damage; a
-	// hero pressed and dragged over the ground is sent to where the pointer is let go.
+	// Job 62 on elite stage 4163 (five monsters a round), fought on a battle map: a tap on a monster
+	// deals the tap damage; a hero pressed and dragged over the ground is sent to where the pointer
+	// is let go; the HUD's tap panel fires the special tap skill once the gauge is full.
 	[Fact]
 	public void EliteStageMonsterIsTappedAndAHeroDraggedOverTheGround()
 	{
 		Harness.ToLobby();
+		// Test input, read at the next login: a level-10 player with heroes of its level.
 		foreach (int stg in new[] { 65, 66, 67 }) Harness.Record.StageStars[stg] = 3;
 		Harness.Record.Level = 10;
+		foreach (var u in Harness.Record.Units.Values) u.MonLv = 10;
 		Harness.Restart(true);
 		((LobbyUI3)UIManager.instance.NowUiBase()).m_StoryBtn.SimulateClick();
 		Harness.RunUntil(() => false, 3);
@@ -248,15 +259,34 @@ public class JobsBattleTests
 		Assert.True(Harness.RunUntil(() => BattleManager.instance.battleState == BattleState.Battle && UnitManager.instance.monUnitList.Count > 0, 600));
 		Assert.Equal(11, TableDataManager.instance.get_StageTableData(4163).mapID);
 
-		// Two kills fill the gauge for a tap.
+		// Two kills fill the gauge for a tap. The HUD's tap panel's special skill button, tapped
+		// before the gauge is full, casts nothing.
 		ComponentController mon = null;
 		Assert.True(Harness.RunUntil(() => TapManager.instance.nowTapGauge >= 20 && BattleManager.instance.battleState == BattleState.Battle && (mon = UnitManager.instance.monUnitList.FirstOrDefault(m => m.check_UnitLive())) != null, 3000));
+		var panel = Object.FindObjectOfType<TapInfoUI>();
+		int gauge = TapManager.instance.nowTapGauge;
+		Assert.True(panel.m_UseSpSkillBtn.SimulateClick());
+		Assert.Equal((gauge, 0), (TapManager.instance.nowTapGauge, Object.FindObjectsOfType<WideEnterSkillControl>().Length));
 		int hp = mon.get_UnitHpInt();
 		Tap(mon);
 		Assert.Equal(1, TapManager.instance.getAtkCnt);
 		Assert.True(mon.get_UnitHpInt() < hp);
+		// The panel follows the gauge and counts the tap; its button stays grey.
+		Assert.True(Harness.RunUntil(() => panel.m_tapGaugeText.text == TextData.FormatText(TextData.StatInfoText[11], TapManager.instance.nowTapGauge, 100), 100));
+		Assert.Equal(("1", "0", Color.gray), (panel.m_tapAtkCnt.text, panel.m_tapHealCnt.text, panel.m_spSkilIcon.color));
 
 		Harness.DragHero(UnitManager.instance.heroUnitList.First(u => u.check_UnitLive()));
+		// Job 22: kills fill the gauge to full and the panel's button lights; a tap on it casts the
+		// picked special skill (tap skill 1) at its spot, and the gauge is spent. Its hit (table 41's
+		// value at the learned level) lands on the monsters in its area: they lose more than the heroes deal.
+		Assert.True(Harness.RunUntil(() => TapManager.instance.isSpSkillOn && panel.m_spSkilIcon.color == Color.white, 3000));
+		var mons = UnitManager.instance.monUnitList.Where(m => m.check_UnitLive()).ToDictionary(m => m, m => m.get_UnitHpInt());
+		int dealt = UnitManager.instance.heroUnitList.Sum(h => (int)h.damageMeter);
+		Assert.True(panel.m_UseSpSkillBtn.SimulateClick());
+		Assert.Equal(0, TapManager.instance.nowTapGauge);
+		Assert.Single(Object.FindObjectsOfType<WideEnterSkillControl>());
+		Harness.RunUntil(() => false, 3);
+		Assert.True(mons.Sum(m => m.Value - m.Key.get_UnitHpInt()) > UnitManager.instance.heroUnitList.Sum(h => (int)h.damageMeter) - dealt);
 	}
 
 	// Job 62: the HUD's speed button steps x1 → x2 → x3 → x1 through TimeManager's states; pause
@@ -665,6 +695,38 @@ public class JobsBattleTests
 		Assert.Equal(new[] { 4, 1, 1 }, new[] { BattleRound.Round1, BattleRound.Round2, BattleRound.Round3 }.Select(r => stage.get_WaveList(r).Count));
 		Assert.Equal(new[] { 3f, 7f }, stage.get_waveTimeList(BattleRound.Round1).Select(w => w.delayTime));
 		Assert.Empty(stage.get_waveTimeList(BattleRound.Round2));
+	}
+
+	/// <summary>
+	/// The hero's skill (its first, ADPer in table 2), tapped when ready in manual mode, goes at once
+	/// and hits its target for the hero's AD times its power at its level (power + step a level),
+	/// through the target's defence as the hero's normal hits on it go: within rounding of the
+	/// lowest normal hit seen on it times that share (either of the two may be a crit, 1.5 times).
+	/// </summary>
+	static void SkillHitsByItsPowerAtItsLevel(ComponentController hero, int lv)
+	{
+		var icon = Object.FindObjectsOfType<InGameBotUnitIconObj>().Single(i => i.con == hero);
+		var row = TableDataManager.instance.get_SkillTableData(hero.get_UnitTable().aSkill[0]);
+		int ad = (int)hero.get_UnitData(StatType.AD);
+		float share = Mathf.CeilToInt(ad * (row.skillDamage + Mathf.CeilToInt(row.lvUpAddValue * lv)) * 0.01f) / (float)ad;
+		// The normal hits seen on each target (the lowest may be a crit).
+		var normal = new Dictionary<ComponentController, List<int>>();
+		int last = hero.damageMeter;
+		ComponentController target = null;
+		Assert.True(Harness.RunUntil(() =>
+		{
+			var t = hero.get_TargetUnit();
+			if (hero.damageMeter > last && t == target && t != null && t.check_UnitLive())
+				(normal.TryGetValue(t, out var l) ? l : normal[t] = new List<int>()).Add(hero.damageMeter - last);
+			(last, target) = (hero.damageMeter, t);
+			return icon.m_ReadyImgObj.activeSelf && t != null && normal.TryGetValue(t, out var n) && t.get_UnitHpInt() > n.Min();
+		}, 3000));
+		Assert.True(icon.m_SkillBtn.SimulateClick());
+		Assert.Equal(AIState.SKILL, hero.get_AIState());
+		Assert.True(hero.get_SkillCoolTimeGaugeValue() > 0.9f);
+		Assert.True(Harness.RunUntil(() => hero.damageMeter != last, 100));
+		int hit = hero.damageMeter - last, nor = normal[target].Min();
+		Assert.True(new[] { 1f, 1.5f, 1 / 1.5f }.Any(c => System.Math.Abs(hit - nor * share * c) <= 3), hit + " " + nor + " " + share);
 	}
 
 	/// <summary>
