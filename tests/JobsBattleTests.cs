@@ -170,12 +170,13 @@ public class JobsBattleTests
 		var icon = Object.FindObjectsOfType<InGameBotUnitIconObj>().Single(i => i.con == hero);
 		SkillHitsByItsPowerAtItsLevel(hero, 100);
 		Assert.True(Harness.RunUntil(() => !icon.m_ReadyImgObj.activeSelf, 10));
-		// The player taps each hero's skill once it is ready. Round 1's first kill sends an orb to the
-		// killer's icon; it lands in a second and the killer's skill, cooling, comes a kill's time closer.
+		// The player taps each hero's skill once it is ready. The next kill (no orb flying) sends an orb
+		// to the killer's icon; it lands in a second and the killer's skill, cooling, comes a kill's time closer.
 		var icons = Object.FindObjectsOfType<InGameBotUnitIconObj>();
-		var round1 = UnitManager.instance.monUnitList.ToList();
-		Assert.True(Harness.RunUntil(() => { foreach (var i in icons) if (i.m_ReadyImgObj.activeSelf) i.m_SkillBtn.SimulateClick(); return round1.Any(m => !m.check_UnitLive()); }, 1500));
-		var killer = round1.First(m => !m.check_UnitLive()).lastAttacker.get_unitOwner();
+		List<ComponentController> live = null;
+		Assert.True(Harness.RunUntil(() => Object.FindObjectOfType<SkillCoollTimeSoulControl>() == null && (live = UnitManager.instance.monUnitList.Where(m => m.check_UnitLive()).ToList()).Count > 0, 600));
+		Assert.True(Harness.RunUntil(() => { foreach (var i in icons) if (i.m_ReadyImgObj.activeSelf) i.m_SkillBtn.SimulateClick(); return live.Any(m => !m.check_UnitLive()); }, 1500));
+		var killer = live.First(m => !m.check_UnitLive()).lastAttacker.get_unitOwner();
 		var orb = Object.FindObjectOfType<SkillCoollTimeSoulControl>();
 		Assert.NotNull(orb);
 		float left = 0;
@@ -203,8 +204,8 @@ public class JobsBattleTests
 		Assert.True(hero.get_UnitHpInt() > hp);
 		// The healer's (hero 3) normal attacks hit the monsters and heal nobody: over a swing of its,
 		// seen from its start past its hit, no hero's HP rises. Its skill, tapped when ready late in
-		// the swing, plays at once and goes to the most hurt hero (the lowest HP share): hero 1, not
-		// the one of the lowest max HP.
+		// the swing, plays at once and goes to the most hurt hero (the lowest HP share), tapped while
+		// that is hero 1, not the one of the lowest max HP.
 		var healer = UnitManager.instance.heroUnitList.Single(u => u.get_UnitTable().tableID == 3);
 		icon = Object.FindObjectsOfType<InGameBotUnitIconObj>().Single(i => i.con == healer);
 		var swing = healer.get_Obj().GetComponentInChildren<Animation>()["Atk1"];
@@ -215,7 +216,8 @@ public class JobsBattleTests
 		{
 			foreach (var u in hps.Keys.ToList()) { healed |= u.get_UnitHpInt() > hps[u]; hps[u] = u.get_UnitHpInt(); }
 			seen = swing.enabled && (seen || swing.time < 0.3f);
-			return seen && swing.time > 0.8f && icon.m_ReadyImgObj.activeSelf;
+			return seen && swing.time > 0.8f && icon.m_ReadyImgObj.activeSelf
+				&& UnitManager.instance.heroUnitList.Where(u => u.check_UnitLive()).OrderBy(u => u.get_UnitData(StatType.HpPer)).First() == hero;
 		}, 3000));
 		Assert.False(healed);
 		Assert.True(healer.damageMeter > dealt);
