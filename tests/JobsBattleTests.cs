@@ -13,9 +13,6 @@ public class JobsBattleTests
 	public void StoryStageIsFoughtThroughItsWavesToTheClearScreen()
 	{
 		Harness.ToLobby();
-		// Test input, read at the next login: hero 1's skill at level 40.
-		Harness.Record.Units[1].SkLv[0] = 40;
-		Harness.Restart(true);
 		long wtBell = UserMain.instance.playerPoint(MoneyType.WtBell), gold = UserMain.instance.playerPoint(MoneyType.Gold);
 		int mtr = Harness.Record.PmtMtr[1] + Harness.Record.PmtMtr[2];
 		var info = FirstStageInfo();
@@ -40,8 +37,6 @@ public class JobsBattleTests
 		Assert.True(Harness.RunUntil(() => !mon.check_UnitLive(), 900));
 		Assert.True(Harness.RunUntil(() => BattleManager.instance.battleRound == BattleRound.Round2 && BattleManager.instance.battleState == BattleState.Battle, 900));
 		Assert.NotSame(mon, UnitManager.instance.monUnitList[0]);
-		// Job 13: hero 1's skill, at its level 40, hits by its power at that level.
-		SkillHitsByItsPowerAtItsLevel(UnitManager.instance.heroUnitList.Single(u => u.get_UnitTable().tableID == 1), 40);
 
 		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is Result_Clear, 1500), "" + BattleManager.instance.battleState);
 		Assert.True(Harness.RunUntil(() => Harness.Record.StartedStage == 0, 300));
@@ -181,7 +176,8 @@ public class JobsBattleTests
 		Assert.NotNull(orb);
 		float left = 0;
 		Assert.True(Harness.RunUntil(() => { if (orb != null) left = killer.get_SkillCoolTime(false); return orb == null; }, 100));
-		Assert.True(left - killer.get_SkillCoolTime(false) >= DefineClass.UnitKillCoolTime);
+		// (Or is ready, where less than that was left.)
+		Assert.True(left - killer.get_SkillCoolTime(false) >= Mathf.Min(DefineClass.UnitKillCoolTime, left));
 
 		// Round 1's two kills fill 20 of the gauge, round 2's 20 more; round 3 brings the boss.
 		Assert.True(Harness.RunUntil(() => BattleManager.instance.battleRound == BattleRound.Round3 && BattleManager.instance.battleState == BattleState.Battle, 3000));
@@ -244,10 +240,12 @@ public class JobsBattleTests
 	public void EliteStageMonsterIsTappedAndAHeroDraggedOverTheGround()
 	{
 		Harness.ToLobby();
-		// Test input, read at the next login: a level-10 player with heroes of its level.
+		// Test input, read at the next login: a level-10 player with heroes of its level, hero 1's
+		// skill at level 40.
 		foreach (int stg in new[] { 65, 66, 67 }) Harness.Record.StageStars[stg] = 3;
 		Harness.Record.Level = 10;
 		foreach (var u in Harness.Record.Units.Values) u.MonLv = 10;
+		Harness.Record.Units[1].SkLv[0] = 40;
 		Harness.Restart(true);
 		((LobbyUI3)UIManager.instance.NowUiBase()).m_StoryBtn.SimulateClick();
 		Harness.RunUntil(() => false, 3);
@@ -260,6 +258,8 @@ public class JobsBattleTests
 		StartFrom(Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase()));
 		Assert.True(Harness.RunUntil(() => BattleManager.instance.battleState == BattleState.Battle && UnitManager.instance.monUnitList.Count > 0, 600));
 		Assert.Equal(11, TableDataManager.instance.get_StageTableData(4163).mapID);
+		// Job 13: hero 1's skill, at its level 40, hits by its power at that level.
+		SkillHitsByItsPowerAtItsLevel(UnitManager.instance.heroUnitList.Single(u => u.get_UnitTable().tableID == 1), 40);
 
 		// Two kills fill the gauge for a tap. The HUD's tap panel's special skill button, tapped
 		// before the gauge is full, casts nothing.
