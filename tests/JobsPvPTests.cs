@@ -55,16 +55,24 @@ public class JobsPvPTests
 
 	/// <summary>
 	/// A team's alchemy info opened under a screen: a unit button with each hero's icon (the rest
-	/// hidden), the overall view empty with its note; a hero's button selects it; Exit closes it.
+	/// hidden), the overall view empty with its note unless a hero wears a stone; a hero's button
+	/// selects it; the button of the hero with a stone on his weapon (stoneOn) shows it in the
+	/// weapon row's slot; Exit closes it.
 	/// </summary>
-	internal static void AlchemyInfoShows(Component screen, List<UnitData> units)
+	internal static void AlchemyInfoShows(Component screen, List<UnitData> units, int stoneOn = 0)
 	{
 		var info = Assert.Single(screen.GetComponentsInChildren<UI_RankAlchemyInfo>());
 		Assert.Equal(units.Select(u => u.unitTableID), info.BtnUnit.Where(b => b.gameObject.activeSelf).Take(units.Count).Select(b => b.GetComponentsInChildren<Unit_IconObj>().Single().m_Data.unitTableID));
 		Assert.Equal(units.Count + 1, info.BtnUnit.Count(b => b.gameObject.activeSelf));
-		Assert.Equal((TextData.AlchemyUIText[21], true), (info.TxtEmptyAlchemy.text, info.TxtEmptyAlchemy.gameObject.activeSelf));
+		Assert.Equal((TextData.AlchemyUIText[21], stoneOn == 0), (info.TxtEmptyAlchemy.text, info.TxtEmptyAlchemy.gameObject.activeSelf));
 		Assert.True(info.BtnUnit[0].SimulateClick());
 		Assert.Equal("CommonButton_nOn", info.BtnUnitBg[0].CurrentSprite.name);
+		if (stoneOn != 0)
+		{
+			Assert.DoesNotContain("[Exception]", Harness.Logged(() => Assert.True(info.BtnUnit[units.FindIndex(u => u.unitTableID == stoneOn)].SimulateClick())));
+			var weapon = info.EquipAlchemyList[0];
+			Assert.Equal((false, false, true), (info.TxtEmptyAlchemy.gameObject.activeSelf, weapon.LockIconList[0].activeSelf, weapon.AlchemyIconTrList[0].GetComponentInChildren<Item_IconObj>().gameObject.activeSelf));
+		}
 		Assert.True(info.BtnExit.SimulateClick());
 		Settle();
 		Assert.Empty(screen.GetComponentsInChildren<UI_RankAlchemyInfo>());
@@ -90,15 +98,18 @@ public class JobsPvPTests
 		Assert.True(Now<RankBattle_RankReward>().m_closeBtn.SimulateClick());
 		main = Now<RankBattle_Main>();
 
-		// Challenge Rival1 (rank 1) with heroes 1 and 2: the party is saved, an entry is spent.
+		// Challenge Rival1 (rank 1), who wears a stone on hero 2's weapon, with heroes 1 and 2: the party is saved, an entry is spent.
+		var rival1 = Harness.s_web.FindRival(90001);
+		rival1.WornAcms.Add(new GameServer.WornStone { MonIdx = 2, TarIdx = 1, WrSlIdx = 1, Stone = new List<object> { 1, 1, new List<object> { new List<object> { 1, 2 } } } });
 		var item = main.GetComponentsInChildren<RankBattle_RivalListItem>().First(i => i.userData.NkNm == "Rival1");
 		item.m_Btn_Challenge.SimulateClick();
 		var enter = Now<RankBattle_GameEnter>();
 		Assert.Equal("Rival1", enter.m_RivalName.text);
 		foreach (int id in new[] { 1, 2 }) enter.m_aUnitList.First(u => u.m_Data.unitTableID == id).m_UnitIconObj.SimulateClick();
-		// The rival's alchemy info: a button with each of his heroes, the overall view empty (none worn); Exit closes it.
+		// The rival's alchemy info: a button with each of his heroes, hero 2's showing the stone on his weapon; Exit closes it.
 		Assert.True(enter.RivalBtnAlchemyInfo.SimulateClick());
-		AlchemyInfoShows(enter, RankBattleManager.instance.battleEnemyUser.unitList);
+		AlchemyInfoShows(enter, RankBattleManager.instance.battleEnemyUser.unitList, 2);
+		rival1.WornAcms.Clear();
 		enter.m_Btn_Start.SimulateClick();
 		var result = Fight<PvpResult_Clear>(MainState.LoadUserBattle, UI_InfoType.InGamePvpUI);
 		// The HUD's versus panels name the player and the rival.
