@@ -778,6 +778,8 @@ public class JobsBattleTests
 		Assert.True(info.m_StageStart.SimulateClick());
 		Harness.RunUntil(() => false, 3);
 		var party = Assert.IsType<UI_NormalStgEnterSetParty>(UIManager.instance.NowUiBase());
+		// Job 22: of the tap skill slots, the picked one alone shows its outline.
+		Assert.Single(party.GetComponentsInChildren<TapSlotObj_RH>(), s => s.m_OutLine.activeSelf);
 		foreach (var unit in party.m_aUnitList.Where(u => !party.partyUnitTableList.Contains(u.tableID)).ToList())
 			Assert.True(unit.m_UnitIconObj.SimulateClick());
 		Assert.Equal(new List<int> { 1, 2, 3 }, party.partyUnitTableList.OrderBy(u => u).ToList());
