@@ -90,10 +90,12 @@ public class JobsUnitsTests
 		Assert.True(relation.BtnOut.SimulateClick());
 		Harness.RunUntil(() => false, 2);
 		Assert.True(relation == null);
-		// Job 10: its where-to-get window names each stage row after the shop rows.
+		// Job 10: its where-to-get window names each stage row after the shop rows; an owned hero's shows no skin arrows.
 		Assert.True(main.m_Btn_Navigation.SimulateClick());
 		Harness.RunUntil(() => false, 2);
-		var stageRows = Assert.IsType<SoStone_NaviWindow>(UIManager.instance.NowUiBase()).m_aList.Skip(TableDataManager.instance.get_UnitTable(2).sellShopList.Count).ToList();
+		var owned = Assert.IsType<SoStone_NaviWindow>(UIManager.instance.NowUiBase());
+		Assert.False(owned.m_Btn_Left.gameObject.activeInHierarchy || owned.m_Btn_Right.gameObject.activeInHierarchy);
+		var stageRows = owned.m_aList.Skip(TableDataManager.instance.get_UnitTable(2).sellShopList.Count).ToList();
 		Assert.NotEmpty(stageRows);
 		Assert.All(stageRows, r => Assert.StartsWith("Stage ", r.m_StageName.text));
 		Assert.True(UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick());
