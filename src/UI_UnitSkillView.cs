@@ -381,6 +381,14 @@ public class UI_UnitSkillView : UIBase {
     {
         setViewState(SkillViewSta.Release);
     }
+
+    // The device's back key leaves as Back does, through the Release state, not under the Update
+    // that still runs on the preview's units.
+    public override bool Check_BackKeyEvent()
+    {
+        TouchBackBtn();
+        return false;
+    }
     
     ComponentController  makeUnit(int _nAssetID, TeamType _team, UnitData _pUnitData, 
                                   Vector3 _unitPos, Vector3 _targetPos)

@@ -680,6 +680,17 @@ public class JobsUnitsTests
 		Assert.True(Until(() => view.m_btnPlay.gameObject.activeSelf));
 		Assert.True(view.m_btnBack.SimulateClick());
 		Assert.True(Until(() => UIManager.instance.NowUiBase() is UI_UnitMain));
+		// The device's back key while the skill plays leaves it as Back does.
+		Assert.True(rows[0].m_Btn_SkillInfo.SimulateClick());
+		view = Assert.IsType<UI_UnitSkillView>(UIManager.instance.NowUiBase());
+		Assert.True(Until(() => !UIManager.instance.GetLoadingUIActive() && UnitManager.instance.heroUnitList.Count == 1));
+		Assert.True(view.m_btnPlay.SimulateClick());
+		Assert.DoesNotContain("[Exception]", Harness.Logged(() =>
+		{
+			Input.PressKey(KeyCode.Escape);
+			Assert.True(Until(() => UIManager.instance.NowUiBase() is UI_UnitMain));
+			Harness.RunUntil(() => false, 2);
+		}));
 	}
 
 	// The unit screen's exp-item button: the potion window lists the heroes; a tap on a card uses one potion on it.
