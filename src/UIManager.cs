@@ -273,15 +273,16 @@ public class UIManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A screen already open under others is recycled: it stands in front too, keeping its place
-	/// under them, which its close goes back to.
+	/// A screen already open under others comes to the front. One whose class keeps a recycle state
+	/// (its own Recycle_BringIn: the world map) is recycled instead: it stands in front too, keeping
+	/// its place under them, which its close goes back to.
 	/// </summary>
 	UIBase open_UI(UI_Type _uiType, UI_InfoType _type, object _obj)
 	{
 		UIBase ui = FindUIBase(_type);
 		if (ui != null)
 		{
-			if (ui != NowUiBase())
+			if (ui != NowUiBase() && ui.GetType().GetMethod("Recycle_BringIn").DeclaringType != typeof(UIBase))
 				ui.Recycle_BringIn();
 			else
 				m_UIList.Remove(ui);

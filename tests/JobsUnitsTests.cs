@@ -972,6 +972,15 @@ public class JobsUnitsTests
 		Assert.IsType<UI_UnitList>(UIManager.instance.NowUiBase());
 		Assert.Single(UIManager.instance.GetComponentsInChildren<UI_UnitList>(true));
 		Assert.Single(UIManager.instance.GetComponentsInChildren<WorldMapUI>(true));
+		// Hero 2's card brings the hero screen from under hero 1's where-to-get window to the front, and
+		// Back closes it: no hero screen is left there on hero 2.
+		Assert.True(Assert.IsType<UI_UnitList>(UIManager.instance.NowUiBase()).Get_UnitList.Find(c => c.m_Data.unitTableID == 2).m_UnitCardObj.SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		Assert.Equal(2, Assert.IsType<UI_UnitMain>(UIManager.instance.NowUiBase()).m_UnitData.unitTableID);
+		Assert.True(UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		Assert.IsType<UI_UnitList>(UIManager.instance.NowUiBase());
+		Assert.DoesNotContain(UIManager.instance.GetComponentsInChildren<UI_UnitMain>(true), m => m.m_UnitData.unitTableID == 2);
 		// The map of world 1 stands under them: hero 1's where-to-get row of stage 131 brings it back on
 		// world 2, and backing out of each screen opened on the way leads to world 1 again.
 		Assert.True(Assert.IsType<UI_UnitList>(UIManager.instance.NowUiBase()).Get_UnitList.Find(c => c.m_Data.unitTableID == 1).m_UnitCardObj.SimulateClick());
