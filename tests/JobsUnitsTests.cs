@@ -682,6 +682,17 @@ public class JobsUnitsTests
 		Assert.True(Until(() => view.m_btnPlay.gameObject.activeSelf));
 		Assert.True(view.m_btnBack.SimulateClick());
 		Assert.True(Until(() => UIManager.instance.NowUiBase() is UI_UnitMain));
+		// The device's back key while the skill plays leaves it as Back does.
+		Assert.True(rows[0].m_Btn_SkillInfo.SimulateClick());
+		view = Assert.IsType<UI_UnitSkillView>(UIManager.instance.NowUiBase());
+		Assert.True(Until(() => !UIManager.instance.GetLoadingUIActive() && UnitManager.instance.heroUnitList.Count == 1));
+		Assert.True(view.m_btnPlay.SimulateClick());
+		Assert.DoesNotContain("[Exception]", Harness.Logged(() =>
+		{
+			Input.PressKey(KeyCode.Escape);
+			Assert.True(Until(() => UIManager.instance.NowUiBase() is UI_UnitMain));
+			Harness.RunUntil(() => false, 2);
+		}));
 	}
 
 	// The unit screen's exp-item button: the potion window lists the heroes; a tap on a card uses one potion on it.
@@ -963,6 +974,15 @@ public class JobsUnitsTests
 		Assert.IsType<UI_UnitList>(UIManager.instance.NowUiBase());
 		Assert.Single(UIManager.instance.GetComponentsInChildren<UI_UnitList>(true));
 		Assert.Single(UIManager.instance.GetComponentsInChildren<WorldMapUI>(true));
+		// Hero 2's card brings the hero screen from under hero 1's where-to-get window to the front, and
+		// Back closes it: no hero screen is left there on hero 2.
+		Assert.True(Assert.IsType<UI_UnitList>(UIManager.instance.NowUiBase()).Get_UnitList.Find(c => c.m_Data.unitTableID == 2).m_UnitCardObj.SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		Assert.Equal(2, Assert.IsType<UI_UnitMain>(UIManager.instance.NowUiBase()).m_UnitData.unitTableID);
+		Assert.True(UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		Assert.IsType<UI_UnitList>(UIManager.instance.NowUiBase());
+		Assert.DoesNotContain(UIManager.instance.GetComponentsInChildren<UI_UnitMain>(true), m => m.m_UnitData.unitTableID == 2);
 		// The map of world 1 stands under them: hero 1's where-to-get row of stage 131 brings it back on
 		// world 2, and backing out of each screen opened on the way leads to world 1 again.
 		Assert.True(Assert.IsType<UI_UnitList>(UIManager.instance.NowUiBase()).Get_UnitList.Find(c => c.m_Data.unitTableID == 1).m_UnitCardObj.SimulateClick());
