@@ -4,9 +4,9 @@ using UnityEngine;
 /// <summary>
 /// Tap skills. Out of battle: the learned level of each tap skill (from the user info "TapInfo"
 /// list of [idx, lv]); a team level gives one tap point, spent one per skill level. In battle: a
-/// gauge filled by kills and spent by tapping an enemy (damage) or a hero (heal); the special skill
-/// (GameData.battleTapSkillIDX) is on while the gauge is full. The values are the tap skill's table
-/// row at its learned level.
+/// gauge, full at a battle's start, filled by kills and spent by tapping an enemy (damage) or a
+/// hero (heal); the special skill (GameData.battleTapSkillIDX) is on while the gauge is full. The
+/// values are the tap skill's table row at its learned level.
 /// </summary>
 public class TapManager
 {
@@ -114,9 +114,13 @@ public class TapManager
 		return _data == null ? 0 : _data.get_Value(getSkillLv((int)TapType.TapSpSkill));
 	}
 
+	/// <summary>
+	/// A battle starts with the gauge full and no taps counted (the tutorial's full-gauge step
+	/// calls it too).
+	/// </summary>
 	public void initStageTapData()
 	{
-		m_nNowTapGauge = 0;
+		m_nNowTapGauge = MAX_TAP_GAUGE;
 		m_nAtkCnt = 0;
 		m_nHealCnt = 0;
 	}
@@ -149,10 +153,12 @@ public class TapManager
 		_target.set_TapHeal(getUISkillVal((int)TapType.TapHeal));
 	}
 
+	/// <summary>
+	/// Casts the picked special skill and spends the gauge; the caller (TapInfoUI) checks the
+	/// gauge, and lets a tutorial step cast early.
+	/// </summary>
 	public void set_SpSkill()
 	{
-		if (!isSpSkillOn)
-			return;
 		m_nNowTapGauge = 0;
 		BattleManager.instance.runTapSpSkill();
 	}

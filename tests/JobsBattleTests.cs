@@ -136,7 +136,7 @@ public class JobsBattleTests
 	// 129, round 3 the boss 129): the team skill tree's AD buff raises the heroes' AD in battle; in
 	// manual mode the player taps a hero's skill when its icon is ready; a tap on a monster deals the
 	// tap damage and one on a hero heals, at the tap skills' learned levels, each for 20 of the gauge
-	// that kills fill by 10; the healer's skill goes to the most hurt hero.
+	// (full at a battle's start, filled by 10 a kill); the healer's skill goes to the most hurt hero.
 	[Fact]
 	public void BossStageFoughtWithATeamSkillBuffTapsAndAHerosSkill()
 	{
@@ -151,7 +151,7 @@ public class JobsBattleTests
 		Harness.Restart(true);
 		JobsUnitsTests.LearnTeamSkill(JobsUnitsTests.OpenTeamSkills()[0], TeamSkillPosType.Top);
 		int ad = UserMain.instance.get_UnitData(1).AD;
-		FightToTheBossStage();
+		FightToTheBossStage(true);
 		Assert.True(Harness.RunUntil(() => BattleManager.instance.battleState == BattleState.Battle && UnitManager.instance.monUnitList.Count > 0, 600));
 		Assert.Equal(new[] { 128, 129 }, UnitManager.instance.monUnitList.Select(m => m.get_UnitTable().tableID).OrderBy(i => i));
 		var hero = UnitManager.instance.heroUnitList.Single(u => u.get_UnitTable().tableID == 1);
@@ -179,15 +179,15 @@ public class JobsBattleTests
 		// (Or is ready, where less than that was left.)
 		Assert.True(left - killer.get_SkillCoolTime(false) >= Mathf.Min(DefineClass.UnitKillCoolTime, left));
 
-		// Round 1's two kills fill 20 of the gauge, round 2's 20 more; round 3 brings the boss.
+		// The gauge, full from the start, stays full through the kills; round 3 brings the boss.
 		Assert.True(Harness.RunUntil(() => BattleManager.instance.battleRound == BattleRound.Round3 && BattleManager.instance.battleState == BattleState.Battle, 3000));
-		Assert.Equal(40, TapManager.instance.nowTapGauge);
+		Assert.Equal(100, TapManager.instance.nowTapGauge);
 		var mon = BattleManager.instance.m_pBossCon;
 		Assert.Equal(129, mon.get_UnitTable().tableID);
 		int hp = mon.get_UnitHpInt();
 		// Table 40: damage 30 + 10 a level, heal 40 + 15 a level; each shows its number.
 		Tap(mon);
-		Assert.Equal((1, 20), (TapManager.instance.getAtkCnt, TapManager.instance.nowTapGauge));
+		Assert.Equal((1, 80), (TapManager.instance.getAtkCnt, TapManager.instance.nowTapGauge));
 		Assert.True(hp - mon.get_UnitHpInt() >= 50);
 		Assert.Contains(Object.FindObjectsOfType<DamageNumControl>(), d => d.m_DamageTextMesh.text == "50");
 		// Hero 1 (level 10: the highest max HP) fights in front; the boss hurts it.
@@ -261,18 +261,20 @@ public class JobsBattleTests
 		// Job 13: hero 1's skill, at its level 40, hits by its power at that level.
 		SkillHitsByItsPowerAtItsLevel(UnitManager.instance.heroUnitList.Single(u => u.get_UnitTable().tableID == 1), 40);
 
-		// Two kills fill the gauge for a tap. The HUD's tap panel's special skill button, tapped
-		// before the gauge is full, casts nothing.
+		// The battle starts with the gauge full; a tap on a monster spends 20 of it. The HUD's tap
+		// panel's special skill button, tapped before the gauge is full again, casts nothing.
 		ComponentController mon = null;
-		Assert.True(Harness.RunUntil(() => TapManager.instance.nowTapGauge >= 20 && BattleManager.instance.battleState == BattleState.Battle && (mon = UnitManager.instance.monUnitList.FirstOrDefault(m => m.check_UnitLive())) != null, 3000));
-		var panel = Object.FindObjectOfType<TapInfoUI>();
-		int gauge = TapManager.instance.nowTapGauge;
-		Assert.True(panel.m_UseSpSkillBtn.SimulateClick());
-		Assert.Equal((gauge, 0), (TapManager.instance.nowTapGauge, Object.FindObjectsOfType<WideEnterSkillControl>().Length));
+		Assert.True(Harness.RunUntil(() => BattleManager.instance.battleState == BattleState.Battle && (mon = UnitManager.instance.monUnitList.FirstOrDefault(m => m.check_UnitLive())) != null, 3000));
+		Assert.Equal(100, TapManager.instance.nowTapGauge);
 		int hp = mon.get_UnitHpInt();
 		Tap(mon);
 		Assert.Equal(1, TapManager.instance.getAtkCnt);
 		Assert.True(mon.get_UnitHpInt() < hp);
+		var panel = Object.FindObjectOfType<TapInfoUI>();
+		int gauge = TapManager.instance.nowTapGauge;
+		Assert.True(gauge < 100);
+		Assert.True(panel.m_UseSpSkillBtn.SimulateClick());
+		Assert.Equal((gauge, 0), (TapManager.instance.nowTapGauge, Object.FindObjectsOfType<WideEnterSkillControl>().Length));
 		// The panel follows the gauge and counts the tap; its button stays grey.
 		Assert.True(Harness.RunUntil(() => panel.m_tapGaugeText.text == TextData.FormatText(TextData.StatInfoText[11], TapManager.instance.nowTapGauge, 100), 100));
 		Assert.Equal(("1", "0", Color.gray), (panel.m_tapAtkCnt.text, panel.m_tapHealCnt.text, panel.m_spSkilIcon.color));
@@ -757,8 +759,8 @@ public class JobsBattleTests
 	}
 
 	// Stage 67's icon opens once 65 and 66 are cleared: the player fights them, going on with the
-	// clear screen's Next, and starts the boss stage.
-	static void FightToTheBossStage()
+	// clear screen's Next, and starts the boss stage; with tapSkill, casts the special tap skill on 66.
+	static void FightToTheBossStage(bool tapSkill = false)
 	{
 		StartFrom(FirstStageInfo());
 		foreach (int next in new[] { 66, 67 })
@@ -768,7 +770,26 @@ public class JobsBattleTests
 			Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is UI_NormalStgEnterInfo && Main.instance.mainState == MainState.Menu, 300));
 			Assert.Equal(next, GameData.SelectStage.stageIndex);
 			StartFrom((UI_NormalStgEnterInfo)UIManager.instance.NowUiBase());
+			if (next == 66 && tapSkill) SpecialTapSkillIsCast();
 		}
+	}
+
+	// Job 22 on story stage 66, whose few kills alone would not fill the gauge: the battle starts
+	// with it full, shown so on the tap panel, its button lit; a tap on it casts the picked special
+	// skill (tap skill 1) and spends the gauge; its hit lands on the monsters: they lose more than
+	// the heroes deal.
+	static void SpecialTapSkillIsCast()
+	{
+		TapInfoUI panel = null;
+		Assert.True(Harness.RunUntil(() => BattleManager.instance.battleState == BattleState.Battle && UnitManager.instance.monUnitList.Any(m => m.check_UnitLive())
+			&& (panel = Object.FindObjectOfType<TapInfoUI>()) != null && panel.m_tapGaugeText.text == TextData.FormatText(TextData.StatInfoText[11], 100, 100) && panel.m_spSkilIcon.color == Color.white, 600));
+		var mons = UnitManager.instance.monUnitList.Where(m => m.check_UnitLive()).ToDictionary(m => m, m => m.get_UnitHpInt());
+		int dealt = UnitManager.instance.heroUnitList.Sum(h => (int)h.damageMeter);
+		Assert.True(panel.m_UseSpSkillBtn.SimulateClick());
+		Assert.Equal(0, TapManager.instance.nowTapGauge);
+		Assert.Single(Object.FindObjectsOfType<WideEnterSkillControl>());
+		Harness.RunUntil(() => false, 3);
+		Assert.True(mons.Sum(m => m.Value - m.Key.get_UnitHpInt()) > UnitManager.instance.heroUnitList.Sum(h => (int)h.damageMeter) - dealt);
 	}
 
 	// The info screen's Start → the party screen, where the heroes not yet in the party are tapped

@@ -439,18 +439,19 @@ public class JobsPvPTests
 		var heroes = UnitManager.instance.heroUnitList;
 		Assert.All(heroes.Append(boss), u => Assert.True(cam.WorldToViewportPoint(u.get_Pos()) is var v && v.x > 0 && v.x < 1 && v.y > 0 && v.y < 1 && v.z > 0));
 		Assert.All(heroes, h => Assert.True(Vector3.Distance(h.get_Pos(), boss.get_Pos()) > 30f));
-		// A tap reaches the boss: its target arrow marks it; no kill has filled the tap gauge for tap damage.
+		// A tap reaches the boss: its target arrow marks it; it deals the tap damage for 20 of the gauge, full at the start.
 		Input.Tap(cam.WorldToScreenPoint(boss.get_Pos()));
 		Harness.RunUntil(() => false, 2);
 		Assert.Contains(boss.get_Obj().GetComponentsInChildren<Transform>(), t => t.name.StartsWith("TargetArrow"));
-		Assert.Equal((0, 0), (TapManager.instance.nowTapGauge, TapManager.instance.getAtkCnt));
+		Assert.Equal((80, 1), (TapManager.instance.nowTapGauge, TapManager.instance.getAtkCnt));
 		// A hero dragged over the ground walks there.
 		Harness.DragHero(heroes[0]);
 		// The HUD's boss panel counts the HP the boss has lost as it falls, and the guild's progress bar moves with it.
 		var panel = Object.FindObjectOfType<InGameRaidBossInfoUI>();
 		Assert.True(Harness.RunUntil(() => !string.IsNullOrEmpty(panel.m_bossTotalDmg.text), 3000));
 		int shown = int.Parse(panel.m_bossTotalDmg.text);
-		Assert.InRange(shown, 1, (int)boss.get_UnitData(StatType.MaxHp) - boss.get_UnitHpInt());
+		// (Its HP as the float it is kept in: near 1e8 a float steps by 8.)
+		Assert.InRange(shown, 1, (int)(boss.get_UnitData(StatType.MaxHp) - boss.get_UnitData(StatType.Hp)));
 		Assert.Equal(shown / 450000f, panel.m_progressbar.Value);
 		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is Result_BossRaid, 15000));
 		var result = Now<Result_BossRaid>();
