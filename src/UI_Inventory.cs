@@ -4,8 +4,9 @@ using UnityEngine;
 /// <summary>
 /// Inventory screen (Inventory_Main). Tabs: promotion materials, equipment materials, other items
 /// (exp items, boxes), soul stone pieces, alchemy stones; each shows the held kinds as item icons
-/// with their counts. An icon opens its sell window, a box or team exp item its use window; a sale
-/// or use redraws the tab.
+/// with their counts, in InvenListCompare's order (alchemy stones in InvenAlchemyCompare's). An
+/// icon opens its sell window, a box or team exp item its use window; a sale or use redraws the
+/// tab. The alchemy tab's grade button sells the bag's stones of the grades checked in its window.
 /// </summary>
 public class UI_Inventory : UIBase
 {
@@ -15,6 +16,7 @@ public class UI_Inventory : UIBase
 	public Transform m_ListTr;
 	public GameObject m_EmptyObj;
 	public tk2dUIItem m_BackBtn;
+	public tk2dUIItem m_AlchemyGradeBtn;
 
 	const int LINE_NUM = 6;
 	const float ICON_GAP = 100f;
@@ -37,6 +39,7 @@ public class UI_Inventory : UIBase
 			m_BackBtn.OnClick += UIManager.instance.TouchBackUIBtn;
 			for (int i = 0; i < m_TabBtns.Length; ++i)
 				m_TabBtns[i].OnClickUIItem += TouchTab;
+			m_AlchemyGradeBtn.OnClick += TouchAlchemyGrade;
 		}
 		set_Tab(m_Tab);
 	}
@@ -68,6 +71,14 @@ public class UI_Inventory : UIBase
 				add_Icon(MoneyType.Alchemy, pair.Key, 1);
 			break;
 		}
+		// Highest grade first (the sort flags' defaults), then the most held or the highest total value.
+		if (_tab == InvenTab.Alchemy)
+			m_IconList.Sort(new InvenAlchemyCompare(AlchemySortType.All, new bool[4]));
+		else
+			m_IconList.Sort(new InvenListCompare(SortType.Lv, new bool[2]));
+		for (int n = 0; n < m_IconList.Count; ++n)
+			m_IconList[n].transform.localPosition = new Vector3((n % LINE_NUM) * ICON_GAP, -(n / LINE_NUM) * ICON_GAP, 0f);
+		m_AlchemyGradeBtn.gameObject.SetActive(_tab == InvenTab.Alchemy);
 		m_EmptyObj.SetActive(m_IconList.Count == 0);
 	}
 
@@ -83,8 +94,7 @@ public class UI_Inventory : UIBase
 
 	void add_Icon(MoneyType _type, int _id, long _count)
 	{
-		int n = m_IconList.Count;
-		Item_IconObj icon = UIManager.instance.MakeItemIconObj(m_ListTr, new Vector3((n % LINE_NUM) * ICON_GAP, -(n / LINE_NUM) * ICON_GAP, 0f));
+		Item_IconObj icon = UIManager.instance.MakeItemIconObj(m_ListTr, Vector3.zero);
 		icon.set_IconData(_type, _id, TouchIcon);
 		icon.set_HaveNum(_count);
 		m_IconList.Add(icon);
@@ -119,6 +129,37 @@ public class UI_Inventory : UIBase
 			UserMain.instance.updateSeverPoint(_type, _tableID, _haveCount);
 		set_Tab(m_Tab);
 		UIManager.instance.updatePlayerInfo(TopUIControl.UpdateUserInfo.Money);
+	}
+
+	void TouchAlchemyGrade()
+	{
+		GameObject obj = Instantiate(Resources.Load("UI_RH/InventoryUI/UI_AlchemyGradeSelectWindow")) as GameObject;
+		obj.GetComponent<UI_AlchemyGradeSelectWindow>().SetData(AlchemyGradeSelected);
+	}
+
+	/// <summary>
+	/// Check i is grade i + 1. The bag's stones of the checked grades are sold in one request; none
+	/// checked or none of those grades sends nothing.
+	/// </summary>
+	void AlchemyGradeSelected(List<GameObject> _checks)
+	{
+		List<int> ids = new List<int>();
+		foreach (KeyValuePair<int, AlchemyData> pair in UserMain.instance.GetBagAlchemyDic())
+		{
+			int i = (int)pair.Value.Grade - 1;
+			if (i >= 0 && i < _checks.Count && _checks[i].activeSelf)
+				ids.Add(pair.Key);
+		}
+		if (ids.Count == 0)
+			return;
+		NetManager.instance.SendAlchemysDis(MoneyType.Gold, ids.ToArray(), delegate(Dictionary<string, object> _data)
+		{
+			UserMain.instance.updateSeverPoint(MoneyType.Gold, JsonDecode.toLong(JsonKey.Gold, _data));
+			for (int i = 0; i < ids.Count; ++i)
+				UserMain.instance.RemoveBagAlchemy(ids[i]);
+			set_Tab(m_Tab);
+			UIManager.instance.updatePlayerInfo(TopUIControl.UpdateUserInfo.Money);
+		});
 	}
 
 	public void EtcItemRefreshDel(int _tableID)

@@ -373,7 +373,13 @@ public class JobsUnitsTests
 	[Fact]
 	public void InventorySellsItems()
 	{
-		ToLobbyAs(account => { account.EtcIt[1] = 2; account.EtcIt[32] = 2; account.EtcIt[40] = 1; });
+		// The bag holds alchemy stones 1 and 3 of grade 1 (option 1 at 2 and 4) and 2 of grade 2.
+		ToLobbyAs(account =>
+		{
+			(account.EtcIt[1], account.EtcIt[32], account.EtcIt[40], account.AcmLastIdx) = (2, 2, 1, 3);
+			foreach (var (idx, grade, val) in new[] { (1, 1, 2), (2, 2, 1), (3, 1, 4) })
+				account.Acms.Add(new List<object> { idx, grade, new List<object> { new List<object> { 1, val } } });
+		});
 		Harness.RunUntil(() => false, 2);
 		Assert.True(UIManager.instance.BotUiCont.m_aMenu_ListButton[0].SimulateClick());
 		var inv = Assert.IsType<UI_Inventory>(UIManager.instance.NowUiBase());
@@ -416,6 +422,23 @@ public class JobsUnitsTests
 		Assert.True(Until(() => Harness.Record.Units[1].SoStn == 0 && !NetManager.instance.bConnecting));
 		Assert.Equal(svBell + 30 * DefineClass.UNIT_PIECE_SELL_PRICE_SVBELL, Harness.Record.SvBell);
 		Assert.Equal(Harness.Record.SvBell, UserMain.instance.playerPoint(MoneyType.SvBell));
+
+		// The alchemy tab lists the stones highest grade first, then by their options' total. Its grade
+		// button's window with grade 1 checked: OK sells both grade-1 stones for their table price (500
+		// gold each); the bag and the tab keep the grade-2 one.
+		Assert.True(inv.m_TabBtns[(int)UI_Inventory.InvenTab.Alchemy].SimulateClick());
+		Assert.Equal(new[] { 2, 3, 1 }, inv.iconList.Select(i => i.tableID));
+		gold = Harness.Record.Gold;
+		Assert.True(inv.m_AlchemyGradeBtn.SimulateClick());
+		var grades = Object.FindObjectOfType<UI_AlchemyGradeSelectWindow>();
+		Assert.True(grades.BtnGradeSelect[0].SimulateClick());
+		Assert.True(grades.BtnOk.SimulateClick());
+		Assert.True(Until(() => Harness.Record.Acms.Count == 1 && !NetManager.instance.bConnecting));
+		Assert.Equal(2, System.Convert.ToInt32(Harness.Record.Acms[0][0]));
+		Assert.Equal(gold + 1000, Harness.Record.Gold);
+		Assert.Equal(Harness.Record.Gold, UserMain.instance.playerPoint(MoneyType.Gold));
+		Assert.Equal(new[] { 2 }, UserMain.instance.GetBagAlchemyDic().Keys);
+		Assert.Equal(new[] { 2 }, inv.iconList.Select(i => i.tableID));
 
 		// The market opens on the gold-stone sale: both kinds go at once for their table price.
 		Harness.BackToLobby();
