@@ -40,7 +40,8 @@ public class Forge_InfoWindow : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The held reinforce stones (etc items of type etItRef), none chosen.
+	/// The held reinforce stones (etc items of type etItRef) in ItemIconDataCompare's order, none
+	/// chosen.
 	/// </summary>
 	void set_MatList()
 	{
@@ -51,6 +52,7 @@ public class Forge_InfoWindow : MonoBehaviour
 			if (item.Value > 0 && table != null && table.type == eEtcItemType.etItRef)
 				m_MatList.Add(new ItemIconData(MoneyType.EtcIt, item.Key, 0));
 		}
+		m_MatList.Sort(new ItemIconDataCompare());
 		for (int i = 0; i < m_MatGroupList.Count; ++i)
 		{
 			int first = Mathf.Min(i * 5, m_MatList.Count);
