@@ -122,7 +122,7 @@ public class UI_GuildList : UIBase
 
 			// Only the newly fetched page is sorted, then appended, so pages already loaded keep
 			// their order.
-			m_TempList.Sort(new RcmdGuildListCompare());
+			m_TempList.Sort(new RcmdGuildListCompare_1());
 
 			for(int i = 0; i < m_TempList.Count; i++)
 			{

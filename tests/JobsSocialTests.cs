@@ -430,6 +430,9 @@ public class JobsSocialTests
 		GuildListItem item = null;
 		Assert.True(Harness.RunUntil(() => (item = Array.Find(UnityEngine.Object.FindObjectsOfType<GuildListItem>(), g => g.guildIDX == guildIdx)) != null, 300));
 		Assert.Equal(members, item.userCnt);
+		// The page's guilds stand top down by members, then power, then index.
+		var rows = UnityEngine.Object.FindObjectsOfType<GuildListItem>().OrderByDescending(g => g.transform.localPosition.y).ToList();
+		Assert.Equal(rows.OrderByDescending(g => g.userCnt).ThenByDescending(g => g.guildPower).ThenBy(g => g.guildIDX), rows);
 		Tap(item.m_JoinBtn);
 		PopUpManager.instance.getLastPopUp().TouchYesButton();
 		Assert.True(Harness.RunUntil(() => UserMain.instance.GuildIdx == guildIdx, 300));
@@ -443,6 +446,10 @@ public class JobsSocialTests
 		var leader = NewPlayer("Leader");
 		PostAs(leader, "CreateBldAlc", "\"GudNm\":\"Wolves\",\"GudDec\":\"hi\"");
 		Assert.NotEqual(0, leader.GuildIdx);
+		// Lynxes, founded after Wolves, has two members: the list puts it above (most members first).
+		var lynx = NewPlayer("Lynx");
+		PostAs(lynx, "CreateBldAlc", "\"GudNm\":\"Lynxes\"");
+		PostAs(NewPlayer("Cub"), "BldAlcJoin", "\"GudIdx\":" + lynx.GuildIdx);
 		JoinThroughList(leader.GuildIdx, 1);
 		Assert.Equal(leader.GuildIdx, Harness.Record.GuildIdx);
 		Assert.IsType<UI_Guild>(UIManager.instance.NowUiBase());
