@@ -71,7 +71,8 @@ public class UI_Inventory : UIBase
 				add_Icon(MoneyType.Alchemy, pair.Key, 1);
 			break;
 		}
-		// Highest grade first (the sort flags' defaults), then the most held or the highest total value.
+		// Highest grade first (the sort flags' defaults), then the most held or the highest total
+		// value.
 		if (_tab == InvenTab.Alchemy)
 			m_IconList.Sort(new InvenAlchemyCompare(AlchemySortType.All, new bool[4]));
 		else
