@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// The guild's boss raid: stages set and open, boss HP, entries, the raid period and the damage
-/// ranking. Server form: { "SetStgIdx", "OpenStgIdx", "BossHp", "RaidEnterCnt", "RaidEnterMemCnt",
-/// "JinUserID", "StartTm", "EndTm", "DmgLst": [[userID, damage], ...] }.
+/// The guild's boss raid: stages set and open, the boss's full HP, entries, the raid period and
+/// the damage ranking. Server form: { "SetStgIdx", "OpenStgIdx", "BossHp", "RaidEnterCnt",
+/// "RaidEnterMemCnt", "JinUserID", "StartTm", "EndTm", "DmgLst": [[userID, damage], ...] }.
 /// </summary>
 public class GuildRaidData
 {
@@ -89,7 +89,7 @@ public class GuildRaidData
 	}
 
 	/// <summary>
-	/// Share of the boss's HP dealt, 0..1.
+	/// Share of the boss's HP dealt, 0..1: the HP left is its full HP less the damage dealt.
 	/// </summary>
 	public float raidProgressValue
 	{
@@ -97,11 +97,11 @@ public class GuildRaidData
 		{
 			GuildRaidTableData t = raidTable;
 			if( t == null || t.BossMaxHP <= 0 )	return 0f;
-			return Math.Min( 1f, (float)( t.BossMaxHP - BossHp ) / t.BossMaxHP );
+			return Math.Min( 1f, (float)( t.BossMaxHP - ( BossHp - TotalDmg ) ) / t.BossMaxHP );
 		}
 	}
 
-	public bool isRaidClear() { return raidTable != null && BossHp <= 0; }
+	public bool isRaidClear() { return raidTable != null && BossHp - TotalDmg <= 0; }
 
 	public bool check_GuildRaidTime()
 	{

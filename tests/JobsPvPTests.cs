@@ -460,16 +460,33 @@ public class JobsPvPTests
 		int dmg = int.Parse(result.totalDmgText.text);
 		Assert.True(dmg > 0);
 		Assert.Equal(450000 - dmg, Harness.s_web.GuildBossHp(rec.GuildIdx));
-		Assert.Equal(450000 - dmg, GuildManager.instance.guildRaidData.BossHp);
 
-		// A second entry's fight brings the boss down: its black coins go to the player.
+		// The day's second fight: the panel's progress starts from the damage dealt so far against
+		// the boss's full HP; the player gives up, and the result shows the HP left, not cleared.
+		result.m_btnOk.SimulateClick();
+		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is UI_GuildBossRaidRH, 3000));
+		Now<UI_GuildBossRaidRH>().m_StartBtn.SimulateClick();
+		Now<UI_BossRaidEnterRH>().m_StageStart.SimulateClick();
+		Assert.True(Harness.RunUntil(() => (panel = Object.FindObjectOfType<InGameRaidBossInfoUI>()) != null && !string.IsNullOrEmpty(panel.m_bossTotalDmg.text), 3000));
+		shown = int.Parse(panel.m_bossTotalDmg.text);
+		Assert.Equal((dmg + shown) / 450000f, panel.m_progressbar.Value);
+		Assert.Equal((string.Format(TextData.StatInfoText[11], dmg + shown, 450000), false), (panel.m_progressText.text, panel.m_OpenBox.activeSelf));
+		Assert.True(UIManager.instance.m_pGameUI.inGameUI.m_PauseBtn.SimulateClick());
+		Assert.True(Assert.IsType<GamePausePopControl>(PopUpManager.instance.getLastPopUp()).m_EndBtn.SimulateClick());
+		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is Result_BossRaid, 3000));
+		result = Now<Result_BossRaid>();
+		int dmg2 = int.Parse(result.totalDmgText.text);
+		Assert.Equal((false, true), (result.m_clearInfoObj.activeSelf, result.m_failInfoObj.activeSelf));
+		Assert.Equal(((450000 - dmg - dmg2).ToString(), 450000 - dmg - dmg2), (result.m_bossProcessText.text, Harness.s_web.GuildBossHp(rec.GuildIdx)));
+
+		// A third entry's fight brings the boss down: its black coins go to the player.
 		result.m_btnOk.SimulateClick();
 		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is UI_GuildBossRaidRH, 3000));
 		Now<UI_GuildBossRaidRH>().m_StartBtn.SimulateClick();
 		Now<UI_BossRaidEnterRH>().m_StageStart.SimulateClick();
 		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is Result_BossRaid, 15000));
 		Settle();
-		Assert.Equal((0, 1, 45), (Harness.s_web.GuildBossHp(rec.GuildIdx), rec.GrLeft, rec.BlkCo));
+		Assert.Equal((0, 0, 45), (Harness.s_web.GuildBossHp(rec.GuildIdx), rec.GrLeft, rec.BlkCo));
 		// The week screen gives the stronger form's damage and kill to its normal boss.
 		Now<Result_BossRaid>().m_btnOk.SimulateClick();
 		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is UI_GuildBossRaidRH, 3000));
