@@ -318,7 +318,7 @@ public class JobsPvPTests
 	public void ServerWorldBossIsFoughtAndItsHpFallsOnTheServer()
 	{
 		// Hero 3 attacked today.
-		var rec = ToLobbyAt(35, r => r.WbAttacked.Add(3));
+		var rec = ToLobbyAt(35, r => { r.WbAttacked.Add(3); r.WbDay = System.DateTime.Today; });
 		long hp = Harness.s_web.WorldBossHpLeft;
 		var title = Gate<ServerWorldBossUITitle>(DungeonMapType.ServerWorldBoss);
 		Assert.Equal("0", title.m_RankText.text);
@@ -378,6 +378,20 @@ public class JobsPvPTests
 		var ui = Now<UI_Ranking>();
 		Assert.True(Harness.RunUntil(() => RankBattleManager.instance.haveRanking(RankingTabType.WorldBossRank, RankingSmallTabType.WorldBossRealTime) && ui.m_Scroll.gameObject.activeSelf, 300));
 		Assert.Equal(rec.WbTotalDmg, RankBattleManager.instance.getRankList(RankingTabType.WorldBossRank, RankingSmallTabType.WorldBossRealTime).Single(r => r.isMyRank).RkVal);
+
+		// The server's next day: no hero is masked, today's damage and reward start again; the boss
+		// next comes at the server's next midnight.
+		try
+		{
+			Harness.s_web.ClockAhead = System.TimeSpan.FromDays(1);
+			Harness.Restart(true);
+			title = Gate<ServerWorldBossUITitle>(DungeonMapType.ServerWorldBoss);
+			icons = title.GetComponentsInChildren<Unit_IconObj>();
+			Assert.Equal(new[] { false, false, false }, new[] { 1, 2, 3 }.Select(id => icons.Single(i => i.tableID == id).m_Mask2.activeSelf));
+			Assert.Equal(("0 / 10000", false), (title.m_TodayDmgText.text, title.m_RewardDoneObj.activeSelf));
+			Assert.Equal(System.DateTime.Today.AddDays(2), ServerWorldBossManager.instance.WorldBossNextApperDay);
+		}
+		finally { Harness.s_web.ClockAhead = System.TimeSpan.Zero; }
 	}
 
 	[Fact]
@@ -607,17 +621,17 @@ public class JobsPvPTests
 		Assert.True(ThreeBattleManager.instance.aiEnemy);
 		Assert.Equal("Rival3", enter.m_RivalName.text);
 		Assert.All(enter.m_aRivalPartyEffect, e => Assert.True(e.activeSelf));
-		long exp = rec.Exp;
-		int bells = rec.WtBell;
+		long exp = rec.Exp, gold = rec.Gold;
 		var result = Fight<Result_RealPvp>(MainState.LoadThreeUserBattle, UI_InfoType.InGameThreeBattleUI);
 
 		// The heroes took the rival's side towers, then his main tower; the server records the win:
-		// a ticket spent, team experience and stamina bells.
+		// a ticket spent, and table 28's reward paid and shown: team experience, 1000 gold and a ticket.
 		Assert.Equal(BattleResult.Win, ThreeBattleManager.instance.pvpResult);
 		Assert.True(result.m_pWinObj.activeSelf);
-		Assert.Equal((2, exp + 100, bells + 2), (rec.PvpTk, rec.Exp, rec.WtBell));
+		Assert.Equal((3, exp + 100, gold + 1000), (rec.PvpTk, rec.Exp, rec.Gold));
 		Assert.Equal(TextData.FormatText(TextData.StatInfoText[4], 100), result.m_GetTeamExpText.text);
-		Assert.Equal(2, UserMain.instance.get_RealPVPFreeCnt());
+		Assert.Equal(new[] { (MoneyType.Gold, "1000"), (MoneyType.PvPTk, "1") }, result.m_GetItemTr.GetComponentsInChildren<Item_IconObj>().Select(i => (i.type, i.m_Have.text)));
+		Assert.Equal((3, rec.Gold), (UserMain.instance.get_RealPVPFreeCnt(), UserMain.instance.playerPoint(MoneyType.Gold)));
 
 		// The result's OK returns to the live mode's screen as saved, one lobby under it.
 		result.m_BtnOk.SimulateClick();
@@ -696,7 +710,7 @@ public class JobsPvPTests
 		Assert.False(ThreeBattleManager.instance.enemyMainTower.check_UnitLive());
 		Assert.Equal(BattleResult.Win, ThreeBattleManager.instance.pvpResult);
 		Assert.True(result.m_pWinObj.activeSelf);
-		Assert.Equal((4, exp + 100), (rec.PvpTk, rec.Exp));
+		Assert.Equal((5, exp + 100), (rec.PvpTk, rec.Exp));
 		Assert.True(System.Threading.SpinWait.SpinUntil(() => rival.Result != null, 5000));
 		Assert.Equal(0L, System.Convert.ToInt64(((Dictionary<string, object>)MiniJSON.Json.Deserialize(rival.Result))["WinFlg"]));
 		Assert.Equal(rivalExp + 20, rival2.Exp);

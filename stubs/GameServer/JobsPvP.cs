@@ -24,6 +24,8 @@ namespace GameServer
 		public long WbRewardDmg = 10000;
 		public bool WbRewarded;
 		public List<int> WbAttacked = new List<int>();
+		// The server's day that the world boss's heroes, damage and reward above are of.
+		public DateTime WbDay;
 		public int CbrFreCnt = 5, BlkCo, GrLeft = 3, PvpTk = 5;
 		public DateTime GrDay;
 		public List<List<int>>[] Parties = new List<List<int>>[8];
@@ -81,8 +83,10 @@ namespace GameServer
 
 		/// <summary>
 		/// A live PvP match's end on the player's record (WinFlg 1 win, 0 loss, 2 draw): a ticket
-		/// spent, team experience (100 a win, 20 otherwise; the player levels by the exp table) and
-		/// two stamina bells for a win.
+		/// spent and team experience (the player levels by the exp table): a win pays the RealPVP
+		/// table's row (level, world, week, hour, exp, (unused), five rewards [type, id, count]), its
+		/// rewards listed for the result screen (GetUserData) with the new totals as a letter's are
+		/// sent (Goods, SoStn, ...; PvpTk); otherwise 20 experience.
 		/// </summary>
 		public Dictionary<string, object> RealPvpResult(long userId, int winFlg)
 		{
@@ -91,14 +95,31 @@ namespace GameServer
 				// A player or a stored team (a second client may play as one).
 				Player p = rival(null, userId);
 				p.PvpTk = Math.Max(0, p.PvpTk - 1);
-				p.Exp += winFlg == 1 ? 100 : 20;
-				levelUp(p);
-				if (winFlg == 1) p.WtBell += 2;
 				Dictionary<string, object> r = ok();
+				// The client keeps the table's last row.
+				List<object> row = (List<object>)((List<object>)table(28)["Rows"]).Last();
+				p.Exp += winFlg == 1 ? Convert.ToInt64(row[4]) : 20;
+				levelUp(p);
+				if (winFlg == 1)
+				{
+					List<object> got = new List<object>();
+					for (int i = 6; i + 2 < row.Count; i += 3)
+					{
+						int tp = Convert.ToInt32(row[i]), idx = Convert.ToInt32(row[i + 1]), n = Convert.ToInt32(row[i + 2]);
+						if (tp == 0) continue;
+						if (tp == PvpTkType) p.PvpTk += n;
+						else claimAttachment(p, tp, idx, n, r);
+						got.Add(new List<object> { tp, idx, n });
+					}
+					r["GetUserData"] = got;
+				}
 				r["WinFlg"] = winFlg; r["PvpTk"] = p.PvpTk; r["WtBell"] = p.WtBell; r["UserLv"] = p.Level; r["UserExp"] = p.Exp;
 				return r;
 			}
 		}
+
+		// MoneyType.PvPTk: a live PvP ticket.
+		const int PvpTkType = 20;
 
 		Player rival(Player p, long id)
 		{
@@ -180,6 +201,7 @@ namespace GameServer
 		/// </summary>
 		Dictionary<string, object> worldBoss(Player p)
 		{
+			worldBossDay(p);
 			int rk = 1, cnt = 0;
 			foreach (Player o in m_players.Values)
 			{
@@ -191,10 +213,21 @@ namespace GameServer
 			r["UserTodayAttackedMonIdxs"] = p.WbAttacked; r["RewardWorldBossDMG"] = p.WbRewarded;
 			r["WorldBossHp"] = WorldBossHp; r["WorldBossDmg"] = m_worldBossDmg; r["WorldBossDmgK"] = m_worldBossDmg / 1000;
 			r["WorldbBossTodayRewardDmg"] = p.WbRewardDmg; r["WorldBossBuffInfo"] = new List<object> { 0, 0 };
-			r["WorldBossNextApperDay"] = time(DateTime.Today.AddDays(1)); r["StgIdx"] = 65;
+			r["WorldBossNextApperDay"] = time(today.AddDays(1)); r["StgIdx"] = 65;
 			// Unit 132 is the table's ServerWorldBoss.
 			r["WorldBossInfo"] = new Dictionary<string, object> { { "MonIdx", 132 } };
 			return r;
+		}
+
+		/// <summary>
+		/// The world boss's day goes by the server's clock: a new day clears the heroes that attacked,
+		/// today's damage and today's reward.
+		/// </summary>
+		void worldBossDay(Player p)
+		{
+			if (p.WbDay == today) return;
+			p.WbAttacked.Clear(); p.WbTodayDmg = 0; p.WbRewarded = false;
+			p.WbDay = today;
 		}
 
 		/// <summary>
@@ -262,7 +295,8 @@ namespace GameServer
 
 		/// <summary>
 		/// The raid runs from noon to midnight by the server's clock; before noon the guild's boss
-		/// list is up, to pick the boss of the raid.
+		/// list is up, to pick the boss of the raid. BossHp is the open stage's full HP, beside the
+		/// members' damage dealt so far.
 		/// </summary>
 		Dictionary<string, object> guildRaidInfo(GuildRaid g, Player p)
 		{
@@ -272,7 +306,7 @@ namespace GameServer
 			// Members yet to hit the boss are ranked too, at 0 (the raid HUD's rank reads the player's row).
 			foreach (long m in guild(p.GuildIdx).Members) if (!g.Dmg.ContainsKey(m)) dmg.Add(new List<object> { m.ToString(), 0L });
 			Dictionary<string, object> r = ok();
-			r["SetStgIdx"] = g.SetStg; r["OpenStgIdx"] = g.OpenStg; r["BossHp"] = g.BossHp; r["RaidEnterCnt"] = p.GrLeft;
+			r["SetStgIdx"] = g.SetStg; r["OpenStgIdx"] = g.OpenStg; r["BossHp"] = guildRaidRow(g.OpenStg)[3]; r["RaidEnterCnt"] = p.GrLeft;
 			r["RaidEnterMemCnt"] = g.Dmg.Count; r["JinUserID"] = g.JinUser; r["StartTm"] = time(day.AddHours(12)); r["EndTm"] = time(day.AddDays(1));
 			r["DmgLst"] = dmg;
 			return r;
@@ -477,6 +511,7 @@ namespace GameServer
 				case "WorldBossEnter":
 					return worldBoss(p);
 				case "WorldBossTodayReward":
+					worldBossDay(p);
 					if (p.WbRewarded || p.WbTodayDmg < p.WbRewardDmg) return rc(2);
 					p.WbRewarded = true; p.GoBell += 100;
 					r = ok(); r["GetUserData"] = new List<object> { 2, 0, p.GoBell };
@@ -485,6 +520,7 @@ namespace GameServer
 				{
 					List<int> ids = new List<int>();
 					if (req.TryGetValue("MonLst", out object v) && v is List<object> l) foreach (object id in l) ids.Add(Convert.ToInt32(id));
+					worldBossDay(p);
 					foreach (int id in ids) if (p.WbAttacked.Contains(id) || !p.Units.ContainsKey(id)) return rc(2);
 					if (ids.Count == 0) return rc(2);
 					p.WbAttacked.AddRange(ids);
@@ -498,6 +534,7 @@ namespace GameServer
 						foreach (object row in l) dmg += Convert.ToInt64(((List<object>)row)[1]);
 					bool last = m_worldBossDmg < WorldBossHp && m_worldBossDmg + dmg >= WorldBossHp;
 					m_worldBossDmg += dmg;
+					worldBossDay(p);
 					p.WbTotalDmg += dmg; p.WbTodayDmg += dmg;
 					r = worldBoss(p);
 					r["WrdBosLstAttacker"] = last;
@@ -534,7 +571,7 @@ namespace GameServer
 					if (num(req, "StgIdx") != g.OpenStg || g.BossHp <= 0 || p.GrLeft <= 0) return rc(2);
 					p.GrLeft--;
 					List<object> row = guildRaidRow(g.OpenStg);
-					r = ok(); r["RaidEnterCnt"] = p.GrLeft; r["BossHp"] = g.BossHp;
+					r = ok(); r["RaidEnterCnt"] = p.GrLeft; r["BossHp"] = row[3];
 					r["RaidBoss"] = new Dictionary<string, object> { { "MonIdx", row[2] }, { "MonLv", 10 }, { "EvIdx", 1 }, { "PmtRare", 1 } };
 					return r;
 				}
