@@ -604,7 +604,7 @@ public class JobsPvETests
 		Assert.All(TownManager.instance.townDataList, t => Assert.False(t.bMake));
 		Assert.True(room.m_TownTypeObj.activeSelf);
 
-		// Room 1 (one hero slot) as a gold mine for 3 hours, with one hero from the make screen.
+		// Room 1 as a gold mine for 3 hours, with two heroes from the make screen.
 		room.m_TownTypeBtn[1].SimulateClick();
 		Assert.True(room.m_MakeObj.activeSelf);
 		room.m_MakeBtn[1].SimulateClick();
@@ -612,7 +612,9 @@ public class JobsPvETests
 		Harness.RunUntil(() => false, 1);
 		var hero = make.m_aUnitList[0];
 		hero.m_UnitIconObj.SimulateClick();
-		Assert.Equal(new List<int> { hero.tableID }, make.partyUnitTableList);
+		make.m_aUnitList[1].m_UnitIconObj.SimulateClick();
+		var heroes = new List<int> { hero.tableID, make.m_aUnitList[1].tableID }.OrderBy(i => i);
+		Assert.Equal(heroes, make.partyUnitTableList.OrderBy(i => i));
 		make.m_StageStart.SimulateClick();
 		Settle();
 		Assert.IsType<TownUI>(UIManager.instance.NowUiBase());
@@ -624,8 +626,8 @@ public class JobsPvETests
 		Assert.False(room.m_ComObj.activeSelf);
 		Assert.False(room.m_MakeComBtn.SimulateClick());
 		Assert.Equal(TownType.GoldMine, TownManager.instance.get_UserTownData(1).townType);
-		Assert.True(TownManager.instance.check_UseUnit(hero.tableID));
-		Assert.Equal(new List<int> { hero.tableID }, Harness.Record.Town[1].Mons);
+		Assert.All(heroes, id => Assert.True(TownManager.instance.check_UseUnit(id)));
+		Assert.Equal(heroes, Harness.Record.Town[1].Mons.OrderBy(i => i));
 		// The town alarm is the earliest end of a working room.
 		Assert.Equal(room.townData.startTime.AddHours(3), TownManager.instance.townCheckTime);
 
@@ -647,7 +649,7 @@ public class JobsPvETests
 		}
 		finally { Harness.s_web.ClockAhead = System.TimeSpan.Zero; }
 		PopUpManager.instance.getLastPopUp().TouchOkButton();
-		Assert.Equal(gold + 300, UserMain.instance.playerPoint(MoneyType.Gold));
+		Assert.Equal(gold + 600, UserMain.instance.playerPoint(MoneyType.Gold));
 		Assert.Equal(Harness.Record.Gold, UserMain.instance.playerPoint(MoneyType.Gold));
 		Assert.False(room.bMake);
 		Assert.True(room.m_TownTypeObj.activeSelf);

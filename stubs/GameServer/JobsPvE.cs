@@ -305,13 +305,13 @@ namespace GameServer
 				case "AlbaStart":
 				{
 					int idx = (int)num(req, "AlbaIdx"), kind = (int)num(req, "AlbaKind"), hour = (int)num(req, "AlbaHour");
-					if (pveTownSlots(p, idx) < 1 || kind < 1 || kind > 4 || (hour != 1 && hour != 3 && hour != 6)) return rc(2);
+					if (!pveTownOpen(p, idx) || kind < 1 || kind > 4 || (hour != 1 && hour != 3 && hour != 6)) return rc(2);
 					if (p.Town.ContainsKey(idx)) return rc(3);
 					// Started in whole seconds of the server's clock, so a run the client shows done is done here.
 					TownRoom room = new TownRoom { Kind = kind, Hour = hour, Start = nowSeconds() };
 					if (req.TryGetValue("MonLst", out object mons) && mons is List<object> ml)
 						foreach (object m in ml) room.Mons.Add(Convert.ToInt32(m));
-					if (room.Mons.Count == 0 || room.Mons.Count > pveTownSlots(p, idx)) return rc(4);
+					if (room.Mons.Count == 0) return rc(4);
 					p.Town[idx] = room;
 					r = ok(); r["AlbaLst"] = new Dictionary<string, object> { { idx.ToString(), pveRoom(p, idx) } };
 					return r;
@@ -384,19 +384,18 @@ namespace GameServer
 		const int PvETownRooms = 3;
 
 		/// <summary>
-		/// Heroes room i can take at the player's level (TownLimit rows: room, slots, level); 0 = locked.
+		/// Whether room i is open at the player's level (TownLimit rows: room, slots, level); a room
+		/// takes the heroes its make screen sends.
 		/// </summary>
-		int pveTownSlots(Player p, int room)
+		bool pveTownOpen(Player p, int room)
 		{
-			int slots = 0, lv = -1;
-			if (room < 1 || room > PvETownRooms) return 0;
+			if (room < 1 || room > PvETownRooms) return false;
 			foreach (object o in (List<object>)table(29)["Rows"])
 			{
 				List<object> row = (List<object>)o;
-				int rl = Convert.ToInt32(row[2]);
-				if (Convert.ToInt32(row[0]) == room && rl <= p.Level && rl > lv) { lv = rl; slots = Convert.ToInt32(row[1]); }
+				if (Convert.ToInt32(row[0]) == room && Convert.ToInt32(row[2]) <= p.Level) return true;
 			}
-			return slots;
+			return false;
 		}
 
 		Dictionary<string, object> pveRoom(Player p, int idx)
