@@ -689,9 +689,10 @@ public class JobsSocialTests
 	{
 		// A main party needs five units: the record holds two more. Battles run 20:00 to 22:00 by the
 		// client's clock, which the server's sets at sign-in. Hero 1 (level 10) has stood in the
-		// guild since 17:30.
+		// guild since 17:30, transcended twice.
 		LobbyAt(20, p =>
 		{
+			p.Units[1].TrsCnt = 2;
 			p.Units[12] = new GameServer.OwnedUnit { MonIdx = 12 };
 			p.Units[26] = new GameServer.OwnedUnit { MonIdx = 26 };
 			p.DspMonIdx = 1;
@@ -764,8 +765,9 @@ public class JobsSocialTests
 		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is UI_GuildBattle, 300));
 		Tap(Front<UI_GuildBattle>().m_BtnArr[2]);
 		Assert.True(Harness.RunUntil(() => UnityEngine.Object.FindObjectOfType<GuildBattleHistoryListItem>() != null, 300));
-		// The attacker's hero shows its promotion grade, as owned.
-		Assert.Equal(1, (int)UnityEngine.Object.FindObjectOfType<GuildBattleHistoryListItem>().GetComponentInChildren<Unit_IconObj>().m_Data.upgradeNum);
+		// The attacker's hero shows its promotion grade and transcend count, as owned.
+		var fighter = UnityEngine.Object.FindObjectOfType<GuildBattleHistoryListItem>().GetComponentInChildren<Unit_IconObj>().m_Data;
+		Assert.Equal((1, 2), ((int)fighter.upgradeNum, (int)fighter.TranscendCount));
 		// The guild screen loads its members again: the battle's reward rows show the point looted.
 		Back();
 		Back();

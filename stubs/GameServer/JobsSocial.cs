@@ -681,7 +681,7 @@ namespace GameServer
 					p.BlkCo += kills; p.GbKills += kills; p.GbKillsToday += kills; p.GbLooted += got;
 					addGuildExp(p, g, 1);
 					OwnedUnit u = repUnit(p);
-					List<object> his = new List<object> { g.BattleHis.Count + 1, kills == o.Members.Count ? 1 : 0, 0, p.NickName, u.MonIdx, 0, u.PmtRare, kills, got, 0 };
+					List<object> his = new List<object> { g.BattleHis.Count + 1, kills == o.Members.Count ? 1 : 0, 0, p.NickName, u.MonIdx, u.TrsCnt, u.PmtRare, kills, got, 0 };
 					g.BattleHis.Add(new List<object>(his) { o.Name, time(DateTime.Now), 1 });
 					o.BattleHis.Add(new List<object>(his) { g.Name, time(DateTime.Now), 2 });
 					r = ok(); r["BlkCo"] = p.BlkCo; r["GetGudP"] = got; r["totGudP"] = g.Points;
