@@ -576,17 +576,30 @@ public class JobsPvPTests
 		// Start = the master's ready: the room loads, CbrStart spends an entry, the raid is fought.
 		long exp = rec.Exp;
 		Assert.True(Now<RealRaidEnterUI>().m_StartBtn.SimulateClick());
-		var result = Fight<Result_RealRaidWin>(MainState.LoadRealRaid, UI_InfoType.InGameRealRaidUI);
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.LoadRealRaid, 60000));
+		Assert.True(Harness.RunUntil(() => BattleManager.instance.battleState == BattleState.RealRaidBattle, 60000), "" + BattleManager.instance.battleState);
+		Assert.Equal(UI_InfoType.InGameRealRaidUI, UIManager.instance.m_pGameUI.inGameUI.uiInfoType);
 		Assert.Equal(4, rec.CbrFreCnt);
-		Assert.Equal(MonGroupType.RealRaidBoss, UnitManager.instance.monUnitList.Single().get_UnitTable().monGroupType);
-		Assert.Equal(RaidManager.instance.BossMaxHp, UnitManager.instance.monUnitList.Single().get_UnitData(StatType.MaxHp));
-		// The boss fought back on the server's target and skill counters: it cast its casting skills
-		// (the last one's damage row follows its casting row), whose hits hurt hero 3, out of reach
-		// of the boss's swing.
-		var bossAI = (RaidMonAIComponent)UnitManager.instance.monUnitList.Single().get_Component(ComponentType.AIComponent);
-		Assert.Contains(TableDataManager.instance.get_SkillTableData(bossAI.useSkillIndex - 1).cmdType, new[] { SkillCommandType.Meteor, SkillCommandType.MultiLaser, SkillCommandType.RotateLaser, SkillCommandType.TimeBomb });
+		var boss = UnitManager.instance.monUnitList.Single();
+		Assert.Equal(MonGroupType.RealRaidBoss, boss.get_UnitTable().monGroupType);
+		Assert.Equal(RaidManager.instance.BossMaxHp, boss.get_UnitData(StatType.MaxHp));
+		// The boss fights back on the server's target and skill counters, which come on its ticks
+		// (every 100 ms of wall time): the fight runs a frame's time a frame until the boss has cast
+		// its casting skills (the last one's damage row follows its casting row), whose hits hurt
+		// hero 3, out of reach of the boss's swing (within a minute).
+		var bossAI = (RaidMonAIComponent)boss.get_Component(ComponentType.AIComponent);
 		var hero3 = UnitManager.instance.get_NetHero(TeamType.Hero, RaidManager.instance.MyUnitIndex);
-		Assert.True(hero3.get_UnitData(StatType.Hp) < hero3.get_UnitData(StatType.MaxHp));
+		var casts = new[] { SkillCommandType.Meteor, SkillCommandType.MultiLaser, SkillCommandType.RotateLaser, SkillCommandType.TimeBomb };
+		System.Func<bool> castAndHurt = () => TableDataManager.instance.get_SkillTableData(bossAI.useSkillIndex - 1) is SkillTableData cast && casts.Contains(cast.cmdType)
+			&& hero3.get_UnitData(StatType.Hp) < hero3.get_UnitData(StatType.MaxHp);
+		var wall = System.Diagnostics.Stopwatch.StartNew();
+		Assert.True(Harness.RunUntil(() =>
+		{
+			System.Threading.Thread.Sleep((int)(EngineHost.FixedDeltaTime * 1000));
+			return castAndHurt() || wall.Elapsed.TotalMinutes > 1 || UIManager.instance.NowUiBase() is Result_RealRaidWin;
+		}, int.MaxValue) && castAndHurt());
+		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is Result_RealRaidWin, 60000), "" + BattleManager.instance.battleState);
+		var result = Now<Result_RealRaidWin>();
 		// The win's end request gives the raid row's team experience.
 		int teamExp = raid.realRaidTableData.userExp;
 		Assert.Equal(exp + teamExp, rec.Exp);
