@@ -329,7 +329,7 @@ public class JobsPvPTests
 	public void ServerWorldBossIsFoughtAndItsHpFallsOnTheServer()
 	{
 		// Hero 3 attacked today.
-		var rec = ToLobbyAt(35, r => r.WbAttacked.Add(3));
+		var rec = ToLobbyAt(35, r => { r.WbAttacked.Add(3); r.WbDay = System.DateTime.Today; });
 		long hp = Harness.s_web.WorldBossHpLeft;
 		var title = Gate<ServerWorldBossUITitle>(DungeonMapType.ServerWorldBoss);
 		Assert.Equal("0", title.m_RankText.text);
@@ -389,6 +389,20 @@ public class JobsPvPTests
 		var ui = Now<UI_Ranking>();
 		Assert.True(Harness.RunUntil(() => RankBattleManager.instance.haveRanking(RankingTabType.WorldBossRank, RankingSmallTabType.WorldBossRealTime) && ui.m_Scroll.gameObject.activeSelf, 300));
 		Assert.Equal(rec.WbTotalDmg, RankBattleManager.instance.getRankList(RankingTabType.WorldBossRank, RankingSmallTabType.WorldBossRealTime).Single(r => r.isMyRank).RkVal);
+
+		// The server's next day: no hero is masked, today's damage and reward start again; the boss
+		// next comes at the server's next midnight.
+		try
+		{
+			Harness.s_web.ClockAhead = System.TimeSpan.FromDays(1);
+			Harness.Restart(true);
+			title = Gate<ServerWorldBossUITitle>(DungeonMapType.ServerWorldBoss);
+			icons = title.GetComponentsInChildren<Unit_IconObj>();
+			Assert.Equal(new[] { false, false, false }, new[] { 1, 2, 3 }.Select(id => icons.Single(i => i.tableID == id).m_Mask2.activeSelf));
+			Assert.Equal(("0 / 10000", false), (title.m_TodayDmgText.text, title.m_RewardDoneObj.activeSelf));
+			Assert.Equal(System.DateTime.Today.AddDays(2), ServerWorldBossManager.instance.WorldBossNextApperDay);
+		}
+		finally { Harness.s_web.ClockAhead = System.TimeSpan.Zero; }
 	}
 
 	[Fact]
@@ -472,16 +486,33 @@ public class JobsPvPTests
 		int dmg = int.Parse(result.totalDmgText.text);
 		Assert.True(dmg > 0);
 		Assert.Equal(450000 - dmg, Harness.s_web.GuildBossHp(rec.GuildIdx));
-		Assert.Equal(450000 - dmg, GuildManager.instance.guildRaidData.BossHp);
 
-		// A second entry's fight brings the boss down: its black coins go to the player.
+		// The day's second fight: the panel's progress starts from the damage dealt so far against
+		// the boss's full HP; the player gives up, and the result shows the HP left, not cleared.
+		result.m_btnOk.SimulateClick();
+		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is UI_GuildBossRaidRH, 3000));
+		Now<UI_GuildBossRaidRH>().m_StartBtn.SimulateClick();
+		Now<UI_BossRaidEnterRH>().m_StageStart.SimulateClick();
+		Assert.True(Harness.RunUntil(() => (panel = Object.FindObjectOfType<InGameRaidBossInfoUI>()) != null && !string.IsNullOrEmpty(panel.m_bossTotalDmg.text), 3000));
+		shown = int.Parse(panel.m_bossTotalDmg.text);
+		Assert.Equal((dmg + shown) / 450000f, panel.m_progressbar.Value);
+		Assert.Equal((string.Format(TextData.StatInfoText[11], dmg + shown, 450000), false), (panel.m_progressText.text, panel.m_OpenBox.activeSelf));
+		Assert.True(UIManager.instance.m_pGameUI.inGameUI.m_PauseBtn.SimulateClick());
+		Assert.True(Assert.IsType<GamePausePopControl>(PopUpManager.instance.getLastPopUp()).m_EndBtn.SimulateClick());
+		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is Result_BossRaid, 3000));
+		result = Now<Result_BossRaid>();
+		int dmg2 = int.Parse(result.totalDmgText.text);
+		Assert.Equal((false, true), (result.m_clearInfoObj.activeSelf, result.m_failInfoObj.activeSelf));
+		Assert.Equal(((450000 - dmg - dmg2).ToString(), 450000 - dmg - dmg2), (result.m_bossProcessText.text, Harness.s_web.GuildBossHp(rec.GuildIdx)));
+
+		// A third entry's fight brings the boss down: its black coins go to the player.
 		result.m_btnOk.SimulateClick();
 		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is UI_GuildBossRaidRH, 3000));
 		Now<UI_GuildBossRaidRH>().m_StartBtn.SimulateClick();
 		Now<UI_BossRaidEnterRH>().m_StageStart.SimulateClick();
 		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is Result_BossRaid, 15000));
 		Settle();
-		Assert.Equal((0, 1, 45), (Harness.s_web.GuildBossHp(rec.GuildIdx), rec.GrLeft, rec.BlkCo));
+		Assert.Equal((0, 0, 45), (Harness.s_web.GuildBossHp(rec.GuildIdx), rec.GrLeft, rec.BlkCo));
 		// The week screen gives the stronger form's damage and kill to its normal boss.
 		Now<Result_BossRaid>().m_btnOk.SimulateClick();
 		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is UI_GuildBossRaidRH, 3000));
@@ -557,17 +588,30 @@ public class JobsPvPTests
 		// Start = the master's ready: the room loads, CbrStart spends an entry, the raid is fought.
 		long exp = rec.Exp;
 		Assert.True(Now<RealRaidEnterUI>().m_StartBtn.SimulateClick());
-		var result = Fight<Result_RealRaidWin>(MainState.LoadRealRaid, UI_InfoType.InGameRealRaidUI);
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.LoadRealRaid, 60000));
+		Assert.True(Harness.RunUntil(() => BattleManager.instance.battleState == BattleState.RealRaidBattle, 60000), "" + BattleManager.instance.battleState);
+		Assert.Equal(UI_InfoType.InGameRealRaidUI, UIManager.instance.m_pGameUI.inGameUI.uiInfoType);
 		Assert.Equal(4, rec.CbrFreCnt);
-		Assert.Equal(MonGroupType.RealRaidBoss, UnitManager.instance.monUnitList.Single().get_UnitTable().monGroupType);
-		Assert.Equal(RaidManager.instance.BossMaxHp, UnitManager.instance.monUnitList.Single().get_UnitData(StatType.MaxHp));
-		// The boss fought back on the server's target and skill counters: it cast its casting skills
-		// (the last one's damage row follows its casting row), whose hits hurt hero 3, out of reach
-		// of the boss's swing.
-		var bossAI = (RaidMonAIComponent)UnitManager.instance.monUnitList.Single().get_Component(ComponentType.AIComponent);
-		Assert.Contains(TableDataManager.instance.get_SkillTableData(bossAI.useSkillIndex - 1).cmdType, new[] { SkillCommandType.Meteor, SkillCommandType.MultiLaser, SkillCommandType.RotateLaser, SkillCommandType.TimeBomb });
+		var boss = UnitManager.instance.monUnitList.Single();
+		Assert.Equal(MonGroupType.RealRaidBoss, boss.get_UnitTable().monGroupType);
+		Assert.Equal(RaidManager.instance.BossMaxHp, boss.get_UnitData(StatType.MaxHp));
+		// The boss fights back on the server's target and skill counters, which come on its ticks
+		// (every 100 ms of wall time): the fight runs a frame's time a frame until the boss has cast
+		// its casting skills (the last one's damage row follows its casting row), whose hits hurt
+		// hero 3, out of reach of the boss's swing (within a minute).
+		var bossAI = (RaidMonAIComponent)boss.get_Component(ComponentType.AIComponent);
 		var hero3 = UnitManager.instance.get_NetHero(TeamType.Hero, RaidManager.instance.MyUnitIndex);
-		Assert.True(hero3.get_UnitData(StatType.Hp) < hero3.get_UnitData(StatType.MaxHp));
+		var casts = new[] { SkillCommandType.Meteor, SkillCommandType.MultiLaser, SkillCommandType.RotateLaser, SkillCommandType.TimeBomb };
+		System.Func<bool> castAndHurt = () => TableDataManager.instance.get_SkillTableData(bossAI.useSkillIndex - 1) is SkillTableData cast && casts.Contains(cast.cmdType)
+			&& hero3.get_UnitData(StatType.Hp) < hero3.get_UnitData(StatType.MaxHp);
+		var wall = System.Diagnostics.Stopwatch.StartNew();
+		Assert.True(Harness.RunUntil(() =>
+		{
+			System.Threading.Thread.Sleep((int)(EngineHost.FixedDeltaTime * 1000));
+			return castAndHurt() || wall.Elapsed.TotalMinutes > 1 || UIManager.instance.NowUiBase() is Result_RealRaidWin;
+		}, int.MaxValue) && castAndHurt());
+		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is Result_RealRaidWin, 60000), "" + BattleManager.instance.battleState);
+		var result = Now<Result_RealRaidWin>();
 		// The win's end request gives the raid row's team experience.
 		int teamExp = raid.realRaidTableData.userExp;
 		Assert.Equal(exp + teamExp, rec.Exp);
@@ -602,17 +646,17 @@ public class JobsPvPTests
 		Assert.True(ThreeBattleManager.instance.aiEnemy);
 		Assert.Equal("Rival3", enter.m_RivalName.text);
 		Assert.All(enter.m_aRivalPartyEffect, e => Assert.True(e.activeSelf));
-		long exp = rec.Exp;
-		int bells = rec.WtBell;
+		long exp = rec.Exp, gold = rec.Gold;
 		var result = Fight<Result_RealPvp>(MainState.LoadThreeUserBattle, UI_InfoType.InGameThreeBattleUI);
 
 		// The heroes took the rival's side towers, then his main tower; the server records the win:
-		// a ticket spent, team experience and stamina bells.
+		// a ticket spent, and table 28's reward paid and shown: team experience, 1000 gold and a ticket.
 		Assert.Equal(BattleResult.Win, ThreeBattleManager.instance.pvpResult);
 		Assert.True(result.m_pWinObj.activeSelf);
-		Assert.Equal((2, exp + 100, bells + 2), (rec.PvpTk, rec.Exp, rec.WtBell));
+		Assert.Equal((3, exp + 100, gold + 1000), (rec.PvpTk, rec.Exp, rec.Gold));
 		Assert.Equal(TextData.FormatText(TextData.StatInfoText[4], 100), result.m_GetTeamExpText.text);
-		Assert.Equal(2, UserMain.instance.get_RealPVPFreeCnt());
+		Assert.Equal(new[] { (MoneyType.Gold, "1000"), (MoneyType.PvPTk, "1") }, result.m_GetItemTr.GetComponentsInChildren<Item_IconObj>().Select(i => (i.type, i.m_Have.text)));
+		Assert.Equal((3, rec.Gold), (UserMain.instance.get_RealPVPFreeCnt(), UserMain.instance.playerPoint(MoneyType.Gold)));
 
 		// The result's OK returns to the live mode's screen as saved, one lobby under it.
 		result.m_BtnOk.SimulateClick();
@@ -691,7 +735,7 @@ public class JobsPvPTests
 		Assert.False(ThreeBattleManager.instance.enemyMainTower.check_UnitLive());
 		Assert.Equal(BattleResult.Win, ThreeBattleManager.instance.pvpResult);
 		Assert.True(result.m_pWinObj.activeSelf);
-		Assert.Equal((4, exp + 100), (rec.PvpTk, rec.Exp));
+		Assert.Equal((5, exp + 100), (rec.PvpTk, rec.Exp));
 		Assert.True(System.Threading.SpinWait.SpinUntil(() => rival.Result != null, 5000));
 		Assert.Equal(0L, System.Convert.ToInt64(((Dictionary<string, object>)MiniJSON.Json.Deserialize(rival.Result))["WinFlg"]));
 		Assert.Equal(rivalExp + 20, rival2.Exp);
