@@ -428,7 +428,10 @@ public class JobsSocialTests
 		GuildEntrance();
 		Front<UI_GuildList>();
 		GuildListItem item = null;
-		Assert.True(Harness.RunUntil(() => (item = Array.Find(UnityEngine.Object.FindObjectsOfType<GuildListItem>(), g => g.guildIDX == guildIdx)) != null, 300));
+		// Earlier tests' guilds may fill the first pages: Refresh turns to the next.
+		for (int page = 0; page < 5 && !Harness.RunUntil(() => (item = Array.Find(UnityEngine.Object.FindObjectsOfType<GuildListItem>(), g => g.guildIDX == guildIdx)) != null, 100); page++)
+			Tap(Front<UI_GuildList>().m_RefreshBtn);
+		Assert.NotNull(item);
 		Assert.Equal(members, item.userCnt);
 		// The page's guilds stand top down by members, then power, then index.
 		var rows = UnityEngine.Object.FindObjectsOfType<GuildListItem>().OrderByDescending(g => g.transform.localPosition.y).ToList();
