@@ -82,7 +82,7 @@ public class JobsBattleTests
 		// world 2, whose boss stage 131 is the last of the last world.
 		Harness.ToLobby();
 		var rec = Harness.Record;
-		foreach (int stg in new[] { 65, 66, 67, 129, 130 }) rec.StageStars[stg] = 3;
+		foreach (int stg in new[] { 65, 66, 67, 68, 69, 129, 130 }) rec.StageStars[stg] = 3;
 		(rec.StgIdx, rec.Level, rec.Exp, rec.Units[2].MonExp) = (130, 15, TableDataManager.instance.get_ExpTableData(15).teamExp - 10, 50);
 		rec.Units[1].MonLv = 20;
 		Harness.Restart(true);
@@ -242,7 +242,7 @@ public class JobsBattleTests
 		Harness.ToLobby();
 		// Test input, read at the next login: a level-10 player with heroes of its level, hero 1's
 		// skill at level 40.
-		foreach (int stg in new[] { 65, 66, 67 }) Harness.Record.StageStars[stg] = 3;
+		foreach (int stg in new[] { 65, 66, 67, 68, 69 }) Harness.Record.StageStars[stg] = 3;
 		Harness.Record.Level = 10;
 		foreach (var u in Harness.Record.Units.Values) u.MonLv = 10;
 		Harness.Record.Units[1].SkLv[0] = 40;
@@ -343,9 +343,9 @@ public class JobsBattleTests
 		Harness.ToLobby();
 		// Test input, read at the next login: a level-15 player, heroes of its level, who cleared
 		// normal world 1 and elite world 1.
-		foreach (int stg in new[] { 65, 66, 67, 4163 }) Harness.Record.StageStars[stg] = 3;
+		foreach (int stg in new[] { 65, 66, 67, 68, 69, 4163 }) Harness.Record.StageStars[stg] = 3;
 		foreach (var u in Harness.Record.Units.Values) u.MonLv = 15;
-		(Harness.Record.StgIdx, Harness.Record.Level) = (67, 15);
+		(Harness.Record.StgIdx, Harness.Record.Level) = (69, 15);
 		Harness.Restart(true);
 		Assert.DoesNotContain("[Exception]", Harness.Logged(() =>
 		{
@@ -354,7 +354,7 @@ public class JobsBattleTests
 			Assert.True(Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase()).m_TribeBtn.SimulateClick());
 			Harness.RunUntil(() => false, 3);
 			var stages = Object.FindObjectOfType<WorldObj>().aStageObj.Where(o => o != null).ToList();
-			Assert.Equal(new[] { 65, 66, 53315 }, stages.Select(o => o.m_nStageIndex));
+			Assert.Equal(new[] { 65, 66, 53315, 68, 69 }, stages.Select(o => o.m_nStageIndex));
 			Assert.True(stages[2].m_BossStageBtn.SimulateClick());
 			var info = Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase());
 			Assert.Equal((53315, TextData.FormatText(TextData.StatInfoText[11], 3, 3)), (GameData.SelectStage.stageIndex, info.m_LimitEnterText.text));
@@ -367,7 +367,7 @@ public class JobsBattleTests
 			Assert.True(Harness.RunUntil(() => clear.m_Btn_Ok.SimulateClick(), 300));
 			Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu && UIManager.instance.NowUiBase() is WorldMapUI, 100));
 			Assert.Equal(DungeonType.TribeDungeon, ((WorldMapUI)UIManager.instance.NowUiBase()).dungeonType);
-			Assert.Equal(new[] { 65, 66, 53315 }, Assert.Single(Object.FindObjectsOfType<WorldObj>()).aStageObj.Where(o => o != null).Select(o => o.m_nStageIndex));
+			Assert.Equal(new[] { 65, 66, 53315, 68, 69 }, Assert.Single(Object.FindObjectsOfType<WorldObj>()).aStageObj.Where(o => o != null).Select(o => o.m_nStageIndex));
 		}));
 	}
 
@@ -386,7 +386,7 @@ public class JobsBattleTests
 		// Test input, read at the next login: a level-100 guild member, heroes of its level, who
 		// cleared normal worlds 1 and 2, with stamina for six stages.
 		var rec = web.FindPlayer(UserMain.instance.UserID);
-		foreach (int stg in new[] { 65, 66, 67, 129, 130, 131 }) rec.StageStars[stg] = 3;
+		foreach (int stg in new[] { 65, 66, 67, 68, 69, 129, 130, 131 }) rec.StageStars[stg] = 3;
 		foreach (var u in rec.Units.Values) u.MonLv = 100;
 		(rec.StgIdx, rec.Level, rec.WtBell) = (131, 100, 100);
 		web.FoundGuild(rec, "Holders");
@@ -444,8 +444,8 @@ public class JobsBattleTests
 	{
 		Harness.ToLobby();
 		// Test input: a player who cleared normal world 1 and elite world 1.
-		foreach (int stg in new[] { 65, 66, 67, 4163 }) Harness.Record.StageStars[stg] = 3;
-		(Harness.Record.StgIdx, Harness.Record.Level) = (67, 15);
+		foreach (int stg in new[] { 65, 66, 67, 68, 69, 4163 }) Harness.Record.StageStars[stg] = 3;
+		(Harness.Record.StgIdx, Harness.Record.Level) = (69, 15);
 		Harness.Restart(true);
 		string log = Harness.Logged(() =>
 		{
@@ -555,8 +555,8 @@ public class JobsBattleTests
 		Harness.ToLobby();
 		var asker = Harness.Record;
 		string askerData = System.Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
-		foreach (int stg in new[] { 65, 66, 67 }) asker.StageStars[stg] = 3;
-		(asker.Level, asker.StgIdx) = (15, 67);
+		foreach (int stg in new[] { 65, 66, 67, 68, 69 }) asker.StageStars[stg] = 3;
+		(asker.Level, asker.StgIdx) = (15, 69);
 		Harness.Restart(true);
 		((LobbyUI3)UIManager.instance.NowUiBase()).m_StoryBtn.SimulateClick();
 		Harness.RunUntil(() => false, 3);
@@ -565,7 +565,7 @@ public class JobsBattleTests
 		// The player, a new guest on this device, the same. Normal world 1 offers no request button;
 		// other worlds' stages do from level 15: elite world 1's, its Yes on the price popup.
 		Harness.ToLobby();
-		foreach (int stg in new[] { 65, 66, 67 }) Harness.Record.StageStars[stg] = 3;
+		foreach (int stg in new[] { 65, 66, 67, 68, 69 }) Harness.Record.StageStars[stg] = 3;
 		Harness.Record.Level = 15;
 		// Heroes of its level, so that elite 4163 is cleared with all three alive (3 stars).
 		foreach (var u in Harness.Record.Units.Values) u.MonLv = 15;

@@ -13,7 +13,7 @@ public class JobsPvETests
 		// map's capture tab and its first stage.
 		Harness.ToLobby();
 		Harness.s_web.FoundGuild(Harness.Record, "Holders");
-		Harness.Record.StageStars[67] = 3;
+		Harness.Record.StageStars[69] = 3;
 		foreach (var u in Harness.Record.Units.Values) u.MonLv = 30;
 		Harness.Restart(true);
 		var ui = CaptureStageInfo();

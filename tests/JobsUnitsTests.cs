@@ -981,6 +981,6 @@ public class JobsUnitsTests
 			}
 		}));
 		Assert.Equal(1, map.worldNum);
-		Assert.Equal(new[] { 65, 66, 67 }, System.Array.ConvertAll(Object.FindObjectOfType<WorldObj>().aStageObj, o => o.m_nStageIndex));
+		Assert.Equal(new[] { 65, 66, 67, 68, 69 }, System.Array.ConvertAll(Object.FindObjectOfType<WorldObj>().aStageObj, o => o.m_nStageIndex));
 	}
 }

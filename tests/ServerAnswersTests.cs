@@ -285,8 +285,8 @@ public class ServerAnswersTests
 		{
 			// World 1 cleared to its last stage (the elite tab opens), team level 15 (world 2 open),
 			// elite stage 1 entered three times today.
-			foreach (int stg in new[] { 65, 66, 67 }) record.StageStars[stg] = 3;
-			record.StgIdx = 67;
+			foreach (int stg in new[] { 65, 66, 67, 68, 69 }) record.StageStars[stg] = 3;
+			record.StgIdx = 69;
 			record.Level = 15;
 			record.PvEDay = DateTime.Today;
 			record.StgEnter[4163] = 3;

@@ -20,7 +20,7 @@ public class StartTests
 	{
 		Harness.ToLobby();
 		var tables = TableDataManager.instance;
-		Assert.Equal(new[] { 65, 66, 67 }, tables.get_WorldStageList(DungeonType.Normal, 1));
+		Assert.Equal(new[] { 65, 66, 67, 68, 69 }, tables.get_WorldStageList(DungeonType.Normal, 1));
 		Assert.Equal(67, tables.get_NextBossStage(tables.get_StageTableData(65).stageData).stageIndex);
 		Assert.Equal(new[] { 128, 129 }, tables.get_StageTableData(67).aMonIndex);
 		Assert.NotNull(tables.get_SkillTableData(tables.get_UnitTable(1).aSkill[0]));
