@@ -127,11 +127,11 @@ namespace GameServer
 					int stg = (int)num(req, "StgIdx");
 					List<object> row = stageRow(stg), world = tableRow(4, stg & ~63);
 					if (row == null || p.ReqIdx != 0) return rc(1);
-					int price = world == null || Convert.ToInt32(world[6]) != StageMoneyWtBell ? 0 : Convert.ToInt32(world[7]);
-					if (p.WtBell < price) return rc(1);
-					p.WtBell -= price;
+					int tp = world == null ? 0 : Convert.ToInt32(world[6]), price = world == null ? 0 : Convert.ToInt32(world[7]);
+					if (money(p, tp) < price) return rc(1);
+					addMoney(p, tp, -price);
 					p.ReqIdx = ++s_reqIdx; p.ReqStg = stg; p.ReqFlg = 0; p.ReqEnd = DateTime.Now.AddHours(1);
-					r = ok(); r["UserReqInfos"] = myRequest(p); r["Goods"] = new List<object> { new List<object> { StageMoneyWtBell, p.WtBell } };
+					r = ok(); r["UserReqInfos"] = myRequest(p); r["Goods"] = new List<object> { new List<object> { tp, money(p, tp) } };
 					return r;
 				}
 				case "NewReqBrdLst":
