@@ -664,6 +664,26 @@ public class JobsAccountTests
 		Assert.True(missions.listItems.Find(i => i.missionData.idx == 129).completeObj.activeSelf);
 		Assert.True(GameData.WorldMapGuideUIOn);
 		Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<WorldMapUI>(), m => m.gameObject.activeInHierarchy);
+
+		// Stage 69, world 1's last (test input: 65 to 68 cleared), won by play opens the guide's unit
+		// links: the evolution link leads to the unit list.
+		foreach (int stg in new[] { 66, 67, 68 }) Harness.Record.StageStars[stg] = 3;
+		Harness.Record.StgIdx = 68;
+		Harness.Restart(true);
+		((LobbyUI3)UIManager.instance.NowUiBase()).m_StoryBtn.SimulateClick();
+		Frames();
+		Assert.True(UnityEngine.Object.FindObjectOfType<WorldObj>().aStageObj[4].m_NormalStageBtn.SimulateClick());
+		JobsBattleTests.StartFrom(Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase()));
+		clear = JobsBattleTests.FightToClear();
+		Assert.True(Harness.RunUntil(() => clear.m_Btn_Ok.SimulateClick(), 300));
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu, 100));
+		Frames();
+		Assert.Equal((3, 3), (Harness.Record.StageStars[69], UserMain.instance.get_StageStarNum(69)));
+		Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase()).m_GameGuideBtn.SimulateClick();
+		guide = Assert.IsType<GameGuideUI>(UIManager.instance.NowUiBase());
+		Array.Find(guide.GetComponentsInChildren<ResultNavigationObj>(true), r => r.type == NavitaionGuideType.UnitEvolution).m_LinkBtn.SimulateClick();
+		Frames();
+		Assert.IsType<UI_UnitList>(UIManager.instance.NowUiBase());
 	}
 
 	// The device country is the region of the current culture (RegionInfo caches it until cleared).

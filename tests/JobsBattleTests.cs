@@ -477,8 +477,10 @@ public class JobsBattleTests
 		Harness.ToLobby();
 		// x10 sweeps from VIP 1 (purchases worth 100 VIP points): test input on the record, read at login.
 		Harness.Record.VIPLv = 1;
-		// Stamina for the fights to stage 67, a sweep and two more runs.
+		// Stamina for the fights to stage 67, a sweep and two more runs. A sweep needs world 1 cleared
+		// (a star on its last stage, 69): stages 68 and 69 are starred already.
 		Harness.Record.WtBell = 36;
+		(Harness.Record.StageStars[68], Harness.Record.StageStars[69]) = (3, 3);
 		Harness.Restart();
 		int pieces = Harness.Record.Units[1].SoStn;
 		// The world's boss stage stays open once cleared (a cleared normal stage's icon does not):
@@ -670,13 +672,17 @@ public class JobsBattleTests
 		Assert.True((icon.m_BossStageObj.activeSelf ? icon.m_BossStageBtn : icon.m_NormalStageBtn).SimulateClick());
 		var info = Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase());
 		Assert.True(info.m_RequestBtn.SimulateClick());
-		// The choice shows the world's request price, its icon and count.
+		// The choice shows the world's request price (gold), its icon and count; Yes takes it on the
+		// server, whose new total the client shows.
 		var price = TableDataManager.instance.get_WorldTableData(new StageData(stg).worldIndex).requestPrice;
 		var pop = Assert.IsType<PricePopControl>(PopUpManager.instance.getLastPopUp());
 		var priceIcon = pop.GetComponentInChildren<Item_IconObj>();
-		Assert.Equal((price.itemIconType, price.itemID, price.itemCount.ToString()), (priceIcon.type, priceIcon.tableID, priceIcon.m_Have.text));
+		Assert.Equal((MoneyType.Gold, 0, price.itemCount.ToString()), (priceIcon.type, priceIcon.tableID, priceIcon.m_Have.text));
+		Assert.True(price.itemCount > 0);
+		long gold = Harness.Record.Gold;
 		Assert.True(pop.btn_Yes.SimulateClick());
 		Assert.True(Harness.RunUntil(() => UserMain.instance.isMyRequestData(), 300));
+		Assert.Equal((gold - price.itemCount, Harness.Record.Gold), (Harness.Record.Gold, UserMain.instance.playerPoint(MoneyType.Gold)));
 		Assert.Equal((stg, Harness.Record.ReqIdx), (Harness.Record.ReqStg, UserMain.instance.myRequestData.requestIdx));
 		PopUpManager.instance.getLastPopUp().TouchYesButton();
 		Harness.Settle(3);

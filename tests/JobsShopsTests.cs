@@ -405,6 +405,28 @@ public class JobsShopsTests
 		Assert.False(rows[0].m_GetBtn.enabled);
 		Assert.True(rows[0].m_ComImg.activeSelf);
 		Assert.False(marker.gameObject.activeSelf);
+
+		// World 2 at nine stars (test input: world 1 and world 2's three stages cleared, level 15): its
+		// map's star button lists table 20's steps, and the 9-star step's 2000 gold is claimed.
+		foreach (int stg in new[] { 66, 67, 68, 69, 129, 130, 131 }) Harness.Record.StageStars[stg] = 3;
+		(Harness.Record.StgIdx, Harness.Record.Level, Harness.Record.AchiStars[2]) = (131, 15, 9);
+		Harness.Restart(true);
+		Assert.True(Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase()).m_StoryBtn.SimulateClick());
+		Frames(3);
+		var map = Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase());
+		Assert.Equal(2, map.worldNum);
+		Assert.True(map.m_StarAchieveBtn.SimulateClick());
+		pop = Assert.IsType<ClearStarAchievePopControl>(PopUpManager.instance.getLastPopUp());
+		Frames(2);
+		steps = pop.GetComponentsInChildren<ClearStarAchieveObj>();
+		Assert.Equal(new[] { 3, 6, 9 }, steps.Select(s => s.achieveTable.achieveCnt).OrderBy(n => n));
+		var third = System.Array.Find(steps, o => o.achieveTable.smallNum == 3);
+		gold = UserMain.instance.playerPoint(MoneyType.Gold);
+		Assert.True(third.m_GetBtn.SimulateClick());
+		Assert.True(Harness.RunUntil(() => Harness.Record.AchiRwd.ContainsKey(2) && Idle(), 300));
+		Frames(2);
+		Assert.Equal((1 << 3, gold + 2000, gold + 2000), (Harness.Record.AchiRwd[2], Harness.Record.Gold, UserMain.instance.playerPoint(MoneyType.Gold)));
+		Assert.True(third.m_ComImg.activeSelf);
 	}
 
 	[Fact]

@@ -243,6 +243,22 @@ public class JobsUnitsTests
 		Assert.Equal(2, Harness.Record.Units[1].PmtRare);
 		Assert.Equal(gold - 3000, UserMain.instance.playerPoint(MoneyType.Gold));
 		Assert.All(Harness.Record.Units[1].PmtMtr, st => Assert.Equal(0, st));
+		// Back on the list (whose card reads the new rank's slots), hero 1 again: rank 2's recipe (table 8:
+		// materials 1, 2, 3, 4, 1, 2 from the bag, 5000 gold) ranks the hero up to 3.
+		Assert.True(UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		Assert.True(Assert.IsType<UI_UnitList>(UIManager.instance.NowUiBase()).Get_UnitList.Find(c => c.m_Data.unitTableID == 1).m_UnitCardObj.SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		main = Assert.IsType<UI_UnitMain>(UIManager.instance.NowUiBase());
+		unit = main.m_UnitData;
+		Assert.True(main.m_Btn_AllEquip.SimulateClick());
+		Yes();
+		Assert.True(Until(() => unit.upgradeUnitMat.All(m => m.state == UpgradeMatState.SET)));
+		gold = UserMain.instance.playerPoint(MoneyType.Gold);
+		Assert.True(main.m_Btn_Upgrade.SimulateClick());
+		Yes();
+		Assert.True(Until(() => unit.upgradeNum == 3));
+		Assert.Equal((3, gold - 5000), (Harness.Record.Units[1].PmtRare, Harness.Record.Gold));
 	}
 
 	[Fact]
@@ -373,7 +389,7 @@ public class JobsUnitsTests
 	[Fact]
 	public void InventorySellsItems()
 	{
-		ToLobbyAs(account => { account.EtcIt[1] = 2; account.EtcIt[32] = 2; account.EtcIt[40] = 1; });
+		ToLobbyAs(account => { account.EtcIt[1] = 2; account.EtcIt[32] = 2; account.EtcIt[40] = 1; account.EtcIt[65] = 1; });
 		Harness.RunUntil(() => false, 2);
 		Assert.True(UIManager.instance.BotUiCont.m_aMenu_ListButton[0].SimulateClick());
 		var inv = Assert.IsType<UI_Inventory>(UIManager.instance.NowUiBase());
@@ -403,6 +419,15 @@ public class JobsUnitsTests
 		Assert.True(win.m_Btn_Sell.SimulateClick());
 		Assert.True(Until(() => Harness.Record.EtcIt[1] == 0 && !NetManager.instance.bConnecting));
 		Assert.True(Harness.Record.Gold > gold);
+		// The polishing ticket (etc item 65, from the colosseum): held down, its info shows its row's text.
+		Harness.RunUntil(() => false, 2);
+		var ticket = inv.iconList.Single(i => i.tableID == 65).m_Collider;
+		Assert.DoesNotContain("[Exception]", Harness.Logged(() => Assert.True(ticket.SimulateDown(Vector2.zero))));
+		Assert.Equal("EtcIt 65 info", Object.FindObjectOfType<InfoObj>().m_ItemInfoText[0].text);
+		ticket.SimulateRelease();
+		Harness.RunUntil(() => false, 2);
+		Assert.True(Object.FindObjectsOfType<ItemSellWindow>().Single(w => w.gameObject.activeInHierarchy).m_Btn_Out.SimulateClick());
+		Harness.RunUntil(() => false, 2);
 
 		// A hero's soul stones (hero 1 holds 30) sell from their tab the same way, for SvBell.
 		Assert.True(inv.m_TabBtns[(int)UI_Inventory.InvenTab.SoStn].SimulateClick());
@@ -680,6 +705,15 @@ public class JobsUnitsTests
 		Assert.True(Until(() => view.m_btnPlay.gameObject.activeSelf));
 		Assert.True(view.m_btnBack.SimulateClick());
 		Assert.True(Until(() => UIManager.instance.NowUiBase() is UI_UnitMain));
+		// Hero 12's skill (its own, 12 << 4 plus slot 1) previews hero 12, who plays it.
+		rows = SkillRows(OpenUnit(12, account => account.Units[12] = new GameServer.OwnedUnit { MonIdx = 12 }));
+		Assert.True(rows[0].m_Btn_SkillInfo.SimulateClick());
+		view = Assert.IsType<UI_UnitSkillView>(UIManager.instance.NowUiBase());
+		Assert.True(Until(() => !UIManager.instance.GetLoadingUIActive() && UnitManager.instance.heroUnitList.Count == 1));
+		hero = UnitManager.instance.heroUnitList[0];
+		Assert.Equal(12, hero.get_UnitTable().tableID);
+		Assert.True(view.m_btnPlay.SimulateClick());
+		Assert.Equal(AIState.SKILL, hero.get_AIState());
 	}
 
 	// The unit screen's exp-item button: the potion window lists the heroes; a tap on a card uses one potion on it.
