@@ -82,7 +82,7 @@ public class JobsBattleTests
 		// world 2, whose boss stage 131 is the last of the last world.
 		Harness.ToLobby();
 		var rec = Harness.Record;
-		foreach (int stg in new[] { 65, 66, 67, 129, 130 }) rec.StageStars[stg] = 3;
+		foreach (int stg in new[] { 65, 66, 67, 68, 69, 129, 130 }) rec.StageStars[stg] = 3;
 		(rec.StgIdx, rec.Level, rec.Exp, rec.Units[2].MonExp) = (130, 15, TableDataManager.instance.get_ExpTableData(15).teamExp - 10, 50);
 		rec.Units[1].MonLv = 20;
 		Harness.Restart(true);
@@ -242,7 +242,7 @@ public class JobsBattleTests
 		Harness.ToLobby();
 		// Test input, read at the next login: a level-10 player with heroes of its level, hero 1's
 		// skill at level 40.
-		foreach (int stg in new[] { 65, 66, 67 }) Harness.Record.StageStars[stg] = 3;
+		foreach (int stg in new[] { 65, 66, 67, 68, 69 }) Harness.Record.StageStars[stg] = 3;
 		Harness.Record.Level = 10;
 		foreach (var u in Harness.Record.Units.Values) u.MonLv = 10;
 		Harness.Record.Units[1].SkLv[0] = 40;
@@ -345,9 +345,9 @@ public class JobsBattleTests
 		Harness.ToLobby();
 		// Test input, read at the next login: a level-15 player, heroes of its level, who cleared
 		// normal world 1 and elite world 1.
-		foreach (int stg in new[] { 65, 66, 67, 4163 }) Harness.Record.StageStars[stg] = 3;
+		foreach (int stg in new[] { 65, 66, 67, 68, 69, 4163 }) Harness.Record.StageStars[stg] = 3;
 		foreach (var u in Harness.Record.Units.Values) u.MonLv = 15;
-		(Harness.Record.StgIdx, Harness.Record.Level) = (67, 15);
+		(Harness.Record.StgIdx, Harness.Record.Level) = (69, 15);
 		Harness.Restart(true);
 		Assert.DoesNotContain("[Exception]", Harness.Logged(() =>
 		{
@@ -356,7 +356,7 @@ public class JobsBattleTests
 			Assert.True(Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase()).m_TribeBtn.SimulateClick());
 			Harness.RunUntil(() => false, 3);
 			var stages = Object.FindObjectOfType<WorldObj>().aStageObj.Where(o => o != null).ToList();
-			Assert.Equal(new[] { 65, 66, 53315 }, stages.Select(o => o.m_nStageIndex));
+			Assert.Equal(new[] { 65, 66, 53315, 68, 69 }, stages.Select(o => o.m_nStageIndex));
 			Assert.True(stages[2].m_BossStageBtn.SimulateClick());
 			var info = Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase());
 			Assert.Equal((53315, TextData.FormatText(TextData.StatInfoText[11], 3, 3)), (GameData.SelectStage.stageIndex, info.m_LimitEnterText.text));
@@ -369,7 +369,7 @@ public class JobsBattleTests
 			Assert.True(Harness.RunUntil(() => clear.m_Btn_Ok.SimulateClick(), 300));
 			Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu && UIManager.instance.NowUiBase() is WorldMapUI, 100));
 			Assert.Equal(DungeonType.TribeDungeon, ((WorldMapUI)UIManager.instance.NowUiBase()).dungeonType);
-			Assert.Equal(new[] { 65, 66, 53315 }, Assert.Single(Object.FindObjectsOfType<WorldObj>()).aStageObj.Where(o => o != null).Select(o => o.m_nStageIndex));
+			Assert.Equal(new[] { 65, 66, 53315, 68, 69 }, Assert.Single(Object.FindObjectsOfType<WorldObj>()).aStageObj.Where(o => o != null).Select(o => o.m_nStageIndex));
 		}));
 	}
 
@@ -388,7 +388,7 @@ public class JobsBattleTests
 		// Test input, read at the next login: a level-100 guild member, heroes of its level, who
 		// cleared normal worlds 1 and 2, with stamina for six stages.
 		var rec = web.FindPlayer(UserMain.instance.UserID);
-		foreach (int stg in new[] { 65, 66, 67, 129, 130, 131 }) rec.StageStars[stg] = 3;
+		foreach (int stg in new[] { 65, 66, 67, 68, 69, 129, 130, 131 }) rec.StageStars[stg] = 3;
 		foreach (var u in rec.Units.Values) u.MonLv = 100;
 		(rec.StgIdx, rec.Level, rec.WtBell) = (131, 100, 100);
 		web.FoundGuild(rec, "Holders");
@@ -446,8 +446,8 @@ public class JobsBattleTests
 	{
 		Harness.ToLobby();
 		// Test input: a player who cleared normal world 1 and elite world 1.
-		foreach (int stg in new[] { 65, 66, 67, 4163 }) Harness.Record.StageStars[stg] = 3;
-		(Harness.Record.StgIdx, Harness.Record.Level) = (67, 15);
+		foreach (int stg in new[] { 65, 66, 67, 68, 69, 4163 }) Harness.Record.StageStars[stg] = 3;
+		(Harness.Record.StgIdx, Harness.Record.Level) = (69, 15);
 		Harness.Restart(true);
 		string log = Harness.Logged(() =>
 		{
@@ -479,8 +479,10 @@ public class JobsBattleTests
 		Harness.ToLobby();
 		// x10 sweeps from VIP 1 (purchases worth 100 VIP points): test input on the record, read at login.
 		Harness.Record.VIPLv = 1;
-		// Stamina for the fights to stage 67, a sweep and two more runs.
+		// Stamina for the fights to stage 67, a sweep and two more runs. A sweep needs world 1 cleared
+		// (a star on its last stage, 69): stages 68 and 69 are starred already.
 		Harness.Record.WtBell = 36;
+		(Harness.Record.StageStars[68], Harness.Record.StageStars[69]) = (3, 3);
 		Harness.Restart();
 		int pieces = Harness.Record.Units[1].SoStn;
 		// The world's boss stage stays open once cleared (a cleared normal stage's icon does not):
@@ -557,8 +559,8 @@ public class JobsBattleTests
 		Harness.ToLobby();
 		var asker = Harness.Record;
 		string askerData = System.Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
-		foreach (int stg in new[] { 65, 66, 67 }) asker.StageStars[stg] = 3;
-		(asker.Level, asker.StgIdx) = (15, 67);
+		foreach (int stg in new[] { 65, 66, 67, 68, 69 }) asker.StageStars[stg] = 3;
+		(asker.Level, asker.StgIdx) = (15, 69);
 		Harness.Restart(true);
 		((LobbyUI3)UIManager.instance.NowUiBase()).m_StoryBtn.SimulateClick();
 		Harness.RunUntil(() => false, 3);
@@ -567,7 +569,7 @@ public class JobsBattleTests
 		// The player, a new guest on this device, the same. Normal world 1 offers no request button;
 		// other worlds' stages do from level 15: elite world 1's, its Yes on the price popup.
 		Harness.ToLobby();
-		foreach (int stg in new[] { 65, 66, 67 }) Harness.Record.StageStars[stg] = 3;
+		foreach (int stg in new[] { 65, 66, 67, 68, 69 }) Harness.Record.StageStars[stg] = 3;
 		Harness.Record.Level = 15;
 		// Heroes of its level, so that elite 4163 is cleared with all three alive (3 stars).
 		foreach (var u in Harness.Record.Units.Values) u.MonLv = 15;
@@ -672,13 +674,17 @@ public class JobsBattleTests
 		Assert.True((icon.m_BossStageObj.activeSelf ? icon.m_BossStageBtn : icon.m_NormalStageBtn).SimulateClick());
 		var info = Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase());
 		Assert.True(info.m_RequestBtn.SimulateClick());
-		// The choice shows the world's request price, its icon and count.
+		// The choice shows the world's request price (gold), its icon and count; Yes takes it on the
+		// server, whose new total the client shows.
 		var price = TableDataManager.instance.get_WorldTableData(new StageData(stg).worldIndex).requestPrice;
 		var pop = Assert.IsType<PricePopControl>(PopUpManager.instance.getLastPopUp());
 		var priceIcon = pop.GetComponentInChildren<Item_IconObj>();
-		Assert.Equal((price.itemIconType, price.itemID, price.itemCount.ToString()), (priceIcon.type, priceIcon.tableID, priceIcon.m_Have.text));
+		Assert.Equal((MoneyType.Gold, 0, price.itemCount.ToString()), (priceIcon.type, priceIcon.tableID, priceIcon.m_Have.text));
+		Assert.True(price.itemCount > 0);
+		long gold = Harness.Record.Gold;
 		Assert.True(pop.btn_Yes.SimulateClick());
 		Assert.True(Harness.RunUntil(() => UserMain.instance.isMyRequestData(), 300));
+		Assert.Equal((gold - price.itemCount, Harness.Record.Gold), (Harness.Record.Gold, UserMain.instance.playerPoint(MoneyType.Gold)));
 		Assert.Equal((stg, Harness.Record.ReqIdx), (Harness.Record.ReqStg, UserMain.instance.myRequestData.requestIdx));
 		PopUpManager.instance.getLastPopUp().TouchYesButton();
 		Harness.Settle(3);
