@@ -473,6 +473,7 @@ public class UnitData
 	{
 		upgradeNum = _upgradeNum;
 		reset_UpgradeUnitMat( null );
+		reset_UpgradeUnitMatState();
 		reset_UnitData();
 	}
 

@@ -782,20 +782,15 @@ public class JobsBattleTests
 
 	// Job 22 on story stage 66, whose few kills alone would not fill the gauge: the battle starts
 	// with it full, shown so on the tap panel, its button lit; a tap on it casts the picked special
-	// skill (tap skill 1) and spends the gauge; its hit lands on the monsters: they lose more than
-	// the heroes deal.
+	// skill (tap skill 1) and spends the gauge (its hit on the monsters: the elite stage's tap test).
 	static void SpecialTapSkillIsCast()
 	{
 		TapInfoUI panel = null;
 		Assert.True(Harness.RunUntil(() => BattleManager.instance.battleState == BattleState.Battle && UnitManager.instance.monUnitList.Any(m => m.check_UnitLive())
 			&& (panel = Object.FindObjectOfType<TapInfoUI>()) != null && panel.m_tapGaugeText.text == TextData.FormatText(TextData.StatInfoText[11], 100, 100) && panel.m_spSkilIcon.color == Color.white, 600));
-		var mons = UnitManager.instance.monUnitList.Where(m => m.check_UnitLive()).ToDictionary(m => m, m => m.get_UnitHpInt());
-		int dealt = UnitManager.instance.heroUnitList.Sum(h => (int)h.damageMeter);
 		Assert.True(panel.m_UseSpSkillBtn.SimulateClick());
 		Assert.Equal(0, TapManager.instance.nowTapGauge);
 		Assert.Single(Object.FindObjectsOfType<WideEnterSkillControl>());
-		Harness.RunUntil(() => false, 3);
-		Assert.True(mons.Sum(m => m.Value - m.Key.get_UnitHpInt()) > UnitManager.instance.heroUnitList.Sum(h => (int)h.damageMeter) - dealt);
 	}
 
 	// The info screen's Start → the party screen, where the heroes not yet in the party are tapped

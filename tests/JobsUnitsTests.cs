@@ -245,14 +245,10 @@ public class JobsUnitsTests
 		Assert.Equal(2, Harness.Record.Units[1].PmtRare);
 		Assert.Equal(gold - 3000, UserMain.instance.playerPoint(MoneyType.Gold));
 		Assert.All(Harness.Record.Units[1].PmtMtr, st => Assert.Equal(0, st));
-		// Back on the list (whose card reads the new rank's slots), hero 1 again: rank 2's recipe (table 8:
-		// materials 1, 2, 3, 4, 1, 2 from the bag, 5000 gold) ranks the hero up to 3.
-		Assert.True(UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick());
+		// The screen shows rank 2's recipe (table 8: materials 1, 2, 3, 4, 1, 2, held in the bag,
+		// 5000 gold), which ranks the hero up to 3.
 		Harness.RunUntil(() => false, 2);
-		Assert.True(Assert.IsType<UI_UnitList>(UIManager.instance.NowUiBase()).Get_UnitList.Find(c => c.m_Data.unitTableID == 1).m_UnitCardObj.SimulateClick());
-		Harness.RunUntil(() => false, 2);
-		main = Assert.IsType<UI_UnitMain>(UIManager.instance.NowUiBase());
-		unit = main.m_UnitData;
+		Assert.True(main.m_aSp_MatPlus.All(p => p.gameObject.activeSelf));
 		Assert.True(main.m_Btn_AllEquip.SimulateClick());
 		Yes();
 		Assert.True(Until(() => unit.upgradeUnitMat.All(m => m.state == UpgradeMatState.SET)));
