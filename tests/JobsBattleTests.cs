@@ -221,13 +221,14 @@ public class JobsBattleTests
 		Assert.Same(hero, heroes[0]);
 		Assert.True(hero.get_UnitData(StatType.HpPer) < heroes[1].get_UnitData(StatType.HpPer));
 		Assert.True(heroes.Min(u => u.get_UnitData(StatType.MaxHp)) < hero.get_UnitData(StatType.MaxHp));
-		hp = hero.get_UnitHpInt();
+		var shown = Object.FindObjectsOfType<DamageNumControl>();
 		Assert.True(icon.m_SkillBtn.SimulateClick());
 		Assert.Equal((AIState.SKILL, AniState.MainSkill), (healer.get_AIState(), healer.get_AniState()));
 		Assert.Same(hero, healer.get_TargetUnit());
-		Assert.True(Harness.RunUntil(() => hero.get_UnitHpInt() > hp, 30));
-		// Its heal (skill 49: APPer, power 120 + 0.5 a level, at level 1) is its AP part alone.
-		Assert.Contains(Object.FindObjectsOfType<DamageNumControl>(), d => d.m_DamageTextMesh.text == Mathf.CeilToInt(healer.get_UnitData(StatType.AP) * 121 * 0.01f).ToString());
+		// Its heal (skill 49: APPer, power 120 + 0.5 a level, at level 1) is its AP part alone (the
+		// boss's hits may land in the same frames).
+		string heal = Mathf.CeilToInt(healer.get_UnitData(StatType.AP) * 121 * 0.01f).ToString();
+		Assert.True(Harness.RunUntil(() => Object.FindObjectsOfType<DamageNumControl>().Any(d => !shown.Contains(d) && d.m_DamageTextMesh.text == heal), 30));
 		// The stage clears through its boss: the boss's drop goes to the card game.
 		Assert.True(Harness.RunUntil(() => !mon.check_UnitLive(), 3000));
 		Assert.True(Harness.RunUntil(() => Object.FindObjectOfType<Result_Gamble>() != null, 3000));
