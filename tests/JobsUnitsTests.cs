@@ -1002,11 +1002,16 @@ public class JobsUnitsTests
 		Harness.Restart(true);
 		Assert.True(UIManager.instance.BotUiCont.m_aMenu_ListButton[1].SimulateClick());
 		Harness.RunUntil(() => false, 2);
-		Assert.True(Assert.IsType<UI_UnitList>(UIManager.instance.NowUiBase()).Get_UnitList.Find(c => c.m_Data.unitTableID == 1).m_UnitCardObj.SimulateClick());
-		Harness.RunUntil(() => false, 2);
-		Assert.True(Assert.IsType<UI_UnitMain>(UIManager.instance.NowUiBase()).m_Btn_Navigation.SimulateClick());
-		Harness.RunUntil(() => false, 2);
-		Assert.True(Assert.IsType<SoStone_NaviWindow>(UIManager.instance.NowUiBase()).m_aList.First(r => r.m_StageName.text.StartsWith("Stage 67")).m_Btn_StageEnter.SimulateClick());
+		// Hero 1's card in the list, its where-to-get window, the row of the given stage.
+		void HeroOneStageRow(string stage)
+		{
+			Assert.True(Assert.IsType<UI_UnitList>(UIManager.instance.NowUiBase()).Get_UnitList.Find(c => c.m_Data.unitTableID == 1).m_UnitCardObj.SimulateClick());
+			Harness.RunUntil(() => false, 2);
+			Assert.True(Assert.IsType<UI_UnitMain>(UIManager.instance.NowUiBase()).m_Btn_Navigation.SimulateClick());
+			Harness.RunUntil(() => false, 2);
+			Assert.True(Assert.IsType<SoStone_NaviWindow>(UIManager.instance.NowUiBase()).m_aList.First(r => r.m_StageName.text.StartsWith("Stage " + stage)).m_Btn_StageEnter.SimulateClick());
+		}
+		HeroOneStageRow("67");
 		Harness.RunUntil(() => false, 5);
 		Assert.True(Object.FindObjectOfType<WorldObj>().aStageObj[2].m_BossStageBtn.SimulateClick());
 		Assert.True(Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase()).m_StageStart.SimulateClick());
@@ -1038,11 +1043,7 @@ public class JobsUnitsTests
 		Assert.DoesNotContain(UIManager.instance.GetComponentsInChildren<UI_UnitMain>(true), m => m.m_UnitData.unitTableID == 2);
 		// The map of world 1 stands under them: hero 1's where-to-get row of stage 131 brings it back on
 		// world 2, and backing out of each screen opened on the way leads to world 1 again.
-		Assert.True(Assert.IsType<UI_UnitList>(UIManager.instance.NowUiBase()).Get_UnitList.Find(c => c.m_Data.unitTableID == 1).m_UnitCardObj.SimulateClick());
-		Harness.RunUntil(() => false, 2);
-		Assert.True(Assert.IsType<UI_UnitMain>(UIManager.instance.NowUiBase()).m_Btn_Navigation.SimulateClick());
-		Harness.RunUntil(() => false, 2);
-		Assert.True(Assert.IsType<SoStone_NaviWindow>(UIManager.instance.NowUiBase()).m_aList.First(r => r.m_StageName.text.StartsWith("Stage 131")).m_Btn_StageEnter.SimulateClick());
+		HeroOneStageRow("131");
 		Harness.RunUntil(() => false, 5);
 		var map = Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase());
 		Assert.Equal(2, map.worldNum);
