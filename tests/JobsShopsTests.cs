@@ -364,25 +364,16 @@ public class JobsShopsTests
 		Assert.True(Harness.RunUntil(() => clear.m_Btn_Ok.SimulateClick(), 300));
 		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu, 100));
 		Frames(3);
-		// The world map's star button.
-		Assert.True(Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase()).m_StarAchieveBtn.SimulateClick());
+		// The world map's star box reads world 1's stars of its 15 (stages 65 to 69, 3 each); its
+		// button lists table 20's steps at 5, 10 and 15 stars, none reached yet.
+		var map = Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase());
+		Assert.Equal("3/15", map.m_StarAchieveCountText.text);
+		Assert.True(map.m_StarAchieveBtn.SimulateClick());
 		var pop = Assert.IsType<ClearStarAchievePopControl>(PopUpManager.instance.getLastPopUp());
 		Frames(2);
 		var steps = pop.GetComponentsInChildren<ClearStarAchieveObj>();
-		Assert.Equal(3, steps.Length);
-		var first = System.Array.Find(steps, o => o.achieveTable.smallNum == 1);
-		var second = System.Array.Find(steps, o => o.achieveTable.smallNum == 2);
-		Assert.True(first.m_GetBtn.enabled);
-		Assert.False(second.m_GetBtn.enabled);
-		long gems = UserMain.instance.playerPoint(MoneyType.GoBell);
-
-		first.m_GetBtn.SimulateClick();
-		Assert.True(Harness.RunUntil(() => Harness.Record.AchiRwd.ContainsKey(1) && Idle(), 300));
-		Frames(2);
-		Assert.Equal(gems + 10, UserMain.instance.playerPoint(MoneyType.GoBell));
-		Assert.Equal(Harness.Record.GoBell, UserMain.instance.playerPoint(MoneyType.GoBell));
-		Assert.False(first.m_GetBtn.enabled);
-		Assert.True(first.m_ComImg.activeSelf);
+		Assert.Equal(new[] { 5, 10, 15 }, steps.Select(s => s.achieveTable.achieveCnt).OrderBy(n => n));
+		Assert.DoesNotContain(steps, s => s.m_GetBtn.enabled);
 
 		// The chapter's extra rewards, by the marker of stage 65 on the map: its reward (500 gold) is
 		// taken once; stage 66's, with no star yet, can't be.
@@ -406,14 +397,41 @@ public class JobsShopsTests
 		Assert.True(rows[0].m_ComImg.activeSelf);
 		Assert.False(marker.gameObject.activeSelf);
 
-		// World 2 at nine stars (test input: world 1 and world 2's three stages cleared, level 15): its
-		// map's star button lists table 20's steps, and the 9-star step's 2000 gold is claimed.
-		foreach (int stg in new[] { 66, 67, 68, 69, 129, 130, 131 }) Harness.Record.StageStars[stg] = 3;
+		// World 1 at 12 stars (test input: stages 66 to 68 cleared too): stage 69 won by play with three
+		// stars brings it to 15, its box reads "15/15", and the 15-star step's 1000 gold is claimed.
+		foreach (int stg in new[] { 66, 67, 68 }) Harness.Record.StageStars[stg] = 3;
+		(Harness.Record.StgIdx, Harness.Record.AchiStars[1]) = (68, 12);
+		Harness.Restart(true);
+		Assert.True(Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase()).m_StoryBtn.SimulateClick());
+		Frames(3);
+		Assert.True(UnityEngine.Object.FindObjectOfType<WorldObj>().aStageObj[4].m_NormalStageBtn.SimulateClick());
+		JobsBattleTests.StartFrom(Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase()));
+		clear = JobsBattleTests.FightToClear();
+		Assert.True(Harness.RunUntil(() => Harness.Record.AchiStars[1] == 15 && Idle(), 300));
+		Assert.True(Harness.RunUntil(() => clear.m_Btn_Ok.SimulateClick(), 300));
+		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu, 100));
+		Frames(3);
+		map = Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase());
+		Assert.Equal("15/15", map.m_StarAchieveCountText.text);
+		Assert.True(map.m_StarAchieveBtn.SimulateClick());
+		pop = Assert.IsType<ClearStarAchievePopControl>(PopUpManager.instance.getLastPopUp());
+		Frames(2);
+		var top = System.Array.Find(pop.GetComponentsInChildren<ClearStarAchieveObj>(), o => o.achieveTable.smallNum == 3);
+		gold = UserMain.instance.playerPoint(MoneyType.Gold);
+		Assert.True(top.m_GetBtn.SimulateClick());
+		Assert.True(Harness.RunUntil(() => Harness.Record.AchiRwd.ContainsKey(1) && Idle(), 300));
+		Frames(2);
+		Assert.Equal((1 << 3, gold + 1000, gold + 1000), (Harness.Record.AchiRwd[1], Harness.Record.Gold, UserMain.instance.playerPoint(MoneyType.Gold)));
+		Assert.True(top.m_ComImg.activeSelf);
+
+		// World 2 at nine stars (test input: world 2's three stages cleared, level 15): its map's star
+		// button lists table 20's steps, and the 9-star step's 2000 gold is claimed.
+		foreach (int stg in new[] { 129, 130, 131 }) Harness.Record.StageStars[stg] = 3;
 		(Harness.Record.StgIdx, Harness.Record.Level, Harness.Record.AchiStars[2]) = (131, 15, 9);
 		Harness.Restart(true);
 		Assert.True(Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase()).m_StoryBtn.SimulateClick());
 		Frames(3);
-		var map = Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase());
+		map = Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase());
 		Assert.Equal(2, map.worldNum);
 		Assert.True(map.m_StarAchieveBtn.SimulateClick());
 		pop = Assert.IsType<ClearStarAchievePopControl>(PopUpManager.instance.getLastPopUp());
