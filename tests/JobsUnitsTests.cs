@@ -428,9 +428,18 @@ public class JobsUnitsTests
 		var ticket = inv.iconList.Single(i => i.tableID == 65).m_Collider;
 		Assert.DoesNotContain("[Exception]", Harness.Logged(() => Assert.True(ticket.SimulateDown(Vector2.zero))));
 		Assert.Equal("EtcIt 65 info", Object.FindObjectOfType<InfoObj>().m_ItemInfoText[0].text);
+		// Released, its sell window sells it for its row's price (10 gold).
 		ticket.SimulateRelease();
 		Harness.RunUntil(() => false, 2);
-		Assert.True(Object.FindObjectsOfType<ItemSellWindow>().Single(w => w.gameObject.activeInHierarchy).m_Btn_Out.SimulateClick());
+		win = Object.FindObjectsOfType<ItemSellWindow>().Single(w => w.gameObject.activeInHierarchy);
+		Assert.Equal("10", win.m_SellPrice.text);
+		gold = Harness.Record.Gold;
+		Assert.DoesNotContain("[Exception]", Harness.Logged(() =>
+		{
+			Assert.True(win.m_Btn_Sell.SimulateClick());
+			Assert.True(Until(() => Harness.Record.EtcIt[65] == 0 && !NetManager.instance.bConnecting));
+		}));
+		Assert.Equal((gold + 10, gold + 10), (Harness.Record.Gold, UserMain.instance.playerPoint(MoneyType.Gold)));
 		Harness.RunUntil(() => false, 2);
 
 		// A hero's soul stones (hero 1 holds 30) sell from their tab the same way, for SvBell.
