@@ -24,6 +24,7 @@ public class UI_Inventory : UIBase
 	InvenTab m_Tab = InvenTab.PmtMtr;
 	bool m_bTrade;
 	List<Item_IconObj> m_IconList = new List<Item_IconObj>();
+	UI_AlchemyGradeSelectWindow m_GradeWindow;
 
 	public InvenTab nowTab { get { return m_Tab; } }
 	public List<Item_IconObj> iconList { get { return m_IconList; } }
@@ -134,8 +135,15 @@ public class UI_Inventory : UIBase
 
 	void TouchAlchemyGrade()
 	{
+		// The window is a child of this screen, placed at z -1100, so it closes with the screen; one
+		// is open at a time.
+		if (m_GradeWindow != null)
+			return;
 		GameObject obj = Instantiate(Resources.Load("UI_RH/InventoryUI/UI_AlchemyGradeSelectWindow")) as GameObject;
-		obj.GetComponent<UI_AlchemyGradeSelectWindow>().SetData(AlchemyGradeSelected);
+		obj.transform.parent = transform;
+		obj.transform.localPosition = new Vector3(0f, 0f, -1100f);
+		m_GradeWindow = obj.GetComponent<UI_AlchemyGradeSelectWindow>();
+		m_GradeWindow.SetData(AlchemyGradeSelected);
 	}
 
 	/// <summary>

@@ -122,14 +122,14 @@ public class UI_UnitSkillView : UIBase {
         {
             m_sta = SkillViewSta.LoadRes;
 
+            // A skill ID carries its unit table ID above the low four bits, e.g. skill 1873
+            // (0x751) belongs to unit table 117 (0x75).
+            m_nUnitTableID = m_nSkillID >> 4;
+
             set_UI(nSkillLv);
 
             CastleManager.instance.LoadMap(501);
             UnitPoolManager.instance.init_UnitAsset();
-
-            // A skill ID carries its unit table ID above the low four bits, e.g. skill 1873
-            // (0x751) belongs to unit table 117 (0x75).
-            m_nUnitTableID = m_nSkillID >> 4;
 
             if (GameData.SelectedUnit != null && GameData.SelectedUnit.unitTableID == m_nUnitTableID)
             {
@@ -184,8 +184,7 @@ public class UI_UnitSkillView : UIBase {
 
 		if(GameData.SelectedUnit == null) 
 		{
-			// With no selected unit, the slot index is read from the skill's own unit table; this
-			// runs before m_nUnitTableID is set in initUnitSkillView.
+			// With no selected unit, the slot index is read from the skill's own unit table.
 			UnitTableData pUnitTable = TableDataManager.instance.get_UnitTable(m_nUnitTableID);
 			m_skInfo.text = m_pSkillTable.get_InfoText(nSkillLv, pUnitTable.getSkSlotIdx(m_nSkillID), nSkillLv);
 		}

@@ -149,6 +149,24 @@ public class JobsUnitsTests
 		navi = Assert.IsType<SoStone_NaviWindow>(UIManager.instance.NowUiBase());
 		Assert.Contains(unit.name, navi.m_UnitName.text);
 		Assert.Equal(unit.sellShopList.Count + unit.dropStageList.Count, navi.m_aList.Count);
+		// Issue 97: back in the catalogue, a hero not held: a skill icon of its window opens the
+		// preview with the hero on the map, with a clean log; Back returns to the window.
+		Assert.True(UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		Assert.Same(book, UIManager.instance.NowUiBase());
+		icon = book.ScrollParent.GetComponentsInChildren<Unit_IconObj>().First(i => i.gameObject.activeSelf && !Harness.Record.Units.ContainsKey(i.tableID));
+		Assert.True(icon.m_UnitIconObj.SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		navi = Assert.IsType<SoStone_NaviWindow>(UIManager.instance.NowUiBase());
+		Assert.DoesNotContain("[Exception]", Harness.Logged(() =>
+		{
+			Assert.True(navi.m_aSkillInfoIcon.First(i => i.gameObject.activeSelf).SimulateClick());
+			Assert.True(Until(() => !UIManager.instance.GetLoadingUIActive() && UnitManager.instance.heroUnitList.Count == 1));
+			Harness.RunUntil(() => false, 5);
+		}));
+		Assert.Equal(icon.tableID, UnitManager.instance.heroUnitList[0].get_UnitTable().tableID);
+		Assert.True(Assert.IsType<UI_UnitSkillView>(UIManager.instance.NowUiBase()).m_btnBack.SimulateClick());
+		Assert.True(Until(() => UIManager.instance.NowUiBase() is SoStone_NaviWindow));
 		// The first stage's party screen with heroes 1 and 2: combo 2's icon (table 16: stat 3), its
 		// row while the combo-info button is held, and the combos book opens with a clean log.
 		Harness.BackToLobby();
@@ -462,6 +480,15 @@ public class JobsUnitsTests
 		Assert.Equal(Harness.Record.Gold, UserMain.instance.playerPoint(MoneyType.Gold));
 		Assert.Equal(new[] { 2 }, UserMain.instance.GetBagAlchemyDic().Keys);
 		Assert.Equal(new[] { 2 }, inv.iconList.Select(i => i.tableID));
+		// Issue 97: the grade window is part of the inventory: two taps open one, and it closes with
+		// the inventory.
+		Assert.True(inv.m_AlchemyGradeBtn.SimulateClick());
+		Assert.True(inv.m_AlchemyGradeBtn.SimulateClick());
+		Assert.Single(Object.FindObjectsOfType<UI_AlchemyGradeSelectWindow>());
+		Assert.True(inv.m_BackBtn.SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
+		Assert.Null(Object.FindObjectOfType<UI_AlchemyGradeSelectWindow>());
 
 		// The market opens on the gold-stone sale: both kinds go at once for their table price.
 		Harness.BackToLobby();
