@@ -275,13 +275,19 @@ public class UIManager : MonoBehaviour
 	/// <summary>
 	/// A screen already open under others comes to the front. One whose class keeps a recycle state
 	/// (its own Recycle_BringIn: the world map) is recycled instead: it stands in front too, keeping
-	/// its place under them, which its close goes back to.
+	/// its place under them, which its close goes back to. Its own parts above it (its windows,
+	/// under its transform) close first.
 	/// </summary>
 	UIBase open_UI(UI_Type _uiType, UI_InfoType _type, object _obj)
 	{
 		UIBase ui = FindUIBase(_type);
 		if (ui != null)
 		{
+			foreach (UIBase part in m_UIList.FindAll(u => u != ui && u.transform.IsChildOf(ui.transform)))
+			{
+				m_UIList.Remove(part);
+				close_UI(part);
+			}
 			if (ui != NowUiBase() && ui.GetType().GetMethod("Recycle_BringIn").DeclaringType != typeof(UIBase))
 				ui.Recycle_BringIn();
 			else

@@ -551,6 +551,15 @@ public class JobsAccountTests
 		Frames();
 		Assert.Same(info, UIManager.instance.NowUiBase());
 
+		// The top bar's profile over its frame window: the window closes, the profile shows.
+		info.m_FrameBtn.SimulateClick();
+		frames = Assert.IsType<ChangeFrame_Window>(UIManager.instance.NowUiBase());
+		Assert.True(UIManager.instance.TopUiCont.m_UserInfoBtn.SimulateClick());
+		Frames();
+		Assert.True(frames == null);
+		Assert.Same(info, UIManager.instance.NowUiBase());
+		Assert.True(info.gameObject.activeInHierarchy);
+
 		info.m_BackBtn.SimulateClick();
 		Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
 		Assert.True(Replied(() => Harness.Record.RepMonIdx == 2));
