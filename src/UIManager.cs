@@ -567,18 +567,33 @@ public class UIManager : MonoBehaviour
 		obj.GetComponent<LoginMissionGetItemInfo>().SetInfo(_today, _tomorrow, -500f, _del);
 	}
 
+	AlchemyPopupInfo m_AlchemyPopupInfo;
+
 	/// <summary>
-	/// The info balloon of a held item, beside _tr; one at a time.
+	/// The info balloon of a held item, beside _tr; one at a time. A stone's icon marked for it
+	/// (Item_IconObj.IsAlchemyPopupInfoView) shows the player's stone's options instead.
 	/// </summary>
 	public void make_ItemInfo(GetItemData _data, Transform _tr)
 	{
 		release_ItemInfo();
+		Item_IconObj icon = _data.itemIconType == MoneyType.Alchemy ? _tr.GetComponent<Item_IconObj>() : null;
+		if (icon != null && icon.IsAlchemyPopupInfoView && UserMain.instance.GetAlchemyData(_data.itemID, _data.AlchemyTypeNSlot) != null)
+		{
+			m_AlchemyPopupInfo = load_Obj("AlchemyPopupInfo", transform).GetComponent<AlchemyPopupInfo>();
+			m_AlchemyPopupInfo.SetInfo(_data, _tr);
+			return;
+		}
 		m_ItemInfo = load_Obj("InfoObj", transform).GetComponent<InfoObj>();
 		m_ItemInfo.set_InfoObj(_data, _tr);
 	}
 
 	public void release_ItemInfo()
 	{
+		if (m_AlchemyPopupInfo != null)
+		{
+			Destroy(m_AlchemyPopupInfo.gameObject);
+			m_AlchemyPopupInfo = null;
+		}
 		if (m_ItemInfo == null)
 			return;
 		m_ItemInfo.Release();

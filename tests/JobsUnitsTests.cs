@@ -870,6 +870,13 @@ public class JobsUnitsTests
 		Assert.True(gacha.BtnAllOpen.SimulateClick());
 		Assert.True(Until(() => gacha.BtnOk.gameObject.activeSelf));
 		Assert.False(gacha.BtnAllOpen.gameObject.activeSelf);
+		// The drawn stone held: the alchemy balloon, a row an option with its name and value.
+		var card = gacha.ItemsParent.GetComponentsInChildren<AlchemyGachaItem>().Single().ItemIconObj.m_Collider;
+		Assert.DoesNotContain("[Exception]", Harness.Logged(() => Assert.True(card.SimulateDown(Vector2.zero))));
+		var drawnRows = Object.FindObjectOfType<AlchemyPopupInfo>().AlchemyOptionInfoList.Take(stone.OptionList.Count).ToList();
+		Assert.Equal(stone.OptionList.Select(o => o.Value.ToString()), drawnRows.Select(r => r.TxtOptionValue.text));
+		Assert.All(drawnRows, r => Assert.StartsWith("AlchemyUIText 4", r.TxtOptionName.text));
+		card.SimulateRelease();
 		Assert.True(gacha.BtnOk.SimulateClick());
 		// OK: back to the draw view, no result button or drawn card left over it.
 		Assert.True(gacha.GachaObj.activeSelf);
@@ -909,6 +916,13 @@ public class JobsUnitsTests
 		Assert.Equal(2, UserMain.instance.GetEquipAlchemyOptionValue(1, (AlchemyOption)1));
 		Assert.True(weapon.ExistAlchemyToSelectSlot());
 		Assert.False(main.uiUnitAlchemyOptionInfo.TxtAlchemyEmpty.gameObject.activeSelf);
+		// Held, the worn stone's balloon shows its option's name and value; let go, it closes.
+		Assert.DoesNotContain("[Exception]", Harness.Logged(() => Assert.True(weapon.SlotBtns[0].SimulateDown(Vector2.zero))));
+		var wornRow = Object.FindObjectOfType<AlchemyPopupInfo>().AlchemyOptionInfoList[0];
+		Assert.Equal(("AlchemyUIText 42 TribeTypeText 2", "2"), (wornRow.TxtOptionName.text, wornRow.TxtOptionValue.text));
+		weapon.SlotBtns[0].SimulateRelease();
+		Harness.RunUntil(() => false, 1);
+		Assert.Null(Object.FindObjectOfType<AlchemyPopupInfo>());
 		// Stone 2 over it: the compare window first, its rows the two stones' options; Change swaps
 		// them, stone 1 back in the bag.
 		Harness.RunUntil(() => false, 2);
