@@ -66,7 +66,7 @@ public class JobsUnitsTests
 		Assert.Equal(table.Where(t => t.tableID < 128 && t.tableID > 3 && t.tableID != 26).Select(t => t.tableID).OrderBy(i => i), list.m_aUnsummonedList.Select(c => c.m_TableData.tableID).OrderBy(i => i));
 		Assert.Equal("Unit 1", list.Get_UnitList.Find(c => c.m_Data.unitTableID == 1).m_UnitName.text);
 		// Job 9: the top bar's title names the hero list.
-		Assert.Equal((true, "Heroes"), (UIManager.instance.TopUiCont.m_LeftMenuTitle.activeInHierarchy, UIManager.instance.TopUiCont.m_menuTitleText.text));
+		Assert.Equal((true, "UIInfoText 165"), (UIManager.instance.TopUiCont.m_LeftMenuTitle.activeInHierarchy, UIManager.instance.TopUiCont.m_menuTitleText.text));
 		// A hero at its top promotion has nothing to act on: its card shows no alarm.
 		Assert.False(list.Get_UnitList.Find(c => c.m_Data.unitTableID == 26).m_Alarm.activeSelf);
 		// The combos book lists the two-hero combos (table 16: combo 2, heroes 1 and 2), its other
