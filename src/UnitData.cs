@@ -636,9 +636,10 @@ public class UnitData
 
 	/// <summary>
 	/// Recomputes every stat: the row's base stats grown by level, raised by evolution, promotion and
-	/// transcend, plus promotion materials set, equipment options (with reinforce), polishing, alchemy
-	/// options; for a unit going into battle (_bBattle; _bLobby is the unit's own stats, as the lobby
-	/// and a rival's preview show them) the guild's and team skill tree's buffs (AD, AP, attack speed
+	/// transcend (its row's percent), plus promotion materials (the recipes of the ranks passed and
+	/// those set), equipment options (with reinforce), polishing, alchemy options; for a unit going
+	/// into battle (_bBattle; _bLobby is the unit's own stats, as the lobby and a rival's preview
+	/// show them) the guild's and team skill tree's buffs (AD, AP, attack speed
 	/// in percent, cool time cut) and, in a tribe dungeon, the debuff of a unit not of its world's
 	/// tribe; then the skills' passive values.
 	/// </summary>
@@ -662,7 +663,7 @@ public class UnitData
 
 		float grow = 1f + evolutionNum * 0.1f + upgradeNum * 0.05f;
 		TranscendTableData trans = TableDataManager.instance.GetTranscendTableData( TranscendCount );
-		if( trans != null )	grow += trans.AddStatPer;
+		if( trans != null )	grow += trans.AddStatPer * 0.01f;
 		int lv = Mathf.Max( 1, level ) - 1;
 		defaultStr = (int)( ( t.STR + t.strUp * lv ) * grow );
 		defaultDex = (int)( ( t.DEX + t.dexUp * lv ) * grow );
@@ -670,6 +671,16 @@ public class UnitData
 		defaultCon = (int)( ( t.CON + t.conUp * lv ) * grow );
 		STR = defaultStr; DEX = defaultDex; INT = defaultInt; CON = defaultCon;
 
+		// Each rank passed (a hero starts at rank 1) keeps the stats of its recipe's materials.
+		for( int r = 1; r < upgradeNum; ++r )
+		{
+			UpgradeUnitMatRecipeTableData recipe = TableDataManager.instance.get_UpgradeUnitMatRecipeTableData( t.growType, r );
+			for( int i = 0; recipe != null && i < recipe.aMatID.Length; ++i )
+			{
+				UpgradeUnitMatTableData mat = TableDataManager.instance.get_UpgradeUnitMatTableData( recipe.aMatID[i] );
+				if( mat != null )	{ STR += mat.STR; DEX += mat.DEX; INT += mat.INT; CON += mat.CON; }
+			}
+		}
 		for( int i = 0; i < upgradeUnitMat.Length; ++i )
 		{
 			if( upgradeUnitMat[i].state != UpgradeMatState.SET )	continue;

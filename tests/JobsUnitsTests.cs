@@ -55,6 +55,16 @@ public class JobsUnitsTests
 		return Assert.IsType<UI_UnitMain>(UIManager.instance.NowUiBase());
 	}
 
+	// The hero screen's power and the stat tab's STR, CON, INT, DEX lines (":  value (+bonus)"): each
+	// line's value and its bonus (0 without one).
+	static (int value, int bonus)[] Shown(UI_UnitMain main)
+	{
+		var tab = Assert.IsType<UI_UnitStatData>(main.m_aTab[0]);
+		return new[] { main.m_bpText.text }.Concat(tab.m_BasicOptionValue.Select(t => t.text)).Select(t => (
+			int.Parse(System.Text.RegularExpressions.Regex.Match(t, @"\d+").Value),
+			int.Parse("0" + System.Text.RegularExpressions.Regex.Match(t, @"\(\+(\d+)\)").Groups[1].Value))).ToArray();
+	}
+
 	[Fact]
 	public void BrowseUnitsAndCatalogue()
 	{
@@ -239,9 +249,13 @@ public class JobsUnitsTests
 		Assert.Equal(0, UserMain.instance.get_UpgradeUnitMatCount(5));
 		Assert.Equal(Harness.Record.PmtMtr[1], UserMain.instance.get_UpgradeUnitMatCount(1));
 		Assert.False(main.m_Btn_AllEquip.gameObject.activeSelf);
+		// Issue 96 item 1: each promotion raises the power and every stat on the hero screen (the
+		// ranks passed keep their materials' stats).
+		var shown = Shown(main);
 		Assert.True(main.m_Btn_Upgrade.SimulateClick());
 		Yes();
 		Assert.True(Until(() => unit.upgradeNum == 2));
+		Assert.All(Shown(main).Zip(shown), p => Assert.True(p.First.value > p.Second.value));
 		Assert.Equal(2, Harness.Record.Units[1].PmtRare);
 		Assert.Equal(gold - 3000, UserMain.instance.playerPoint(MoneyType.Gold));
 		Assert.All(Harness.Record.Units[1].PmtMtr, st => Assert.Equal(0, st));
@@ -253,9 +267,11 @@ public class JobsUnitsTests
 		Yes();
 		Assert.True(Until(() => unit.upgradeUnitMat.All(m => m.state == UpgradeMatState.SET)));
 		gold = UserMain.instance.playerPoint(MoneyType.Gold);
+		shown = Shown(main);
 		Assert.True(main.m_Btn_Upgrade.SimulateClick());
 		Yes();
 		Assert.True(Until(() => unit.upgradeNum == 3));
+		Assert.All(Shown(main).Zip(shown), p => Assert.True(p.First.value > p.Second.value));
 		Assert.Equal((3, gold - 5000), (Harness.Record.Units[1].PmtRare, Harness.Record.Gold));
 	}
 
@@ -296,9 +312,20 @@ public class JobsUnitsTests
 		Harness.RunUntil(() => false, 2);
 		main = Assert.IsType<UI_UnitMain>(UIManager.instance.NowUiBase());
 		Assert.True(main.BtnTranscend.gameObject.activeSelf);
+		var shown = Shown(main);
 		Assert.True(main.BtnTranscend.SimulateClick());
 		Yes();
 		Assert.True(Until(() => unit.TranscendCount == 1));
+		// Issue 96 item 2: the power rises, and each stat's own part (the value less its bonus) by the
+		// row's percent (table 32: 5) of the hero's level-grown base (table 1: 30 STR, 3 a level).
+		var after = Shown(main);
+		Assert.True(after[0].value > shown[0].value);
+		var row = unit.unitTableData;
+		int lv = int.Parse(main.m_unitLv.text.Substring(3)) - 1;
+		float per = TableDataManager.instance.GetTranscendTableData(1).AddStatPer * 0.01f;
+		var bases = new[] { row.STR + row.strUp * lv, row.CON + row.conUp * lv, row.INT + row.intUp * lv, row.DEX + row.dexUp * lv };
+		for (int i = 0; i < 4; i++)
+			Assert.InRange(after[i + 1].value - after[i + 1].bonus - (shown[i + 1].value - shown[i + 1].bonus), (int)(bases[i] * per), (int)(bases[i] * per) + 1);
 		Assert.Equal(1, Harness.Record.Units[1].TrsCnt);
 		Assert.Equal(0, Harness.Record.TrdStn);
 		Assert.Equal(gold - 210000, Harness.Record.Gold);
