@@ -278,6 +278,29 @@ public class JobsPvETests
 		list = Assert.IsType<UI_CtAtkStgEnterList>(UIManager.instance.NowUiBase());
 		Assert.Equal(3, UserMain.instance.get_StageStarNum(41025));
 		Assert.All(list.GetComponentInChildren<Item_CtAtkStg>().StarLst, star => Assert.True(star.activeSelf));
+		// The second stage's card, fought by the same three until a hero falls (the fight's hits land
+		// at random; its clear's OK leads back to the card to start it again): that clear earns 2
+		// stars, and after the boss's card game (a pick, then a claim if it won) its screen shows 2 of its 3.
+		Assert.True(list.GetComponentsInChildren<Item_CtAtkStg>()[1].BtnStg.SimulateClick());
+		for (int tries = 1; ; tries++)
+		{
+			list.BattleStartBtn.SimulateClick();
+			Harness.RunUntil(() => false, 1);
+			Assert.IsType<UI_NormalStgEnterSetParty>(UIManager.instance.NowUiBase()).m_StageStart.SimulateClick();
+			Assert.True(Harness.RunUntil(() => UnityEngine.Object.FindObjectOfType<Result_Gamble>() != null, 6000), "" + BattleManager.instance.battleState);
+			var game = UnityEngine.Object.FindObjectOfType<Result_Gamble>();
+			Harness.RunUntil(() => false, 40);
+			Assert.True(game.m_BlueColorBtn.SimulateClick());
+			Assert.True(Harness.RunUntil(() => game == null || game.m_ComBtn.SimulateClick(), 300));
+			clear = (Result_Clear)UIManager.instance.NowUiBase();
+			Harness.RunUntil(() => false, 60);
+			if (GameData.StageStarNum == 2 || tries == 8) break;
+			Assert.True(Harness.RunUntil(() => clear.m_Btn_Ok.SimulateClick(), 300));
+			Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu, 100));
+			Settle();
+			list = Assert.IsType<UI_CtAtkStgEnterList>(UIManager.instance.NowUiBase());
+		}
+		Assert.Equal((2, 2), (GameData.StageStarNum, clear.m_aStar.Count(s => s.gameObject.activeSelf)));
 	}
 
 	/// <summary>
