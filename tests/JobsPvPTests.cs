@@ -72,6 +72,9 @@ public class JobsPvPTests
 			Assert.DoesNotContain("[Exception]", Harness.Logged(() => Assert.True(info.BtnUnit[units.FindIndex(u => u.unitTableID == stoneOn)].SimulateClick())));
 			var weapon = info.EquipAlchemyList[0];
 			Assert.Equal((false, false, true), (info.TxtEmptyAlchemy.gameObject.activeSelf, weapon.LockIconList[0].activeSelf, weapon.AlchemyIconTrList[0].GetComponentInChildren<Item_IconObj>().gameObject.activeSelf));
+			// A hero with no stone after him: his empty note, and no rows of the last hero's stones.
+			Assert.True(info.BtnUnit[units.FindIndex(u => u.unitTableID != stoneOn)].SimulateClick());
+			Assert.Equal((true, 0), (info.TxtEmptyAlchemy.gameObject.activeSelf, info.EquipAlchemyList.Count(r => r.gameObject.activeInHierarchy)));
 		}
 		Assert.True(info.BtnExit.SimulateClick());
 		Settle();
