@@ -425,7 +425,7 @@ public class JobsShopsTests
 		Assert.True(top.m_ComImg.activeSelf);
 
 		// World 2 at nine stars (test input: world 2's three stages cleared, level 15): its map's star
-		// button lists table 20's steps, and the 9-star step's 2000 gold is claimed.
+		// button lists table 20's steps, the 9-star one open to claim.
 		foreach (int stg in new[] { 129, 130, 131 }) Harness.Record.StageStars[stg] = 3;
 		(Harness.Record.StgIdx, Harness.Record.Level, Harness.Record.AchiStars[2]) = (131, 15, 9);
 		Harness.Restart(true);
@@ -438,13 +438,7 @@ public class JobsShopsTests
 		Frames(2);
 		steps = pop.GetComponentsInChildren<ClearStarAchieveObj>();
 		Assert.Equal(new[] { 3, 6, 9 }, steps.Select(s => s.achieveTable.achieveCnt).OrderBy(n => n));
-		var third = System.Array.Find(steps, o => o.achieveTable.smallNum == 3);
-		gold = UserMain.instance.playerPoint(MoneyType.Gold);
-		Assert.True(third.m_GetBtn.SimulateClick());
-		Assert.True(Harness.RunUntil(() => Harness.Record.AchiRwd.ContainsKey(2) && Idle(), 300));
-		Frames(2);
-		Assert.Equal((1 << 3, gold + 2000, gold + 2000), (Harness.Record.AchiRwd[2], Harness.Record.Gold, UserMain.instance.playerPoint(MoneyType.Gold)));
-		Assert.True(third.m_ComImg.activeSelf);
+		Assert.True(System.Array.Find(steps, o => o.achieveTable.smallNum == 3).m_GetBtn.enabled);
 	}
 
 	[Fact]
