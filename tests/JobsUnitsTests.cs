@@ -161,7 +161,7 @@ public class JobsUnitsTests
 		navi = Assert.IsType<SoStone_NaviWindow>(UIManager.instance.NowUiBase());
 		Assert.Contains(unit.name, navi.m_UnitName.text);
 		Assert.Equal(unit.sellShopList.Count + unit.dropStageList.Count, navi.m_aList.Count);
-		// Issue 97: back in the catalogue, a hero not held: a skill icon of its window opens the
+		// Back in the catalogue, a hero not held: a skill icon of its window opens the
 		// preview with the hero on the map, with a clean log; Back returns to the window.
 		Assert.True(UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick());
 		Harness.RunUntil(() => false, 2);
@@ -269,7 +269,7 @@ public class JobsUnitsTests
 		Assert.Equal(0, UserMain.instance.get_UpgradeUnitMatCount(5));
 		Assert.Equal(Harness.Record.PmtMtr[1], UserMain.instance.get_UpgradeUnitMatCount(1));
 		Assert.False(main.m_Btn_AllEquip.gameObject.activeSelf);
-		// Issue 96 item 1: each promotion raises the power and every stat on the hero screen (the
+		// Each promotion raises the power and every stat on the hero screen (the
 		// ranks passed keep their materials' stats).
 		var shown = Shown(main);
 		Assert.True(main.m_Btn_Upgrade.SimulateClick());
@@ -336,7 +336,7 @@ public class JobsUnitsTests
 		Assert.True(main.BtnTranscend.SimulateClick());
 		Yes();
 		Assert.True(Until(() => unit.TranscendCount == 1));
-		// Issue 96 item 2: the power rises, and each stat's own part (the value less its bonus) by the
+		// The power rises, and each stat's own part (the value less its bonus) by the
 		// row's percent (table 32: 5) of the hero's level-grown base (table 1: 30 STR, 3 a level).
 		var after = Shown(main);
 		Assert.True(after[0].value > shown[0].value);
@@ -518,7 +518,7 @@ public class JobsUnitsTests
 		Assert.Equal(Harness.Record.Gold, UserMain.instance.playerPoint(MoneyType.Gold));
 		Assert.Equal(new[] { 2 }, UserMain.instance.GetBagAlchemyDic().Keys);
 		Assert.Equal(new[] { 2 }, inv.iconList.Select(i => i.tableID));
-		// Issue 97: the grade window is part of the inventory: two taps open one, and it closes with
+		// The grade window is part of the inventory: two taps open one, and it closes with
 		// the inventory.
 		Assert.True(inv.m_AlchemyGradeBtn.SimulateClick());
 		Assert.True(inv.m_AlchemyGradeBtn.SimulateClick());
