@@ -1950,11 +1950,11 @@ public class UI_UnitMain : UIBase
         PopUpManager.instance.addTimePopDialog(sText);
 
 
+        m_UnitData.reset_UnitData();
+        this.m_bpText.text = m_UnitData.power.ToString();
         if (m_CurrentTab == UnitMainTabType.UnitStat)
         {
             this.m_aTab[0].Refresh();
-
-            this.m_bpText.text = m_UnitData.power.ToString();
         }
         make_PowerUpPopup(m_UnitData);
     }

@@ -353,6 +353,20 @@ public class JobsUnitsTests
 		// The second needs 20 stones: the panel offers the stone exchange instead.
 		Assert.False(main.BtnTranscend.gameObject.activeSelf);
 		Assert.True(main.BtnTranscendStoneChange.gameObject.activeSelf);
+		// Three transcends done, with the stones and gold of the fourth and fifth (table 32: 40 and
+		// 50 stones, 40000 and 50000 gold): each, tapped on the skill tab, raises the power shown;
+		// after the fifth, the last, the panel is gone.
+		main = OpenUnit(1, account => { account.Units[1].EvIdx = 7; account.Units[1].TrsCnt = 3; account.TrdStn = 90; account.Gold = 90000; });
+		Assert.True(main.m_aBtn_Tab[1].SimulateClick());
+		for (int n = 4; n <= 5; n++)
+		{
+			int power = int.Parse(main.m_bpText.text);
+			Assert.True(main.BtnTranscend.SimulateClick());
+			Yes();
+			Assert.True(Until(() => main.m_UnitData.TranscendCount == n));
+			Assert.True(int.Parse(main.m_bpText.text) > power);
+		}
+		Assert.False(main.TranscendObj.activeSelf);
 	}
 
 	[Fact]
