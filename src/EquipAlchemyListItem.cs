@@ -162,7 +162,7 @@ public class EquipAlchemyListItem : MonoBehaviour {
         pIcon.transform.localScale = Vector3.one;
         pIcon.set_IconData(MoneyType.Alchemy, unitData.unitTableID, null, slotIndex, _myFlg);
         pIcon.GlowEffectOn(false);
-        pIcon.IsAlchemyPopupInfoView = true;
+        pIcon.IsAlchemyPopupInfoView = _myFlg;
         pIcon.gameObject.SetActive(true);
 
         AlchemyIconObjList[_slotIndex] = pIcon;

@@ -57,7 +57,7 @@ public class JobsPvPTests
 	/// A team's alchemy info opened under a screen: a unit button with each hero's icon (the rest
 	/// hidden), the overall view empty with its note unless a hero wears a stone; a hero's button
 	/// selects it; the button of the hero with a stone on his weapon (stoneOn) shows it in the
-	/// weapon row's slot; Exit closes it.
+	/// weapon row's slot, held the plain balloon; Exit closes it.
 	/// </summary>
 	internal static void AlchemyInfoShows(Component screen, List<UnitData> units, int stoneOn = 0)
 	{
@@ -72,6 +72,12 @@ public class JobsPvPTests
 			Assert.DoesNotContain("[Exception]", Harness.Logged(() => Assert.True(info.BtnUnit[units.FindIndex(u => u.unitTableID == stoneOn)].SimulateClick())));
 			var weapon = info.EquipAlchemyList[0];
 			Assert.Equal((false, false, true), (info.TxtEmptyAlchemy.gameObject.activeSelf, weapon.LockIconList[0].activeSelf, weapon.AlchemyIconTrList[0].GetComponentInChildren<Item_IconObj>().gameObject.activeSelf));
+			// Held, his stone opens the plain balloon, not one of the player's own stone's options.
+			var stone = weapon.AlchemyIconTrList[0].GetComponentInChildren<Item_IconObj>().m_Collider;
+			Settle();
+			Assert.True(stone.SimulateDown(Vector2.zero));
+			Assert.Equal((false, true), (Object.FindObjectOfType<AlchemyPopupInfo>() != null, Object.FindObjectOfType<InfoObj>() != null));
+			stone.SimulateRelease();
 			// A hero with no stone after him: his empty note, and no rows of the last hero's stones.
 			Assert.True(info.BtnUnit[units.FindIndex(u => u.unitTableID != stoneOn)].SimulateClick());
 			Assert.Equal((true, 0), (info.TxtEmptyAlchemy.gameObject.activeSelf, info.EquipAlchemyList.Count(r => r.gameObject.activeInHierarchy)));
@@ -84,7 +90,8 @@ public class JobsPvPTests
 	[Fact]
 	public void RankBattleRivalIsBeatenAndTheRanksSwap()
 	{
-		var rec = ToLobbyAt(20);
+		// The player wears a stone of his own on hero 2's weapon, where Rival1 wears his.
+		var rec = ToLobbyAt(20, r => r.WornAcms.Add(new GameServer.WornStone { MonIdx = 2, TarIdx = 1, WrSlIdx = 1, Stone = new List<object> { 1, 1, new List<object> { new List<object> { 1, 3 } } } }));
 		Gate<RankBattle_Select>(DungeonMapType.RankBattle).BtnRank5Enter.SimulateClick();
 		var main = Now<RankBattle_Main>();
 		// A new record takes the next free rank, after the stored teams (1 to 3) and the players before
