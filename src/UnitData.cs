@@ -661,14 +661,14 @@ public class UnitData
 			return;
 		}
 
-		float grow = 1f + evolutionNum * 0.1f + upgradeNum * 0.05f;
+		int growPct = 100 + evolutionNum * 10 + upgradeNum * 5;
 		TranscendTableData trans = TableDataManager.instance.GetTranscendTableData( TranscendCount );
-		if( trans != null )	grow += trans.AddStatPer * 0.01f;
+		if( trans != null )	growPct += (int)trans.AddStatPer;
 		int lv = Mathf.Max( 1, level ) - 1;
-		defaultStr = (int)( ( t.STR + t.strUp * lv ) * grow );
-		defaultDex = (int)( ( t.DEX + t.dexUp * lv ) * grow );
-		defaultInt = (int)( ( t.INT + t.intUp * lv ) * grow );
-		defaultCon = (int)( ( t.CON + t.conUp * lv ) * grow );
+		defaultStr = (int)( t.STR + t.strUp * lv ) * growPct / 100;
+		defaultDex = (int)( t.DEX + t.dexUp * lv ) * growPct / 100;
+		defaultInt = (int)( t.INT + t.intUp * lv ) * growPct / 100;
+		defaultCon = (int)( t.CON + t.conUp * lv ) * growPct / 100;
 		STR = defaultStr; DEX = defaultDex; INT = defaultInt; CON = defaultCon;
 
 		// Each rank passed (a hero starts at rank 1) keeps the stats of its recipe's materials.

@@ -201,7 +201,9 @@ public class JobsUnitsTests
 	public void PromoteUnitFillsSlotsThenRanksUp()
 	{
 		// Material 5 is not in the bag; two of 1 and one of 2 (table 7's recipe) beyond the rank's own.
-		var main = OpenUnit(1, account => { account.PmtMtr[5] = 0; account.PmtMtr[1] = 7; account.PmtMtr[2] = 6; account.PmtMtr[6] = 0; });
+		// Hero 60 at three stars and rank 5 with its slots filled, and the gold for its rank 6 (11000).
+		var main = OpenUnit(1, account => { account.PmtMtr[5] = 0; account.PmtMtr[1] = 7; account.PmtMtr[2] = 6; account.PmtMtr[6] = 0;
+			account.Units[60] = new GameServer.OwnedUnit { MonIdx = 60, EvIdx = 3, PmtRare = 5, PmtMtr = new[] { 2, 2, 2, 2, 2, 2 } }; account.Gold += 11000; });
 		UnitData unit = main.m_UnitData;
 		Assert.Equal("Lv.10", main.m_unitLv.text);
 		// Recipe of grow type 1 at rank 1: materials 5, 6, 1, 2, 3, 4. The first slot's window
@@ -293,6 +295,17 @@ public class JobsUnitsTests
 		Assert.True(Until(() => unit.upgradeNum == 3));
 		Assert.All(Shown(main).Zip(shown), p => Assert.True(p.First.value > p.Second.value));
 		Assert.Equal((3, gold - 5000), (Harness.Record.Units[1].PmtRare, Harness.Record.Gold));
+		// Hero 60's rank 6 (growth 160% from 155%) raises every stat too, INT 10 and DEX 20 among them.
+		Assert.True(UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		Assert.True(Assert.IsType<UI_UnitList>(UIManager.instance.NowUiBase()).Get_UnitList.Find(c => c.m_Data.unitTableID == 60).m_UnitCardObj.SimulateClick());
+		Harness.RunUntil(() => false, 2);
+		main = Assert.IsType<UI_UnitMain>(UIManager.instance.NowUiBase());
+		shown = Shown(main);
+		Assert.True(main.m_Btn_Upgrade.SimulateClick());
+		Yes();
+		Assert.True(Until(() => main.m_UnitData.upgradeNum == 6));
+		Assert.All(Shown(main).Zip(shown), p => Assert.True(p.First.value > p.Second.value));
 	}
 
 	[Fact]
