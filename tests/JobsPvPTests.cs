@@ -71,10 +71,11 @@ public class JobsPvPTests
 		{
 			Assert.DoesNotContain("[Exception]", Harness.Logged(() => Assert.True(info.BtnUnit[units.FindIndex(u => u.unitTableID == stoneOn)].SimulateClick())));
 			var weapon = info.EquipAlchemyList[0];
-			Assert.Equal((false, false, true), (info.TxtEmptyAlchemy.gameObject.activeSelf, weapon.LockIconList[0].activeSelf, weapon.AlchemyIconTrList[0].GetComponentInChildren<Item_IconObj>().gameObject.activeSelf));
-			// A hero with no stone after him: his empty note, and no rows of the last hero's stones.
+			// His own view: his stone's one option row, not the team totals beside it.
+			Assert.Equal((false, false, true, 1), (info.TxtEmptyAlchemy.gameObject.activeSelf, weapon.LockIconList[0].activeSelf, weapon.AlchemyIconTrList[0].GetComponentInChildren<Item_IconObj>().gameObject.activeSelf, info.GetComponentsInChildren<AlchemyOptionListItem>().Length));
+			// A hero with no stone after him: his empty note, and no rows or options of the last hero's stones.
 			Assert.True(info.BtnUnit[units.FindIndex(u => u.unitTableID != stoneOn)].SimulateClick());
-			Assert.Equal((true, 0), (info.TxtEmptyAlchemy.gameObject.activeSelf, info.EquipAlchemyList.Count(r => r.gameObject.activeInHierarchy)));
+			Assert.Equal((true, 0, 0), (info.TxtEmptyAlchemy.gameObject.activeSelf, info.EquipAlchemyList.Count(r => r.gameObject.activeInHierarchy), info.GetComponentsInChildren<AlchemyOptionListItem>().Length));
 		}
 		Assert.True(info.BtnExit.SimulateClick());
 		Settle();
@@ -294,18 +295,24 @@ public class JobsPvPTests
 		rule.m_closeBtn.SimulateClick();
 		Assert.Same(screen, Now<UIColosseumOfBlood>());
 
-		// The challengers' tab: the first one's details, its team's alchemy with a button a hero
-		// (none wears any); a hero's button, the popup's exit, close.
+		// The challengers' tab: the first one's details (Rival3, who wears a stone on hero 2's weapon),
+		// its team's alchemy with a button a hero; hero 2's shows his one option row, not the team
+		// totals; hero 1's after him his empty note and no rows; the popup's exit, close.
+		var rival3 = Harness.s_web.FindRival(90003);
+		rival3.WornAcms.Add(new GameServer.WornStone { MonIdx = 2, TarIdx = 1, WrSlIdx = 1, Stone = new List<object> { 1, 1, new List<object> { new List<object> { 1, 2 } } } });
 		screen.BtnChallengerRank.SimulateClick();
 		screen.ChallengerRankListTr.GetComponentInChildren<ChallengerListItem>().BtnDetail.SimulateClick();
 		var foe = Now<ChallengerEnemyInfo>();
 		Assert.DoesNotContain("[Exception]", Harness.Logged(() => Assert.True(foe.BtnAlchemyInfo.SimulateClick())));
 		var alchemy = foe.GetComponentInChildren<ChallengerAlchemyInfo>();
 		Assert.Equal(mng.RankUiUserData.unitList.Take(7).Select(u => u.unitTableID), alchemy.BtnUnit.Take(7).Where(b => b.gameObject.activeSelf).Select(b => b.GetComponentInChildren<Unit_IconObj>().m_Data.unitTableID));
-		Assert.True(alchemy.TxtEmptyAlchemy.gameObject.activeSelf);
-		alchemy.BtnUnit[0].SimulateClick();
-		Assert.True(alchemy.TxtEmptyAlchemy.gameObject.activeSelf && !alchemy.UnitOptionObj.activeSelf);
+		Assert.False(alchemy.TxtEmptyAlchemy.gameObject.activeSelf);
+		alchemy.BtnUnit[mng.RankUiUserData.unitList.FindIndex(u => u.unitTableID == 2)].SimulateClick();
+		Assert.Single(alchemy.GetComponentsInChildren<AlchemyOptionListItem>());
+		alchemy.BtnUnit[mng.RankUiUserData.unitList.FindIndex(u => u.unitTableID == 1)].SimulateClick();
+		Assert.Equal((true, false, 0), (alchemy.TxtEmptyAlchemy.gameObject.activeSelf, alchemy.UnitOptionObj.activeSelf, alchemy.GetComponentsInChildren<AlchemyOptionListItem>().Length));
 		alchemy.BtnExit.SimulateClick();
+		rival3.WornAcms.Clear();
 		foe.m_CloseBtn.SimulateClick();
 		Assert.Same(screen, Now<UIColosseumOfBlood>());
 
