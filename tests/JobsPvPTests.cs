@@ -302,12 +302,14 @@ public class JobsPvPTests
 		rule.m_closeBtn.SimulateClick();
 		Assert.Same(screen, Now<UIColosseumOfBlood>());
 
-		// The challengers' tab: the first one's details (Rival3, who wears a stone on hero 2's weapon),
-		// its team's alchemy with a button a hero; hero 2's shows his one option row, not the team
-		// totals; hero 1's after him his empty note and no rows; the popup's exit, close.
-		var rival3 = Harness.s_web.FindRival(90003);
-		rival3.WornAcms.Add(new GameServer.WornStone { MonIdx = 2, TarIdx = 1, WrSlIdx = 1, Stone = new List<object> { 1, 1, new List<object> { new List<object> { 1, 2 } } } });
+		// The challengers' tab: the first one's details (Rival3 or the player, tied on points, each with
+		// hero 2 in his team, who wears a stone on hero 2's weapon), its team's alchemy with a button a
+		// hero; hero 2's shows his one option row, not the team totals; hero 1's after him his empty
+		// note and no rows; the popup's exit, close.
 		screen.BtnChallengerRank.SimulateClick();
+		long first = mng.ChallengerDataList.Values.Single().userId;
+		var challenger = Harness.s_web.FindRival(first) ?? Harness.s_web.FindPlayer(first);
+		challenger.WornAcms.Add(new GameServer.WornStone { MonIdx = 2, TarIdx = 1, WrSlIdx = 1, Stone = new List<object> { 1, 1, new List<object> { new List<object> { 1, 2 } } } });
 		screen.ChallengerRankListTr.GetComponentInChildren<ChallengerListItem>().BtnDetail.SimulateClick();
 		var foe = Now<ChallengerEnemyInfo>();
 		Assert.DoesNotContain("[Exception]", Harness.Logged(() => Assert.True(foe.BtnAlchemyInfo.SimulateClick())));
@@ -319,7 +321,7 @@ public class JobsPvPTests
 		alchemy.BtnUnit[mng.RankUiUserData.unitList.FindIndex(u => u.unitTableID == 1)].SimulateClick();
 		Assert.Equal((true, false, 0), (alchemy.TxtEmptyAlchemy.gameObject.activeSelf, alchemy.UnitOptionObj.activeSelf, alchemy.GetComponentsInChildren<AlchemyOptionListItem>().Length));
 		alchemy.BtnExit.SimulateClick();
-		rival3.WornAcms.Clear();
+		challenger.WornAcms.Clear();
 		foe.m_CloseBtn.SimulateClick();
 		Assert.Same(screen, Now<UIColosseumOfBlood>());
 
