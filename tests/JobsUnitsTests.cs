@@ -325,6 +325,7 @@ public class JobsUnitsTests
 		Assert.True(Until(() => unit.evolutionNum == 7));
 		Assert.Equal((7, 10), (Harness.Record.Units[1].EvIdx, Harness.Record.Units[1].SoStn));
 		Assert.False(main.EvolutionObj.activeSelf);
+		Assert.False(main.m_Btn_Evolution.gameObject.activeInHierarchy);
 		Assert.True(main.TranscendObj.activeSelf);
 		Assert.False(main.BtnTranscend.gameObject.activeSelf);
 		// The exchange leads to the inventory's soul stones: the hero's ten pieces, the count typed,
@@ -380,6 +381,7 @@ public class JobsUnitsTests
 			Assert.True(int.Parse(main.m_bpText.text) > power);
 		}
 		Assert.False(main.TranscendObj.activeSelf);
+		Assert.False(main.BtnTranscend.gameObject.activeInHierarchy);
 	}
 
 	[Fact]
@@ -773,10 +775,20 @@ public class JobsUnitsTests
 	public void SkillLevelsUpFromSkillTab()
 	{
 		// Hero 1's skills 17 and 12 to 14, one row each; a new player (level 1) sees the buttons off (below level 5).
-		var rows = SkillRows(OpenUnit(1));
+		var main = OpenUnit(1);
+		var rows = SkillRows(main);
 		Assert.Equal(4, rows.Length);
 		Assert.False(rows[0].m_Btn_SkillUp.enabled);
 		Assert.False(rows[0].m_Btn_SkillUp.SimulateClick());
+		// The special-skill rows stand in their view: with it off a row's buy button can't be tapped;
+		// on, the view takes the hero's main panel's place (its board button hidden), then off again.
+		var tab = (UI_UnitSkill)main.m_aTab[1];
+		Assert.False(tab.m_spSkillListItem[0].m_CommandBtn.SimulateClick());
+		Assert.True(tab.m_ShowSpSkillBtn.uiItem.SimulateClick());
+		Assert.True(tab.m_spSkillListItem[0].m_CommandBtn.gameObject.activeInHierarchy);
+		Assert.False(main.m_TouchBoard.gameObject.activeInHierarchy);
+		Assert.True(tab.m_ShowSpSkillBtn.uiItem.SimulateClick());
+		Assert.True(main.m_TouchBoard.gameObject.activeInHierarchy);
 		Assert.Equal(string.Format(TextData.StatInfoText[16], 1), rows[0].m_SkillLevel.text);
 		// Skill 17 tops out at 100, so levels are not shifted: level 1 costs nothing (table 56
 		// starts at key 1), level 2 costs 100 gold.
