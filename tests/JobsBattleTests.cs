@@ -92,6 +92,8 @@ public class JobsBattleTests
 		StartFrom(Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase()));
 		Assert.True(Harness.RunUntil(() => Object.FindObjectOfType<Result_Gamble>() != null, 6000), "" + BattleManager.instance.battleState + " " + BattleManager.instance.battleRound);
 		var game = Object.FindObjectOfType<Result_Gamble>();
+		// The clear screen's OK waits behind its result panel while the cards are in play.
+		Assert.False(Assert.IsType<Result_Clear>(UIManager.instance.NowUiBase()).m_Btn_Ok.SimulateClick());
 		// The clear's exp (stage 131's stamina times 10) levels the player and hero 2 up by the exp table.
 		Assert.Equal((16, 2), (rec.Level, rec.Units[2].MonLv));
 		// The boss drops the stage's gold (its row's recommended power a star) as the stake.
@@ -809,9 +811,20 @@ public class JobsBattleTests
 		Assert.True(party.m_StageStart.SimulateClick());
 	}
 
+	// The fight to its clear screen; after a boss stage the boss drop's card game comes first (blue,
+	// then a claim if it won), the clear's result panel waiting for it.
 	internal static Result_Clear FightToClear()
 	{
 		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is Result_Clear, 3000), "" + BattleManager.instance.battleState);
-		return (Result_Clear)UIManager.instance.NowUiBase();
+		var clear = (Result_Clear)UIManager.instance.NowUiBase();
+		Assert.True(Harness.RunUntil(() => clear.m_ResultObj.activeSelf || Object.FindObjectOfType<Result_Gamble>() != null, 600));
+		var game = Object.FindObjectOfType<Result_Gamble>();
+		if (game != null)
+		{
+			Harness.RunUntil(() => false, 40);
+			Assert.True(game.m_BlueColorBtn.SimulateClick());
+			Assert.True(Harness.RunUntil(() => game == null || game.m_ComBtn.SimulateClick(), 300));
+		}
+		return clear;
 	}
 }

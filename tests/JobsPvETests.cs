@@ -255,6 +255,12 @@ public class JobsPvETests
 		Assert.True(list.BattleStartBtn.gameObject.activeSelf);
 		Assert.Equal(UserMain.instance.playerPoint(MoneyType.ClrTk).ToString(), list.TxtClrTkHavePoint.text);
 		Assert.False(list.TxtClrTkCount.gameObject.activeSelf);
+		// Only the selected card opens its info: its enemy button lists the stage's enemies, the
+		// second card's takes no tap.
+		var cards = list.GetComponentsInChildren<Item_CtAtkStg>();
+		Assert.False(cards[1].BtnEnemyLstPop.SimulateClick());
+		Assert.True(cards[0].BtnEnemyLstPop.SimulateClick());
+		Assert.True(Assert.IsType<StgEnemyLstPopup>(PopUpManager.instance.getLastPopUp()).m_Btn_OK.SimulateClick());
 
 		// Its party screen: all three heroes; the stage's boss is the counter attack's (unit 133).
 		list.BattleStartBtn.SimulateClick();
@@ -264,13 +270,23 @@ public class JobsPvETests
 		Assert.Equal(3, party.partyUnitTableList.Count);
 		party.m_StageStart.SimulateClick();
 		// The fight, on the engine's frames: three rounds, the boss in the last; the clear screen,
-		// and the server keeps the stage's stars.
+		// and the server keeps the stage's stars; the boss's card game (a pick, then a claim if it
+		// won) comes before the clear screen's OK.
 		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.CTBossBattle, 600));
 		Assert.True(Harness.RunUntil(() => UnitManager.instance.monUnitList.Exists(m => m.get_UnitTable().tableID == 133), 3000));
 		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is Result_Clear, 3000), "" + BattleManager.instance.battleState);
 		Assert.True(Harness.RunUntil(() => Harness.Record.StartedStage == 0, 300));
 		Assert.Equal(3, Harness.Record.StageStars[41025]);
-		var clear = (Result_Clear)UIManager.instance.NowUiBase();
+		Result_Clear PlayCards()
+		{
+			Assert.True(Harness.RunUntil(() => UnityEngine.Object.FindObjectOfType<Result_Gamble>() != null, 6000), "" + BattleManager.instance.battleState);
+			var game = UnityEngine.Object.FindObjectOfType<Result_Gamble>();
+			Harness.RunUntil(() => false, 40);
+			Assert.True(game.m_BlueColorBtn.SimulateClick());
+			Assert.True(Harness.RunUntil(() => game == null || game.m_ComBtn.SimulateClick(), 300));
+			return (Result_Clear)UIManager.instance.NowUiBase();
+		}
+		var clear = PlayCards();
 		Assert.True(Harness.RunUntil(() => clear.m_Btn_Ok.SimulateClick(), 300));
 		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu, 100));
 		Settle();
@@ -280,19 +296,14 @@ public class JobsPvETests
 		Assert.All(list.GetComponentInChildren<Item_CtAtkStg>().StarLst, star => Assert.True(star.activeSelf));
 		// The second stage's card, fought by the same three until a hero falls (the fight's hits land
 		// at random; its clear's OK leads back to the card to start it again): that clear earns 2
-		// stars, and after the boss's card game (a pick, then a claim if it won) its screen shows 2 of its 3.
+		// stars, and after the boss's card game its screen shows 2 of its 3.
 		Assert.True(list.GetComponentsInChildren<Item_CtAtkStg>()[1].BtnStg.SimulateClick());
 		for (int tries = 1; ; tries++)
 		{
 			list.BattleStartBtn.SimulateClick();
 			Harness.RunUntil(() => false, 1);
 			Assert.IsType<UI_NormalStgEnterSetParty>(UIManager.instance.NowUiBase()).m_StageStart.SimulateClick();
-			Assert.True(Harness.RunUntil(() => UnityEngine.Object.FindObjectOfType<Result_Gamble>() != null, 6000), "" + BattleManager.instance.battleState);
-			var game = UnityEngine.Object.FindObjectOfType<Result_Gamble>();
-			Harness.RunUntil(() => false, 40);
-			Assert.True(game.m_BlueColorBtn.SimulateClick());
-			Assert.True(Harness.RunUntil(() => game == null || game.m_ComBtn.SimulateClick(), 300));
-			clear = (Result_Clear)UIManager.instance.NowUiBase();
+			clear = PlayCards();
 			Harness.RunUntil(() => false, 60);
 			if (GameData.StageStarNum == 2 || tries == 8) break;
 			Assert.True(Harness.RunUntil(() => clear.m_Btn_Ok.SimulateClick(), 300));
@@ -477,6 +488,9 @@ public class JobsPvETests
 		tower.GetComponentsInChildren<ChallengeTowerPortalListItem>()[0].BtnPortal.SimulateClick();
 		var ui = Assert.IsType<UIChallengeTowerEnter>(UIManager.instance.NowUiBase());
 		Assert.Equal("ChallengeTower 1", ui.TxtWaveTitle.text);
+		// On the wave view the hero list is closed: a hero's icon takes no tap.
+		Harness.RunUntil(() => false, 1);
+		Assert.False(ui.UnitListTr.GetComponentsInChildren<Unit_IconObj>(true)[0].m_UnitIconObj.SimulateClick());
 		ui.PartyPosList[0].SimulateClick();
 		Assert.True(ui.UnitListObj.activeSelf);
 		Harness.RunUntil(() => false, 1);
