@@ -278,6 +278,8 @@ public class JobsPvPTests
 		var screen = Now<UIColosseumOfBlood>();
 		Assert.Equal((1150, 10), (mng.LeagueRankScore, mng.TicketCnt));
 		Assert.True(screen.TxtEmptyParty.gameObject.activeSelf);
+		// The league tab: no challengers' list or its empty note.
+		Assert.False(screen.ChallengerRankListTr.gameObject.activeInHierarchy || screen.TxtEmptyChallengerList.gameObject.activeInHierarchy);
 
 		// Party: hero 1 in slot 0, hero 2 in slot 1, saved; back on the colosseum it shows.
 		screen.BtnPartyChange.SimulateClick();
@@ -445,6 +447,8 @@ public class JobsPvPTests
 		// The boss list, to pick the raid's boss: those within the guild's power (its one member's
 		// representative hero, at level 85: 3024 against the third boss's 3000) can be picked.
 		Assert.False(raid.m_BattleTimeObj.activeSelf);
+		// Its Start can't be tapped before the raid's hours.
+		Assert.False(raid.m_StartBtn.SimulateClick());
 		var bosses = Object.FindObjectsOfType<BossRaidSelectListItemRH>().OrderBy(b => b.raidTableData.StgIDX).ToArray();
 		Assert.Equal(new[] { BossRaidBtnState.Select, BossRaidBtnState.Change, BossRaidBtnState.Change, BossRaidBtnState.NeedBattlePoint }, bosses.Take(4).Select(b => b.btnState));
 		// The third boss is picked for the next raid day; its stronger form's price is offered.
