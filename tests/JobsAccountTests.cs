@@ -367,6 +367,8 @@ public class JobsAccountTests
 		int icons = portrait.m_ListTr.childCount;
 		top.m_Btn_GoBell.SimulateClick();
 		Assert.IsType<CashShopUI>(UIManager.instance.NowUiBase());
+		// The shop's title stands in for the player's name and info button.
+		Assert.False(top.m_UserName.gameObject.activeInHierarchy || top.m_UserInfoBtn.gameObject.activeInHierarchy);
 		top.m_menuBackBtn.SimulateClick();
 		Harness.Settle(2);
 		Assert.Same(portrait, UIManager.instance.NowUiBase());
@@ -594,6 +596,7 @@ public class JobsAccountTests
 		// The option tab: the music switch flips and is stored.
 		op.m_opBtn.SimulateClick();
 		Assert.True(op.m_opPanel.activeSelf && !op.m_accPanel.activeSelf);
+		Assert.False(op.m_couponBtn.gameObject.activeInHierarchy);
 		Assert.Equal(TextData.GlovalText[7], op.m_aSystemOptionText[0].text);
 		bool music = SoundManager.instance.BgSoundOn;
 		op.m_aSystemOptionBtn[0].SimulateClick();
@@ -609,7 +612,8 @@ public class JobsAccountTests
 		history.m_btn.SimulateClick();
 		Assert.Same(op, UIManager.instance.NowUiBase());
 
-		// Push settings: six rows named from the table; a row's switch turns it off; OK leads back.
+		// Push settings (the option tab): six rows named from the table; a row's switch turns it off; OK leads back.
+		op.m_opBtn.SimulateClick();
 		op.m_NotiSetBtn.SimulateClick();
 		var push = Assert.IsType<PushOptionWindow>(UIManager.instance.NowUiBase());
 		Assert.Equal(TextData.NotificationText[25], push.m_PushText[5].text);
@@ -618,7 +622,8 @@ public class JobsAccountTests
 		Assert.True(push.m_OkBtn.SimulateClick());
 		op = Assert.IsType<OptionSetting_Window>(UIManager.instance.NowUiBase());
 
-		// The language popup names the languages; the player taps Chinese and OK.
+		// The language popup (the account tab) names the languages; the player taps Chinese and OK.
+		op.m_accBtn.SimulateClick();
 		op.m_languageBtn.SimulateClick();
 		var pop = Assert.IsType<LanguagePopControl>(PopUpManager.instance.getLastPopUp());
 		Assert.Equal(TextData.LanguageText[2 + (int)SupportLanguage.zh_cn], pop.m_langaugeText[(int)SupportLanguage.zh_cn].text);
