@@ -84,7 +84,7 @@ public class InfoObj : MonoBehaviour
 		}
 		int iconID = getItemData.itemID;
 
-		m_ItemIconObj.set_IconData(getItemData.itemIconType, iconID);
+		m_ItemIconObj.set_IconData(getItemData.itemIconType, iconID, null, getItemData.AlchemyTypeNSlot);
 		m_ItemIconObj.hide_HaveNum(true);
 		
 		set_ItemName();

@@ -78,6 +78,8 @@ public class JobsPvPTests
 			Settle();
 			Assert.True(stone.SimulateDown(Vector2.zero));
 			Assert.Equal((false, true), (Object.FindObjectOfType<AlchemyPopupInfo>() != null, Object.FindObjectOfType<InfoObj>() != null));
+			// Its icon shows his stone's own grade, as the slot's icon does, not a grade of the hero's id.
+			Assert.Equal(weapon.AlchemyIconTrList[0].GetComponentInChildren<Item_IconObj>().grade, Object.FindObjectOfType<InfoObj>().GetComponentInChildren<Item_IconObj>().grade);
 			stone.SimulateRelease();
 			// A hero with no stone after him: his empty note, and no rows or options of the last hero's stones.
 			Assert.True(info.BtnUnit[units.FindIndex(u => u.unitTableID != stoneOn)].SimulateClick());

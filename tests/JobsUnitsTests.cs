@@ -896,6 +896,8 @@ public class JobsUnitsTests
 		var row = rows[0];
 		Assert.False(row.m_lockMaskObj.gameObject.activeSelf);
 		Assert.True(rows[2].m_lockMaskObj.gameObject.activeSelf);
+		// A locked row (star 6, above the hero's) shows no roll button to tap.
+		Assert.False(rows[2].m_polishingBtn.SimulateClick());
 		Assert.True(row.m_polishingBtn.SimulateClick());
 		Assert.True(Until(() => row.m_applyBtn.gameObject.activeSelf));
 		Assert.Equal(1, UserMain.instance.get_PolishingTk(1));
@@ -952,6 +954,8 @@ public class JobsUnitsTests
 		// The premium single draw (price 300) spends all of a new player's 300 GoBell on one stone.
 		Assert.True(gacha.Btns[2].SimulateClick());
 		Assert.True(Until(() => gacha.ResultObj.activeSelf && gacha.BtnAllOpen.gameObject.activeSelf));
+		// The result view hides the draw view with its draw buttons: none can be tapped.
+		Assert.All(gacha.Btns, b => Assert.False(b.SimulateClick()));
 		Assert.Equal(0, UserMain.instance.playerPoint(MoneyType.GoBell));
 		Assert.Equal(0, Harness.Record.GoBell);
 		Assert.Equal(new[] { 1, 2 }, UserMain.instance.GetBagAlchemyDic().Keys);
