@@ -375,9 +375,10 @@ public class UIManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Top bar of the given kind and the bottom menu, both shown.
+	/// Top bar of the given kind and the bottom menu, both shown; a screen naming no kind (the
+	/// events, the hero draw) gets the common screens' bar, whose title holds the back button.
 	/// </summary>
-	public void set_AllUI(TopUIType _kind = TopUIType.Default)
+	public void set_AllUI(TopUIType _kind = TopUIType.GoBell_Gold_WtBell)
 	{
 		hide_TopUI(false);
 		hide_BotBtn(false);

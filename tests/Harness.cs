@@ -143,13 +143,20 @@ public static class Harness
 	}
 
 	/// <summary>
-	/// The lobby's first-entry offers (events, packages) closed as a player does: the top bar's back.
+	/// The screens in front of the lobby (its first-entry offers, the team skills) closed as a player
+	/// does: a screen's own back button, else the top bar's.
 	/// </summary>
 	public static void BackToLobby()
 	{
 		for (int i = 0; i < 5 && !(UIManager.instance.NowUiBase() is LobbyUI3); i++)
 		{
-			UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick();
+			(UIManager.instance.NowUiBase() switch
+			{
+				GrowEventUI grow => grow.m_BackBtn, LevelPackageUI level => level.m_BackBtn,
+				UI_Challenge7EventRH challenge => challenge.m_BackBtn, UIEventPackage package => package.BackBtn,
+				OverlapPackageUI overlap => overlap.m_BackBtn, PackageEventUI offer => offer.m_BackBtn, TeamSkillUI team => team.m_BackBtn,
+				_ => UIManager.instance.TopUiCont.m_menuBackBtn
+			}).SimulateClick();
 			RunUntil(() => false, 5);
 		}
 	}

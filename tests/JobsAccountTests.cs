@@ -328,22 +328,20 @@ public class JobsAccountTests
 		Assert.True(top.gameObject.activeSelf);
 		Assert.Equal(Harness.Record.GoBell.ToString(), top.m_GoBell.text);
 		Assert.Equal(Harness.Record.Gold.ToString(), top.m_Gold.text);
-		// Its back button leaves the lobby in front, and the lobby's Story gate still opens the map.
+		// The lobby's bar has no title, so no back button to tap; the lobby's Story gate opens the map.
 		var lobby = Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
-		Assert.DoesNotContain("[Exception]", Harness.Logged(() => Assert.True(top.m_menuBackBtn.SimulateClick())));
-		Harness.Settle(2);
-		Assert.Same(lobby, UIManager.instance.NowUiBase());
+		Assert.False(top.m_menuBackBtn.SimulateClick());
 		Assert.True(lobby.m_StoryBtn.SimulateClick());
 		Harness.RunUntil(() => false, 5);
 		Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase());
 		Harness.BackToLobby();
 
-		// Over the profile's nickname window, back closes the window and leaves the profile in front.
+		// Over the profile's nickname window, the profile's back closes the window and leaves the profile in front.
 		top.m_UserInfoBtn.SimulateClick();
 		var info = Assert.IsType<User_InfoWindow>(UIManager.instance.NowUiBase());
 		info.m_NickBtn.SimulateClick();
 		var nick = Assert.IsType<ChangeNickName_Window>(UIManager.instance.NowUiBase());
-		top.m_menuBackBtn.SimulateClick();
+		info.m_BackBtn.SimulateClick();
 		Harness.Settle(2);
 		Assert.Same(info, UIManager.instance.NowUiBase());
 		Assert.True(nick == null);

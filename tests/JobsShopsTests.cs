@@ -75,6 +75,7 @@ public class JobsShopsTests
 		foreach (var kv in Harness.Record.PmtMtr) { mtr += kv.Value; Assert.Equal(kv.Value, UserMain.instance.get_ItemCount(MoneyType.PmtMtr, kv.Key)); }
 		Assert.Equal(mtrBefore + 10, mtr);
 
+		Assert.True(gacha.m_OKBtn.SimulateClick());
 		// The drop-rate button lists the nine prizes with their rates and counts; Exit closes it.
 		Assert.True(gacha.BtnGachaProductBtn.SimulateClick());
 		Frames(2);
