@@ -144,19 +144,13 @@ public static class Harness
 
 	/// <summary>
 	/// The screens in front of the lobby (its first-entry offers, the team skills) closed as a player
-	/// does: a screen's own back button, else the top bar's.
+	/// does: the device's back key.
 	/// </summary>
 	public static void BackToLobby()
 	{
 		for (int i = 0; i < 5 && !(UIManager.instance.NowUiBase() is LobbyUI3); i++)
 		{
-			(UIManager.instance.NowUiBase() switch
-			{
-				GrowEventUI grow => grow.m_BackBtn, LevelPackageUI level => level.m_BackBtn,
-				UI_Challenge7EventRH challenge => challenge.m_BackBtn, UIEventPackage package => package.BackBtn,
-				OverlapPackageUI overlap => overlap.m_BackBtn, PackageEventUI offer => offer.m_BackBtn, TeamSkillUI team => team.m_BackBtn,
-				_ => UIManager.instance.TopUiCont.m_menuBackBtn
-			}).SimulateClick();
+			UnityEngine.Input.PressKey(UnityEngine.KeyCode.Escape);
 			RunUntil(() => false, 5);
 		}
 	}
