@@ -87,7 +87,7 @@ public class JobsBattleTests
 		rec.Units[1].MonLv = 20;
 		Harness.Restart(true);
 		((LobbyUI3)UIManager.instance.NowUiBase()).m_StoryBtn.SimulateClick();
-		Harness.RunUntil(() => false, 3);
+		Harness.Settle(4);
 		Assert.True(Object.FindObjectOfType<WorldObj>().aStageObj[2].m_BossStageBtn.SimulateClick());
 		StartFrom(Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase()));
 		Assert.True(Harness.RunUntil(() => Object.FindObjectOfType<Result_Gamble>() != null, 6000), "" + BattleManager.instance.battleState + " " + BattleManager.instance.battleRound);
@@ -126,7 +126,7 @@ public class JobsBattleTests
 	{
 		Assert.True(Harness.RunUntil(() => clear.m_Btn_Retry.SimulateClick(), 300));
 		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu, 300));
-		Harness.RunUntil(() => false, 3);
+		Harness.Settle(4);
 		var party = Assert.IsType<UI_NormalStgEnterSetParty>(UIManager.instance.NowUiBase());
 		Assert.Equal((screen, stage), (party.uiInfoType, GameData.SelectStage.stageIndex));
 		Assert.Equal(new List<int> { 1, 2, 3 }, party.partyUnitTableList.OrderBy(u => u).ToList());
@@ -251,11 +251,11 @@ public class JobsBattleTests
 		Harness.Record.Units[1].SkLv[0] = 40;
 		Harness.Restart(true);
 		((LobbyUI3)UIManager.instance.NowUiBase()).m_StoryBtn.SimulateClick();
-		Harness.RunUntil(() => false, 3);
+		Harness.Settle(4);
 		// A tap on cleared stage 65's icon (not the next stage) opens nothing: the map stays.
 		foreach (var b in Object.FindObjectOfType<WorldObj>().aStageObj.First(o => o != null && o.m_nStageIndex == 65).GetComponentsInChildren<tk2dUIItem>()) b.SimulateClick();
 		Assert.True(Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase()).m_EliteStageBtn.SimulateClick());
-		Harness.RunUntil(() => false, 3);
+		Harness.Settle(4);
 		var stage = Object.FindObjectOfType<WorldObj>().aStageObj.First(o => o != null && o.m_nStageIndex == 4163);
 		Assert.True((stage.m_BossStageObj.activeSelf ? stage.m_BossStageBtn : stage.m_NormalStageBtn).SimulateClick());
 		StartFrom(Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase()));
@@ -355,9 +355,9 @@ public class JobsBattleTests
 		Assert.DoesNotContain("[Exception]", Harness.Logged(() =>
 		{
 			((LobbyUI3)UIManager.instance.NowUiBase()).m_StoryBtn.SimulateClick();
-			Harness.RunUntil(() => false, 3);
+			Harness.Settle(4);
 			Assert.True(Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase()).m_TribeBtn.SimulateClick());
-			Harness.RunUntil(() => false, 3);
+			Harness.Settle(4);
 			var stages = Object.FindObjectOfType<WorldObj>().aStageObj.Where(o => o != null).ToList();
 			Assert.Equal(new[] { 65, 66, 53315, 68, 69 }, stages.Select(o => o.m_nStageIndex));
 			Assert.True(stages[2].m_BossStageBtn.SimulateClick());
@@ -399,19 +399,19 @@ public class JobsBattleTests
 		Assert.DoesNotContain("[Exception]", Harness.Logged(() =>
 		{
 			((LobbyUI3)UIManager.instance.NowUiBase()).m_StoryBtn.SimulateClick();
-			Harness.RunUntil(() => false, 3);
+			Harness.Settle(4);
 			// The tab on the map in front (a result's OK builds the map again).
 			foreach (var (tab, first, next) in new (System.Func<WorldMapUI, tk2dUIItem>, int, int)[] { (m => m.m_EliteStageBtn, 4163, 4227), (m => m.m_TribeBtn, 53315, 53379), (m => m.m_CaptureStageBtn, 32835, 32899) })
 			{
-				Assert.True(tab(Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase())).SimulateClick());
-				Harness.RunUntil(() => false, 3);
+				Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is WorldMapUI map && tab(map).SimulateClick(), 300));
+				Harness.Settle(4);
 				StartFrom(StageWindow(first));
 				var clear = FightToClear();
 				Assert.True(Harness.RunUntil(() => clear.m_Btn_Next.SimulateClick(), 300));
 				Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is UI_NormalStgEnterInfo && Main.instance.mainState == MainState.Menu, 300));
 				Assert.Equal(next, GameData.SelectStage.stageIndex);
 				Assert.True(((UI_NormalStgEnterInfo)UIManager.instance.NowUiBase()).m_BackBtn.SimulateClick());
-				Harness.RunUntil(() => false, 3);
+				Harness.Settle(4);
 				Assert.Equal(new[] { 129, 130, next }, Object.FindObjectOfType<WorldObj>().aStageObj.Where(o => o != null).Select(o => o.m_nStageIndex));
 				StartFrom(StageWindow(next));
 				clear = FightToClear();
@@ -455,7 +455,7 @@ public class JobsBattleTests
 		string log = Harness.Logged(() =>
 		{
 			((LobbyUI3)UIManager.instance.NowUiBase()).m_StoryBtn.SimulateClick();
-			Harness.RunUntil(() => false, 3);
+			Harness.Settle(4);
 			var map = Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase());
 			// Each tab's last world (normal and elite 10, tribe 5) by its title, the world row's name.
 			foreach (var (tab, last) in new[] { (map.m_NormalStageBtn, 640), (map.m_EliteStageBtn, 4736), (map.m_TribeBtn, 53568) })
@@ -502,7 +502,7 @@ public class JobsBattleTests
 		Assert.True(Harness.RunUntil(() => clear.m_Btn_Ok.SimulateClick(), 300));
 		// After the clear the game is back on the world map.
 		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu && UIManager.instance.NowUiBase() is WorldMapUI, 100));
-		Harness.RunUntil(() => false, 3);
+		Harness.Settle(4);
 		Assert.True(Object.FindObjectOfType<WorldObj>().aStageObj[2].m_BossStageBtn.SimulateClick());
 		var info = Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase());
 		Assert.Equal((67, 3), (GameData.SelectStage.stageIndex, UserMain.instance.get_StageStarNum(67)));
@@ -528,7 +528,7 @@ public class JobsBattleTests
 		Assert.True(Harness.RunUntil(() => result.m_OkBtn.gameObject.activeSelf, 600));
 		Assert.True(Object.FindObjectOfType<SweepTotalListItem>().gameObject.activeSelf);
 		Assert.True(result.m_OkBtn.SimulateClick());
-		Harness.RunUntil(() => false, 3);
+		Harness.Settle(4);
 		Assert.Same(info, UIManager.instance.NowUiBase());
 
 		// x10 sweeps as many runs as the tickets, 10 and the stamina allow.
@@ -566,7 +566,7 @@ public class JobsBattleTests
 		(asker.Level, asker.StgIdx) = (15, 69);
 		Harness.Restart(true);
 		((LobbyUI3)UIManager.instance.NowUiBase()).m_StoryBtn.SimulateClick();
-		Harness.RunUntil(() => false, 3);
+		Harness.Settle(4);
 		PostRequest(129);
 
 		// The player, a new guest on this device, the same. Normal world 1 offers no request button;
@@ -579,7 +579,7 @@ public class JobsBattleTests
 		Harness.Restart(true);
 		Assert.False(FirstStageInfo().m_RequestBtn.gameObject.activeSelf);
 		Assert.True(UIManager.instance.TopUiCont.m_menuBackBtn.SimulateClick());
-		Harness.RunUntil(() => false, 3);
+		Harness.Settle(4);
 		var board = PostRequest(4163);
 		Assert.Contains(TableDataManager.instance.get_StageTableData(4163).stageName, board.m_MyRequestAreaName.text);
 		Assert.Equal(TextData.RequestText[10], board.m_MyRequestState.text);
@@ -589,7 +589,7 @@ public class JobsBattleTests
 
 		// The player clears the stage, then goes back to the board from the lobby.
 		Assert.True(board.m_BackBtn.SimulateClick());
-		Harness.RunUntil(() => false, 3);
+		Harness.Settle(4);
 		StartFrom(Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase()));
 		var clear = FightToClear();
 		// Job 35: Retry leads back to the elite party screen, the party in its slots, with one of the
@@ -661,7 +661,7 @@ public class JobsBattleTests
 			((NormalPopControl)PopUpManager.instance.getLastPopUp()).mainText.text);
 		Assert.Equal(0, asker.ReqIdx);
 		PopUpManager.instance.getLastPopUp().TouchYesButton();
-		Harness.RunUntil(() => false, 3);
+		Harness.Settle(4);
 		Assert.False(board.m_MyRequestCom.SimulateClick());
 		Harness.Restart(true);
 		Assert.Equal((3, 129), (UserMain.instance.get_StageStarNum(129), UserMain.instance.normalStageIndex));
@@ -672,7 +672,7 @@ public class JobsBattleTests
 	static StgRequestUI PostRequest(int stg)
 	{
 		Assert.True(stg >> 12 == 0 || Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase()).m_EliteStageBtn.SimulateClick());
-		Harness.RunUntil(() => false, 3);
+		Harness.Settle(4);
 		var icon = System.Array.Find(Object.FindObjectOfType<WorldObj>().aStageObj, o => o != null && o.m_nStageIndex == stg);
 		Assert.True((icon.m_BossStageObj.activeSelf ? icon.m_BossStageBtn : icon.m_NormalStageBtn).SimulateClick());
 		var info = Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase());
@@ -756,10 +756,10 @@ public class JobsBattleTests
 	{
 		// The player has chosen its first heroes (the onboarded record); a level above the first
 		// gets the lobby's offers, which the player closes.
-		Harness.RunUntil(() => false, 3);
+		Harness.Settle(4);
 		Harness.BackToLobby();
 		((LobbyUI3)UIManager.instance.NowUiBase()).m_StoryBtn.SimulateClick();
-		Harness.RunUntil(() => false, 3);
+		Harness.Settle(4);
 		Assert.IsType<WorldMapUI>(UIManager.instance.NowUiBase());
 		Assert.True(Object.FindObjectOfType<WorldObj>().aStageObj[0].m_NormalStageBtn.SimulateClick());
 		var info = Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase());
@@ -801,7 +801,7 @@ public class JobsBattleTests
 	internal static void StartFrom(UI_NormalStgEnterInfo info)
 	{
 		Assert.True(info.m_StageStart.SimulateClick());
-		Harness.RunUntil(() => false, 3);
+		Harness.Settle(4);
 		var party = Assert.IsType<UI_NormalStgEnterSetParty>(UIManager.instance.NowUiBase());
 		// Job 22: of the tap skill slots, the picked one alone shows its outline.
 		Assert.Single(party.GetComponentsInChildren<TapSlotObj_RH>(), s => s.m_OutLine.activeSelf);

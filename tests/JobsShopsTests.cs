@@ -274,7 +274,7 @@ public class JobsShopsTests
 			Assert.True(Harness.RunUntil(() => Harness.Record.CashOrders.Count == 1 && Idle(), 300));
 		}
 		finally { PlatformManager.TestStorePays = false; }
-		Harness.RunUntil(() => false, 3);
+		Harness.Settle(4);
 		Assert.Equal(gems + 60, UserMain.instance.playerPoint(MoneyType.GoBell));
 		Assert.Equal(gems + 60, Harness.Record.GoBell);
 		Assert.Equal(10, UserMain.instance.VIPPoint);

@@ -1137,7 +1137,7 @@ public class JobsUnitsTests
 		Harness.RunUntil(() => false, 5);
 		Assert.True(Object.FindObjectOfType<WorldObj>().aStageObj[2].m_BossStageBtn.SimulateClick());
 		Assert.True(Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase()).m_StageStart.SimulateClick());
-		Harness.RunUntil(() => false, 3);
+		Harness.Settle(4);
 		var party = Assert.IsType<UI_NormalStgEnterSetParty>(UIManager.instance.NowUiBase());
 		foreach (var u in party.m_aUnitList.Where(u => (u.tableID == 3) != party.partyUnitTableList.Contains(u.tableID)).ToList())
 			Assert.True(u.m_UnitIconObj.SimulateClick());
@@ -1150,7 +1150,7 @@ public class JobsUnitsTests
 		var link = ((Result_Fail)UIManager.instance.NowUiBase()).GetComponentsInChildren<ResultNavigationObj>(true).First(n => n.type == NavitaionGuideType.UnitEvolution);
 		Assert.True(link.m_LinkBtn.SimulateClick());
 		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu, 300));
-		Harness.RunUntil(() => false, 3);
+		Harness.Settle(4);
 		Assert.IsType<UI_UnitList>(UIManager.instance.NowUiBase());
 		Assert.Single(UIManager.instance.GetComponentsInChildren<UI_UnitList>(true));
 		Assert.Single(UIManager.instance.GetComponentsInChildren<WorldMapUI>(true));
