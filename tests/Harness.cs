@@ -151,7 +151,7 @@ public static class Harness
 		for (int i = 0; i < 5 && !(UIManager.instance.NowUiBase() is LobbyUI3); i++)
 		{
 			UnityEngine.Input.PressKey(UnityEngine.KeyCode.Escape);
-			RunUntil(() => false, 5);
+			Settle(5);
 		}
 	}
 
