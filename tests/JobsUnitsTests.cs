@@ -395,8 +395,10 @@ public class JobsUnitsTests
 		Assert.True(main.m_aEquipment[1].SimulateClick());
 		var win = Assert.IsType<Equipment_InfoWindow>(UIManager.instance.NowUiBase());
 		Assert.StartsWith("Equip 102", win.m_EquipNameText.text);
-		// The combine button is a part of the evolve panel: hidden until the panel opens.
+		// The combine button is a part of the evolve panel: hidden until the panel opens. A normal-grade
+		// item has no forge: neither its button nor the forge panel's own toggle can be tapped.
 		Assert.False(win.m_Btn_Combine.gameObject.activeInHierarchy);
+		Assert.False(win.m_Btn_ForgeBtn.SimulateClick() || win.m_Btn_ForgeOut.SimulateClick());
 		// The window shows row 202's price and materials (held / needed): 1000 gold, two of 2, one of 3.
 		Assert.True(win.m_Btn_MainSubMenu.SimulateClick());
 		Assert.Equal("1000", win.m_ComPrice.text);
@@ -432,6 +434,7 @@ public class JobsUnitsTests
 		win = Assert.IsType<Equipment_InfoWindow>(UIManager.instance.NowUiBase());
 		Assert.StartsWith("Equip 202", win.m_EquipNameText.text);
 		Assert.True(win.m_Btn_ForgeBtn.SimulateClick());
+		Assert.True(win.m_Btn_ForgeOut.gameObject.activeInHierarchy);
 		var forge = win.m_pForgeWindow;
 		Assert.Equal(("0/2", "0/100"), (forge.m_LevelText.text, forge.m_ExpText.text));
 		Assert.True(forge.m_Btn_Reinforce.SimulateClick());
@@ -775,7 +778,8 @@ public class JobsUnitsTests
 	public void SkillLevelsUpFromSkillTab()
 	{
 		// Hero 1's skills 17 and 12 to 14, one row each; a new player (level 1) sees the buttons off (below level 5).
-		var main = OpenUnit(1);
+		// Hero 1 at level 60: the first special-skill row is open, the other two (levels 70 and 80) not.
+		var main = OpenUnit(1, account => account.Units[1].MonLv = 60);
 		var rows = SkillRows(main);
 		Assert.Equal(4, rows.Length);
 		Assert.False(rows[0].m_Btn_SkillUp.enabled);
@@ -786,6 +790,7 @@ public class JobsUnitsTests
 		Assert.False(tab.m_spSkillListItem[0].m_CommandBtn.SimulateClick());
 		Assert.True(tab.m_ShowSpSkillBtn.uiItem.SimulateClick());
 		Assert.True(tab.m_spSkillListItem[0].m_CommandBtn.gameObject.activeInHierarchy);
+		Assert.All(tab.m_spSkillListItem.Skip(1), r => Assert.False(r.m_CommandBtn.gameObject.activeInHierarchy || r.m_privceText.gameObject.activeInHierarchy));
 		Assert.False(main.m_TouchBoard.gameObject.activeInHierarchy);
 		Assert.True(tab.m_ShowSpSkillBtn.uiItem.SimulateClick());
 		Assert.True(main.m_TouchBoard.gameObject.activeInHierarchy);
