@@ -33,5 +33,13 @@ public class JobsRewardsTests
 		Assert.Equal("102", rows[1].m_ItemIconType[2].CurrentSprite.name);
 		// Items show their own rows' sprites as well.
 		Assert.Equal("2", rows[0].m_ItemIconType[1].CurrentSprite.name);
+
+		// The week tab, tapped: a row for each of the six leagues, the top league's first, each with its reward.
+		reward.m_aBtn_RuleTab[1].SimulateClick();
+		Settle();
+		var week = reward.WeekRewardTr.GetComponentsInChildren<ColosseumOfBloodMonthReward_Obj>();
+		Assert.Equal(6, week.Length);
+		Assert.All(week, r => Assert.True(r.m_ItemCount[0].gameObject.activeInHierarchy));
+		Assert.Equal(("FloorName 1", "100", "50"), (week[0].m_RankingText.text, week[0].m_ItemCount[0].text, week[5].m_ItemCount[0].text));
 	}
 }
