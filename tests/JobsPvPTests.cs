@@ -441,6 +441,7 @@ public class JobsPvPTests
 		var rec = ToLobbyAt(20, r => { r.Units[1].MonLv = 85; r.Units[2].MonLv = 85; r.GoBell = 2000; Harness.s_web.ClockAhead = System.DateTime.Today.AddHours(9) - System.DateTime.Now; });
 		// Found a guild from the guild gate's list, then the guild menu's boss raid tab.
 		var list = Gate<UI_GuildList>(DungeonMapType.Guild);
+		Assert.True(list.m_MenuTapBtn[1].SimulateClick());
 		JobsSocialTests.Type(list.m_NameInputText, "Raiders");
 		list.m_GuildMakeBtn.SimulateClick();
 		Assert.True(Harness.RunUntil(() => GuildManager.instance.myGuildData?.name == "Raiders", 300));
