@@ -35,7 +35,7 @@ public class JobsRewardsTests
 		Assert.Equal("2", rows[0].m_ItemIconType[1].CurrentSprite.name);
 
 		// The week tab, tapped: a row for each of the six leagues, the top league's first, each with its reward.
-		reward.m_aBtn_RuleTab[1].SimulateClick();
+		Assert.True(reward.m_aBtn_RuleTab[1].SimulateClick());
 		Settle();
 		var week = reward.WeekRewardTr.GetComponentsInChildren<ColosseumOfBloodMonthReward_Obj>();
 		Assert.Equal(6, week.Length);
