@@ -436,6 +436,11 @@ public class JobsSocialTests
 		// The page's guilds stand top down by members, then power, then index.
 		var rows = UnityEngine.Object.FindObjectsOfType<GuildListItem>().OrderByDescending(g => g.transform.localPosition.y).ToList();
 		Assert.Equal(rows.OrderByDescending(g => g.userCnt).ThenByDescending(g => g.guildPower).ThenBy(g => g.guildIDX), rows);
+		// The make tab hides the search panel: no row's Join, no Refresh is shown or taken; the search tab shows them again.
+		var list = Front<UI_GuildList>();
+		Tap(list.m_MenuTapBtn[1]);
+		Assert.DoesNotContain(true, new[] { item.m_JoinBtn, list.m_RefreshBtn, list.m_SearchBtn }.Select(b => b.gameObject.activeInHierarchy || b.SimulateClick()));
+		Tap(list.m_MenuTapBtn[0]);
 		Tap(item.m_JoinBtn);
 		PopUpManager.instance.getLastPopUp().TouchYesButton();
 		Assert.True(Harness.RunUntil(() => UserMain.instance.GuildIdx == guildIdx, 300));
@@ -712,6 +717,13 @@ public class JobsSocialTests
 		var rival = NewPlayer("Raider");
 		foreach (var u in rival.Units.Values) u.PmtRare = 3;
 		PostAs(rival, "CreateBldAlc", "\"GudNm\":\"Ravens\"");
+		// Three members: each stands on its own spot of the field.
+		foreach (var nick in new[] { "Crow", "Rook" })
+		{
+			var member = NewPlayer(nick);
+			foreach (var u in member.Units.Values) u.PmtRare = 3;
+			PostAs(member, "BldAlcJoin", "\"GudIdx\":" + rival.GuildIdx);
+		}
 		Harness.s_web.FindGuild("Ravens").Points = 40;
 		var guild = CreateGuildThroughList("Owls");
 
@@ -721,9 +733,9 @@ public class JobsSocialTests
 		// Guilds of earlier tests on the shared server may be listed too: the rival's row is looked up by name.
 		Assert.True(Harness.RunUntil(() => (row = System.Array.Find(UnityEngine.Object.FindObjectsOfType<GuildBattleListItem>(), x => x.m_GuildName.text.StartsWith("Ravens"))) != null, 300));
 		Assert.Equal(3, GuildManager.instance.guildBattleCount);
-		// The rival's power (its member's heroes: levels 10, 1 and 1); the points the guild made
+		// The rival's power (each member's heroes: levels 10, 1 and 1); the points the guild made
 		// today: hero 1's level for each of its three hours.
-		Assert.Equal(1200, GuildManager.instance.battleEnemyList.Find(x => x.name == "Ravens").totalBattlePoint);
+		Assert.Equal(3600, GuildManager.instance.battleEnemyList.Find(x => x.name == "Ravens").totalBattlePoint);
 		Assert.Equal(30, GuildManager.instance.makeBlk);
 		// The coin button: coins made, looted and lost today and their net.
 		Tap(ui.m_BlkMakeInfoBtn[0]);
@@ -755,18 +767,18 @@ public class JobsSocialTests
 		Tap(battle.m_StartBtn);
 		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.LoadGuildBattle, 300));
 		Assert.Equal(5, GameData.battlePartyList.Count);
-		Assert.Equal("Raider", GuildManager.instance.enemyGuildUnitList[0].userNick);
+		Assert.Equal(new[] { "Raider", "Crow", "Rook" }, GuildManager.instance.enemyGuildUnitList.Select(u => u.userNick));
 		Assert.Equal(2, Harness.Record.GbTickets);
 
-		// Fought on the engine's frames: five against the rival's one. Its end report loots a guild
-		// point and a black coin for the kill.
+		// Fought on the engine's frames: five against the rival's three. Its end report loots a guild
+		// point and a black coin for each kill.
 		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is Result_GuildBattle, 6000), "" + BattleManager.instance.battleState);
-		Assert.Equal(1, BattleManager.instance.m_nGuildBattleKillCount);
+		Assert.Equal(3, BattleManager.instance.m_nGuildBattleKillCount);
 		// The rival's hero shows its grade from the record: grade 3's frame and its level.
 		var foe = ((Result_GuildBattle)UIManager.instance.NowUiBase()).m_EnemyTeamUnitIconTr.GetComponentInChildren<Unit_IconObj>();
 		Assert.Equal(("Hero_thumbnail_3", true), (foe.m_Border.CurrentSprite.name, foe.m_Level.gameObject.activeSelf));
-		Assert.Equal(39, Harness.s_web.FindGuild("Ravens").Points);
-		Assert.Equal((1L, 1), (UserMain.instance.playerPoint(MoneyType.BlkCo), GuildManager.instance.getGuildPoint));
+		Assert.Equal(37, Harness.s_web.FindGuild("Ravens").Points);
+		Assert.Equal((3L, 3), (UserMain.instance.playerPoint(MoneyType.BlkCo), GuildManager.instance.getGuildPoint));
 		// And the fight brings the guild an exp, the fighter's by the guild battle way.
 		Assert.Equal((1, 1), (Harness.s_web.FindGuild("Owls").Exp, Harness.Record.GuildExpBy[1]));
 
@@ -778,12 +790,12 @@ public class JobsSocialTests
 		// The attacker's hero shows its promotion grade and transcend count, as owned.
 		var fighter = UnityEngine.Object.FindObjectOfType<GuildBattleHistoryListItem>().GetComponentInChildren<Unit_IconObj>().m_Data;
 		Assert.Equal((1, 2), ((int)fighter.upgradeNum, (int)fighter.TranscendCount));
-		// The guild screen loads its members again: the battle's reward rows show the point looted.
+		// The guild screen loads its members again: the battle's reward rows show the points looted.
 		Back();
 		Back();
 		Tap(Front<UI_Guild>().m_GuildTopMenu.m_aBtn[1]);
 		Tap(Front<UI_GuildBattle>().m_RewardRuleBtn);
-		Assert.Equal("1", Assert.Single(UnityEngine.Object.FindObjectsOfType<GuildBattleUserRewardListItem>()).m_LootNumText.text);
+		Assert.Equal("3", Assert.Single(UnityEngine.Object.FindObjectsOfType<GuildBattleUserRewardListItem>()).m_LootNumText.text);
 	}
 
 	[Fact]

@@ -386,7 +386,7 @@ namespace UnityEngine
 			float step = Mathf.Min(speed * dt, dist - stoppingDistance);
 			Vector3 dir = to / dist;
 			velocity = dt > 0f ? dir * (step / dt) : Vector3.zero;
-			if (updatePosition) transform.position = pos + dir * step;
+			if (updatePosition) transform.position = step >= dist ? m_Destination : pos + dir * step;
 			Vector3 flat = new Vector3(dir.x, 0f, dir.z);
 			if (updateRotation && flat.sqrMagnitude > 1E-06f) transform.rotation = Quaternion.LookRotation(flat);
 		}
