@@ -277,16 +277,7 @@ public class JobsPvETests
 		Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is Result_Clear, 3000), "" + BattleManager.instance.battleState);
 		Assert.True(Harness.RunUntil(() => Harness.Record.StartedStage == 0, 300));
 		Assert.Equal(3, Harness.Record.StageStars[41025]);
-		Result_Clear PlayCards()
-		{
-			Assert.True(Harness.RunUntil(() => UnityEngine.Object.FindObjectOfType<Result_Gamble>() != null, 6000), "" + BattleManager.instance.battleState);
-			var game = UnityEngine.Object.FindObjectOfType<Result_Gamble>();
-			Harness.RunUntil(() => false, 40);
-			Assert.True(game.m_BlueColorBtn.SimulateClick());
-			Assert.True(Harness.RunUntil(() => game == null || game.m_ComBtn.SimulateClick(), 300));
-			return (Result_Clear)UIManager.instance.NowUiBase();
-		}
-		var clear = PlayCards();
+		var clear = JobsBattleTests.FightToClear();
 		Assert.True(Harness.RunUntil(() => clear.m_Btn_Ok.SimulateClick(), 300));
 		Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu, 100));
 		Settle();
@@ -303,7 +294,7 @@ public class JobsPvETests
 			list.BattleStartBtn.SimulateClick();
 			Harness.RunUntil(() => false, 1);
 			Assert.IsType<UI_NormalStgEnterSetParty>(UIManager.instance.NowUiBase()).m_StageStart.SimulateClick();
-			clear = PlayCards();
+			clear = JobsBattleTests.FightToClear();
 			Harness.RunUntil(() => false, 60);
 			if (GameData.StageStarNum == 2 || tries == 8) break;
 			Assert.True(Harness.RunUntil(() => clear.m_Btn_Ok.SimulateClick(), 300));
