@@ -436,8 +436,15 @@ public class JobsSocialTests
 		// The page's guilds stand top down by members, then power, then index.
 		var rows = UnityEngine.Object.FindObjectsOfType<GuildListItem>().OrderByDescending(g => g.transform.localPosition.y).ToList();
 		Assert.Equal(rows.OrderByDescending(g => g.userCnt).ThenByDescending(g => g.guildPower).ThenBy(g => g.guildIDX), rows);
-		// The make tab hides the search panel: no row's Join, no Refresh is shown or taken; the search tab shows them again.
+		// A row's detail shows that guild's info, without the own guild's exp-method and contribution buttons; the back key returns.
+		Tap(item.m_DetailInfoBtn);
+		Idle();
+		var info = Front<GuildBattleEnemyInfo>();
+		Assert.Equal((guildIdx, members, null, null), (Harness.s_web.FindGuild(info.m_GuildInfo.m_GuildName.text)?.Idx, info.guildData.guildUserList.Count, info.m_GuildInfo.ViewExpGetMethodBtn, info.m_GuildInfo.ContributionRatioBtn));
+		UnityEngine.Input.PressKey(UnityEngine.KeyCode.Escape);
+		Idle();
 		var list = Front<UI_GuildList>();
+		// The make tab hides the search panel: no row's Join, no Refresh is shown or taken; the search tab shows them again.
 		Tap(list.m_MenuTapBtn[1]);
 		Assert.DoesNotContain(true, new[] { item.m_JoinBtn, list.m_RefreshBtn, list.m_SearchBtn }.Select(b => b.gameObject.activeInHierarchy || b.SimulateClick()));
 		Tap(list.m_MenuTapBtn[0]);
