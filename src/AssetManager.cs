@@ -247,7 +247,7 @@ public class AssetManager : MonoBehaviour
             {
                 // While the bundle is still pending the callback joins the multicast delegate;
                 // once loaded it runs at once, inside this call.
-                if (false == dic_asset[_name].bLoadCom)
+                if (false == dic_asset[_name].m_bLoadEnd)
                 {
                     dic_asset[_name].comDel += del;
                 }
@@ -449,6 +449,8 @@ public class AssetManager : MonoBehaviour
             {
                 setFontAsset(_data.name);
             }
+
+            _data.m_bLoadEnd = true;
 
             // For a multicast delegate Target belongs to the last method added, so when that one
             // is static the whole chain is skipped.
@@ -672,6 +674,7 @@ public class AssetData
 
     public assetLoadCompleteDel m_comDel = null;
     public bool m_bDestroy = false;
+    public bool m_bLoadEnd = false;
     public string TextData;
 
     public AssetData(string _name, AssetType _type)
