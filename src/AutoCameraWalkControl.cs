@@ -43,6 +43,7 @@ public class AutoCameraWalkControl : MonoBehaviour
 
     public void setMoveBasePos()
     {
+        m_bCameraMoveOriPos     = true;
         m_nCameraMoveOriTime    = 0.0f;
         initWalkTime();
     }
@@ -140,6 +141,8 @@ public class AutoCameraWalkControl : MonoBehaviour
             m_RealRaidTargetPos     = Vector3.zero;
             m_RealRaidTargetTr      = null;
             find_RealRaidCameraTargetUnit();
+            if(m_RealRaidTargetCon == null)
+                return;
 
             m_RealRaidTargetPos     = m_RealRaidTargetCon.get_Pos();
             m_RealRaidTargetTr      = m_RealRaidTargetCon.get_transform;
