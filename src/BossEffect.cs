@@ -48,11 +48,14 @@ public class BossEffect : MonoBehaviour
         {
             // State 0 waits for the queued entrance animations to finish, then loops the idle clip
             // and asks the camera to return.
-            if(m_nState == 0 && m_ani.isPlaying == false)
+            if(m_nState == 0 && (m_ani == null || m_ani.isPlaying == false))
             {
                 m_nState    = 1;
-                m_ani.CrossFade(TextData.Unit_AniName[1]);
-                m_ani.wrapMode = WrapMode.Loop;
+                if(m_ani != null)
+                {
+                    m_ani.CrossFade(TextData.Unit_AniName[1]);
+                    m_ani.wrapMode = WrapMode.Loop;
+                }
                 
                 CameraManager.instance.LookAtFinish();
             }
@@ -102,8 +105,8 @@ public class BossEffect : MonoBehaviour
         
         m_ani   = m_bossObj.GetComponentInChildren<Animation>();
 
-        // Without an Animation component m_playAni stays false, so Update never calls release and
-        // input stays disabled.
+        // Without an Animation component no entrance clip plays; Update still returns the camera
+        // and calls release.
         if(m_ani != null)
         {
             string aniName = TextData.Unit_AniName[12];
@@ -113,6 +116,10 @@ public class BossEffect : MonoBehaviour
                 
             m_ani.PlayQueued(TextData.Unit_AniName[7]);
                 
+            m_playAni = true;
+        }
+        else
+        {
             m_playAni = true;
         }
         // Korean uses the dedicated entrance sound; other languages use the sound of the first
