@@ -60,9 +60,9 @@ public class BossRaidDmgListItem : MonoBehaviour
         }
         else
         {
-            // Here the number label is not switched on, so it keeps whatever visibility it had
-            // before.
+            // Here the number label is switched on to show the rank.
             m_RankIcon.gameObject.SetActive(false);
+            m_RankNumText.gameObject.SetActive(true);
             m_RankNumText.text = nRank.ToString();
         }
         
