@@ -35,7 +35,7 @@ public class BossRaidYesterdayRankListItem : MonoBehaviour
 	{
 		int _index = 0;
 		int _rank = Convert.ToInt32(_data[_index++]);
-		long _totalDmg = Convert.ToInt32(_data[_index++]);
+		long _totalDmg = Convert.ToInt64(_data[_index++]);
 		int _userLevel = Convert.ToInt32(_data[_index++]);
 
 		string _userNick = Convert.ToString(_data[_index++]);
