@@ -224,10 +224,10 @@ public class BuffController : ComponentBase
             }            
         }
 
-        // A Tower effect of the same type is never stacked: only its timer is refreshed, and its
-        // count and stat are left as they are.
+        // A new Tower effect of the same type as an active Tower effect is never stacked: only
+        // the active one's timer is refreshed, and its count and stat are left as they are.
         int listIndex = getTowerBuffIndex(_buffSkilltype);
-        if (listIndex >= 0)
+        if (listIndex >= 0 && _bufftype == BuffType.Tower)
         {
             buffList[listIndex].updateSec = endTime;
         }
