@@ -551,9 +551,10 @@ public class CameraManager : MonoBehaviour
         {
             ray = _camera.ScreenPointToRay(Input.mousePosition);
         }
-        // RaycastAll results are not sorted by distance, so the first matching tag in the array is
-        // returned, not the nearest.
+        // RaycastAll results are not sorted by distance, so they are sorted here and the nearest
+        // matching tag is returned.
         RaycastHit[] hit = Physics.RaycastAll(ray, _distance);
+        System.Array.Sort(hit, (a, b) => a.distance.CompareTo(b.distance));
 
         for (int i = 0; i < hit.Length; ++i)
         {
