@@ -136,9 +136,9 @@ public class CashShopUI : UIBase
 				// period. load_ItemList then recomputes the deadline from the current time anyway.
 				this.m_RefreshCheckTime = this.m_RefreshCheckTime.AddHours((double)this.m_ShopData.resetTerm);
 				this.backPopUp();
-				// The soul list is still filled here, so load_ItemList only re-shows the items and
-				// resets the timer. It does not fetch new stock from the server.
-				this.load_ItemList();
+				// New stock is fetched from the server; the reply rebuilds the soul list and
+				// resets the timer.
+				NetManager.instance.SendLoadItemList(this.m_ShopType, new netReceiveDataDel(this.ItemListReceiveDel));
 				PopUpManager.instance.addTimePopDialog(TextData.ShopUIText[1]);
 			}
 		}
@@ -386,13 +386,14 @@ public class CashShopUI : UIBase
 		}
 		this.m_SoulShopList.Clear();
 		this.make_ShopList(data);
-		// If the reply holds no items, the list stays empty and load_ItemList sends another load
-		// request.
+		// If the reply holds no items, the list stays empty and load_ItemList does not send
+		// another load request.
+		this.m_bUpdateFlag = true;
 		this.load_ItemList();
 	}
 	private void load_ItemList()
 	{
-		if (this.m_SoulShopList.Count <= 0)
+		if (this.m_SoulShopList.Count <= 0 && !this.m_bUpdateFlag)
 		{
 			NetManager.instance.SendLoadItemList(this.m_ShopType, new netReceiveDataDel(this.ItemListReceiveDel));
 		}
