@@ -40,8 +40,14 @@ public class ChallengeTowerShop : UIBase
 		}
 
 		RefreshTime();
-		// Called on every opening; itemDic is not cleared here, and Add throws if a SlotNum is
-		// added twice.
+		// Called on every opening; old items are released and itemDic is cleared first, since Add
+		// throws if a SlotNum is added twice.
+		foreach(KeyValuePair<int, ChallengeTowerShopListItem> element in itemDic)
+		{
+			element.Value.Release();
+			DestroyImmediate(element.Value.gameObject);
+		}
+		itemDic.Clear();
 		MakeItemList();
 	}
 
