@@ -94,6 +94,7 @@ public class ChallengerData
     {
         // Cleared so that each call replaces the unit list rather than appending to it.
         this.m_unitList.Clear();
+        this.equipAlchemyDic.Clear();
 
         Dictionary<string, object> data = JsonDecode.toDic(JsonKey.MonPartLst, _pData);
 
