@@ -27,10 +27,11 @@ public class ChallengerListItem : MonoBehaviour {
 	private RankingSmallTabType m_SubTabType;
 	
 	/// <summary>
-	/// Adds the click handler on every call, so repeated SetData calls subscribe more than once.
+	/// Sets the click handler on every call, keeping a single subscription across repeated SetData calls.
 	/// </summary>
 	public void SetData( ChallengerData _pData )
 	{
+		BtnDetail.OnClick -= OnClick_DetailInfo;
 		BtnDetail.OnClick += OnClick_DetailInfo;
 		TxtBtnDetail.text = TextData.GuildLvText[14];
 
