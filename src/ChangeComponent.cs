@@ -31,6 +31,12 @@ public class ChangeComponent : ComponentBase
 		}
 		else
 		{
+			reset_CharacterCon();
+			if( m_pEffectObj != null )
+			{
+				Object.Destroy( m_pEffectObj );
+				m_pEffectObj = null;
+			}
 			controller.set_UnitChange(null);
 			m_fEndTime = _timeValue;
 			m_State = CompState.Init;
