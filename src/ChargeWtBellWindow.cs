@@ -216,7 +216,9 @@ public class ChargeWtBellWindow : UIBase
         {
             if (!string.IsNullOrEmpty(TK2DTextInput.Text))
             {
-                m_nCurrentCount[selectCursorIndex] = int.Parse(TK2DTextInput.Text);
+                int parsedCount;
+                if (int.TryParse(TK2DTextInput.Text, out parsedCount))
+                    m_nCurrentCount[selectCursorIndex] = parsedCount;
                 CheckCountEnough();
                 TK2DTextInput.InputTextReset();
             }
