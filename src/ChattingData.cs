@@ -145,7 +145,7 @@ public class ChattingData
             // Line breaks are removed, not split on, so every word must end with a comma to stay
             // separate.
             text = text.Replace(System.Environment.NewLine, string.Empty);
-            textArr = text.Split(',');
+            textArr = text.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
         }
 
 		if (textArr != null)
