@@ -18,6 +18,17 @@ public class Chatting_LobbyText : MonoBehaviour
 	public GameObject ChattingObj;
 	private float timer;
 	
+	void OnDestroy()
+	{
+		if (NetSockets.instance != null) {
+			NetSockets.instance.delServerMessage -= ShowChatting;
+		}
+		
+		if (m_instance == this) {
+			m_instance = null;
+		}
+	}
+	
 	void Start()
 	{
 		m_instance = this;
