@@ -9,6 +9,8 @@ using MiniJSON;
 public class ColosseumOfBloodLeagueResult : UIBase 
 {
 	ColosseumOfBloodManager colosseumMng = null;
+	GameObject beforeRankMark = null;
+	GameObject afterRankMark = null;
 
 	[Header("[Title On/Off Obj]")]
 	public GameObject LeagueUpDnObj;
@@ -59,6 +61,7 @@ public class ColosseumOfBloodLeagueResult : UIBase
 		LeagueUpFail.SetActive(false);
 		ImgLeagueUpArrow.SetActive(false);
 		ImgLeagueDownArrow.SetActive(false);
+		TxtLeagueScoreDown.gameObject.SetActive(!colosseumMng.LeagueUpSuccess && colosseumMng.ClsP != 0);
 
 		// Promotion wins over failed promotion, and both win over a demotion (ClsDown == 1).
 		// Promotion also hides the score loss text.
@@ -88,13 +91,17 @@ public class ColosseumOfBloodLeagueResult : UIBase
 		int nLeagueTableIdx = (int)colosseumMng.BeforeLeague;
 		// Same mapping as the pre-battle screen: mark RankMark_(league - 1) and floor entry 6 -
 		// league. No challenger or diamond override is applied here.
+		if (beforeRankMark != null) Destroy(beforeRankMark);
 		GameObject rankMark = (GameObject)Instantiate(Resources.Load("UI_RH/RankBattleUI/RankMark_" + (nLeagueTableIdx - 1)));
+		beforeRankMark = rankMark;
 		rankMark.transform.parent = BeforeLeagueIconTr;
 		rankMark.transform.localPosition = Vector3.zero;
 		
 		// ?리그 정보
 		int nAfterLeagueTableIdx = (int)colosseumMng.AfterLeague;
+		if (afterRankMark != null) Destroy(afterRankMark);
 		GameObject rankMarkAfter = (GameObject)Instantiate(Resources.Load("UI_RH/RankBattleUI/RankMark_" + (nAfterLeagueTableIdx - 1)));
+		afterRankMark = rankMarkAfter;
 		rankMarkAfter.transform.parent = AfterLeagueIconTr;
 		rankMarkAfter.transform.localPosition = Vector3.zero;
 		
