@@ -65,6 +65,15 @@ public class ColosseumOfBloodRule : UIBase
 		//단계별 분포
 		/////////////////////////////////
 		List<object> test = (List<object>)Json.Deserialize(ResourceManager.instance.LoadLocalText("ColosseumOfBloodRankFloor"));
+
+		if(m_aRankFloorList == null)
+			m_aRankFloorList = new List<RankBattleRankFloor_Obj>();
+		for(int i = 0; i < m_aRankFloorList.Count; ++i)
+		{
+			if(m_aRankFloorList[i] != null)
+				Destroy(m_aRankFloorList[i].gameObject);
+		}
+		m_aRankFloorList.Clear();
 		
 		for(int i = 0; i < test.Count; ++i)
 		{
@@ -102,6 +111,7 @@ public class ColosseumOfBloodRule : UIBase
 		_floor_obj.set_Data(_string, _index == 0 ? false : true);
 		_floor_obj.transform.parent = m_RankFloorTr;
 		_floor_obj.transform.localPosition = get_Position(_index);
+		m_aRankFloorList.Add(_floor_obj);
 	}
 	
 	Vector3 listPos = new Vector3();
