@@ -224,8 +224,11 @@ public class RankUserDataCompare : IComparer<RankBattle_RivalListItem>
 	/// </summary>
 	public int Compare( RankBattle_RivalListItem  x, RankBattle_RivalListItem y )
 	{
-		// A null item or one without userData is sorted to the end; y is tested first, so when
-		// both are null the result is -1.
+		// A null item or one without userData is sorted to the end; two such items compare as
+		// equal.
+		if( (null == x || null == x.userData) && (null == y || null == y.userData) )
+			return 0;
+
 		if( null == y || null == y.userData )
 			return -1;
 
@@ -249,6 +252,9 @@ public class Rank15UserDataCompare : IComparer<RankBattle15_RivalListItem>
 {
 	public int Compare( RankBattle15_RivalListItem x, RankBattle15_RivalListItem y )
 	{
+		if( (null == x || null == x.userData) && (null == y || null == y.userData) )
+			return 0;
+
 		if( null == y || null == y.userData )
 			return -1;
 
@@ -271,11 +277,13 @@ public class ComponentControllHPSort : IComparer<ComponentController>
 	
 	
 	/// <summary>
-	/// Lowest HP first; null or dead units go to the end. Because y is checked first, two dead
-	/// units give -1 both ways.
+	/// Lowest HP first; null or dead units go to the end. Two dead units compare as equal.
 	/// </summary>
 	public int Compare( ComponentController  x, ComponentController y )
 	{
+		if( (null == x || false == x.check_UnitLive()) && (null == y || false == y.check_UnitLive()) )
+			return 0;
+
 		if( null == y || false == y.check_UnitLive() )
 			return -1;
 		
