@@ -98,7 +98,8 @@ public class DailyEvent : PopupControl
 
 	public void AutoGetItem()
 	{
-		m_CurrentMissionItem.AutoGetItem();
+		if (m_CurrentMissionItem != null)
+			m_CurrentMissionItem.AutoGetItem();
 	}
 
 	private void set_CurrentMission() 
