@@ -109,9 +109,8 @@ public class DamageShildComponent : ComponentBase
 				if (_pData.AD < 0)
 				{
 
-					totalDamage = Mathf.Abs(_pData.AD);
+					_pData.AP -= Mathf.Abs(_pData.AD);
 					_pData.AD = 0;
-					_pData.AP -= totalDamage;
 					if (_pData.AP < 0)
 						_pData.AP = 0;
 				}
