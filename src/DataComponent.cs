@@ -242,6 +242,7 @@ public class DataComponent : ComponentBase
 
         m_nRegenHp = unitData.regenHp;
         m_fReduceDmg = unitData.reduceDmg;
+        m_fIncreaseHitDamage = unitData.increaseHitDamage;
 
 
     }
