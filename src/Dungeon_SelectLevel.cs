@@ -54,10 +54,9 @@ public class Dungeon_SelectLevel : UIBase {
 		set_DungeonData();
 		reset_EnterCountText();
 
-		// The level buttons are built once; reset_Scroll clears the list but does not destroy old
-		// button objects.
-		if(m_bInit == false)
-			reset_Scroll();
+		// The level buttons are rebuilt on each open; reset_Scroll destroys the old button objects
+		// before clearing the list.
+		reset_Scroll();
 
 		m_bInit = true;
 	}
@@ -72,6 +71,8 @@ public class Dungeon_SelectLevel : UIBase {
 	private void reset_Scroll()
 	{
 		int nLevelMax = 0;
+		for (int i = 0; i < m_SelectLevelBtnList.Count; i++)
+			Destroy(m_SelectLevelBtnList[i].gameObject);
 		m_SelectLevelBtnList.Clear();
 
 		int nStageCode = 0;
