@@ -178,6 +178,11 @@ public class ElbaCamera : MonoBehaviour
 			}
 		}
 
+		if (Input.GetMouseButtonUp(0))
+		{
+			m_bInputMouse = false;
+		}
+
 		// lock 상태면 return
 		// 팝업이나 UI가 있으면 터치되도록 return
 		if (bLock || PopUpManager.instance.get_PopNum() > 0 || UIManager.instance.NowUiBase() != m_ParentUIBase)
