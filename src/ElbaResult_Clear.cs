@@ -30,8 +30,14 @@ public class ElbaResult_Clear : UIBase
             m_bInit = true;
         }
 
-        // Runs on every BringIn and adds to m_aUnitList without clearing it, so each call
-        // instantiates a fresh set of icons.
+        // Runs on every BringIn; icons from an earlier call are destroyed and m_aUnitList cleared
+        // before a fresh set of icons is instantiated.
+        for (int i = 0; i < m_aUnitList.Count; ++i)
+        {
+            if (m_aUnitList[i] != null)
+                Destroy(m_aUnitList[i].gameObject);
+        }
+        m_aUnitList.Clear();
         set_ParyUnitList();
     }
 
