@@ -156,6 +156,13 @@ public class Equipment_InfoWindow : UIBase
         if (m_EquipData != GameData.SelectedEquip)
         {
             releaseEuipCombieAsset();
+            m_nListIndex = 0;
+            if (m_bToggle)
+            {
+                m_bToggle = false;
+                setHideSubInfoWindow(m_SubWindow);
+                m_MainWindow.transform.localPosition = WindowCenPos;
+            }
             set_EquipData();
             set_MainWindow();
         }
