@@ -65,8 +65,8 @@ public class EventManager
         get
         {
             // Only a non-null result is cached, so the search is retried while no level data
-            // exists. Once found, the same object is returned even after set_LevelEventData
-            // replaces that category.
+            // exists. Once found, the same object is returned until set_LevelEventData loads
+            // new level data.
             if (m_levelEventData == null)
             {
                 // 레벨업 업무가 없을때
@@ -925,6 +925,7 @@ public class EventManager
         LevelEventData eData = new LevelEventData(data);
         // One entry per main category, so loading the same category again replaces it.
         m_LevelEventList[eData.MainCategory] = eData;
+        m_levelEventData = null;
     }
 
     /// <summary>
