@@ -331,7 +331,7 @@ public class FreeCompanyItemCon : MonoBehaviour
 			
 			runTime += Time.deltaTime;
 			
-			itemObj.transform.position = Vector3.Lerp(startPos, endPos, runTime / endTime);
+			itemObj.transform.position = Vector3.Lerp(startPos, endPos, runTime / endTime) + addPos;
 
 			if (getItemData.itemIconType != MoneyType.Gold)
 			{
