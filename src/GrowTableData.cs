@@ -34,8 +34,8 @@ public class GrowTableData
 
         // Job, hero and attack types are all derived from growID by shifts; attack type is what
         // remains after subtracting job * 16 and hero * 8.
-        m_JobType = (JobType)( m_nGrowID << 4 );
-        m_HeroType = (HeroType)( m_nGrowID << 3 );
+        m_JobType = (JobType)( m_nGrowID >> 4 );
+        m_HeroType = (HeroType)( ( m_nGrowID - (int)m_JobType * 16 ) >> 3 );
         m_AttackType = (AttackType)( m_nGrowID - (int)m_JobType * 16 - (int)m_HeroType * 8 );
     }
     
