@@ -220,9 +220,9 @@ public class GuildInfo : MonoBehaviour
 			//rankNum이 81 이상이면 5번째 회색1군_AnimBase_01와 숫자키(11, 51, 101, 151)출력.
 			else if (_rankNum >= 81)
 			{
-				// The check uses rank-51 and the value uses rank-101: rank 81 gives 0, 150 gives
+				// The check and the value use rank-101: rank 81 gives 0, 150 gives
 				// 0, 151 gives 1, 201 or higher gives 3.
-				int count = (_rankNum - 51) / 50 <= 3 ? (_rankNum - 101) / 50 : 3;
+				int count = (_rankNum - 101) / 50 <= 1 ? (_rankNum - 101) / 50 : 3;
 				m_RankIcon.SetSprite(TextData.getSpriteName(TextData.RankBattle, (int)RankBattle.AnimBase_01));
 				m_RankIconNum.SetSprite(TextData.getSpriteName(TextData.RankBattle, (int)RankBattle.RANKNum_F + count));
 				m_RankIconNum.transform.localPosition = new Vector3(-0.5f, 7, -1.0f);
@@ -268,7 +268,15 @@ public class GuildInfo : MonoBehaviour
 			ExpProgressBar.Value = (float)_exp / (float)maxExp;
 		}
 		// The bar object is hidden while experience is zero.
-		ExpBarObj.SetActive(_exp > 0 ? true : false);
+		if(ExpBarObj != null)
+		{
+			ExpBarObj.SetActive(_exp > 0 ? true : false);
+		}
+
+		if(TxtExp == null)
+		{
+			return;
+		}
 
 		// A level at or above the table's entry count counts as the top level and shows the max
 		// text instead of a needed amount.
