@@ -256,13 +256,14 @@ public class GuildManager
 
 
     /// <summary>
-    /// The raid window is computed only on the first call and reused by every later call. It runs
+    /// The raid window is computed on the first call and again once it has ended; calls in between
+    /// reuse it. It runs
     /// from GUILDRAID_STARTTIME:00:00 to (GUILDRAID_ENDTIME - 1):59:59 of that day, plus
     /// GUILDRAID_REWARDWAITMIN minutes for rewards.
     /// </summary>
     public bool check_GuildBossRaidTime()
     {
-        if (!bCheckGuildBossTime)
+        if (!bCheckGuildBossTime || TimeManager.instance.Now >= raidEndTime)
         {
             bCheckGuildBossTime = true;
             DateTime now = TimeManager.instance.Now;
