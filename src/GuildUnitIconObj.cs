@@ -231,8 +231,8 @@ public class GuildUnitIconObj : MonoBehaviour
     }
 
     /// <summary>
-    /// Simple card from a name and a unit. Power is always shown, so _unit must not be null even
-    /// though the icon check allows it.
+    /// Simple card from a name and a unit. Power is always shown, and is left blank when _unit is
+    /// null.
     /// </summary>
     public void set_UnitData(string _name, UnitData _unit)
     {
@@ -257,7 +257,7 @@ public class GuildUnitIconObj : MonoBehaviour
         }
 
         m_Power.gameObject.SetActive(true);
-        m_Power.text = _unit.power.ToString();
+        m_Power.text = _unit != null ? _unit.power.ToString() : string.Empty;
         m_LeaderIcon.gameObject.SetActive(false);
     }
 
