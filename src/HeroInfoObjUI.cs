@@ -310,7 +310,7 @@ public class HeroInfoObjUI : MonoBehaviour
 	{
 		for( int i=0; i< m_HeroIconObjList.Count; ++i )
 		{
-			if( m_HeroIconObjList[i].con == _pCon )
+			if( m_HeroIconObjList[i] != null && m_HeroIconObjList[i].con == _pCon )
 			{
 				return m_HeroIconObjList[i].transform.position;
 			}
