@@ -187,7 +187,7 @@ public class InGameLeftUnitIconObj : MonoBehaviour
 	void TouchRelease()
 	{
 		// A press that never turned into a drag counts as a tap.
-		if(!m_bMove)
+		if(!m_bMove && !m_pComponentCon.bNoTouch)
 		{
 			TouchTapHeal();
 
