@@ -156,8 +156,8 @@ public class InGameRaidBossInfoUI : MonoBehaviour
 			findNextTarget(m_pMyRankData.Damage);
 		}
 
-		// Read unconditionally, so this needs the player to be in the rank list.
-		m_nMyPreRank = m_pMyRankData.Rank;
+		// Stays 0 when the player is not yet in the rank list.
+		m_nMyPreRank = m_nTmpRank;
 
 		nextTargetText();
 	}
@@ -204,7 +204,7 @@ public class InGameRaidBossInfoUI : MonoBehaviour
 		}		
 		
 		m_CurrentRankText.text = TextData.FormatText(TextData.GuildUIText[5], m_nTmpRank);
-		if(m_nTmpRank == 1)
+		if(m_nTmpRank <= 1)
 		{
 			m_NextRankDmgText.gameObject.SetActive(false);
 		}
