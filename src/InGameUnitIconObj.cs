@@ -117,6 +117,7 @@ public class InGameUnitIconObj : MonoBehaviour
         else if (m_fCurrentHp == 0f)
         {
             set_Die(false);
+            set_ReadySkill(m_nSkillCoolGauge <= 0f);
         }
         m_fCurrentHp = _hp;        
         // MaxHp of 0 would divide by zero here.
