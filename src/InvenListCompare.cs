@@ -25,7 +25,11 @@ public class InvenListCompare : IComparer<Item_IconObj>
 		int result = 0;
 		// These checks run before the chosen sort mode, so their ordering overrides every
 		// SortType.
-		if (y.type == MoneyType.AnySoStn)
+		if (y.type == MoneyType.AnySoStn && x.type != MoneyType.AnySoStn)
+		{
+			return 1;
+		}
+		if (x.type == MoneyType.AnySoStn && y.type != MoneyType.AnySoStn)
 		{
 			return -1;
 		}
