@@ -261,7 +261,10 @@ public class Item_CtAtkStg : MonoBehaviour
         RewardObjLst.Clear();
 
         if (BossThumIcon != null)
+        {
             BossThumIcon.Release();
+            BossThumIcon = null;
+        }
     }
 
 	#region CbtAttack EnemyLst
