@@ -146,8 +146,11 @@ public class Item_IconObj : MonoBehaviour {
         m_ItemData = _data;
         m_bIsUnit = _isUnit;
         
-        set_SelectCount(_data.count);
         set_IconData(_data.type, _data.tableID, _del); 
+        set_SelectCount(_data.count);
+        if ( _data.count == 0 ) {
+            m_Have.gameObject.SetActive(m_nHave == 0L ? false : true);
+        }
     }
     public void set_IconData(MoneyType _type, int _tableID) { set_IconData(_type, _tableID, null); }
     public void set_IconData(MoneyType _type, int _tableID, ItemIcon_ClickDel _del, int _alchemyTypeNSlot = -1, bool _myFlag = false) {
