@@ -408,7 +408,10 @@ public class JsonDecode
 
     public static List<string> toListString(string _key, Dictionary<string, object> _data)
     {
-        return (List<string>)_data[_key];
+        object value = _data[_key];
+        if (value == null || value is List<string>)
+            return (List<string>)value;
+        return ((List<object>)value).ConvertAll(x => System.Convert.ToString(x));
     }
 
 }
