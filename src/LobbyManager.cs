@@ -98,7 +98,7 @@ public class LobbyManager
             {
                 lobbyUnitLst.Add(uid, new LobbyUnitData(uid));
             }
-            else if(RemoveLst.ContainsKey(uid))
+            if(RemoveLst.ContainsKey(uid))
                 RemoveLst.Remove(uid);
 
             LobbyUnitData newdata = lobbyUnitLst[uid];
