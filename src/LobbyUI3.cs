@@ -1376,8 +1376,8 @@ public class LobbyUI3 : UIBase
         {
             set_TouchLock(true);
             UIManager.instance.TopUiCont.TouchLock = true;
-            // The top bar is locked until openUI releases it. A failure result unlocks only the
-            // lobby touch lock.
+            // The top bar is locked until openUI releases it. A failure result unlocks both the
+            // top bar and the lobby touch lock.
             NetManager.instance.Send_WorldBossEnter(ReceiveWorldBossData, ReceiveWorldBossResult);
         }
     }
@@ -1388,6 +1388,7 @@ public class LobbyUI3 : UIBase
     }
     void ReceiveWorldBossResult(Dictionary<string, object> _data)
     {
+        UIManager.instance.TopUiCont.TouchLock = false;
         set_TouchLock(false);
     }
     void NetModeUI()
