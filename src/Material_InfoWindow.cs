@@ -595,22 +595,22 @@ public class Material_InfoWindow : UIBase
                     Com_Pos_Cnt = i;
                     break;
             }
-            // Ingredients are read with index i into aMatID, which equals the index into the mats
-            // list only when the zero IDs come after the real ones.
-            make_CombineItem(TableDataManager.instance.get_UpgradeUnitMatTableData(m_CurrentMatData.aMatID[i]));
+            // Ingredients are read from the mats list, which holds only the non-zero IDs and their
+            // counts.
+            make_CombineItem(TableDataManager.instance.get_UpgradeUnitMatTableData(mats[i][0]));
             m_aComMatBack[Com_Pos_Cnt].SetActive(true);
             string have = null;
             // The owned count is shown in red when it is below the required count.
-            if (UserMain.instance.get_UpgradeUnitMatCount(m_CurrentMatData.aMatID[i]) >= m_CurrentMatData.aMatNum[i])
+            if (UserMain.instance.get_UpgradeUnitMatCount(mats[i][0]) >= mats[i][1])
             {
-                int cnt = UserMain.instance.get_UpgradeUnitMatCount(m_CurrentMatData.aMatID[i]);
+                int cnt = UserMain.instance.get_UpgradeUnitMatCount(mats[i][0]);
                 have = cnt.ToString();
             }
             else
             {
-                have = TextData.UI_Red(UserMain.instance.get_UpgradeUnitMatCount(m_CurrentMatData.aMatID[i]).ToString());
+                have = TextData.UI_Red(UserMain.instance.get_UpgradeUnitMatCount(mats[i][0]).ToString());
             }
-            m_aUnderItem[Com_Pos_Cnt].text = string.Format("{0} / {1}", have, m_CurrentMatData.aMatNum[i]);
+            m_aUnderItem[Com_Pos_Cnt].text = string.Format("{0} / {1}", have, mats[i][1]);
         }
 
     }
