@@ -26,11 +26,11 @@ public class MeshLoopSkillControl : BaseSkillControl
                     _data.unitSkillDataList[i].cmdType == SkillCommandType.Totem_Heal ||
                     _data.unitSkillDataList[i].cmdType == SkillCommandType.Totem_debuff)
                 {
-                    // The duration comes from entry 0 even when a later entry matched the type,
+                    // The duration comes from the matched entry,
                     // and the zone is extended by the start delay.
-                    if (0 < _data.unitSkillDataList[0].timeValue)
+                    if (0 < _data.unitSkillDataList[i].timeValue)
                     {
-                        m_nEffRunTime = _data.unitSkillDataList[0].timeValue + m_nCheckStartTime;
+                        m_nEffRunTime = _data.unitSkillDataList[i].timeValue + m_nCheckStartTime;
                         m_nCheckEndTime = m_nEffRunTime;
                     }
                     break;
