@@ -202,10 +202,10 @@ public class MoveComponent : ComponentBase {
         if (controller.get_AIState() == AIState.DIE || controller.get_AIState() == AIState.TombStone)
             return;
 
-        if (bNotMoveUnit)
+        if (bNotMoveUnit || nav == null)
             return;
         
-        // Does nothing with nav null here; the bNotMoveUnit check above covers the units that have
+        // Does nothing with nav null here; the check above covers the units that have
         // no agent.
         nav.speed = _nMoveSpeed;
 
