@@ -51,8 +51,8 @@ public class MyBroUI :BroUIBase
 
 	private void WtBellPresentPopResult( PopResult _result, object _param )
 	{	
-		// Closing the popup also sends the gift, the same as Yes.
-		if( _result == PopResult.Close || _result == PopResult.Yes )
+		// Only Yes sends the gift; closing the popup sends nothing.
+		if( _result == PopResult.Yes )
 		{	
 			NetManager.instance.Send_BroActPwGift( get_AllSendList(), WtBellPresentReceive );
 		}
