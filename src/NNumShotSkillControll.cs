@@ -22,9 +22,9 @@ public class NNumShotSkillControll : BaseSkillControl {
 
         for (int i = 0; i < m_damageTime.Length; i++)
         {
-            // Frame counts are converted at 30 fps and multiplied by animation speed for normal
-            // attacks. For example, 30 frames at speed 2 gives 1.998 s.
-            m_damageTime[i] = m_damageTime[i] * 0.0333f * m_nAniSpeed;
+            // Frame counts are converted at 30 fps and divided by animation speed for normal
+            // attacks. For example, 30 frames at speed 2 gives 0.4995 s.
+            m_damageTime[i] = m_damageTime[i] * 0.0333f / m_nAniSpeed;
         }
         nShotCount = 0;
     }
