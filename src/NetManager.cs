@@ -35,6 +35,7 @@ public class NetManager : MonoBehaviour
 	private float	m_nHeartBitTime = 0f;
 
 	private bool	m_bShowRetryPop = false;
+	private bool	m_bSendingErrLog = false;
 	
 	private static NetManager netMain = null;
 	public static NetManager instance
@@ -237,7 +238,7 @@ public class NetManager : MonoBehaviour
 			// 0 at each send, so every request gets its own 20 seconds.
 			m_nConnectTime += Time.deltaTime;
 			// 타임아웃 시간 20초
-			if ( m_nConnectTime > 20f)
+			if ( m_nConnectTime > 20f && !m_bSendingErrLog)
 			{
 				// On timeout the in-flight flag is cleared and input is re-enabled before the
 				// retry pop-up is raised, so the pop-up can be tapped.
@@ -283,10 +284,15 @@ public class NetManager : MonoBehaviour
 			else {
 				www = new WWW(sUrlPage);
 			}
+			WWW request = www;
 			yield return www;
 
-			// www may already be null here because setTimeOutError or disconnectWWW can dispose it
-			// while this coroutine is still waiting.
+			// www may have been disposed, set to null or replaced by a newer send (setTimeOutError,
+			// disconnectWWW, a retry) while this coroutine was waiting; then this send stops here.
+			if ( www != request)
+			{
+				yield break;
+			}
 			if( www != null)
 			{
 	        	// The connecting indicator is hidden only when nothing else is queued, so it stays
@@ -643,6 +649,7 @@ public class NetManager : MonoBehaviour
 		}
 		UIManager.instance.showNetConnecting(false);
 		m_bConnecting = false;
+		m_bSendingErrLog = false;
 	}
 	
 	private void connectErrorDel(PopResult res)
@@ -784,6 +791,7 @@ public class NetManager : MonoBehaviour
         {
             m_nConnectTime = 0;
             m_bConnecting = true;
+            m_bSendingErrLog = true;
             _pData.data.MakeJsonData();
             www = new WWW(sUrlPage, _pData.data.form());
             yield return www;
@@ -792,6 +800,7 @@ public class NetManager : MonoBehaviour
                 Debug.Log(www.error);
             }
             m_bConnecting = false;
+            m_bSendingErrLog = false;
             www.Dispose();
             www = null;
         }
@@ -843,7 +852,7 @@ public class NetManager : MonoBehaviour
 		form.AddData(NetJsonKey.ShopTp, (int)_type);
 		form.AddData(NetJsonKey.ShopIdx, _idx);
         form.AddData(NetJsonKey.Price, _nPrice);
-		sendMessage(NetRequest.BuyItem, form, del);
+		sendMessage(NetRequest.BuyItem, form, del, resultDel);
 	}
 	public void SendBuyWtBell(netReceiveDataDel del)
 	{
