@@ -74,7 +74,7 @@ public class NetworkDungeonMain : UIBase
 			if (this.m_fRefreshTime < 0f)
 			{
 				this.m_fRefreshTime = 1f;
-				this.check_RealRaidOpen();
+				this.m_RealRaid.set_OnOff(this.check_RealRaidOpen());
 			}
 		}
 	}
