@@ -196,8 +196,9 @@ public class OptionSetting_Window : UIBase
 	//system
 	void set_SystemOptionBtn()
 	{
-		// Slot 3 is not read from any setting here, so it starts false on each initialisation.
+		// Slot 3 follows the NCOff key: its presence means notifications are off.
 		m_aSystemOption = new bool[4];
+		m_aSystemOption[3] = !PlayerPrefs.HasKey("NCOff");
 		for(int i=0; i<4; i++)
 		{
 			m_aSystemOptionText[i].text = TextData.GlovalText[7+i];
