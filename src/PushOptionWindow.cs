@@ -29,13 +29,17 @@ public class PushOptionWindow : UIBase
 			init();
 		}
 		
-		// These subscriptions sit outside the init guard, so each BringIn adds the handlers again.
+		// These subscriptions sit outside the init guard, so each handler is removed before it is added again.
+		m_BackBtn.OnClick -= OutEvent;
 		m_BackBtn.OnClick += OutEvent;
+		m_OkBtn.OnClick -= OutEvent;
 		m_OkBtn.OnClick += OutEvent;
 		
+		m_AllBtn.OnClick -= AllEvent;
 		m_AllBtn.OnClick += AllEvent;
 		for(int i=0; i<m_PushBtn.Length; i++)
 		{
+			m_PushBtn[i].OnClickUIItem -= TouchPushToglle;
 			m_PushBtn[i].OnClickUIItem += TouchPushToglle;
 		}
 	}
