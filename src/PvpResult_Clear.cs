@@ -205,13 +205,15 @@ public class PvpResult_Clear : UIBase
             }
         }
 
-        // These handlers are added on every BringIn with no guard, unlike ElbaResult_Clear.
+        // These handlers are removed before being added, so each BringIn leaves one of each.
+        m_Btn_Ok.OnClick -= OkBtnUI;
         m_Btn_Ok.OnClick += OkBtnUI;
         SoundManager.instance.playFxSound(SoundIndex.Gacha_result);
 
         // 미션 완료 팝업 받는 부분
         MissionManager.instance.showUIEndAlertPop();
 
+        m_BtnDamageInfo.OnClick -= TouchDamageInfo;
         m_BtnDamageInfo.OnClick += TouchDamageInfo;
 
         if(BattleManager.instance.battleState == BattleState.ChallengeTowerBattleResult)
@@ -232,7 +234,7 @@ public class PvpResult_Clear : UIBase
 	}
 
     /// <summary>
-    /// Releases the icons created in BringIn; the lists themselves are not cleared here.
+    /// Releases the icons created in BringIn and clears the lists.
     /// </summary>
     public override void backPopUp()
     {
@@ -247,6 +249,9 @@ public class PvpResult_Clear : UIBase
         {
             m_GetItemList[i].Release();
         }
+
+        m_aUnitList.Clear();
+        m_GetItemList.Clear();
     }
 
     void set_PartyUnitList()
