@@ -75,6 +75,7 @@ public class RaidMonAIComponent : AIComponent
 		// Markers and bomb counters belong to this boss and are cleared when it dies.
 		if(m_aiState == AIState.DIE)
 		{
+			castingRunTime = -1.0f;
 			remove_AllSkillArea();
 		}
 	}
