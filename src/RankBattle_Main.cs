@@ -47,6 +47,7 @@ public class RankBattle_Main : UIBase
 	public Transform m_rivalListTrans;
 
     private RankBattleSta m_sta = RankBattleSta.Max;
+    private RankBattleSta m_popSta = RankBattleSta.Max;
     private List<RankBattle_RivalListItem> m_aRivalList = new List<RankBattle_RivalListItem>();
     private Vector3 m_rivalListStartPos = new Vector3(0, 145,-1);
     private float m_rivalListHei = 125;
@@ -92,13 +93,13 @@ public class RankBattle_Main : UIBase
                 TutoManager.instance.BtnAdd(56, m_Btn_RivalRefresh.gameObject);
 
             m_Btn_15Battle.OnClick += BattleTab15;
-            // The 15-player mode unlocks at PVP15_LEVEL. This is checked once at first init, so
-            // levelling up while the screen is cached does not unlock it.
-            bool lockCo = (UserMain.instance.playerLv >= DefineClass.PVP15_LEVEL);
-            m_15LockObj.SetActive(!lockCo);
-            m_Btn_15Battle.enabled = lockCo;
             m_15LockLevel.text = TextData.FormatText(TextData.StatInfoText[16],DefineClass.PVP15_LEVEL);                                        
         }
+
+        // The 15-player mode unlocks at PVP15_LEVEL. This is checked on every open.
+        bool lockCo = (UserMain.instance.playerLv >= DefineClass.PVP15_LEVEL);
+        m_15LockObj.SetActive(!lockCo);
+        m_Btn_15Battle.enabled = lockCo;
 
         UIManager.instance.SetTopUserKind(TopUIType.GoBell_Gold_ActPw);
         UIManager.instance.hide_BotBtn(true);
@@ -377,6 +378,7 @@ public class RankBattle_Main : UIBase
 	private void TouchCmdBtn()
 	{
         ShopTableData pData = TableDataManager.instance.get_ShopTableData(ShopType.RsRkCnt);
+        m_popSta = m_sta;
         switch (m_sta)
         {
             case RankBattleSta.BattleOn:
@@ -412,9 +414,9 @@ public class RankBattle_Main : UIBase
         // sent.
         if(_res == PopResult.Yes)
         {
-            // m_sta is read when the player answers, not when the popup opened, so a state change
-            // in between picks the other request.
-            if(m_sta == RankBattleSta.CoolTime)
+            // The state is taken from when the popup opened, so the request matches what the
+            // player confirmed.
+            if(m_popSta == RankBattleSta.CoolTime)
             {
                 if (UserMain.instance.checkPlayerPoint(MoneyType.GoBell, DefineClass.RankCoolTimeGoBell))
                 {
