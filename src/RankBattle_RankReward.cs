@@ -15,14 +15,18 @@ public class RankBattle_RankReward : UIBase
 	public override void BringIn() 
 	{
 		base.BringIn ();
-		// The close handler is added on every BringIn with no init guard, so reopening adds
-		// another subscription.
+		// The close handler is removed before it is added on every BringIn, so reopening keeps
+		// a single subscription.
+		m_closeBtn.OnClick -= TouchCloseBtn;
 		m_closeBtn.OnClick += TouchCloseBtn;
 
 		m_titleText[0].text = TextData.RankBattleUIText[3];
 		m_titleText[1].text = TextData.UserPointText[2];
 		m_titleText[2].text = TextData.UserPointText[3];
 		m_titleText[3].text = TextData.UserPointText[4];
+
+		foreach (Transform child in m_RankRewardTr)
+			Destroy(child.gameObject);
 
 		m_nIndex = 0;
 		int rank = 1;
