@@ -50,8 +50,13 @@ public class RankBattle_Rule : UIBase
 		m_BasicRule.text = ResourceManager.instance.LoadLocalText(Main.instance.supportLanguage,"RankBattleBasicRule");
 
 		// RankBattleRankFloor rows are rebuilt on every BringIn, outside the m_bInit guard, so
-		// reopening this screen adds another set of rows under m_RankFloorTr at the same
-		// positions.
+		// the rows from the previous opening are destroyed before the new set is made under
+		// m_RankFloorTr.
+		if(m_aRankFloorList == null)
+			m_aRankFloorList = new List<RankBattleRankFloor_Obj>();
+		for(int i=0; i<m_aRankFloorList.Count; ++i)
+			Destroy(m_aRankFloorList[i].gameObject);
+		m_aRankFloorList.Clear();
 		var lst = (List<object>)Json.Deserialize(ResourceManager.instance.LoadLocalText("RankBattleRankFloor"));
 		for(int i=0; i<lst.Count; ++i)
 		{
@@ -83,6 +88,7 @@ public class RankBattle_Rule : UIBase
 		pScr.set_Data(data, _index%2==1);
 		pScr.transform.parent = m_RankFloorTr;
 		pScr.transform.localPosition = get_Position(_index);
+		m_aRankFloorList.Add(pScr);
 	}
 
 	private Vector3 get_Position(int _index)
