@@ -212,6 +212,7 @@ public class RankUserData {
 		}
 
 		// 연금 정보
+		equipAlchemyDic.Clear();
 		List<System.Object> _alchemysData = (List<System.Object>)_pData[JsonKey.WearAlchemys];
 		for(int i = 0; i < _alchemysData.Count; i++) {
 			AlchemyData _a = new AlchemyData((List<object>)_alchemysData[i], false);
