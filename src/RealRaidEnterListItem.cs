@@ -155,6 +155,7 @@ public class RealRaidEnterListItem : MonoBehaviour
 	public void Release()
 	{
 		if( m_UnitObj != null ) Destroy(m_UnitObj);
+		m_nUnitAssetID = 0;
 		// The name is cleared after release so a second Release call does not free the asset
 		// twice.
 		if(!string.IsNullOrEmpty(m_UnitAssetName))
