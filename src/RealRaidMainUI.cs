@@ -220,6 +220,7 @@ public class RealRaidMainUI : UIBase {
 
 	private bool check_Point()
 	{
+		if (m_nSelectBossIndex < 0 || m_nSelectBossIndex >= m_RaidBossList.Count) return false;
 		// With zero tickets, neither creating nor joining a room is allowed.
 		if (m_nFreeCount <= 0)
 		{
