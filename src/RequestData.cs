@@ -37,7 +37,7 @@ public class RequestData
 
 	/// <summary>
 	/// Column order is index, dungeon type, stage, user id, nickname, frame, representative
-	/// monster, end time text and state; the user id is read as int.
+	/// monster, end time text and state; the user id is read as long.
 	/// </summary>
 	public RequestData(List<object> _data)
 	{
@@ -45,7 +45,7 @@ public class RequestData
         requestIdx = Convert.ToInt32(_data[ExceIndex++]);
 		requestDungeonType = (DungeonType)Convert.ToInt32(_data[ExceIndex++]);
         stgIdx = Convert.ToInt32(_data[ExceIndex++]);
-        requestUserID = Convert.ToInt32(_data[ExceIndex++]);
+        requestUserID = Convert.ToInt64(_data[ExceIndex++]);
         requestUserNick = Convert.ToString(_data[ExceIndex++]);
         requestUserFrmIdx = Convert.ToInt32(_data[ExceIndex++]);
         requestRepMonIdx = Convert.ToInt32(_data[ExceIndex++]);
