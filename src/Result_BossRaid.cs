@@ -107,8 +107,8 @@ public class Result_BossRaid : UIBase
         // 서버에서 증가된 재화 정보로 BlkCo (검은 코인)
         UserMain.instance.updateSeverPoint(MoneyType.BlkCo, System.Convert.ToInt32(JsonDecode.toInt(JsonKey.BlkCo, _pData)));
 
-        // This uses BossHp as the base, while the on-screen damage uses DefineClass.RaidBossHp.
-        var damage = (m_pRaidData.BossHp - (int)BattleManager.instance.m_pRaidBossCon.get_UnitData(StatType.Hp));
+        // This uses DefineClass.RaidBossHp as the base, the same as the on-screen damage.
+        var damage = ((int)DefineClass.RaidBossHp - (int)BattleManager.instance.m_pRaidBossCon.get_UnitData(StatType.Hp));
         GuildManager.instance.set_GuildRaidResult(damage, _pData);
 
         SoundManager.instance.playFxSound(SoundIndex.Gacha_hero);
