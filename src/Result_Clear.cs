@@ -525,14 +525,17 @@ public class Result_Clear : UIBase
 				}
 				
 				// 보스 몹의 드랍템 정보.
+				Dictionary<string, object> dropItemData = null;
 				if(_pData.ContainsKey(JsonKey.BossDrop) == false)
 				{
-					// Returning here skips GameData.GambleData, the gamble-or-clear choice, the
-					// star tutorial check and the first-world report, so no result UI is built
-					// from this response.
-					return;
+					// Without a boss drop entry no boss item is read, so the clear UI is built
+					// directly from this response.
+					dropItemData = new Dictionary<string, object>();
 				}
-				Dictionary<string, object> dropItemData = JsonDecode.toDic(JsonKey.BossDrop, _pData);
+				else
+				{
+					dropItemData = JsonDecode.toDic(JsonKey.BossDrop, _pData);
+				}
 				
 				// 키값 : 포맷{오브젝트[아이템 인덱스.아이템 수.,....],....}. 예 : "DrEqLst":[{201:[7.3,]},{201:[7.3,]}]
 				// 드랍 장비들 - 업그레이드 재료.
