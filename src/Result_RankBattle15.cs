@@ -22,10 +22,15 @@ public class Result_RankBattle15 : UIBase
     List<Item_IconObj> m_GetItemList = new List<Item_IconObj>();
     Vector3 listItemPos = Vector3.zero;
     float listGap = 95;
+    bool m_isBroughtIn = false;
 
     public override void BringIn()
     {
         base.BringIn();
+
+        if (m_isBroughtIn)
+            return;
+        m_isBroughtIn = true;
 
         m_resultSprite.SetSprite(this.uiInfoType == UI_InfoType.RankBattle15_Win ? TextData.WinTextImg : TextData.LoseTextImg);
 
