@@ -79,7 +79,7 @@ public class ShopListItem : MonoBehaviour {
 		// The sale rate arrives in ten-thousandths, so 2500 becomes 0.25, a 25% cut applied later
 		// to the unit price.
 		m_fSaleRate = System.Convert.ToInt32(_pData[nCnt++]) / 10000.0f;
-		m_fMultipleNum = System.Convert.ToInt32(_pData[nCnt++]);
+		m_fMultipleNum = System.Convert.ToSingle(_pData[nCnt++], System.Globalization.CultureInfo.InvariantCulture);
 
 		m_EventItemDeleteDel = _deleteDel;
 
