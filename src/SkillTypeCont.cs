@@ -211,7 +211,7 @@ public class TotalDmgSkillTypeCont : SkillTypeControl
 			// One trigger per check even if damage jumped past several steps: the loop advances
 			// the used mark past every whole step crossed. Example: step 50, used 0, total 130
 			// gives used 100 and true; the next fire needs total 150.
-			if (m_nUseDamage + m_nRunDamage <= m_nUnitDamage)
+			if (m_nRunDamage > 0 && m_nUseDamage + m_nRunDamage <= m_nUnitDamage)
 			{
 				do
 				{
