@@ -379,6 +379,10 @@ public class SoStone_NaviWindow : UIBase
 
             m_nSelectSkinNum = 0;
 
+            for (int i = 1; i < m_pageSpriteList.Count; i++)
+                Destroy(m_pageSpriteList[i].gameObject);
+            m_pageSpriteList.Clear();
+
             m_skinList = m_UnitTableData.getSkinList();
             m_pPageObj.SetActive(m_skinList.Count>1);
             if(m_skinList.Count>1)
@@ -407,6 +411,7 @@ public class SoStone_NaviWindow : UIBase
         // for owned units here.
         m_skinBtnObjs.SetActive(GameData.SelectedUnit==null && m_skinList != null && m_skinList.Count > 0);
 
+        m_bRelease = false;
         load_UnitAsset(m_nSelectSkinNum);
         load_SkillAsset();
 
@@ -469,7 +474,10 @@ public class SoStone_NaviWindow : UIBase
         m_Scroll.ContentLength = 80 * m_aList.Count + 10;
 
         for (int i = 0; i < m_aSkillInfoIcon.Length; i++)
-			m_aSkillInfoIcon[i].gameObject.SetActive		(TableDataManager.instance.get_SkillTableData(m_UnitTableData.aSkill[i]).isSkillView);
+        {
+            SkillTableData skillTable = TableDataManager.instance.get_SkillTableData(m_UnitTableData.aSkill[i]);
+			m_aSkillInfoIcon[i].gameObject.SetActive		(skillTable != null && skillTable.isSkillView);
+        }
 	}
     private void make_Navigation(ShopType _data, int _idx)
     {
