@@ -67,6 +67,9 @@ public partial class SoundManager : MonoBehaviour {
             ReleaseBGM();
             if( index != SoundIndex.NONE )
             {
+                // The index is recorded at once, before any bundle load has finished, so a second
+                // call with the same index is ignored while loading.
+                bgmSoundIndex = index;
                 // Indices before BGM_BATTLE1 load from Resources; BGM_BATTLE1 and later come from
                 // the asset bundle through a callback, so bgmSnd stays unset until loadBGMComplete
                 // runs.
@@ -78,9 +81,6 @@ public partial class SoundManager : MonoBehaviour {
                 {
                     AssetManager.instance.LoadBGM( index.ToString(), new assetLoadCompleteDel( loadBGMComplete ) );
                 }
-                // The index is recorded at once, before any bundle load has finished, so a second
-                // call with the same index is ignored while loading.
-                bgmSoundIndex = index;
             }
         }
     }
@@ -89,7 +89,7 @@ public partial class SoundManager : MonoBehaviour {
     {
         // Bundle music plays at bgVol (1.0), while local music in loadLocalBGM plays at localBgVol
         // (0.6).
-        if( !string.IsNullOrEmpty( _name ) )
+        if( !string.IsNullOrEmpty( _name ) && _name == bgmSoundIndex.ToString() && bgmSnd == null )
         {
             GameObject go = Instantiate( AssetManager.instance.getAssetSound( _name ) ) as GameObject;
             go.transform.parent = m_Trans;
@@ -118,6 +118,7 @@ public partial class SoundManager : MonoBehaviour {
         if( bgmSnd != null )
         {
             Destroy( bgmSnd.gameObject );
+            bgmSnd = null;
         }
         // Bundle assets are released only for indices after BGM_BATTLE1; BGM_BATTLE1 itself is not
         // released here.
