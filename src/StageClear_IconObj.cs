@@ -133,7 +133,7 @@ public class StageClear_IconObj : MonoBehaviour
 		
 		// TargetExp gets one whole bar for each level crossed, then the fraction into the final
 		// level. For example, 2 levels gained plus 30% gives 2.3.
-		while( CurrentExp >= TableDataManager.instance.get_ExpTableData(iTempUnitLv).unitExp )
+		while( iTempUnitExp >= TableDataManager.instance.get_ExpTableData(iTempUnitLv).unitExp )
 		{
 			iTempUnitLv++;
 			TargetExp += 1f;
