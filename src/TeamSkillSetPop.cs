@@ -18,7 +18,8 @@ public class TeamSkillSetPop : PopupControl
 	public override void Release ()
 	{
 		// m_TeamSkillIcon is only created when initPopUp gets past the index check.
-		m_TeamSkillIcon.Release();
+		if(m_TeamSkillIcon != null)
+			m_TeamSkillIcon.Release();
 		base.Release ();
 	}
 
