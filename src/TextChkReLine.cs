@@ -46,6 +46,7 @@ public class TextChkReLine : MonoBehaviour
                 if (!string.IsNullOrEmpty(mText))
                 {
                     mText = string.Empty;
+                    m_TextMesh.text = mText;
                 }
             }
             else if (mText != value)
