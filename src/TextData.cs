@@ -128,7 +128,7 @@ public class TextData {
     /// <summary>
     /// Matched as substrings by check_EU, so the order of the entries does not affect the result.
     /// </summary>
-    public static string[] EU_Country = { "gr", "nl", "dk", "de", "lv", "ro", "lu", "lt", "mt", "be", "se", "es", "sk", "si", "ie", "ee", "gd", "at", "it", "cz", "hr", "cy", "pt", "pl", "fr", "fi", "hu", "is", "li", "no" };
+    public static string[] EU_Country = { "gr", "nl", "dk", "de", "lv", "ro", "lu", "lt", "mt", "be", "se", "es", "sk", "si", "ie", "ee", "gd", "at", "it", "cz", "hr", "cy", "pt", "pl", "fr", "fi", "hu", "is", "li", "no", "bg" };
     public static string GDPR_LearnMoreURL = "http://gdprinfo.example:33364/GdprServer/aosdesc.html";
 
     public static string[] UnitSkillInfoKey = { "%d", "%v1", "%v2", "%v3", "%s", "%tv1", "%c" };
