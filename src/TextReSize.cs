@@ -64,6 +64,8 @@ public class TextReSize : MonoBehaviour
                 if (!string.IsNullOrEmpty(mText))
                 {
                     mText = string.Empty;
+                    m_TextMesh.text = mText;
+                    ProcessText();
                 }
             }
             else if (mText != value)
