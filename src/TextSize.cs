@@ -152,9 +152,12 @@ public class TextSize
         allText = allText.Replace(NewLine2, NewLine);
         textMesh.text = allText;
         // Text narrower than wantedWidth, or a width of 0, is returned unwrapped, and m_nLineNum
-        // keeps its previous value.
+        // counts its existing lines.
         if (wantedWidth == 0f || renderer.bounds.size.x < wantedWidth)
+        {
+            m_nLineNum = allText.Split(charNewLine).Length;
             return allText;
+        }
 
         string[] lines = allText.Split(charNewLine);
 
