@@ -32,6 +32,7 @@ public class ThreeBattle_GameEnter : UIBase
 
 	private float FriendOutCheckTimer;
 	private string cntStr;
+	private bool m_bBattleStarted;
 
 	/// <summary>
 	/// Three slots in party order. The asset name in each slot routes the load callback back to
@@ -78,7 +79,10 @@ public class ThreeBattle_GameEnter : UIBase
 
 	void Release()
 	{
-
+		for (int i = 0; i < unitObjList.Length; ++i)
+		{
+			ReleaseUnit(i);
+		}
 	}
 
 	void pvpBattleStart()
@@ -92,6 +96,7 @@ public class ThreeBattle_GameEnter : UIBase
 
 	void load_PartyData()
 	{
+		Release();
 		LoadUnit(GameData.battlePartyList, myUnitLoadComDel );
 
 	}
@@ -122,6 +127,7 @@ public class ThreeBattle_GameEnter : UIBase
 		// The countdown label is visible only while a rival is set.
 		m_countText.gameObject.SetActive(m_pEnemyData != null);
 		m_nCount = 5.0f;
+		m_bBattleStarted = false;
 		if (m_pEnemyData != null)
 		{
 			SoundManager.instance.playFxSound(SoundIndex.Stage_G_Start);
@@ -193,7 +199,7 @@ public class ThreeBattle_GameEnter : UIBase
 		int target = 0;
 		for (int i = 0; i < unitAssetName.Length; ++i)
 		{
-			if (unitAssetName[i] == _name)
+			if (unitAssetName[i] == _name && unitObjList[i] == null)
 			{
 				target = i;
 				break;
@@ -211,7 +217,7 @@ public class ThreeBattle_GameEnter : UIBase
 		int target = 0;
 		for (int i = 0; i < enemyUnitAssetName.Length; ++i)
 		{
-			if (enemyUnitAssetName[i] == _name)
+			if (enemyUnitAssetName[i] == _name && enemyUnitObjList[i] == null)
 			{
 				target = i;
 				break;
@@ -257,7 +263,7 @@ public class ThreeBattle_GameEnter : UIBase
 			{
 				setEnemyData(null);
 			}
-			else
+			else if (!m_bBattleStarted)
 			{
 				// 활성화상태 일땐 체크
 				m_nCount -= Time.deltaTime;
@@ -273,6 +279,7 @@ public class ThreeBattle_GameEnter : UIBase
 
 				if( m_nCount <= 0)
 				{
+					m_bBattleStarted = true;
 					SoundManager.instance.playFxSound(SoundIndex.Start_Logo);
 					pvpBattleStart();
 				}
