@@ -150,8 +150,8 @@ public class ThreeBattle_SetParty : UIBase
 
 	private void SetFriendlyMatchTimerText()
 	{
-		// TimeSpan.Seconds is only the seconds component, so 1 min 5 s remaining reads as 5.
-		int Time = (NetSockets.instance.InvteTimer - System.DateTime.Now).Seconds;
+		// TotalSeconds counts the whole time remaining, so 1 min 5 s remaining reads as 65.
+		int Time = (int)(NetSockets.instance.InvteTimer - System.DateTime.Now).TotalSeconds;
 		// When the timer expires, a party under three units leaves the room and returns to the
 		// lobby. A full party starts and moves to the pre-battle screen.
 		if (Time <= 0)
@@ -160,6 +160,8 @@ public class ThreeBattle_SetParty : UIBase
 			{
 				// 이때는 방제 처리를 하고. 작별하자.
 				NetSockets.instance.PvpRoomOut();
+				// Clearing the flag stops Update from calling this again.
+				FriendlyMatch = false;
 				UIManager.instance.release_UI();
 				UIManager.instance.addUIMenu(UI_InfoType.Lobby_Menu, null);
 				PopUpManager.instance.addAlertPopDialog(TextData.RaidText[24]);
