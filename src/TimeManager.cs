@@ -398,8 +398,8 @@ public class TimeManager : MonoBehaviour
 			//모든날 열림인데 열리는 시간이 지났다면 다음날로
 			if( Now.Hour > _maxHour ) _newDateTime = _newDateTime.AddDays( 1 );
 		}
-		//열리지 않는 요일이라면
-		if( weekValue != 0 && (( weekValue & (int)_dayWeek ) == 0) )
+		//열리지 않는 요일이거나 오늘 열리는 시간이 지났다면
+		if( weekValue != 0 && ( (( weekValue & (int)_dayWeek ) == 0) || ( hourValue != 0 && Now.Hour > _maxHour ) ) )
 		{
 			//오늘부터 계산
 			int _dayWeekValue = (int)_dayWeek;
