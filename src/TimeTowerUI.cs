@@ -60,8 +60,7 @@ public class TimeTowerUI : UIBase
     }
 
     /// <summary>
-    /// StartCoroutine needs an active object, so an inactive one is activated for the call and then
-    /// set back to inactive.
+    /// StartCoroutine needs an active object, so for an inactive one the start is deferred to OnEnable.
     /// </summary>
     void Call_Coroutine()
     {
@@ -72,9 +71,19 @@ public class TimeTowerUI : UIBase
         }
         else
         {
-            this.gameObject.SetActive(true);
+            m_bPendingCoroutine = true;
+        }
+    }
+
+    bool m_bPendingCoroutine;
+
+    void OnEnable()
+    {
+        if (m_bPendingCoroutine)
+        {
+            m_bPendingCoroutine = false;
+            m_bDismiss = false;
             StartCoroutine(update_CheckTime());
-            this.gameObject.SetActive(false);
         }
     }
 
