@@ -43,6 +43,11 @@ public class TitleManager{
     int SendRefData;
 
     /// <summary>
+    /// Number of table batch replies still awaited
+    /// </summary>
+    int PendingTableReply;
+
+    /// <summary>
     /// 밸런스 깨졌는지 체크
     /// </summary>
     bool LoadDataTableErr = false;
@@ -1181,7 +1186,8 @@ public class TitleManager{
         #endregion TableDataManager : LoadData
 
         // All batch requests go out together, and each reply is handled in loadMultiTableRecive;
-        // completion is judged by SendRefData rather than by a count of replies.
+        // completion is judged by the count of replies still awaited.
+        PendingTableReply = reqMultiTableId.Count;
         for (int i = 0; i < reqMultiTableId.Count; i++)
         {
             m_pNetMain.getTableData(Main.instance.language, PlatformManager.instance.MarketID, reqMultiTableId[i]
@@ -1215,7 +1221,7 @@ public class TitleManager{
                 // not yet been replayed is loaded from FileRecvData, so tables reach
                 // TableDataManager in rising id order. SendRefData is moved forward before each
                 // recursive call so the nested call starts its own replay past that id.
-                for (int i = SendRefData; i < tableid; i++)
+                for (int i = SendRefData + 1; i < tableid; i++)
                 {
                     if (FileRecvData.ContainsKey(i))
                     {
@@ -1226,7 +1232,7 @@ public class TitleManager{
 
                 // SendRefData now marks the highest id applied. Cached tables above the last
                 // server id are not replayed by this loop.
-                SendRefData = tableid;
+                SendRefData = Math.Max(SendRefData, tableid);
             }
 
             TableDataManager.instance.loadData(tableid, data);
@@ -1255,11 +1261,19 @@ public class TitleManager{
                 loadTableRecive((Dictionary<string, object>)pairs.Current.Value);
             }
 
-            // Completion means SendRefData has reached the highest table id. It only moves forward
-            // through server replies, so when the last id is served from cache and no server reply
-            // has a higher id, this condition is never met.
-            if (SendRefData >= GetReferenceCount)
+            PendingTableReply--;
+
+            // Completion means every batch reply has arrived. Cached tables above the highest
+            // server id are replayed here before the tables are saved.
+            if (PendingTableReply <= 0)
             {
+                for (int i = SendRefData + 1; i <= GetReferenceCount; i++)
+                {
+                    if (FileRecvData.ContainsKey(i))
+                    {
+                        loadTableRecive(FileRecvData[i]);
+                    }
+                }
                 // 메모리 반환
                 FileRecvData.Clear();
 
