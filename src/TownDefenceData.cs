@@ -57,9 +57,9 @@ public class TownDefenceData
             int iResultValue = m_nResultValue >> 2 * (i + 1) & 3;
             m_TownBattleResultArr[i] = (TownBattleResult)iResultValue;
 
-            // bAllWin becomes false as soon as any room's result equals Win, so it is true only
-            // when no room has a Win result.
-            if (m_TownBattleResultArr[i] == TownBattleResult.Win)
+            // bAllWin becomes false as soon as any room's result is not Win, so it is true only
+            // when every room has a Win result.
+            if (m_TownBattleResultArr[i] != TownBattleResult.Win)
                 bAllWin = false;
         }
 

@@ -768,7 +768,7 @@ public class JobsPvETests
 		var log = Assert.Single(tm.townDefenceDataList);
 		Assert.Equal(KindAtkDef.Atk, log.AtkFlag);
 		Assert.Equal(rival.NickName, log.userNickName);
-		// bAllWin holds only when no room was won by the raider.
+		// bAllWin holds only when the raider won every room.
 		Assert.False(log.bAllWin);
 		Assert.Equal(new[] { 600, 3, 0 }, log.lostValueArr);
 		Assert.Equal(Harness.Record.NickName, rival.PdLog.Count == 1 ? (string)((List<object>)rival.PdLog[0])[2] : null);
