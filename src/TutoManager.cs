@@ -584,11 +584,11 @@ public class TutoManager : MonoBehaviour
     {
         if (!IsPlay) return;
 
-        TutoShowSaveData.Clear();
+        if (!_show) TutoShowSaveData.Clear();
         List<GameObject> _pList = new List<GameObject>();
         for (int i = 0; i < 4; i++)
         {
-            TutoShowSaveData.Add(false);
+            if (!_show) TutoShowSaveData.Add(false);
             _pList.Add(null);
         }
 
