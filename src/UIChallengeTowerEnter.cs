@@ -65,6 +65,7 @@ public class UIChallengeTowerEnter : UIBase {
 	
 	private ChallengeTowerConceptData conceptData;
 	private List<ChallengeTowerWaveData> waveDataList;
+	private List<Item_IconObj> monIconList = new List<Item_IconObj>();
 	
 	private string MODE_STR = "Challenge_{0}";
 	private int selectSpSkillIndex 		= 0;
@@ -150,6 +151,9 @@ public class UIChallengeTowerEnter : UIBase {
 		// "Challenge_2".
 		IconMode.SetSprite(string.Format(MODE_STR, (int)conceptData.Mode));
 		
+		TxtNeedPartyPowerNum.text = conceptData.NeedPower.ToString();
+		TxtNeedTicket.text = conceptData.NeedTicketCnt.ToString();
+		
 		
 		SetTipNStageNameInfo();
 		
@@ -212,10 +216,15 @@ public class UIChallengeTowerEnter : UIBase {
 	/// 웨이브 몬스터 데이타
 	/// </summary>
 	void SetMonInfo() {
+		for(int i=0; i<monIconList.Count; ++i) {
+			GameObject.Destroy(monIconList[i].gameObject);
+		}
+		monIconList.Clear();
 				
 		for(int i=0; i<waveDataList.Count; ++i) {
 			
 			Item_IconObj monObj = UIManager.instance.MakeItemIconObj(UnitPosTr, Vector3.zero);
+			monIconList.Add(monObj);
 			monObj.set_IconData(MoneyType.Mon, waveDataList[i].MonIndex);
 			monObj.hide_HaveNum(true);
 			monObj.collideOn(false);
@@ -295,6 +304,12 @@ public class UIChallengeTowerEnter : UIBase {
 	}
 	
 	void SetUnitList() {
+		for(int i=0; i<unitList.Count; ++i) {
+			unitList[i].Release();
+			GameObject.Destroy(unitList[i].gameObject);
+		}
+		unitList.Clear();
+		
 		var userData = UserMain.instance.get_UnitDataDic.GetEnumerator();
 		while(userData.MoveNext())
 		{
