@@ -75,6 +75,7 @@ public class UIColosseumOfBlood : UIBase
     private ColosseumOfBloodManager colosseumMng;
 	private ShopTableData shopTableData;
 	private bool isLeagueInfo;
+	private GameObject leagueMarkObj;
 
     public override void BringIn()
     {
@@ -145,8 +146,13 @@ public class UIColosseumOfBlood : UIBase
 	/// </summary>
 	void LateUpdate()
 	{
+		int prevTicketCnt = colosseumMng.TicketCnt;
 		RefreshRewardInfo();
 		RefreshRemainCount();
+		if (prevTicketCnt != colosseumMng.TicketCnt)
+		{
+			RefreshBattleBtn();
+		}
 	}
 
 	// 승강전 경기 결과 검사
@@ -178,7 +184,12 @@ public class UIColosseumOfBlood : UIBase
 		{
 			league = 5;
 		}
+		if (leagueMarkObj != null)
+		{
+			Destroy(leagueMarkObj);
+		}
 		GameObject obj = Instantiate(Resources.Load("UI_RH/RankBattleUI/RankMark_" + (league - 1))) as GameObject;
+		leagueMarkObj = obj;
 		obj.transform.parent = LeagueMarkTr;
 		obj.transform.localPosition = Vector3.zero;
 		obj.transform.localScale = Vector3.one;
@@ -568,9 +579,8 @@ public class UIColosseumOfBlood : UIBase
 		{
 			// 유닛 편성
 			Dictionary<int, int> partyList = colosseumMng.PartyList;
-			// Iterates slots 0 to Count-1, so a party stored under higher slot keys might not be
-			// found.
-			for (int i = 0; i < partyList.Count; ++i)
+			// Iterates the same slots that the party display shows.
+			for (int i = 0; i < PartyPosList.Count; ++i)
 			{
 				if (partyList.ContainsKey(i) && partyList[i] > 0)
 				{
