@@ -56,6 +56,7 @@ public class UICounterAttackIntro : MonoBehaviour
 			}
 			else
 			{
+				introState = IntroState.Max;
 				OnClick_Skip();
 			}
 		}
