@@ -113,8 +113,8 @@ public class GuildBattleFirstTeamSetUI : UIBase
 				m_nMaxTeamUnitCount += 1;
 			}
 
-			// guildUnitData is read here even when the null check above found it null.
-			pIconObj.set_FirstTeam(bFirstTeam, false, GuildManager.instance.myGuildData.guildUserList[i].guildUnitData.nOrderNum);
+			// A member whose guildUnitData is null gets order number 0.
+			pIconObj.set_FirstTeam(bFirstTeam, false, GuildManager.instance.myGuildData.guildUserList[i].guildUnitData == null ? 0 : GuildManager.instance.myGuildData.guildUserList[i].guildUnitData.nOrderNum);
 			pIconObj.set_SmallNick();
 			pIconObj.set_BtnDel(new GuildUnitIconObjDel(GuildUnitIconClickDel));
 		}
@@ -187,7 +187,7 @@ public class GuildBattleFirstTeamSetUI : UIBase
 
 		for (int i = 0; i < pUserData.Count; i++)
 		{
-			UnitData pUnitData = pUserData[i].guildUnitData.unitData;
+			UnitData pUnitData = pUserData[i].guildUnitData == null ? null : pUserData[i].guildUnitData.unitData;
 
 			if (pUnitData == null) continue;
 			if (pUnitData.unitTableID == 0) continue;
@@ -313,13 +313,15 @@ public class GuildBattleHistory : UIBase
 		base.BringIn();
 
 		UIManager.instance.hide_TopUI(false);
-		// A new request is sent on each BringIn; items are added to m_HistoryList and are only
-		// released, never cleared, in Release.
+		// A new request is sent on each BringIn; the answer first releases, destroys and clears
+		// the items of the previous one (Release) before adding its own to m_HistoryList.
 		NetManager.instance.SendGuildBattleHistory(GetHistoryDataReceive);
 	}
 
 	void GetHistoryDataReceive(Dictionary<string, object> data)
 	{
+		Release();
+
 		List<object> atkList = JsonDecode.toList(JsonKey.AttData, data);
 
 		for (int i = 0; i < atkList.Count; i++)
@@ -440,7 +442,9 @@ public class GuildBattleHistory : UIBase
 		for (int i = 0; i < m_HistoryList.Count; i++)
 		{
 			m_HistoryList[i].Release();
+			Destroy(m_HistoryList[i].gameObject);
 		}
+		m_HistoryList.Clear();
 	}
 }
 #endregion
