@@ -420,12 +420,12 @@ public class UIUnit_TownBattleControl : MonoBehaviour
 			if( nRnd >= 20 )
 			{
 				set_AniState(TownBattleAniState.Attack);
-				rndtime = ani[get_AniName(AniState.ATTACK)].time;
+				rndtime = ani[get_AniName(AniState.ATTACK)].length;
 			}
 			else
 			{
 				set_AniState(TownBattleAniState.Skill);
-				rndtime = ani[get_AniName(AniState.MainSkill)].time;
+				rndtime = ani[get_AniName(AniState.MainSkill)].length;
 			}
 			// The next pick waits for the clip time read from the state plus 0.5 to 1.5 seconds.
 			m_fAniTime = Random.Range(0.5f, 1.5f) + rndtime;
@@ -461,7 +461,7 @@ public class UIUnit_TownBattleControl : MonoBehaviour
 		}
 		
 		set_AniState(aniState);
-		m_fAniTime = fTime + ani[get_AniName(State)].time;
+		m_fAniTime = fTime + ani[get_AniName(State)].length;
 	}
 
 	void set_Reault()
