@@ -701,6 +701,7 @@ public class UI_BossRaidEnterRH : UIBase
 				if (m_aPartyList[m].m_Data.unitTableID == tempList[i])
 				{
 					tempList.RemoveAt(i);
+					break;
 				}
 			}
 		}
