@@ -469,6 +469,7 @@ public class UI_DungeonMain : UIBase {
 	void ReceiveWorldBossResult(Dictionary<string, object> _data)
 	{
 		set_TouchLock(false);
+		UIManager.instance.TopUiCont.TouchLock = false;
 	}
 
 	/// <summary>
