@@ -167,10 +167,11 @@ public class UI_FreeCompanyBossResetInfo : UIBase
 
 	void ResetBtnUI()
 	{
-		// CloseBtnUI does not return here, so the reset path below still runs after closing.
+		// Leaving battle closes the dialog without running the reset path below.
 		if(FreeCompanyManager_2.instance.freeCompanyState != FreeCompanyState.FreeCompanyBattle)
 		{
 			CloseBtnUI();				
+			return;
 		}
 		
 		// A reset that would discard an unclaimed boss of grade 3 or more asks for confirmation
@@ -263,6 +264,7 @@ public class UI_FreeCompanyBossResetInfo : UIBase
 		if(FreeCompanyManager_2.instance.freeCompanyState != FreeCompanyState.FreeCompanyBattle)
 		{
 			CloseBtnUI();
+			return;
 		}
 		
 		NetManager.instance.FreCmyBossReset(true, Receive_FreCmyBossResetCommit);	
