@@ -1367,7 +1367,7 @@ public class UI_Gacha : UIBase
             else if (m_GachaType == MoneyType.Gold && m_GachaCount == 10 && UserMain.instance.playerPoint(MoneyType.DwTk) >= 14)
             {
                 OKBtnEvent(true);
-                NetManager.instance.SendDrawItem((int)m_GachaCount, true, m_GachaType, 0, FirstDrawItemReceiveDel);
+                NetManager.instance.SendDrawItem((int)m_GachaCount, true, m_GachaType, 0, ReDrawItemReceiveDel);
             }
             else if (UserMain.instance.checkPlayerPoint(m_GachaType, m_CheckPoint))
             {

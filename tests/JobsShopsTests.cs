@@ -65,6 +65,8 @@ public class JobsShopsTests
 		Assert.True(Harness.RunUntil(() => UserMain.instance.GoldGooseCount == 1 && Idle(), 300));
 		trade.m_OutBtn.SimulateClick();
 		long gold = UserMain.instance.playerPoint(MoneyType.Gold);
+		// Fourteen gold draw tickets on the record, which the draw's answer brings to the client.
+		Harness.Record.DwTk = 14;
 		gacha.m_GoldGacha_10.SimulateClick();
 		Assert.True(Harness.RunUntil(() => !gacha.m_OKBtn.gameObject.activeSelf, 300));
 		Assert.True(Harness.RunUntil(() => gacha.m_OKBtn.gameObject.activeInHierarchy, 900));
@@ -74,6 +76,12 @@ public class JobsShopsTests
 		int mtr = 0;
 		foreach (var kv in Harness.Record.PmtMtr) { mtr += kv.Value; Assert.Equal(kv.Value, UserMain.instance.get_ItemCount(MoneyType.PmtMtr, kv.Key)); }
 		Assert.Equal(mtrBefore + 10, mtr);
+
+		// The redraw of the ten is paid with the fourteen tickets and reveals its cards up to OK.
+		Assert.True(gacha.m_ReGachaBtn.SimulateClick());
+		Assert.True(Harness.RunUntil(() => !gacha.m_OKBtn.gameObject.activeSelf, 300));
+		Assert.True(Harness.RunUntil(() => gacha.m_OKBtn.gameObject.activeInHierarchy, 900));
+		Assert.Equal((0, gold - 45000), (Harness.Record.DwTk, Harness.Record.Gold));
 
 		Assert.True(gacha.m_OKBtn.SimulateClick());
 		// The drop-rate button lists the nine prizes with their rates and counts; Exit closes it.
