@@ -284,6 +284,12 @@ public class UI_GuildList : UIBase
 			m_SearchListItem = null;
 		}
 
+		if(_list.Count == 0)
+		{
+			set_GuildList();
+			return;
+		}
+
 		GameObject obj = Instantiate(Resources.Load("UI_RH/ListItem/GuildListItem")) as GameObject;
 		m_SearchListItem = obj.GetComponent<GuildListItem>();
 		m_SearchListItem.transform.parent = m_ListTr;
