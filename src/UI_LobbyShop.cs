@@ -146,13 +146,14 @@ public class UI_LobbyShop : UIBase {
 	{
 		base.backPopUp();
 
-		// Items are released but their objects are not destroyed here, and every tab's list is
+		// Items are released and their objects destroyed here, and every tab's list is
 		// emptied, so the next load fetches from the server.
 		for (int i=0; i<m_ItemList.Length; i++) 
 		{
 			for (int j=0; j<m_ItemList[i].Count; j++) 
 			{
 				m_ItemList[i][j].Release();
+				Destroy(m_ItemList[i][j].gameObject);
 			}
 			m_ItemList[i].Clear();
 		} 
