@@ -780,6 +780,9 @@ public class UI_NormalStgEnterInfo : UIBase
             {
                 if (m_nLeftCount <= 0)
                 {
+                    if (GameData.bAutoRetry)
+                        UIManager.instance.stop_AutoRetry();
+
                     PopUpManager.instance.addAlertPopDialog(TextData.StageUIText[26]);
                     return;
                 }
