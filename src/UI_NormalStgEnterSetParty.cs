@@ -627,7 +627,7 @@ public class UI_NormalStgEnterSetParty : UIBase
         }
         else
         {
-            if (m_StageData.dungeonType == DungeonType.Elite && m_nLeftCount <= 0)
+            if (m_StageData.dungeonType == DungeonType.TribeDungeon && m_nLeftCount <= 0)
             {
                 if (GameData.bAutoRetry)
                     UIManager.instance.stop_AutoRetry();
