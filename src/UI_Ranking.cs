@@ -439,9 +439,10 @@ public class UI_Ranking : UIBase {
 	{
 		m_nScrollOffset = m_Scroll.Value * (m_Scroll.ContentLength - m_Scroll.VisibleAreaLength);
 		m_nNowVisibleIndex = Mathf.FloorToInt(m_nScrollOffset / ListItemHei);
+		m_nNowVisibleIndex = Mathf.Clamp(m_nNowVisibleIndex, 0, Mathf.Max(0, m_allRankingData.Count - maxVisibleListItem));
 
 		// Rows are recycled only while the first visible index leaves a full pool of entries below
-		// it; past that the pool stays still.
+		// it; past that the pool is held at the last full position.
 		if( m_nNowVisibleIndex >=0 && m_nNowVisibleIndex <= (m_allRankingData.Count - maxVisibleListItem) )
 		{
 			if(m_nFirstVisibleItemIndex != m_nNowVisibleIndex)
