@@ -588,6 +588,7 @@ public class UI_TownMakeUI : UIBase {
 			for(int k = 0; k < m_aPartyList.Count; ++k){
 				if(m_aPartyList[k].m_Data.unitTableID == cidxList[i]){
 					cidxList.RemoveAt(i);
+					break;
 				}
 			}
 		}
