@@ -19,6 +19,7 @@ public class UI_UnitCombieData : UI_UnitMainBase
 		if(m_aCombieList.Count == 0)
 		{
 			GameObject newObj = null;
+			listPos = Vector3.zero;
 			for(int i=0;i<3;i++)
 			{
 				newObj = Instantiate(m_listObj) as GameObject;
@@ -77,5 +78,6 @@ public class UI_UnitCombieData : UI_UnitMainBase
 		
 		// After the list is cleared, the next Initialize creates the rows again.
 		m_aCombieList.Clear();
+		m_pUnitData = null;
 	}
 }
