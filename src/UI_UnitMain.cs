@@ -372,6 +372,8 @@ public class UI_UnitMain : UIBase
         base.backPopUp();
         UnityEngine.Object.Destroy(this.m_UnitObj);
         AssetManager.instance.ReleaseAsset(this.m_UnitAssetName);
+        this.m_UnitAssetName = null;
+        this.m_UnitData = null;
         this.ReleaseEquipList();
         this.ReleaseMatList();
         for (int i = 0; i < this.m_aTab.Length; i++)
@@ -430,7 +432,7 @@ public class UI_UnitMain : UIBase
     {
         GameData.SelectedUnit = UserMain.instance.get_UnitData(base.m_SaveFormData.IndexList[0]);
         Transform SkillScrollTr = this.m_aTab[1].gameObject.GetComponent<UI_UnitSkill>().m_ScrollTr;
-        this.m_UnitData = GameData.SelectedUnit;
+        this.m_UnitData = this.m_MatList.Count == 0 ? null : GameData.SelectedUnit;
         // BringIn runs before the scroll position is restored, so the saved position is applied
         // after any rebuild.
         this.BringIn();
