@@ -106,9 +106,8 @@ public class UI_UnitSkill : UI_UnitMainBase {
 		
 		for (int j=0; j<m_SkillList.Count; ++j)
 		{
-			// Slots below haveSkillNum count as owned; the index is the list position, which
-			// matches the skill slot only while no slot was skipped.
-			bHaveSkillFlag = (j < m_UnitData.haveSkillNum) ? true : false;
+			// Slots below haveSkillNum count as owned; the row's own skill slot index is compared.
+			bHaveSkillFlag = (m_SkillList[j].m_nSkillSlotIndex < m_UnitData.haveSkillNum) ? true : false;
 			
 			m_SkillList[j].refresh();
 			m_SkillList[j].check_SkillOpen(bHaveSkillFlag, (bUseSkillFlag && j == (m_UnitData.get_UseSkillNum()-1)) ? true : false);
@@ -174,7 +173,7 @@ public class UI_UnitSkill : UI_UnitMainBase {
 	private void set_SkillObj() {
 		int _nCnt = 0;
 		// Checks the first seven skill slots of the unit table; empty slots and Sub_Add skills get
-		// no row and are not counted.
+		// no row, and _nCnt ends one past the last slot that has a row.
 		for (int j=0; j<7; ++j)
 		{
 			SkillTableData _tableData = TableDataManager.instance.get_SkillTableData(m_UnitData.unitTableData.aSkill[j]);
@@ -189,7 +188,7 @@ public class UI_UnitSkill : UI_UnitMainBase {
 			else
 				make_SkillObj(j, false);
 			
-			++_nCnt;
+			_nCnt = j + 1;
 		}
 		
 		// Assumes at least one skill row was made; otherwise index 0 throws.
