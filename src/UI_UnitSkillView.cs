@@ -171,7 +171,10 @@ public class UI_UnitSkillView : UIBase {
         {
             // A skill without a table entry or view data closes the view straight away, and no map
             // or units are loaded.
-            Destroy(this.gameObject);
+            UIManager.instance.showLoading(false);
+            DestroyImmediate(this.gameObject);
+
+            UIManager.instance.BringIn_UI();
         }
     }
 
@@ -185,7 +188,7 @@ public class UI_UnitSkillView : UIBase {
 		if(GameData.SelectedUnit == null) 
 		{
 			// With no selected unit, the slot index is read from the skill's own unit table.
-			UnitTableData pUnitTable = TableDataManager.instance.get_UnitTable(m_nUnitTableID);
+			UnitTableData pUnitTable = TableDataManager.instance.get_UnitTable(m_nSkillID >> 4);
 			m_skInfo.text = m_pSkillTable.get_InfoText(nSkillLv, pUnitTable.getSkSlotIdx(m_nSkillID), nSkillLv);
 		}
 		else
