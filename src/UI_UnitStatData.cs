@@ -62,6 +62,7 @@ public class UI_UnitStatData : UI_UnitMainBase {
 		// updated in that case.
 		if( levelUpExpPer >= 0.01f )
 		{
+			m_UnitExpBar.slicedSpriteBar.gameObject.SetActive( true );
 			m_UnitExpBar.Value = levelUpExpPer;
 		}
 		else
