@@ -129,9 +129,9 @@ public class UnitBoardMain
 			}
 		}		
 
-		// Fewer than 10 non-best posts means no further page. Posts filtered out as best also
-		// count against this, so a full page can still stop paging.
-		if(normalCnt < 10)
+		// Fewer than 10 raw entries means no further page. Posts filtered out as best still
+		// count toward this, so a full page keeps paging.
+		if(lists.Count < 10)
 		{
 			isAddList = false;
 		}
@@ -184,7 +184,7 @@ public class UnitBoardMain
 			}
 		}
 
-		if(normalCnt < 10)
+		if(lists.Count < 10)
 		{
 			isAddList = false;
 		}
