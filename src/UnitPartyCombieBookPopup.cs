@@ -78,19 +78,24 @@ public class UnitPartyCombieBookPopup : PopupControl {
 		for( int i = 0; i < UsingPartyList.Count; i++ )
 		{
 			UsingPartyList[ i ].Release();
+			DestroyImmediate( UsingPartyList[ i ].gameObject );
 		}
 		UsingPartyList.Clear();
 
 		for( int i = 0; i < AllPartyList.Count; i++ )
 		{
 			AllPartyList[ i ].Release();
+			DestroyImmediate( AllPartyList[ i ].gameObject );
 		}
 		AllPartyList.Clear();
+
+		usingCombieIDList.Clear();
+		allCombieIDList.Clear();
 	}
 
 	public void RefreshPartyList()
 	{
-		// Destroys items as well as releasing them, unlike ListClear, because the lists are
+		// Destroys items as well as releasing them, because the lists are
 		// rebuilt right after and old items would otherwise stay under the grid.
 		for( int i = UsingPartyList.Count - 1; i >= 0; i-- )
 		{
