@@ -325,6 +325,8 @@ public class UnitPolishingListItem : MonoBehaviour {
 		
 		m_AutoPolishingUI = null;
 		
+		m_bWait = false;
+		
 		check_LastAuto();
 		
 		PopUpManager.instance.addPopDialog(PopUpUI.NormalPop, 
