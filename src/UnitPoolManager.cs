@@ -109,10 +109,18 @@ public class UnitPoolManager : MonoBehaviour
 		// Loaded models are parented under the manager, which survives scene loads.
 		unitTrans.parent = m_Trans;
 		
-		// Every finished load counts once, including units that getUnit added on its own and that
-		// are not in unitTableIDList, so completion only means the count has reached the number of
-		// requested IDs.
-		if( ( assetLoadCnt += 1 ) >= unitTableIDList.Count )
+		// Every finished load of a requested ID counts once; units that getUnit added on its own
+		// are not counted, so completion means every requested ID has finished loading.
+		bool bCount = true;
+		for( int i = 0; i < unitList.Count; ++i )
+		{
+			if( unitList[i].obj == unitTrans.gameObject )
+			{
+				bCount = unitList[i].m_bCountLoad;
+				break;
+			}
+		}
+		if( bCount && ( assetLoadCnt += 1 ) >= unitTableIDList.Count )
 			m_bLoadComplete = true;
 	
 	}
@@ -155,6 +163,7 @@ public class UnitPoolManager : MonoBehaviour
 		// 없으므로 새로 로드한다.
 		UnitPoolData data = new UnitPoolData( nAssetID );				
 		unitList.Add( data );
+		data.m_bCountLoad = false;
 		data.loadUnitAsset();
 		data.isUse = true;
 
@@ -199,6 +208,7 @@ public class UnitPoolData
 
 	int m_nAssetID;
 	public bool m_bHaveHero;
+	public bool m_bCountLoad = true;
 	bool m_bUse;
 
 	public UnitPoolData( int _id)
