@@ -320,8 +320,15 @@ public class Unit_CardObj : MonoBehaviour {
 
 							case UpgradeMatState.SET :
 								m_aSp_MatPlus[i].gameObject.SetActive( false );
-								// Each SET redraw adds a new item icon to m_MatList; old icons are
-								// removed only on an upgrade change or Release.
+								// Each SET redraw replaces this slot's item icon in m_MatList; the
+								// previous icon of the slot is destroyed first.
+								for( int j = m_MatList.Count-1; j >= 0; j-- ) {
+									if( m_MatList[j] != null && m_MatList[j].transform.parent == m_aMat[i].transform ) {
+										m_MatList[j].Release();
+										Destroy( m_MatList[j].gameObject );
+										m_MatList.RemoveAt( j );
+									}
+								}
 								Item_IconObj TempItemIconObj = UIManager.instance.MakeItemIconObj( m_aMat[i].transform, new Vector3( 0f, -1f, -1f ) );
 								TempItemIconObj.set_IconData( MoneyType.PmtMtr, m_Data.upgradeUnitMat[i].tableID );
 								TempItemIconObj.set_TouchDel( EquipMatTouchDownDel, null );
