@@ -336,8 +336,12 @@ public class Unit_IconObj : MonoBehaviour
 			{
 				string _evolFx = "UI_Ch_Line_" + m_Data.evolutionNum;
 				
-				// Unlike glow, the line effect is added again on every call without removing the
-				// previous one.
+				// The previous line effect is removed before the new one is added.
+				if(m_EvolEffect != null)
+				{
+					GameObject.Destroy(m_EvolEffect);
+					m_EvolEffect = null;
+				}
 				m_EvolEffect = EffectManager.instance.addUIOneShotEffect( _evolFx, transform, new Vector3(0f, 0f, -5f) );
 				
 				_size = m_EvolEffect.GetComponent<ParticleSize>();
@@ -350,6 +354,24 @@ public class Unit_IconObj : MonoBehaviour
 					GameObject.Destroy(m_EvolEffect);
 					m_EvolEffect = null;
 				}
+			}
+		}
+		else
+		{
+			if(m_StarEffect != null)
+			{
+				GameObject.Destroy(m_StarEffect);
+				m_StarEffect = null;
+			}
+			if(m_GlowEffect != null)
+			{
+				GameObject.Destroy(m_GlowEffect);
+				m_GlowEffect = null;
+			}
+			if(m_EvolEffect != null)
+			{
+				GameObject.Destroy(m_EvolEffect);
+				m_EvolEffect = null;
 			}
 		}
 	}
