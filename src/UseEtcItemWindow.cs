@@ -237,9 +237,9 @@ public class UseEtcItemWindow : UIBase {
 
         int Etc_itidx = JsonDecode.toInt(JsonKey.EtcItIdx, data);
         int Etc_Itcnt = JsonDecode.toInt(JsonKey.EtcItCnt, data);
-        // The item count stored locally is set from the server's count, keyed by the item still
-        // selected on screen.
-        UserMain.instance.updateSeverPoint(MoneyType.EtcIt, m_ItemIconList[selectCursorIndex].tableID, Etc_Itcnt);
+        // The item count stored locally is set from the server's count, keyed by the item index
+        // the server returned.
+        UserMain.instance.updateSeverPoint(MoneyType.EtcIt, Etc_itidx, Etc_Itcnt);
 
         List<GetItemData> AddItemList = new List<GetItemData>();
         UserMain.instance.Receive_CommonGetItem(data, AddItemList);
