@@ -374,6 +374,7 @@ public class UseExpItemUnit_CardObj : MonoBehaviour {
             set_UseItemCount();
             nContinueUseCnt++;
         }
+        bTouch = false;
         HideTextFlag = true;
         UseExpItem();
     }
@@ -427,7 +428,7 @@ public class UseExpItemUnit_CardObj : MonoBehaviour {
     }
 
     void Touch_TutoNextClick() {
-        if (TutoManager.instance.IsPlay) {
+        if (TutoManager.instance.IsPlay && m_UseItemCnt == 0) {
             bTouch = true;
             Touch_Release();
         }
