@@ -265,8 +265,8 @@ public class UseExpItem_Window : MonoBehaviour
 				if(m_UnitList[i].m_Data.level < UserMain.instance.playerLv)
 				{
 					// Scrolls to the row of the first unit below player level, as a fraction of
-					// the row count; with one card the divisor is zero.
-					m_Scroll.Value = (float)(i/2) / (float)(m_UnitList.Count/2);
+					// the row count; with one card it stays at the top.
+					m_Scroll.Value = (m_UnitList.Count/2 > 0) ? (float)(i/2) / (float)(m_UnitList.Count/2) : 0f;
 					break;
 				}
 			}
