@@ -925,10 +925,9 @@ StringBuilder SkPoCntStringBuilder = new StringBuilder();
 				}
 				else
 				{
-					// The recorded world number is shifted down by one before grouping, while the
-					// target world is not shifted. The block boundaries for recorded and target
-					// worlds therefore differ by one.
-					tmp = new StageData( tmp.dungeonType, tmp.worldNum - 1, tmp.stageNum );
+					// The recorded and target world numbers are grouped the same way, in blocks
+					// of 8.
+					tmp = new StageData( tmp.dungeonType, tmp.worldNum, tmp.stageNum );
 
 					int num1 = tmp.worldNum / 8;
 					int num2 = stageData.worldNum / 8;
