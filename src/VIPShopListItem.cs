@@ -94,6 +94,12 @@ public class VIPShopListItem : MonoBehaviour
 		// Reset before rebuilding icons, since make_ItemIcon only ever sets it to true.
 		existAlchemyItem = false;
 
+		Release();
+		for(int i = 0; i < m_ItemList.Count; i++)
+			if(m_ItemList[i] != null)
+				Destroy(m_ItemList[i].gameObject);
+		m_ItemList.Clear();
+
         m_BtnText.text = TextData.ShopUIText[19];
         m_OriPriceText.text = TextData.ShopUIText[18];
 
