@@ -153,6 +153,7 @@ public class WorldBossRankUI : UIBase
 		m_nScrollOffset = m_Scroll.Value * (m_Scroll.ContentLength - m_Scroll.VisibleAreaLength);
 		
 		m_nNowVisibleIndex = Mathf.FloorToInt(m_nScrollOffset / ListItemHei);
+		m_nNowVisibleIndex = Mathf.Clamp(m_nNowVisibleIndex, 0, m_allRankingData.Count - maxVisibleListItem);
 		
 		// The upper bound keeps the last pooled row on a real data entry. With fewer entries than
 		// pooled rows the bound goes negative and rows are never recycled.
