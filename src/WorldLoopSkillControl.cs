@@ -26,13 +26,13 @@ public class WorldLoopSkillControl : BaseSkillControl
 				{//팩킹
 					// Set whenever a matching entry exists. A timeValue of 0 makes the window open
 					// and close at m_nCheckStartTime.
-					m_nEffRunTime = _data.unitSkillDataList[0].timeValue + m_nCheckStartTime;
+					m_nEffRunTime = _data.unitSkillDataList[i].timeValue + m_nCheckStartTime;
 					this.m_nCheckEndTime = m_nEffRunTime;
 				}
 				if(SkillCommandType.Totem_Clean==_data.unitSkillDataList[i].cmdType)
 				{
 					m_bCheckOwner = true;
-					this.m_nCheckLoopTime = _data.unitSkillDataList[0].get_coolTime;
+					this.m_nCheckLoopTime = _data.unitSkillDataList[i].get_coolTime;
 				}
 			}
 		}
