@@ -223,6 +223,7 @@ public class WorldMapUI : UIBase {
 		lastNormalWorldNum = currentWorldMapUIData.lastNormalWorldNum;
 		lastEliteWorldNum = currentWorldMapUIData.lastEliteWorldNum;
 		lastTribeWorldNum = currentWorldMapUIData.lastTribeWorldNum;
+		lastCaptureWorldNum = currentWorldMapUIData.lastCaptureWorldNum;
 		markStage = currentWorldMapUIData.markStage;
 	}
 
