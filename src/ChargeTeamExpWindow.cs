@@ -238,9 +238,10 @@ public class ChargeTeamExpWindow : UIBase
         {
             if (!string.IsNullOrEmpty(TK2DTextInput.Text))
             {
-                // int.Parse throws on non-numeric or out-of-range text; only empty input is
-                // skipped.
-                m_nCurrentCount[selectCursorIndex] = int.Parse(TK2DTextInput.Text);
+                // Non-numeric or out-of-range text keeps the current count.
+                int parsedCount;
+                if (int.TryParse(TK2DTextInput.Text, out parsedCount))
+                    m_nCurrentCount[selectCursorIndex] = parsedCount;
                 CheckCountEnough();
                 TK2DTextInput.InputTextReset();
             }
