@@ -308,11 +308,11 @@ public class UI_LobbyShop : UIBase {
 	}
 
 
-	void load_ItemList()
+	void load_ItemList(bool _bSend = true)
 	{
 		// An empty list for the tab means nothing is cached, so the items are requested from the
-		// server; otherwise cached items are shown again.
-		if (m_ItemList[m_nTabIdx].Count == 0) 
+		// server; otherwise cached items are shown again. A reply's own call does not ask again.
+		if (m_ItemList[m_nTabIdx].Count == 0 && _bSend) 
 		{
 			NetManager.instance.SendLoadItemList(m_ShopType, ItemListReceiveDel);	
 		}
@@ -383,7 +383,7 @@ public class UI_LobbyShop : UIBase {
 		m_ItemList[m_nTabIdx].Clear();
 
 		make_ShopList(data);
-		load_ItemList();
+		load_ItemList(false);
 	}
 
 	void make_ShopList(Dictionary<string, object> data)
