@@ -25,19 +25,19 @@ public class WideLoopSkillControl : BaseSkillControl
 			{
 				if(_data.unitSkillDataList[i].cmdType==SkillCommandType.Damage_Zone || SkillCommandType.Totem_Heal==_data.unitSkillDataList[i].cmdType || SkillCommandType.Totem_debuff==_data.unitSkillDataList[i].cmdType || SkillCommandType.Totem_Clean==_data.unitSkillDataList[i].cmdType)
 				{//팩킹
-					// The duration comes from entry 0's timeValue and is counted from
+					// The duration comes from the matching entry's timeValue and is counted from
 					// m_nCheckStartTime. For example, start 0.5 and timeValue 10 end at 10.5.
-					if(_data.unitSkillDataList[0].timeValue>0)
+					if(_data.unitSkillDataList[i].timeValue>0)
 					{
-						m_nEffRunTime = _data.unitSkillDataList[0].timeValue + m_nCheckStartTime;
+						m_nEffRunTime = _data.unitSkillDataList[i].timeValue + m_nCheckStartTime;
 						this.m_nCheckEndTime = m_nEffRunTime;
 					}
 					
 					if(SkillCommandType.Totem_Clean==_data.unitSkillDataList[i].cmdType)
 					{
 						m_bCheckOwner = true;
-						// Totem_Clean pulses at entry 0's cooldown and stops once the caster dies.
-						this.m_nCheckLoopTime = _data.unitSkillDataList[0].get_coolTime;
+						// Totem_Clean pulses at its own entry's cooldown and stops once the caster dies.
+						this.m_nCheckLoopTime = _data.unitSkillDataList[i].get_coolTime;
 						
 						Debug.LogError("Totem_Clean m_nEffRunTime:"+m_nEffRunTime+" LoopTime : "+m_nCheckLoopTime);
 					}
