@@ -283,6 +283,7 @@ public class UI_SkinShop : UIBase {
 
         // Index of the leftmost row in view, e.g. offset 500 / 230 gives row 2.
         m_nNowVisibleIndex = Mathf.FloorToInt((float)m_nScrollOffset / ListItemWidth);
+        m_nNowVisibleIndex = Mathf.Clamp(m_nNowVisibleIndex, 0, Mathf.Max(0, m_SortSkinTableList.Count - m_nMaxListNum));
 
         // Recycling only happens while a full pool of rows fits after the first visible row; with
         // fewer rows than the pool, every row already has its own item.
