@@ -1240,7 +1240,7 @@ public class BattleManager
 
 			// The time table is indexed by Mode − 1, so challenge tower modes are expected to
 			// start at 1.
-			roundPlayTime = DefineClass.MAX_CHALLENGE_TOWER_BATTLE_TIME[(int)(_nMode - 1)];
+			roundPlayTime = DefineClass.MAX_CHALLENGE_TOWER_BATTLE_TIME[_nMode - 1];
 
 			set_BattleResult(BattleResult.None);
 			
@@ -2152,13 +2152,13 @@ public class BattleManager
 				}else if(battleState == BattleState.initChallengeTowerBattle){
 					ChallengeTowerConceptData _cData = ChallengeTowerManager.instance.GetSelectConceptData (); 
 					// HeroStartPos values are 1-based, so 1 is subtracted to get the map slot.
-					_nCurUnitNet		= (int) _cData.HeroStartPos[i] - 1;		// 캐릭터가 놓인 위치는 고정.	//1부터 시작하기에 -1	
+					_nCurUnitNet		= _cData.HeroStartPos[i] - 1;		// 캐릭터가 놓인 위치는 고정.	//1부터 시작하기에 -1	
 				}else{
 					// The same size-based layout is used as in the real raid, indexed by how many
 					// party entries there are, including entries skipped as null.
 					_nCurUnitNet		=	DefineClass.gUnitMapPosIndex[_Max - 1,i];	
 				}
-				ComponentController _addCon		=	UnitManager.instance.make_HeroUnit(_data,CastleManager.instance.getHeroStartPos(round,_nCurUnitNet),CastleManager.instance.getMonsterStartPos((BattleRound)(round+1),3),_nCurUnitNet,false,false);
+				ComponentController _addCon		=	UnitManager.instance.make_HeroUnit(_data,CastleManager.instance.getHeroStartPos(round,_nCurUnitNet),CastleManager.instance.getMonsterStartPos(round+1,3),_nCurUnitNet,false,false);
 				if(battleState == BattleState.InitElbaBattle){
 					ElbaUnitData _elbaUnitData = ElbaManager.instance.get_HeroElbaUnitData(_data.unitTableID);
 
@@ -2188,7 +2188,7 @@ public class BattleManager
 
 					// Wave data positions are also 1-based.
 					_nCurUnitNet = _wDatas[i].Position - 1;
-					ComponentController _addCon		=	UnitManager.instance.make_HeroUnit(_data,CastleManager.instance.getHeroStartPos(round,_nCurUnitNet),CastleManager.instance.getMonsterStartPos((BattleRound)(round+1),3),_nCurUnitNet,true,false);
+					ComponentController _addCon		=	UnitManager.instance.make_HeroUnit(_data,CastleManager.instance.getHeroStartPos(round,_nCurUnitNet),CastleManager.instance.getMonsterStartPos(round+1,3),_nCurUnitNet,true,false);
 					ComponentController	_nCtr		=	_addCon;
 					_nCtr.set_AIState( AIState.IDLE );
 					_nCtr.ChallengeWaveData = _wDatas[i];

@@ -103,7 +103,7 @@ public class Chatting_Window : UIBase {
         // A saved guild tab is invalid for a player without a guild, so it falls back to tab 0 and
         // the saved value is reset as well.
         if( UserMain.instance.GuildIdx == 0 && m_CurrentTabType == ChattingKind.Guild) {
-            m_CurrentTabType = (ChattingKind)(GameData.ChattingTab = 0);
+            m_CurrentTabType = GameData.ChattingTab = 0;
         }
         // Subscriptions made here are removed in backPopUp; the two must stay paired, or messages
         // reach a closed window or arrive twice.

@@ -42,7 +42,7 @@ public class ClearStarAchieveObj : MonoBehaviour
         m_ItemIconObj.set_HaveNum(achieveTable.itemCount);
 
         //테두리 설정
-        int outNum = (int)_achieveTable.smallNum + 1;//테이블이 0~2여서
+        int outNum = _achieveTable.smallNum + 1;//테이블이 0~2여서
         m_OutLine.SetSprite(TextData.getSpriteName(TextData.Item, outNum));
 
         //테이블 값을 보고 수령가능/완료/대기 표시

@@ -54,7 +54,7 @@ public class SkillComponent : ComponentBase
         // 스킬 추가
         UnitTableData _pUnitTable = controller.get_UnitTable();
         int[] _aSkilList = _pUnitTable.aSkill;  // 유닛 스킬
-        int haveSkillNum = (int)controller.get_UnitData().haveSkillNum;   //실제 보유 스킬
+        int haveSkillNum = controller.get_UnitData().haveSkillNum;   //실제 보유 스킬
         m_nUnitTableID = _pUnitTable.tableID;
 
 		m_nMainTogetherIdx.Clear();
@@ -751,7 +751,7 @@ public class SpSkillComponent : ComponentBase
             {
                 // 덤의 보유 스킬까지. 합체, 연계스킬 제외
                 int[] _aSkilList = controller.get_UnitTable().aSkill;  // 유닛 스킬
-                int haveSkillNum = (int)controller.get_UnitData().haveSkillNum;   //실제 보유 스킬
+                int haveSkillNum = controller.get_UnitData().haveSkillNum;   //실제 보유 스킬
                 for (int i = 0; i < _aSkilList.Length; i++)
                 {
                     if (_aSkilList[i] > 0)

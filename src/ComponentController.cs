@@ -445,7 +445,7 @@ public class ComponentController
         }
 
         int[] haveActiveSkBuffArr = get_UnitTable().aSkill;
-        int haveActiveSkBuffNum = (int)get_UnitData().haveSkillNum;
+        int haveActiveSkBuffNum = get_UnitData().haveSkillNum;
         for (int i = 0; i < haveActiveSkBuffArr.Length; i++)
         {
             if (haveActiveSkBuffArr[i] <= 0)
@@ -460,7 +460,7 @@ public class ComponentController
             if ((i <= haveActiveSkBuffNum) && tdata.cmdType == SkillCommandType.ChargeMagicDmg)
             {
                 // The charge amount reads the ActiveSkillBuff stat that matches the slot index.
-                add_Component(ComponentType.APChargeComponent, new APChargeComponent(this, tdata.get_SkillValue(0, (int)get_UnitData((StatType)(StatType.ActiveSkillBuff01 + i)))));
+                add_Component(ComponentType.APChargeComponent, new APChargeComponent(this, tdata.get_SkillValue(0, (int)get_UnitData(StatType.ActiveSkillBuff01 + i))));
             }
         }
     }
@@ -2868,7 +2868,7 @@ public class ComponentController
         {
             // Only the first slot, the skill level, is filled. The rest stay at 0.
             ObscuredInt[] changeValue = new ObscuredInt[7];
-            changeValue[0] = (int)_pSkillData.skillLv;
+            changeValue[0] = _pSkillData.skillLv;
             BattleManager.instance.makeVariousSummonUnit(_pSkillData.cmdType, this, (int)_pSkillData.get_SkillValue(0), (int)_pSkillData.get_SkillValue(1), 0, (int)_pSkillData.get_SkillValue(2), changeValue);
         }
     }

@@ -200,7 +200,7 @@ public class DailyEvent : PopupControl
 		}
 
 		MoneyType goodsType = list[_backupCurrentSubCategory].moneyType;
-		int idx = (int)list[_backupCurrentSubCategory].rewardIdx;
+		int idx = list[_backupCurrentSubCategory].rewardIdx;
 		int time = list[_backupCurrentSubCategory].rewardNum;
 		GetItemData data = new GetItemData(goodsType, idx, time);
 		return data;
@@ -236,7 +236,7 @@ public class DailyEvent : PopupControl
 
 		// The previous bell amount is stored before the server value replaces it.
 		GameData.PreTeamWtBell = (int)UserMain.instance.playerPoint(MoneyType.WtBell);
-		UserMain.instance.updateSeverPoint((MoneyType)MoneyType.WtBell, nWtBell);
+		UserMain.instance.updateSeverPoint(MoneyType.WtBell, nWtBell);
 
 		UIManager.instance.updatePlayerInfo(TopUIControl.UpdateUserInfo.All);
 		if (bUpdate == true)

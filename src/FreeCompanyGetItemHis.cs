@@ -21,7 +21,7 @@ public class FreeCompanyGetItemHis : MonoBehaviour {
     
     public void set_List(FreeCompanyData _data)
     {
-        m_BossInfoWindow.set_Unit((int)_data.monIndex/10, _data.monGradeNum, false);
+        m_BossInfoWindow.set_Unit(_data.monIndex/10, _data.monGradeNum, false);
         m_GetGoldText.text = _data.getGoldNum.ToString();
 
         // Up to four items form one centred row, e.g. 3 items start at x = -96 so they span

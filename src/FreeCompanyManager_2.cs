@@ -851,7 +851,7 @@ public class FreeCompanyManager_2 {
 
     int get_HeroDamage(int _index) {
         if (heroConList.Count > _index && heroConList[_index] != null && heroConList[_index].unitData != null) {
-            return (int)heroConList[_index].attackDamage;
+            return heroConList[_index].attackDamage;
         }
 
         return 0;
@@ -859,7 +859,7 @@ public class FreeCompanyManager_2 {
 
     int get_HeroTapDamage(int _index) {
         if (heroConList.Count > _index && heroConList[_index] != null && heroConList[_index].unitData != null) {
-            return (int)heroConList[_index].tapDamage;
+            return heroConList[_index].tapDamage;
         }
 
         return 0;
@@ -870,7 +870,7 @@ public class FreeCompanyManager_2 {
 
         for (int i = 0; i < heroConList.Count; ++i) {
             if (heroConList[i] != null && heroConList[i].unitData != null) {
-                totalDamage += (int)heroConList[i].tapDamage;
+                totalDamage += heroConList[i].tapDamage;
             }
         }
 
@@ -923,7 +923,7 @@ public class FreeCompanyManager_2 {
         freeCompanyUI.m_BossHpBar.Value = (float)selectFreeCompanyData.currentHp / (float)selectFreeCompanyData.maxHp;
 
         // Integer division drops the last digit to give the unit table id, e.g. 2035 gives 203.
-        int _index = (int)((selectFreeCompanyData.monIndex / 10));
+        int _index = selectFreeCompanyData.monIndex / 10;
 
         UnitTableData data = TableDataManager.instance.get_UnitTable(_index);
 

@@ -144,7 +144,7 @@ public class GoldItemSellPopup : PopupControl
 
 	private void Receive_SellItem(Dictionary<string, object> _pData)
 	{
-		long gold	= (long)JsonDecode.toLong(JsonKey.Gold, _pData);
+		long gold	= JsonDecode.toLong(JsonKey.Gold, _pData);
 
 		// Gold earned is the server total minus the local total before the update, so it must be
 		// read before updateSeverPoint.

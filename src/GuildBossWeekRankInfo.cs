@@ -173,7 +173,7 @@ public class GuildBossWeekRankInfo : UIBase
 		pInfoList.transform.localScale = Vector3.one;
 		m_ListItemPos = m_StartItemPos;
 		// Index 4 goes to column 1, row 1: x = -175+350 = 175, y = 128-128 = 0.
-		m_ListItemPos.x += ((int)(_index / 3)) * m_fListItemWid;
+		m_ListItemPos.x += (_index / 3) * m_fListItemWid;
 		m_ListItemPos.y -= (_index % 3) * m_fListItemHei;
 		pInfoList.transform.localPosition = m_ListItemPos;
 

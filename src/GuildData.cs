@@ -60,7 +60,7 @@ public class GuildData
             m_GuildUserList.Add(GuildUserData);
         }
 
-        level = (int)JsonDecode.toInt(JsonKey.GudLv, _data);
+        level = JsonDecode.toInt(JsonKey.GudLv, _data);
 
         m_bEnemy = _bEnemy;
     }
@@ -109,7 +109,7 @@ public class GuildData
         {
             // The mask is shifted as a long, so slots above bit 31 are read correctly; the result
             // is shifted back down to 0..15.
-            num = (allVgdLst & (filter << (int)(i * 4)));
+            num = (allVgdLst & (filter << (i * 4)));
             num >>= (i * 4);
 
             guildBattleOrderNum.Add((int)num);
@@ -157,7 +157,7 @@ public class GuildData
         GuildManager.instance.reset_GuildBattleTime(weekPerBit, BefDate, NextDate);
 
         exp = JsonDecode.toInt(JsonKey.GudExp, data);
-        level = (int)JsonDecode.toInt(JsonKey.GudLv, data);
+        level = JsonDecode.toInt(JsonKey.GudLv, data);
 
         isTodayJoinGuild = JsonDecode.toBool(JsonKey.IsTodayJoinGuild, data);
     }

@@ -210,14 +210,14 @@ public class GuildOption : MonoBehaviour
 			
 			// Minimum level cycles over 20..MAX_USERLEVEL and wraps at both ends.
 			if(m_MinLvCursor < 20) {
-				m_MinLvCursor = (int)DefineClass.MAX_USERLEVEL;
+				m_MinLvCursor = DefineClass.MAX_USERLEVEL;
 			}
 		}
 		else if(_btn == m_MinLv_RB)
 		{
 			m_MinLvCursor++;
 			
-			if(m_MinLvCursor > (int)DefineClass.MAX_USERLEVEL) {
+			if(m_MinLvCursor > DefineClass.MAX_USERLEVEL) {
 				m_MinLvCursor = 20;
 			}
 		}			

@@ -141,9 +141,9 @@ public class InGameServerWorldBossInfoUI : MonoBehaviour
 	 */
 	void set_GaugeValue( int _nowHp )
 	{
-		if(m_bossTotalDmg != null && m_nTotalDmg != (int)(m_nMaxHp - _nowHp))
+		if(m_bossTotalDmg != null && m_nTotalDmg != (m_nMaxHp - _nowHp))
 		{
-			m_nTotalDmg = (int)(m_nMaxHp - _nowHp);
+			m_nTotalDmg = m_nMaxHp - _nowHp;
 			m_bossTotalDmg.text = m_nTotalDmg.ToString( );
 
 			// Progress stops updating once the bar reaches full.

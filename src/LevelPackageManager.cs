@@ -143,7 +143,7 @@ public class LevelPackageManager
 
             // Assumes UI_InfoType values run in the same order as the pack indices, starting at
             // LevelPackage081. For example, index PACK_Base+2 opens LevelPackage081+2.
-            UIManager.instance.addUIMenu((UI_InfoType)(UI_InfoType.LevelPackage081 + (index -(int) SEB_LevelPackageAll.PACK_Base)), null);
+            UIManager.instance.addUIMenu(UI_InfoType.LevelPackage081 + (index -(int) SEB_LevelPackageAll.PACK_Base), null);
 
             return true;
         }

@@ -96,7 +96,7 @@ public class MissionListItem : MonoBehaviour
         makeItemIcon();
 
         m_pRewardItemIcon.set_IconData(m_pData.table.moneyType, m_pData.table.rewardIdx);
-        int haveNum = (int)m_pData.table.rewardNum;
+        int haveNum = m_pData.table.rewardNum;
         // This daily event's reward count comes from the VIP level's maxClrTk, not the table.
         if (_pData.table.type == MissionType.DailyEvent
             && _pData.table.code == 772) // 전사의 탑 버프상자

@@ -101,7 +101,7 @@ public class RandomChoiceListItem : MonoBehaviour
         }
 
 
-        switch ((MoneyType)m_IconType)
+        switch (m_IconType)
         {
             case MoneyType.Mon:
                 m_Border.SetSprite(TextData.Hero_thumbnail_Enemy);

@@ -344,7 +344,7 @@ public class RealRaidEnterUI : UIBase {
 		m_bReceiveStart = true;
 
 		// The server's entry ticket count replaces the local one.
-		int nCbrFreCnt = (int)JsonDecode.toInt( JsonKey.CbrFreCnt, _pData );
+		int nCbrFreCnt = JsonDecode.toInt( JsonKey.CbrFreCnt, _pData );
 		UserMain.instance.set_RealraidFreeCnt( nCbrFreCnt );
 	}
 	

@@ -55,7 +55,7 @@ public class Result_BossRaid : UIBase
             m_pRaidData = GuildManager.instance.guildRaidData;
 
             // Damage dealt this battle is the starting boss HP minus the HP the boss has left.
-            totalDmgText.text = ((int)DefineClass.RaidBossHp - (int)BattleManager.instance.m_pRaidBossCon.get_UnitData(StatType.Hp)).ToString();
+            totalDmgText.text = (DefineClass.RaidBossHp - (int)BattleManager.instance.m_pRaidBossCon.get_UnitData(StatType.Hp)).ToString();
 
 
             // Elapsed time is the limit minus the time remaining; 95 seconds shows as 01 and 35.

@@ -73,7 +73,7 @@ public class Result_GuildBattle : UIBase
     Vector3 get_IconPos(int _index)
     {
         // Five per row, 122 apart, with rows going down. Index 7 is placed at (244, -122).
-        return new Vector3(((int)(_index % 5)) * unitIconGap, ((int)(_index / 5)) * -unitIconGap, 0);
+        return new Vector3((_index % 5) * unitIconGap, (_index / 5) * -unitIconGap, 0);
     }
 
     void OkBtnUI()

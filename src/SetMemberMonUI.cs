@@ -375,7 +375,7 @@ public class SetMemberMonUI : UIBase
 		        anim.CrossFadeQueued(TextData.Unit_AniName[(int)(AniState.IDLE)]);
 		    }
 
-		    ((CharacterController)m_UnitObj.GetComponent<CharacterController>()).enabled = true;
+		    m_UnitObj.GetComponent<CharacterController>().enabled = true;
 		    
 		    // The hero tag lets the touch test in Update find the model.
 		    m_UnitObj.tag = TextData.HERO;

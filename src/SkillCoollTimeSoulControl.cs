@@ -49,7 +49,7 @@ public class SkillCoollTimeSoulControl : MonoBehaviour
     {
         // Grants the fixed per-kill cooldown bonus to the attacker, then updates that unit's icon
         // on the interface.
-        m_pCon.add_SkillCoolTime( (float)DefineClass.UnitKillCoolTime );
+        m_pCon.add_SkillCoolTime( DefineClass.UnitKillCoolTime );
         
         UIManager.instance.m_pGameUI.skillCoolTimeEvent( m_pCon );
         Release();

@@ -281,7 +281,7 @@ public class TableDataManager
 		case TableId.UnitPolishing: m_LstUnitPolishing.Add( new UnitPolishingTableData( v ) ); break;
 		case TableId.Alchemy: m_LstAlchemy.Add( new AlchemyTableData( v ) ); break;
 		case TableId.AlchemyOptionValue: m_LstAlchemyOptionValue.Add( new AlchemyOptionValueTableData( v ) ); break;
-		case TableId.AlchemyProbability: { AlchemyProbabilityData t = new AlchemyProbabilityData( v ); m_DicAlchemyProbability[ (int)t.Grade ] = t; } break;
+		case TableId.AlchemyProbability: { AlchemyProbabilityData t = new AlchemyProbabilityData( v ); m_DicAlchemyProbability[ t.Grade ] = t; } break;
 		case TableId.ElbaBuff: { ElbaBuffTableData t = new ElbaBuffTableData( v ); m_DicElbaBuff[ t.idx ] = t; } break;
 		case TableId.BroReward: { BroRewardTableData t = new BroRewardTableData( v ); m_DicBroReward[ t.level ] = t; } break;
 		case TableId.CtAtkDrop:

@@ -65,7 +65,7 @@ public class TeamSkillListItem : MonoBehaviour
 			_bOn = UserMain.instance.get_TeamSkillOn( m_nListIndex, _type );
 
 			// Every icon in the row gets the same learnable flag.
-			_skillIcon.set_TeamSkillIcon(m_nListIndex, (StageEventType)m_TeamSkillTable.buffType[i], m_TeamSkillTable.buffLevel[i], _bOn, _type, _clickDel, _bLearn);
+			_skillIcon.set_TeamSkillIcon(m_nListIndex, m_TeamSkillTable.buffType[i], m_TeamSkillTable.buffLevel[i], _bOn, _type, _clickDel, _bLearn);
 			_iconObj.transform.parent = m_TeamSkillIconTr;
 			_iconObj.transform.localPosition = get_TeamSkillIconPos( _type );
 

@@ -308,7 +308,7 @@ public class TownManager
 		Dictionary<string, object> dic = JsonDecode.toDic(JsonKey.PlunderLst, _data);
 		foreach( KeyValuePair<string, object> data in dic )
 		{
-			_tableID = System.Convert.ToInt32((string)data.Key);
+			_tableID = System.Convert.ToInt32(data.Key);
 			_plunderLst =  (Dictionary<string, object>)data.Value;
 			townType = (TownType)JsonDecode.toInt(JsonKey.AlbaKind, _plunderLst);
 			
@@ -396,7 +396,7 @@ public class TownManager
 		List<object> dataList = null;
 		Dictionary<string, object> dic = JsonDecode.toDic(JsonKey.AlbaLst, _data);
 		foreach( KeyValuePair<string, object> data in dic ) {
-			_townIndex = System.Convert.ToInt32((string)data.Key);
+			_townIndex = System.Convert.ToInt32(data.Key);
 			town = (Dictionary<string, object>)data.Value;
 			
 			dataList = JsonDecode.toList(JsonKey.MonLst, town);

@@ -174,7 +174,7 @@ public class GuildBattleFirstTeamSetUI : UIBase
 	Vector3 get_IconPos(int _index)
 	{
 		// Five icons per row. Index 7 sits in row 1, column 2, at (290, -200).
-		return new Vector3(((_index % 5) * m_fIconWidGap), (((int)(_index / 5)) * -m_fIconHeiGap), 0f);
+		return new Vector3(((_index % 5) * m_fIconWidGap), ((_index / 5) * -m_fIconHeiGap), 0f);
 	}
 	void AutoSetBtnUI()
 	{

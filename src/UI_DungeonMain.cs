@@ -290,7 +290,7 @@ public class UI_DungeonMain : UIBase {
 						TimeDungeonBtnUI();
 						break;
 					case DungeonMapType.Market :
-						if(checkMenuEnter((int)TableDataManager.instance.getDungeonShopOpenLv(), 6))
+						if(checkMenuEnter(TableDataManager.instance.getDungeonShopOpenLv(), 6))
 						{
 							RunUIOpenAni();
 						}

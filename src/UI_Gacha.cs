@@ -309,7 +309,7 @@ public class UI_Gacha : UIBase
     /// </summary>
     void DoubleEventResult(Dictionary<string, object> _data)
     {
-        List<object> eventLst = JsonDecode.toList(JsonKey.EventLst, (Dictionary<string, object>)_data);
+        List<object> eventLst = JsonDecode.toList(JsonKey.EventLst, _data);
 
         doubleEventEtime = new DateTime();
         stoneDoubleEventEtime = new DateTime();
@@ -809,7 +809,7 @@ public class UI_Gacha : UIBase
         // used regardless of price.
         if (m_GachaType == MoneyType.GoBell && UserMain.instance.playerPoint(MoneyType.DiaDwTk) >= m_GachaCount)
         {
-            NetManager.instance.SendDrawItem((int)m_GachaCount, false, MoneyType.GoBell, 0, FirstDrawItemReceiveDel);
+            NetManager.instance.SendDrawItem(m_GachaCount, false, MoneyType.GoBell, 0, FirstDrawItemReceiveDel);
             return;
         }
         else
@@ -818,11 +818,11 @@ public class UI_Gacha : UIBase
 
             if (freeGacha || TutoManager.instance.IsPlay)
             {
-                NetManager.instance.SendDrawItem((int)m_GachaCount, freeGacha, m_GachaType, 0, FirstDrawItemReceiveDel);
+                NetManager.instance.SendDrawItem(m_GachaCount, freeGacha, m_GachaType, 0, FirstDrawItemReceiveDel);
             }
             else if (m_GachaType == MoneyType.Gold && m_GachaCount == 10 && UserMain.instance.playerPoint(MoneyType.DwTk) >= 14)
             {
-                NetManager.instance.SendDrawItem((int)m_GachaCount, true, m_GachaType, 0, FirstDrawItemReceiveDel);
+                NetManager.instance.SendDrawItem(m_GachaCount, true, m_GachaType, 0, FirstDrawItemReceiveDel);
             }
             else if (UserMain.instance.checkPlayerPoint(m_GachaType, m_CheckPoint))
             {
@@ -830,11 +830,11 @@ public class UI_Gacha : UIBase
                 // ReulstPopupGacha.
                 if (_Btn == m_DiaGacha_10)
                 {
-                    PopUpManager.instance.addPopDialog(PopUpUI.NormalPop, new PopupData(PopupType.Choise, string.Empty, TextData.FormatText(TextData.PopUpText[(int)PopupTextIndex.GACHA_10_DIAMOND_CHK], (int)m_CheckPoint), ReulstPopupGacha));
+                    PopUpManager.instance.addPopDialog(PopUpUI.NormalPop, new PopupData(PopupType.Choise, string.Empty, TextData.FormatText(TextData.PopUpText[(int)PopupTextIndex.GACHA_10_DIAMOND_CHK], m_CheckPoint), ReulstPopupGacha));
                 }
                 else
                 {
-                    NetManager.instance.SendDrawItem((int)m_GachaCount, freeGacha, m_GachaType, 0, FirstDrawItemReceiveDel);
+                    NetManager.instance.SendDrawItem(m_GachaCount, freeGacha, m_GachaType, 0, FirstDrawItemReceiveDel);
                 }
             }
         }
@@ -844,7 +844,7 @@ public class UI_Gacha : UIBase
     {
         if (_result == PopResult.Yes)
         {
-            NetManager.instance.SendDrawItem((int)m_GachaCount, freeGacha, m_GachaType, 0, FirstDrawItemReceiveDel);
+            NetManager.instance.SendDrawItem(m_GachaCount, freeGacha, m_GachaType, 0, FirstDrawItemReceiveDel);
         }
     }
 
@@ -1352,7 +1352,7 @@ public class UI_Gacha : UIBase
         if (m_GachaType == MoneyType.GoBell && UserMain.instance.playerPoint(MoneyType.DiaDwTk) >= m_GachaCount)
         {
             OKBtnEvent(true);
-            NetManager.instance.SendDrawItem((int)m_GachaCount, false, MoneyType.GoBell, 0, ReDrawItemReceiveDel);
+            NetManager.instance.SendDrawItem(m_GachaCount, false, MoneyType.GoBell, 0, ReDrawItemReceiveDel);
             return;
         }
         else
@@ -1362,23 +1362,23 @@ public class UI_Gacha : UIBase
             if (free || TutoManager.instance.IsPlay)
             {
                 OKBtnEvent(true);
-                NetManager.instance.SendDrawItem((int)m_GachaCount, free, m_GachaType, 0, ReDrawItemReceiveDel);
+                NetManager.instance.SendDrawItem(m_GachaCount, free, m_GachaType, 0, ReDrawItemReceiveDel);
             }
             else if (m_GachaType == MoneyType.Gold && m_GachaCount == 10 && UserMain.instance.playerPoint(MoneyType.DwTk) >= 14)
             {
                 OKBtnEvent(true);
-                NetManager.instance.SendDrawItem((int)m_GachaCount, true, m_GachaType, 0, ReDrawItemReceiveDel);
+                NetManager.instance.SendDrawItem(m_GachaCount, true, m_GachaType, 0, ReDrawItemReceiveDel);
             }
             else if (UserMain.instance.checkPlayerPoint(m_GachaType, m_CheckPoint))
             {
                 if (m_GachaType == MoneyType.GoBell && m_GachaCount == 10)
                 {
-                    PopUpManager.instance.addPopDialog(PopUpUI.NormalPop, new PopupData(PopupType.Choise, string.Empty, TextData.FormatText(TextData.PopUpText[(int)PopupTextIndex.GACHA_10_DIAMOND_CHK], (int)m_CheckPoint), ResultReGachPopup));
+                    PopUpManager.instance.addPopDialog(PopUpUI.NormalPop, new PopupData(PopupType.Choise, string.Empty, TextData.FormatText(TextData.PopUpText[(int)PopupTextIndex.GACHA_10_DIAMOND_CHK], m_CheckPoint), ResultReGachPopup));
                 }
                 else
                 {
                     OKBtnEvent(true);
-                    NetManager.instance.SendDrawItem((int)m_GachaCount, free, m_GachaType, 0, ReDrawItemReceiveDel);
+                    NetManager.instance.SendDrawItem(m_GachaCount, free, m_GachaType, 0, ReDrawItemReceiveDel);
                 }
             }
         }
@@ -1389,7 +1389,7 @@ public class UI_Gacha : UIBase
         if (_result == PopResult.Yes)
         {
             OKBtnEvent(true);
-            NetManager.instance.SendDrawItem((int)m_GachaCount, freeGacha, m_GachaType, 0, ReDrawItemReceiveDel);
+            NetManager.instance.SendDrawItem(m_GachaCount, freeGacha, m_GachaType, 0, ReDrawItemReceiveDel);
         }
     }
 

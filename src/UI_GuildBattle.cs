@@ -199,7 +199,7 @@ public class UI_GuildBattle : UIBase
 	{
 		// The end time is the next start time plus the battle's length in hours, taken as the
 		// difference between the two defined hours.
-		checkEndTimeData = GuildManager.instance.nextGuildBattleStartTime.AddHours((int)(DefineClass.GuildBattleEndHour - DefineClass.GuildBattleStartHour));
+		checkEndTimeData = GuildManager.instance.nextGuildBattleStartTime.AddHours(DefineClass.GuildBattleEndHour - DefineClass.GuildBattleStartHour);
 		m_fWaitRunTime = m_fCheckTime;
 	}
 

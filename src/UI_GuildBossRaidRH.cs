@@ -364,7 +364,7 @@ public class UI_GuildBossRaidRH : UIBase
         StageData stageDataJinRaid = new StageData(DungeonType.JinRaidBoss, orgStageData.worldNum, orgStageData.stageNum);
 
         // The currency reported by the server replaces the local amount for that money type.
-        UserMain.instance.updateSeverPoint((MoneyType)nMoneyType, ((long)nMoneyAmount));
+        UserMain.instance.updateSeverPoint((MoneyType)nMoneyType, nMoneyAmount);
 
         guildRaidData.SetStgIdx = nSetStgIdx;
         guildRaidData.JinUserID = nRaidUserID;

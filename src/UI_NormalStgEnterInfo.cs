@@ -165,13 +165,13 @@ public class UI_NormalStgEnterInfo : UIBase
                 // Entries left is the daily maximum minus today's count. It is negative if the
                 // count ever exceeds the maximum, and every check below uses <= 0 so that case
                 // still counts as no entries.
-                m_nLeftCount = DefineClass.MAX_ELITENUM - (int)UserMain.instance.get_EliteTribeStageEnterCount(m_StageData.stageIndex);
+                m_nLeftCount = DefineClass.MAX_ELITENUM - UserMain.instance.get_EliteTribeStageEnterCount(m_StageData.stageIndex);
                 m_LimitEnterText.text = TextData.FormatText(TextData.StatInfoText[11], m_nLeftCount, DefineClass.MAX_ELITENUM);
             }
             else if (m_StageData.dungeonType == DungeonType.TribeDungeon)
             {
                 m_LimitEnterTitleText.text = TextData.UnitUIText[33];
-                m_nLeftCount = DefineClass.MAX_TRIBEENTERNUM - (int)UserMain.instance.get_EliteTribeStageEnterCount(m_StageData.stageIndex);
+                m_nLeftCount = DefineClass.MAX_TRIBEENTERNUM - UserMain.instance.get_EliteTribeStageEnterCount(m_StageData.stageIndex);
                 m_LimitEnterText.text = TextData.FormatText(TextData.StatInfoText[11], m_nLeftCount, DefineClass.MAX_TRIBEENTERNUM);
             }
             else if (m_StageData.dungeonType == DungeonType.CaptureDungeon)
@@ -263,7 +263,7 @@ public class UI_NormalStgEnterInfo : UIBase
             // left, and how many entries the WtBell balance covers. For example, 5 tickets, 2 left
             // and bell for 4 entries gives 2. It can reach 0 or below when m_nLeftCount is
             // negative.
-            m_EnterSweepCount = tickets < sweepButtonEnableNum ? (int)tickets : sweepButtonEnableNum;
+            m_EnterSweepCount = tickets < sweepButtonEnableNum ? tickets : sweepButtonEnableNum;
             m_EnterSweepCount = m_nLeftCount < m_EnterSweepCount ? m_nLeftCount : m_EnterSweepCount;
             m_EnterSweepCount = sweepButtonEnableNum2 < m_EnterSweepCount ? sweepButtonEnableNum2 : m_EnterSweepCount;
 
@@ -301,7 +301,7 @@ public class UI_NormalStgEnterInfo : UIBase
         {
             sweepButtonEnableNum = 3;
             
-            m_EnterSweepCount = tickets < sweepButtonEnableNum ? (int)tickets : sweepButtonEnableNum;
+            m_EnterSweepCount = tickets < sweepButtonEnableNum ? tickets : sweepButtonEnableNum;
             m_EnterSweepCount = m_nLeftCount < m_EnterSweepCount ? m_nLeftCount : m_EnterSweepCount;
             m_EnterSweepCount = sweepButtonEnableNum2 < m_EnterSweepCount ? sweepButtonEnableNum2 : m_EnterSweepCount;
 
@@ -326,7 +326,7 @@ public class UI_NormalStgEnterInfo : UIBase
             // Capture sweeps are capped by MAX_CAPTURECNT, tickets and entries left, but not by
             // WtBell.
             sweepButtonEnableNum = DefineClass.MAX_CAPTURECNT;
-            m_EnterSweepCount = tickets < sweepButtonEnableNum ? (int)tickets : sweepButtonEnableNum;
+            m_EnterSweepCount = tickets < sweepButtonEnableNum ? tickets : sweepButtonEnableNum;
             m_EnterSweepCount = m_nLeftCount < m_EnterSweepCount ? m_nLeftCount : m_EnterSweepCount;
             m_Sweep10.gameObject.SetActive(use10enter);
             m_SweepBtnCount.Text = string.Format(TextData.StageUIText[32], m_EnterSweepCount);
@@ -356,7 +356,7 @@ public class UI_NormalStgEnterInfo : UIBase
             // For Daily, Equip and TimeTower, the cap is the entries left, so the count is
             // min(tickets, left). WtBell does not limit it here.
             sweepButtonEnableNum = m_nLeftCount;
-            m_EnterSweepCount = tickets < sweepButtonEnableNum ? (int)tickets : sweepButtonEnableNum;
+            m_EnterSweepCount = tickets < sweepButtonEnableNum ? tickets : sweepButtonEnableNum;
             m_EnterSweepCount = m_nLeftCount < m_EnterSweepCount ? m_nLeftCount : m_EnterSweepCount;
             m_Sweep10.gameObject.SetActive(use10enter);
             m_SweepBtnCount.Text = string.Format(TextData.StageUIText[32], m_EnterSweepCount);
@@ -380,7 +380,7 @@ public class UI_NormalStgEnterInfo : UIBase
 
             if (use10enter)
             {
-                m_EnterSweepCount = tickets < sweepButtonEnableNum ? (int)tickets : sweepButtonEnableNum;
+                m_EnterSweepCount = tickets < sweepButtonEnableNum ? tickets : sweepButtonEnableNum;
                 m_EnterSweepCount = sweepButtonEnableNum2 < m_EnterSweepCount ? sweepButtonEnableNum2 : m_EnterSweepCount;
                 m_SweepBtnCount.Text = string.Format(TextData.StageUIText[32], m_EnterSweepCount);
             }

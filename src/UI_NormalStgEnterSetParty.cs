@@ -1103,7 +1103,7 @@ public class UI_NormalStgEnterSetParty : UIBase
 
         //! 사용자 재화 갱신.
         MoneyType type = (MoneyType)JsonDecode.toInt(JsonKey.CnsmGds, _pData);
-        int addPoint = (int)JsonDecode.toInt(JsonKey.CnsmGdsptn, _pData);
+        int addPoint = JsonDecode.toInt(JsonKey.CnsmGdsptn, _pData);
         UserMain.instance.updateSeverPoint(type, addPoint);
 
         if (m_StageData.dungeonType == DungeonType.Daily)

@@ -186,7 +186,7 @@ public class UI_Ranking : UIBase {
 			fSumHei += m_TabHei;
 
 			if(i > (int)m_CurrentTabType)
-				btnPos.y -= m_SubHei * ((int)m_nMainTabSubCount[(int)m_CurrentTabType]);
+				btnPos.y -= m_SubHei * m_nMainTabSubCount[(int)m_CurrentTabType];
 
 			TransAni.position(m_aMainTabButton[i].gameObject).set(btnPos , btnMainMoveTime , TransType.linear);
 
@@ -228,7 +228,7 @@ public class UI_Ranking : UIBase {
 		if(bSizeChange)
 		{
 			// Example: third main tab (index 2) with 2 sub tabs gives (60*3 + 55*2)/fSumHei.
-			m_TabScroll.Value = ( (m_TabHei * ((int)m_CurrentTabType+1)) + ( m_SubHei * ((int)m_nMainTabSubCount[(int)m_CurrentTabType]) ) ) / fSumHei;
+			m_TabScroll.Value = ( (m_TabHei * ((int)m_CurrentTabType+1)) + ( m_SubHei * m_nMainTabSubCount[(int)m_CurrentTabType] ) ) / fSumHei;
 		}
 	}
 

@@ -329,7 +329,7 @@ public class UI_UnitList : UIBase
             m_aUnsummonedList[i].gameObject.SetActive(false);
         }
 
-        m_aUnitList.Sort(new UnitListCompare((SortType)GameData.UnitListSortType, GameData.UnitListSortFlag[(int)GameData.UnitListSortType]));
+        m_aUnitList.Sort(new UnitListCompare(GameData.UnitListSortType, GameData.UnitListSortFlag[(int)GameData.UnitListSortType]));
         // Unowned units always sort by index, in ascending order.
         m_aUnsummonedList.Sort(new UnitListCompare(SortType.Index, true));
 

@@ -314,7 +314,7 @@ public class UI_UnitMain : UIBase
             for (int i = 0; i < 7; i++)
             {
                 pData = TableDataManager.instance.get_SkillTableData(m_UnitData.unitTableData.aSkill[i]);
-                if (pData != null && (int)m_UnitData.haveSkillNum > i)
+                if (pData != null && m_UnitData.haveSkillNum > i)
                 {
                     // The level is read from the owned copy of this hero in UserMain, found by
                     // table ID.

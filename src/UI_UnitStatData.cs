@@ -317,16 +317,16 @@ public class UI_UnitStatData : UI_UnitMainBase {
 			case StatType.AdAvoid:
 				// Avoid and crit are truncated to int before the difference, so fractional bonuses
 				// are dropped.
-				if((int)m_Data.adAvoid - _defaultValue != 0)
-					Str = string.Format(TextData.StatInfoText[1], ((int)m_Data.adAvoid - _defaultValue).ToString());
+				if(m_Data.adAvoid - _defaultValue != 0)
+					Str = string.Format(TextData.StatInfoText[1], (m_Data.adAvoid - _defaultValue).ToString());
 				break;
 			case StatType.ApAvoid:
-				if((int)m_Data.apAvoid - _defaultValue != 0)
-					Str = string.Format(TextData.StatInfoText[1], ((int)m_Data.apAvoid - _defaultValue).ToString());
+				if(m_Data.apAvoid - _defaultValue != 0)
+					Str = string.Format(TextData.StatInfoText[1], (m_Data.apAvoid - _defaultValue).ToString());
 				break;
 			case StatType.Cri:
-				if((int)m_Data.cri - _defaultValue != 0)
-					Str = string.Format(TextData.StatInfoText[1], ((int)m_Data.cri - _defaultValue).ToString());
+				if(m_Data.cri - _defaultValue != 0)
+					Str = string.Format(TextData.StatInfoText[1], (m_Data.cri - _defaultValue).ToString());
 				break;
 		}
 		return TextData.Green(Str);

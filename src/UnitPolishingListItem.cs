@@ -408,7 +408,7 @@ public class UnitPolishingListItem : MonoBehaviour {
 		
 		int lEtcItIdx 		= JsonDecode.toInt(JsonKey.EtcItIdx, _data);
 		int lEtcItCnt 		= JsonDecode.toInt(JsonKey.EtcItCnt, _data);
-		UserMain.instance.updateSeverPoint(MoneyType.EtcIt, (int)lEtcItIdx, lEtcItCnt);
+		UserMain.instance.updateSeverPoint(MoneyType.EtcIt, lEtcItIdx, lEtcItCnt);
 
 		m_RefreshDel();
 		int[] curPolishingHistory = UserMain.instance.getUnitPolHis().UnitPolHisDic[m_nEvolNum];

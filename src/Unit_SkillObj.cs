@@ -219,7 +219,7 @@ public class Unit_SkillObj : MonoBehaviour
 		
 		int _skillLevel	= _skillLv + (100 - m_Data.maxSkillLv);
 		
-		return ( (int)_unitLevel > _skillLevel && _skillLv < DefineClass.MaxSkillLevel[m_nSkillSlotIndex] );
+		return ( _unitLevel > _skillLevel && _skillLv < DefineClass.MaxSkillLevel[m_nSkillSlotIndex] );
 	}
 
 	public void set_SkillLock(bool _lock)

@@ -1045,8 +1045,8 @@ StringBuilder SkPoCntStringBuilder = new StringBuilder();
 	{
 		get
 		{
-			if( playerLv > (int)DefineClass.MAX_UNITLEVEL )
-				return (int)DefineClass.MAX_UNITLEVEL;
+			if( playerLv > DefineClass.MAX_UNITLEVEL )
+				return DefineClass.MAX_UNITLEVEL;
 			return playerLv;
 		}
 	}
@@ -3130,7 +3130,7 @@ StringBuilder SkPoCntStringBuilder = new StringBuilder();
 			string[] strGetPartyData = strPartyInfo.Split( new char[]{'_'} );			
 			for(int i = 0; i < strGetPartyData.Length; ++i)
 			{				
-				partyTableList.Add((int)System.Convert.ToInt32(strGetPartyData[i]));
+				partyTableList.Add(System.Convert.ToInt32(strGetPartyData[i]));
 			}
 			
 		}
@@ -3842,7 +3842,7 @@ StringBuilder SkPoCntStringBuilder = new StringBuilder();
 				// compared with the unit level.
 				int skillLevel = unitData.skillLevelArr[skillIndex] + (100 - skillTableData.maxSkillLv);
 				
-				if(unitData.level > (int)skillLevel)
+				if(unitData.level > skillLevel)
 				{
 					if((int)unitData.skillLevelArr[skillIndex] < DefineClass.MaxSkillLevel[skillIndex])
 					{

@@ -364,7 +364,7 @@ public class WorldMapUI : UIBase {
 
 	
 	private void set_WorldTitleUI (DungeonType _dungeonType, int _worldNum) {
-		WorldTableData Data = TableDataManager.instance.get_WorldTableData (_dungeonType, (int)_worldNum);
+		WorldTableData Data = TableDataManager.instance.get_WorldTableData (_dungeonType, _worldNum);
 		if(Data!=null) {
 			m_TitleNameText.text = Data.worldName;
 		}
@@ -466,7 +466,7 @@ public class WorldMapUI : UIBase {
 				return;
 			}
 			m_WorldMapSelectObj.gameObject.SetActive(true);
-			m_WorldMapSelectObj.set_SelectImg ( m_WorldObj.aStageObj[(int)NextStage.stageNum-1].transform, _dungeonType, TableDataManager.instance.get_StageTableData (NextStage.stageIndex).stageType);
+			m_WorldMapSelectObj.set_SelectImg ( m_WorldObj.aStageObj[NextStage.stageNum-1].transform, _dungeonType, TableDataManager.instance.get_StageTableData (NextStage.stageIndex).stageType);
 		}
 		else {
 			m_WorldMapSelectObj.gameObject.SetActive(false);
@@ -486,7 +486,7 @@ public class WorldMapUI : UIBase {
 		
 		if(markStage.worldNum == _worldNum) {
 			m_WorldMapSelectObj.gameObject.SetActive(true);
-			m_WorldMapSelectObj.set_SelectImg ( m_WorldObj.aStageObj[(int)markStage.stageNum-1].transform, _dungeonType, TableDataManager.instance.get_StageTableData (markStage.stageIndex).stageType);
+			m_WorldMapSelectObj.set_SelectImg ( m_WorldObj.aStageObj[markStage.stageNum-1].transform, _dungeonType, TableDataManager.instance.get_StageTableData (markStage.stageIndex).stageType);
 		}
 		else {
 			m_WorldMapSelectObj.gameObject.SetActive(false);
@@ -799,9 +799,9 @@ public class WorldMapUI : UIBase {
 				if(UserStageData.worldNum == 0) {
 					return true;
 				}
-				UserStageData = new StageData(DungeonType.Normal, (int)UserStageData.worldNum, (int)UserStageData.stageNum);
+				UserStageData = new StageData(DungeonType.Normal, UserStageData.worldNum, UserStageData.stageNum);
 				UserStageData = TableDataManager.instance.get_NextBossStage(UserStageData);
-				UserStageData = new StageData(NowStageData.dungeonType, (int)UserStageData.worldNum, (int)UserStageData.stageNum);
+				UserStageData = new StageData(NowStageData.dungeonType, UserStageData.worldNum, UserStageData.stageNum);
 				if(UserStageData.stageIndex == _stageIndex) {
 					if(!check_EnterLevel(_stageIndex)) {
 						return false ;

@@ -480,7 +480,7 @@ namespace GameServer
 			join(room, home);
 			if (away != null) join(room, away);
 			Player rival = away == null ? Web.PvpAiRival(home.level) : null;
-			byte towerLv = (byte)Math.Min(home.level, away != null ? away.level : home.level);
+			byte towerLv = Math.Min(home.level, away != null ? away.level : home.level);
 			home.Send(new Packet(Kind.PVP_MATCH_RESULT).Z(room.ai).Z(true).I(away != null ? away.userId : (int)rival.UserID)
 				.B(away != null ? away.level : (byte)rival.Level).S(away != null ? away.nick : rival.NickName).B(towerLv).Bytes());
 			if (away != null) away.Send(new Packet(Kind.PVP_MATCH_RESULT).Z(false).Z(false).I(home.userId).B(home.level).S(home.nick).B(towerLv).Bytes());
