@@ -291,7 +291,7 @@ public class JobsAccountTests
 		Assert.Equal(news, NativeBinding.webViewURL);
 	}
 
-	// Job 7: the login's notice pages open over the lobby in turn, each as its web view closes; the
+	// The login's notice pages open over the lobby in turn, each as its web view closes; the
 	// ones ticked "not today" stay shut on a second start that day.
 	[Fact]
 	public void NoticePagesOpenInTurnAndSkippedOnesStaySkippedToday()
@@ -818,7 +818,7 @@ public class JobsAccountTests
 		Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
 	}
 
-	// Job 8, a new player's onboarding, played from a brand-new guest (the stand-in server's own new
+	// A new player's onboarding, played from a brand-new guest (the stand-in server's own new
 	// record: no hero, no tutorial bit): the intro movie, skipped; the tutorial, started once the
 	// lobby has loaded, opens the hero choice (three steps, a step undone); its line then sends the
 	// player to the first stage. A start in between comes back to the tutorial's line, not the intro.

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 35, story stage battle: lobby → world map → stage info → party screen → Send_StageStart →
+// Story stage battle: lobby → world map → stage info → party screen → Send_StageStart →
 // StageIn with the server's waves → the fight on the engine's frames (units, attacks and damage by the game's components) → result
 // screen → Send_StageEnd → lobby. The screens' arrays, the unit bundles' attack data and the attack
 // effect's timings ship as prefab content (Resources/**/*.prefab).
@@ -53,7 +53,7 @@ public class JobsBattleTests
 		Assert.True(Harness.Record.Exp > 0);
 		Assert.Equal(Harness.Record.Units[2].MonExp, (int)UserMain.instance.get_UnitData(2).exp);
 
-		// Job 62: the clear screen's damage ranking lists each hero's damage in this battle.
+		// The clear screen's damage ranking lists each hero's damage in this battle.
 		var clear = (Result_Clear)UIManager.instance.NowUiBase();
 		// Its hero icons show no kill mark (only a fallen guild battle hero's shows one).
 		Assert.Equal(3, clear.GetComponentsInChildren<StageClear_IconObj>().Count(i => !i.m_UnitIcon.m_KillIcon.gameObject.activeInHierarchy));
@@ -71,7 +71,7 @@ public class JobsBattleTests
 		Assert.Empty(UnitManager.instance.monUnitList);
 	}
 
-	// Job 36: the boss stage's drop is staked on red/blue cards; a win doubles it, Collect claims it
+	// The boss stage's drop is staked on red/blue cards; a win doubles it, Collect claims it
 	// through Send_RdCho, then the clear screen follows.
 	[Fact]
 	public void BossDropIsDoubledByTheCardGameAfterABossStageClear()
@@ -115,7 +115,7 @@ public class JobsBattleTests
 		Assert.Equal(gold + (Harness.Record.GambleMax >= 2 ? 2 * stake : 0), Harness.Record.Gold);
 		Assert.True(Harness.RunUntil(() => game == null && UserMain.instance.playerPoint(MoneyType.Gold) == Harness.Record.Gold, 300));
 		Assert.Equal((16, 2), (UserMain.instance.playerLv, (int)UserMain.instance.get_UnitData(2).level));
-		// Job 35: the clear screen's Retry leads through the stage's info screen back to its party
+		// The clear screen's Retry leads through the stage's info screen back to its party
 		// screen, the party in its slots.
 		RetryToParty(Assert.IsType<Result_Clear>(UIManager.instance.NowUiBase()), UI_InfoType.StageSetParty, 131);
 	}
@@ -134,7 +134,7 @@ public class JobsBattleTests
 		Assert.True(Harness.RunUntil(() => Harness.Record.StartedStage == stage && BattleManager.instance.battleState == BattleState.Battle, 600));
 	}
 
-	// Job 62 with the player's buffs and taps, on the boss stage (67: round 1 brings units 128 and
+	// In-battle play with the player's buffs and taps, on the boss stage (67: round 1 brings units 128 and
 	// 129, round 3 the boss 129): the team skill tree's AD buff raises the heroes' AD in battle; in
 	// manual mode the player taps a hero's skill when its icon is ready; a tap on a monster deals the
 	// tap damage and one on a hero heals, at the tap skills' learned levels, each for 20 of the gauge
@@ -236,7 +236,7 @@ public class JobsBattleTests
 		Assert.True(Harness.RunUntil(() => Object.FindObjectOfType<Result_Gamble>() != null, 3000));
 	}
 
-	// Job 62 on elite stage 4163 (five monsters a round), fought on a battle map: a tap on a monster
+	// In-battle play on elite stage 4163 (five monsters a round), fought on a battle map: a tap on a monster
 	// deals the tap damage; a hero pressed and dragged over the ground is sent to where the pointer
 	// is let go; the HUD's tap panel fires the special tap skill once the gauge is full.
 	[Fact]
@@ -261,7 +261,7 @@ public class JobsBattleTests
 		StartFrom(Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase()));
 		Assert.True(Harness.RunUntil(() => BattleManager.instance.battleState == BattleState.Battle && UnitManager.instance.monUnitList.Count > 0, 600));
 		Assert.Equal(11, TableDataManager.instance.get_StageTableData(4163).mapID);
-		// Job 13: hero 1's skill, at its level 40, hits by its power at that level.
+		// Hero 1's skill, at its level 40, hits by its power at that level.
 		SkillHitsByItsPowerAtItsLevel(UnitManager.instance.heroUnitList.Single(u => u.get_UnitTable().tableID == 1), 40);
 
 		// The battle starts with the gauge full; a tap on a monster spends 20 of it. The HUD's tap
@@ -283,7 +283,7 @@ public class JobsBattleTests
 		Assert.Equal(("1", "0", Color.gray), (panel.m_tapAtkCnt.text, panel.m_tapHealCnt.text, panel.m_spSkilIcon.color));
 
 		Harness.DragHero(UnitManager.instance.heroUnitList.First(u => u.check_UnitLive()));
-		// Job 22: kills fill the gauge to full and the panel's button lights; a tap on it casts the
+		// Kills fill the gauge to full and the panel's button lights; a tap on it casts the
 		// picked special skill (tap skill 1) at its spot, and the gauge is spent. Its hit (table 41's
 		// value at the learned level) lands on the monsters in its area: they lose more than the heroes deal.
 		Assert.True(Harness.RunUntil(() => TapManager.instance.isSpSkillOn && panel.m_spSkilIcon.color == Color.white, 3000));
@@ -296,7 +296,7 @@ public class JobsBattleTests
 		Assert.True(mons.Sum(m => m.Value - m.Key.get_UnitHpInt()) > UnitManager.instance.heroUnitList.Sum(h => (int)h.damageMeter) - dealt);
 	}
 
-	// Job 62: the HUD's speed button steps x1 → x2 → x3 → x1 through TimeManager's states; pause
+	// The HUD's speed button steps x1 → x2 → x3 → x1 through TimeManager's states; pause
 	// stops the fight (time scale 0) until Continue; End leaves the battle for the lobby without a
 	// stage-end report.
 	[Fact]
@@ -339,7 +339,7 @@ public class JobsBattleTests
 		Assert.False(Harness.Record.StageStars.ContainsKey(65));
 	}
 
-	// Job 35, tribe stages: once elite world 1 is cleared, the world map's tribe tab opens tribe
+	// Tribe stages: once elite world 1 is cleared, the world map's tribe tab opens tribe
 	// world 1, its stage (53315) in the normal world's boss slot; fought to its result, it uses one
 	// of its three daily entries (PvETribe) on the server and on the client, with a clean log.
 	[Fact]
@@ -376,7 +376,7 @@ public class JobsBattleTests
 		}));
 	}
 
-	// Job 35 past world 1, on the elite, tribe and capture tabs in turn: world 1's stage (in normal
+	// Stage battles past world 1, on the elite, tribe and capture tabs in turn: world 1's stage (in normal
 	// boss 67's place) fought to a clear, the result's Next opens world 2's (boss 131's place); back
 	// on the tab, now on world 2, that stage's icon opens it and it is fought to a clear, after which
 	// Next is hidden (no stage follows). The record keeps each clear's 3 stars, with a clean log.
@@ -441,7 +441,7 @@ public class JobsBattleTests
 		return info;
 	}
 
-	// Job 35: on each world map tab (normal, elite, tribe; capture in the capture test) the right
+	// On each world map tab (normal, elite, tribe; capture in the capture test) the right
 	// arrow, tapped through every world it offers, opens each one with a clean log and hides at the
 	// tab's last world.
 	[Fact]
@@ -474,7 +474,7 @@ public class JobsBattleTests
 		Assert.Equal((false, "World " + last), (map.m_RightWorldBtn.gameObject.activeSelf, map.m_TitleNameText.text));
 	}
 
-	// Job 37: a cleared world's stage is swept from its info screen: x1 spends one clear ticket and
+	// A cleared world's stage is swept from its info screen: x1 spends one clear ticket and
 	// the stage's stamina on the server, and the result popup lists one row per run and the totals.
 	[Fact]
 	public void ClearedStageIsSweptWithATicketFromItsInfoScreen()
@@ -549,7 +549,7 @@ public class JobsBattleTests
 		Assert.Equal((2, 3, 3), (runs, Harness.Record.Level, UserMain.instance.playerLv));
 	}
 
-	// Job 38: a help request is posted from a stage's info screen (its Yes on the price popup), the
+	// A help request is posted from a stage's info screen (its Yes on the price popup), the
 	// request board then shows it with its stage; withdrawing waits until the stage is cleared or
 	// REQ_NOCANCEL_MIN has passed, then ChgReqBrd(2) takes it off the board. Another player's
 	// request, cleared by the player, is claimed on that player's own board, which names the helper
@@ -592,7 +592,7 @@ public class JobsBattleTests
 		Harness.Settle(4);
 		StartFrom(Assert.IsType<UI_NormalStgEnterInfo>(UIManager.instance.NowUiBase()));
 		var clear = FightToClear();
-		// Job 35: Retry leads back to the elite party screen, the party in its slots, with one of the
+		// Retry leads back to the elite party screen, the party in its slots, with one of the
 		// stage's entries used; the retried clear uses the second.
 		RetryToParty(clear, UI_InfoType.EliteStageSetPartyEnter, 4163);
 		clear = FightToClear();
@@ -783,7 +783,7 @@ public class JobsBattleTests
 		}
 	}
 
-	// Job 22 on story stage 66, whose few kills alone would not fill the gauge: the battle starts
+	// Tap skills on story stage 66, whose few kills alone would not fill the gauge: the battle starts
 	// with it full, shown so on the tap panel, its button lit; a tap on it casts the picked special
 	// skill (tap skill 1) and spends the gauge (its hit on the monsters: the elite stage's tap test).
 	static void SpecialTapSkillIsCast()
@@ -803,7 +803,7 @@ public class JobsBattleTests
 		Assert.True(info.m_StageStart.SimulateClick());
 		Harness.Settle(4);
 		var party = Assert.IsType<UI_NormalStgEnterSetParty>(UIManager.instance.NowUiBase());
-		// Job 22: of the tap skill slots, the picked one alone shows its outline.
+		// Of the tap skill slots, the picked one alone shows its outline.
 		Assert.Single(party.GetComponentsInChildren<TapSlotObj_RH>(), s => s.m_OutLine.activeSelf);
 		foreach (var unit in party.m_aUnitList.Where(u => !party.partyUnitTableList.Contains(u.tableID)).ToList())
 			Assert.True(unit.m_UnitIconObj.SimulateClick());

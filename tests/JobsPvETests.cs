@@ -708,7 +708,7 @@ public class JobsPvETests
 	[Fact]
 	public void TownRaidBeatsRivalRoomTakesGoldAndLogsIt()
 	{
-		// A rival with a working gold mine (one hero, level 30: power 3000); its making is job 45.
+		// A rival with a working gold mine (one hero, level 30: power 3000), made through town production.
 		ToLobbyAtLevel30();
 		MakeGoldMine();
 		var rival = Harness.Record;

@@ -6,7 +6,7 @@ using System.Text;
 using UnityEngine;
 using Xunit;
 
-// Jobs 47-53: each mode from its enter screen (a lobby map gate, tapped) through a battle fought on
+// Each PvP mode from its enter screen (a lobby map gate, tapped) through a battle fought on
 // the engine's frames to its result screen and the server's record.
 public class JobsPvPTests
 {

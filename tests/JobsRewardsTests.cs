@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// The reward tables of the ranked modes (jobs 48, 49, 51, 53): their rows show each reward's icon.
+// The reward tables of the ranked modes: their rows show each reward's icon.
 public class JobsRewardsTests
 {
 	static void Settle() => Harness.Settle(4);

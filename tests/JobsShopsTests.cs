@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Section 3 jobs: gacha, shops, exchange, cash shop and billing, VIP, packages, growth pass, events,
+// Gacha, shops, exchange, cash shop and billing, VIP, packages, growth pass, events,
 // calendar and challenge, missions, star achievements; each driven from the lobby.
 public class JobsShopsTests
 {

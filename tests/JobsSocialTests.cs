@@ -9,7 +9,7 @@ using System.Text;
 using UnityEngine;
 using Xunit;
 
-// Section 7 (mailbox, friends, chat, guild) and job 63 (session safety), driven from the lobby.
+// Mailbox, friends, chat, guild and session safety, driven from the lobby.
 public class JobsSocialTests
 {
 	static readonly HttpClient s_http = new HttpClient();

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Section 2 of JOBS.md: units and items, driven from the lobby against the stand-in server.
+// Units and items, driven from the lobby against the stand-in server.
 public class JobsUnitsTests
 {
 	static void Yes() { PopUpManager.instance.getLastPopUp().TouchYesButton(); }
@@ -75,7 +75,7 @@ public class JobsUnitsTests
 		Assert.Equal(new[] { 1, 2, 3, 26 }, list.Get_UnitList.Select(c => c.m_Data.unitTableID).OrderBy(i => i));
 		Assert.Equal(table.Where(t => t.tableID < 128 && t.tableID > 3 && t.tableID != 26).Select(t => t.tableID).OrderBy(i => i), list.m_aUnsummonedList.Select(c => c.m_TableData.tableID).OrderBy(i => i));
 		Assert.Equal("Unit 1", list.Get_UnitList.Find(c => c.m_Data.unitTableID == 1).m_UnitName.text);
-		// Job 9: the top bar's title names the hero list.
+		// The top bar's title names the hero list.
 		Assert.Equal((true, "UIInfoText 165"), (UIManager.instance.TopUiCont.m_LeftMenuTitle.activeInHierarchy, UIManager.instance.TopUiCont.m_menuTitleText.text));
 		// A hero at its top promotion has nothing to act on: its card shows no alarm.
 		Assert.False(list.Get_UnitList.Find(c => c.m_Data.unitTableID == 26).m_Alarm.activeSelf);
@@ -102,7 +102,7 @@ public class JobsUnitsTests
 		Assert.True(relation.BtnOut.SimulateClick());
 		Harness.RunUntil(() => false, 2);
 		Assert.True(relation == null);
-		// Job 10: its where-to-get window names each stage row after the shop rows; an owned hero's shows no skin arrows.
+		// Its where-to-get window names each stage row after the shop rows; an owned hero's shows no skin arrows.
 		Assert.True(main.m_Btn_Navigation.SimulateClick());
 		Harness.RunUntil(() => false, 2);
 		var owned = Assert.IsType<SoStone_NaviWindow>(UIManager.instance.NowUiBase());
@@ -143,7 +143,7 @@ public class JobsUnitsTests
 		Assert.Equal(table.Count(t => t.monGroupType == 0 && t.jobType == JobType.Supporter), book.ScrollParent.Cast<Transform>().Count(t => t.gameObject.activeSelf));
 		Assert.Equal("CommonButton_nOn", book.JobBtnLst[2].GetComponent<tk2dSlicedSprite>().CurrentSprite.name);
 		Assert.Equal("CommonButton_nOff", book.JobBtnLst[3].GetComponent<tk2dSlicedSprite>().CurrentSprite.name);
-		// Job 10: a hero's icon opens where to get its pieces: its name and source rows.
+		// A hero's icon opens where to get its pieces: its name and source rows.
 		Harness.RunUntil(() => false, 2);
 		var icon = book.ScrollParent.GetComponentsInChildren<Unit_IconObj>().First(i => i.gameObject.activeSelf);
 		Assert.True(icon.m_UnitIconObj.SimulateClick());
@@ -403,7 +403,7 @@ public class JobsUnitsTests
 		Assert.True(win.m_Btn_MainSubMenu.SimulateClick());
 		Assert.Equal("1000", win.m_ComPrice.text);
 		Assert.Equal(new[] { (2, "10/2"), (3, "2/1") }, win.m_aCombineListItem.Select(i => (i.EquipMatData.tableID, win.m_aUnderItem[i.m_nListIdx].text)));
-		// Job 18: each material's icon shows the stages that drop it, each row named; Back returns to
+		// Each material's icon shows the stages that drop it, each row named; Back returns to
 		// the recipe.
 		for (int i = 0; i < 2; i++)
 		{
@@ -1080,7 +1080,7 @@ public class JobsUnitsTests
 		Assert.True(Until(() => SkillIcon(row, pos).bSkillOn));
 	}
 
-	// Job 23, the team skill tree (table 17: rows open at levels 10, 30 and 50; row 1 has AD 5 on
+	// The team skill tree (table 17: rows open at levels 10, 30 and 50; row 1 has AD 5 on
 	// top, AP 5 below): at level 30 the first two rows can be learned, one side a row. The row's
 	// other side and a row above the level only show their buff's info window. Of a row's two
 	// halves the bottom one gives its second buff, both on give the top one's; the battle test
@@ -1117,7 +1117,7 @@ public class JobsUnitsTests
 		Assert.Equal(5, UserMain.instance.get_TeamSkillValue(StageEventType.AP));
 	}
 
-	// Job 10: a stage reached from a hero's where-to-get window and lost: the failed result's unit
+	// A stage reached from a hero's where-to-get window and lost: the failed result's unit
 	// link opens the unit list in front of the screens brought back, one of each.
 	[Fact]
 	public void LostStageFromWhereToGetLinksToTheUnitListInFront()

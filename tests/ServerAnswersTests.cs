@@ -63,7 +63,7 @@ public class ServerAnswersTests
 	internal static string PostAs(GameServer.WebServer web, GameServer.Player p, string request, string json) =>
 		Post(web, request, "{\"UserID\":" + p.UserID + ",\"SessionID\":\"" + p.SessionID + "\"" + (json == "" ? "" : "," + json) + "}");
 
-	// Job 61: every ranking tab asks its own list; the rows are the server's standings. A server of
+	// Every ranking tab asks its own list; the rows are the server's standings. A server of
 	// its own holds just this player, another player with a guild, and the stored rivals.
 	[Fact]
 	public void RankingTabsListTheServersStandings()
@@ -155,7 +155,7 @@ public class ServerAnswersTests
 		return (UI_UnitSkill)main.m_aTab[1];
 	}
 
-	// Job 14: a special skill slot (open at unit level 60) rolls a skill for gems, then keeps it.
+	// A special skill slot (open at unit level 60) rolls a skill for gems, then keeps it.
 	[Fact]
 	public void SpecialSkillIsRolledForGemsThenKept()
 	{
@@ -189,7 +189,7 @@ public class ServerAnswersTests
 		Assert.Equal("Sp Skill " + rolled, slot.m_skillName.text);
 	}
 
-	// Job 14: with no skill points left the skill tab's buy button (from team level 5) refills them for gems.
+	// With no skill points left the skill tab's buy button (from team level 5) refills them for gems.
 	[Fact]
 	public void SkillPointsAreBoughtWithGems()
 	{
@@ -209,7 +209,7 @@ public class ServerAnswersTests
 		Assert.True(Until(() => !tab.m_SkPoBuyBtn.gameObject.activeSelf));
 	}
 
-	// Job 17: an alchemy stone in the bag sells for its grade's gold (table 44).
+	// An alchemy stone in the bag sells for its grade's gold (table 44).
 	[Fact]
 	public void AlchemyStoneSellsForItsGradesGold()
 	{
@@ -233,7 +233,7 @@ public class ServerAnswersTests
 		Assert.Empty(inv.iconList);
 	}
 
-	// Job 31: the exchange tab trades held materials for gems; the shop sale tab counts down its
+	// The exchange tab trades held materials for gems; the shop sale tab counts down its
 	// stock as the shop's first slot is bought.
 	[Fact]
 	public void ExchangeAndShopSaleEventTabs()
@@ -277,7 +277,7 @@ public class ServerAnswersTests
 		Assert.True(Until(() => sale.m_EventText.text == TextData.UI_Orange(string.Format(TextData.EventUIText[3], 2)) && Idle()));
 	}
 
-	// Job 35: an elite stage's three entries used today are bought back for gems from its window.
+	// An elite stage's three entries used today are bought back for gems from its window.
 	[Fact]
 	public void EliteStageEntriesAreBoughtBack()
 	{
@@ -318,7 +318,7 @@ public class ServerAnswersTests
 		Assert.Equal(Harness.Record.GoBell, UserMain.instance.playerPoint(MoneyType.GoBell));
 	}
 
-	// Job 29: the package sale, paid in the store, gives its rewards; its one buy is counted.
+	// The package sale, paid in the store, gives its rewards; its one buy is counted.
 	[Fact]
 	public void PackageSaleGivesItsRewardsAndCountsTheBuy()
 	{

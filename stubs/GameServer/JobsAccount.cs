@@ -1,4 +1,4 @@
-// The stand-in game server's answers for the account, system and hub jobs (JOBS.md section 1).
+// The stand-in game server's answers for the account, system and hub jobs.
 using System;
 using System.Collections.Generic;
 

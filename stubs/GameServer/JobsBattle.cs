@@ -1,4 +1,4 @@
-// The stand-in game server's answers for the story stage battles and in-battle play (jobs 35-38 and 62).
+// The stand-in game server's answers for the story stage battles and in-battle play.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// The stand-in game server's answers for the PvE jobs 39-46.
+// The stand-in game server's answers for the PvE jobs.
 using System;
 using System.Collections.Generic;
 

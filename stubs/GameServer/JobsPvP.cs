@@ -1,4 +1,4 @@
-// The stand-in game server's answers for the PvP jobs (section 5) and raids and bosses (section 6).
+// The stand-in game server's answers for the PvP jobs and raids and bosses.
 // Rivals are the other players on this server plus a few stored rival teams kept here.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// The stand-in game server's answers for the gacha, shop, billing, event and mission jobs (section 3).
+// The stand-in game server's answers for the gacha, shop, billing, event and mission jobs.
 using System;
 using System.Collections.Generic;
 using System.Linq;

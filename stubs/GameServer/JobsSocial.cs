@@ -1,4 +1,4 @@
-// The stand-in game server's answers for the social, guild and ranking jobs (section 7): mailbox,
+// The stand-in game server's answers for the social, guild and ranking jobs: mailbox,
 // chat blocks, friends ("Bro"), guild list/create/join and the guild record.
 using System;
 using System.Collections.Generic;

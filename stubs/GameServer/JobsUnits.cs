@@ -1,4 +1,4 @@
-// The stand-in game server's answers for the unit and item jobs (section 2).
+// The stand-in game server's answers for the unit and item jobs.
 using System;
 using System.Collections.Generic;
 
