@@ -1026,7 +1026,7 @@ public class JobsUnitsTests
 		var worn = Harness.Record.WornAcms[0];
 		Assert.Equal((1, 1, 1, 1), (worn.MonIdx, worn.TarIdx, worn.WrSlIdx, System.Convert.ToInt32(worn.Stone[0])));
 		Assert.Equal(new[] { 2 }, UserMain.instance.GetBagAlchemyDic().Keys);
-		Assert.Equal(2, UserMain.instance.GetEquipAlchemyOptionValue(1, (AlchemyOption)1));
+		Assert.Equal(2, UserMain.instance.GetEquipAlchemyOptionValue(1, AlchemyOption.MAN_ADD_DAMAGE));
 		Assert.True(weapon.ExistAlchemyToSelectSlot());
 		Assert.False(main.uiUnitAlchemyOptionInfo.TxtAlchemyEmpty.gameObject.activeSelf);
 		// Held, the worn stone's balloon shows its option's name and value; let go, it closes.
@@ -1041,13 +1041,13 @@ public class JobsUnitsTests
 		Harness.RunUntil(() => false, 2);
 		Assert.True(bagStone(2).m_Collider.SimulateClick());
 		var change = Assert.IsType<UI_AlchemyChangeWindow>(UIManager.instance.NowUiBase());
-		Assert.Equal(stone.OptionList.Select(o => o.Option).Append((AlchemyOption)1).Distinct().Count(), change.alchemyChangeInfoList.Count(r => r.gameObject.activeSelf));
+		Assert.Equal(stone.OptionList.Select(o => o.Option).Append(AlchemyOption.MAN_ADD_DAMAGE).Distinct().Count(), change.alchemyChangeInfoList.Count(r => r.gameObject.activeSelf));
 		Assert.True(change.BtnChange.SimulateClick());
 		Assert.True(Until(() => Harness.Record.Acms.Count == 1 && System.Convert.ToInt32(Harness.Record.Acms[0][0]) == 1 && !NetManager.instance.bConnecting));
 		Assert.Same(main, UIManager.instance.NowUiBase());
 		Assert.Equal(2, System.Convert.ToInt32(Assert.Single(Harness.Record.WornAcms).Stone[0]));
 		Assert.Equal(new[] { 1 }, UserMain.instance.GetBagAlchemyDic().Keys);
-		Assert.Equal(stone.OptionList.Where(o => o.Option == (AlchemyOption)1).Sum(o => (int)o.Value), UserMain.instance.GetEquipAlchemyOptionValue(1, (AlchemyOption)1));
+		Assert.Equal(stone.OptionList.Where(o => o.Option == AlchemyOption.MAN_ADD_DAMAGE).Sum(o => (int)o.Value), UserMain.instance.GetEquipAlchemyOptionValue(1, AlchemyOption.MAN_ADD_DAMAGE));
 		Assert.Equal(stone.Grade, UserMain.instance.GetAlchemyData(1, 0).Grade);
 		// Strip takes it off into the bag; no stone is left on the hero.
 		Assert.True(tab.m_Btn_Strip.SimulateClick());

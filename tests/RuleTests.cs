@@ -22,10 +22,10 @@ public class RuleTests
 		Assert.Equal(new[] { 3, 4 }, trap.aMonIndex);
 		var noTrap = new StageTableData(StageRow(9, "0"));
 		Assert.False(noTrap.bUseTrap);
-		Assert.Equal((StageType)1, noTrap.stageType);
+		Assert.Equal(StageType.Boss, noTrap.stageType);
 		Assert.Equal(new[] { 0 }, noTrap.aMonIndex);
 		Assert.Equal(new[] { 0 }, new StageTableData(StageRow(1, "[]")).aMonIndex);
-		Assert.Equal((DungeonType)2, trap.stageData.dungeonType);
+		Assert.Equal(DungeonType.Daily, trap.stageData.dungeonType);
 		Assert.Equal(3, trap.stageData.worldNum);
 		Assert.Equal(7, trap.stageData.stageNum);
 	}
