@@ -113,8 +113,7 @@ public class FreeCompanyUnitController
     {
         get
         {
-            Vector2 _parse = m_UnitPos;
-            return _parse;
+            return m_UnitPos;
         }
     }
 
