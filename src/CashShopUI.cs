@@ -153,16 +153,16 @@ public class CashShopUI : UIBase
 	private void updateVipInfo()
 	{
 		int vIPLv = UserMain.instance.VIPLv;
-		// The next level is clamped to MaxVIPLv. At the top level, num equals vIPLv, which hides
+		// The next level is clamped to MaxVIPLv. At the top level, nextLv equals vIPLv, which hides
 		// the guide object and shows the max text with a full-width bar.
-		int num = Mathf.Clamp(UserMain.instance.VIPLv + 1, 0, TableDataManager.instance.MaxVIPLv);
+		int nextLv = Mathf.Clamp(UserMain.instance.VIPLv + 1, 0, TableDataManager.instance.MaxVIPLv);
 		int vIPPoint = UserMain.instance.VIPPoint;
-		int needPoint = TableDataManager.instance.get_VIPTableData(num).needPoint;
+		int needPoint = TableDataManager.instance.get_VIPTableData(nextLv).needPoint;
 		this.m_VIPLv.text = vIPLv.ToString();
-		this.mGuideObject.SetActive(vIPLv < num);
-		float num2 = 1f;
-		float num3 = 304f * num2;
-		if (vIPLv >= num)
+		this.mGuideObject.SetActive(vIPLv < nextLv);
+		float ratio = 1f;
+		float barWidth = 304f * ratio;
+		if (vIPLv >= nextLv)
 		{
 			this.m_VIPPoint.Text = TextData.MAXStr;
 		}
@@ -171,19 +171,19 @@ public class CashShopUI : UIBase
 			this.m_VIPPoint.Text = string.Format(TextData.StatInfoText[9], vIPPoint, needPoint);
 			// Bar width is proportional to progress. For example, 150 of 600 points gives 0.25 ×
 			// 304 = 76 units.
-			num2 = (float)vIPPoint / (float)needPoint;
-			num3 = 304f * num2;
+			ratio = (float)vIPPoint / (float)needPoint;
+			barWidth = 304f * ratio;
 			this.m_NextVIPLv.text = string.Format(TextData.StatInfoText[0], TextData.FormatText(TextData.ShopUIText[4], needPoint - vIPPoint), vIPLv + 1);
 		}
 		// A bar narrower than 30 units is hidden entirely rather than drawn.
-		if (num3 < 30f)
+		if (barWidth < 30f)
 		{
 			this.m_VIPPointBar.gameObject.SetActive(false);
 		}
 		else
 		{
 			this.m_VIPPointBar.gameObject.SetActive(true);
-			this.m_VIPPointBar.dimensions = new Vector2(num3, 34f);
+			this.m_VIPPointBar.dimensions = new Vector2(barWidth, 34f);
 		}
 	}
 	private void cashShopBtnUI(tk2dUIItem _btnType)
@@ -358,8 +358,8 @@ public class CashShopUI : UIBase
 			// Soul items are laid out in columns of MAX_HEI rows, so the column count is rounded
 			// up. For example, 5 items give (5 + 1) / 2 = 3 columns, which is 3 × 256 = 768 units
 			// of scroll.
-			int num = (this.m_SoulShopList.Count + 1) / this.MAX_HEI;
-			this.m_Scroll.ContentLength = (float)num * this.WID_TERM;
+			int columns = (this.m_SoulShopList.Count + 1) / this.MAX_HEI;
+			this.m_Scroll.ContentLength = (float)columns * this.WID_TERM;
 		}
 	}
 	/// <summary>
@@ -403,8 +403,8 @@ public class CashShopUI : UIBase
 			{
 				this.m_SoulShopList[i].gameObject.SetActive(true);
 			}
-			int num = (this.m_SoulShopList.Count + 1) / this.MAX_HEI;
-			this.m_Scroll.ContentLength = (float)num * this.WID_TERM;
+			int columns = (this.m_SoulShopList.Count + 1) / this.MAX_HEI;
+			this.m_Scroll.ContentLength = (float)columns * this.WID_TERM;
 		}
 		// The refresh deadline starts at today's baseTime hour and steps forward by resetTerm
 		// hours until it is in the future. For example, with baseTime 0, resetTerm 6 and the time
@@ -443,15 +443,15 @@ public class CashShopUI : UIBase
 		Vector3 vector = Vector3.zero;
 		for (int i = 0; i < this.m_SoulShopList.Count; i++)
 		{
-			int num = i % this.MAX_HEI;
-			int num2 = i / this.MAX_HEI;
+			int row = i % this.MAX_HEI;
+			int column = i / this.MAX_HEI;
 			vector = this.START_POS;
-			vector.x += (float)num2 * this.WID_TERM;
-			vector.y += (float)num * -this.HEI_TERM;
+			vector.x += (float)column * this.WID_TERM;
+			vector.y += (float)row * -this.HEI_TERM;
 			this.m_SoulShopList[i].transform.localPosition = vector;
 		}
-		int num3 = (this.m_SoulShopList.Count + 1) / this.MAX_HEI;
-		this.m_Scroll.ContentLength = (float)num3 * this.WID_TERM;
+		int columns = (this.m_SoulShopList.Count + 1) / this.MAX_HEI;
+		this.m_Scroll.ContentLength = (float)columns * this.WID_TERM;
 	}
 	private void make_ShopListItem(List<object> _pData)
 	{

@@ -134,12 +134,12 @@ public class GuildData
         calc_MyGuildPower();
 
         m_nEncouragePoint = JsonDecode.toInt(JsonKey.GudWspP, data);
-        List<object> list2 = JsonDecode.toList(JsonKey.EncgLst, data);
+        List<object> encourageIds = JsonDecode.toList(JsonKey.EncgLst, data);
 
         // The server list is copied as is, so duplicates count toward encourageUseCnt. Only
         // update_EncourageList removes duplicates.
-        for (int i = 0; i < list2.Count; i++)
-            m_EncourageIDList.Add(Convert.ToInt64(list2[i]));
+        for (int i = 0; i < encourageIds.Count; i++)
+            m_EncourageIDList.Add(Convert.ToInt64(encourageIds[i]));
 
         // Both dates default to midnight today, and the weekday bits default to 127 (all seven low
         // bits set), when the server leaves the keys out.

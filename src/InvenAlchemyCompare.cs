@@ -67,9 +67,9 @@ public class InvenAlchemyCompare : IComparer<Item_IconObj>
 			}
 			return 1;
 		}
-		float num = _x.TotValue();
-		float num2 = _y.TotValue();
-		if (num > num2)
+		float xValue = _x.TotValue();
+		float yValue = _y.TotValue();
+		if (xValue > yValue)
 		{
 			if (sortFlag[0])
 			{
@@ -77,7 +77,7 @@ public class InvenAlchemyCompare : IComparer<Item_IconObj>
 			}
 			return -1;
 		}
-		if (num < num2)
+		if (xValue < yValue)
 		{
 			if (sortFlag[0])
 			{
@@ -93,9 +93,9 @@ public class InvenAlchemyCompare : IComparer<Item_IconObj>
 	/// </summary>
 	private int SortAtk(AlchemyData _x, AlchemyData _y)
 	{
-		float num = _x.AtkValue();
-		float num2 = _y.AtkValue();
-		if (num > num2)
+		float xValue = _x.AtkValue();
+		float yValue = _y.AtkValue();
+		if (xValue > yValue)
 		{
 			if (sortFlag[1])
 			{
@@ -103,7 +103,7 @@ public class InvenAlchemyCompare : IComparer<Item_IconObj>
 			}
 			return -1;
 		}
-		if (num < num2)
+		if (xValue < yValue)
 		{
 			if (sortFlag[1])
 			{
@@ -119,9 +119,9 @@ public class InvenAlchemyCompare : IComparer<Item_IconObj>
 	/// </summary>
 	private int SortDef(AlchemyData _x, AlchemyData _y)
 	{
-		float num = _x.DefValue();
-		float num2 = _y.DefValue();
-		if (num > num2)
+		float xValue = _x.DefValue();
+		float yValue = _y.DefValue();
+		if (xValue > yValue)
 		{
 			if (sortFlag[2])
 			{
@@ -129,7 +129,7 @@ public class InvenAlchemyCompare : IComparer<Item_IconObj>
 			}
 			return -1;
 		}
-		if (num < num2)
+		if (xValue < yValue)
 		{
 			if (sortFlag[2])
 			{
@@ -145,9 +145,9 @@ public class InvenAlchemyCompare : IComparer<Item_IconObj>
 	/// </summary>
 	private int SortStat(AlchemyData _x, AlchemyData _y)
 	{
-		float num = _x.StatValue();
-		float num2 = _y.StatValue();
-		if (num > num2)
+		float xValue = _x.StatValue();
+		float yValue = _y.StatValue();
+		if (xValue > yValue)
 		{
 			if (sortFlag[3])
 			{
@@ -155,7 +155,7 @@ public class InvenAlchemyCompare : IComparer<Item_IconObj>
 			}
 			return -1;
 		}
-		if (num < num2)
+		if (xValue < yValue)
 		{
 			if (sortFlag[3])
 			{

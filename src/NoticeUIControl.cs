@@ -73,8 +73,8 @@ public class NoticeUIControl : MonoBehaviour
 				Dictionary<string, object> dictionary = (Dictionary<string, object>)this.m_reciveDic[URLData.getKey(NetJsonKey.Data)];
 				if (dictionary.ContainsKey(JsonKey.ResultCode))
 				{
-					int num = JsonDecode.toInt(JsonKey.ResultCode, dictionary);
-					if (num == 0)
+					int resultCode = JsonDecode.toInt(JsonKey.ResultCode, dictionary);
+					if (resultCode == 0)
 					{
 						this.GetNoticeListReceive(dictionary);
 					}
@@ -97,23 +97,23 @@ public class NoticeUIControl : MonoBehaviour
 		// only draw logs.
 		if (this.m_bAddNotice)
 		{
-			List<object> list = JsonDecode.toList(JsonKey.NoticeLst, data);
-			for (int i = 0; i < list.Count; i++)
+			List<object> notices = JsonDecode.toList(JsonKey.NoticeLst, data);
+			for (int i = 0; i < notices.Count; i++)
 			{
-				List<object> list2 = (List<object>)list[i];
-				this.m_NoticeQueue.Enqueue(Convert.ToString(list2[1]));
+				List<object> notice = (List<object>)notices[i];
+				this.m_NoticeQueue.Enqueue(Convert.ToString(notice[1]));
 			}
 		}
-		List<object> list3 = JsonDecode.toList(JsonKey.Log, data);
-		for (int j = 0; j < list3.Count; j++)
+		List<object> logs = JsonDecode.toList(JsonKey.Log, data);
+		for (int j = 0; j < logs.Count; j++)
 		{
-			List<object> list4 = (List<object>)list3[j];
-			int key = Convert.ToInt32(list4[0]);
+			List<object> log = (List<object>)logs[j];
+			int key = Convert.ToInt32(log[0]);
 			// Each log index is announced once, and only entries of kind 27.
-			if (!this.m_IDXSaveDic.ContainsKey(key) && Convert.ToInt32(list4[2]) == 27)
+			if (!this.m_IDXSaveDic.ContainsKey(key) && Convert.ToInt32(log[2]) == 27)
 			{
 				this.m_IDXSaveDic.Add(key, true);
-				this.m_NoticeQueue.Enqueue(this.MakeNoticeText(list4));
+				this.m_NoticeQueue.Enqueue(this.MakeNoticeText(log));
 			}
 		}
 		// Setting the timer to 8 makes the next Update show the first queued item at once.
@@ -122,12 +122,12 @@ public class NoticeUIControl : MonoBehaviour
 	}
 	private string MakeNoticeText(List<object> data)
 	{
-		string text = Convert.ToString(data[1]);
+		string playerText = Convert.ToString(data[1]);
 		// Field 1 is the player text, field 3 the unit table index and field 4 the value put in
 		// the stat format.
 		string name = TableDataManager.instance.get_UnitTable(Convert.ToInt32(data[3])).name;
-		string text2 = Convert.ToString(data[4]);
-		return string.Format(TextData.GachaUIText[3], TextData.UI_Orange(text), TextData.UI_Orange(name), TextData.UI_Orange(string.Format(TextData.StatInfoText[7], text2, TextData.UnitUIText[2])));
+		string valueText = Convert.ToString(data[4]);
+		return string.Format(TextData.GachaUIText[3], TextData.UI_Orange(playerText), TextData.UI_Orange(name), TextData.UI_Orange(string.Format(TextData.StatInfoText[7], valueText, TextData.UnitUIText[2])));
 	}
 	public void DrawMyUnitNotice()
 	{

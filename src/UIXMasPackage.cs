@@ -239,65 +239,65 @@ public class UIXMasPackage : UIBase
     {
         if (data.ContainsKey (JsonKey.SoStn))
         {
-            List<object> list2 = JsonDecode.toList (JsonKey.SoStn, data);
+            List<object> rows = JsonDecode.toList (JsonKey.SoStn, data);
 
-            for (int i = 0; i < list2.Count; i++) {
-                List<object> list3 = (List<object>)list2 [i];
+            for (int i = 0; i < rows.Count; i++) {
+                List<object> row = (List<object>)rows [i];
 
-                int idx1 = System.Convert.ToInt32 (list3 [0]);
-                int val1 = System.Convert.ToInt32 (list3 [1]);
+                int idx1 = System.Convert.ToInt32 (row [0]);
+                int val1 = System.Convert.ToInt32 (row [1]);
 
                 UserMain.instance.updateSeverPoint (MoneyType.SoStn, idx1, val1);
             }
         }
 
         if (data.ContainsKey (JsonKey.PmtMtrLst)) {
-            List<object> list2 = JsonDecode.toList (JsonKey.PmtMtrLst, data);
+            List<object> rows = JsonDecode.toList (JsonKey.PmtMtrLst, data);
 
-            for (int i = 0; i < list2.Count; i++) {
-                List<object> list3 = (List<object>)list2 [i];
+            for (int i = 0; i < rows.Count; i++) {
+                List<object> row = (List<object>)rows [i];
 
-                int idx1 = System.Convert.ToInt32 (list3 [0]);
-                int val1 = System.Convert.ToInt32 (list3 [1]);
+                int idx1 = System.Convert.ToInt32 (row [0]);
+                int val1 = System.Convert.ToInt32 (row [1]);
 
                 UserMain.instance.updateSeverPoint (MoneyType.PmtMtr, idx1, val1);
             }
         }
 
         if (data.ContainsKey (JsonKey.UpMtrLst)) {
-            List<object> list2 = JsonDecode.toList (JsonKey.UpMtrLst, data);
+            List<object> rows = JsonDecode.toList (JsonKey.UpMtrLst, data);
 
-            for (int i = 0; i < list2.Count; i++) {
-                List<object> list3 = (List<object>)list2 [i];
+            for (int i = 0; i < rows.Count; i++) {
+                List<object> row = (List<object>)rows [i];
 
-                int idx1 = System.Convert.ToInt32 (list3 [0]);
-                int val1 = System.Convert.ToInt32 (list3 [1]);
+                int idx1 = System.Convert.ToInt32 (row [0]);
+                int val1 = System.Convert.ToInt32 (row [1]);
 
                 UserMain.instance.updateSeverPoint (MoneyType.UpMtr, idx1, val1);
             }
         }
 
         if (data.ContainsKey (JsonKey.EtcItLst)) {
-            List<object> list2 = JsonDecode.toList (JsonKey.EtcItLst, data);
+            List<object> rows = JsonDecode.toList (JsonKey.EtcItLst, data);
 
-            for (int i = 0; i < list2.Count; i++) {
-                List<object> list3 = (List<object>)list2 [i];
+            for (int i = 0; i < rows.Count; i++) {
+                List<object> row = (List<object>)rows [i];
 
-                int idx1 = System.Convert.ToInt32 (list3 [0]);
-                int val1 = System.Convert.ToInt32 (list3 [1]);
+                int idx1 = System.Convert.ToInt32 (row [0]);
+                int val1 = System.Convert.ToInt32 (row [1]);
 
                 UserMain.instance.updateSeverPoint (MoneyType.EtcIt, idx1, val1);
             }
         }
 
         if (data.ContainsKey (JsonKey.Goods)) {
-            List<object> list2 = JsonDecode.toList (JsonKey.Goods, data);
+            List<object> rows = JsonDecode.toList (JsonKey.Goods, data);
 
-            for (int i = 0; i < list2.Count; i++) {
-                List<object> list3 = (List<object>)list2 [i];
+            for (int i = 0; i < rows.Count; i++) {
+                List<object> row = (List<object>)rows [i];
 
-                MoneyType type = (MoneyType)System.Convert.ToInt32 (list3 [0]);
-                long val1 = System.Convert.ToInt64 (list3 [1]);
+                MoneyType type = (MoneyType)System.Convert.ToInt32 (row [0]);
+                long val1 = System.Convert.ToInt64 (row [1]);
 
                 UserMain.instance.updateSeverPoint (type, val1);
             }

@@ -91,17 +91,17 @@ public class UI_Post : UIBase
 		// tutorial hook.
 		this.m_PostList.Sort(new PostListCompare(true));
 		this.m_NullText.gameObject.SetActive(this.m_PostList.Count == 0);
-		int num = 0;
+		int line = 0;
 		for (int i = 0; i < this.m_PostList.Count; i++)
 		{
-			this.m_PostList[i].transform.localPosition = this.get_Position(num++);
+			this.m_PostList[i].transform.localPosition = this.get_Position(line++);
 		}
 		if (this.m_PostList.Count > 0)
 		{
 			TutoManager.instance.BtnAdd(0x4E, this.m_PostList[0].m_Obj.gameObject);
 		}
 		// Matches the row spacing in get_Position; 5 rows give a content length of 700.
-		this.m_Scroll.ContentLength = 140f * (float)num;
+		this.m_Scroll.ContentLength = 140f * (float)line;
 	}
 
 	private void make_PostListItem(PostData _data)
@@ -118,8 +118,8 @@ public class UI_Post : UIBase
 	/// </summary>
 	private Vector3 get_Position(int _line)
 	{
-		float num = 120f - 140f * (float)_line;
-		return new Vector3(0f, num, -10f);
+		float y = 120f - 140f * (float)_line;
+		return new Vector3(0f, y, -10f);
 	}
 
 	/// <summary>
@@ -147,25 +147,25 @@ public class UI_Post : UIBase
 	/// </summary>
 	private void AllPostGetItem()
 	{
-		bool flag = false;
+		bool hasClaimable = false;
 		for (int i = 0; i < this.m_PostList.Count; i++)
 		{
-			bool flag2 = false;
+			bool hasTicket = false;
 			for (int j = 0; j < this.m_PostList[i].postData.itemIDX.Length; j++)
 			{
 				if (this.m_PostList[i].postData.itemType[j] == MoneyType.FixedGatchaTicket)
 				{
-					flag2 = true;
+					hasTicket = true;
 					break;
 				}
 			}
-			if (!flag2 && this.m_PostList[i].postData.bHaveItem)
+			if (!hasTicket && this.m_PostList[i].postData.bHaveItem)
 			{
-				flag = true;
+				hasClaimable = true;
 				break;
 			}
 		}
-		if (flag && this.bGetAllPostFlag)
+		if (hasClaimable && this.bGetAllPostFlag)
 		{
 			// Index "-1" asks the server to claim all mail at once.
 			NetManager.instance.GetAddedItem("-1", 0, new netReceiveDataDel(this.ReceiveGetAddedItem), 0);
@@ -182,89 +182,89 @@ public class UI_Post : UIBase
 	/// </summary>
 	private void ReceiveGetAddedItem(Dictionary<string, object> data)
 	{
-		List<GetItemData> list = new List<GetItemData>();
+		List<GetItemData> gotItems = new List<GetItemData>();
 		int idx = 0;
-		long num = 0L;
+		long total = 0L;
 		long value = 0L;
 		if (data.ContainsKey(JsonKey.SoStn))
 		{
-			List<object> list2 = JsonDecode.toList(JsonKey.SoStn, data);
-			for (int i = 0; i < list2.Count; i++)
+			List<object> rows = JsonDecode.toList(JsonKey.SoStn, data);
+			for (int i = 0; i < rows.Count; i++)
 			{
-				List<object> list3 = (List<object>)list2[i];
-				idx = Convert.ToInt32(list3[0]);
+				List<object> row = (List<object>)rows[i];
+				idx = Convert.ToInt32(row[0]);
 				// Example: server total 30 with 25 held locally records a gain of 5.
-				num = (long)Convert.ToInt32(list3[1]);
-				value = num - UserMain.instance.get_UnitPiece(idx);
-				UserMain.instance.updateSeverPoint(MoneyType.SoStn, idx, num);
+				total = (long)Convert.ToInt32(row[1]);
+				value = total - UserMain.instance.get_UnitPiece(idx);
+				UserMain.instance.updateSeverPoint(MoneyType.SoStn, idx, total);
 				GetItemData item = new GetItemData(MoneyType.SoStn, idx, value, -1);
-				list.Add(item);
+				gotItems.Add(item);
 			}
 		}
 		if (data.ContainsKey(JsonKey.PmtMtrLst))
 		{
-			List<object> list4 = JsonDecode.toList(JsonKey.PmtMtrLst, data);
-			for (int j = 0; j < list4.Count; j++)
+			List<object> rows = JsonDecode.toList(JsonKey.PmtMtrLst, data);
+			for (int j = 0; j < rows.Count; j++)
 			{
-				List<object> list5 = (List<object>)list4[j];
-				idx = Convert.ToInt32(list5[0]);
-				num = (long)Convert.ToInt32(list5[1]);
-				value = num - UserMain.instance.get_UpgradeUnitMatCount(idx);
-				UserMain.instance.updateSeverPoint(MoneyType.PmtMtr, idx, num);
-				GetItemData item2 = new GetItemData(MoneyType.PmtMtr, idx, value, -1);
-				list.Add(item2);
+				List<object> row = (List<object>)rows[j];
+				idx = Convert.ToInt32(row[0]);
+				total = (long)Convert.ToInt32(row[1]);
+				value = total - UserMain.instance.get_UpgradeUnitMatCount(idx);
+				UserMain.instance.updateSeverPoint(MoneyType.PmtMtr, idx, total);
+				GetItemData item = new GetItemData(MoneyType.PmtMtr, idx, value, -1);
+				gotItems.Add(item);
 			}
 		}
 		if (data.ContainsKey(JsonKey.UpMtrLst))
 		{
-			List<object> list6 = JsonDecode.toList(JsonKey.UpMtrLst, data);
-			for (int k = 0; k < list6.Count; k++)
+			List<object> rows = JsonDecode.toList(JsonKey.UpMtrLst, data);
+			for (int k = 0; k < rows.Count; k++)
 			{
-				List<object> list7 = (List<object>)list6[k];
-				idx = Convert.ToInt32(list7[0]);
-				num = (long)Convert.ToInt32(list7[1]);
-				value = num - UserMain.instance.get_EquipmentMatCount(idx);
-				UserMain.instance.updateSeverPoint(MoneyType.UpMtr, idx, num);
-				GetItemData item3 = new GetItemData(MoneyType.UpMtr, idx, value, -1);
-				list.Add(item3);
+				List<object> row = (List<object>)rows[k];
+				idx = Convert.ToInt32(row[0]);
+				total = (long)Convert.ToInt32(row[1]);
+				value = total - UserMain.instance.get_EquipmentMatCount(idx);
+				UserMain.instance.updateSeverPoint(MoneyType.UpMtr, idx, total);
+				GetItemData item = new GetItemData(MoneyType.UpMtr, idx, value, -1);
+				gotItems.Add(item);
 			}
 		}
 		if (data.ContainsKey(JsonKey.EtcItLst))
 		{
-			List<object> list8 = JsonDecode.toList(JsonKey.EtcItLst, data);
-			for (int l = 0; l < list8.Count; l++)
+			List<object> rows = JsonDecode.toList(JsonKey.EtcItLst, data);
+			for (int l = 0; l < rows.Count; l++)
 			{
-				List<object> list9 = (List<object>)list8[l];
-				idx = Convert.ToInt32(list9[0]);
-				num = (long)Convert.ToInt32(list9[1]);
-				value = num - (long)UserMain.instance.get_EtcItemCount(idx);
-				UserMain.instance.updateSeverPoint(MoneyType.EtcIt, idx, num);
-				GetItemData item4 = new GetItemData(MoneyType.EtcIt, idx, value, -1);
-				list.Add(item4);
+				List<object> row = (List<object>)rows[l];
+				idx = Convert.ToInt32(row[0]);
+				total = (long)Convert.ToInt32(row[1]);
+				value = total - (long)UserMain.instance.get_EtcItemCount(idx);
+				UserMain.instance.updateSeverPoint(MoneyType.EtcIt, idx, total);
+				GetItemData item = new GetItemData(MoneyType.EtcIt, idx, value, -1);
+				gotItems.Add(item);
 			}
 		}
 		if (data.ContainsKey(JsonKey.Goods))
 		{
-			List<object> list10 = JsonDecode.toList(JsonKey.Goods, data);
-			for (int m = 0; m < list10.Count; m++)
+			List<object> rows = JsonDecode.toList(JsonKey.Goods, data);
+			for (int m = 0; m < rows.Count; m++)
 			{
-				List<object> list11 = (List<object>)list10[m];
-				idx = Convert.ToInt32(list11[0]);
+				List<object> row = (List<object>)rows[m];
+				idx = Convert.ToInt32(row[0]);
 				// Goods are read as 64-bit and the index is used directly as a MoneyType.
-				num = Convert.ToInt64(list11[1]);
-				value = num - UserMain.instance.playerPoint((MoneyType)idx);
-				UserMain.instance.updateSeverPoint((MoneyType)idx, num);
-				list.Add(new GetItemData((MoneyType)idx, 0, value, -1));
+				total = Convert.ToInt64(row[1]);
+				value = total - UserMain.instance.playerPoint((MoneyType)idx);
+				UserMain.instance.updateSeverPoint((MoneyType)idx, total);
+				gotItems.Add(new GetItemData((MoneyType)idx, 0, value, -1));
 			}
 		}
 		if (data.ContainsKey(JsonKey.Alchemys))
 		{
-			List<object> list12 = JsonDecode.toList(JsonKey.Alchemys, data);
-			for (int n = 0; n < list12.Count; n++)
+			List<object> rows = JsonDecode.toList(JsonKey.Alchemys, data);
+			for (int n = 0; n < rows.Count; n++)
 			{
-				AlchemyData alchemyData = new AlchemyData((List<object>)list12[n], true);
-				UserMain.instance.AddBagAlchemy((List<object>)list12[n]);
-				list.Add(new GetItemData(alchemyData, true));
+				AlchemyData alchemyData = new AlchemyData((List<object>)rows[n], true);
+				UserMain.instance.AddBagAlchemy((List<object>)rows[n]);
+				gotItems.Add(new GetItemData(alchemyData, true));
 			}
 		}
 		// One level-up popup is queued per level gained, highest first; from 3 to 5 queues 5 then
@@ -275,48 +275,48 @@ public class UI_Post : UIBase
 			UserMain.instance.setUserVipData(data);
 			if (UserMain.instance.VIPLv > viPLv)
 			{
-				for (int num2 = UserMain.instance.VIPLv; num2 > viPLv; num2--)
+				for (int level = UserMain.instance.VIPLv; level > viPLv; level--)
 				{
 					PopupData popupData = new PopupData(string.Empty);
-					popupData.set_Object(num2);
+					popupData.set_Object(level);
 					PopUpManager.instance.addPopDialog(PopUpUI.VipLevelUpPopup, popupData);
 				}
 			}
 		}
 		if (data.ContainsKey(JsonKey.MonLst))
 		{
-			List<object> list13 = JsonDecode.toList(JsonKey.MonLst, data);
-			for (int num3 = 0; num3 < list13.Count; num3++)
+			List<object> rows = JsonDecode.toList(JsonKey.MonLst, data);
+			for (int i = 0; i < rows.Count; i++)
 			{
-				List<object> list14 = (List<object>)list13[num3];
-				UserMain.instance.set_NewUnit(Convert.ToInt32(list14[0]), Convert.ToInt32(list14[1]));
-				Debug.Log("MonLst : " + num3);
+				List<object> row = (List<object>)rows[i];
+				UserMain.instance.set_NewUnit(Convert.ToInt32(row[0]), Convert.ToInt32(row[1]));
+				Debug.Log("MonLst : " + i);
 				// An extra 0 is appended to each new-unit entry before it joins the popup queue.
-				list14.Add(0);
-				this.GetUnitList.Add(list14);
-				if (!GameData.GetGatchaNewUnit.Contains(Convert.ToInt32(list14[0])))
+				row.Add(0);
+				this.GetUnitList.Add(row);
+				if (!GameData.GetGatchaNewUnit.Contains(Convert.ToInt32(row[0])))
 				{
-					GameData.GetGatchaNewUnit.Add(Convert.ToInt32(list14[0]));
+					GameData.GetGatchaNewUnit.Add(Convert.ToInt32(row[0]));
 				}
 			}
 		}
 		if (data.ContainsKey(JsonKey.SoStnLog))
 		{
-			List<object> list15 = JsonDecode.toList(JsonKey.SoStnLog, data);
-			for (int num4 = 0; num4 < list15.Count; num4++)
+			List<object> rows = JsonDecode.toList(JsonKey.SoStnLog, data);
+			for (int i = 0; i < rows.Count; i++)
 			{
-				this.GetUnitList.Add((List<object>)list15[num4]);
-				Debug.Log("SoStnLog : " + num4);
+				this.GetUnitList.Add((List<object>)rows[i]);
+				Debug.Log("SoStnLog : " + i);
 			}
 		}
 		// Unit popups chain through GetUnitPopEndDel, so only the first is queued here and
 		// GetUnitListIDX keeps its place across claims.
 		this.GetUnitPopup();
-		if (list.Count > 0)
+		if (gotItems.Count > 0)
 		{
-			PopupData popupData2 = new PopupData(string.Empty);
-			popupData2.set_Object(list);
-			PopUpManager.instance.addPopDialog(PopUpUI.PostGetItemPop, popupData2);
+			PopupData popupData = new PopupData(string.Empty);
+			popupData.set_Object(gotItems);
+			PopUpManager.instance.addPopDialog(PopUpUI.PostGetItemPop, popupData);
 		}
 		else
 		{

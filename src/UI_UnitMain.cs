@@ -277,8 +277,8 @@ public class UI_UnitMain : UIBase
         this.m_UnitName.textMesh.fontSize = this.m_nNormalFontSize;
         this.m_UnitName.text = m_UnitData.unitTableData.getSkinList()[m_UnitData.useSkinNo].m_skinName;
         // A skin name with a line break uses the smaller font size.
-        string[] array = this.m_UnitName.text.Split(TextSize.charNewLine);
-        if (array.Length > 1)
+        string[] nameLines = this.m_UnitName.text.Split(TextSize.charNewLine);
+        if (nameLines.Length > 1)
         {
             this.m_UnitName.textMesh.fontSize = this.m_nSmallFontSize;
             this.m_UnitName.text = m_UnitData.unitTableData.getSkinList()[m_UnitData.useSkinNo].m_skinName;
@@ -353,12 +353,12 @@ public class UI_UnitMain : UIBase
             for (int i = DefineClass.SUnitPolishingStar; i <= this.m_UnitData.evolutionNum; i++)
             {
                 int star = i;
-                int num = 0;
+                int statSum = 0;
                 for (int j = 0; j < DefineClass.UnitPolishingStatNum; j++)
                 {
-                    num += this.m_UnitData.getUnitPolishingData(star, j);
+                    statSum += this.m_UnitData.getUnitPolishingData(star, j);
                 }
-                if (num == 0)
+                if (statSum == 0)
                 {
                     isOn = true;
                     break;
@@ -503,35 +503,35 @@ public class UI_UnitMain : UIBase
     /// </summary>
     private UnitData getNextUnitData(int nNext)
     {
-        int num = 0;
+        int index = 0;
         for (int i = 0; i < GameData.m_aUnitList.Count; i++)
         {
             // If the current hero is not in the list, the search starts from index 0.
             if (GameData.m_aUnitList[i].m_Data == this.m_UnitData)
             {
-                num = i;
+                index = i;
                 break;
             }
         }
         for (; ; )
         {
-            num += nNext;
+            index += nNext;
             // Wraps around. Stepping back from 0 gives the last index, and stepping past the end
             // gives 0.
-            if (num < 0)
+            if (index < 0)
             {
-                num = GameData.m_aUnitList.Count - 1;
+                index = GameData.m_aUnitList.Count - 1;
             }
-            else if (num >= GameData.m_aUnitList.Count)
+            else if (index >= GameData.m_aUnitList.Count)
             {
-                num = 0;
+                index = 0;
             }
-            if (GameData.m_aUnitList[num].m_bIsHave)
+            if (GameData.m_aUnitList[index].m_bIsHave)
             {
                 break;
             }
         }
-        return GameData.m_aUnitList[num].m_Data;
+        return GameData.m_aUnitList[index].m_Data;
     }
     #endregion
     /// <summary>
@@ -540,24 +540,24 @@ public class UI_UnitMain : UIBase
     /// </summary>
     private void set_UnitData(bool _bUnitChange)
     {
-        int num = 0;
+        int plusNum = 0;
         switch (this.m_UnitData.upgradeNum)
         {
             case 3:
             case 5:
             case 7:
             case 10:
-                num = 1;
+                plusNum = 1;
                 break;
             case 8:
             case 11:
-                num = 2;
+                plusNum = 2;
                 break;
         }
-        this.m_UnitPlusNum.gameObject.SetActive(num > 0);
-        if (num > 0)
+        this.m_UnitPlusNum.gameObject.SetActive(plusNum > 0);
+        if (plusNum > 0)
         {
-            this.m_UnitPlusNum.SetSprite(TextData.getSpriteName(TextData.PlusNum, num));
+            this.m_UnitPlusNum.SetSprite(TextData.getSpriteName(TextData.PlusNum, plusNum));
             this.m_UnitName.transform.localPosition = new Vector3(5f, 1f, -2f);
             this.m_UnitPlusNum.transform.localPosition = new Vector3(this.m_UnitName.GetWidthSize() / 2f + 17f, -3f, 1f);
         }
@@ -898,7 +898,7 @@ public class UI_UnitMain : UIBase
     /// </summary>
     private void set_UpgradeMatState_HAVE(int _nIdx)
     {
-        int num = 10;
+        int spriteNo = 10;
         if (this.m_UnitData.upgradeUnitMat[_nIdx].table.limitLevel <= this.m_UnitData.level)
         {
             if (UserMain.instance.get_UpgradeUnitMatCount(this.m_UnitData.upgradeUnitMat[_nIdx].tableID) > 0)
@@ -913,7 +913,7 @@ public class UI_UnitMain : UIBase
         }
         else
         {
-            num = 17;
+            spriteNo = 17;
             if (UserMain.instance.get_UpgradeUnitMatCount(this.m_UnitData.upgradeUnitMat[_nIdx].tableID) > 0)
             {
                 this.m_aTxt_Equip[_nIdx].text = TextData.UI_Yellow(TextData.UnitUIText[11]);
@@ -923,7 +923,7 @@ public class UI_UnitMain : UIBase
                 this.m_aTxt_Equip[_nIdx].text = TextData.UI_Green(TextData.UnitUIText[14]);
             }
         }
-        this.m_aSp_MatPlus[_nIdx].SetSprite(TextData.getSpriteName(TextData.CommonIcon, num));
+        this.m_aSp_MatPlus[_nIdx].SetSprite(TextData.getSpriteName(TextData.CommonIcon, spriteNo));
     }
     /// <summary>
     /// Refresh counterpart of set_MaterialIcon. It reuses icons in m_MatList by index, so
@@ -1094,14 +1094,14 @@ public class UI_UnitMain : UIBase
         TutoManager.instance.Set_TutoFlag(TutoBitFlag.TUTO_MONPMT_FREE);
         long val = Convert.ToInt64(_pData[JsonKey.Gold]);
         UserMain.instance.updateSeverPoint(MoneyType.Gold, val);
-        int num = Convert.ToInt32(_pData[JsonKey.PmtPare]);
+        int upgradeNum = Convert.ToInt32(_pData[JsonKey.PmtPare]);
         this.m_PreUnitStatData = this.m_UnitData.get_UnitStatData();
-        this.m_UnitData.setUpgradeUnit(num);
-        this.UnitUpgradeEffect(num);
+        this.m_UnitData.setUpgradeUnit(upgradeNum);
+        this.UnitUpgradeEffect(upgradeNum);
         this._playPose = true;
         this.set_UnitData(false);
         this.refresh_EquipmentIcon();
-        this.UpgradeEquipEffect(num);
+        this.UpgradeEquipEffect(upgradeNum);
         this.m_aTab[(int)this.m_CurrentTab].Refresh();
         SoundManager.instance.playFxSound(SoundIndex.Hero_upgrade);
         GameData.SelectedUnit = this.m_UnitData;
@@ -1114,17 +1114,17 @@ public class UI_UnitMain : UIBase
     public void UnitUpgradeEffect(int _nRare)
     {
         float _time = 0.5f;
-        float num = 0.2f;
+        float delay = 0.2f;
         for (int i = 0; i < this.m_MatList.Count; i++)
         {
             GameObject gameObject = UnityEngine.Object.Instantiate(this.m_MatList[i].gameObject, new Vector3(this.m_aMatBack[i].position.x, this.m_aMatBack[i].position.y, this.m_aMatBack[i].position.z - 10f), Quaternion.identity) as GameObject;
             gameObject.transform.parent = this.m_UnitMainBack;
             Vector3 position = Vector3.zero;
             position.z = -500f;
-            AnimatePosition.Do(gameObject, EZAnimation.ANIM_MODE.FromTo, position, new EZAnimation.Interpolator(EZAnimation.expIn), _time, num, null, null);
-            AnimateScale.Do(gameObject, EZAnimation.ANIM_MODE.FromTo, new Vector3(0.3f, 0.3f, 1f), new EZAnimation.Interpolator(EZAnimation.linear), _time, num, null, null);
-            UnityEngine.Object.Destroy(gameObject, _time + num);
-            num += 0.2f;
+            AnimatePosition.Do(gameObject, EZAnimation.ANIM_MODE.FromTo, position, new EZAnimation.Interpolator(EZAnimation.expIn), _time, delay, null, null);
+            AnimateScale.Do(gameObject, EZAnimation.ANIM_MODE.FromTo, new Vector3(0.3f, 0.3f, 1f), new EZAnimation.Interpolator(EZAnimation.linear), _time, delay, null, null);
+            UnityEngine.Object.Destroy(gameObject, _time + delay);
+            delay += 0.2f;
         }
         base.StartCoroutine(EvolUnitEffect(0.5f));
         // Material icons are rebuilt after the clones are made, so the clones still copy the old
@@ -1169,19 +1169,19 @@ public class UI_UnitMain : UIBase
     /// </summary>
     private void set_SoStoneBar()
     {
-        float num = 0f;
+        float needPiece = 0f;
         // At max evolution no next row exists, so the need stays 0.
         if (this.m_UnitData.evolutionNum < DefineClass.MAX_UNIT_EVOLUTION_NUM)
         {
-            num = (float)TableDataManager.instance.get_UnitEvolutionTableData(this.m_UnitData.evolutionNum + 1).needPieceNum;
+            needPiece = (float)TableDataManager.instance.get_UnitEvolutionTableData(this.m_UnitData.evolutionNum + 1).needPieceNum;
         }
-        long num2 = GameData.bUseAnySoulStone ? UserMain.instance.playerPoint(MoneyType.AnySoStn) : 0L;
+        long anyStones = GameData.bUseAnySoulStone ? UserMain.instance.playerPoint(MoneyType.AnySoStn) : 0L;
         // With nothing owned, the fill sprite is hidden instead of drawing an empty bar.
-        if ((long)this.m_UnitData.piece + num2 != 0L)
+        if ((long)this.m_UnitData.piece + anyStones != 0L)
         {
             this.m_SoStoneBar.slicedSpriteBar.gameObject.SetActive(true);
             // A need of 0 (max evolution) shows a full bar and avoids dividing by zero.
-            this.m_SoStoneBar.Value = ((num == 0f) ? 1f : (((float)this.m_UnitData.piece + (float)num2) / num));
+            this.m_SoStoneBar.Value = ((needPiece == 0f) ? 1f : (((float)this.m_UnitData.piece + (float)anyStones) / needPiece));
         }
         else
         {
@@ -1189,21 +1189,21 @@ public class UI_UnitMain : UIBase
         }
         // The ready glow turns on when own pieces alone reach the need below max evolution, or
         // when pieces plus any-stones do.
-        bool flag = (float)this.m_UnitData.piece >= num && this.m_UnitData.evolutionNum < DefineClass.MAX_UNIT_EVOLUTION_NUM;
-        if (!flag && num2 + (long)this.m_UnitData.piece >= (long)num)
+        bool canEvolve = (float)this.m_UnitData.piece >= needPiece && this.m_UnitData.evolutionNum < DefineClass.MAX_UNIT_EVOLUTION_NUM;
+        if (!canEvolve && anyStones + (long)this.m_UnitData.piece >= (long)needPiece)
         {
-            flag = true;
+            canEvolve = true;
         }
-        this.m_EvolutionEnableEffect.gameObject.SetActive(flag);
-        int num3 = this.m_UnitData.piece + (int)num2;
+        this.m_EvolutionEnableEffect.gameObject.SetActive(canEvolve);
+        int pieceTotal = this.m_UnitData.piece + (int)anyStones;
         // At max evolution the text shows the count against the MAX label instead of a number.
         if (this.m_UnitData.evolutionNum >= DefineClass.MAX_UNIT_EVOLUTION_NUM)
         {
-            this.m_HaveSoStone.text = string.Format(TextData.StatInfoText[11], num3, TextData.MAXStr);
+            this.m_HaveSoStone.text = string.Format(TextData.StatInfoText[11], pieceTotal, TextData.MAXStr);
         }
         else
         {
-            this.m_HaveSoStone.text = string.Format(TextData.StatInfoText[9], num3, num);
+            this.m_HaveSoStone.text = string.Format(TextData.StatInfoText[9], pieceTotal, needPiece);
         }
         // The toggle is offered only while the player owns any-soul-stones.
         this.m_AnySoStoneObj.SetActive((UserMain.instance.playerPoint(MoneyType.AnySoStn) > 0L));
@@ -1309,9 +1309,9 @@ public class UI_UnitMain : UIBase
             PopUpManager.instance.addTimePopDialog(string.Format(TextData.UnitUIText[23], TextData.UnitUIText[8], TextData.UnitUIText[4]));
             return;
         }
-        int num = TableDataManager.instance.get_UnitEvolutionTableData(this.m_UnitData.evolutionNum + 1).needPieceNum;
-        long num2 = GameData.bUseAnySoulStone ? UserMain.instance.playerPoint(MoneyType.AnySoStn) : 0L;
-        if (this.m_UnitData.piece < num && this.m_UnitData.piece + num2 < (long)num)
+        int needPiece = TableDataManager.instance.get_UnitEvolutionTableData(this.m_UnitData.evolutionNum + 1).needPieceNum;
+        long anyStones = GameData.bUseAnySoulStone ? UserMain.instance.playerPoint(MoneyType.AnySoStn) : 0L;
+        if (this.m_UnitData.piece < needPiece && this.m_UnitData.piece + anyStones < (long)needPiece)
         {
             pop_EvolutionAlert();
             return;
@@ -1326,10 +1326,10 @@ public class UI_UnitMain : UIBase
             // When own pieces fall short, the player first confirms spending any-soul-stones for
             // the difference. For example, a need of 50 with 42 owned asks about 8. Only a Yes
             // reaches the gold popup, with the any-stone flag set.
-            if (this.m_UnitData.piece < num)
+            if (this.m_UnitData.piece < needPiece)
             {
                 PopupData popData = new PopupData(PopupType.Choise, null, TextData.FormatText(TextData.UnitUIText[44],
-                                                                             (num - this.m_UnitData.piece)), new PopupResultDelegate(this.EvolutionAnySoStnPopResult));
+                                                                             (needPiece - this.m_UnitData.piece)), new PopupResultDelegate(this.EvolutionAnySoStnPopResult));
                 PopUpManager.instance.addPopDialog(PopUpUI.NormalPop, popData);
             }
             else
@@ -1382,14 +1382,14 @@ public class UI_UnitMain : UIBase
     }
     private void ReciveEvolutionUnit(Dictionary<string, object> _data)
     {
-        long num = Convert.ToInt64(_data[JsonKey.Gold]);
-        UserMain.instance.updateSeverPoint(MoneyType.Gold, num);
-        int num2 = Convert.ToInt32(_data[JsonKey.EvIdx]);
+        long gold = Convert.ToInt64(_data[JsonKey.Gold]);
+        UserMain.instance.updateSeverPoint(MoneyType.Gold, gold);
+        int evolutionNum = Convert.ToInt32(_data[JsonKey.EvIdx]);
         int nSt = Convert.ToInt32(_data[JsonKey.SoStn]);
         // The stat snapshot must be taken before setEvolutionUnit, so the scrolling text shows the
         // difference the evolution made.
         this.m_PreUnitStatData = this.m_UnitData.get_UnitStatData();
-        this.m_UnitData.setEvolutionUnit(num2, nSt);
+        this.m_UnitData.setEvolutionUnit(evolutionNum, nSt);
         // The any-stone count is updated only when the reply includes it. Evolutions that use no
         // any-stones do not send it.
         if (_data.ContainsKey(JsonKey.AnySoStn))
@@ -1412,8 +1412,8 @@ public class UI_UnitMain : UIBase
         base.StartCoroutine(EvolUnitEffect(0.5f));
         this.StartCoroutine(this.OptionTextScrollDel(this.m_UnitData.get_UnitStatData().get_StatList(this.m_PreUnitStatData)));
         SoundManager.instance.playFxSound(SoundIndex.Gacha_result);
-        ThirdPartyManager.instance.sendUnitEvolution(this.m_UnitData.unitTableID, num2);
-        NetSockets.instance.Send_ChtNtcSht(ChtNtcKind.MON_EV, this.m_UnitData.unitTableID, num2);
+        ThirdPartyManager.instance.sendUnitEvolution(this.m_UnitData.unitTableID, evolutionNum);
+        NetSockets.instance.Send_ChtNtcSht(ChtNtcKind.MON_EV, this.m_UnitData.unitTableID, evolutionNum);
         this.refresh_PuslishingOnIcon();
     }
     IEnumerator EvolUnitEffect(float _delay)
@@ -1625,19 +1625,19 @@ public class UI_UnitMain : UIBase
     }
     private void touch_Update()
     {
-        float num = 0f;
-        float num2 = 0f;
+        float turnDelta = 0f;
+        float cancelDelta = 0f;
         if (Input.touchCount > 0)
         {
-            num = -Input.touches[0].deltaPosition.x;
-            num2 = 0f;
+            turnDelta = -Input.touches[0].deltaPosition.x;
+            cancelDelta = 0f;
             if (Input.touches[0].phase == TouchPhase.Moved)
             {
                 UIManager.instance.touchMoveTime += Time.deltaTime;
                 // Touch drags cancel the popup only after more than 0.2s of movement. Short
                 // jitters still count as a tap.
                 if (UIManager.instance.touchMoveTime > 0.20f)
-                    num2 = -Input.touches[0].deltaPosition.x;
+                    cancelDelta = -Input.touches[0].deltaPosition.x;
             }
             else
                 UIManager.instance.touchMoveTime = 0f;
@@ -1645,15 +1645,15 @@ public class UI_UnitMain : UIBase
         else
         {
             // With a mouse, any horizontal movement both rotates the model and cancels the popup.
-            num = -Input.GetAxis(TextData.MouseX);
-            num2 = num;
+            turnDelta = -Input.GetAxis(TextData.MouseX);
+            cancelDelta = turnDelta;
         }
-        if (num != 0f && this.m_UnitTr != null)
+        if (turnDelta != 0f && this.m_UnitTr != null)
         {
             // Each unit of horizontal delta turns the model 10 degrees around the vertical axis.
-            this.m_UnitTr.rotation *= Quaternion.AngleAxis(num * 10f, Vector3.up);
+            this.m_UnitTr.rotation *= Quaternion.AngleAxis(turnDelta * 10f, Vector3.up);
         }
-        if (num2 != 0f)
+        if (cancelDelta != 0f)
         {
             this.m_bPopUp = false;
         }
@@ -1846,9 +1846,9 @@ public class UI_UnitMain : UIBase
         for (int i = 0; i < _matList.Count; i++)
         {
             Dictionary<string, object> matData = (Dictionary<string, object>)_matList[i];
-            int num2 = Convert.ToInt32(matData[JsonKey.PmtMtrIdx]);
+            int matIdx = Convert.ToInt32(matData[JsonKey.PmtMtrIdx]);
             int _cnt = Convert.ToInt32(matData[JsonKey.PmtMtrCnt]);
-            UserMain.instance.updateSeverPoint(MoneyType.PmtMtr, num2, _cnt);
+            UserMain.instance.updateSeverPoint(MoneyType.PmtMtr, matIdx, _cnt);
         }
         this.m_UnitData.upgradeUnitMat[_slotNum].state = UpgradeMatState.SET;
 
