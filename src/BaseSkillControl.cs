@@ -226,9 +226,9 @@ public class BaseSkillControl : MonoBehaviour
 			for (int i = 0; i < m_ani.Length; i++) {
 				if (m_ani [i] != null) {
 					if(!bPause){
-						m_ani[i].Stop();
-					}else{
 						m_ani[i].Play();
+					}else{
+						m_ani[i].Stop();
 					}
 				}
 			}

@@ -18,8 +18,8 @@ public class CameraShake : MonoBehaviour
         if (camTransform == null)
         {
             camTransform = Camera.main.transform;
-            originalPos = camTransform.localPosition;
         }
+        originalPos = camTransform.localPosition;
     }
 
     public void Shake( float _nSec, float _nAmount)

@@ -132,7 +132,7 @@ public class NoticeUIControl : MonoBehaviour
 	public void DrawMyUnitNotice()
 	{
 		this.m_NoticeQueue.Clear();
-		this.m_bAddNotice = false;
 		this.GetNoticeList();
+		this.m_bAddNotice = false;
 	}
 }

@@ -271,6 +271,19 @@ public class JobsAccountTests
 		Assert.Contains(TableDataManager.instance.get_UnitTable(hero).name, ticker.m_NoticeText.text);
 		Assert.True(Harness.RunUntil(() => !ticker.m_NoticeObj.activeSelf, 2000));
 		Assert.Contains("Rival", ticker.m_NoticeText.text);
+
+		// The player's own rare draw (each hero held at three stars) asks for the draw logs alone:
+		// the rival's next hero comes on the ticker, and the server's notice does not come again.
+		var me = web.FindPlayer(UserMain.instance.UserID);
+		foreach (int id in TableDataManager.instance.Dic_UnitTable.Keys.Where(id => id < 128))
+			me.Units[id] = new GameServer.OwnedUnit { MonIdx = id, EvIdx = 3 };
+		rival.Units.Clear();
+		ServerAnswersTests.PostAs(web, rival, "DrawItem", "\"DrawCnt\":1,\"ItTp\":2,\"FreeFlg\":1");
+		JobsShopsTests.Gate(DungeonMapType.DrawItem);
+		Assert.IsType<UI_Gacha>(UIManager.instance.NowUiBase()).m_DiaGacha_1.SimulateClick();
+		Assert.True(Harness.RunUntil(() => PopUpManager.instance.getLastPopUp() is GetUnitPopUp, 600));
+		Assert.True(Replied(() => ticker.m_NoticeObj.activeSelf));
+		Assert.Contains("Rival", ticker.m_NoticeText.text);
 	}
 
 	[Fact]
