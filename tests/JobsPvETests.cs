@@ -225,8 +225,10 @@ public class JobsPvETests
 		Harness.RunUntil(() => false, 5);
 		Assert.Null(UnityEngine.Object.FindObjectOfType<UICounterAttackIntro>());
 
-		// At level 40 the player comes back.
+		// At level 40 the player comes back, with the stamina for the two stages' starts and the
+		// second one's eight tries below.
 		Harness.Record.Level = 40;
+		Harness.Record.WtBell = 60;
 		Harness.Restart(true);
 		lobby = Assert.IsType<LobbyUI3>(UIManager.instance.NowUiBase());
 		lobby.m_CounterAttackBtn.SimulateClick();
@@ -294,10 +296,16 @@ public class JobsPvETests
 			list.BattleStartBtn.SimulateClick();
 			Harness.RunUntil(() => false, 1);
 			Assert.IsType<UI_NormalStgEnterSetParty>(UIManager.instance.NowUiBase()).m_StageStart.SimulateClick();
-			clear = JobsBattleTests.FightToClear();
-			Harness.RunUntil(() => false, 60);
-			if (GameData.StageStarNum == 2 || tries == 8) break;
-			Assert.True(Harness.RunUntil(() => clear.m_Btn_Ok.SimulateClick(), 300));
+			// A fight lost (every hero fallen) is one more try, from its result's out button.
+			Assert.True(Harness.RunUntil(() => UIManager.instance.NowUiBase() is Result_Clear || UIManager.instance.NowUiBase() is Result_Fail, 6000), "" + BattleManager.instance.battleState);
+			var lost = UIManager.instance.NowUiBase() as Result_Fail;
+			if (lost == null)
+			{
+				clear = JobsBattleTests.FightToClear();
+				Harness.RunUntil(() => false, 60);
+				if (GameData.StageStarNum == 2 || tries == 8) break;
+			}
+			Assert.True(Harness.RunUntil(() => lost == null ? clear.m_Btn_Ok.SimulateClick() : lost.m_OutBtn.SimulateClick(), 300));
 			Assert.True(Harness.RunUntil(() => Main.instance.mainState == MainState.Menu, 100));
 			Settle();
 			list = Assert.IsType<UI_CtAtkStgEnterList>(UIManager.instance.NowUiBase());
